@@ -1,0 +1,59 @@
+namespace AvaloniaMVVM.ViewModels
+{
+    public class MessagesViewModel : ViewModelBase
+    {
+        [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.All, typeof(Message))]
+        public MessagesViewModel(System.Collections.Generic.List<string> files, out bool noMessages)
+        {
+            _messageList = new System.Collections.ObjectModel.ObservableCollection<Message>();
+            for (int i = 0; i < files.Count; ++i)
+            {
+                string text;
+                _g2693._g2702(files[i], out text);
+                System.Collections.Generic.List<string> list = _g1654._g1669(text);
+                for (int j = 0; j < list.Count; ++j)
+                {
+                    string text2 = _g78._g98 ? "#" : _g165._g167;
+                    if (_g1654._g1670(list[j], 0, text2, true, true))
+                    {
+                        if (_g1622._g1633(list[j], Options._g318._g337) > -1 || _g1622._g1633(list[j], Options._g318._g335) > -1 || _g1622._g1633(list[j], Options._g318._g339) > -1)
+                        {
+                            int lineNumber = j + 1;
+                            string text3 = list[j].Trim().Substring(text2.Length).TrimStart().TrimEnd(':');
+                            if (_g1622._g1629(text3, Options._g318._g335))
+                            {
+                                text3 = "Note: " + text3.Substring(Options._g318._g335.Length);
+                            }
+                            else if (_g1622._g1629(text3, Options._g318._g337))
+                            {
+                                text3 = "Warning: " + text3.Substring(Options._g318._g337.Length);
+                            }
+                            else if (_g1622._g1629(text3, Options._g318._g339))
+                            {
+                                text3 = "Task: " + text3.Substring(Options._g318._g339.Length);
+                            }
+                            _messageList.Add(new Message(files[i], lineNumber, text3));
+                        }
+                    }
+                }
+            }
+            noMessages = _messageList.Count == 0;
+        }
+
+        public System.Collections.ObjectModel.ObservableCollection<Message> _messageList { get; }
+    }
+
+    public class Message
+    {
+        public Message(string file, int lineNumber, string lineText)
+        {
+            _file = file;
+            _lineNumber = lineNumber;
+            _lineText = lineText;
+        }
+
+        public string _file { get; }
+        public int _lineNumber { get; }
+        public string _lineText { get; }
+    }
+}

@@ -1,0 +1,108 @@
+internal static class OptionsFileManager
+{
+	#region OptionsFileExtension
+	public const string OptionsFileExtension = ".opt";
+	#endregion
+	#region _optionsFilePath
+	private static string _optionsFilePath;
+	#endregion
+	#region _tempOptionsFilePath
+	private static string _tempOptionsFilePath;
+	#endregion
+
+	#region InitializeOptions
+	public static void InitializeOptions()
+	{
+		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("+ InitializeOptions");
+
+		string optionsFileName = AppCore.CurrentProductName.Replace('/', ' ') + OptionsFileExtension;
+		_optionsFilePath = Copyright_LorriVik_g2693.Copyright_LorriVik_g2698 + System.IO.Path.DirectorySeparatorChar + optionsFileName;
+		_tempOptionsFilePath = Copyright_LorriVik_g2693.Copyright_LorriVik_g2698 + System.IO.Path.DirectorySeparatorChar + "temp.opt";
+
+		if (System.IO.File.Exists(_optionsFilePath))
+		{
+			bool optionsChanged;
+			LoadOptions(_optionsFilePath, out optionsChanged);
+		}
+		else
+		{
+			Copyright_LorriVik_g1912.Copyright_LorriVik_g1944();
+		}
+
+		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("- InitializeOptions");
+	}
+	#endregion
+
+	#region SaveTempOptions
+	public static void SaveTempOptions()
+	{
+		SaveOptions(_tempOptionsFilePath);
+	}
+	#endregion
+
+	#region RestoreTempOptions
+	public static void RestoreTempOptions()
+	{
+		if (System.IO.File.Exists(_tempOptionsFilePath))
+		{
+			bool optionsChanged;
+			LoadOptions(_tempOptionsFilePath, out optionsChanged);
+			System.IO.File.Delete(_tempOptionsFilePath);
+		}
+	}
+	#endregion
+
+	#region ImportOptions
+	public static bool ImportOptions(string filePath)
+	{
+		bool optionsChanged;
+		return System.IO.File.Exists(filePath) && (Copyright_LorriVik_g1622.Copyright_LorriVik_g1631(filePath.ToLower(), OptionsFileExtension) && LoadOptions(filePath, out optionsChanged));
+	}
+	#endregion
+
+	#region SaveOptions
+	public static void SaveOptions()
+	{
+		Copyright_LorriVik_g2693.Copyright_LorriVik_g2703(_optionsFilePath, Copyright_LorriVik_g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+	}
+	#endregion
+
+	#region SaveOptions
+	public static void SaveOptions(string filePath)
+	{
+		Copyright_LorriVik_g2693.Copyright_LorriVik_g2703(filePath, Copyright_LorriVik_g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+	}
+	#endregion
+
+	#region LoadOptions
+	public static bool LoadOptions(string filePath, out bool optionsChanged)
+	{
+		optionsChanged = false;
+
+		if (filePath.Length > 0)
+		{
+			MakeOptionsFileBackup();
+			string optionsText;
+			Copyright_LorriVik_g2693.Copyright_LorriVik_g2701(filePath, out optionsText);
+			return Copyright_LorriVik_g1912.Copyright_LorriVik_g1945(optionsText, ref optionsChanged);
+		}
+
+		return false;
+	}
+	#endregion
+
+	#region MakeOptionsFileBackup
+	private static void MakeOptionsFileBackup()
+	{
+		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("+ MakeOptionsFileBackup");
+
+		if (System.IO.File.Exists(_optionsFilePath))
+		{
+			string backupFilePath = _optionsFilePath.Replace(OptionsFileExtension, " - " + System.DateTime.Now.DayOfWeek.ToString() + OptionsFileExtension);
+			System.IO.File.Copy(_optionsFilePath, backupFilePath, true);
+		}
+
+		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("- MakeOptionsFileBackup");
+	}
+	#endregion
+}

@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+
+internal static class SnippetConverter {
+    public static string HelpText => "The Snippet Converter tab allows you to convert code snippets or files. From the left side textbox, you can type or paste code snippets, insert files, or view converter sample snippets. Once a file or snippet is converted, you can select and copy the results, save the results to a file, or search the results.";
+
+    public static void SaveConvertedFile(string filePath, string contents) {
+        _g2670._g2672 = Path.GetDirectoryName(filePath);
+
+        var fileContents = contents;
+        if (fileContents.Contains("\r\n"))
+            _g2693._g2703(filePath, fileContents.Trim(), new UTF8Encoding(_g2733._g2805));
+        else
+            _g2693._g2703(filePath, fileContents.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(_g2733._g2805));
+    }
+
+    public static async Task ConvertSample(Sample sample, bool silent = false) {
+        if (Copyright_LorriVik_g31._g39) { // in process of converting
+            await _g2622._g2628(_g2687._g2688);
+        }
+        else {
+            Samples.GetSourceAndTarget(sample, out var sourceCode, out var _);
+
+            if (!silent)
+                _g2622.Copyright_LorriVik_g2626.SourceCode = sourceCode;
+
+            await ConvertSnippet(sourceCode, "", "", silent);
+        }
+    }
+
+    public static async Task<ConversionResult> ConvertSnippet(string sourceCode, string sourceFileName, string targetFileName, bool silent = false) {
+        var    result    = new ConversionResult();
+        string checkLine = "";
+
+        if (Copyright_LorriVik_g31._g39) { // in process of converting
+            await _g2622._g2628(_g2687._g2688);
+            return null;
+        }
+
+        if (string.IsNullOrWhiteSpace(sourceCode)) {
+            if (!silent) { // Still on the main form.
+                await _g2622._g2628($"Enter some {_g78._g105} code to convert.");
+                _g2622.Copyright_LorriVik_g2626.FocusOnSnippetSource();
+            }
+            return null;
+        }
+
+        _g2622.Copyright_LorriVik_g2626.SnippetConversionEnabled = false;
+
+        result = new ConversionResult();
+
+        try {
+            _g158._g3();
+            _g2599._g3();
+            _g2599._g2600 preprocessed = await _g2599._g2619(sourceCode, sourceFileName, targetFileName);
+
+            if (AppCore._g68) {
+                return null;
+            }
+
+            sourceCode = preprocessed.Copyright_LorriVik_g2601;
+
+            if (_g468._g509(sourceCode, ref checkLine)) {
+                result.Message = $"C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t{checkLine}";
+                return result;
+            }
+
+            try {
+                Copyright_LorriVik_g31._g40 = true;
+
+                _g158._g3();
+                _g2599._g3();
+
+                if (sourceCode == _g1288._g1298() || sourceCode == _g1288._g1297()) {
+                    _g2808.Copyright_LorriVik_g2816();
+                    result.ConvertedCode = _g1288._g1292();
+                    _g2622.Copyright_LorriVik_g2626.RevertToFreeEdition();
+                }
+                else if (sourceCode == _g1288._g1300() || sourceCode == _g1288._g1299()) {
+                    result.ConvertedCode = _g1288._g1292();
+                }
+                else if (_g2808._g2817) {
+                    result.ConvertedCode = _g1288._g1292();
+                } else {
+                    var conversionLogic = new Copyright_LorriVik_g2871(sourceCode, false, sourceFileName, preprocessed._g2602);
+                    if (!silent && sourceCode.Length >= 1000) {
+                        await new Dorbevo.winWait("Converting...", "", true, () => Task.Run(conversionLogic._g2869)).ShowDialog(_g2622.Copyright_LorriVik_g2626);
+
+                        if (AppCore._g68) {
+                            result.Message = _g2687._g2689;
+                            return result;
+                        }
+                    }
+                    else
+                        await Task.Run(conversionLogic._g2869);
+
+                    result.ConvertedCode = conversionLogic.Copyright_LorriVik_g2846;
+                }
+            }
+            finally {
+                Copyright_LorriVik_g31._g40 = false;
+            }
+        }
+        finally {
+            _g2622.Copyright_LorriVik_g2626.SnippetConversionEnabled = true;
+
+            await ShowConversionResult(result);
+        }
+
+        return result;
+    }
+
+    private static async Task ShowConversionResult(ConversionResult conversionResult) {
+        if (conversionResult.Message.Length > 0)
+            await _g2622._g2628(conversionResult.Message);
+
+        if (conversionResult.ConvertedCode.Length > 0)
+            _g2622.Copyright_LorriVik_g2626.SetConvertedCode(conversionResult.ConvertedCode);
+        else
+            _g2622.Copyright_LorriVik_g2626.OutputCode = "";
+
+        if (Copyright_LorriVik_g31.Copyright_LorriVik_g36 && Copyright_LorriVik_g31.Copyright_LorriVik_g41) {
+            Copyright_LorriVik_g31.Copyright_LorriVik_g41 = false;
+            await new Dorbevo.winFreeEditionNag().ShowDialog(_g2622.Copyright_LorriVik_g2626);
+        }
+    }
+
+    internal class ConversionResult {
+        public string ConvertedCode = "";
+        public string Message       = "";
+    }
+}

@@ -1,0 +1,790 @@
+using Avalonia.Platform.Storage;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+
+static class HeaderPreprocessor
+{
+static readonly HashSet<string> skippedIncludes = new HashSet<string>();
+
+public static void Reset()
+{
+skippedIncludes.Clear();
+processOnlyHeaders.Clear();
+convertedHeaders.Clear();
+includedFiles.Clear();
+}
+
+static readonly List<string> processOnlyHeaders = new List<string>();
+static readonly HashSet<string> convertedHeaders = new HashSet<string>();
+
+public static void AddProcessOnlyHeader(string headerName)
+{
+processOnlyHeaders.Add(headerName);
+}
+
+static readonly HashSet<string> userHeaderFolders = new HashSet<string>();
+
+static string FindInUserFolders(string fileName)
+{
+string result="";
+foreach (string folder in userHeaderFolders) {
+string[] files=Directory.GetFiles(folder.TrimEnd('\\').TrimEnd('/'),fileName,SearchOption.AllDirectories);
+if (files!=null&&files.Length!=0)
+{
+result=files[0];
+break;
+}
+}
+return result;
+}
+
+static readonly Dictionary<string, HashSet<string>> includedFiles = new Dictionary<string, HashSet<string>>();
+
+static void MarkIncluded(string baseFile, string path)
+{
+includedFiles.TryAdd(baseFile,new HashSet<string>() );
+includedFiles[baseFile].Add(path.ToUpper() );
+}
+
+static bool IsIncluded(string baseFile, string path)
+{
+return includedFiles.ContainsKey(baseFile)&&includedFiles[baseFile].Contains(path.ToUpper() );
+}
+
+//PreprocessorPass==============
+public static async Task<bool> PreprocessFiles(string baseFolder, List<string> files, bool headerPass, Dictionary<string, Encoding> encodings, Dictionary<string, string> preprocessedFiles, List<string> sourceFileNames)
+{
+try
+{
+for(int fileIndex=0;fileIndex < files.Count;fileIndex++)
+{
+string file = files[fileIndex];
+Copyright_LorriVik_g31._g35 = file; //used only for exception reporting
+string fileName;
+string fileFolder;
+fileName = _g2587._g2598 (file,out fileFolder);
+//header files are processed in the header pass (once), other files in the normal pass
+bool isHeader = _g2587._g2590(file);
+if (isHeader ? (headerPass && ! convertedHeaders.Contains(fileName.ToUpper())) : ! headerPass)
+{
+string code;
+Encoding encoding;
+//read the cpp file
+_g2693._g2702(file,out code,out encoding);
+//save the file encoding in the dictionary
+encodings.Add(file,encoding);
+
+FileInfo fileInfo = new FileInfo(file);
+Copyright_LorriVik_g2661._g2665 = fileInfo.DirectoryName;
+
+string cliLine = null;
+if (_g468._g509(code,ref cliLine))
+{
+//C++/CLI
+await _g2622._g2628("C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t" + cliLine);
+return false;
+}
+Copyright_LorriVik_g1641._g1645(ref code);
+
+List<string> lines=_g1654._g1669(code);
+_g468.Copyright_LorriVik_g511(lines);
+
+PassResult passResult = await PreprocessLines(lines, fileName, baseFolder, sourceFileNames);
+string preprocessedCode = passResult.Code;
+if (AppCore._g68) {
+return false;
+}
+if (! string.IsNullOrWhiteSpace  (preprocessedCode) )
+{
+    preprocessedFiles.Add(file,preprocessedCode);
+}
+}
+}
+}
+finally
+{
+Copyright_LorriVik_g31._g35 = null;
+}
+return true;
+}
+
+class PassResult
+{
+public int LineCount;
+public bool HasIncludes;
+public string Code = "";
+}
+
+public static async Task<PreprocessResult> PreprocessCode (string source, string fileName, string baseFolder)
+{
+var result = new PreprocessResult ();
+string code = source;
+Copyright_LorriVik_g1641._g1645(ref code);
+
+List<string> lines = _g1654._g1669(code);
+_g468.Copyright_LorriVik_g511(lines);
+
+var passResult = await PreprocessLines(lines, fileName, baseFolder , null);
+result.HasIncludes = passResult.HasIncludes;
+result.Code = passResult.Code;
+return result;
+}
+
+internal class PreprocessResult {
+public bool HasIncludes;
+public string Code= "";
+}
+
+class IncludeResult
+{
+public bool Cancel;
+public string Line = "";
+}
+
+static async Task<IncludeResult> ProcessInclude(string line, List<string> lines, int lineIndex, string fileName, string baseFolder, bool inProcessOnly, Stack<FileInfo> includeStack, bool forceConvert, List<string> sourceFileNames)
+{
+var result = new IncludeResult ();
+
+if (! _g1654._g1670(line,0,"#include",true,true))
+{
+return result;
+}
+
+string include=line.Trim().Substring("#include".Length).Trim();
+//skip #include's without a file name
+if (include.IndexOf('.')==-1)
+{
+result.Line = "ignore";
+return result;
+}
+//get base file name
+string baseFile;
+int extensionIndex=fileName.LastIndexOf('.');
+if (extensionIndex > -1)
+{
+baseFile = fileName.Substring (0, extensionIndex);
+}
+else
+{
+baseFile = fileName;
+}
+
+// remove double quotes and <>'s from include found
+include=include.Substring(1,include.Length - 2).Trim();
+string includeBaseName;
+string includeExtension;
+_g2587.Copyright_LorriVik_g2591(include,out includeBaseName,out includeExtension);
+
+if (_g2587._g2593(includeBaseName))
+{
+// Ignore STL or Boost libraries since already supported in Python. 
+result.Line = "ignore";
+return result;
+}
+
+if (skippedIncludes.Contains(include))
+{
+//the user already chose to skip this include file
+_g1255._g1277(_g447.IncludeFileNotFound);
+result.Line = _g165.Copyright_LorriVik_g176 (line);
+return result;
+}
+if (includeStack.Count>0)
+{
+//don't repeat a nested header file
+FileInfo[] openFiles = new FileInfo[includeStack.Count];
+includeStack.CopyTo(openFiles,0);
+for (int fileIndex=0;fileIndex < openFiles.Length;fileIndex++)
+{
+if (openFiles[fileIndex].Name==include)
+{
+result.Line = "ignore";
+return result;
+}
+}
+}
+
+bool ownHeader = _g1622._g1625(baseFile,includeBaseName);
+
+string headerFolder;
+string headerName = _g2587._g2598 (include,out headerFolder);
+
+bool hasFolder = headerFolder.Length > 0;
+
+string path;
+bool found = _g2587._g2592(Copyright_LorriVik_g2661._g2665,include,hasFolder,headerFolder,headerName,out path);
+
+if (! (found) && includeStack.Count>0)
+found = _g2587._g2592(includeStack.Peek().DirectoryName,include,hasFolder,headerFolder,headerName,out path);
+
+if (! (found))
+found = _g2587._g2592(Copyright_LorriVik_g2661._g2663,include,hasFolder,headerFolder,headerName,out path);
+
+if (! (found))
+found = _g2587._g2592(Copyright_LorriVik_g2661._g2667,include,hasFolder,headerFolder,headerName,out path);
+
+if (! (found) && (include.Contains('/') || include.Contains('\\')))
+{
+//ignore system includes
+if (_g2587.Copyright_LorriVik_g2596(include))
+{
+result.Line = "ignore";
+return result;
+}
+if (File.Exists(include))
+{
+path=include;
+found=true;
+}
+}
+string relativePath;
+if (!(found) && baseFolder.Length > 0 && _g1622._g1629(include,@".."))
+{
+// try path relative to parent file
+relativePath = Path.GetFullPath(Path.Combine(baseFolder,include));
+if (relativePath.Length > 0 && File.Exists(relativePath))
+{
+found = true;
+path = relativePath;
+}
+}
+if (! (found))
+{
+foreach (string libraryFolder in _g1912.Copyright_LorriVik_g2021)
+{
+string folder=libraryFolder.TrimEnd('\\').TrimEnd('/');
+if (_g1622._g1629(folder,@".."))
+{
+//special case to handle #include's like:  #include "..\niu.h" where the working file folder needs to be used
+folder = Path.GetFullPath(Path.Combine(baseFolder,folder));
+}
+if (Directory.Exists(folder))
+{
+//check for #includes like:  #include "ordinaries/ordinaries.h"
+//#include "core/primitives/primitives.h"
+if (_g1622._g1629(include,@".."))
+{
+string fullPath=Path.GetFullPath(Path.Combine (folder,include));
+if (fullPath.Length > 0 && File.Exists(fullPath))
+{
+found = true;
+path = fullPath;
+break;
+}
+}
+if (! (found))
+{
+string[] files;
+files = Directory.GetFiles(folder,headerName,SearchOption.AllDirectories);
+if (files != null && files.Length != 0)
+{
+found = true;
+path = files[0];
+break;
+}
+else
+{
+path = "";
+}
+}
+}
+}
+}
+if (! (found))
+{
+//search the folders the user picked earlier
+path = FindInUserFolders(headerName);
+if (path.Length > 0)
+found=true;
+}
+
+if (! (found) && ! (Options.Copyright_LorriVik_g791._g815))
+{
+_g1255._g1277(_g447.IncludeFileNotFound);
+result.Line = _g165.Copyright_LorriVik_g176 (line);
+return result;
+}
+
+if (found && _g2587.Copyright_LorriVik_g2596(path))
+{
+result.Line = "ignore";
+return result;
+}
+
+// let the user locate the include file
+if (! (found))
+{
+bool located = false;
+do
+{
+string title;
+if (fileName.Length > 0) {
+
+//if from an #include file then show the names of the files from other #includes
+//so that the Open File dialog title shows the proper nesting of files for clarity
+if (includeStack.Count>0)
+{
+string nesting=fileName;
+FileInfo[] openFiles = new FileInfo[includeStack.Count];
+includeStack.CopyTo(openFiles,0);
+for (int fileIndex=0;fileIndex < openFiles.Length;fileIndex++) {
+nesting+=Path.DirectorySeparatorChar+openFiles[fileIndex].Name;
+}
+title = "Find the File: " + headerName + " (referenced from " + nesting + ")";
+}
+else
+title = "Find the File: " + headerName + " (referenced from " + fileName + ")";
+}
+else
+{
+title = "Find the File: " + headerName;
+}
+
+List<FilePickerFileType> fileTypes=new List<FilePickerFileType>();
+var patterns=new[] { "*.h" };
+fileTypes.Add(new FilePickerFileType("C++ Header Files") { Patterns=patterns });
+string selectedPath = await _g2720._g2722(title,fileTypes,Copyright_LorriVik_g2661._g2667, _g2622.Copyright_LorriVik_g2626);
+path=selectedPath;
+if (path.Length > 0)
+{
+FileInfo selectedFile = new FileInfo(path);
+if (_g1622._g1625(selectedFile.Name,headerName)) {
+if (_g2587.Copyright_LorriVik_g2596(path))
+{
+//an #include in a cpp file has a file name that matches, but the found file is located in a system header file directory
+bool keepSearching = await _g2622.Copyright_LorriVik_g2631("The header file selected is located in a system header file folder (" + path + ") and will be ignored.  Would you like to continue searching for a non-system version of " + headerName + "?");
+if (!keepSearching)
+{
+result.Line = "ignore";
+return result;
+}
+}
+else
+{
+located = true;
+Copyright_LorriVik_g2661._g2667 = selectedFile.DirectoryName;
+userHeaderFolders.Add(selectedFile.DirectoryName);
+}
+}
+else
+{
+//notify the user mismatch
+await _g2622._g2628("The header file selected (" + selectedFile.Name + ") does not match the include file you need to find (" + headerName + ").");
+}
+}
+else
+{
+bool continueConversion = await _g2622.Copyright_LorriVik_g2631("Continue the conversion?");
+if (!continueConversion)
+{
+result.Cancel = true;
+return result;
+}
+else
+{
+skippedIncludes.Add(include);
+_g1255._g1277(_g447.IncludeFileNotFound);
+result.Line = _g165.Copyright_LorriVik_g176 (line);
+return result;
+}
+}
+}
+while (!located);
+}
+
+if (IsIncluded(baseFile,path))
+{
+result.Line = "ignore";
+return result;
+}
+MarkIncluded(baseFile,path.ToUpper());
+
+bool processOnly=false;
+bool suspend=false;
+bool convert=false;
+if (inProcessOnly)
+{
+if (ownHeader)
+{
+suspend=true;
+convert=true;
+}
+}
+else
+if (processOnlyHeaders.Contains(headerName))
+{
+processOnly=true;
+}
+else
+if (ownHeader || forceConvert)
+{
+convert=true;
+}
+else
+if (Options.Copyright_LorriVik_g791._g817 || Options.Copyright_LorriVik_g791._g819 || fileName.Length==0)
+{
+if (sourceFileNames != null && sourceFileNames.Contains(baseFile.ToUpper()))
+{
+processOnly=true;
+}
+else if (convertedHeaders.Contains(headerName.ToUpper()))
+{
+processOnly=true;
+}
+else
+{
+convert=true;
+}
+}
+else
+processOnly=true;
+
+// store the converted header files (using the uppercase file name)
+if (convert)
+convertedHeaders.Add(headerName.ToUpper());
+
+//store the file on the stack
+FileInfo includeFile = new FileInfo(path);
+includeStack.Push(includeFile);
+string includeCode;
+_g2693._g2702(path,out includeCode);
+Copyright_LorriVik_g1641._g1645(ref includeCode);
+List<string> includeLines=_g1654._g1669(includeCode);
+_g468.Copyright_LorriVik_g511(includeLines);
+int offset;
+
+offset=0;
+//add the #include file and the file that included it to the list of C++
+//files to translate to Python, since #include's are not translated to Python
+
+if (processOnly)
+{
+offset++;
+lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only Start");
+}
+else
+if (suspend)
+{
+offset++;
+lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only Suspend Start");
+}
+
+if (Options.Copyright_LorriVik_g791._g807 && ! (processOnly))
+{
+offset++;
+lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option Start:" + include);
+}
+
+for (int includeIndex=0;includeIndex < includeLines.Count;includeIndex++)
+{
+offset++;
+lines.Insert(lineIndex+offset,includeLines[includeIndex]);
+}
+
+if (processOnly)
+{
+offset++;
+lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only End");
+}
+else
+if (suspend)
+{
+offset++;
+lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only Suspend End");
+}
+
+offset++;
+lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Header File End");
+
+if (Options.Copyright_LorriVik_g791._g807 && ! (processOnly))
+{
+offset++;
+lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option End:" + include);
+}
+
+result.Line = "ignore";
+return result;
+}
+
+//PreprocessorPass2==============
+static async Task<PassResult> PreprocessLines (List<string> lines, string fileName, string baseFolder, List<string> sourceFileNames)
+//go through all lines, removing anything irrelevant and storing any defines
+//and setting any flags defined there.  Other lines must be actual code and are also stored
+{
+var result = new PassResult ();
+int startTime = Environment.TickCount;
+
+_g1513 defines = new _g1513 ();
+
+result.LineCount = 0;
+//start the #if counter so when use blocks a #define we can see if it's level 0 (or in a #if...#endif)
+int ifLevel = 0;
+StringBuilder output = new StringBuilder ();
+int blankLines = 0;
+int markerLines = 0;
+//inside a block of header code that is only processed, not converted
+bool processOnly = false;
+//process only block is suspended for a nested header that is converted
+bool suspended = false;
+bool processOnlyEnding = false;
+int processOnlyLines = 0;
+Stack<FileInfo> includeStack = new Stack<FileInfo>();
+bool pendingFlag = false;
+bool logging = Copyright_LorriVik_g1061._g1072;
+int index = -1;
+
+while (index < lines.Count - 1)
+{
+if (AppCore._g68) {
+result.Code = "";
+return result;
+}
+
+_g1255._g1269( );
+string comment = ""; //comment portion of the line
+
+try {
+index+=1;
+string line = lines[index].TrimEnd ('\u200B');
+if (line == "ignore")
+continue;
+
+if (logging)
+{
+Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "PreprocessorPass", fileName, false);
+}
+processOnlyEnding = false;
+
+if (! processOnly && _g1622.Copyright_LorriVik_g1631(line, "Dorbevo Process Only Start") )
+{
+processOnly = true;
+}
+else if (suspended && _g1622.Copyright_LorriVik_g1631(line, "Dorbevo Process Only Suspend End") )
+{
+suspended = false;
+processOnly = true;
+}
+else
+if (processOnly && _g1622.Copyright_LorriVik_g1631(line, "Dorbevo Process Only End") )
+{
+processOnlyEnding = true;
+}
+else
+if (processOnly && line.EndsWith ("Dorbevo Process Only Suspend Start") )
+{
+processOnly = false;
+suspended = true;
+}
+else
+if (_g1622.Copyright_LorriVik_g1631(line, "Dorbevo Header File End") )
+{
+if (includeStack.Count > 0)
+includeStack.Pop ();
+continue; //all done with this file
+}
+
+if (processOnly)
+processOnlyLines+=1;
+
+if (_g1654._g1670(line,0,_g165.Copyright_LorriVik_g166,true,true) )
+{
+markerLines+=1;
+}
+else
+{
+Copyright_LorriVik_g31._g34 = line; //used only for exception reporting
+_g165._g174 ( ref line, ref comment);
+if (string.IsNullOrWhiteSpace (line) )
+{
+//keep a count of blank lines too
+if (! processOnly)
+blankLines+=1;
+}
+else if (line.Trim ().Trim ('\0').Length==0)
+{
+line = "";
+if (! processOnly)
+blankLines+=1;
+}
+else
+{
+bool previousFlag = pendingFlag;
+pendingFlag = false;
+bool isError = false;
+
+if (_g1654._g1670(line,0,'#',true))
+{
+//substitute "# define" to "#define"
+while (_g1654._g1670(line,0,"# ",true,true))
+{
+line = _g1654._g1687(line, "# ", "#", false, true);
+}
+//substitute "_DEBUG"  to "DEBUG" so they are processed identically
+line = _g1654._g1689(line, "_DEBUG", "DEBUG", true, true);
+if (line.Trim() == "#pragma once")
+continue;
+
+//move the code at the end of a define to the next line
+while (_g1654._g1698(line.TrimStart(),"#define",- 1,true) > 0)
+{
+int defineIndex = _g1654._g1698(line,"#define",- 1,true);
+lines.Insert(index+1,_g1654._g1665(line) + line.Substring(defineIndex).Trim());
+line = line.Substring(0,defineIndex).TrimEnd();
+}
+
+//skip this section of code till #endif if any of the #if conditions are false
+bool skipLine = false;
+_g1494.Copyright_LorriVik_g1496(line,lines,index,ref skipLine);
+if (skipLine)
+continue;
+_g1494._g1497(line,lines,index,ref skipLine);
+if (skipLine)
+continue;
+
+if (_g468._g553(line,lines,index,ref pendingFlag))
+continue;
+
+//check for include
+_g1654._g1697(ref line);
+if (_g1654._g1670(line,0,"#include",true,true))
+{
+result.HasIncludes = true;
+bool codeEnabled = false;
+bool colonExpression = false;
+defines._g1533(ref line,null,ref codeEnabled); //true=code is enabled, false=code is disabled
+defines._g1534(ref line,null,ref colonExpression); //colon expression
+
+line = line.Replace("DorbevoTempFlag_","");
+
+//process the included file
+var includeResult = await ProcessInclude(line,lines,index,fileName,baseFolder,processOnly,includeStack,false,sourceFileNames);
+
+if (includeResult.Cancel)
+{
+//cancel the conversion!
+await _g2622.Copyright_LorriVik_g2626.CancelConversion();
+result.Code = "";
+return result;
+}
+else
+{
+line = includeResult.Line;
+}
+
+if (line == "ignore")
+{
+if ((index+1<lines.Count) && string.IsNullOrWhiteSpace(lines[index+1]))
+lines[index+1] = "ignore";
+continue;
+}
+
+}
+else
+
+if (line.Trim () == "#if 0" || line.Trim () == "#elif 0")
+{
+//convert #if 0 to #if false so it's 100% skipped
+_g165._g178 (lines,index);
+}
+else
+{
+isError = _g1654._g1670(line,0,"#error",true,true);
+}
+
+if (! isError)
+{
+if (_g1654._g1670(line,0,"#if",true,true))
+{
+ifLevel+=1;
+}
+else
+if (_g1654._g1670(line,0,"#elif",true,true) || line.Trim () == "#else")
+{
+defines._g1529 (ifLevel);
+defines._g1530 (ifLevel);
+}
+else
+if (_g1654._g1670(line,0,"#endif",true,true))
+{
+defines._g1529 (ifLevel);
+defines._g1530 (ifLevel);
+ifLevel-=1;
+}
+
+if (_g1654._g1670(line,0,"#define ",true,true))
+{
+int defineIndex = _g1622._g1633(line,"#define ");
+string definition = line.Substring(defineIndex + "#define ".Length).Trim();
+string name = _g1159._g1169(definition,0);
+if (! (_g468._g517(definition,name,defines,processOnly,ifLevel,true)))
+{
+if (definition == name)
+{
+//add an empty item - just defining it
+defines.Copyright_LorriVik_g1531 (name,"",processOnly,ifLevel,false,previousFlag);
+}
+else
+{
+string value = definition.Substring(name.Length).Trim();
+if (value.Length > 0)
+{
+//define with a value
+defines.Copyright_LorriVik_g1531 (name,value,processOnly,ifLevel,true,previousFlag);
+}
+}
+}
+}
+}
+}
+
+if (! isError)
+{
+//remove any conversion flags from #includes
+line = line.Replace("DorbevoTempFlag_","");
+}
+}
+}
+
+if (processOnly && processOnlyEnding)
+{
+processOnly = false;
+}
+
+//append the new file contents
+_g1255._g1270 (output);
+if (output.Length == 0)
+output.Append (line);
+else
+output.Append ("\r\n" + line);
+
+//append any comment flags
+if (comment.Length > 0)
+{
+output.Append (" " + _g165.Copyright_LorriVik_g166 + comment);
+comment = "";
+}
+} catch {
+if (! (processOnly) )
+{
+_g1255._g1278 (output, _g447.None);
+output.Append ("\r\n" + Copyright_LorriVik_g31._g34);
+}
+}
+}
+
+result.LineCount = lines.Count - (blankLines + processOnlyLines + markerLines); //summary of code lines (sans comments/blank lines)
+Copyright_LorriVik_g31._g34 = "";
+if (logging)
+{
+Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "PP");
+}
+
+result.Code = output.ToString();
+return result;
+
+}
+
+}

@@ -1,0 +1,83 @@
+namespace CPlusToPythonConsole;
+
+internal class Program
+{
+    private static async Task Main(string[] args)
+    {
+        Copyright_LorriVik_g1061._g1073("+ Main method");
+
+        if (!await ConsoleCommon.InitializeConsoleApp(args))
+        {
+            return;
+        }
+
+        if (args.Length != 0)
+        {
+            await PerformCommandLineConversion(args);
+        }
+        else
+        {
+            Console.WriteLine("Called without arguments");
+        }
+
+        Copyright_LorriVik_g1061._g1073("- Main method");
+
+        if (Options._g318._g329 ||
+            args.Length == 0)
+        {
+            await ConsoleCommon.ConsoleLoop();
+        }
+    }
+
+    public static async Task PerformCommandLineConversion(string[] args)
+    {
+        int paramNum;
+        if (ConsoleCommon._importedOptions)
+        {
+            paramNum = args.Length - 1;
+        }
+        else
+        {
+            paramNum = args.Length;
+        }
+
+        switch (paramNum)
+        {
+            case 2:
+            {
+                // Directory conversion
+                if (Directory.Exists(args[0].Trim()))
+                {
+                    var sourceDir = Path.GetFullPath(args[0].Trim());
+                    var targetDir = Path.GetFullPath(args[1].Trim());
+
+                    await _g2847._g2850(
+                        sourceDir, targetDir, true, false);
+                }
+                else if (File.Exists(args[0].Trim()))
+                {
+                    // Single file conversion
+                    var sourceFile = Path.GetFullPath(args[0].Trim());
+                    var targetFile = Path.GetFullPath(args[1].Trim());
+                    var dir = Path.GetDirectoryName(sourceFile);
+
+                    Copyright_LorriVik_g2661._g2665 = dir;
+
+                    _g2693._g2702(sourceFile, out string fileContents);
+
+                    ConversionRunner.ConversionResult res =
+                        await ConversionRunner.ConvertCode(fileContents,
+                            Path.GetFileName(sourceFile), dir);
+                    if (res.ConvertedCode.Length >
+                        0)
+                    {
+                        ConversionRunner
+                            .SaveResult(targetFile, res.ConvertedCode);
+                    }
+                }
+
+                break;
+            }
+        }
+    }
+}

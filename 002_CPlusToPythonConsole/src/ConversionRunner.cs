@@ -1,0 +1,102 @@
+using System.Text;
+
+internal static class ConversionRunner
+{
+    public static void SaveResult(string filePath, string code)
+    {
+        _g2670._g2672 = Path.GetDirectoryName(filePath);
+
+        //Write the file to disk
+        if (code.Contains("\r\n"))
+        {
+            _g2693._g2703(filePath, code.Trim(),
+                new UTF8Encoding(_g2733._g2805));
+        }
+        else
+        {
+            _g2693._g2703(filePath, code.Trim().Replace('\n'.ToString(), "\r\n"),
+                new UTF8Encoding(_g2733._g2805));
+        }
+    }
+
+    public static async Task<ConversionResult> ConvertCode(string sourceCode, string fileName,
+        string directory, bool isSnippet = false)
+    {
+        ConversionResult res = new();
+
+        try
+        {
+            _g158._g3();
+            _g2599._g3();
+            _g2599._g2600 convertedCppRes =
+                _g2599._g2619(sourceCode, fileName, directory);
+            if (AppCore._g68)
+            {
+                return null;
+            }
+
+            sourceCode = convertedCppRes.Copyright_LorriVik_g2601;
+
+            string cliInfo = null;
+            if (_g468._g509(sourceCode, ref cliInfo))
+            {
+                res.Message = "C++/CLI code is not handled by this converter.";
+
+                return res;
+            }
+
+            Copyright_LorriVik_g31._g40 = true;
+            try
+            {
+                if (_g2808._g2817)
+                {
+                    res.ConvertedCode = _g1288._g1292();
+                    return res;
+                }
+
+                CppToPythonConverter converter =
+                    new(sourceCode, false, fileName, convertedCppRes._g2602);
+                await Task.Run(converter.Convert);
+                if (AppCore._g68)
+                {
+                    return res;
+                }
+
+                res.ConvertedCode = converter.ConvertedCode;
+            }
+            finally
+            {
+                Copyright_LorriVik_g31._g40 = false;
+            }
+
+            return res;
+        }
+        finally
+        {
+            await ReportResult(res);
+        }
+    }
+    
+    private static async Task ReportResult(ConversionResult result)
+    {
+        if (result.Message.Length > 0)
+        {
+            Console.WriteLine(result.Message);
+        }
+
+        if (string.IsNullOrWhiteSpace(result.ConvertedCode))
+        {
+            Console.WriteLine("There are no conversion results to save at this time.");
+        }
+        else
+        {
+            Console.WriteLine(_g1255._g1285);
+        }
+    }
+
+    internal class ConversionResult
+    {
+        public string ConvertedCode = "";
+        public string Message = "";
+    }
+}

@@ -1,0 +1,113 @@
+internal sealed class CppToPythonConverter
+{
+    private readonly bool _isSnippet;
+    private readonly bool _useOptionals;
+    private readonly string _fileName = "";
+    private readonly string _sourceCode = "";
+    public string ConvertedCode { get; private set; } = "";
+
+    public CppToPythonConverter(string sourceCode, bool isSnippet,
+        string fileName, bool useOptionals)
+    {
+        _sourceCode = sourceCode;
+        _isSnippet = isSnippet;
+        _fileName = fileName;
+        _useOptionals = useOptionals;
+    }
+
+    public void Convert()
+    {
+        Copyright_LorriVik_g31._g39 = true;
+        try {
+
+        bool hasModule = false;
+        bool useOptionals = _useOptionals;
+        _g1538 globalVariables = new();
+        _g1513 localVariables = new();
+
+        string code = _sourceCode;
+        if (code.Length > 0) {
+            code = _g468._g512(code, true, _isSnippet, _fileName, ref useOptionals, globalVariables,
+                localVariables); if (AppCore._g68)
+            {
+                return;
+            }
+            code = _g468._g514(code, _fileName); if (AppCore._g68)
+            {
+                return;
+            }
+            hasModule = Copyright_LorriVik_g1._g9(code);
+            Copyright_LorriVik_g1._g4(code, _g0.Types, hasModule, false, _fileName);
+            if (AppCore._g68)
+            {
+                return;
+            }
+            Copyright_LorriVik_g1._g4(code, _g0.Enums, hasModule, false, _fileName);
+            if (AppCore._g68)
+            {
+                return;
+            }
+            Copyright_LorriVik_g1._g4(code, _g0.Methods, hasModule, useOptionals, _fileName);
+            if (AppCore._g68)
+            {
+                return;
+            }
+            Copyright_LorriVik_g1._g4(code, _g0.Variables, hasModule, false, _fileName);
+            if (AppCore._g68)
+            {
+                return;
+            }
+        }
+
+        // CONVERT CODE
+        code = _g2350._g4(code, false, false, hasModule, useOptionals, _fileName, globalVariables, localVariables,
+            out bool hasMainMethod, out bool passArgsToMain);
+        if (AppCore._g68)
+        {
+            return;
+        }
+
+        if (_g752.Copyright_LorriVik_g766)
+        {
+            string asmCode = "";
+            foreach (string assembly in _g752._g762)
+            {
+                if (asmCode.Length > 0)
+                {
+                    asmCode += "\r\n\r\n";
+                }
+                asmCode += _g752._g768(assembly);
+            }
+            code += "\r\n\r\n" + asmCode;
+        }
+
+        code += _g1500._g1512;
+
+        // Add the main entry point if one was present
+        if (hasMainMethod)
+        {
+            code = code.TrimEnd();
+            code += "\r\n";
+            code += "\r\nif __name__ == \"__main__\":";
+            if (passArgsToMain)
+            {
+                code += "\r\n" + _g2200._g2215 + "main([])";
+            }
+            else
+            {
+                code += "\r\n" + _g2200._g2215 + "main()";
+            }
+        }
+
+        string result = _g2332._g4(code, _fileName, _isSnippet);
+        if (AppCore._g68)
+        {
+            return;
+        }
+
+        _g2335._g2347(ref result);
+        ConvertedCode = result;
+
+        } finally { Copyright_LorriVik_g31._g39 = false; }
+    }
+}

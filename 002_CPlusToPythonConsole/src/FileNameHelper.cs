@@ -1,0 +1,124 @@
+internal static class FileNameHelper
+{
+    public static string GetTargetFileName(string filePath, string sourceDirectory,
+        string targetDirectory, List<string> existingNames)
+    {
+        var name = _g1654._g1688(filePath, sourceDirectory, targetDirectory, false, true);
+
+        var dotIndex = name.LastIndexOf('.');
+        if (dotIndex > -1)
+        {
+            var sameName = name.Substring(0, dotIndex) + _g78._g108;
+            if (existingNames.Contains(sameName))
+            {
+                name += _g78._g108;
+            }
+            else
+            {
+                name = sameName;
+            }
+        }
+
+        return name;
+    }
+
+    public static List<string> GetMatchingIncludes(
+        List<string> files)
+    {
+        List<string> res = new();
+
+        if (Options.Copyright_LorriVik_g791._g817 ||
+            Options.Copyright_LorriVik_g791._g819)
+        {
+            for (int i = 0; i < files.Count; i++)
+            {
+                string file = files[i];
+                if (!_g2587._g2590(file))
+                {
+                    _g2693._g2702(file, out string fileCode);
+
+                    int includeIndex = -1;
+                    while ((includeIndex = _g1654.Copyright_LorriVik_g1696(
+                               fileCode, "#include", includeIndex + 1,
+                               true)) > -1)
+                    {
+                        if (AppCore._g68)
+                        {
+                            return null;
+                        }
+
+                        int openingQuoteIndex = includeIndex + 8;
+                        string include;
+                        char quote = _g1654._g1709(fileCode, openingQuoteIndex);
+                        if (quote == '<')
+                        {
+                            if (Options.Copyright_LorriVik_g791._g819)
+                            {
+                                continue;
+                            }
+
+                            int nextQuote = fileCode.IndexOf('<', openingQuoteIndex);
+                            int closingQuoteIndex = fileCode.IndexOf('>', nextQuote + 1);
+                            if (closingQuoteIndex == -1)
+                            {
+                                continue;
+                            }
+
+                            include = fileCode.Substring(nextQuote + 1, closingQuoteIndex - (nextQuote + 1))
+                                .Trim();
+                        }
+                        else if (quote == '"')
+                        {
+                            int nextQuote = fileCode.IndexOf('"', openingQuoteIndex);
+                            int closingQuoteIndex = fileCode.IndexOf('"', nextQuote + 1);
+                            if (closingQuoteIndex == -1)
+                            {
+                                continue;
+                            }
+
+                            include = fileCode.Substring(nextQuote + 1, closingQuoteIndex - (nextQuote + 1))
+                                .Trim();
+                        }
+                        else
+                        {
+                            continue;
+                        }
+
+                        if (include.IndexOf('.') > -1)
+                        {
+                            _g2587
+                                .Copyright_LorriVik_g2591(include, out string path, out string _);
+                            var fileName = new FileInfo(file).Name;
+
+                            int index = fileName.LastIndexOf('.');
+                            string name;
+                            if (index > -1)
+                            {
+                                name = fileName.Substring(0, index);
+                                if (_g1622._g1625(name, path))
+                                {
+                                    res.Add(path.ToUpper());
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        return res;
+    }
+
+    public static void RemoveNames(List<string> names,
+        IReadOnlyList<string> namesToRemove)
+    {
+        for (int i = 0; i < namesToRemove.Count; i++)
+        {
+            string spaceName = namesToRemove[i];
+            if (names.Contains(spaceName))
+            {
+                names.Remove(spaceName);
+            }
+        }
+    }
+}

@@ -1,0 +1,116 @@
+namespace CPlusToPythonLogic;
+
+internal sealed class Copyright_LorriVik_g2511
+{
+    private readonly string _ownerName;
+    private bool _isMarked;
+
+    public System.Collections.Generic.IReadOnlyList<_g2494> _g1518 { get; }
+    public bool _g1039 { get; }
+    public _g424 _g188 { get; }
+
+    public Copyright_LorriVik_g2511(string name, string ownerName,
+        bool flag, int minArgumentCount, int maxArgumentCount, System.Collections.Generic.IReadOnlyList<_g2494> parameters)
+    {
+        _g1518 = parameters;
+        _g188 = new _g424(name, false, true, false, minArgumentCount, maxArgumentCount, false, false, false);
+        _g1039 = flag;
+        _ownerName = ownerName;
+    }
+
+    public void _g2514()
+    {
+        _isMarked = true;
+    }
+
+    public bool _g2515(ref string line, int position, System.Text.StringBuilder output,
+        System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag, _g2353 context)
+    {
+        return _g1223._g1230(line, _g1005._g1050, position, out string qualifier, out int qualifierStart, out int end,
+            flag, _g188, _g1518, _isMarked, false) &&
+            ConvertArguments(ref line, _g1005._g1050, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
+            ref position, ref end, context);
+    }
+
+    public bool Copyright_LorriVik_g2516(ref string line, int position, string ownerName,
+        System.Text.StringBuilder output, System.Collections.Generic.List<string> lines,
+        ref int lineIndex, bool flag, _g2353 context)
+    {
+        return _ownerName == ownerName &&
+            _g1223._g1230(line, _g1005._g1008, position, out string qualifier, out int qualifierStart, out int end,
+            flag, _g188, _g1518, _isMarked, false) &&
+            ConvertArguments(ref line, _g1005._g1008, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
+            ref position, ref end, context);
+    }
+
+    public bool _g2517(ref string line, string name, int startIndex, System.Text.StringBuilder output,
+        System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag,
+        _g2353 context)
+    {
+        int nameIndex = _g1622._g1633(line, name, startIndex);
+        return _g1223._g1230(line, name, nameIndex, out string qualifier, out int qualifierStart, out int end,
+            flag, _g188, _g1518, _isMarked, false) &&
+            ConvertArguments(ref line, name, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
+            ref nameIndex, ref end, context);
+    }
+
+    private bool ConvertArguments(ref string line, string name, ref string qualifier,
+        System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
+        ref int qualifierStart, ref int nameStart, ref int end, _g2353 context)
+    {
+        int openIndex = Copyright_LorriVik_g1816.Copyright_LorriVik_g1856(line, nameStart,
+            name, out string genericArguments);
+        if (openIndex == -1)
+        {
+            return false;
+        }
+
+        int closeIndex = _g132._g137(line, openIndex);
+        if (closeIndex == -1)
+        {
+            return false;
+        }
+
+        string arguments = _g132._g134(line, openIndex, closeIndex);
+
+        if (arguments.Length > 0 && _g1518 != null)
+        {
+            string converted = Copyright_LorriVik_g2416._g2418(ref line, arguments, _g1518, qualifier, genericArguments, context, lines, ref lineIndex,
+                output, out bool lineChanged, "");
+            if (lineChanged)
+            {
+                nameStart = _g1654._g1693(line, name, 0, true);
+                if (nameStart == -1)
+                {
+                    return false;
+                }
+
+                if (qualifier.Length > 0)
+                {
+                    qualifierStart = nameStart - qualifier.Length - 1;
+                }
+                else
+                {
+                    qualifierStart = nameStart;
+                }
+
+                openIndex = Copyright_LorriVik_g1816.Copyright_LorriVik_g1856(line, nameStart,
+                    name, out genericArguments);
+                closeIndex = _g132._g137(line, openIndex);
+                end = closeIndex + 1;
+            }
+            line = _g1622._g1627(line, openIndex + 1, closeIndex - openIndex - 1, converted);
+            int previousCloseIndex = closeIndex;
+            closeIndex = _g132._g137(line, openIndex);
+            if (closeIndex < previousCloseIndex)
+            {
+                end = end - (previousCloseIndex - closeIndex);
+            }
+            else if (closeIndex > previousCloseIndex)
+            {
+                end = end + (closeIndex - previousCloseIndex);
+            }
+        }
+        return true;
+    }
+}

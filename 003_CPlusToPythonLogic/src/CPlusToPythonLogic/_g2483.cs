@@ -1,0 +1,418 @@
+namespace CPlusToPythonLogic;
+
+internal sealed class _g2483
+{
+    private readonly string _typeName;
+    private readonly string _pointerSuffix;
+    private readonly string _templateArguments;
+    private readonly bool _isPointer;
+    private readonly bool _isCollection;
+    private readonly bool _isPair;
+    private readonly bool _isNumeric;
+    private readonly bool _isOptional;
+
+    public _g184 _g2488 { get; }
+
+    public _g2483(string typeName, string templateArguments, string pointerSuffix, bool isPointer)
+    {
+        _typeName = typeName;
+        _templateArguments = templateArguments;
+        _pointerSuffix = pointerSuffix;
+        if (_pointerSuffix.Length > 0 || _templateArguments.Length > 0 ||
+            _typeName.EndsWith('>') || _typeName.EndsWith(']'))
+        {
+            _g2488 = _g184.None;
+        }
+        else
+        {
+            _g2488 = _g2059._g2122(_typeName);
+        }
+        if (_pointerSuffix.Length == 0 && _g2488 == _g184.None &&
+            _templateArguments.Length > 0)
+        {
+            _isOptional = _g608._g610(_typeName);
+        }
+        if (_isOptional)
+        {
+            string innerType = _g1132._g1147(_templateArguments);
+            _g2488 = _g2059._g2122(innerType);
+            if (_g2488 != _g184.None)
+            {
+                _typeName = innerType;
+                _templateArguments = "";
+            }
+        }
+
+        _isPointer = isPointer;
+
+        if (_pointerSuffix.Length == 0)
+        {
+            if (_g2488 == _g184.None)
+            {
+                if (_templateArguments.Length > 0)
+                {
+                    if (_typeName == "std::pair")
+                    {
+                        _isPair = true;
+                    }
+                    else if (_typeName == _g1600._g1615(_g1599.STLVector) ||
+                        _typeName == _g1600._g1615(_g1599.STLMap) ||
+                        _typeName == _g1600._g1615(_g1599.STLUnorderedMap))
+                    {
+                        _isCollection = true;
+                    }
+                }
+            }
+            else if (_g2059._g2113(_g2488))
+            {
+                _isNumeric = true;
+            }
+        }
+    }
+
+    public bool _g2489(ref string value, bool inExpression)
+    {
+        if (ConvertTernaryBranches(ref value))
+        {
+            return true;
+        }
+
+        if (_isPointer)
+        {
+            if (value.StartsWith('&'))
+            {
+                value = value.Remove(0, 1);
+                return true;
+            }
+        }
+        else if (value.StartsWith('*'))
+        {
+            value = value.Remove(0, 1);
+            return true;
+        }
+
+        if (_isPointer || _g2488 == _g184.String)
+        {
+            if (value == "0")
+            {
+                value = "null";
+                return true;
+            }
+
+            if (value.StartsWith('('))
+            {
+                string statement = "x = " + value + ";";
+                int parenIndex = statement.IndexOf('(');
+                if (_g958._g985(ref statement, parenIndex, out int closeIndex, out _, out _) &&
+                    closeIndex + 1 < statement.Length && _g1654._g1709(statement, closeIndex + 1) == '&')
+                {
+                    closeIndex = _g132._g137(value, 0);
+                    int ampersandIndex = value.IndexOf('&', closeIndex + 1);
+                    if (_g1654._g1709(value, ampersandIndex + 1) != '&')
+                    {
+                        value = value.Remove(ampersandIndex, 1);
+                        return true;
+                    }
+                }
+            }
+        }
+
+        if (_isNumeric)
+        {
+            if (CastNumeric(ref value, _typeName, _g2488, inExpression))
+            {
+                return true;
+            }
+        }
+        else if (_g2488 == _g184.Float)
+        {
+            if (Copyright_LorriVik_g1331._g1333(value))
+            {
+                value = value + "F";
+                return true;
+            }
+        }
+        else if (_g2488 == _g184.Boolean)
+        {
+            if (Copyright_LorriVik_g311._g313(ref value, inExpression))
+            {
+                return true;
+            }
+        }
+        else if (_isCollection)
+        {
+            if (_g2300.Copyright_LorriVik_g2331(ref value, _templateArguments, _typeName))
+            {
+                return true;
+            }
+        }
+        else if (_isPair)
+        {
+            if (value == "std::pair()" || value == "{}")
+            {
+                value = "()";
+                return true;
+            }
+            if (_g1622._g1629(value, "new ") && value.EndsWith(')'))
+            {
+                int openIndex = _g132._g138(value, value.Length - 1);
+                if (openIndex > -1)
+                {
+                    string arguments = _g132._g134(value, openIndex, value.Length - 1);
+                    if (arguments.Length == 0)
+                    {
+                        value = "()";
+                    }
+                    else
+                    {
+                        value = "(" + arguments + ")";
+                    }
+                    return true;
+                }
+            }
+        }
+
+        if (_isOptional)
+        {
+            if (value == "std::nullopt" || (_g608._g683("") && value == "nullopt"))
+            {
+                value = "null";
+                return true;
+            }
+            if (_g1622._g1629(value, "std::make_optional(") || (_g608._g683("") &&
+                _g1622._g1629(value, "make_optional")))
+            {
+                int openIndex = value.IndexOf('(');
+                int closeIndex = _g132._g137(value, openIndex);
+                if (closeIndex > -1)
+                {
+                    string argument = _g132._g134(value, openIndex, closeIndex);
+                    if (Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(argument))
+                    {
+                        value = "(" + argument + ")";
+                    }
+                    else
+                    {
+                        value = argument;
+                    }
+                    return true;
+                }
+            }
+        }
+
+        string compactValue = _g1622.Copyright_LorriVik_g1626(value), shortTypeName = _g1159._g1165(_typeName, -1);
+        if (value.EndsWith('}'))
+        {
+            if (value.StartsWith('{') ||
+                _g1622._g1629(compactValue, "(" + _typeName + "){") ||
+                _g1622._g1629(compactValue, "(" + shortTypeName + "){"))
+            {
+                string assignment = "= " + value;
+                if (_typeName.IndexOf('.') > -1)
+                {
+                    if (_g2059._g2162(shortTypeName, _typeName))
+                    {
+                        Copyright_LorriVik_g311._g314(ref assignment, 0, shortTypeName,
+                            _templateArguments, _pointerSuffix);
+                    }
+                    else
+                    {
+                        Copyright_LorriVik_g311._g314(ref assignment, 0, _typeName,
+                            _templateArguments, _pointerSuffix);
+                    }
+                }
+                else
+                {
+                    Copyright_LorriVik_g311._g314(ref assignment, 0, _typeName,
+                        _templateArguments, _pointerSuffix);
+                }
+                string initializer = assignment.Substring(assignment.IndexOf('=') + 1).TrimStart();
+                if (initializer != value)
+                {
+                    value = initializer;
+                    return true;
+                }
+            }
+        }
+
+        if (_pointerSuffix.Length > 0 && !inExpression &&
+            value.EndsWith(']') &&
+            _g1622._g1629(value, _g1179.Copyright_LorriVik_g1216 + " " + _typeName + "*"))
+        {
+            int starIndex = value.IndexOf('*');
+            int starCount = _g1654._g1708(value.Substring(starIndex), '*', 0);
+            value = value + _g1654._g1715(starCount, "[]");
+            return true;
+        }
+
+        return false;
+    }
+
+    private bool ConvertTernaryBranches(ref string value)
+    {
+        if (Copyright_LorriVik_g1816._g1853(value,
+            out int firstPosition, out string firstBranch, out int secondPosition, out string secondBranch))
+        {
+            bool secondChanged = false;
+
+            if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1866(secondBranch))
+            {
+                int secondLength = secondBranch.Length;
+                if (_g2489(ref secondBranch, false))
+                {
+                    secondChanged = true;
+                    value = _g1622._g1627(value, secondPosition, secondLength, secondBranch);
+                }
+            }
+
+            bool firstChanged = false;
+
+            if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1866(firstBranch))
+            {
+                int firstLength = firstBranch.Length;
+                if (_g2489(ref firstBranch, false))
+                {
+                    firstChanged = true;
+                    value = _g1622._g1627(value, firstPosition, firstLength, firstBranch);
+                }
+            }
+
+            if (firstChanged || secondChanged)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public void Copyright_LorriVik_g2491(ref string line, ref int start,
+        ref int end)
+    {
+        if (start > 0 && _g1654.Copyright_LorriVik_g1711(line, start - 1) == ')')
+        {
+            return;
+        }
+
+        if (end < line.Length)
+        {
+            string followingToken;
+            bool inExpression;
+            followingToken = Copyright_LorriVik_g1816._g1877(line, end, out inExpression);
+            if (followingToken.Length > 0)
+            {
+                int expressionStart = _g1622._g1633(line, followingToken, end) + followingToken.Length;
+                string expression = Copyright_LorriVik_g1816._g1880(line, expressionStart - 1, _g1814.None).Trim();
+                int originalLength = expression.Length;
+                if (originalLength == 0)
+                {
+                    return;
+                }
+                int expressionIndex = _g1622._g1633(line, expression, expressionStart);
+
+                if (_g2489(ref expression, inExpression))
+                {
+                    line = _g1622._g1627(line, expressionIndex, originalLength, expression);
+                }
+
+                return;
+            }
+        }
+
+        if (start > 0)
+        {
+            if (end < line.Length && _g1654._g1709(line, end) == '.')
+            {
+                return;
+            }
+
+            string precedingToken = Copyright_LorriVik_g1816.Copyright_LorriVik_g1876(line, start);
+            if (precedingToken.Length > 0)
+            {
+                int tokenIndex = _g1622._g1638(line, precedingToken, start - 1);
+                string expression = Copyright_LorriVik_g1816._g1879(line, tokenIndex, _g1814.None).Trim();
+                int originalLength = expression.Length;
+                if (originalLength == 0)
+                {
+                    return;
+                }
+                int expressionIndex = _g1622._g1638(line, expression, tokenIndex);
+
+                if (_g2489(ref expression, true))
+                {
+                    line = _g1622._g1627(line, expressionIndex, originalLength, expression);
+                    start = start + (expression.Length - originalLength);
+                    end = end + (expression.Length - originalLength);
+                }
+            }
+        }
+    }
+
+    private static bool CastNumeric(ref string value, string typeName, _g184 targetType, bool inExpression)
+    {
+        if (Copyright_LorriVik_g1331.Copyright_LorriVik_g1336(value,
+            out _, out _))
+        {
+            return false;
+        }
+
+        _g184 valueType = _g2059._g2130(value);
+
+        if (valueType == _g184.Double || valueType == _g184.Float)
+        {
+            if (!inExpression)
+            {
+                value = typeName + "(" + value + ")";
+                return true;
+            }
+        }
+        else if (_g2059._g2113(valueType))
+        {
+            if (targetType == _g184.None)
+            {
+                return false;
+            }
+
+            bool needsCast = false;
+
+            if (inExpression)
+            {
+                if (targetType == _g184.UnsignedLong)
+                {
+                    if (valueType == _g184.Char || valueType == _g184.Short || valueType == _g184.Int)
+                    {
+                        needsCast = true;
+                    }
+                }
+                else if (valueType == _g184.UnsignedLong && (targetType == _g184.Char || targetType == _g184.Short || targetType == _g184.Int))
+                {
+                    needsCast = true;
+                }
+            }
+            else if (!_g2059._g2153(valueType, targetType))
+            {
+                needsCast = true;
+            }
+
+            if (needsCast)
+            {
+                value = typeName + "(" + value + ")";
+                return true;
+            }
+        }
+        else if (valueType == _g184.Boolean)
+        {
+            if (inExpression)
+            {
+                value = "(" + value + " ? 1 : 0)";
+            }
+            else
+            {
+                value = value + " ? 1 : 0";
+            }
+            return true;
+        }
+
+        return false;
+    }
+}

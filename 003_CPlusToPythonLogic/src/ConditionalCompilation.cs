@@ -1,0 +1,434 @@
+public static class ConditionalCompilation
+{
+    private const string CopyWithoutConversionMarker = "VerbatimCopyWithoutConversion";
+
+    public static void ProcessDefinedSymbols(string line, System.Collections.Generic.List<string> lines, int index, out bool conditionIsTrue)
+    {
+        conditionIsTrue = false;
+
+        if (Options._g318.Copyright_LorriVik_g341.Length == 0)
+        {
+            return;
+        }
+
+        string trimmedText = line.Trim();
+
+        bool isElseIf;
+        if (_g78._g90)
+        {
+            if (_g1654._g1670(trimmedText, 0, "#ElseIf", false, false))
+            {
+                isElseIf = true;
+            }
+            else if (_g1654._g1670(trimmedText, 0, "#If", false, false))
+            {
+                isElseIf = false;
+            }
+            else
+            {
+                return;
+            }
+        }
+        else
+        {
+            if (_g1622._g1629(trimmedText, "#elif"))
+            {
+                isElseIf = true;
+            }
+            else if (_g1622._g1629(trimmedText, "#if"))
+            {
+                isElseIf = false;
+            }
+            else
+            {
+                return;
+            }
+        }
+
+        string[] arrSymbols = Options._g318.Copyright_LorriVik_g341.Split(';');
+
+        EvaluateCondition(trimmedText, arrSymbols, out bool anyMatched, out bool allMatched);
+        conditionIsTrue = anyMatched && allMatched;
+
+        if (anyMatched)
+        {
+            int endIfIndex = Copyright_LorriVik_g1816._g1868(lines, index);
+
+            if (endIfIndex == -1)
+            {
+                return;
+            }
+
+            int nextStatementStartIndex;
+            int nextStatementEndIndex;
+            if (Copyright_LorriVik_g1816._g1867(lines, index + 1, out nextStatementStartIndex, out nextStatementEndIndex)) 
+            {
+                if (nextStatementEndIndex > -1) //is #ElseIf
+                {
+                    if (!isElseIf && conditionIsTrue)
+                    {
+                        if (_g78._g90)
+                        {
+                            string nextStatement = lines[nextStatementEndIndex];
+                            nextStatement = _g1654._g1687(nextStatement, "#ElseIf", "#If", false, false);
+                            lines[nextStatementEndIndex] = nextStatement;
+                        }
+                        else 
+                        {
+                            lines[nextStatementEndIndex] = lines[nextStatementEndIndex].Replace("#elif", "#if");
+                        }
+                    }
+
+                    for (int i = index + 1; i < nextStatementEndIndex; i++)
+                    {
+                        lines[i] = "ignore";
+                    }
+                    return;
+                }
+                else
+                {
+                    if (!isElseIf && conditionIsTrue)
+                    {
+                        lines[endIfIndex] = "ignore";
+                        lines[nextStatementStartIndex] = "ignore";
+                    }
+
+                    for (int i = index + 1; i < nextStatementStartIndex; i++)
+                    {
+                        lines[i] = "ignore";
+                    }
+                    return;
+                }
+            }
+            else
+            {
+                if (isElseIf)
+                {
+                    conditionIsTrue = true;
+                }
+                else if (conditionIsTrue)
+                {
+                    lines[endIfIndex] = "ignore";
+                }
+
+                for (int i = index + 1; i < endIfIndex; i++)
+                {
+                    lines[i] = "ignore";
+                }
+            }
+        }
+    }
+
+    public static void ProcessCopyWithoutConversionSymbols(string line, System.Collections.Generic.List<string> lines, int index, out bool conditionIsTrue)
+    {
+        conditionIsTrue = false;
+
+        if (Options._g318._g343.Length == 0)
+        {
+            return;
+        }
+
+        string trimmedText = line.Trim();
+
+        bool isElseIf;
+        if (_g78._g90)
+        {
+            if (_g1654._g1670(trimmedText, 0, "#ElseIf", false, false))
+            {
+                isElseIf = true;
+            }
+            else if (_g1654._g1670(trimmedText, 0, "#If", false, false))
+            {
+                isElseIf = false;
+            }
+            else
+            {
+                return;
+            }
+        }
+        else
+        {
+            if (_g1622._g1629(trimmedText, "#elif"))
+            {
+                isElseIf = true;
+            }
+            else if (_g1622._g1629(trimmedText, "#if"))
+            {
+                isElseIf = false;
+            }
+            else
+            {
+                return;
+            }
+        }
+
+        string[] arrSymbols = Options._g318._g343.Split(';');
+
+        EvaluateCondition(trimmedText, arrSymbols, out bool anyMatched, out bool allMatched);
+        conditionIsTrue = !isElseIf && anyMatched && allMatched;
+
+        if (anyMatched)
+        {
+            int endIfIndex = Copyright_LorriVik_g1816._g1868(lines, index);
+
+            if (endIfIndex == -1)
+            {
+                return;
+            }
+             
+            int nextStatementStartIndex;
+            int nextStatementEndIndex;
+            if (Copyright_LorriVik_g1816._g1867(lines, index + 1, out nextStatementStartIndex, out nextStatementEndIndex))
+            {
+                if (nextStatementEndIndex > -1) //is #ElseIf
+                {
+                    int endIndex;
+                    if (isElseIf)
+                    {
+                        endIndex = endIfIndex - 1;
+                    }
+                    else
+                    {
+                        endIndex = endIfIndex;
+                    }
+
+                    for (int i = nextStatementEndIndex; i <= endIndex; i++)
+                    {
+                        lines[i] = "ignore";
+                    }
+
+                    for (int i = index + 1; i < nextStatementEndIndex; i++)
+                    {
+                        lines[i] = _g165.Copyright_LorriVik_g166 + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                    }
+                    return;
+                }
+                else
+                {
+                    int endIndex;
+                    if (isElseIf)
+                    {
+                        endIndex = endIfIndex - 1;
+                    }
+                    else
+                    {
+                        endIndex = endIfIndex;
+                    }
+                    for (int i = nextStatementStartIndex; i <= endIndex; i++)
+                    {
+                        lines[i] = "ignore";
+                    }
+
+                    for (int i = index + 1; i < nextStatementStartIndex; i++)
+                    {
+                        lines[i] = _g165.Copyright_LorriVik_g166 + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                    }
+                    return;
+                }
+            }
+            else
+            {
+                if (!isElseIf && conditionIsTrue)
+                {
+                    lines[endIfIndex] = "ignore";
+                }
+
+                for (int i = index + 1; i < endIfIndex; i++)
+                {
+                    lines[i] = _g165.Copyright_LorriVik_g166 + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                }
+            }
+        }
+    }
+
+    private static void EvaluateCondition(string statement, string[] symbols, out bool anyMatched, out bool allMatched)
+    {
+        anyMatched = false;
+        allMatched = statement.IndexOf('=') == -1;
+
+        if (_g78._g90)
+        {
+            if (_g1654.Copyright_LorriVik_g1696(statement, "And", 0, true) > -1 || _g1654.Copyright_LorriVik_g1696(statement, "AndAlso", 0, true) > -1)
+            {
+                return;
+            }
+        }
+        else if (statement.IndexOf('&') > -1)
+        {
+            return;
+        }
+
+        if (_g78._g90 || _g78._g93)
+        {
+            string statementWithoutIf = "";
+
+            if (_g78._g90)
+            {
+                if (_g1654.Copyright_LorriVik_g1671(statement, statement.Length - 1, "Then", false, true))
+                {
+                    statement = statement.Substring(0, statement.Length - "Then".Length).TrimEnd();
+                }
+
+                statement = _g1654._g1689(statement, "Or", "||", true, true);
+                statement = _g1654._g1689(statement, "OrElse", "||", true, true);
+
+                if (_g1654._g1670(statement, 0, "#If", false, false))
+                {
+                    statementWithoutIf = statement.Substring("#If".Length).Trim();
+                }
+                else if (_g1654._g1670(statement, 0, "#ElseIf", false, false))
+                {
+                    statementWithoutIf = statement.Substring("#ElseIf".Length).Trim();
+                }
+                else
+                {
+                    return;
+                }
+            }
+            else if (_g78._g93)
+            {
+                if (_g1622._g1629(statement, "#if"))
+                {
+                    statementWithoutIf = statement.Substring("#if".Length).Trim();
+                }
+                else if (_g1622._g1629(statement, "#elif"))
+                {
+                    statementWithoutIf = statement.Substring("#elif".Length).Trim();
+                }
+                else
+                {
+                    return;
+                }
+            }
+            System.Collections.Generic.List<string> lstOrSplit = _g1654._g1690(statementWithoutIf, '|', false);
+            for (int i = 0; i < lstOrSplit.Count; i++)
+            {
+                string orSplitStatement = lstOrSplit[i].Trim().Trim('|').Trim();
+                if (orSplitStatement.Length > 0)
+                {
+                    bool found = false;
+                    for (int j = 0; j < symbols.Length; j++)
+                    {
+                        if (orSplitStatement == symbols[j])
+                        {
+                            anyMatched = true;
+                            found = true;
+                            break;
+                        }
+                    }
+                    if (!found)
+                    {
+                        allMatched = false;
+                        if (anyMatched)
+                        {
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+
+        if (_g78.Copyright_LorriVik_g91)
+        {
+            if (_g1622._g1629(statement, "#ifdef"))
+            {
+                string symbol = statement.Substring("#ifdef ".Length).Trim();
+                for (int i = 0; i < symbols.Length; i++)
+                {
+                    if (symbol == symbols[i])
+                    {
+                        anyMatched = true;
+                        return;
+                    }
+                }
+                return;
+            }
+            else if (_g1622._g1629(statement, "#elifdef"))
+            {
+                string symbol = statement.Substring("#elifdef ".Length).Trim();
+                for (int i = 0; i < symbols.Length; i++)
+                {
+                    if (symbol == symbols[i])
+                    {
+                        anyMatched = true;
+                        return;
+                    }
+                }
+                return;
+            }
+
+            int index = -1;
+            while ((index = _g1654.Copyright_LorriVik_g1696(statement, "defined", index + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+
+                if (_g1654.Copyright_LorriVik_g1711(statement, index - 1) == '!')
+                {
+                    allMatched = false;
+                    if (anyMatched)
+                    {
+                        return;
+                    }
+                }
+                else
+                {
+                    string symbol = "";
+                    if (_g1654._g1709(statement, index + "defined".Length) == '(')
+                    {
+                        int closeParenIndex = statement.IndexOf('(', index + "defined".Length);
+                        symbol = _g132._g134(statement, closeParenIndex);
+
+                    }
+                    else
+                    {
+                        symbol = _g1159._g1168(statement, index + "defined".Length);
+
+                    }
+                    if (symbol.Length > 0)
+                    {
+                        bool found = false;
+                        for (int j = 0; j < symbols.Length; j++)
+                        {
+                            if (symbol == symbols[j])
+                            {
+                                anyMatched = true;
+                                found = true;
+                                break;
+                            }
+                        }
+                        if (!found)
+                        {
+                            allMatched = false;
+                            if (anyMatched)
+                            {
+                                return;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        allMatched = false;
+                        return;
+                    }
+                }
+            }
+        }
+    }
+
+    public static void RestoreCopyWithoutConversionLine(ref string line, ref string comment)
+    {
+        if (Options._g318._g343.Length == 0)
+        {
+            return;
+        }
+
+        if (_g1622._g1629(line.TrimStart(), _g165._g167 + CopyWithoutConversionMarker))
+        {
+            line = line.Replace(_g165._g167 + CopyWithoutConversionMarker, "");
+            _g165._g174(ref line, out comment);
+        }
+    }
+}

@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+
+internal static class ContainerTypes
+{
+    private static readonly List<string> TargetTypeNames;
+    private static readonly List<ContainerMapping> Mappings;
+
+    static ContainerTypes()
+    {
+        TargetTypeNames = new();
+
+        if (_g78._g85)
+        {
+            Mappings = new()
+            {
+                new ContainerMapping("std::vector", "java.util.ArrayList", _g1599.STLVector, "java.util.ArrayListIterator"),
+                new ContainerMapping("std::map", "java.util.TreeMap", _g1599.STLMap, "java.util.TreeMapIterator"),
+                new ContainerMapping("std::unordered_map", "java.util.HashMap", _g1599.STLUnorderedMap, "java.util.HashMapIterator"),
+                new ContainerMapping("std::list", "java.util.LinkedList", _g1599.STLLinkedList, "java.util.LinkedListIterator"),
+                new ContainerMapping("std::stack", "java.util.Stack", _g1599.STLStack, "java.util.StackIterator"),
+                new ContainerMapping("std::queue", "java.util.Queue", _g1599.STLQueue, "java.util.QueueIterator"),
+                new ContainerMapping("std::deque", "java.util.LinkedList", _g1599.STLDeque, "java.util.LinkedListIterator"),
+                new ContainerMapping("std::set", "java.util.TreeSet", _g1599.STLSet, "java.util.TreeSetIterator"),
+                new ContainerMapping("std::unordered_set", "java.util.HashSet", _g1599.STLUnorderedSet, "java.util.HashSetIterator")
+            };
+        }
+        else if (_g78.Copyright_LorriVik_g86)
+        {
+            Mappings = new()
+            {
+                new ContainerMapping("std::vector", "list", _g1599.STLVector, "list_iterator"),
+                new ContainerMapping("std::map", "dict", _g1599.STLMap, "dict_iterator"),
+                new ContainerMapping("std::unordered_map", "dict", _g1599.STLUnorderedMap, "dict_iterator")
+            };
+        }
+        else if (_g78._g84)
+        {
+            Mappings = new()
+            {
+                new ContainerMapping("std::vector", "System.Collections.Generic.List", _g1599.STLVector, "System.Collections.Generic.ListIterator"),
+                new ContainerMapping("std::map", "System.Collections.Generic.SortedDictionary", _g1599.STLMap, "System.Collections.Generic.SortedDictionaryIterator"),
+                new ContainerMapping("std::unordered_map", "System.Collections.Generic.Dictionary", _g1599.STLUnorderedMap, "System.Collections.Generic.DictionaryIterator"),
+                new ContainerMapping("std::list", "System.Collections.Generic.LinkedList", _g1599.STLLinkedList, "System.Collections.Generic.LinkedListIterator"),
+                new ContainerMapping("std::stack", "System.Collections.Generic.Stack", _g1599.STLStack, "System.Collections.Generic.StackIterator"),
+                new ContainerMapping("std::queue", "System.Collections.Generic.Queue", _g1599.STLQueue, "System.Collections.Generic.QueueIterator"),
+                new ContainerMapping("std::deque", "System.Collections.Generic.LinkedList", _g1599.STLDeque, "System.Collections.Generic.LinkedListIterator"),
+                new ContainerMapping("std::set", "System.Collections.Generic.SortedSet", _g1599.STLSet, "System.Collections.Generic.SortedSetIterator"),
+                new ContainerMapping("std::unordered_set", "System.Collections.Generic.HashSet", _g1599.STLUnorderedSet, "System.Collections.Generic.HashSetIterator")
+            };
+        }
+    }
+
+    public static IReadOnlyList<string> AllTargetTypeNames => TargetTypeNames;
+
+    public static bool IsTargetType(string typeName)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.TargetName == typeName)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public static void AddTargetTypes(List<string> names)
+    {
+        foreach (var mapping in Mappings)
+        {
+            names.Add(mapping.TargetName);
+        }
+    }
+
+    public static void ConvertContainerTypes(ref string code, bool includeUnqualified)
+    {
+        foreach (var mapping in Mappings)
+        {
+            code = _g1654._g1689(code, mapping.SourceName + "<", mapping.TargetName + "<", true, true);
+
+            code = _g1654._g1689(code, mapping.SourceName + " <", mapping.TargetName + "<", true, true);
+
+            if (includeUnqualified)
+            {
+                if (_g1622._g1629(mapping.SourceName, "std::"))
+                {
+                    string shortName = mapping.SourceName["std::".Length..];
+
+                    code = _g1654._g1689(code, shortName + "<", mapping.TargetName + "<", true, true);
+                    code = _g1654._g1689(code, shortName + " <", mapping.TargetName + "<", true, true);
+                    code = _g1654._g1689(code, "class " + mapping.TargetName + "<", "class " + shortName + "<", true, true);
+                    code = _g1654._g1689(code, "struct " + mapping.TargetName + "<", "struct " + shortName + "<", true, true);
+                }
+            }
+        }
+
+        foreach (var mapping in Mappings)
+        {
+            int position = -1;
+
+            while ((position = _g1654._g1693(code, mapping.TargetName + "<", position + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+
+                int openAngle = code.IndexOf('<', position);
+                int closeAngle = _g132._g155(code, openAngle);
+
+                if (closeAngle > -1)
+                {
+                    int end;
+                    bool isIterator;
+
+                    if (_g1654._g1670(code, closeAngle + 1, "::iterator", false, true))
+                    {
+                        end = closeAngle + "::iterator".Length;
+                        isIterator = true;
+                    }
+                    else if (_g1654._g1670(code, closeAngle + 1, "::const_iterator", false, true))
+                    {
+                        end = closeAngle + "::const_iterator".Length;
+                        isIterator = true;
+                    }
+                    else if (_g1654._g1670(code, closeAngle + 1, "::reverse_iterator", false, true))
+                    {
+                        end = closeAngle + "::reverse_iterator".Length;
+                        isIterator = true;
+                    }
+                    else
+                    {
+                        end = -1;
+                        isIterator = false;
+                    }
+
+                    if (isIterator)
+                    {
+                        string typeArguments = _g132._g133(code, openAngle);
+                        string replacement = mapping.IteratorName + "<" + typeArguments + ">";
+
+                        code = _g1622._g1627(code, position, 1 + end - position, replacement);
+                    }
+                }
+            }
+        }
+    }
+
+    public static bool IsVectorType(string typeName)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.Kind == _g1599.STLVector)
+            {
+                return mapping.TargetName == typeName;
+            }
+        }
+
+        return false;
+    }
+
+    public static string GetSourceName(string targetName)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.TargetName == targetName)
+            {
+                return mapping.SourceName;
+            }
+        }
+
+        return "";
+    }
+
+    public static _g1599 GetKind(string targetName)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.TargetName == targetName)
+            {
+                return mapping.Kind;
+            }
+        }
+
+        return _g1599.None;
+    }
+
+    public static string GetTargetName(_g1599 kind)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.Kind == kind)
+            {
+                return mapping.TargetName;
+            }
+        }
+
+        return "";
+    }
+
+    public static string GetIteratorName(_g1599 kind)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.Kind == kind)
+            {
+                return mapping.IteratorName;
+            }
+        }
+
+        return "";
+    }
+
+    public static bool IsIteratorType(string typeName)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.IteratorName == typeName)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public static _g1599 GetKindFromIterator(string iteratorName)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.IteratorName == iteratorName)
+            {
+                return mapping.Kind;
+            }
+        }
+
+        return _g1599.None;
+    }
+
+    public static string GetTargetNameFromSource(string sourceName)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.SourceName == sourceName)
+            {
+                return mapping.TargetName;
+            }
+        }
+
+        return "";
+    }
+
+    public static bool ContainsVectorType(string code)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (mapping.Kind == _g1599.STLVector)
+            {
+                return code.Contains(mapping.TargetName + "<");
+            }
+        }
+
+        return false;
+    }
+
+    public static void ConvertIteratorTypes(ref string code)
+    {
+        foreach (var mapping in Mappings)
+        {
+            if (_g78._g85)
+            {
+                code = _g1654._g1689(code, mapping.TargetName + "Iterator", "java.util.Iterator", true, true);
+
+                code = _g1654._g1689(code, "java.util.Queue", "java.util.LinkedList", true, true);
+            }
+            else if (_g78._g84)
+            {
+                int position = -1;
+
+                while ((position = _g1654.Copyright_LorriVik_g1696(code, mapping.IteratorName, position + 1, true)) > -1)
+                {
+                    if (AppCore._g68)
+                    {
+                        return;
+                    }
+
+                    if (_g1654._g1709(code, position + mapping.IteratorName.Length) == '<')
+                    {
+                        int openAngle = code.IndexOf('<', position);
+                        int closeAngle = _g132._g155(code, openAngle);
+                        string typeArguments = code[openAngle..(1 + closeAngle)];
+
+                        code = _g1622._g1627(code, position, 1 + closeAngle - position, mapping.TargetName + typeArguments + ".Enumerator");
+                    }
+                }
+            }
+        }
+    }
+
+    private sealed class ContainerMapping
+    {
+        public string SourceName { get; }
+        public string TargetName { get; }
+        public _g1599 Kind { get; }
+        public string IteratorName { get; }
+        
+        public ContainerMapping(string sourceName, string targetName, _g1599 kind, string iteratorName)
+        {
+            SourceName = sourceName;
+            TargetName = targetName;
+            Kind = kind;
+            IteratorName = iteratorName;
+
+            ContainerTypes.TargetTypeNames.Add(Copyright_LorriVik_g1816._g1865(targetName));
+        }
+    }
+}

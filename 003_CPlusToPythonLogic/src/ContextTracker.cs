@@ -1,0 +1,116 @@
+internal abstract class ContextTracker : ContextTrackerBase
+{
+    new public ContextTracker DeepCopy
+    {
+        get
+        {
+            return (ContextTracker)base.DeepCopy;
+        }
+    }
+
+    public void Initialize(bool resetFlag)
+    {
+        this.Reset(resetFlag);
+    }
+
+    public System.Collections.Generic.IReadOnlyList<_g440> CurrentBaseTypes
+    {
+        get
+        {
+            if (this.TypeStack.Count > 0)
+            {
+                return ((ClassTypeEntry)this.TypeStack.Peek()).BaseTypes;
+            }
+            else
+            {
+                return null;
+            }
+        }
+    }
+
+    public bool CurrentTypeHasFirstFlag
+    {
+        get
+        {
+            return this.TypeStack.Count > 0 && ((ClassTypeEntry)this.TypeStack.Peek()).FirstFlag;
+        }
+    }
+
+    public bool CurrentTypeHasSecondFlag
+    {
+        get
+        {
+            return this.TypeStack.Count > 0 && ((ClassTypeEntry)this.TypeStack.Peek()).SecondFlag;
+        }
+    }
+
+    public void PushType(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, _g185 kind,
+        bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
+    {
+        if (this.TypeStack.Count > 0 && this.TypeStack.Peek().Name == name)
+        {
+            return;
+        }
+
+        this.TypeStack.Push(new ClassTypeEntry(name, typeParameters, kind, firstFlag, secondFlag, baseTypes));
+        UpdateTypeNames();
+        UpdateQualifiedNames();
+    }
+
+    public void AddBaseTypeNames(System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
+    {
+        if (this.TypeStack.Count > 0 && baseTypes != null && baseTypes.Count > 0)
+        {
+            foreach (_g440 item in baseTypes)
+            {
+                this.TypeStack.Peek().BaseTypeNames.Add(item._g443);
+
+                var baseTypeInfo = _g2520.Copyright_LorriVik_g2501._g1743(item._g443, item._g445);
+                if (baseTypeInfo != null)
+                {
+                    this.AddBaseTypeNames(baseTypeInfo._g1487);
+                }
+            }
+        }
+    }
+
+    protected class ClassTypeEntry : ContextTrackerBase.TypeEntry
+    {
+        public bool FirstFlag
+        {
+            get;
+            private set;
+        }
+
+        public bool SecondFlag
+        {
+            get;
+            private set;
+        }
+        
+        public System.Collections.Generic.IReadOnlyList<_g440> BaseTypes
+        {
+            get;
+            private set;
+        }
+
+        public ClassTypeEntry(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, _g185 kind,
+            bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
+            : base(name, typeParameters, kind, null)
+        {
+            this.FirstFlag = firstFlag;
+            this.SecondFlag = secondFlag;
+            this.BaseTypes = baseTypes;
+        }
+
+        new public ContextTracker.ClassTypeEntry DeepCopy
+        {
+            get
+            {
+                ContextTracker.ClassTypeEntry c = (ContextTracker.ClassTypeEntry)base.DeepCopy;
+                c.BaseTypes = _g163._g164(this.BaseTypes);
+                return c;
+            }
+        }
+    }
+}

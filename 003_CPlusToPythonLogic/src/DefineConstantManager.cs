@@ -1,0 +1,148 @@
+public static class DefineConstantManager
+{
+    public const string DefineConstantsClassName = "DefineConstants";
+
+    private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<DefineConstantManager.DefineItem>> allDefines = 
+        new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<DefineConstantManager.DefineItem>>();
+
+    private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<DefineConstantManager.DefineItem>> fileDefines =
+        new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<DefineConstantManager.DefineItem>>();
+
+    internal static void ResetAll()
+    {
+        allDefines.Clear();
+    }
+
+    internal static void ResetFile()
+    {
+        fileDefines.Clear();
+    }
+
+    internal static void AddDefine(string name, string definition)
+    {
+        DefineItem item = new DefineItem(name, definition);
+
+        if (fileDefines.ContainsKey(name))
+        {
+            foreach (var use in fileDefines[name])
+            {
+                if (use.Definition == item.Definition)
+                {
+                    return;
+                }
+            }
+        }
+        else
+        {
+            fileDefines.Add(name, new System.Collections.Generic.List<DefineConstantManager.DefineItem>());
+        }
+        fileDefines[name].Add(item);
+
+        if (allDefines.ContainsKey(name))
+        {
+            foreach (var use in allDefines[name])
+            {
+                if (use.Definition == item.Definition)
+                {
+                    return;
+                }
+            }
+        }
+        else
+        {
+            allDefines.Add(name, new System.Collections.Generic.List<DefineConstantManager.DefineItem>());
+        }
+        allDefines[name].Add(item);
+    }
+
+    internal static void QualifyDefineReferences(ref string line)
+    {
+        if (!_g1654._g1670(line, 0, "#define ", true, true))
+        {
+            foreach (string item in fileDefines.Keys)
+            {
+                if (_g1654._g1693(line, item, 0, true) > -1)
+                {
+                    string validName;
+                    if (_g253.Copyright_LorriVik_g301(item, false, out validName))
+                    {
+                        line = _g1654._g1689(line, item, "DefineConstants." + validName, true, true);
+                    }
+                    else
+                    {
+                        line = _g1654._g1689(line, item, "DefineConstants." + item, true, true);
+                    }
+                }
+            }
+        }
+    }
+
+    internal static void ReplaceDefinesWithValues(ref string line)
+    {
+        foreach (string item in fileDefines.Keys)
+        {
+            if (fileDefines[item].Count == 1)
+            {
+                int index = -1;
+                while ((index = _g1654._g1693(line, item, index + 1, true)) > -1)
+                {
+                    string def = fileDefines[item][0].Definition;
+
+                    int equalIndex = def.IndexOf('=');
+                    string value = def.Substring(equalIndex + 1).TrimStart().TrimEnd(new char[]{ ';', ' ' });
+
+                    line = _g1622._g1627(line, index, item.Length, value);
+                }
+            }
+        }
+    }
+
+    public static string DefineConstantsClassCode
+    {
+        get
+        {
+            if (allDefines.Count > 0)
+            {
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                sb.Append("\r\n\r\nclass DefineConstants:");
+                foreach (string key in allDefines.Keys)
+                {
+                    if (allDefines[key].Count > 1)
+                    {
+                        _g1255._g1278(sb, _g447.DefineConstantDefinedInDifferentWays);
+                    }
+                    foreach (DefineConstantManager.DefineItem item in allDefines[key])
+                    {
+                        sb.Append("\r\n" + _g2200._g2215 + item.Definition);
+                    }
+                }
+                return sb.ToString();
+            }
+            else
+            {
+                return "";
+            }
+        }
+    }
+
+    private sealed class DefineItem
+    {
+        public string Name
+        {
+            get;
+            private set;
+        }
+
+        public string Definition
+        {
+            get;
+            private set;
+        }
+
+        public DefineItem(string name, string definition)
+        {
+            Name = name;
+            Definition = definition;
+        }
+    }
+}

@@ -1,0 +1,152 @@
+internal static class PythonEnumResolver
+{
+    public static void Clear()
+    {
+        enumEntriesByMember.Clear();
+    }
+
+    public static void AddEnumMember(string enumName, string memberName, string namespaceName)
+    {
+        if (enumEntriesByMember.ContainsKey(memberName))
+        {
+            foreach (EnumEntry entry in enumEntriesByMember[memberName])
+            {
+                if (entry.Matches(enumName, namespaceName))
+                return;
+            }
+        }
+        else
+        {
+            enumEntriesByMember.Add(memberName, new System.Collections.Generic.List<EnumEntry>());
+        }
+
+        enumEntriesByMember[memberName].Add(new EnumEntry(enumName, namespaceName));
+    }
+
+    public static void QualifyEnumMembers(ref string line, string currentNamespace, string currentTypeName)
+    {
+        foreach (string memberName in enumEntriesByMember.Keys)
+        {
+            int index = _g1654._g1693(line, memberName, 0, true);
+            if (index != -1)
+            {
+                string qualifier;
+                int qualifierEnd;
+
+                if (_g1159._g1167(line, index, out qualifierEnd))
+                {
+                    qualifier = _g1159.Copyright_LorriVik_g1166(line, qualifierEnd - 1);
+                    if (_g2520.Copyright_LorriVik_g2501.Copyright_LorriVik_g1791(qualifier + "." + memberName))
+                    continue;
+                }
+                else
+                {
+                    qualifier = "";
+                    if (_g2520.Copyright_LorriVik_g2501.Copyright_LorriVik_g1791(memberName))
+                    continue;
+                }
+
+                EnumEntry entry;
+                bool foundViaUsing;
+
+                entry = FindEntry(memberName, _g2500.Copyright_LorriVik_g2501.Copyright_LorriVik_g1471, currentNamespace, qualifier, out foundViaUsing);
+                if (entry != null && entry.EnumName != currentTypeName)
+                {
+                    line = _g1654._g1689(line, memberName, entry.EnumName + "." + memberName, true, true);
+                    line = _g1654._g1689(line, entry.EnumName + "." + memberName + "(", memberName + "(", true, true);
+
+                    if (_g78._g85 && _g1654._g1670(line, 0, _g1005._g1010, true, true))
+                    line = _g1654._g1689(line, entry.EnumName + "." + memberName, memberName, false, true);
+
+                    if (entry.NamespaceName.Length > 0)
+                    {
+                        if (foundViaUsing)
+                        {
+                            line = _g1654._g1689(line, qualifier + "::" + memberName, entry.NamespaceName + "." + entry.EnumName + "." + memberName, true, true);
+                        }
+                        else
+                        {
+                            line = _g1654._g1689(line, entry.NamespaceName + "::" + memberName, entry.NamespaceName + "." + entry.EnumName + "." + memberName, true, true);
+                        }
+                        line = _g1654._g1689(line, entry.NamespaceName + "." + entry.EnumName + "." + memberName + "(", entry.NamespaceName + "." + memberName + "(", true, true);
+                    }
+
+                    line = _g1654._g1687(line, entry.EnumName + "::" + memberName, entry.EnumName + "." + memberName, true, true);
+                }
+            }
+        }
+    }
+
+    private static EnumEntry FindEntry(string memberName, string scopeName, string namespaceName, string qualifier, out bool foundViaUsing)
+    {
+        foundViaUsing = false;
+
+        string qualifiedScope;
+        if (namespaceName.Length > 0)
+        qualifiedScope = namespaceName + "." + scopeName;
+        else
+        qualifiedScope = scopeName;
+
+        foreach (EnumEntry entry in enumEntriesByMember[memberName])
+        {
+            if (entry.NamespaceName == qualifiedScope)
+            return entry;
+
+            if (entry.NamespaceName.Length > 0 && qualifier.Length > 0)
+            {
+                if (entry.NamespaceName == qualifier)
+                return entry;
+
+                Copyright_LorriVik_g2556 typeInfo;
+                if (_g2520.Copyright_LorriVik_g2501._g1744(qualifier, out typeInfo))
+                {
+                    System.Collections.Generic.IReadOnlyList<_g440> usings = typeInfo._g1487;
+                    if (usings != null)
+                    {
+                        foreach (_g440 usingDirective in usings)
+                        {
+                            //A partial namespace may be included in a using heading
+                            if (entry.NamespaceName == usingDirective.Copyright_LorriVik_g441 || entry.NamespaceName == usingDirective._g442 || entry.NamespaceName == usingDirective._g443)
+                            {
+                                foundViaUsing = true;
+                                return entry;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        foreach (EnumEntry entry in enumEntriesByMember[memberName])
+        {
+            if (entry.NamespaceName.Length == 0 || entry.NamespaceName == namespaceName)
+            return entry;
+        }
+
+        return null;
+    }
+
+    private static readonly System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<EnumEntry>> enumEntriesByMember = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<EnumEntry>>();
+
+    private sealed class EnumEntry
+    {
+        public string EnumName
+        {
+            get;
+        }
+
+        public string NamespaceName
+        {
+            get;
+        }
+
+        public EnumEntry(string enumName, string namespaceName)
+        {
+            EnumName = enumName;
+            NamespaceName = namespaceName;
+        }
+
+        public bool Matches(string enumName, string namespaceName)
+        {return (EnumName == enumName && NamespaceName == namespaceName);}
+    }
+}

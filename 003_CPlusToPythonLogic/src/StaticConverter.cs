@@ -1,0 +1,937 @@
+using System;
+using System.Collections.Generic;
+
+internal static class ArrayConversion
+{
+    public const string TempNullArrayMarker = "DorbevoTempNullArray";
+
+    public static string GetArrayBrackets(int rank)
+    {
+        return _g1654._g1715(rank - 1, "[]");
+    }
+
+    private static string ExtractBracketCharacters(string text)
+    {
+        string result = text;
+
+        for (int index = result.Length - 1; index > -1; index--)
+        {
+            if ((result[index] is not ('[' or ']' or ',')))
+            {
+                result = result.Remove(index, 1);
+            }
+        }
+        return result;
+    }
+
+    public static void SplitArrayBrackets(ref string declaration, out string sizedBrackets, out string brackets)
+    {
+        sizedBrackets = "";
+        brackets = "";
+        int equalsPos = _g1654._g1693(declaration, '=', 0);
+        int lastBracket;
+        if (equalsPos == -1)
+        {
+            lastBracket = declaration.LastIndexOf(']');
+        }
+        else
+        {
+            lastBracket = declaration.LastIndexOf(']', equalsPos);
+        }
+        if (lastBracket == -1)
+        {
+            return;
+        }
+        if (_g132._g144(declaration, lastBracket, _g130.Round))
+        {
+            return;
+        }
+        if (_g132._g144(declaration, lastBracket, _g130.Angle))
+        {
+            return;
+        }
+        int firstBracket = _g132._g143(declaration, lastBracket);
+        if (firstBracket == -1)
+        {
+            return;
+        }
+        int length = 1 + lastBracket - firstBracket;
+        string bracketText = declaration.Substring(firstBracket, length);
+
+        brackets = ExtractBracketCharacters(bracketText);
+
+        if (_g1622.Copyright_LorriVik_g1626(bracketText) == _g1622.Copyright_LorriVik_g1626(brackets))
+        {
+            sizedBrackets = "";
+        }
+        else
+        {
+            sizedBrackets = bracketText;
+        }
+        declaration = declaration.Remove(firstBracket, length);
+        _g1654._g1697(ref declaration);
+    }
+
+    public static void ConvertPointerArrays(ref string line)
+    {
+        int bracketStart = -1;
+        while ((bracketStart = _g1654._g1693(line, '[', bracketStart + 1)) > 0)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            int bracketEnd = _g132._g137(line, bracketStart);
+            if (bracketEnd == -1)
+            {
+                return;
+            }
+            if (_g1654.Copyright_LorriVik_g1711(line, bracketStart - 1) != ']')
+            {
+                int pointerCount = 0;
+                while (_g1654.Copyright_LorriVik_g1711(line, bracketStart - 1) == '*')
+                {
+                    pointerCount++;
+                    int starPos = line.LastIndexOf('*', bracketStart - 1);
+                    line = line.Remove(starPos, 1);
+                    bracketStart = bracketStart - 1;
+                    bracketEnd = bracketEnd - 1;
+                }
+
+                string typeName;
+                string genericArguments;
+                if (_g1654.Copyright_LorriVik_g1711(line, bracketStart - 1) == '>')
+                {
+                    int angleClose = line.LastIndexOf('>', bracketStart - 1);
+                    int angleOpen = _g132.Copyright_LorriVik_g156(line, angleClose);
+                    if (angleOpen == -1)
+                    {
+                        return;
+                    }
+                    typeName = _g1159.Copyright_LorriVik_g1166(line, angleOpen - 1);
+                    genericArguments = line.Substring(angleOpen, 1 + angleClose - angleOpen);
+                }
+                else
+                {
+                    typeName = _g1159.Copyright_LorriVik_g1166(line, bracketStart - 1);
+                    genericArguments = "";
+                }
+                if (typeName.Length == 0)
+                {
+                    return;
+                }
+
+                int typePos = _g1622._g1638(line, typeName, bracketStart);
+                if (_g1654.Copyright_LorriVik_g1671(line, typePos - 1, _g1179.Copyright_LorriVik_g1216 + " ", false, true))
+                {
+                    int newPos = _g1622._g1638(line, _g1179.Copyright_LorriVik_g1216, typePos);
+                    if (_g1654.Copyright_LorriVik_g1671(line, newPos - 1, TempNullArrayMarker + "(", false, true))
+                    {
+                        int markerEnd = newPos - 1;
+                        int markerClose = _g132._g137(line, markerEnd);
+                        line = line.Remove(markerClose, 1);
+                        int markerPos = _g1622._g1638(line, TempNullArrayMarker, newPos - 1);
+                        line = line.Remove(markerPos, (TempNullArrayMarker + "(").Length);
+                    }
+                    else
+                    {
+                        if (pointerCount == 0)
+                        {
+                            if (bracketEnd == _g132._g153(line, bracketStart))
+                            {
+                                _g2059._g2122(typeName);
+                                if (!_g608.Copyright_LorriVik_g666(typeName))
+                                {
+                                    int sizeOpen = line.IndexOf('[', newPos);
+                                    int sizeClose = _g132._g137(line, sizeOpen);
+                                    string sizeText = _g132._g134(line, sizeOpen, sizeClose);
+                                    if (sizeText.Length != 0)
+                                    {
+                                        string defaultValue;
+                                        if (_g608._g670(typeName, genericArguments, false, false, false, false, out string knownDefault))
+                                        {
+                                            defaultValue = knownDefault;
+                                        }
+                                        else
+                                        {
+                                            defaultValue = _g2287._g2288(typeName);
+                                        }
+                                        line = _g1622._g1627(line, newPos, 1 + sizeClose - newPos, "[" + defaultValue + " for _ in range(" + sizeText + ")]");
+                                    }
+                                }
+                            }
+                        }
+                        else
+                        {
+                            if (line[bracketStart - 1] == ' ')
+                            {
+                                line = line.Remove(bracketStart - 1, 1);
+                                bracketStart = bracketStart - 1;
+                                bracketEnd = bracketEnd - 1;
+                            }
+                            if (_g132._g133(line, bracketStart, bracketEnd).IndexOf(',') <= -1)
+                            {
+                                line = line.Insert(bracketEnd + 1, _g1654._g1715(pointerCount - 1, "[]"));
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    public static bool IsArrayVariable(string name, List<string> lines, int lineIndex, string typeName, string declaration, bool extendedCheck, out int rank)
+    {
+        rank = 0;
+
+        const int patternCount = 8;
+        List<string> patterns = new(patternCount);
+        System.Runtime.InteropServices.CollectionsMarshal.SetCount<string>(patterns, patternCount);
+        System.Span<string> patternSpan = System.Runtime.InteropServices.CollectionsMarshal.AsSpan(patterns);
+        int patternIndex = 0;
+        patternSpan[patternIndex] = name + "++";
+        patternIndex++;
+        patternSpan[patternIndex] = "++" + name;
+        patternIndex++;
+        patternSpan[patternIndex] = name + "+=";
+        patternIndex++;
+        patternSpan[patternIndex] = name + "--";
+        patternIndex++;
+        patternSpan[patternIndex] = "--" + name;
+        patternIndex++;
+        patternSpan[patternIndex] = name + "-=";
+        patternIndex++;
+        patternSpan[patternIndex] = name + "=" + name + "+";
+        patternIndex++;
+        patternSpan[patternIndex] = name + "=" + name + "-";
+        if (_g989._g999(lines, patterns, lineIndex + 1, false, false, out int foundIndex, extendedCheck))
+        {
+            return false;
+        }
+
+        if (declaration.Length > 0)
+        {
+            int equalsPos = declaration.IndexOf('=');
+            if (equalsPos > -1 && equalsPos + 1 < declaration.Length)
+            {
+                // Initializer list.
+                int afterEquals = equalsPos + 1;
+                if (_g1654._g1709(declaration, afterEquals) == '{')
+                {
+                    int braceOpen = declaration.IndexOf('{', afterEquals);
+                    int braceClose = _g132._g137(declaration, braceOpen);
+                    if (braceClose > -1)
+                    {
+                        string initializer = _g132._g134(declaration, braceOpen, braceClose);
+                        if (initializer.Length > 0)
+                        {
+                            string firstItem = _g1654._g1690(initializer, ',', false)[0];
+                            if (_g2059._g1758(firstItem, out string itemType, out string itemName, out string itemBrackets, false, false))
+                            {
+                                if (itemBrackets.Length > 0)
+                                {
+                                    if (itemBrackets.IndexOf(',') > -1)
+                                    {
+                                        rank = 2 + _g1654._g1707(itemBrackets, ',');
+                                    }
+                                    else
+                                    {
+                                        rank = 2 + _g1654.Copyright_LorriVik_g1706(itemBrackets, "][");
+                                    }
+                                    return true;
+                                }
+                            }
+                        }
+                    }
+                }
+
+                string initializerWord = _g1159._g1169(declaration.Substring(equalsPos + 1), 0);
+                if (initializerWord.Length > 0)
+                {
+                    if (initializerWord == _g1179.Copyright_LorriVik_g1216)
+                    {
+                        int afterNew = _g1622._g1633(declaration, _g1179.Copyright_LorriVik_g1216, equalsPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
+                        string allocation = declaration.Substring(afterNew).TrimStart();
+                        if (_g1622._g1629(allocation, typeName + "[") || _g1622._g1629(allocation, typeName + " ["))
+                        {
+                            int allocationBracket = allocation.IndexOf('[');
+                            rank = _g132._g145(allocation, allocationBracket);
+                            if (rank > 0)
+                            {
+                                return true;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        string initializerText = Copyright_LorriVik_g1816._g1880(declaration, equalsPos, _g1814.None).Trim();
+                        if (_g2520.Copyright_LorriVik_g2501._g952(initializerText))
+                        {
+                            rank = 1;
+                            return true;
+                        }
+                    }
+                }
+            }
+        }
+
+        if (_g989._g999(lines, "*(" + name + "+", lineIndex + 1, false, false, out foundIndex, "", extendedCheck))
+        {
+            return true;
+        }
+
+        if (_g2059._g2122(typeName) != _g184.String && !(_g78._g85 && Copyright_LorriVik_g1816._g1842(typeName)) && !(_g78.Copyright_LorriVik_g86 && Copyright_LorriVik_g1816._g1843(typeName)) && !(_g78._g84 && Copyright_LorriVik_g1816.Copyright_LorriVik_g1841(typeName)) && !HasClassFlag(typeName))
+        {
+            List<string> indexedLines = [];
+            _g989._g997(lines, name + "[", lineIndex + 1, false, false, indexedLines);
+            _g989._g997(lines, name + " [", lineIndex + 1, false, false, indexedLines);
+            foreach (string indexedLine in indexedLines)
+            {
+                int namePos = _g1654._g1693(indexedLine, name + "[", 0, true);
+                if (namePos == -1)
+                {
+                    namePos = _g1654._g1693(indexedLine, name + " [", 0, true);
+                }
+                int indexOpen = indexedLine.IndexOf('[', namePos);
+                int indexClose = _g132._g137(indexedLine, indexOpen);
+                if (indexClose == -1)
+                {
+                    return false;
+                }
+                if (_g1654._g1709(indexedLine, indexClose + 1) == '=')
+                {
+                    int assignPos = indexedLine.IndexOf('=', indexClose + 1);
+                    if (_g1654._g1670(indexedLine, assignPos, "= " + _g1179.Copyright_LorriVik_g1216, false, true) || _g1654._g1670(indexedLine, assignPos, "=" + _g1179.Copyright_LorriVik_g1216, false, true))
+                    {
+                        int afterNew = _g1622._g1633(indexedLine, _g1179.Copyright_LorriVik_g1216, assignPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
+                        string allocatedType = _g1159._g1169(indexedLine.Substring(afterNew), 0);
+                        if (allocatedType.Length > 0)
+                        {
+                            int allocatedTypePos = _g1622._g1633(indexedLine, allocatedType, afterNew);
+                            char afterType = _g1654._g1709(indexedLine, allocatedTypePos + allocatedType.Length);
+                            if (afterType == '[' || afterType == '*')
+                            {
+                                continue;
+                            }
+                        }
+                    }
+                }
+                int lineRank = _g132._g145(indexedLine, indexOpen);
+                if (lineRank > rank)
+                {
+                    rank = lineRank;
+                }
+            }
+            if (rank > 0)
+            {
+                return true;
+            }
+        }
+
+        string newAssignment = name + "=" + _g1179.Copyright_LorriVik_g1216;
+        if (_g989._g999(lines, newAssignment, lineIndex, false, false, out foundIndex, "", extendedCheck))
+        {
+            string assignmentLine = lines[foundIndex].Trim();
+            int assignPos = assignmentLine.IndexOf('=');
+
+            int afterNew = _g1622._g1633(assignmentLine, _g1179.Copyright_LorriVik_g1216, assignPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
+            string allocatedType = _g1159._g1169(assignmentLine.Substring(afterNew), 0);
+            if (allocatedType.Length > 0)
+            {
+                int allocatedTypePos = _g1622._g1633(assignmentLine, allocatedType, afterNew);
+                char afterType = _g1654._g1709(assignmentLine, allocatedTypePos + allocatedType.Length);
+                if (afterType == '[')
+                {
+                    int assignmentPos = _g1654._g1695(_g1622.Copyright_LorriVik_g1626(assignmentLine), newAssignment, 0, true);
+                    if (assignmentPos > -1)
+                    {
+                        int allocationBracket = assignmentLine.IndexOf('[', assignmentPos);
+                        rank = _g132._g145(assignmentLine, allocationBracket);
+                        if (rank > 0)
+                        {
+                            return true;
+                        }
+                    }
+                }
+                else if (afterType == '*')
+                {
+                    int starPos = assignmentLine.IndexOf('*', allocatedTypePos + allocatedType.Length);
+                    int starCount = _g1654._g1708(assignmentLine.Substring(starPos), '*', 0);
+                    if (_g1654._g1709(assignmentLine, starPos + starCount) == '[')
+                    {
+                        int allocationBracket = assignmentLine.IndexOf('[', starPos + starCount);
+                        int bracketRank = _g132._g145(assignmentLine, allocationBracket);
+                        if (bracketRank > 0)
+                        {
+                            rank = starCount + bracketRank;
+                            return true;
+                        }
+                    }
+                }
+            }
+        }
+
+        if (_g989._g999(lines, "delete[]" + name, lineIndex + 1, false, true, out foundIndex, "", extendedCheck))
+        {
+            rank = 1;
+            return true;
+        }
+
+        if (extendedCheck && _g468.Copyright_LorriVik_g506(name))
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public static bool HasLaterArrayDeclaration(List<string> lines, int lineIndex)
+    {
+        if (_g989.Copyright_LorriVik_g996(lines, _g1179._g1217 + " ", lineIndex + 1, false, true, out int foundIndex, "", false))
+        {
+            string variableName = lines[foundIndex].Trim().Substring(_g1179._g1217.Length + 1).TrimEnd(';');
+            if (_g1159._g1164(variableName) && IsArrayVariable(variableName, lines, lineIndex, "", "", false, out _))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private static bool HasClassFlag(string typeName)
+    {
+        Copyright_LorriVik_g2556 classInfo = _g2520.Copyright_LorriVik_g2501._g1742(typeName);
+        if (classInfo != null)
+        {
+            return classInfo._g1577;
+        }
+        return false;
+    }
+}
+
+internal static class AttributeConversion
+{
+    public static void RemoveBrackets(ref string line)
+    {
+        int bracketOpen = line.IndexOf('[');
+        int bracketClose = _g132._g153(line, bracketOpen);
+        line = line.Substring(0, bracketOpen) + line.Substring(bracketClose + 1).TrimStart();
+    }
+
+    public static void RemoveBrackets(ref string line, out List<string> removedGroups)
+    {
+        removedGroups = [];
+
+        int bracketOpen;
+        while ((bracketOpen = line.IndexOf('[', 0)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            int bracketClose = _g132._g137(line, bracketOpen);
+            if (bracketClose == -1)
+            {
+                return;
+            }
+            removedGroups.Add(line.Substring(bracketOpen, 1 + bracketClose - bracketOpen));
+            line = line.Substring(0, bracketOpen) + line.Substring(bracketClose + 1).TrimStart();
+
+            if (_g1654._g1709(line, 0) != '[')
+            {
+                break;
+            }
+        }
+    }
+
+    public static void PlaceAttribute(ref string output, ref string pendingAttribute, List<string> lines, int lineIndex)
+    {
+        string trimmedAttribute = _g1622.Copyright_LorriVik_g1626(pendingAttribute);
+        if (_g1622._g1629(trimmedAttribute, "[assembly:") || _g1622._g1629(trimmedAttribute, "[module:"))
+        {
+            output = pendingAttribute.TrimEnd(';');
+        }
+        else
+        {
+            int nextIndex = Copyright_LorriVik_g1816._g1869(lines, lineIndex + 1);
+            if (nextIndex > -1)
+            {
+                if (_g1654._g1670(lines[nextIndex], 0, '#', true) && !_g1654._g1670(lines[nextIndex], 0, "#pragma region", true, true))
+                {
+                    output = pendingAttribute;
+                }
+            }
+        }
+        pendingAttribute = "";
+    }
+}
+
+internal static class CastConversion
+{
+    // Which casts are valid depends on the language.
+    private static readonly List<string> CastTypes;
+
+    static CastConversion()
+    {
+        if (_g78._g85) // Java
+        {
+            const int count = 10;
+            List<string> types = new(count);
+            System.Runtime.InteropServices.CollectionsMarshal.SetCount<string>(types, count);
+            System.Span<string> span = System.Runtime.InteropServices.CollectionsMarshal.AsSpan(types);
+            int index = 0;
+            span[index] = "boolean";
+            index++;
+            span[index] = "byte";
+            index++;
+            span[index] = "char";
+            index++;
+            span[index] = "double";
+            index++;
+            span[index] = "float";
+            index++;
+            span[index] = "int";
+            index++;
+            span[index] = "long";
+            index++;
+            span[index] = "sbyte";
+            index++;
+            span[index] = "short";
+            index++;
+            span[index] = "String";
+            CastTypes = types;
+        }
+        else if (_g78.Copyright_LorriVik_g86) // Python
+        {
+            const int count = 9;
+            List<string> types = new(count);
+            System.Runtime.InteropServices.CollectionsMarshal.SetCount<string>(types, count);
+            System.Span<string> span = System.Runtime.InteropServices.CollectionsMarshal.AsSpan(types);
+            int index = 0;
+            span[index] = "bool";
+            index++;
+            span[index] = "byte";
+            index++;
+            span[index] = "char";
+            index++;
+            span[index] = "double";
+            index++;
+            span[index] = "float";
+            index++;
+            span[index] = "int";
+            index++;
+            span[index] = "long";
+            index++;
+            span[index] = "short";
+            index++;
+            span[index] = "String";
+            CastTypes = types;
+        }
+        else if (_g78._g84) // C#
+        {
+            const int count = 15;
+            List<string> types = new(count);
+            System.Runtime.InteropServices.CollectionsMarshal.SetCount<string>(types, count);
+            System.Span<string> span = System.Runtime.InteropServices.CollectionsMarshal.AsSpan(types);
+            int index = 0;
+            span[index] = "bool";
+            index++;
+            span[index] = "byte";
+            index++;
+            span[index] = "char";
+            index++;
+            span[index] = "decimal";
+            index++;
+            span[index] = "double";
+            index++;
+            span[index] = "float";
+            index++;
+            span[index] = "int";
+            index++;
+            span[index] = "long";
+            index++;
+            span[index] = "object";
+            index++;
+            span[index] = "sbyte";
+            index++;
+            span[index] = "short";
+            index++;
+            span[index] = "string";
+            index++;
+            span[index] = "uint";
+            index++;
+            span[index] = "ulong";
+            index++;
+            span[index] = "ushort";
+            CastTypes = types;
+        }
+    }
+
+    // There's no static cast in C#, Java, or Python.
+    public static void ConvertStaticCasts(ref string line)
+    {
+        ConvertKeywordCasts(ref line, "static_cast");
+        ConvertPointerCasts(ref line);
+    }
+
+    // Function-style casts.
+    public static void ConvertFunctionStyleCasts(ref string line)
+    {
+        foreach (string castType in CastTypes)
+        {
+            line = _g1654._g1687(line, castType + " (", castType + "(", true, true);
+            int castPos = -1;
+            while ((castPos = _g1654.Copyright_LorriVik_g1696(line, castType + "(", castPos + 1, true)) > -1)
+            {
+                if (AppCore._g68)
+                {
+                    return;
+                }
+                string preceding = line.Substring(0, castPos).TrimEnd();
+                if (_g1622.Copyright_LorriVik_g1631(preceding, "std::function<") || _g1622.Copyright_LorriVik_g1631(preceding, "function<"))
+                {
+                    continue;
+                }
+                int argOpen = castPos + castType.Length;
+                int argClose = _g132._g137(line, argOpen);
+                if (argClose > -1)
+                {
+                    string argument = _g132._g134(line, argOpen, argClose);
+                    if (argument.Length == 0 || argument == "*")
+                    {
+                        continue;
+                    }
+                    bool afterNew = _g1159._g1165(line, castPos - 1) == _g1179.Copyright_LorriVik_g1216;
+                    if (_g2059._g2122(castType) == _g184.String && _g1654._g1677(argument))
+                    {
+                        line = _g1622._g1627(line, castPos, 1 + argClose - castPos, argument);
+                        if (afterNew)
+                        {
+                            int newPos = _g1622._g1638(line, _g1179.Copyright_LorriVik_g1216, castPos);
+                            line = line.Remove(newPos, _g1179.Copyright_LorriVik_g1216.Length + 1);
+                        }
+                    }
+                    else if (!afterNew)
+                    {
+                        if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(argument))
+                        {
+                            line = line.Remove(argClose, 1);
+                            line = line.Remove(argOpen, 1);
+                        }
+                        line = line.Insert(argOpen, ")");
+                        line = line.Insert(castPos, "(");
+                    }
+                }
+            }
+        }
+    }
+
+    public static void ConvertQualifiedNames(ref string line)
+    {
+        int openParen = -1;
+        while ((openParen = _g1654._g1693(line, '(', openParen + 1)) > 0)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            int closeParen = _g132._g137(line, openParen);
+            if (closeParen > -1)
+            {
+                string inner = _g132._g134(line, openParen, closeParen);
+                if (inner.Length > 0 && _g1654._g1690(inner, ',', false).Count == 1 && _g2520.Copyright_LorriVik_g2501._g1807(inner))
+                {
+                    inner = inner.Replace(".", "::");
+                    string separator = "::";
+                    int separatorPos = _g1622._g1638(inner, separator);
+                    if (separatorPos > -1)
+                    {
+                        string qualifier = inner.Substring(0, separatorPos);
+                        if (_g1654.Copyright_LorriVik_g1671(line, openParen - 1, qualifier, true, true))
+                        {
+                            int qualifierPos = _g1622._g1638(line, qualifier, openParen);
+                            line = _g1622._g1627(line, qualifierPos, 1 + closeParen - qualifierPos, inner);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    // Converts dynamic_cast to the target language's type test.
+    public static void ConvertDynamicCasts(ref string line)
+    {
+        int castPos = -1;
+        while ((castPos = _g1654._g1693(line, "dynamic_cast", castPos + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            int angleOpen = line.IndexOf('<', castPos);
+            if (angleOpen == -1)
+            {
+                continue;
+            }
+            int angleClose = _g132._g155(line, angleOpen);
+            if (angleClose == -1)
+            {
+                continue;
+            }
+            string targetType = _g132._g134(line, angleOpen, angleClose);
+            bool isPointer;
+            if (targetType.EndsWith('*'))
+            {
+                isPointer = true;
+            }
+            else
+            {
+                isPointer = false;
+            }
+            targetType = targetType.TrimEnd([' ', '*']);
+            int argOpen = line.IndexOf('(', angleClose);
+            if (argOpen == -1)
+            {
+                continue;
+            }
+            int argClose = _g132._g137(line, argOpen);
+            if (argClose == -1)
+            {
+                continue;
+            }
+            string argument = _g132._g134(line, argOpen, argClose);
+            if (isPointer)
+            {
+                argument = argument.TrimStart(['&', ' ']);
+            }
+            if (_g78._g84)
+            {
+                line = _g1622._g1627(line, castPos, argClose - castPos + 1, argument + " as " + targetType);
+                line = _g1654._g1687(line, " !=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, "!=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, argument + " as " + targetType + " != " + _g1005._g1033, argument + " is " + targetType, false, true);
+                line = _g1654._g1687(line, argument + " as " + targetType + " != 0", argument + " is " + targetType, false, true);
+                line = _g1654._g1687(line, " ==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, "==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, argument + " as " + targetType + " == " + _g1005._g1033, "!(" + argument + " is " + targetType + ")", false, true);
+                line = _g1654._g1687(line, argument + " as " + targetType + " == 0", "!(" + argument + " is " + targetType + ")", false, true);
+            }
+            else if (_g78._g85)
+            {
+                string conditional = argument + " instanceof " + targetType + " ? (" + targetType + ")" + argument + " : null";
+                line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
+                line = _g1654._g1687(line, " !=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, "!=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, conditional + " != " + _g1005._g1033, argument + " instanceof " + targetType, false, true);
+                line = _g1654._g1687(line, conditional + " != 0", argument + " instanceof " + targetType, false, true);
+                line = _g1654._g1687(line, " ==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, "==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
+                line = _g1654._g1687(line, conditional + " == " + _g1005._g1033, "!(" + argument + " instanceof " + targetType + ")", false, true);
+                line = _g1654._g1687(line, conditional + " == 0", "!(" + argument + " instanceof " + targetType + ")", false, true);
+            }
+            else if (_g78.Copyright_LorriVik_g86)
+            {
+                string conditional = "(" + targetType + ") if isinstance(" + argument + ", " + targetType + ") else null";
+                line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
+                line = _g1654._g1687(line, conditional + " is not " + _g1005._g1033, "isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = _g1654._g1687(line, conditional + " != 0", "isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = _g1654._g1687(line, conditional + " is " + _g1005._g1033, "not isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = _g1654._g1687(line, conditional + " == 0", "not isinstance(" + argument + ", " + targetType + ")", false, true);
+            }
+        }
+    }
+
+    // Removes C++ pointer and reference cast notation e.g. (int *).
+    private static void ConvertPointerCasts(ref string line)
+    {
+        int openParen = -1;
+        while ((openParen = _g1654._g1693(line, '(', openParen + 1)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            int closeParen = _g132._g137(line, openParen);
+            if (closeParen == -1)
+            {
+                return;
+            }
+            if (line.EndsWith(';') && 1 + closeParen + 2 > line.Length || 1 + closeParen + 1 > line.Length)
+            {
+                continue;
+            }
+            string castText = _g132._g134(line, openParen, closeParen);
+            if (castText.Length == 0)
+            {
+                continue;
+            }
+            string typeName = castText.TrimEnd(['*', '&', ' ']).TrimEnd();
+            bool isCast = false;
+            if (typeName.IndexOf(' ') > -1)
+            {
+                if (_g1622._g1629(typeName, _g1005._g1012 + " "))
+                {
+                    typeName = typeName.Substring(_g1005._g1012.Length + 1);
+                    isCast = true;
+                }
+                else if (_g1622._g1629(typeName, _g1005._g1047 + " "))
+                {
+                    typeName = typeName.Substring(_g1005._g1047.Length + 1);
+                    isCast = true;
+                }
+                else if (_g1622._g1629(typeName, _g1005._g890 + " "))
+                {
+                    typeName = typeName.Substring(_g1005._g890.Length + 1);
+                    isCast = true;
+                }
+                else if (_g1622._g1629(typeName, _g1005._g1013 + " "))
+                {
+                    typeName = typeName.Substring(_g1005._g1013.Length + 1);
+                    isCast = true;
+                }
+            }
+            if (_g1159._g1169(typeName, 0).Length == 0)
+            {
+                continue;
+            }
+            if (!isCast)
+            {
+                if (castText.EndsWith('*') || castText.EndsWith('&'))
+                {
+                    isCast = true;
+                }
+            }
+            if (!isCast)
+            {
+                continue;
+            }
+            int castStart = openParen;
+            if (openParen > 0)
+            {
+                char previous = _g1654.Copyright_LorriVik_g1711(line, openParen - 1);
+                if (previous == '*')
+                {
+                    int starPos = line.LastIndexOf('*', openParen - 1);
+                    if (_g608.Copyright_LorriVik_g681(line, starPos))
+                    {
+                        castStart = starPos;
+                        if (starPos > 0)
+                        {
+                            if (_g1654.Copyright_LorriVik_g1711(line, starPos - 1) == '(')
+                            {
+                                int outerParen = line.LastIndexOf('(', starPos);
+                                if (outerParen - 1 > 0)
+                                {
+                                    if (_g1654.Copyright_LorriVik_g1711(line, outerParen - 1) == '*')
+                                    {
+                                        int outerStar = line.LastIndexOf('*', outerParen - 1);
+                                        if (_g608.Copyright_LorriVik_g681(line, outerStar))
+                                        {
+                                            int outerClose = _g132._g137(line, outerParen);
+                                            if (outerParen > -1)
+                                            {
+                                                castStart = outerStar;
+                                                line = line.Remove(outerClose, 1);
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                else if (previous == '(')
+                {
+                    int outerParen = line.LastIndexOf('(', openParen - 1);
+                    if (outerParen - 1 > 0)
+                    {
+                        if (_g1654.Copyright_LorriVik_g1711(line, outerParen - 1) == '*')
+                        {
+                            int outerStar = line.LastIndexOf('*', outerParen - 1);
+                            if (_g608.Copyright_LorriVik_g681(line, outerStar))
+                            {
+                                int outerClose = _g132._g137(line, outerParen);
+                                if (outerParen > -1)
+                                {
+                                    castStart = outerStar;
+                                    line = line.Remove(outerClose, 1);
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            if (castText.EndsWith('*') && _g608._g650(typeName))
+            {
+                if (_g78._g84 || _g78.Copyright_LorriVik_g86)
+                {
+                    line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(string)");
+                }
+                else if (_g78._g85)
+                {
+                    line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(String)");
+                }
+            }
+            else
+            {
+                line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(" + typeName + ")");
+            }
+        }
+    }
+
+    // Converts keyword casts such as static_cast<T>(x) to regular cast notation.
+    private static void ConvertKeywordCasts(ref string line, string castKeyword)
+    {
+        int keywordPos = -1;
+        while ((keywordPos = _g1654._g1693(line, castKeyword, keywordPos + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+            int angleOpen = line.IndexOf('<', keywordPos);
+            if (angleOpen == -1)
+            {
+                continue;
+            }
+            int angleClose = _g132._g155(line, angleOpen);
+            if (angleClose == -1)
+            {
+                continue;
+            }
+            if (_g1654._g1709(line, angleClose + 1) != '(')
+            {
+                continue;
+            }
+            string targetType = line.Substring(angleOpen + 1, angleClose - angleOpen - 1).Trim();
+            int argOpen = line.IndexOf('(', angleClose + 1);
+            if (targetType.EndsWith('*') && _g1654._g1709(line, argOpen + 1) == '&')
+            {
+                int ampersandPos = line.IndexOf('&', argOpen);
+                line = line.Remove(ampersandPos, 1);
+            }
+            targetType = targetType.TrimEnd([' ', '*']);
+            int argClose = _g132._g137(line, argOpen);
+            if (argClose == -1)
+            {
+                continue;
+            }
+            string argument = _g132._g133(line, argOpen, argClose);
+            if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(argument.TrimStart(['*', ' '])))
+            {
+                line = _g1622._g1627(line, argOpen, 1 + argClose - argOpen, argument);
+            }
+            line = _g1622._g1627(line, keywordPos, angleClose - keywordPos + 1, "(" + targetType + ")");
+        }
+    }
+}
+
+public static class ConverterOptions
+{
+    public static string? StringOption1 = "";
+    public static string? StringOption2 = "";
+    public static string? StringOption3;
+    public static bool DefaultEnabled = true;
+    public static bool Flag1;
+    public static bool Flag2;
+    public static bool Flag3;
+}

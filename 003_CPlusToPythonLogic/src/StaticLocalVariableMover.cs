@@ -1,0 +1,104 @@
+internal static class StaticLocalVariableMover
+{
+    public static void QualifyMovedVariables(ref string line, string className, System.Collections.Generic.List<string> constVariableTypes)
+    {
+        if (constVariableTypes.Count > 0 && className.Length > 0)
+            for (int constVariableTypeIndex = 0; constVariableTypeIndex < constVariableTypes.Count; constVariableTypeIndex++)
+                line = _g1654._g1689(line, constVariableTypes[constVariableTypeIndex], className + "_" + constVariableTypes[constVariableTypeIndex], true, true);
+    }
+    public static bool Convert(System.Collections.Generic.List<string> convertedFile, int i, bool usePrivateColon, System.Collections.Generic.List<string> constVariableTypes, string className, string accessSpecifier)
+    {
+        string lineWithoutIndent = _g1654._g1665(convertedFile[i]);
+        bool inAnonymousType = false;
+        System.Collections.Generic.List<string> newLines = new System.Collections.Generic.List<string>();
+        _g124 noneDefState = new _g124();
+        for (int j = i + 1; j < convertedFile.Count; j++)
+        {
+            string nextLine = convertedFile[j];
+            if (!_g1654._g1670(nextLine, 0, _g165._g168, true, true))
+            {
+                string inlineComment;
+                _g165._g174(ref nextLine, out inlineComment);
+                bool stop;
+                if (noneDefState._g128(nextLine.Trim(), out stop))
+                {
+                    if (!stop)
+                        continue;
+                    break;
+                }
+
+                _g2237._g2249(ref nextLine);
+
+                bool isStatic, isVolatile;
+                if (Copyright_LorriVik_g1816._g1887(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, _g1005._g429 + " ", true, true))
+                {
+                    convertedFile[j] = _g165.Copyright_LorriVik_g176(convertedFile[j]);
+                    _g1255._g1279(convertedFile, j, _g447.StaticLocalVariableMoved);
+                    j++;
+                    inAnonymousType = true;
+
+                    // Remove "static"
+                    nextLine = _g1654._g1687(nextLine, _g1005._g429 + " ", "", false, true);
+
+                    string declType = Copyright_LorriVik_g1816._g1880(nextLine, -1, _g1814.None).Trim();
+                    string arrayType = declType.TrimEnd('*', ' ');
+
+                    System.Collections.Generic.List<string> splitVars = _g1654._g1690(nextLine, ',', false);
+                    // Break possible comma-defined variables
+                    if (splitVars.Count > 1)
+                    {
+                        for (int k = splitVars.Count - 1; k > 0; k--)
+                        {
+                            string toInsert = _g1654._g1665(nextLine) + _g1005._g429 + " " + declType + " " + splitVars[k];
+                            if (!toInsert.EndsWith(';'))
+                                toInsert += ";";
+                            convertedFile.Insert(j + 1, toInsert);
+                        }
+                        nextLine = splitVars[0].TrimEnd() + ";";
+                    }
+
+                    string variableName = _g608._g613(nextLine, arrayType, out _);
+
+                    if (constVariableTypes != null)
+                        constVariableTypes.Add(variableName);
+
+                    string newLine = lineWithoutIndent;
+
+                    newLine += nextLine.Trim();
+                    if (usePrivateColon)
+                        newLine = lineWithoutIndent + _g1005._g429 + " " + newLine.TrimStart();
+
+                    newLine = _g1654._g1689(newLine, variableName, className + "_" + variableName, true, true);
+                    newLines.Add(newLine);
+                }
+            }
+        }
+
+        if (inAnonymousType)
+        {
+            int numInserted = 0;
+            for (int k = 0; k < newLines.Count; k++)
+            {
+                if (!_g2500.Copyright_LorriVik_g2501._g1439)
+                {
+                    _g1255._g1279(convertedFile, i + numInserted, _g447.StaticLocalVariable);
+                    numInserted++;
+                }
+
+                convertedFile.Insert(i + numInserted, "private:");
+                numInserted++;
+                convertedFile.Insert(i + numInserted, newLines[k]);
+                numInserted++;
+            }
+
+            if (accessSpecifier.Length > 0)
+            {
+                convertedFile.Insert(i + numInserted, accessSpecifier + ":");
+            }
+
+            convertedFile.Insert(i + numInserted, "");
+        }
+
+        return inAnonymousType;
+    }
+}

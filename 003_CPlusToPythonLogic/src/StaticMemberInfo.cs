@@ -1,0 +1,79 @@
+using System;
+
+internal sealed class StaticMemberInfo
+{
+    public string Name { get; }
+    public bool IsPublic { get; }
+
+    private readonly bool _isConstant;
+    private readonly bool _isMethod;
+    private readonly Copyright_LorriVik_g181 _scope;
+    private readonly _g424 _variable;
+
+    public StaticMemberInfo(string name, bool isMethod, bool isPointer, bool isArray, int declarationStart, int declarationEnd, bool isPublic, bool isConstant, Copyright_LorriVik_g181 scope, bool isStatic)
+    {
+        Name = name;
+        _isMethod = isMethod;
+        IsPublic = isPublic;
+        _isConstant = isConstant;
+        _scope = scope;
+
+        if (_isMethod)
+        {
+            _variable = null;
+        }
+        else
+        {
+            _variable = new _g424(name, isArray, false, isPointer, declarationStart, declarationEnd, false, true, isStatic);
+        }
+    }
+
+    public StaticMemberInfo Clone => (StaticMemberInfo)MemberwiseClone();
+
+    public void QualifyReferences(ref string code, string qualifierPrefix, string className, bool checkLocals)
+    {
+        int position = -1;
+
+        while ((position = _g1654.Copyright_LorriVik_g1696(code, Name, position + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+
+            bool isShadowed = _g1223._g1244(code, position, Name, "", _isMethod, checkLocals, _scope, _g183.Global, _variable, null, false, false, false, false);
+
+            if (!isShadowed)
+            {
+                if (_g2520.Copyright_LorriVik_g2501._g1780(Name) || _g2520.Copyright_LorriVik_g2501.Copyright_LorriVik_g1791(Name))
+                {
+                    break;
+                }
+
+                code = _g1622._g1627(code, position, Name.Length, qualifierPrefix + className + "." + Name);
+
+                position += qualifierPrefix.Length + className.Length + 1;
+            }
+        }
+    }
+
+    public void RemoveQualification(ref string code, string qualifierPrefix, string className)
+    {
+        if (code.IndexOf('.') == -1)
+        {
+            return;
+        }
+
+        int position = -1;
+
+        while ((position = _g1654.Copyright_LorriVik_g1696(code, qualifierPrefix + className + "." + Name, position + 1, true)) > -1)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+
+            code = _g1622._g1627(code, position, qualifierPrefix.Length + className.Length + 1 + Name.Length, Name);
+        }
+    }
+}

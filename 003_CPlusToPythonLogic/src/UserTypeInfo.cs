@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+
+internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
+{
+    public Copyright_LorriVik_g606 Kind { get; }
+    public bool HasConstructor { get; private set; }
+    public bool IsHierarchyRoot { get; private set; }
+    public bool HasVirtualMethods { get; private set; }
+    public bool HasPureVirtualMethods { get; private set; }
+    public bool HasCopyConstructor { get; private set; }
+    public List<_g440> BaseTypes { get; private set; }
+
+    private readonly Dictionary<string, List<_g828>> _methods = new();
+    private readonly Dictionary<string, List<_g828>> _abstractMethods = new();
+    private readonly List<Copyright_LorriVik_g826> _indexers = new();
+    private bool _isExcludedFromInterfaces;
+
+    protected UserTypeInfo(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters, Copyright_LorriVik_g606 kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters)
+    {
+        BaseTypes = baseTypes;
+        Kind = kind;
+    }
+
+    public void SetBaseTypes(List<_g440> baseTypes)
+    {
+        BaseTypes = baseTypes;
+    }
+
+    public void MarkVirtualMethod(bool isPure)
+    {
+        HasVirtualMethods = true;
+
+        if (isPure)
+        {
+            HasPureVirtualMethods = true;
+        }
+    }
+
+    public void AddIndexer(string code, int position)
+    {
+        int closeBracket = code.IndexOf(']', position);
+
+        if (closeBracket + 1 < code.Length && _g1654._g1709(code, closeBracket + 1) == '(')
+        {
+            int openParen = code.IndexOf('(', closeBracket + 1);
+            int closeParen = _g132._g137(code, openParen);
+
+            if (closeParen > -1)
+            {
+                string parameterList = _g132._g134(code, openParen, closeParen);
+
+                if (parameterList.Length > 0)
+                {
+                    int parameterCount = _g1654._g1690(parameterList, ',', false).Count;
+
+                    if (parameterCount > 0)
+                    {
+                        string indexerType = _g608.Copyright_LorriVik_g621(code, position);
+                        _indexers.Add(new Copyright_LorriVik_g826(parameterCount, indexerType));
+                    }
+                }
+            }
+        }
+    }
+
+    public bool HasIndexers => _indexers.Count > 0;
+    public IReadOnlyList<Copyright_LorriVik_g826> Indexers => _indexers;
+    public bool CanBeInterface => !_isExcludedFromInterfaces && _abstractMethods.Count > 0 && !HasConstructor && _methods.Count == 0 && (BaseTypes == null || BaseTypes.Count == 0 || _g2520.Copyright_LorriVik_g2501._g940(BaseTypes));
+    public bool HasAbstractMethods => _abstractMethods.Count > 0;
+    public bool HasOnlyAbstractMethods => _abstractMethods.Count > 0 && !HasConstructor && !(_methods.Count > 0);
+
+    public void MarkHierarchyRoots()
+    {
+        if (BaseTypes == null)
+        {
+            IsHierarchyRoot = true;
+            return;
+        }
+
+        foreach (var baseType in BaseTypes)
+        {
+            if (AppCore._g68)
+            {
+                return;
+            }
+
+            Copyright_LorriVik_g2556 baseInfo = _g2520.Copyright_LorriVik_g2501._g1742(baseType._g443, baseType._g445);
+
+            if (baseInfo != null)
+            {
+                baseInfo.MarkHierarchyRoots();
+            }
+        }
+    }
+
+    public bool IsEnum => Kind == Copyright_LorriVik_g606.EnumType;
+
+    public bool InheritsVirtualMethods
+    {
+        get
+        {
+            if (BaseTypes != null)
+            {
+                foreach (var baseType in BaseTypes)
+                {
+                    if (AppCore._g68)
+                    {
+                        return false;
+                    }
+
+                    Copyright_LorriVik_g2556 baseInfo = _g2520.Copyright_LorriVik_g2501._g1743(baseType._g443, baseType._g445);
+
+                    if (baseInfo != null)
+                    {
+                        if (baseInfo.HasVirtualMethods)
+                        {
+                            return true;
+                        }
+
+                        if (baseInfo.InheritsVirtualMethods)
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+
+            return false;
+        }
+    }
+
+    public bool TryFindMethod(string name, string signature, out bool isAbstract, out bool isPrivate)
+    {
+        isAbstract = false;
+        isPrivate = false;
+
+        if (_abstractMethods.Count > 0 && _abstractMethods.ContainsKey(name))
+        {
+            _g608.Copyright_LorriVik_g646(signature, out var parameterTypes);
+
+            foreach (var method in _abstractMethods[name])
+            {
+                if (_g608._g680(parameterTypes, method._g829))
+                {
+                    isAbstract = true;
+                    isPrivate = false;
+                    return true;
+                }
+            }
+        }
+
+        if (_methods.Count > 0 && _methods.ContainsKey(name))
+        {
+            _g608.Copyright_LorriVik_g646(signature, out var methodParameterTypes);
+
+            foreach (var method in _methods[name])
+            {
+                if (_g608._g680(methodParameterTypes, method._g829))
+                {
+                    isAbstract = false;
+                    isPrivate = method._g830;
+                    return true;
+                }
+            }
+        }
+
+        return false;
+    }
+
+    public void AddAbstractMethod(string declaration)
+    {
+        string methodName = _g608.Copyright_LorriVik_g661(declaration);
+        _g608.Copyright_LorriVik_g646(declaration, out var parameterTypes);
+
+        _abstractMethods.TryAdd(methodName, new List<_g828>());
+        _abstractMethods[methodName].Add(new _g828(parameterTypes, false));
+    }
+
+    public void AddMethod(string name, string signature, string access)
+    {
+        _g608.Copyright_LorriVik_g646(signature, out var parameterTypes);
+
+        if (name == Copyright_LorriVik_g1441)
+        {
+            HasConstructor = true;
+
+            if (parameterTypes.Count == 1 && (parameterTypes[0] == Copyright_LorriVik_g1441 || parameterTypes[0] == _g1005._g1013 + " " + Copyright_LorriVik_g1441))
+            {
+                HasCopyConstructor = true;
+            }
+        }
+        else
+        {
+            _methods.TryAdd(name, new List<_g828>());
+            _methods[name].Add(new _g828(parameterTypes, access == "private"));
+        }
+    }
+
+    public void InheritMethods(Copyright_LorriVik_g2556 baseInfo)
+    {
+        if (baseInfo._methods.Count == 0)
+        {
+            return;
+        }
+
+        foreach (string methodName in baseInfo._abstractMethods.Keys)
+        {
+            if (_methods.ContainsKey(methodName))
+            {
+                foreach (var inherited in baseInfo._abstractMethods[methodName])
+                {
+                    bool isOverridden = false;
+
+                    foreach (var existing in _methods[methodName])
+                    {
+                        if (_g608._g680(inherited._g829, existing._g829))
+                        {
+                            isOverridden = true;
+                            break;
+                        }
+                    }
+
+                    if (!isOverridden)
+                    {
+                        _abstractMethods.TryAdd(methodName, new List<_g828>());
+                        _abstractMethods[methodName].Add(new _g828(inherited._g829, false));
+                    }
+                }
+            }
+            else
+            {
+                _abstractMethods.TryAdd(methodName, new List<_g828>());
+
+                foreach (var inherited in baseInfo._abstractMethods[methodName])
+                {
+                    _abstractMethods[methodName].Add(new _g828(inherited._g829, false));
+                }
+            }
+        }
+
+        foreach (string methodName in baseInfo._methods.Keys)
+        {
+            if (_methods.ContainsKey(methodName))
+            {
+                foreach (var inherited in baseInfo._methods[methodName])
+                {
+                    bool isOverridden = false;
+
+                    foreach (var existing in _methods[methodName])
+                    {
+                        if (_g608._g680(inherited._g829, existing._g829))
+                        {
+                            isOverridden = true;
+                            break;
+                        }
+                    }
+
+                    if (!isOverridden)
+                    {
+                        _methods.TryAdd(methodName, new List<_g828>());
+                        _methods[methodName].Add(new _g828(inherited._g829, false));
+                    }
+                }
+            }
+            else
+            {
+                _methods.TryAdd(methodName, new List<_g828>());
+
+                foreach (var inherited in baseInfo._methods[methodName])
+                {
+                    _methods[methodName].Add(new _g828(inherited._g829, false));
+                }
+            }
+        }
+    }
+
+    public static void ExcludeCurrentTypeFromInterfaces(Copyright_LorriVik_g606 kind)
+    {
+        if (kind == Copyright_LorriVik_g606.EnumType)
+        {
+            if (_g2500.Copyright_LorriVik_g2501._g1462 > 0)
+            {
+                string typeName = _g2500.Copyright_LorriVik_g2501._g1479;
+                Copyright_LorriVik_g2556 typeInfo = _g2520.Copyright_LorriVik_g2501._g1743(typeName);
+
+                if (typeInfo != null)
+                {
+                    typeInfo._isExcludedFromInterfaces = true;
+                }
+            }
+        }
+        else if (kind == Copyright_LorriVik_g606.ClassicUserDefinedType)
+        {
+            if (_g2500.Copyright_LorriVik_g2501._g1462 > 1)
+            {
+                string typeName = _g2500.Copyright_LorriVik_g2501._g1480;
+                Copyright_LorriVik_g2556 typeInfo = _g2520.Copyright_LorriVik_g2501._g1743(typeName);
+
+                if (typeInfo != null)
+                {
+                    typeInfo._isExcludedFromInterfaces = true;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,623 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal static class _g2579
+{
+	public static void _g2580(ref string line, List<string> lines, int lineIndex, ref int position, bool initializeDefault, _g2353 context, out string variableName, out string typeHint)
+	{
+		typeHint = "";
+
+		bool isMutable, isConstant, isVolatile;
+		_g2237._g2238(ref line, out isMutable, out isConstant, out isVolatile);
+
+		string declaredType = _g608.Copyright_CalnoTia_Solutions_g636(line, out bool typeIsResolved);
+		if (declaredType.Length == 0)
+		{
+			variableName = "";
+			return;
+		}
+
+		if (_g608.Copyright_CalnoTia_Solutions_g671(line))
+			_g1255._g1277(_g447.LockGuardBlock);
+
+		string declaredName = _g608._g613(line, declaredType, out _);
+		variableName = declaredName;
+		string typeName;
+		if (typeIsResolved)
+			typeName = declaredType;
+		else
+			typeName = _g608._g637(declaredType);
+
+		Copyright_CalnoTia_Solutions_g606 typeCategory = _g2520.Copyright_CalnoTia_Solutions_g2501._g944(typeName);
+		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant, false, isVolatile, out string arrayBrackets, out int arraySize, false, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
+
+		if (variableName.Length > 0 && typeName.Length > 0)
+		{
+			if (typeWasInferred)
+				typeCategory = _g2520.Copyright_CalnoTia_Solutions_g2501._g944(inferredTypeName);
+
+			int equalsIndex = line.IndexOf('=');
+			string initializer;
+			if (equalsIndex > -1)
+				initializer = line.Substring(equalsIndex + 1).TrimStart().TrimEnd([';', ' ']);
+			else
+				initializer = "";
+
+			if (isReference)
+				_g834._g845(ref line, variableName, typeName, initializer);
+			else if (isPointer)
+				_g834._g842(ref line, variableName, typeName, isString || isCharPointerString, isStringArray, isArray, arrayBrackets, lines, lineIndex, false);
+
+			// If there's no initialization, then initialize with the appropriate keyword.
+			if (initializer.Length == 0)
+			{
+				if (initializeDefault)
+				{
+					if (isArray)
+						initializer = "None";
+					else if (typeCategory == Copyright_CalnoTia_Solutions_g606.FunctionPointerType)
+						initializer = "new " + typeName + "()";
+					else if (_g608._g670(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
+						initializer = defaultValue;
+					else if (typeSuffix.Length == 0)
+						initializer = _g2287._g2288(typeName);
+					else
+						initializer = "None";
+				}
+			}
+
+			line = _g1654._g1665(line) + variableName;
+			if (Options._g912.Copyright_CalnoTia_Solutions_g921)
+				typeHint = ": " + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false);
+			else
+				typeHint = "";
+			line = line + " = " + initializer;
+
+			if (typeWasInferred)
+			{
+				typeCategory = _g2520.Copyright_CalnoTia_Solutions_g2501._g944(inferredTypeName);
+				_g2520.Copyright_CalnoTia_Solutions_g2501._g2528(variableName, inferredTypeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, inferredTypeSuffix, inferredArrayBrackets, isConstant);
+			}
+			else
+				_g2520.Copyright_CalnoTia_Solutions_g2501._g2528(variableName, typeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isConstant);
+
+			if (arrayBrackets.Length > 0 || inferredArrayBrackets.Length > 0)
+			{
+				if (equalsIndex > -1)
+				{
+					equalsIndex = line.IndexOf('=');
+					if (_g1654._g1709(line, equalsIndex + 1) == '{')
+					{
+						int openBraceIndex = line.IndexOf('{', equalsIndex + 1);
+						int closeBraceIndex = _g132._g137(line, openBraceIndex);
+						if (closeBraceIndex > -1)
+						{
+							int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
+							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
+							Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref line, openBraceIndex);
+						}
+					}
+				}
+			}
+		}
+
+		if (isVolatile)
+			_g1255._g1277(_g447.NoEquivalentToVolatileVariables);
+	}
+
+	public static void Copyright_CalnoTia_Solutions_g2581(ref string line, List<string> lines, int lineIndex, ref int position, string className, string classQualifier, out string variableName, string accessKeyword, bool isInsideClassBody, _g2353 context, out string declarationRemainder, out bool isStaticMember, out bool skipped, out string typeHint)
+	{
+		isStaticMember = false;
+		typeHint = "";
+
+		_g2237._g2242(ref line, className, classQualifier, lines, lineIndex, out variableName, out string typeName, out declarationRemainder, out bool isStatic, out bool isMutable, out bool isConstant, out bool isConstExpr, out skipped, out bool isVolatile);
+		if (skipped)
+			return;
+
+		isStaticMember = isStatic || isConstant;
+
+		Copyright_CalnoTia_Solutions_g606 typeCategory = _g2520.Copyright_CalnoTia_Solutions_g2501._g944(typeName);
+		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant || isConstExpr, isStatic, isVolatile, out string arrayBrackets, out int arraySize, true, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
+
+		if (isVolatile)
+			_g1255._g1277(_g447.NoEquivalentToVolatileVariables);
+
+		if (isString && (_g1622._g1633(line, "= \"") > -1 || _g1622._g1633(line, "=\"") > -1))
+			isConstExpr = false;
+
+		if (variableName.Length > 0 && typeName.Length > 0)
+		{
+			int equalsIndex = line.IndexOf('=');
+			string initializer;
+			if (equalsIndex > -1)
+				initializer = line.Substring(equalsIndex + 1).TrimStart().TrimEnd([';', ' ']);
+			else
+				initializer = "";
+
+			if (isReference)
+				_g834._g845(ref line, variableName, typeName, "");
+			else if (isPointer)
+				_g834._g842(ref line, variableName, typeName, isString || isCharPointerString, isStringArray, isArray, arrayBrackets, lines, lineIndex, true);
+
+			// If there's no initialization, then initialize with the appropriate keyword.
+			if (initializer.Length == 0)
+			{
+				if (isArray)
+					initializer = "None";
+				else if (typeCategory == Copyright_CalnoTia_Solutions_g606.FunctionPointerType)
+					initializer = "new " + typeName + "()";
+				else if (_g608._g670(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
+					initializer = defaultValue;
+				else
+					initializer = _g2287._g2288(typeName);
+			}
+
+			line = _g1654._g1665(line) + variableName;
+			line = line + " = " + initializer;
+
+			if (Options._g912.Copyright_CalnoTia_Solutions_g921)
+			{
+				if (isStatic)
+					typeHint = ": ClassVar[" + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false) + "]";
+				else
+					typeHint = ": " + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false);
+			}
+			else
+				typeHint = "";
+
+			if (isInsideClassBody)
+			{
+				bool isPrimaryAccess = accessKeyword == _g1005._g1039;
+				bool isSecondaryAccess = accessKeyword == _g1005._g1040;
+
+				_g2520.Copyright_CalnoTia_Solutions_g2501._g2529(variableName, isPrimaryAccess, isSecondaryAccess, className, typeName, isStatic, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isString ? 0 : arraySize, isConstant);
+
+				Copyright_CalnoTia_Solutions_g2556 constructorBody = _g2520.Copyright_CalnoTia_Solutions_g2501.Copyright_CalnoTia_Solutions_g1741;
+				if (constructorBody != null)
+				{
+					if (isStaticMember)
+					{
+						constructorBody._g1562(variableName, false, Copyright_CalnoTia_Solutions_g181.UserCode, isPrimaryAccess);
+						return;
+					}
+					if (arrayBrackets.Length > 0 && initializer.StartsWith('{') && _g132._g137(initializer, 0) == initializer.Length - 1)
+					{
+						int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
+						int closeBraceIndex = initializer.Length - 1;
+						_g562._g565(ref initializer, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, 0, ref closeBraceIndex);
+						Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref initializer, 0);
+					}
+
+					if (typeHint.Length > 0)
+						constructorBody._g2564("this." + variableName + " = " + initializer + "; //Corvane type hint: " + typeHint);
+					else
+						constructorBody._g2564("this." + variableName + " = " + initializer + ";");
+				}
+			}
+			else
+			{
+				if (_g2520.Copyright_CalnoTia_Solutions_g2501.Copyright_CalnoTia_Solutions_g1776(variableName, out _, out _g2519 memberKind) && memberKind != _g2519.Backing)
+					_g2520.Copyright_CalnoTia_Solutions_g2501._g2537(variableName, memberKind);
+
+				if (arrayBrackets.Length > 0 && equalsIndex > -1)
+				{
+					equalsIndex = line.IndexOf('=');
+					if (_g1654._g1709(line, equalsIndex + 1) == '{')
+					{
+						int openBraceIndex = line.IndexOf('{', equalsIndex + 1);
+						int closeBraceIndex = _g132._g137(line, openBraceIndex);
+						if (closeBraceIndex > -1)
+						{
+							int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
+							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
+							Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref line, openBraceIndex);
+						}
+					}
+				}
+			}
+		}
+	}
+
+
+	private static void ConvertDeclaration(ref string line, string variableName, string typeName, List<string> lines, int lineIndex, ref int position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, Copyright_CalnoTia_Solutions_g606 typeCategory, out string typeSuffix, bool isConstant, bool isStatic, bool isVolatile, out string arrayBrackets, out int arraySize, bool isClassMember, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets)
+	{
+		isArray = false;
+		isMultiDimensional = false;
+		isString = false;
+		isCharPointerString = false;
+		isStringArray = false;
+		typeWasInferred = false;
+		inferredTypeName = "";
+		inferredTypeSuffix = "";
+		inferredArrayBrackets = "";
+
+		arrayBrackets = "";
+		arraySize = 0;
+		bool endsWithSemicolon = line.EndsWith(';');
+		string indentation = _g1654._g1665(line);
+		_g2237._g2240(ref line, typeName, out typeSuffix);
+		_g2237.Copyright_CalnoTia_Solutions_g2241(ref line, typeName, typeSuffix, isStatic, isConstant, isVolatile, lines, ref position);
+
+		string declarator = _g2237.Copyright_CalnoTia_Solutions_g2251(line, variableName, typeName, isClassMember, lines, lineIndex, typeCategory, typeSuffix, out string declaratorPrefix, isConstant, isStatic, isVolatile, out isPointer, out isHandle, out isReference, out int equalsIndex);
+
+		bool isAuto = false;
+		if (typeName == _g1005._g1007)
+		{
+			isAuto = true;
+
+			string trimmedDeclarator = declarator.TrimStart([' ', '*', '&']);
+
+			string firstWord = _g1159._g1169(trimmedDeclarator, 0);
+			int afterWordIndex = _g1622._g1633(trimmedDeclarator, firstWord) + firstWord.Length;
+			char nextChar = _g1654._g1709(trimmedDeclarator, afterWordIndex);
+
+			if (nextChar == '=' || nextChar == '(')
+			{
+				string initializerText;
+				if (nextChar == '=')
+					initializerText = declarator.Substring(equalsIndex + 1).Trim();
+				else
+				{
+					int parenIndex = declarator.IndexOf('(', afterWordIndex);
+					initializerText = _g132._g134(declarator, parenIndex);
+				}
+
+				_g608.Copyright_CalnoTia_Solutions_g676(initializerText, out inferredTypeName, out inferredTypeSuffix, out inferredArrayBrackets);
+				if (inferredTypeName.Length > 0)
+				{
+					typeWasInferred = true;
+					typeName = inferredTypeName;
+					typeSuffix = inferredTypeSuffix;
+					line = indentation + typeName + typeSuffix + inferredArrayBrackets;
+				}
+			}
+
+			if (!typeWasInferred)
+				line = indentation + "auto";
+		}
+		else
+		{
+			line = indentation + typeName + typeSuffix;
+		}
+
+		bool initializedWithSameType = (equalsIndex > -1 && _g1159._g1169(declarator.Substring(equalsIndex + 1), 0).Trim() == typeName);
+
+		if (initializedWithSameType && declarator.EndsWith('>'))
+		{
+			int openAngleIndex = _g132._g138(declarator, declarator.Length - 1);
+			if (openAngleIndex > -1 && declarator.Substring(equalsIndex + 1, openAngleIndex - equalsIndex - 1).Trim() == typeName)
+				declarator += "()";
+		}
+
+		string dimensions;
+		string brackets;
+
+		if (declarator.EndsWith(')'))
+		{
+			int openParenIndex = declarator.IndexOf('(');
+			if (openParenIndex > -1 && _g132._g137(declarator, openParenIndex) == declarator.Length - 1 && (equalsIndex == -1 | initializedWithSameType))
+			{
+				Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
+				openParenIndex = declarator.IndexOf('(');
+				if (openParenIndex > -1)
+				{
+					string argumentText = _g132._g134(declarator, openParenIndex);
+
+					if (brackets.Length > 0)
+						line += declaratorPrefix + brackets + " ";
+					else if (isPointer)
+					{
+						if (declaratorPrefix.IndexOf(' ') > -1)
+							line += declaratorPrefix;
+						else
+							line += declaratorPrefix + " ";
+					}
+					else if (isReference)
+						line += " &";
+					else
+						line += " ";
+
+					List<string> arguments;
+					if (argumentText.Length > 0)
+						arguments = _g1654._g1690(argumentText, ',', false);
+					else
+						arguments = null;
+
+					bool isConverted = false;
+					if (dimensions.Length == 0 && (_g2059._g2120(typeName) || _g2520.Copyright_CalnoTia_Solutions_g2501._g1755(typeName)))
+					{
+						if (arguments == null || arguments.Count == 1)
+						{
+							isConverted = true;
+							if (argumentText.Length == 0)
+								line += variableName + " = 0";
+							else
+								line += variableName + " = " + argumentText;
+						}
+					}
+
+					if (!isConverted && arguments != null)
+					{
+						if (typeName == "String" && arguments.Count == 3)
+						{
+							string firstArgumentType = _g2059.Copyright_CalnoTia_Solutions_g1756(arguments[0].Trim(), false);
+							if (firstArgumentType.Length == 0 || firstArgumentType == "String" || firstArgumentType == _g608._g649)
+							{
+								isConverted = true;
+								string stringArguments = arguments[0].Trim() + ".toCharArray(), " + arguments[1].Trim() + ", " + arguments[2].Trim();
+								line += variableName + " = " + _g1005._g1032 + " " + typeName + dimensions + "(" + stringArguments + ")";
+							}
+						}
+						else if (isAuto && arguments.Count == 1)
+						{
+							isConverted = true;
+							line += variableName + " = " + argumentText;
+						}
+					}
+
+					if (!isConverted)
+					{
+						if (_g1622._g1629(_g1622.Copyright_CalnoTia_Solutions_g1626(argumentText), _g1622.Copyright_CalnoTia_Solutions_g1626(typeName + typeSuffix + dimensions) + "("))
+						{
+							int innerParenIndex = argumentText.IndexOf('(', typeName.Length + typeSuffix.Length + dimensions.Length);
+							if (_g1654._g1709(argumentText, innerParenIndex + 1) == '{')
+							{
+								int closeParenIndex = _g132._g137(argumentText, innerParenIndex);
+								if (closeParenIndex > -1 && closeParenIndex == argumentText.Length - 1)
+									argumentText = _g132._g134(argumentText, innerParenIndex, closeParenIndex);
+							}
+						}
+
+						line += variableName + " = " + _g1005._g1032 + " " + typeName + typeSuffix + dimensions + "(" + argumentText + ")";
+					}
+				}
+				else if (brackets.Length > 0)
+					line += declaratorPrefix + brackets + " " + declarator.Trim();
+				else if (isPointer)
+				{
+					if (declaratorPrefix.IndexOf(' ') > -1)
+						line += declaratorPrefix + declarator.Trim();
+					else
+						line += declaratorPrefix + " " + declarator.Trim();
+				}
+				else if (isReference)
+					line += " &" + declarator.Trim();
+				else
+					line += " " + declarator.Trim();
+			}
+			else
+			{
+				Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
+				if (brackets.Length > 0)
+					line += declaratorPrefix + brackets + " " + declarator.Trim();
+				else if (isPointer)
+				{
+					if (declaratorPrefix.IndexOf(' ') > -1)
+						line += declaratorPrefix + declarator.Trim();
+					else
+						line += declaratorPrefix + " " + declarator.Trim();
+				}
+				else if (isReference)
+					line += " &" + declarator.Trim();
+				else
+					line += " " + declarator.Trim();
+			}
+		}
+		else
+		{
+			Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
+			if (dimensions.Length > 0 && !dimensions.Contains("]["))
+				arraySize = Copyright_CalnoTia_Solutions_g1331._g1358(_g132._g134(dimensions, 0, dimensions.Length - 1));
+
+			if (isPointer && dimensions.Length == 0 && brackets.Length > 0)
+			{
+				declaratorPrefix = "";
+				if (equalsIndex > -1)
+				{
+					declarator = _g1654._g1687(declarator, typeName + " *[", typeName + "*[", false, true);
+					declarator = _g1654._g1687(declarator, typeName + " * [", typeName + "*[", false, true);
+					declarator = _g1654._g1687(declarator, typeName + "* [", typeName + "*[", false, true);
+					declarator = _g1654._g1687(declarator, _g1005._g1032 + " " + typeName + "*[", _g1005._g1032 + " " + typeName + "[", false, true);
+				}
+			}
+
+			bool hasInitializer = equalsIndex > -1;
+			string stringArraySuffix = "";
+			string charArrayDimensions = "";
+
+			if (brackets.Length == 0)
+			{
+				if (_g608._g650(typeName))
+				{
+					if (isPointer)
+						isCharPointerString = true;
+				}
+			}
+			else if (isPointer && _g608._g650(typeName) || !isPointer && _g608.Copyright_CalnoTia_Solutions_g651(typeName))
+			{
+				if ((isPointer || brackets != "[]") && _g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={\"") > -1)
+				{
+					isStringArray = true;
+					stringArraySuffix = "[]";
+				}
+				else if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={'") > -1)
+				{
+					equalsIndex = _g1654._g1693(declarator, '=', 0);
+					int braceIndex = declarator.IndexOf('{', equalsIndex);
+					int closeBraceIndex = _g132._g137(declarator, braceIndex);
+					if (closeBraceIndex > -1)
+					{
+						string charListText = _g132._g133(declarator, braceIndex, closeBraceIndex);
+						if (_g1622.Copyright_CalnoTia_Solutions_g1631(charListText.TrimEnd(), "'\\0'"))
+						{
+							int separatorIndex = -1;
+							int quoteCount = 0;
+							int lastSeparatorIndex = 0;
+							while ((separatorIndex = _g1622._g1633(charListText, "','", separatorIndex + 1)) > -1)
+							{
+								if (AppCore._g68)
+									return;
+
+								quoteCount += _g1654._g1707(charListText.Substring(lastSeparatorIndex, separatorIndex - lastSeparatorIndex), '\'');
+								if (quoteCount % 2 != 0)
+									charListText = charListText.Insert(separatorIndex + 2, " ");
+								lastSeparatorIndex = separatorIndex;
+							}
+
+							List<string> chars = _g1654._g1690(charListText, ',', false);
+							string stringLiteral = "\"";
+							for (int charIndex = 0; charIndex < chars.Count; charIndex++)
+							{
+								if (chars[charIndex].Trim() == "'\\0'" || chars[charIndex].Trim() == "0")
+									break;
+								stringLiteral += chars[charIndex].Trim().Substring(1, chars[charIndex].Trim().Length - 2);
+							}
+							stringLiteral += "\"";
+
+							declarator = _g1622._g1627(declarator, braceIndex, 1 + closeBraceIndex - braceIndex, stringLiteral);
+							isString = true;
+						}
+					}
+				}
+				else if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "=\"") > -1)
+				{
+					isString = true;
+				}
+				else if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={") > -1)
+				{
+					int openBraceIndex = declarator.IndexOf('{', 0);
+					int closingBraceIndex = _g132._g137(declarator, openBraceIndex);
+					if (closingBraceIndex > -1 && closingBraceIndex == declarator.Length - 1)
+					{
+						string braceContents = _g132._g134(declarator, openBraceIndex, closingBraceIndex);
+						if (braceContents.Length == 0)
+						{
+							isString = true;
+							declarator = _g1654._g1687(declarator, "{}", "\"\"", false, true);
+						}
+						else if (_g1654.Copyright_CalnoTia_Solutions_g1676(braceContents))
+						{
+							isString = true;
+							declarator = declarator.Substring(0, openBraceIndex) + braceContents;
+						}
+						else
+						{
+							string compactContents = _g1622.Copyright_CalnoTia_Solutions_g1626(braceContents);
+							if (_g1622._g1629(compactContents, "{\""))
+							{
+								isStringArray = true;
+								stringArraySuffix = "[][]";
+							}
+							else if (_g1622._g1629(compactContents, "{{\""))
+							{
+								isStringArray = true;
+								stringArraySuffix = "[][][]";
+							}
+						}
+					}
+				}
+				else if (isPointer)
+				{
+					isStringArray = true;
+					int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(brackets, "][");
+					if (dimensionCount == 1)
+						stringArraySuffix = "[]";
+					else
+						stringArraySuffix = "[" + _g1654._g1715(dimensionCount - 1, "][") + "]";
+				}
+				else if (1 + _g1654.Copyright_CalnoTia_Solutions_g1706(brackets, "][") <= 1)
+				{
+					bool isNullTerminated = true;
+					if (declarator.EndsWith('}'))
+					{
+						int matchingBraceIndex = _g132._g138(declarator, declarator.Length - 1);
+						if (matchingBraceIndex > -1 && !_g1622.Copyright_CalnoTia_Solutions_g1631(_g132._g134(declarator, matchingBraceIndex, declarator.Length - 1).TrimEnd(), "'\\0'"))
+							isNullTerminated = false;
+					}
+
+					if (isNullTerminated)
+					{
+						isString = true;
+						if (declarator.IndexOf('=') == -1 && dimensions.Length > 0)
+							charArrayDimensions = dimensions;
+					}
+				}
+
+				if (isString)
+				{
+					brackets = "";
+					dimensions = "";
+				}
+			}
+
+			if (isString || isCharPointerString)
+			{
+				line = _g1654._g1689(line, _g608._g649, "String", false, true);
+				_g2237._g2239(ref declarator);
+				line += " " + declarator.Trim();
+			}
+			else if (isStringArray)
+			{
+				line = _g1654._g1689(line, _g608._g649, "String" + stringArraySuffix, false, true);
+				line += " " + declarator.Trim();
+			}
+			else if (brackets.Length > 0)
+			{
+				if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={") > -1)
+				{
+					if (_g1622.Copyright_CalnoTia_Solutions_g1631(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={}"))
+					{
+						int equalsPosition = declarator.LastIndexOf('=');
+						declarator = declarator.Substring(0, equalsPosition).TrimEnd() + " = new " + typeName + dimensions;
+					}
+					else
+					{
+						_g2237._g2250(ref declarator, dimensions, typeName, typeSuffix, isPointer);
+					}
+				}
+				else if (isPointer && declarator.IndexOf('=') == -1 && _g1654.Copyright_CalnoTia_Solutions_g1706(brackets, "][") == 0)
+				{
+					declarator += " = { None }";
+					hasInitializer = true;
+					_g2237._g2250(ref declarator, dimensions, typeName, typeSuffix, isPointer);
+				}
+
+				line += brackets + " " + declarator.Trim();
+			}
+			else if (isPointer)
+			{
+				if (declaratorPrefix.IndexOf(' ') > -1)
+					line += declaratorPrefix + declarator.Trim();
+				else
+					line += declaratorPrefix + " " + declarator.Trim();
+			}
+			else if (isReference)
+				line += " &" + declarator.Trim();
+			else
+				line += " " + declarator.Trim();
+
+
+
+			if (!hasInitializer)
+			{
+				if (charArrayDimensions.Length > 0)
+					line += " = new String(new char" + charArrayDimensions + ")";
+				else if (dimensions.Length > 0)
+				{
+					if (isString | isCharPointerString | isStringArray)
+						line += " = " + _g1005._g1032 + " String" + dimensions;
+					else
+						line += " = " + _g1005._g1032 + " " + typeName + typeSuffix + dimensions;
+				}
+			}
+		}
+
+		isArray = brackets.Length > 0;
+		isMultiDimensional = brackets.IndexOf(',') > -1;
+		arrayBrackets = brackets;
+
+		if (endsWithSemicolon && !line.EndsWith(';'))
+			line += ";";
+	}
+}

@@ -1,0 +1,843 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+public static partial class _g468
+{
+	private static void _g522(ref string line, ref string secondLine)
+	{
+		if (line.IndexOf('=') > -1)
+		{
+			line = line._g1687("==true", " == true", true, true);
+			line = line._g1687("  == true", " == true", true, true);
+			line = line._g1687(" ==true", " == true", true, true);
+			line = line._g1687("!=true", " != true", true, true);
+			line = line._g1687("  != true", " != true", true, true);
+			line = line._g1687(" !=true", " != true", true, true);
+			line = line._g1687("==false", " == false", true, true);
+			line = line._g1687("  == false", " == false", true, true);
+			line = line._g1687(" ==false", " == false", true, true);
+			line = line._g1687("!=false", " != false", true, true);
+			line = line._g1687("  != false", " != false", true, true);
+			line = line._g1687(" !=false", " != false", true, true);
+			line = line._g1687("==nullptr", " == nullptr", true, true);
+			line = line._g1687("  == nullptr", " == nullptr", true, true);
+			line = line._g1687(" ==nullptr", " == nullptr", true, true);
+			line = line._g1687("!=nullptr", " != nullptr", true, true);
+			line = line._g1687("  != nullptr", " != nullptr", true, true);
+			line = line._g1687(" !=nullptr", " != nullptr", true, true);
+			line = line._g1687("size()==0", "size() == 0", true, true);
+			line = line._g1687("size() ==0", "size() == 0", true, true);
+			line = line._g1687("size()== 0", "size() == 0", true, true);
+			line = line._g1687("size()!=0", "size() != 0", true, true);
+			line = line._g1687("size() !=0", "size() != 0", true, true);
+			line = line._g1687("size()!= 0", "size() != 0", true, true);
+		}
+		if (line.IndexOf('>') > -1)
+		{
+			line = line._g1687("size()>0", "size() > 0", true, true);
+			line = line._g1687("size() >0", "size() > 0", true, true);
+			line = line._g1687("size()> 0", "size() > 0", true, true);
+		}
+		line = line._g1687(".shared_from_this()", "", true, true);
+		line = line._g1687("shared_from_this()", _g1005._g1050, true, true);
+
+		foreach (string allocator in Copyright_LorriVik_g481)
+		{
+			int pos = -1;
+			while ((pos = line.Copyright_LorriVik_g1696(allocator, pos + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+					return;
+
+				int afterName = pos + allocator.Length;
+				if (line._g1709(afterName) == '<')
+				{
+					int openAngle = line.IndexOf('<', afterName);
+					int closeAngle = _g132._g155(line, openAngle);
+					if (closeAngle > -1)
+					{
+						string typeArgument = _g132._g134(line, openAngle, closeAngle);
+
+						if (closeAngle < line.Length - 1)
+						{
+							if (line._g1709(closeAngle + 1) == '(')
+							{
+								int openParen = line.IndexOf('(', closeAngle + 1);
+								int closeParen = _g132._g137(line, openParen);
+								if (closeParen > -1)
+								{
+									string arguments = _g132._g134(line, openParen, closeParen);
+									line = line._g1627(pos, 1 + closeParen - pos, arguments);
+								}
+							}
+							else
+							{
+								string identifier = _g1159._g1169(line, closeAngle + 1);
+								if (identifier.Length > 0)
+								{
+									int identifierStart = line._g1693(identifier, closeAngle + 1, true);
+									int identifierEnd = identifierStart + identifier.Length;
+									if (identifierEnd < line.Length - 1 && line._g1709(identifierEnd) == '(')
+									{
+										int initOpen = line.IndexOf('(', identifierEnd);
+										int initClose = _g132._g137(line, initOpen);
+										if (initClose > -1)
+										{
+											string initializer = _g132._g134(line, initOpen, initClose);
+											if (initializer._g1670(0, "new ", false, true))
+											{
+												if (!initializer.EndsWith(')'))
+												{
+													line = line.Insert(initClose, "()");
+													initializer += "()";
+													initClose += "()".Length;
+												}
+												int ctorOpen = initializer.IndexOf('(');
+												int ctorClose = _g132._g137(initializer, ctorOpen);
+												if (ctorClose == initializer.Length - 1)
+												{
+													int newLength = "new ".Length;
+													string constructedType = initializer.Substring(newLength, ctorOpen - newLength);
+													string ctorArguments = _g132._g134(initializer, ctorOpen, ctorClose);
+													line = line._g1627(initOpen, initClose - initOpen + 1, " = new " + constructedType + "(" + ctorArguments + ")");
+												}
+											}
+										}
+
+										line = line._g1627(pos, 1 + closeAngle - pos, typeArgument);
+									}
+									else
+									{
+										line = line.Insert(identifierStart, "*");
+										identifierEnd++;
+
+										if (identifierEnd < line.Length && line._g1709(identifierEnd) == ',')
+										{
+											while (true)
+											{
+												if (AppCore._g68)
+													return;
+
+												int commaPos = line.IndexOf(',', identifierEnd);
+												string nextIdentifier = _g1159._g1168(line.Substring(commaPos + 1).TrimStart(), 0);
+												if (nextIdentifier.Length == 0)
+													break;
+
+												identifierStart = line._g1633(nextIdentifier, commaPos + 1);
+												identifierEnd = identifierStart + nextIdentifier.Length;
+												if (identifierEnd == line.Length)
+													break;
+
+												char following = line._g1709(identifierEnd);
+												if (following != ',' && following != ';' && following != '=')
+													break;
+
+												line = line.Insert(identifierStart, "*");
+												identifierEnd++;
+												if (following != ',')
+													break;
+											}
+										}
+
+										line = line._g1627(pos, 1 + closeAngle - pos, typeArgument);
+									}
+								}
+								else
+								{
+									line = line._g1627(pos, 1 + closeAngle - pos, typeArgument + "*");
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		foreach (string allocateCall in _g482)
+		{
+			int callPos = -1;
+			while ((callPos = line.Copyright_LorriVik_g1696(allocateCall, callPos + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+					return;
+
+				int afterCall = callPos + allocateCall.Length;
+				if (line._g1709(afterCall) == '<')
+				{
+					int angleOpen = line.IndexOf('<', afterCall);
+					int angleClose = _g132._g155(line, angleOpen);
+					if (angleClose > -1)
+					{
+						string allocatedType = _g132._g134(line, angleOpen, angleClose);
+						line = line._g1627(callPos, 1 + angleClose - callPos, "new " + allocatedType);
+					}
+				}
+			}
+		}
+
+		int castPos = -1;
+		while ((castPos = line._g1693("(string)\"", castPos + 1, false)) > -1)
+		{
+			if (AppCore._g68)
+				return;
+
+			line = line.Remove(castPos, "(string)".Length);
+			castPos = line._g1685(castPos);
+			if (castPos == -1)
+				break;
+		}
+
+		line = line._g1687("* *", "**", true, true);
+		line = line._g1689("new struct ", "new ", true, true);
+		line = line._g1689("new class ", "new ", true, true);
+
+		if (line.IndexOf('_') > -1)
+		{
+			if (line.Copyright_LorriVik_g1696("__LINE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FILE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__DATE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__TIME__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__TIMESTAMP__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__STDC__", 0, true) > -1)
+				_g1255._g1277(_g447.NoEquivalentToTheFollowingMacro);
+			else if (line.Copyright_LorriVik_g1696("__cplusplus", 0, true) > -1 || line.Copyright_LorriVik_g1696("__AVX__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__COUNTER__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FUNCSIG__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FUNCDNAME__", 0, true) > -1)  // the macros __cplusplus, __AVX__, __COUNTER__, __FUNCSIG__, and __FUNCDNAME__ are not converted
+				_g1255._g1277(_g447.NoEquivalentToTheFollowingMacro);
+			if (line.Copyright_LorriVik_g1696("__FUNCTION__", 0, true) > -1)
+			{
+				if (_g78._g84)
+					line = line._g1689("__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
+				else
+					_g1255._g1277(_g447.NoEquivalentToTheFollowingMacro);
+			}
+		}
+
+		line = line._g1687(_g1005._g1032 + " far ", _g1005._g1032 + " ", true, true);
+		line = line._g1687(_g1005._g1032 + " FAR ", _g1005._g1032 + " ", true, true);
+		line = line._g1687(_g1005._g1032 + " near ", _g1005._g1032 + " ", true, true);
+		line = line._g1687(_g1005._g1032 + " NEAR ", _g1005._g1032 + " ", true, true);
+
+		if (line._g1629("typename "))
+			line = line._g1687("typename ", "", false, true);
+
+		if (line.IndexOf('_') > -1)
+			line = line._g1689("__super", _g1179._g1219, true, true);
+
+		line = line._g1689("S\"", "\"", true, true);
+
+		if (line.IndexOf('(') > -1)
+		{
+			string parenthesizedKeyword = "(" + _g1005._g1059 + ")";
+			line = line._g1687("( " + _g1005._g1059 + " )", parenthesizedKeyword, true, true);
+			int keywordPos = -1;
+			while ((keywordPos = line._g1693(parenthesizedKeyword, keywordPos + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+					return;
+				if (keywordPos > 0)
+				{
+					char preceding = line.Copyright_LorriVik_g1711(keywordPos - 1);
+					if (preceding == '=' || preceding == '(' || preceding == ',')
+						line = line.Remove(keywordPos, parenthesizedKeyword.Length);
+					else
+						line = line.Remove(keywordPos + 1, parenthesizedKeyword.Length - 2);
+				}
+			}
+		}
+
+		line = line._g1689("endl", "\"\\n\"", true, true);
+		line = line._g1689("nullptr", _g1179._g1222, true, true);
+		line = line._g1689("__nullptr", _g1179._g1222, true, true);
+
+		if (line.Contains("=="))
+		{
+			int nullPos = -1;
+			while ((nullPos = line.Copyright_LorriVik_g1696(_g1179._g1222, nullPos + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+					return;
+				int afterNull = nullPos + _g1179._g1222.Length;
+				if (afterNull < line.Length && line._g1670(afterNull, "==", true, true))
+				{
+					int equalsPos = line._g1633("==", afterNull);
+					string operand = Copyright_LorriVik_g1816._g1880(line, equalsPos + 1, _g1814.None).Trim();
+					int operandEnd = line._g1633(operand, equalsPos + 1) + operand.Length;
+					line = line.Remove(afterNull, operandEnd - afterNull);
+					line = line.Insert(nullPos, operand + " == ");
+				}
+			}
+		}
+
+		if (line.IndexOf('(') > -1)
+		{
+			if (line.Copyright_LorriVik_g1696("nothrow", 0, true) > -1)
+			{
+				line = line._g1689(_g1005._g1032 + " ( nothrow )", _g1005._g1032 + " ", true, true);
+				line = line._g1689(_g1005._g1032 + " (nothrow)", _g1005._g1032 + " ", true, true);
+				line = line._g1689(_g1005._g1032 + "( nothrow )", _g1005._g1032 + " ", true, true);
+				line = line._g1689(_g1005._g1032 + "(nothrow)", _g1005._g1032 + " ", true, true);
+				_g1654._g1697(ref line);
+			}
+		}
+
+		if (line.IndexOf('<') > -1)
+		{
+			int keywordIndex = -1;
+			while ((keywordIndex = line.Copyright_LorriVik_g1696(_g1005._g1059, keywordIndex + 1, true)) > -1)
+			{
+				if (AppCore._g68)
+					return;
+
+				if (_g132._g144(line, keywordIndex, _g130.Angle))
+				{
+					int argumentsStart = _g132.Copyright_LorriVik_g136(line, keywordIndex, _g130.Angle);
+					if (argumentsStart > -1)
+					{
+						int argumentsEnd = _g132._g155(line, argumentsStart);
+						if (argumentsEnd > -1)
+						{
+							if (argumentsEnd == line.Length - 1 && (line.Copyright_LorriVik_g1696(_g1005._g1012, 0, true) > -1 || line.Copyright_LorriVik_g1696(_g1005._g1047, 0, true) > -1))
+								break;
+
+							string arguments = _g132._g134(line, argumentsStart, argumentsEnd);
+							string remaining = "";
+							bool found = false;
+							bool foundFirst = false;
+							bool followedByOther = false;
+
+							List<string> parts = _g1654._g1690(arguments, ',', false);
+
+							for (int partIndex = 0; partIndex < parts.Count; partIndex++)
+							{
+								string part = parts[partIndex].Trim();
+								if (part == _g1005._g1059)
+								{
+									found = true;
+									if (partIndex == 0)
+										foundFirst = true;
+								}
+								else
+								{
+									if (found)
+									{
+										followedByOther = true;
+										break;
+									}
+									else
+									{
+										if (remaining.Length > 0)
+											remaining += ", ";
+										remaining += part;
+									}
+								}
+							}
+
+							if (!followedByOther)
+							{
+								if (foundFirst)
+									line = line.Remove(argumentsStart, 1 + argumentsEnd - argumentsStart);
+								else
+									line = line._g1627(argumentsStart + 1, argumentsEnd - argumentsStart - 1, remaining);
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+
+	private static void _g523(ref string line, StringBuilder output)
+	{
+		int declspecPos = line.Copyright_LorriVik_g1696("__declspec", 0, true);
+		if (declspecPos > -1 && line._g1709(declspecPos + "__declspec".Length) == '(')
+		{
+			int openParen = line.IndexOf('(', declspecPos);
+			int closeParen = _g132._g137(line, openParen);
+			if (closeParen > -1)
+			{
+				if (closeParen + 1 < line.Length && line[closeParen + 1] == ' ')
+					line = line.Remove(closeParen + 1, 1);
+
+				bool handled = false;
+				int declspecLength = 1 + closeParen - declspecPos;
+				string kind = _g1159._g1169(line, openParen + 1);
+				if (line.Substring(0, declspecPos).Trim() == "template class")
+				{
+					line = _g165.Copyright_LorriVik_g176(line);
+					if (kind == "dllimport")
+						_g1255._g1277(_g447.NoNeedToImportTemplateClasses);
+					else if (kind == "dllexport")
+						_g1255._g1277(_g447.NoNeedToExportTemplateClasses);
+					return;
+				}
+				if (kind == "dllimport" && !_g78.Copyright_LorriVik_g86)
+				{
+					if (line.EndsWith(';'))
+					{
+						string withoutDeclspec = line.Remove(declspecPos, declspecLength);
+						if (_g608._g643(withoutDeclspec, "", false, out _))
+						{
+							if (line.Copyright_LorriVik_g1696(_g1005._g429, 0, true) > -1)
+								line = line._g1665() + "[DllImport(<dll file name>)]" + withoutDeclspec.TrimStart();
+							else
+								line = line._g1665() + "[DllImport(<dll file name>)]" + _g1005._g429 + " " + withoutDeclspec.TrimStart();
+							handled = true;
+						}
+					}
+				}
+				else if (kind == "deprecated" && !_g78.Copyright_LorriVik_g86)
+				{
+					handled = true;
+					string message;
+					int messageParen = line.IndexOf('(', openParen + 1);
+					if (messageParen > -1 && messageParen < closeParen)
+						message = _g132._g134(line, messageParen);
+					else
+						message = "";
+					line = line._g1665() + "[Obsolete(" + message + ")]" + line.Remove(declspecPos, declspecLength);
+				}
+				else if (kind == "property")
+				{
+					string propertyName = _g1159.Copyright_LorriVik_g1166(line.TrimEnd(';', ' ', ']', '['), -1);
+					if (propertyName.Length > 0)
+					{
+						int argumentsParen = line.IndexOf('(', openParen + 1);
+						string arguments = _g132._g133(line, argumentsParen).Copyright_LorriVik_g1626();
+						int getPos = arguments._g1633("get=");
+						int putPos = arguments._g1633("put=");
+						if (getPos > -1 || putPos > -1)
+						{
+							string getter;
+							if (getPos > -1)
+								getter = _g1159._g1169(arguments.Substring(getPos + "get=".Length), 0);
+							else
+								getter = "";
+							string setter;
+							if (putPos > -1)
+								setter = _g1159._g1169(arguments.Substring(putPos + "put=".Length), 0);
+							else
+								setter = "";
+
+							_g503.Add(new _g498(getter, setter, propertyName));
+
+							handled = true;
+							line = "ignore";
+						}
+					}
+				}
+
+				if (!handled)
+				{
+					Copyright_LorriVik_g31._g33 = line;
+					line = line.Remove(declspecPos, declspecLength);
+					_g1255._g1277(_g447.MostDeclSpecModifiersCannotBeConverted);
+				}
+			}
+		}
+	}
+
+	private static void _g525(ref string line, string nextLine, List<string> lines, int lineIndex, ref int nextIndex, Stack<string> indents, bool inInitializer, out bool complete, out int splitAfter, out int unclosedBrace)
+	{
+		complete = false;
+		splitAfter = -1;
+		unclosedBrace = -1;
+
+		string trimmed = line.TrimStart();
+		if (trimmed == "{")
+		{
+			indents.Push(line._g1665());
+			return;
+		}
+		if (trimmed == "}" || trimmed == "};")
+		{
+			if (indents.Count > 0)
+				indents.Pop();
+			return;
+		}
+
+		if (trimmed.StartsWith('{'))
+		{
+			indents.Push(line._g1665());
+			splitAfter = line.IndexOf('{');
+			return;
+		}
+		if (trimmed.StartsWith('}'))
+		{
+			if (indents.Count > 0)
+				indents.Pop();
+
+			int closeBrace = line.IndexOf('}');
+			if (closeBrace < line.Length - 1)
+			{
+				if (trimmed._g1709(1) == ';')
+				{
+					splitAfter = closeBrace + 1;
+					return;
+				}
+				else if (!line.Substring(closeBrace + 1).TrimStart()._g1670(0, "while", false, true))
+				{
+					splitAfter = closeBrace;
+					return;
+				}
+			}
+		}
+
+		if (inInitializer)
+		{
+			int closingBrace = line._g1693('}', 0);
+			if (closingBrace > -1)
+			{
+				splitAfter = closingBrace - 1;
+				return;
+			}
+			if (trimmed.EndsWith(','))
+			{
+				if (!trimmed.StartsWith('[') || !_g132._g144(trimmed, trimmed.Length - 1, _g130.Square))
+				{
+					if (nextLine.StartsWith('}'))
+						line = line.TrimEnd(',');
+					return;
+				}
+			}
+			else
+			{
+				if (nextLine.StartsWith('}'))
+					return;
+				else if (nextLine.StartsWith(','))
+				{
+					line = line + ",";
+					lines[nextIndex] = lines[nextIndex]._g1665() + lines[nextIndex].TrimStart().TrimStart(',');
+					return;
+				}
+			}
+		}
+
+		// statement starters and such
+		int keywordLength = 0;
+		bool hasCondition = false;
+		string firstWord = _g1159._g1169(trimmed, 0);
+		if (firstWord == _g1005.Copyright_LorriVik_g1016)
+			keywordLength = _g1005.Copyright_LorriVik_g1016.Length;
+		else if (firstWord == _g1005._g1054)
+			keywordLength = _g1005._g1054.Length;
+		else if (firstWord == _g1005._g1017)
+		{
+			if (trimmed._g1670(_g1005._g1017.Length, _g1005._g1028, true, true))
+				hasCondition = true;
+			else
+				keywordLength = _g1005._g1017.Length;
+		}
+		else if (firstWord == _g1005._g1028)
+		{
+			if (_g1622._g1629(trimmed, "if consteval"))
+			{
+				int bracePos = line.IndexOf('{');
+				if (bracePos > -1)
+				{
+					splitAfter = bracePos - 1;
+					return;
+				}
+				else
+					return;
+			}
+			else
+				hasCondition = true;
+		}
+		else if (firstWord == _g1005._g1024 || firstWord == _g1005._g1060 || firstWord == _g1005._g1049 || firstWord == _g1005.Copyright_LorriVik_g1011)
+			hasCondition = true;
+		else if (_g608._g620(line))
+		{
+			int angleOpen = line.IndexOf('<');
+			int angleClose = _g132._g155(line, angleOpen);
+			if (angleClose == -1)
+			{
+				complete = true;
+				return;
+			}
+			else if (angleClose == line.Length - 1)
+				return;
+			else if (line._g1670(angleClose + 1, "requires ", true, true) || line._g1670(angleClose + 1, "requires(", true, true))
+			{
+				int afterRequires = line._g1633("requires", angleClose + 1) + "requires".Length;
+				if (line._g1709(afterRequires) == '(')
+				{
+					int requiresOpen = line.IndexOf('(', afterRequires);
+					int requiresClose = _g132._g137(line, requiresOpen);
+					if (requiresClose > -1)
+					{
+						splitAfter = requiresClose;
+						return;
+					}
+				}
+				else
+				{
+					string constraint = _g1159._g1169(line, afterRequires);
+					if (constraint.Length > -1)
+					{
+						int constraintEnd = line._g1633(constraint, afterRequires) + constraint.Length;
+						if (line._g1709(constraintEnd) == '<')
+						{
+							int constraintAngleOpen = line.IndexOf('<', constraintEnd);
+							int constraintAngleClose = _g132._g155(line, constraintAngleOpen);
+							if (constraintAngleClose > -1)
+							{
+								splitAfter = constraintAngleClose;
+								return;
+							}
+						}
+						else
+						{
+							splitAfter = constraintEnd;
+							return;
+						}
+					}
+				}
+			}
+			else
+			{
+				splitAfter = angleClose;
+				return;
+			}
+		}
+		else if (trimmed._g1670(0, _g1005._g1010, false, true))
+		{
+			int colonPos = -1;
+			while ((colonPos = line._g1693(':', colonPos + 2)) > -1)
+			{
+				if (colonPos == line.Length - 1)
+					return;
+				if (line[colonPos + 1] != ':')
+					break;
+			}
+			if (colonPos > -1)
+				keywordLength = line.Substring(0, colonPos + 1).AsSpan().Trim().Length;
+		}
+		else if (line.IndexOf(':') > -1)
+		{
+			int colonIndex = trimmed._g1693(':', 0);
+			if (colonIndex > -1)
+			{
+				int questionPos = trimmed.IndexOf('?');
+				if (questionPos == -1 || questionPos > colonIndex)
+				{
+					if (colonIndex == trimmed.Length - 1 || trimmed[colonIndex + 1] != ':')
+					{
+						string label = trimmed.Substring(0, colonIndex).TrimEnd();
+						if (label != "import")
+						{
+							if (_g1159._g1164(label))
+								keywordLength = colonIndex + 1;
+							else if (label._g1629(_g1005.Copyright_LorriVik_g1041 + " ") || label._g1629(_g1005._g1039 + " ") || label._g1629(_g1005._g1040 + " "))
+							{
+								if (label.Copyright_LorriVik_g1631(" " + _g1005.Copyright_LorriVik_g1041) || label.Copyright_LorriVik_g1631(" " + _g1005._g1039) || label.Copyright_LorriVik_g1631(" " + _g1005._g1040))
+									keywordLength = colonIndex + 1;
+							}
+						}
+					}
+				}
+			}
+		}
+
+		if (hasCondition)
+		{
+			int conditionOpen = line.IndexOf('(');
+			if (conditionOpen > -1)
+			{
+				int conditionClose = _g132._g137(line, conditionOpen);
+				if (conditionClose > -1 && conditionClose < line.Length)
+				{
+					splitAfter = conditionClose;
+					return;
+				}
+				else
+				{
+					complete = true;
+					return;
+				}
+			}
+			else if (!line.EndsWith(';'))
+			{
+				complete = true;
+				return;
+			}
+		}
+		else if (keywordLength > 0)
+		{
+			if (trimmed.Length > keywordLength)
+				splitAfter = line._g1665().Length + keywordLength - 1;
+			return;
+		}
+
+		// find where the type ends - look for ';', '{' '}', '(' or '[' (as the starting point)
+
+		int scanPos = -1;
+		while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(_g524, scanPos + 1)) > -1)
+		{
+			if (AppCore._g68)
+				return;
+
+			if (line[scanPos] == '"')
+			{
+				scanPos = line._g1685(scanPos);
+				if (scanPos == -1)
+				{
+					complete = true;
+					return;
+				}
+			}
+			else if (line[scanPos] == '\'')
+			{
+				int charEnd = line._g1705(scanPos);
+				if (charEnd > -1)
+					scanPos = charEnd;
+			}
+			else
+			{
+				if (line[scanPos] == ';')
+				{
+					if (scanPos < line.Length - 1)
+						splitAfter = scanPos;
+					return;
+				}
+
+				else if (line[scanPos] == '}')
+				{
+					if (scanPos < line.Length - 1 && !line._g1670(scanPos + 1, _g1005._g1060, true, true))
+					{
+						splitAfter = scanPos - 1;
+						return;
+					}
+				}
+
+				else if (line[scanPos] == '{')
+				{
+					// if this is an initializer or else anonymous function create, insert a DorbevoBraceInitializer since it doesn't convert that way
+					if (Copyright_LorriVik_g526(line, line.Substring(0, scanPos).TrimEnd(), lines, lineIndex, out bool needsInitializer))
+					{
+						splitAfter = scanPos - 1;
+						return;
+					}
+					else if (needsInitializer && !line.Substring(0, scanPos).TrimEnd().Copyright_LorriVik_g1631(_g479))
+					{
+						line = line.Insert(scanPos, _g479);
+						scanPos += _g479.Length;
+					}
+
+					int braceStart = scanPos;
+					scanPos = _g132._g137(line, scanPos);
+					if (scanPos == -1)
+					{
+						unclosedBrace = braceStart;
+						complete = true;
+						return;
+					}
+				}
+
+				else if (line[scanPos] == '[')
+				{
+					bool isNestedAttribute = (scanPos + 1) < line.Length && line[scanPos + 1] == '[';
+					scanPos = _g132._g153(line, scanPos);
+					if (scanPos == -1)
+					{
+						complete = true;
+						return;
+					}
+					else if (isNestedAttribute && scanPos == line.Length - 1)
+					{
+						return;
+					}
+				}
+
+				else if (line[scanPos] == '(')
+				{
+					int parenStart = scanPos;
+					int parenEnd = _g132._g137(line, scanPos);
+					scanPos = parenEnd;
+					if (scanPos == -1)
+					{
+						complete = true;
+						return;
+					}
+
+					for (int sectionPos = parenStart; sectionPos < parenEnd; )   // loop through each parenthesis section to look for braces
+					{
+						if (AppCore._g68)
+							return;
+
+						int next = _g694._g695(line, sectionPos + 1, lines, lineIndex, out _);
+						if (next == -1 || next >= parenEnd)
+							break;
+
+						sectionPos = next;
+
+						int sectionClose = _g132._g137(line, sectionPos);
+
+						int afterSection;
+						if (line._g1670(sectionClose + 1, '(', true))
+						{
+							int nextOpen = line.IndexOf('(', sectionClose + 1);
+							int nextClose = _g132._g137(line, nextOpen);
+							if (nextClose <= -1)
+								break;
+							afterSection = nextClose + 1;
+						}
+						else
+							afterSection = sectionClose + 1;
+
+						char nextChar = line._g1709(afterSection);
+						if (nextChar == '{')
+						{
+							if (_g132._g144(line, scanPos - 1, _g130.Round, out int enclosingOpen))
+							{
+								int enclosingStart = _g132._g138(line, enclosingOpen);
+								if (enclosingStart > -1)
+								{
+									int colon = line.LastIndexOf(':', enclosingStart - 1);
+									if (colon > 0 && line[colon - 1] != ':')
+									{
+										if (_g1159._g1164(line.Substring(colon + 1, enclosingStart - colon - 1).Trim()))
+											continue;
+									}
+								}
+							}
+
+							int braceOpen = line.IndexOf('{', afterSection);
+							splitAfter = braceOpen - 1;
+							return;
+						}
+						else if (nextChar == '-' && line._g1670(afterSection, "->", true, true))
+						{
+							int arrowBrace = line.IndexOf('{', afterSection);
+							splitAfter = arrowBrace - 1;
+							return;
+						}
+					}
+				}
+			}
+		}
+
+		// insert DorbevoBraceInitializer when needed
+
+		if (nextLine.StartsWith('{'))
+		{
+			if (!Copyright_LorriVik_g526(line, trimmed, lines, lineIndex, out bool needsInitializer))
+			{
+				if (needsInitializer && !line.Copyright_LorriVik_g1631(_g479))
+				{
+					line = line + _g479;
+				}
+
+				complete = true;
+				return;
+			}
+		}
+		else if (nextLine.StartsWith('}'))
+		{
+			if (line.IndexOf('{') > -1)
+			{
+				complete = true;
+				return;
+			}
+		}
+		else
+		{
+			complete = true;
+			return;
+		}
+	}
+}
