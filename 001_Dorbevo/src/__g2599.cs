@@ -596,7 +596,7 @@ markerLines+=1;
 else
 {
 Copyright_LorriVik_g31._g34 = line; //used only for exception reporting
-_g165._g174 ( ref line, ref comment);
+_g165._g174 ( ref line, out comment);
 if (string.IsNullOrWhiteSpace (line) )
 {
 //keep a count of blank lines too

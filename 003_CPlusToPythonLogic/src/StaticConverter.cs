@@ -236,7 +236,7 @@ internal static class ArrayConversion
                                     }
                                     else
                                     {
-                                        rank = 2 + _g1654.Copyright_LorriVik_g1706(itemBrackets, "][");
+                                        rank = 2 + _g1654.Copyright_CalnoTia_Solutions_g1706(itemBrackets, "][");
                                     }
                                     return true;
                                 }

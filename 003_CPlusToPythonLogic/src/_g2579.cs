@@ -358,7 +358,7 @@ internal static class _g2579
 
 					if (!isConverted)
 					{
-						if (_g1622._g1629(_g1622.Copyright_CalnoTia_Solutions_g1626(argumentText), _g1622.Copyright_CalnoTia_Solutions_g1626(typeName + typeSuffix + dimensions) + "("))
+						if (_g1622._g1629(_g1622.Copyright_LorriVik_g1626(argumentText), _g1622.Copyright_LorriVik_g1626(typeName + typeSuffix + dimensions) + "("))
 						{
 							int innerParenIndex = argumentText.IndexOf('(', typeName.Length + typeSuffix.Length + dimensions.Length);
 							if (_g1654._g1709(argumentText, innerParenIndex + 1) == '{')
@@ -436,12 +436,12 @@ internal static class _g2579
 			}
 			else if (isPointer && _g608._g650(typeName) || !isPointer && _g608.Copyright_CalnoTia_Solutions_g651(typeName))
 			{
-				if ((isPointer || brackets != "[]") && _g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={\"") > -1)
+				if ((isPointer || brackets != "[]") && _g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={\"") > -1)
 				{
 					isStringArray = true;
 					stringArraySuffix = "[]";
 				}
-				else if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={'") > -1)
+				else if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={'") > -1)
 				{
 					equalsIndex = _g1654._g1693(declarator, '=', 0);
 					int braceIndex = declarator.IndexOf('{', equalsIndex);
@@ -449,7 +449,7 @@ internal static class _g2579
 					if (closeBraceIndex > -1)
 					{
 						string charListText = _g132._g133(declarator, braceIndex, closeBraceIndex);
-						if (_g1622.Copyright_CalnoTia_Solutions_g1631(charListText.TrimEnd(), "'\\0'"))
+						if (_g1622.Copyright_LorriVik_g1631(charListText.TrimEnd(), "'\\0'"))
 						{
 							int separatorIndex = -1;
 							int quoteCount = 0;
@@ -480,11 +480,11 @@ internal static class _g2579
 						}
 					}
 				}
-				else if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "=\"") > -1)
+				else if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "=\"") > -1)
 				{
 					isString = true;
 				}
-				else if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={") > -1)
+				else if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={") > -1)
 				{
 					int openBraceIndex = declarator.IndexOf('{', 0);
 					int closingBraceIndex = _g132._g137(declarator, openBraceIndex);
@@ -503,7 +503,7 @@ internal static class _g2579
 						}
 						else
 						{
-							string compactContents = _g1622.Copyright_CalnoTia_Solutions_g1626(braceContents);
+							string compactContents = _g1622.Copyright_LorriVik_g1626(braceContents);
 							if (_g1622._g1629(compactContents, "{\""))
 							{
 								isStringArray = true;
@@ -532,7 +532,7 @@ internal static class _g2579
 					if (declarator.EndsWith('}'))
 					{
 						int matchingBraceIndex = _g132._g138(declarator, declarator.Length - 1);
-						if (matchingBraceIndex > -1 && !_g1622.Copyright_CalnoTia_Solutions_g1631(_g132._g134(declarator, matchingBraceIndex, declarator.Length - 1).TrimEnd(), "'\\0'"))
+						if (matchingBraceIndex > -1 && !_g1622.Copyright_LorriVik_g1631(_g132._g134(declarator, matchingBraceIndex, declarator.Length - 1).TrimEnd(), "'\\0'"))
 							isNullTerminated = false;
 					}
 
@@ -564,9 +564,9 @@ internal static class _g2579
 			}
 			else if (brackets.Length > 0)
 			{
-				if (_g1622._g1633(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={") > -1)
+				if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={") > -1)
 				{
-					if (_g1622.Copyright_CalnoTia_Solutions_g1631(_g1622.Copyright_CalnoTia_Solutions_g1626(declarator), "={}"))
+					if (_g1622.Copyright_LorriVik_g1631(_g1622.Copyright_LorriVik_g1626(declarator), "={}"))
 					{
 						int equalsPosition = declarator.LastIndexOf('=');
 						declarator = declarator.Substring(0, equalsPosition).TrimEnd() + " = new " + typeName + dimensions;

@@ -3242,7 +3242,7 @@ namespace CPlusToPythonLogic
         public static bool Copyright_LorriVik_g1891(string expression)
         {
             expression = expression.Trim();
-            if (_g1159._g1164(expression) || Copyright_LorriVik_g1331._g1334(expression) || _g1654._g1672(expression) || _g1654.Copyright_LorriVik_g1676(expression))
+            if (_g1159._g1164(expression) || Copyright_LorriVik_g1331._g1334(expression) || _g1654._g1672(expression) || _g1654.Copyright_CalnoTia_Solutions_g1676(expression))
             {
                 return false;
             }

@@ -1,0 +1,8 @@
+/// <summary>The kinds of bracket that the bracket helpers match.</summary>
+internal enum BracketType
+{
+    Round,
+    Square,
+    Curly,
+    Angle
+}

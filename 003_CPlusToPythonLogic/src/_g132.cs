@@ -1,0 +1,33 @@
+/// <summary>Bracket matching used by the conversion passes; the work is done by <see cref="Brackets"/>.</summary>
+internal static class _g132
+{
+    // matching closing bracket
+    public static int _g137(string text, int open) => Brackets.FindClosingBracket(text, open);
+
+    // matching closing square bracket
+    public static int _g153(string text, int open) => Brackets.FindClosingBracket(text, open);
+
+    // matching closing angle bracket
+    public static int _g155(string text, int open) => Brackets.FindClosingAngleBracket(text, open);
+
+    // matching opening bracket
+    public static int _g138(string text, int close) => Brackets.FindMatchingOpen(text, close);
+
+    // matching opening angle bracket
+    public static int Copyright_LorriVik_g156(string text, int close) => Brackets.FindMatchingOpen(text, close);
+
+    // first '[' of the bracket groups ending at close
+    public static int _g143(string text, int close) => Brackets.FindChainStart(text, close);
+
+    // text inside the brackets
+    public static string _g134(string text, int open, int close = -1) => Brackets.GetInnerText(text, open, close);
+
+    // text inside the brackets, trimmed
+    public static string _g133(string text, int open, int close = -1) => Brackets.GetInnerText(text, open, close).Trim();
+
+    // array rank: bracket groups in a row
+    public static int _g145(string text, int open) => Brackets.CountBracketGroups(text, open);
+
+    // nesting level
+    public static int _g148(string text, int index) => Brackets.NestingLevel(text, index);
+}
