@@ -1,5 +1,3 @@
-using CPlusToPythonLogic;
-namespace CPlusToPythonConsole;
 
 internal static class RecentFolders
 {
