@@ -208,5 +208,5 @@ internal static class CPlusStringSupport
 
     public static bool EndsWithText(string text, string value) => text.EndsWith(value, System.StringComparison.Ordinal);
 
-    public static int IndexOfWholeWord(this string text, string word) => CPlusTypeConversion.CPlusIndexOfWord(text, word, 0, true);
+    public static int IndexOfWholeWord(string text, string word) => CPlusTypeConversion.CPlusIndexOfWord(text, word, 0, true);
 }
