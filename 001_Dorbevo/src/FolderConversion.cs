@@ -7,7 +7,7 @@ internal static class FolderConversion
 	{
 		foreach (ConvertedCodeFile itr_text in conversionLogic.Copyright_LorriVik_g2867)
 		{
-			Copyright_LorriVik_g2693.Copyright_LorriVik_g2703(itr_text.OutputPath, itr_text.ConvertedText, itr_text.Encoding);
+			Copyright_LorriVik_g2693._g2703(itr_text.OutputPath, itr_text.ConvertedText, itr_text.Encoding);
 		}
 	}
 	#endregion
@@ -19,7 +19,7 @@ internal static class FolderConversion
 	#region ConvertFolderAsync
 	public static async System.Threading.Tasks.Task<bool> ConvertFolderAsync(string sourceFolder, string targetFolder, bool silent, bool runWithoutWaitDialog = false)
 	{
-		if (Copyright_LorriVik_g31.Copyright_LorriVik_g39)
+		if (Copyright_LorriVik_g31._g39)
 		{
 			await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628(Copyright_LorriVik_g2687.Copyright_LorriVik_g2688);
 			return false;
@@ -51,11 +51,11 @@ internal static class FolderConversion
 		{
 			Copyright_LorriVik_g2622.Copyright_LorriVik_g2626.FolderConversionEnabled = false;
 
-			Copyright_LorriVik_g2670.Copyright_LorriVik_g2680 = targetFolder;
-			Copyright_LorriVik_g2670.Copyright_LorriVik_g2678 = sourceFolder;
+			_g2670.Copyright_LorriVik_g2680 = targetFolder;
+			_g2670.Copyright_LorriVik_g2678 = sourceFolder;
 
-			Copyright_LorriVik_g1255.Copyright_LorriVik_g1268();
-			Copyright_LorriVik_g158.Copyright_LorriVik_g3();
+			_g1255.Copyright_LorriVik_g1268();
+			_g158._g3();
 			Copyright_LorriVik_g2599.Copyright_LorriVik_g3();
 
 			List<string> itr_fileSearchPatterns = new List<string>();
@@ -80,7 +80,7 @@ internal static class FolderConversion
 
 			var itr_mappedListToConvert = Copyright_LorriVik_g2944.Copyright_LorriVik_g2946(itr_fileSearchPatterns);
 
-			if (AppCore.Copyright_LorriVik_g68)
+			if (AppCore._g68)
 				return false;
 
 			var itr_fileEncodingDictionary = new Dictionary<string, System.Text.Encoding>();
@@ -102,14 +102,14 @@ internal static class FolderConversion
 				await new Dorbevo.winWait("Converting...", "", true,
 					async () => await System.Threading.Tasks.Task.Run(new System.Func<System.Threading.Tasks.Task>(convLogic_.Copyright_LorriVik_g2869))).ShowDialog(Copyright_LorriVik_g2622.Copyright_LorriVik_g2626);
 
-			if (AppCore.Copyright_LorriVik_g68)
+			if (AppCore._g68)
 			{
 				await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628(Copyright_LorriVik_g2687.Copyright_LorriVik_g2689);
 				return false;
 			}
 
 			foreach (var itr_sourceCodeItem in Copyright_LorriVik_g2335.Copyright_LorriVik_g2348)
-				convLogic_.Copyright_LorriVik_g2867.Add(new ConvertedCodeFile(itr_sourceCodeItem.Copyright_LorriVik_g2341, new System.Text.UTF8Encoding(Copyright_LorriVik_g2733.Copyright_LorriVik_g2805), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.Copyright_LorriVik_g2339)));
+				convLogic_.Copyright_LorriVik_g2867.Add(new ConvertedCodeFile(itr_sourceCodeItem.Copyright_LorriVik_g2341, new System.Text.UTF8Encoding(_g2733._g2805), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.Copyright_LorriVik_g2339)));
 
 			FolderConversion.SaveConvertedCode(convLogic_);
 
@@ -125,8 +125,8 @@ internal static class FolderConversion
 				await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628("The converted source code files have been saved.");
 
 			int itr_successCount = 0, itr_commentCount = 0, itr_conversionErrorCount = 0;
-			Copyright_LorriVik_g1255.Copyright_LorriVik_g1265(ref itr_successCount, ref itr_commentCount, ref itr_conversionErrorCount);
-			Copyright_LorriVik_g2733.Copyright_LorriVik_g2793(sourceFolder, targetFolder, itr_successCount, itr_commentCount, itr_conversionErrorCount);
+			_g1255.Copyright_LorriVik_g1265(ref itr_successCount, ref itr_commentCount, ref itr_conversionErrorCount);
+			_g2733.Copyright_LorriVik_g2793(sourceFolder, targetFolder, itr_successCount, itr_commentCount, itr_conversionErrorCount);
 
 			if (Copyright_LorriVik_g31.Copyright_LorriVik_g36 && Copyright_LorriVik_g31.Copyright_LorriVik_g41)
 			{

@@ -13,7 +13,7 @@ internal static class OptionsFileManager
 	#region InitializeOptions
 	public static void InitializeOptions()
 	{
-		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("+ InitializeOptions");
+		Copyright_LorriVik_g1061._g1073("+ InitializeOptions");
 
 		string optionsFileName = AppCore.CurrentProductName.Replace('/', ' ') + OptionsFileExtension;
 		_optionsFilePath = Copyright_LorriVik_g2693.Copyright_LorriVik_g2698 + System.IO.Path.DirectorySeparatorChar + optionsFileName;
@@ -26,10 +26,10 @@ internal static class OptionsFileManager
 		}
 		else
 		{
-			Copyright_LorriVik_g1912.Copyright_LorriVik_g1944();
+			_g1912.Copyright_LorriVik_g1944();
 		}
 
-		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("- InitializeOptions");
+		Copyright_LorriVik_g1061._g1073("- InitializeOptions");
 	}
 	#endregion
 
@@ -63,14 +63,14 @@ internal static class OptionsFileManager
 	#region SaveOptions
 	public static void SaveOptions()
 	{
-		Copyright_LorriVik_g2693.Copyright_LorriVik_g2703(_optionsFilePath, Copyright_LorriVik_g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+		Copyright_LorriVik_g2693._g2703(_optionsFilePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
 	}
 	#endregion
 
 	#region SaveOptions
 	public static void SaveOptions(string filePath)
 	{
-		Copyright_LorriVik_g2693.Copyright_LorriVik_g2703(filePath, Copyright_LorriVik_g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+		Copyright_LorriVik_g2693._g2703(filePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
 	}
 	#endregion
 
@@ -84,7 +84,7 @@ internal static class OptionsFileManager
 			MakeOptionsFileBackup();
 			string optionsText;
 			Copyright_LorriVik_g2693.Copyright_LorriVik_g2701(filePath, out optionsText);
-			return Copyright_LorriVik_g1912.Copyright_LorriVik_g1945(optionsText, ref optionsChanged);
+			return _g1912.Copyright_LorriVik_g1945(optionsText, ref optionsChanged);
 		}
 
 		return false;
@@ -94,7 +94,7 @@ internal static class OptionsFileManager
 	#region MakeOptionsFileBackup
 	private static void MakeOptionsFileBackup()
 	{
-		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("+ MakeOptionsFileBackup");
+		Copyright_LorriVik_g1061._g1073("+ MakeOptionsFileBackup");
 
 		if (System.IO.File.Exists(_optionsFilePath))
 		{
@@ -102,7 +102,7 @@ internal static class OptionsFileManager
 			System.IO.File.Copy(_optionsFilePath, backupFilePath, true);
 		}
 
-		Copyright_LorriVik_g1061.Copyright_LorriVik_g1073("- MakeOptionsFileBackup");
+		Copyright_LorriVik_g1061._g1073("- MakeOptionsFileBackup");
 	}
 	#endregion
 }

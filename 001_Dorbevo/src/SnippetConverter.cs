@@ -11,9 +11,9 @@ internal static class SnippetConverter {
 
         var fileContents = contents;
         if (fileContents.Contains("\r\n"))
-            _g2693._g2703(filePath, fileContents.Trim(), new UTF8Encoding(_g2733._g2805));
+            Copyright_LorriVik_g2693._g2703(filePath, fileContents.Trim(), new UTF8Encoding(_g2733._g2805));
         else
-            _g2693._g2703(filePath, fileContents.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(_g2733._g2805));
+            Copyright_LorriVik_g2693._g2703(filePath, fileContents.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(_g2733._g2805));
     }
 
     public static async Task ConvertSample(Sample sample, bool silent = false) {

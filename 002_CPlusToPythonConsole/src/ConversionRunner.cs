@@ -9,12 +9,12 @@ internal static class ConversionRunner
         //Write the file to disk
         if (code.Contains("\r\n"))
         {
-            _g2693._g2703(filePath, code.Trim(),
+            Copyright_LorriVik_g2693._g2703(filePath, code.Trim(),
                 new UTF8Encoding(_g2733._g2805));
         }
         else
         {
-            _g2693._g2703(filePath, code.Trim().Replace('\n'.ToString(), "\r\n"),
+            Copyright_LorriVik_g2693._g2703(filePath, code.Trim().Replace('\n'.ToString(), "\r\n"),
                 new UTF8Encoding(_g2733._g2805));
         }
     }

@@ -63,7 +63,7 @@ internal class Program
 
                     Copyright_LorriVik_g2661._g2665 = dir;
 
-                    _g2693._g2702(sourceFile, out string fileContents);
+                    Copyright_LorriVik_g2693._g2702(sourceFile, out string fileContents);
 
                     ConversionRunner.ConversionResult res =
                         await ConversionRunner.ConvertCode(fileContents,

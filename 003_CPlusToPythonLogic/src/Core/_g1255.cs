@@ -1,0 +1,106 @@
+using System.Text;
+
+// Progress and counters of a conversion, and the converter comments waiting to be written before the next line.
+internal static class _g1255
+{
+    private static readonly List<string> pending = [];
+    private static int linesProcessed, commentCount, errorCount;
+
+    public const string FailedLineText = "The following line could not be converted:";
+
+    // text and comment prefix (NOTE / WARNING / TODO TASK) of an issue: a text, or a named value
+    public static string MessageText(object issue)
+    {
+        if (issue == null) return "";
+        string name = issue.ToString();
+        if (issue is string || name.Contains(' ')) return name;
+        if (name == "None") return "";
+        var sb = new StringBuilder();
+        for (int i = 0; i < name.Length; i++)
+        {
+            char c = name[i];
+            bool wordStart = i > 0 && char.IsUpper(c) && (!char.IsUpper(name[i - 1]) || (i + 1 < name.Length && char.IsLower(name[i + 1])));
+            if (wordStart) sb.Append(' ');
+            sb.Append(wordStart && (i + 1 >= name.Length || !char.IsUpper(name[i + 1])) ? char.ToLower(c) : c);
+        }
+        return sb.ToString() + ":";
+    }
+
+    public static string MessagePrefix(string text)
+    {
+        string t = text.ToLowerInvariant();
+        if (t.StartsWith("no equivalent") || t.Contains("not converted") || t.Contains("cannot") || t.Contains("could not") || t.Contains("not found") || t.Contains("not handled"))
+            return Options._g318._g339;
+        return t.StartsWith("warning") || t.Contains("moved") ? Options._g318._g337 : Options._g318._g335;
+    }
+
+    public static string CommentLine(object issue, string commentMarker = "//")
+    {
+        string text = MessageText(issue);
+        if (text.StartsWith("warning:", StringComparison.OrdinalIgnoreCase)) text = text.Substring(8).TrimStart();
+        return commentMarker + " " + MessagePrefix(text) + " " + text;
+    }
+
+    // record a converter comment for the line being converted
+    public static void _g1277(object issue)
+    {
+        string line = CommentLine(issue);
+        if (MessageText(issue).Length > 0 && !pending.Contains(line)) pending.Add(line);
+    }
+
+    // write the recorded comments before the next output line
+    public static void _g1270(StringBuilder output) => Flush(output, "//");
+
+    internal static void Flush(StringBuilder output, string commentMarker)
+    {
+        foreach (string line in pending)
+        {
+            string text = commentMarker == "//" ? line : commentMarker + line.Substring(2);
+            output.Append(output.Length == 0 ? text : "\r\n" + text);
+            commentCount++;
+        }
+        pending.Clear();
+    }
+
+    internal static void ClearPending() => pending.Clear();
+
+    // a line that could not be converted: the comment goes out now, the caller appends the original line
+    public static void _g1278(StringBuilder output, object issue)
+    {
+        pending.Clear();
+        string text = CommentLine(MessageText(issue).Length > 0 ? issue : FailedLineText);
+        output.Append(output.Length == 0 ? text : "\r\n" + text);
+        errorCount++;
+    }
+
+    // insert a converter comment above the line at index, with that line's indentation
+    public static void _g1279(List<string> lines, int index, object issue)
+    {
+        if (MessageText(issue).Length == 0) return;
+        string indent = index < lines.Count ? lines[index].Substring(0, lines[index].Length - lines[index].TrimStart().Length) : "";
+        lines.Insert(Math.Min(index, lines.Count), indent + CommentLine(issue));
+        commentCount++;
+    }
+
+    // progress: one more line processed
+    public static void _g1269() => linesProcessed++;
+
+    // new folder conversion: counters back to zero
+    public static void Copyright_LorriVik_g1268()
+    {
+        linesProcessed = commentCount = errorCount = 0;
+        pending.Clear();
+    }
+
+    public static void Copyright_LorriVik_g1265(ref int successCount, ref int commentCount, ref int conversionErrorCount)
+    {
+        successCount = Math.Max(0, linesProcessed - errorCount);
+        commentCount = _g1255.commentCount;
+        conversionErrorCount = errorCount;
+    }
+
+    // summary shown after a conversion
+    public static string _g1285 =>
+        "Conversion complete: " + commentCount + " converter comment" + (commentCount == 1 ? "" : "s") +
+        (errorCount > 0 ? ", " + errorCount + " line" + (errorCount == 1 ? "" : "s") + " could not be converted" : "") + ".";
+}

@@ -1,0 +1,11 @@
+// Start of a new conversion: clears what the previous conversion left behind.
+internal static class _g158
+{
+    public static void _g3()
+    {
+        AppCore.Reset();
+        _g1255.ClearPending();
+        Options.Imports.Clear();
+        ConversionState.Current = new ConversionState.FileState();
+    }
+}

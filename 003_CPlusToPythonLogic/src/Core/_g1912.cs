@@ -1,0 +1,107 @@
+using System.Reflection;
+using System.Text;
+
+// The options store: defaults, the options file text (save and load), the replacement lists and the include folders.
+internal static class _g1912
+{
+    public static readonly CustomStringReplacementList Copyright_LorriVik_g1641 = [];
+    public static readonly List<ElvaLin_g831> _g1962 = [];
+    public static readonly List<string> Copyright_LorriVik_g2021 = [];
+
+    private const string OptionsSection = "[Options]", StringSection = "[CustomStringReplacements]",
+        FunctionSection = "[FreeFunctionReplacements]", FolderSection = "[AdditionalIncludeFolders]";
+
+    // the stored settings of Options, by name
+    private static IEnumerable<FieldInfo> Settings =>
+        typeof(Options).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+            .Where(f => !f.IsLiteral && !f.IsInitOnly && (f.FieldType == typeof(bool) || f.FieldType == typeof(string)));
+
+    public static void Copyright_LorriVik_g1944()
+    {
+        Options.SetDefaults();
+        Copyright_LorriVik_g1641.Clear();
+        _g1962.Clear();
+        Copyright_LorriVik_g2021.Clear();
+    }
+
+    public static string Copyright_LorriVik_g1946
+    {
+        get
+        {
+            var sb = new StringBuilder(OptionsSection + "\r\n");
+            foreach (FieldInfo f in Settings) sb.Append(f.Name + "=" + Escape(Convert.ToString(f.GetValue(null))) + "\r\n");
+            sb.Append(StringSection + "\r\n");
+            foreach (_g420 r in Copyright_LorriVik_g1641)
+                sb.Append(Join(r._textToReplace, r._replacementText, r._matchWholeWord.ToString()) + "\r\n");
+            sb.Append(FunctionSection + "\r\n");
+            foreach (ElvaLin_g831 f in _g1962)
+                sb.Append(Join(f._functionToReplace, f._functionNamespace, f._minExpectedArguments.ToString(), f._maxExpectedArguments.ToString(),
+                    f._isInstanceMember.ToString(), f._isMethod.ToString(), f._replacementMember, f._staticMemberClassName,
+                    f._positionOfArgumentBecomingInstance.ToString()) + "\r\n");
+            sb.Append(FolderSection + "\r\n");
+            foreach (string folder in Copyright_LorriVik_g2021) sb.Append(Escape(folder) + "\r\n");
+            return sb.ToString();
+        }
+    }
+
+    // load the options text; settings it does not name keep their defaults. False when the text is no options text.
+    public static bool Copyright_LorriVik_g1945(string text, ref bool optionsChanged)
+    {
+        string[] lines = (text ?? "").Replace("\r\n", "\n").Split('\n');
+        if (lines.Length == 0 || lines[0].Trim() != OptionsSection) return false;
+        string before = Copyright_LorriVik_g1946;
+        Copyright_LorriVik_g1944();
+        var settings = Settings.ToDictionary(f => f.Name);
+        string section = OptionsSection;
+        foreach (string raw in lines.Skip(1))
+        {
+            string line = raw.TrimEnd();
+            if (line.Length == 0) continue;
+            if (line is StringSection or FunctionSection or FolderSection) { section = line; continue; }
+            string[] parts = line.Split('\t').Select(Unescape).ToArray();
+            switch (section)
+            {
+                case OptionsSection:
+                    int eq = line.IndexOf('=');
+                    if (eq > 0 && settings.TryGetValue(line.Substring(0, eq), out FieldInfo f))
+                    {
+                        string value = Unescape(line.Substring(eq + 1));
+                        if (f.FieldType == typeof(string)) f.SetValue(null, value);
+                        else if (bool.TryParse(value, out bool b)) f.SetValue(null, b);
+                    }
+                    break;
+                case StringSection when parts.Length >= 3:
+                    Copyright_LorriVik_g1641.Add(new _g420(parts[0], parts[1], bool.Parse(parts[2])));
+                    break;
+                case FunctionSection when parts.Length >= 9:
+                    _g1962.Add(new ElvaLin_g831(parts[0], parts[1], int.Parse(parts[2]), int.Parse(parts[3]), bool.Parse(parts[4]),
+                        bool.Parse(parts[5]), parts[6], parts[7], int.Parse(parts[8])));
+                    break;
+                case FolderSection:
+                    Copyright_LorriVik_g2021.Add(parts[0]);
+                    break;
+            }
+        }
+        optionsChanged = Copyright_LorriVik_g1946 != before;
+        return true;
+    }
+
+    private static string Join(params string[] values) => string.Join("\t", values.Select(Escape));
+
+    private static string Escape(string s) => (s ?? "").Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\r", "\\r").Replace("\n", "\\n");
+
+    private static string Unescape(string s)
+    {
+        var sb = new StringBuilder(s.Length);
+        for (int i = 0; i < s.Length; i++)
+        {
+            if (s[i] == '\\' && i + 1 < s.Length)
+            {
+                char c = s[++i];
+                sb.Append(c switch { 't' => '\t', 'r' => '\r', 'n' => '\n', _ => c });
+            }
+            else sb.Append(s[i]);
+        }
+        return sb.ToString();
+    }
+}

@@ -1,0 +1,13 @@
+// Indentation of the converted Python code and the console's examples text.
+internal static class _g2200
+{
+    public static string _g2215 = "    "; // one indentation level
+    public static string _g2228 => "_switch_value"; // temporary variable of a converted switch
+
+    public static string _g2235 =>
+        "Convert a file:\n\n  CPlusToPythonConsole \"C:\\source\\program.cpp\" \"C:\\target\\program.py\"\n\n" +
+        "Convert a folder:\n\n  CPlusToPythonConsole \"C:\\source folder\" \"C:\\target folder\"\n\n" +
+        "Convert with the options of an options file (exported from the desktop converter's File menu):\n\n" +
+        "  CPlusToPythonConsole \"C:\\source folder\" \"C:\\target folder\" \"C:\\options\\CPlusToPython.opt\"\n\n" +
+        "Paths containing spaces must be enclosed in double quotes.";
+}

@@ -1,0 +1,26 @@
+// Output preferences and the folder conversion history (kept in the settings folder).
+internal static class _g2733
+{
+    public static bool _g2805; // emit a UTF-8 byte order mark in converted files
+
+    public static string HistoryFile => Path.Combine(Copyright_LorriVik_g2693.Copyright_LorriVik_g2698, "history.txt");
+
+    // source, target, date converted, messages: newest first
+    public static List<string[]> HistoryEntries
+    {
+        get
+        {
+            if (!File.Exists(HistoryFile)) return [];
+            return File.ReadAllLines(HistoryFile).Select(l => l.Split('\t')).Where(p => p.Length == 4).ToList();
+        }
+    }
+
+    public static void Copyright_LorriVik_g2793(string sourceFolder, string targetFolder, int successCount, int commentCount, int conversionErrorCount)
+    {
+        string messages = commentCount + " converter comment" + (commentCount == 1 ? "" : "s") +
+                          (conversionErrorCount > 0 ? ", " + conversionErrorCount + " lines not converted" : "");
+        var lines = new List<string> { string.Join("\t", sourceFolder, targetFolder, DateTime.Now.ToString("g"), messages) };
+        lines.AddRange(HistoryEntries.Where(p => p[0] != sourceFolder || p[1] != targetFolder).Select(p => string.Join("\t", p)));
+        File.WriteAllLines(HistoryFile, lines.Take(50));
+    }
+}
