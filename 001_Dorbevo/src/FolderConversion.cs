@@ -92,7 +92,7 @@ internal static class FolderConversion
 				return false;
 
 			Dictionary<string, string> itr_directoryMapper = null;
-			Copyright_LorriVik_g468.Copyright_LorriVik_g552(itr_pathRootDict, ref itr_directoryMapper);
+			_g468.Copyright_LorriVik_g552(itr_pathRootDict, ref itr_directoryMapper);
 
 			Copyright_LorriVik_g2862 convLogic_ = new Copyright_LorriVik_g2862(sourceFolder, targetFolder, itr_pathRootDict, itr_fileEncodingDictionary, itr_directoryMapper);
 

@@ -81,7 +81,7 @@ FileInfo fileInfo = new FileInfo(file);
 Copyright_LorriVik_g2661._g2665 = fileInfo.DirectoryName;
 
 string cliLine = null;
-if (_g468._g509(code,ref cliLine))
+if (_g468.ContainsManagedCpp(code,out cliLine))
 {
 //C++/CLI
 await _g2622._g2628("C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t" + cliLine);

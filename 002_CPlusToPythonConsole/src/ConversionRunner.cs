@@ -38,7 +38,7 @@ internal static class ConversionRunner
             sourceCode = convertedCppRes.Copyright_LorriVik_g2601;
 
             string cliInfo = null;
-            if (_g468._g509(sourceCode, ref cliInfo))
+            if (_g468.ContainsManagedCpp(sourceCode, out cliInfo))
             {
                 res.Message = "C++/CLI code is not handled by this converter.";
 

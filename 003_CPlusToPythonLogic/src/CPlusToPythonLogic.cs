@@ -1,4 +1,4 @@
-public static partial class CPlusToPythonLogic
+public static partial class _g468
 {
     public const string ProcessOnlyStartMarker = "Dorbevo Process Only Start";
     public const string ProcessOnlyEndMarker = "Dorbevo Process Only End";
@@ -16,14 +16,14 @@ public static partial class CPlusToPythonLogic
     private static readonly System.Collections.Generic.IReadOnlyList<string> MakeSharedFunctions = new[] { "std::make_shared", "make_shared" };
     private static readonly char[] OperatorChars = new char[] { '&', '|', '!', '~', '(', '[', ',', '%', '^', '+', '-', '*', '/', '=', '<', '>' };
     private static readonly System.Collections.Generic.IReadOnlyList<string> StringTypes = new[] { "std::string", "std::basic_string<char>", "std::basic_string<unsigned char>", "std::wstring", "std::basic_string<wchar_t>", "std::u8string", "std::basic_string<char8_t>", "std::u16string", "std::basic_string<char16_t>", "std::basic_string<byte>" };
-    private static System.Collections.Generic.List<_g498> _items;
+    private static System.Collections.Generic.List<_g498> _items = new System.Collections.Generic.List<_g498>();
     private static readonly System.Collections.Generic.HashSet<string> _extraKeywords = new System.Collections.Generic.HashSet<string>();
     private static System.Collections.Generic.HashSet<string> _registeredNames = new System.Collections.Generic.HashSet<string>();
     private static readonly System.Collections.Generic.List<string> CliMarkers = new System.Collections.Generic.List<string>(16) { "ref class", "ref struct", "value class", "value struct", "interface class", "interface struct", "gcnew", "safe_cast<", "cli::safe_cast<", "cli::array", "generic<typename", "generic<class", "property int", "property String", "virtual property", "cli::pin_ptr" };
     private static readonly char[] DelimiterChars = new char[] { '"', '\'', ';', '}', '{', '[', '(' };
     private static readonly System.Collections.Generic.Dictionary<string, string> AlternativeOperatorTokens = new System.Collections.Generic.Dictionary<string, string>() { { "and", "&&" }, { "and_eq", "&=" }, { "bitand", "&" }, { "bitor", "|" }, { "compl", "~" }, { "not", "!" }, { "not_eq", "!=" }, { "or", "||" }, { "or_eq", "|=" }, { "xor", "^" }, { "xor_eq", "^=" } };
     private static string _lastText = "";
-    static CPlusToPythonLogic()
+    static _g468()
     {
         foreach (var keyword in _g1179.Copyright_LorriVik_g1206)
         {

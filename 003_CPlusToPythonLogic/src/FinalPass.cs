@@ -16,7 +16,7 @@ public static class FinalPass
 
         int lineCount = 0;
         int currentIndex = -1;
-        bool tracing = DebugTrace.IsEnabled;
+        bool tracing = Debug.IsOn;
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -35,7 +35,7 @@ public static class FinalPass
             {
                 if (tracing)
                 {
-                    DebugTrace.TraceLine(line, "FinalPass.Execute", fileName, false);
+                    Debug.CallStackPush(line, "FinalPass.Execute", fileName, false);
                 }
 
                 ConversionMessages.ClearLine();
@@ -287,7 +287,7 @@ public static class FinalPass
         ConversionState.CurrentLine = "";
         if (tracing)
         {
-            DebugTrace.TraceTiming(fileName, Environment.TickCount - startTime, "FP");
+            Debug.LogMethodPerformance(fileName, Environment.TickCount - startTime, "FP");
         }
 
         string result = output.ToString();

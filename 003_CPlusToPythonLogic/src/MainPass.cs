@@ -64,7 +64,7 @@ public static class MainPass
             SourceScanner.ScanTypes(lines);
         }
 
-        bool tracing = DebugTrace.IsEnabled;
+        bool tracing = Debug.IsOn;
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -79,7 +79,7 @@ public static class MainPass
             {
                 if (tracing)
                 {
-                    DebugTrace.TraceLine(line, "MainPass.Execute", fileName, isNested);
+                    Debug.CallStackPush(line, "MainPass.Execute", fileName, isNested);
                 }
 
                 if (TextUtil.HasCharAt(line, 0, '#', true))
@@ -107,7 +107,7 @@ public static class MainPass
         }
         if (tracing)
         {
-            DebugTrace.TraceTiming(fileName, Environment.TickCount - startTime, "MP");
+            Debug.LogMethodPerformance(fileName, Environment.TickCount - startTime, "MP");
         }
 
         if (isNested)

@@ -377,7 +377,7 @@ internal static class ArrayConversion
             return true;
         }
 
-        if (extendedCheck && _g468.Copyright_LorriVik_g506(name))
+        if (extendedCheck && _g468.IsRegisteredName(name))
         {
             return true;
         }

@@ -42,7 +42,7 @@ public static partial class _g468
 		line = line._g1687(".shared_from_this()", "", true, true);
 		line = line._g1687("shared_from_this()", _g1005._g1050, true, true);
 
-		foreach (string allocator in Copyright_LorriVik_g481)
+		foreach (string allocator in SmartPointerTypes)
 		{
 			int pos = -1;
 			while ((pos = line.Copyright_LorriVik_g1696(allocator, pos + 1, true)) > -1)
@@ -154,7 +154,7 @@ public static partial class _g468
 			}
 		}
 
-		foreach (string allocateCall in _g482)
+		foreach (string allocateCall in MakeSharedFunctions)
 		{
 			int callPos = -1;
 			while ((callPos = line.Copyright_LorriVik_g1696(allocateCall, callPos + 1, true)) > -1)
@@ -413,7 +413,7 @@ public static partial class _g468
 							else
 								setter = "";
 
-							_g503.Add(new _g498(getter, setter, propertyName));
+							_items.Add(new _g498(getter, setter, propertyName));
 
 							handled = true;
 							line = "ignore";
@@ -666,7 +666,7 @@ public static partial class _g468
 		// find where the type ends - look for ';', '{' '}', '(' or '[' (as the starting point)
 
 		int scanPos = -1;
-		while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(_g524, scanPos + 1)) > -1)
+		while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(DelimiterChars, scanPos + 1)) > -1)
 		{
 			if (AppCore._g68)
 				return;
@@ -712,10 +712,10 @@ public static partial class _g468
 						splitAfter = scanPos - 1;
 						return;
 					}
-					else if (needsInitializer && !line.Substring(0, scanPos).TrimEnd().Copyright_LorriVik_g1631(_g479))
+					else if (needsInitializer && !line.Substring(0, scanPos).TrimEnd().Copyright_LorriVik_g1631(BraceInitializerMarker))
 					{
-						line = line.Insert(scanPos, _g479);
-						scanPos += _g479.Length;
+						line = line.Insert(scanPos, BraceInitializerMarker);
+						scanPos += BraceInitializerMarker.Length;
 					}
 
 					int braceStart = scanPos;
@@ -817,9 +817,9 @@ public static partial class _g468
 		{
 			if (!Copyright_LorriVik_g526(line, trimmed, lines, lineIndex, out bool needsInitializer))
 			{
-				if (needsInitializer && !line.Copyright_LorriVik_g1631(_g479))
+				if (needsInitializer && !line.Copyright_LorriVik_g1631(BraceInitializerMarker))
 				{
-					line = line + _g479;
+					line = line + BraceInitializerMarker;
 				}
 
 				complete = true;

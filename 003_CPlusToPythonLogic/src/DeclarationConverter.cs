@@ -1,0 +1,196 @@
+using System.Collections.Generic;
+using System.Text;
+
+// Declarations of the final pass: C++ type names to Python ones, variable declarations to assignments, casts.
+internal static class TypeConverter
+{
+    // longest names first so that 'unsigned long long' is not taken as 'long'
+    internal static readonly (string CppType, string PythonType)[] PythonTypes =
+    {
+        ("unsigned long long", "int"), ("unsigned short", "int"), ("unsigned long", "int"), ("unsigned char", "int"),
+        ("unsigned int", "int"), ("long long", "int"), ("long double", "float"), ("std::wstring", "str"),
+        ("std::string", "str"), ("std::vector", "list"), ("std::list", "list"), ("std::deque", "list"),
+        ("std::map", "dict"), ("std::unordered_map", "dict"), ("std::set", "set"), ("std::unordered_set", "set"),
+        ("wstring", "str"), ("string", "str"), ("wchar_t", "str"), ("double", "float"), ("size_t", "int"),
+        ("unsigned", "int"), ("short", "int"), ("long", "int"), ("char", "str"),
+    };
+
+    internal static void ConvertTypes(ref string line)
+    {
+        foreach (var (cppType, pythonType) in PythonTypes)
+        {
+            if (TextUtil.IndexOfWord(line, cppType, 0, true) > -1)
+                line = TextUtil.ReplaceAll(line, cppType, pythonType, true, true);
+        }
+        // template arguments of the Python containers are dropped: list<int> -> list
+        foreach (string container in new[] { "list", "dict", "set" })
+        {
+            int pos = -1;
+            while ((pos = TextUtil.IndexOfWord(line, container, pos + 1, true)) > -1)
+            {
+                int open = pos + container.Length;
+                if (open < line.Length && line[open] == '<')
+                {
+                    int close = PythonTypeNames.ClosingAngle(line, open);
+                    if (close > -1)
+                        line = line.Remove(open, close - open + 1);
+                }
+            }
+        }
+    }
+}
+
+internal static class PythonTypeNames
+{
+    internal static readonly Dictionary<string, string> DefaultValues = new Dictionary<string, string>
+    {
+        { "int", "0" }, { "float", "0.0" }, { "str", "\"\"" }, { "bool", "False" }, { "list", "[]" }, { "dict", "{}" }, { "set", "set()" }, { "auto", "None" }
+    };
+
+    internal static int ClosingAngle(string text, int open)
+    {
+        int depth = 0;
+        for (int i = open; i < text.Length; i++)
+        {
+            if (text[i] == '<')
+                depth++;
+            else if (text[i] == '>' && --depth == 0)
+                return i;
+        }
+        return -1;
+    }
+}
+
+internal static class DeclarationConverter
+{
+    private static readonly string[] Modifiers = { "const ", "static ", "constexpr ", "volatile ", "register ", "mutable ", "inline " };
+
+    // 'Type name = value' becomes 'name = value'; 'Type name;' gets the type's default value; 'Type name(args)' a constructor call
+    internal static void ConvertLine(ref string line)
+    {
+        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string text = line.Trim().TrimEnd(';').TrimEnd();
+        foreach (string modifier in Modifiers)
+        {
+            while (text.StartsWith(modifier, System.StringComparison.Ordinal))
+                text = text.Substring(modifier.Length).TrimStart();
+        }
+        string type = IdentifierParser.ReadIdentifier(text, 0);
+        while (type.Length < text.Length && text.Substring(type.Length).StartsWith("::", System.StringComparison.Ordinal))
+            type += "::" + IdentifierParser.ReadIdentifier(text, type.Length + 2);
+        bool known = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);
+        if (type.Length == 0 || !known)
+            return;
+        string rest = text.Substring(type.Length);
+        if (rest.StartsWith('<'))
+        {
+            int close = PythonTypeNames.ClosingAngle(rest, 0);
+            if (close == -1)
+                return;
+            rest = rest.Substring(close + 1);
+        }
+        rest = rest.TrimStart('*', '&', ' ');
+        string name = IdentifierParser.ReadIdentifier(rest, 0);
+        if (name.Length == 0)
+            return;
+        string after = rest.Substring(name.Length).Trim();
+        string value;
+        if (after.Length == 0)
+            value = PythonTypeNames.DefaultValues.TryGetValue(type, out string defaultValue) ? defaultValue : type.Replace("::", ".") + "()";
+        else if (after.StartsWith('=') && !after.StartsWith("=="))
+            value = after.Substring(1).Trim();
+        else if ((after.StartsWith('(') && after.EndsWith(')') || after.StartsWith('{') && after.EndsWith('}')) && TypeCache.IsType(type))
+            value = type.Replace("::", ".") + "(" + after.Substring(1, after.Length - 2) + ")";
+        else
+            return;
+        if (value.StartsWith("new "))
+            value = value.Substring(4).TrimStart();
+        line = indent + name + " = " + value;
+    }
+
+    internal static void InsertDeclarations(List<string> declarations, StringBuilder target, int position, ref int insertPosition)
+    {
+        string text = string.Join("\r\n", declarations) + "\r\n";
+        if (position > 0 && target[position - 1] != '\n')
+            text = "\r\n" + text;
+        target.Insert(position, text);
+        if (insertPosition >= position)
+            insertPosition += text.Length;
+        declarations.Clear();
+    }
+}
+
+internal static class IndentationHelper
+{
+    // after the leading import and comment lines of the output
+    internal static int GetInsertPosition(StringBuilder target)
+    {
+        string text = target.ToString();
+        int position = 0;
+        while (position < text.Length)
+        {
+            int end = text.IndexOf('\n', position);
+            string line = (end == -1 ? text.Substring(position) : text.Substring(position, end - position)).Trim();
+            if (!(line.StartsWith("import ") || line.StartsWith("from ") || line.StartsWith('#')))
+                break;
+            position = end == -1 ? text.Length : end + 1;
+        }
+        return position;
+    }
+}
+
+internal static class CastConverter
+{
+    private static readonly string[] CastKeywords = { "static_cast", "dynamic_cast", "reinterpret_cast", "const_cast" };
+
+    // casts to a Python value type become conversions (int(x)); other casts are dropped
+    internal static void RemoveCasts(ref string line)
+    {
+        foreach (string keyword in CastKeywords)
+        {
+            int pos;
+            while ((pos = TextUtil.IndexOfWord(line, keyword, 0, true)) > -1)
+            {
+                int open = pos + keyword.Length;
+                int close = open < line.Length && line[open] == '<' ? PythonTypeNames.ClosingAngle(line, open) : -1;
+                if (close == -1 || close + 1 >= line.Length || line[close + 1] != '(')
+                    break;
+                string type = line.Substring(open + 1, close - open - 1).Trim();
+                line = line.Remove(pos, close + 1 - pos).Insert(pos, CastTarget(type));
+            }
+        }
+        int paren = -1;
+        while ((paren = TextUtil.IndexOfCode(line, "(", paren + 1, true)) > -1)
+        {
+            int close = line.IndexOf(')', paren);
+            if (close == -1)
+                break;
+            string type = line.Substring(paren + 1, close - paren - 1).Trim();
+            string bare = type.TrimEnd('*', '&', ' ');
+            bool isType = bare.Length > 0 && (PythonTypeNames.DefaultValues.ContainsKey(bare) || TypeCache.IsType(bare)) && !(paren > 0 && TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, paren - 1)));
+            if (!isType || close + 1 >= line.Length || !(TextUtil.IsIdentifierChar(line[close + 1]) || line[close + 1] == '('))
+                continue;
+            string operand = line[close + 1] == '(' ? line.Substring(close + 1, ClosingParen(line, close + 1) - close) : IdentifierParser.ReadIdentifier(line, close + 1);
+            string target = CastTarget(type);
+            line = line.Substring(0, paren) + (target.Length > 0 ? target + (operand.StartsWith('(') ? operand : "(" + operand + ")") : operand) + line.Substring(close + 1 + operand.Length);
+        }
+    }
+
+    private static string CastTarget(string type)
+    {
+        return type == "int" || type == "float" || type == "str" || type == "bool" ? type : "";
+    }
+
+    private static int ClosingParen(string text, int open)
+    {
+        int depth = 0;
+        for (int i = open; i < text.Length; i++)
+        {
+            if (text[i] == '(')
+                depth++;
+            else if (text[i] == ')' && --depth == 0)
+                return i;
+        }
+        return text.Length - 1;
+    }
+}

@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using System.Text;
+
+internal static class OperatorConverter
+{
+    internal static void ConvertOperators(ref string line)
+    {
+        line = TextUtil.ReplaceAll(line, "&&", "and", false, true);
+        line = TextUtil.ReplaceAll(line, "||", "or", false, true);
+        line = TextUtil.ReplaceAll(line, "->", ".", false, true);
+        line = TextUtil.ReplaceAll(line, "::", ".", false, true);
+        line = TextUtil.ReplaceAll(line, "new ", "", true, true);
+        int pos = -1;
+        while ((pos = TextUtil.IndexOfCode(line, "!", pos + 1, true)) > -1)
+        {
+            if (pos + 1 < line.Length && line[pos + 1] == '=')
+                continue;
+            line = line.Remove(pos, 1).Insert(pos, "not ");
+        }
+        line = line.Replace("and  ", "and ").Replace("or  ", "or ").Replace("not  ", "not ");
+    }
+}
+
+// The last rewrites of a converted line.
+internal static class PostProcessor
+{
+    // c ? a : b -> a if c else b
+    internal static void FixOperators(ref string line)
+    {
+        int question = TextUtil.IndexOfCode(line, "?", 0, true);
+        if (question == -1)
+            return;
+        int colon = -1, depth = 0;
+        for (int i = question + 1; i < line.Length && colon == -1; i++)
+        {
+            char c = line[i];
+            if (c == '"' || c == '\'')
+                i = TextUtil.LiteralEnd(line, i);
+            else if (c == '(' || c == '[')
+                depth++;
+            else if (c == ')' || c == ']')
+                depth--;
+            else if (c == ':' && depth == 0)
+                colon = i;
+        }
+        if (colon == -1)
+            return;
+        int start = ExpressionStart(line, question);
+        int end = line.Length;
+        string condition = line.Substring(start, question - start).Trim();
+        string whenTrue = line.Substring(question + 1, colon - question - 1).Trim();
+        string whenFalse = line.Substring(colon + 1, end - colon - 1).Trim();
+        if (condition.StartsWith('(') && StatementConverter.MatchingParen(condition, 0) == condition.Length - 1)
+            condition = condition.Substring(1, condition.Length - 2).Trim();
+        line = line.Substring(0, start) + whenTrue + " if " + condition + " else " + whenFalse;
+    }
+
+    private static int ExpressionStart(string line, int before)
+    {
+        int start = line.Length - line.TrimStart().Length;
+        string trimmed = line.TrimStart();
+        if (trimmed.StartsWith("return "))
+            start += "return ".Length;
+        for (int i = before - 1; i > start; i--)
+        {
+            if (line[i] == '=' && line[i - 1] != '=' && line[i - 1] != '!' && line[i - 1] != '<' && line[i - 1] != '>' && (i + 1 >= line.Length || line[i + 1] != '='))
+                return i + 1 + (i + 1 < line.Length && line[i + 1] == ' ' ? 1 : 0);
+        }
+        return start;
+    }
+
+    private static readonly (string Method, string Format)[] MemberCalls =
+    {
+        (".size()", "len({0})"), (".length()", "len({0})"), (".empty()", "len({0}) == 0"), (".c_str()", "{0}")
+    };
+
+    internal static void FixMemberCalls(ref string line)
+    {
+        line = TextUtil.ReplaceAll(line, ".push_back(", ".append(", false, true);
+        foreach (var (method, format) in MemberCalls)
+        {
+            int pos;
+            while ((pos = TextUtil.IndexOfCode(line, method, 0, true)) > 0)
+            {
+                int start = pos;
+                while (start > 0 && (TextUtil.IsIdentifierChar(line[start - 1]) || line[start - 1] == '.'))
+                    start--;
+                if (start == pos)
+                    break;
+                line = line.Substring(0, start) + string.Format(format, line.Substring(start, pos - start)) + line.Substring(pos + method.Length);
+            }
+        }
+    }
+
+    // brace initializer lists become Python lists
+    internal static void FixCollections(ref string line)
+    {
+        int open = -1;
+        while ((open = TextUtil.IndexOfCode(line, "{", open + 1, true)) > -1)
+        {
+            char before = TextUtil.PreviousNonSpaceChar(line, open - 1);
+            if (before != '=' && before != '(' && before != ',' && before != '[' && !line.Substring(0, open).TrimEnd().EndsWith("return"))
+                continue;
+            int depth = 0, close = -1;
+            for (int i = open; i < line.Length && close == -1; i++)
+            {
+                if (line[i] == '"' || line[i] == '\'')
+                    i = TextUtil.LiteralEnd(line, i);
+                else if (line[i] == '{')
+                    depth++;
+                else if (line[i] == '}' && --depth == 0)
+                    close = i;
+            }
+            if (close == -1)
+                break;
+            line = line.Substring(0, open) + "[" + line.Substring(open + 1, close - open - 1) + "]" + line.Substring(close + 1);
+        }
+    }
+
+    // x++; ++x; x--; --x as statements
+    internal static void FixIncrements(ref string line)
+    {
+        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string text = line.Trim().TrimEnd(';').TrimEnd();
+        foreach (string op in new[] { "++", "--" })
+        {
+            string target = text.EndsWith(op) ? text.Substring(0, text.Length - 2) : text.StartsWith(op) ? text.Substring(2) : null;
+            if (target != null && target.Trim().Length > 0 && TextUtil.IndexOfCode(target, " ", 0, true) == -1)
+            {
+                line = indent + target.Trim() + (op == "++" ? " += 1" : " -= 1");
+                return;
+            }
+        }
+    }
+
+    // redundant parentheses around a condition: if (a): -> if a:
+    internal static void FixConditions(ref string line)
+    {
+        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string text = line.Trim();
+        foreach (string keyword in new[] { "if ", "elif ", "while ", "match " })
+        {
+            if (!text.StartsWith(keyword) || !text.EndsWith(':'))
+                continue;
+            string condition = text.Substring(keyword.Length, text.Length - keyword.Length - 1).Trim();
+            if (condition.StartsWith('(') && StatementConverter.MatchingParen(condition, 0) == condition.Length - 1)
+                line = indent + keyword + condition.Substring(1, condition.Length - 2).Trim() + ":";
+            return;
+        }
+    }
+
+    // the helper classes that the converted code uses are written after it
+    internal static void WriteDeferred(ConversionContext context, StringBuilder output)
+    {
+        string helpers = "";
+        HelperClassRegistry.AppendUsedHelpers(ref helpers);
+        output.Append(helpers);
+    }
+}
+
+internal static class OutputCleaner
+{
+    // no trailing white space, no more than two blank lines in a row, no blank lines at the start or end
+    internal static void Clean(ref string result)
+    {
+        List<string> lines = TextUtil.SplitLines(result);
+        StringBuilder cleaned = new StringBuilder(result.Length);
+        int blank = 0;
+        foreach (string line in lines)
+        {
+            string trimmed = line.TrimEnd();
+            if (trimmed.Length == 0)
+            {
+                if (cleaned.Length == 0 || ++blank > 2)
+                    continue;
+            }
+            else
+                blank = 0;
+            if (cleaned.Length > 0)
+                cleaned.Append("\r\n");
+            cleaned.Append(trimmed);
+        }
+        result = cleaned.ToString().TrimEnd();
+    }
+}

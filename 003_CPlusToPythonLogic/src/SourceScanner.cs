@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+
+// The scans of the main pass over the whole source before its lines are converted.
+internal static class SourceScanner
+{
+    // forward declarations of classes are not needed in Python: their lines are dropped
+    internal static void ScanDeclarations(List<string> lines)
+    {
+        for (int i = 0; i < lines.Count; i++)
+        {
+            string text = lines[i].Trim();
+            foreach (string keyword in new[] { "class ", "struct " })
+            {
+                if (text.StartsWith(keyword) && text.EndsWith(';') && IdentifierParser.ReadIdentifier(text, keyword.Length).Length == text.Length - keyword.Length - 1)
+                    lines[i] = "ignore";
+            }
+        }
+    }
+
+    // the names of the classes, structs, enums and type aliases, and the methods declared in each class
+    internal static void ScanTypes(List<string> lines)
+    {
+        string currentType = "";
+        int depth = 0, typeDepth = -1;
+        foreach (string line in lines)
+        {
+            string text = line.Trim();
+            string name = TypeNameDeclared(text);
+            if (name.Length > 0)
+            {
+                TypeCache.AddType(name);
+                if (!text.EndsWith(';'))
+                {
+                    currentType = name;
+                    typeDepth = depth;
+                }
+            }
+            else if (currentType.Length > 0 && depth == typeDepth + 1)
+            {
+                int open = text.IndexOf('(');
+                if (open > 0)
+                {
+                    string method = IdentifierParser.GetIdentifierBefore(text, open - 1);
+                    if (method.Length > 0)
+                        TypeCache.AddMember(currentType, method);
+                }
+            }
+            foreach (char c in text)
+            {
+                if (c == '{')
+                    depth++;
+                else if (c == '}' && --depth == typeDepth)
+                {
+                    currentType = "";
+                    typeDepth = -1;
+                }
+            }
+        }
+    }
+
+    private static string TypeNameDeclared(string text)
+    {
+        if (text.StartsWith("template") && text.Contains('>'))
+            text = text.Substring(text.LastIndexOf('>') + 1).Trim();
+        foreach (string keyword in new[] { "enum class ", "enum struct ", "class ", "struct ", "enum ", "union " })
+        {
+            if (text.StartsWith(keyword))
+                return IdentifierParser.ReadIdentifier(text, keyword.Length);
+        }
+        if (text.StartsWith("typedef ") && text.EndsWith(';') && !text.Contains('('))
+            return IdentifierParser.GetIdentifierBefore(text, text.Length - 2);
+        if (text.StartsWith("using ") && text.Contains('=') && !text.StartsWith("using namespace"))
+            return IdentifierParser.ReadIdentifier(text, "using ".Length);
+        return "";
+    }
+}
+
+internal static class TypeCache
+{
+    private static readonly HashSet<string> types = new HashSet<string>();
+    private static readonly Dictionary<string, HashSet<string>> members = new Dictionary<string, HashSet<string>>();
+
+    internal static void AddType(string name) => types.Add(name);
+
+    internal static bool IsType(string name) => types.Contains(name);
+
+    internal static void AddMember(string typeName, string memberName)
+    {
+        if (!members.TryGetValue(typeName, out HashSet<string> names))
+            members[typeName] = names = new HashSet<string>();
+        names.Add(memberName);
+    }
+
+    internal static bool HasMember(string typeName, string memberName) => members.TryGetValue(typeName, out HashSet<string> names) && names.Contains(memberName);
+
+    internal static void ClearTypes() => types.Clear();
+
+    internal static void ClearMembers() => members.Clear();
+}
+
+// whether a method has an implementation in the file, remembered per method name
+internal static class MemberCache
+{
+    private static readonly Dictionary<string, bool> implementations = new Dictionary<string, bool>();
+
+    internal static bool TryGet(string methodName, out bool hasImplementation) => implementations.TryGetValue(methodName, out hasImplementation);
+
+    internal static void Set(string methodName, bool hasImplementation) => implementations[methodName] = hasImplementation;
+
+    internal static void Clear() => implementations.Clear();
+}

@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+
+// Control statements of the final pass: C++ headers become Python headers ending in ':'.
+internal static class StatementConverter
+{
+    private static readonly string[] ConditionKeywords = { "if", "while", "switch", "for", "catch" };
+
+    internal static void ConvertStatement(ref string line)
+    {
+        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string text = line.Trim();
+        bool opensBlock = text.EndsWith('{');
+        if (opensBlock)
+            text = text.Substring(0, text.Length - 1).TrimEnd();
+        if (text.StartsWith('}'))
+            text = text.Substring(1).TrimStart();
+        if (text.Length == 0)
+        {
+            if (opensBlock || line.Trim() == "}" || line.Trim() == "};")
+                line = "";
+            return;
+        }
+        if (text == "else" || text == "try" || text == "do")
+        {
+            line = indent + (text == "do" ? "while True" : text) + ":";
+            return;
+        }
+        if (text == "default:")
+        {
+            line = indent + "case _:";
+            return;
+        }
+        bool isElseIf = StringOps.StartsWithWord(text, "else") && StringOps.StartsWithWord(text.Substring(4).TrimStart(), "if");
+        if (isElseIf)
+            text = text.Substring(4).TrimStart();
+        string keyword = IdentifierParser.ReadIdentifier(text, 0);
+        if (System.Array.IndexOf(ConditionKeywords, keyword) == -1 || TextUtil.NextNonSpaceChar(text, keyword.Length) != '(')
+        {
+            if (opensBlock && (line.Trim().StartsWith('}') || TextUtil.IndexOfCode(text, ")", 0, true) == -1))
+                line = indent + text;
+            return;
+        }
+        int open = text.IndexOf('(', keyword.Length);
+        int close = MatchingParen(text, open);
+        if (close == -1 || text.Substring(close + 1).Trim().Length > 0 && !text.Substring(close + 1).Trim().StartsWith(';') && keyword != "if" && keyword != "while")
+            return;
+        string condition = text.Substring(open + 1, close - open - 1).Trim();
+        string body = text.Substring(close + 1).Trim().TrimEnd(';');
+        string header;
+        switch (keyword)
+        {
+            case "if":
+                header = (isElseIf ? "elif " : "if ") + condition + ":";
+                break;
+            case "while":
+                header = "while " + condition + ":";
+                break;
+            case "switch":
+                header = "match " + condition + ":";
+                break;
+            case "catch":
+                if (condition == "...")
+                    header = "except:";
+                else
+                {
+                    string name = IdentifierParser.GetWord(condition.Replace("&", " ").Replace("*", " "), -1);
+                    string type = condition.Substring(0, condition.LastIndexOf(name, System.StringComparison.Ordinal)).Replace("const ", "").Trim().TrimEnd('&', '*').Trim();
+                    header = type.Length > 0 ? "except " + type.Replace("::", ".") + " as " + name + ":" : "except " + name + ":";
+                }
+                break;
+            default:
+                int colon = TextUtil.SplitTopLevel(condition, ';', false).Count == 1 ? TopLevelColon(condition) : -1;
+                if (colon == -1)
+                    return;
+                string variable = IdentifierParser.GetWord(condition.Substring(0, colon).Replace("&", " ").Replace("*", " "), -1);
+                header = "for " + variable + " in " + condition.Substring(colon + 1).Trim() + ":";
+                break;
+        }
+        line = indent + header + (body.Length > 0 ? " " + body : "");
+    }
+
+    // a block header whose parentheses close on a later line is joined with the next line and converted there
+    internal static bool TryHandleBlockStart(string line, List<string> lines, ref int currentIndex, string comment)
+    {
+        string text = line.TrimStart();
+        if (text.StartsWith("else "))
+            text = text.Substring(5).TrimStart();
+        string keyword = IdentifierParser.ReadIdentifier(text, 0);
+        if (System.Array.IndexOf(ConditionKeywords, keyword) == -1 || currentIndex + 1 >= lines.Count)
+            return false;
+        int open = text.IndexOf('(');
+        if (open == -1 || MatchingParen(text, open) > -1)
+            return false;
+        lines[currentIndex + 1] = line.TrimEnd() + " " + lines[currentIndex + 1].Trim() + (comment.Length > 0 ? " " + CommentHandler.CommentChar + comment : "");
+        return true;
+    }
+
+    internal static int MatchingParen(string text, int open)
+    {
+        int depth = 0;
+        for (int i = open; i < text.Length; i++)
+        {
+            char c = text[i];
+            if (c == '"' || c == '\'')
+                i = TextUtil.LiteralEnd(text, i);
+            else if (c == '(')
+                depth++;
+            else if (c == ')' && --depth == 0)
+                return i;
+        }
+        return -1;
+    }
+
+    private static int TopLevelColon(string text)
+    {
+        int depth = 0;
+        for (int i = 0; i < text.Length; i++)
+        {
+            char c = text[i];
+            if (c == '(' || c == '[' || c == '{' || c == '<')
+                depth++;
+            else if (c == ')' || c == ']' || c == '}' || c == '>')
+                depth--;
+            else if (c == ':' && depth == 0 && (i + 1 == text.Length || text[i + 1] != ':') && (i == 0 || text[i - 1] != ':'))
+                return i;
+        }
+        return -1;
+    }
+}
+
+// Method prototypes: Python needs no forward declarations, so a prototype whose body is in the file is dropped.
+internal static class MethodConverter
+{
+    internal static bool TryConvert(ref string line, List<string> lines, ref int currentIndex, out bool implementationNotFound)
+    {
+        implementationNotFound = false;
+        string text = line.Trim();
+        if (!text.EndsWith(");") && !text.EndsWith(") const;") && !text.EndsWith(") override;") && !text.EndsWith(") = 0;"))
+            return false;
+        int open = text.IndexOf('(');
+        if (open < 1 || TextUtil.IndexOfCode(text.Substring(0, open), "=", 0, true) > -1 || text.StartsWith("return ") || text.Contains('.') && text.IndexOf('.') < open || text.Contains("->") && text.IndexOf("->") < open)
+            return false;
+        string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
+        string beforeName = text.Substring(0, text.LastIndexOf(name, open, System.StringComparison.Ordinal)).Trim();
+        if (name.Length == 0 || beforeName.Length == 0 || beforeName == "new" || beforeName == "delete" || beforeName.EndsWith("::"))
+            return false;
+        if (text.EndsWith(") = 0;"))
+            return false;
+        if (MemberCache.TryGet(name, out bool hasImplementation))
+        {
+            implementationNotFound = !hasImplementation;
+            return hasImplementation;
+        }
+        for (int i = 0; i < lines.Count; i++)
+        {
+            if (i == currentIndex)
+                continue;
+            string candidate = lines[i];
+            int pos = TextUtil.IndexOfWord(candidate, name, 0, true);
+            if (pos > -1 && TextUtil.NextNonSpaceChar(candidate, pos + name.Length) == '(' && !candidate.TrimEnd().EndsWith(';')
+                && (candidate.TrimStart().StartsWith("def ") || candidate.TrimEnd().EndsWith('{') || candidate.TrimEnd().EndsWith(')') && i + 1 < lines.Count && lines[i + 1].Trim().StartsWith('{')))
+            {
+                MemberCache.Set(name, true);
+                return true;
+            }
+        }
+        MemberCache.Set(name, false);
+        implementationNotFound = true;
+        return false;
+    }
+}

@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using System.Text;
+
+// The façade of the logic that both programs call (with CPlusToPythonLogic.cs and _g468.cs).
+public static partial class _g468
+{
+	private static readonly string[] DirectivesWithoutPythonMeaning = { "#pragma", "#line", "#import", "#using", "#ident", "#warning" };
+
+	// multi-line /* */ comments become line comments, so that each line of the source is either code or a comment
+	internal static void Copyright_LorriVik_g511(List<string> lines)
+	{
+		bool inBlock = false;
+		string indent = "";
+		for (int i = 0; i < lines.Count; i++)
+		{
+			string line = lines[i];
+			if (inBlock)
+			{
+				int end = line.IndexOf("*/");
+				string text = (end == -1 ? line : line.Substring(0, end)).Trim().TrimStart('*').TrimStart();
+				lines[i] = indent + _g165.Copyright_LorriVik_g166 + (text.Length > 0 ? " " + text : "");
+				if (end > -1)
+				{
+					inBlock = false;
+					string rest = line.Substring(end + 2);
+					if (rest.Trim().Length > 0)
+						lines.Insert(i + 1, indent + rest.Trim());
+				}
+				continue;
+			}
+			int start = _g1654.Copyright_LorriVik_g1696(line, "/*", 0, false);
+			if (start == -1 || line.IndexOf("*/", start + 2) > -1)
+				continue;
+			string code = line.Substring(0, start).TrimEnd();
+			string comment = line.Substring(start + 2).Trim();
+			indent = line.Substring(0, line.Length - line.TrimStart().Length);
+			lines[i] = (code.Length > 0 ? code + " " : indent) + _g165.Copyright_LorriVik_g166 + (comment.Length > 0 ? " " + comment : "");
+			inBlock = true;
+		}
+	}
+
+	// the line ending that each file uses, for writing the converted file the same way
+	internal static void Copyright_LorriVik_g552(Dictionary<string, string> files, ref Dictionary<string, string> lineEndings)
+	{
+		lineEndings ??= new Dictionary<string, string>();
+		foreach (var file in files)
+		{
+			string code = file.Value ?? "";
+			lineEndings[file.Key] = code.Contains("\r\n") ? "\r\n" : code.Contains('\n') ? "\n" : code.Contains('\r') ? "\r" : System.Environment.NewLine;
+		}
+	}
+
+	// directives without a Python meaning become comments; the flag tells the caller that the line was replaced
+	internal static bool _g553(string line, List<string> lines, int index, ref bool replaced)
+	{
+		foreach (string directive in DirectivesWithoutPythonMeaning)
+		{
+			if (_g1654._g1670(line, 0, directive, true, true) && TextUtil.NextNonSpaceChar(line, line.IndexOf(directive) + directive.Length) is ' ' or '\0' or '"' or '<' or '(' )
+			{
+				lines[index] = _g165.Copyright_LorriVik_g176(line);
+				replaced = true;
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// the custom string replacements and the per-line clean-ups, before the declarations are scanned
+	internal static string _g514(string code, string fileName)
+	{
+		Copyright_LorriVik_g31._g35 = fileName;
+		List<string> lines = _g1654._g1669(code);
+		ApplyReplacements(lines);
+		return string.Join("\r\n", lines);
+	}
+
+	// alternative operator tokens, arrays allocated with new[], smart pointers, __declspec
+	private static void _g520(List<string> lines)
+	{
+		StringBuilder output = new StringBuilder();
+		for (int i = 0; i < lines.Count; i++)
+		{
+			if (AppCore._g68)
+				return;
+			string line = lines[i];
+			if (line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
+				continue;
+			foreach (var token in AlternativeOperatorTokens)
+			{
+				if (TextUtil.IndexOfWord(line, token.Key, 0, true) > -1)
+					line = TextUtil.ReplaceAll(line, token.Key, token.Value, true, true);
+			}
+			int newPos = TextUtil.IndexOfWord(line, "new", 0, true);
+			if (newPos > -1)
+			{
+				int bracket = line.IndexOf('[', newPos);
+				int equals = line.LastIndexOf('=', newPos);
+				if (bracket > -1 && equals > 0 && line.Substring(newPos + 3, bracket - newPos - 3).Trim().IndexOf(' ') == -1)
+				{
+					string name = IdentifierParser.GetIdentifierBefore(line, equals - 1);
+					if (name.Length > 0)
+						_registeredNames.Add(name);
+				}
+			}
+			string nextLine = i + 1 < lines.Count ? lines[i + 1] : "";
+			_g522(ref line, ref nextLine);
+			_g523(ref line, output);
+			lines[i] = line;
+		}
+	}
+
+	// one statement to a line: splits lines where _g525 finds the end of a statement or a block start
+	private static void _g554(List<string> lines)
+	{
+		Stack<string> indents = new Stack<string>();
+		bool inInitializer = false;
+		for (int i = 0; i < lines.Count; i++)
+		{
+			if (AppCore._g68)
+				return;
+			string line = lines[i];
+			if (line.Trim().Length == 0 || line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
+				continue;
+			int nextIndex = i + 1;
+			while (nextIndex < lines.Count && lines[nextIndex].Trim().Length == 0)
+				nextIndex++;
+			string nextLine = nextIndex < lines.Count ? lines[nextIndex].TrimStart() : "";
+			_g525(ref line, nextLine, lines, i, ref nextIndex, indents, inInitializer, out _, out int splitAfter, out int unclosedBrace);
+			if (unclosedBrace > -1 && line.Substring(0, unclosedBrace).TrimEnd().EndsWith(BraceInitializerMarker))
+				inInitializer = true;
+			else if (inInitializer && line.TrimStart().StartsWith('}'))
+				inInitializer = false;
+			if (splitAfter > -1 && splitAfter < line.Length - 1)
+			{
+				string first = line.Substring(0, splitAfter + 1).TrimEnd();
+				string rest = line.Substring(splitAfter + 1).Trim();
+				if (first.Trim().Length > 0 && rest.Length > 0 && !rest.StartsWith(_g165.Copyright_LorriVik_g166))
+				{
+					lines[i] = first;
+					lines.Insert(i + 1, (first.Trim() == "{" ? line.Substring(0, line.Length - line.TrimStart().Length) + _g2200._g2215 : line.Substring(0, line.Length - line.TrimStart().Length)) + rest);
+					continue;
+				}
+			}
+			lines[i] = line;
+		}
+	}
+
+	// whether the brace after 'before' opens a block (a body) rather than a braced initializer
+	private static bool Copyright_LorriVik_g526(string line, string before, List<string> lines, int lineIndex, out bool needsInitializer)
+	{
+		needsInitializer = false;
+		if (before.Length == 0)
+			return true;
+		char last = before[before.Length - 1];
+		if (last == '=' || last == ',' || last == '(' || last == '[' || last == '{' || last == '?')
+			return false;
+		string lastWord = IdentifierParser.GetIdentifierBefore(before, before.Length - 1);
+		if (lastWord == "return")
+			return false;
+		if (last == ')' || before.Contains("->") || lastWord is "else" or "do" or "try" or "const" or "override" or "final" or "noexcept" or "mutable" or "volatile")
+			return true;
+		string first = IdentifierParser.ReadIdentifier(before.TrimStart(), 0);
+		if (first is "class" or "struct" or "union" or "enum" or "namespace" or "extern" or "template" or "public" or "private" or "protected")
+			return true;
+		if (char.IsLetterOrDigit(last) || last == '_' || last == '>')
+		{
+			needsInitializer = true;
+			return false;
+		}
+		return true;
+	}
+}
+
+// a property declared with __declspec(property(get=..., put=...))
+internal sealed class _g498
+{
+	internal string Getter { get; }
+	internal string Setter { get; }
+	internal string PropertyName { get; }
+
+	internal _g498(string getter, string setter, string propertyName)
+	{
+		Getter = getter;
+		Setter = setter;
+		PropertyName = propertyName;
+	}
+}
+
+// a named scope (namespace or class) whose name is joined into qualified names
+internal sealed class _g490<T>
+{
+	internal string _g497 { get; set; } = "";
+}
+
+internal sealed class _g487 { }
+
+internal sealed class _g488 { }
+
+internal static class _g694
+{
+	// the next opening parenthesis at or after start that is not inside a string or character literal
+	internal static int _g695(string line, int start, List<string> lines, int lineIndex, out bool found)
+	{
+		int pos = TextUtil.IndexOfCode(line, "(", start, true);
+		found = pos > -1;
+		return pos;
+	}
+}
