@@ -79,12 +79,8 @@ internal static class Brackets
         return -1;
     }
 
-    /// <summary>True when the '&lt;' at index opens a template argument list (follows a name and has a matching '&gt;').</summary>
-    public static bool IsTemplateOpen(string text, int index)
-    {
-        char previous = StringHelper.PreviousNonSpaceChar(text, index - 1);
-        return (StringHelper.IsWordChar(previous) || previous == '>') && FindClosingAngleBracket(text, index) > -1;
-    }
+    /// <summary>True when the '&lt;' at index opens a template argument list (directly follows a name and has a matching '&gt;').</summary>
+    public static bool IsTemplateOpen(string text, int index) => index > 0 && StringHelper.IsWordChar(text[index - 1]) && FindClosingAngleBracket(text, index) > -1;
 
     /// <summary>The matching opening bracket of the closing bracket at close (')', ']', '}' or '&gt;'); an opening bracket is returned as is.</summary>
     public static int FindMatchingOpen(string text, int close)
