@@ -1,4 +1,4 @@
-public sealed class CSharpFunctionConversion
+public sealed partial class CSharpFunctionConversion
 {
     public string _functionToReplace { get; }
     public string _functionNamespace { get; }

@@ -1,0 +1,22 @@
+namespace CPlusToPythonLogic.CodeLibraries
+{
+    /// <summary>Stream features met in converted output that have no direct Python equivalent; each is recorded once per conversion.</summary>
+    internal enum CodeBlockType
+    {
+        CallsToSetfUsingTwoArgs, CoutBoolAlpha, CoutFillFunction, CoutFlush, CoutInternal, CoutNoBoolAlpha, CoutNoShowBase,
+        CoutNoShowPoint, CoutNoShowPos, CoutNoUnitBuf, CoutNoUppercase, CoutSetBase, CoutSetFill, CoutShowBase, CoutShowPoint,
+        CoutShowPos, CoutUnitBuf, CoutUppercase
+    }
+
+    internal static class OutputFunctions
+    {
+        public static readonly string indentIncreaseString = TextUtils.IndentUnit;
+
+        /// <summary>Records a converter comment on the stream feature for the line being converted.</summary>
+        public static void AppendToCodeBlock(CodeBlockType type) => _g1255._g1277(type);
+
+        /// <summary>A Python format field such as {0:>5.2f}; the same field printf's format specifiers become.</summary>
+        public static string GetFormatString(int argumentIndex, string width, char conversion, string precision, bool isString, bool leftAlign, bool zeroPad) =>
+            StandardLibraryConverter.BuildFormatField(argumentIndex, width, conversion, precision, isString, leftAlign, zeroPad);
+    }
+}

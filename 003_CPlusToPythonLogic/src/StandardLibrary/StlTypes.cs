@@ -1,0 +1,33 @@
+/// <summary>The standard library container kinds that have a Python equivalent.</summary>
+internal enum StlType { STLVector, STLMap, STLUnorderedMap }
+
+internal enum ContainerKind { ListType, DictionaryType, TupleType }
+
+internal enum LiteralType { None, Int, Float, Char, String }
+
+internal enum TypeKind { ClassicUserDefinedType, EnumType, FunctionPointerType, TemplateTypeParameter }
+
+internal static class StlTypeNames
+{
+    public static string GetPythonType(StlType type) => type == StlType.STLVector ? "list" : "dict";
+
+    public static bool IsConvertible(string pythonType) => pythonType == "list" || pythonType == "dict";
+
+    /// <summary>The Python container for a C++ container type name (std::vector&lt;int&gt;, list&lt;int&gt;, std::map&lt;K, V&gt;, …); "" for others.</summary>
+    internal static string PythonTypeOf(string typeName)
+    {
+        string name = typeName.Trim();
+        int angle = name.IndexOf('<');
+        if (angle > -1)
+            name = name.Substring(0, angle).Trim();
+        if (name.StartsWith("std::"))
+            name = name.Substring(5);
+        return name switch
+        {
+            "vector" or "list" or "deque" or "array" => "list",
+            "map" or "unordered_map" or "dict" => "dict",
+            "pair" or "tuple" => "tuple",
+            _ => ""
+        };
+    }
+}
