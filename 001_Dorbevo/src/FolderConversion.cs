@@ -108,14 +108,14 @@ internal static class FolderConversion
 				return false;
 			}
 
-			foreach (var itr_sourceCodeItem in Copyright_LorriVik_g2335.Copyright_LorriVik_g2348)
-				convLogic_.Copyright_LorriVik_g2867.Add(new ConvertedCodeFile(itr_sourceCodeItem.Copyright_LorriVik_g2341, new System.Text.UTF8Encoding(_g2733._g2805), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.Copyright_LorriVik_g2339)));
+			foreach (var itr_sourceCodeItem in HelperClassRegistry.UsedHelpers)
+				convLogic_.Copyright_LorriVik_g2867.Add(new ConvertedCodeFile(itr_sourceCodeItem.OutputText, new System.Text.UTF8Encoding(_g2733._g2805), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.FileName)));
 
 			FolderConversion.SaveConvertedCode(convLogic_);
 
 			Copyright_LorriVik_g2693.Copyright_LorriVik_g2711(targetFolder, itr_directoryList);
 
-			if (Options.Copyright_LorriVik_g318.Copyright_LorriVik_g333)
+			if (Options._g318.Copyright_LorriVik_g333)
 				Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, itr_fileSearchPatterns);
 
 			if (AppCore.Copyright_LorriVik_g69)

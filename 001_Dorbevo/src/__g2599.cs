@@ -517,7 +517,7 @@ static async Task<PassResult> PreprocessLines (List<string> lines, string fileNa
 var result = new PassResult ();
 int startTime = Environment.TickCount;
 
-_g1513 defines = new _g1513 ();
+Definitions.DefinitionsClass defines = new Definitions.DefinitionsClass ();
 
 result.LineCount = 0;
 //start the #if counter so when use blocks a #define we can see if it's level 0 (or in a #if...#endif)
@@ -654,8 +654,8 @@ if (_g1654._g1670(line,0,"#include",true,true))
 result.HasIncludes = true;
 bool codeEnabled = false;
 bool colonExpression = false;
-defines._g1533(ref line,null,ref codeEnabled); //true=code is enabled, false=code is disabled
-defines._g1534(ref line,null,ref colonExpression); //colon expression
+defines.ReplaceDefinedConstants(ref line,null,out codeEnabled); //true=code is enabled, false=code is disabled
+defines.ReplaceDefinedMacros(ref line,null,out colonExpression); //colon expression
 
 line = line.Replace("DorbevoTempFlag_","");
 
@@ -703,14 +703,14 @@ ifLevel+=1;
 else
 if (_g1654._g1670(line,0,"#elif",true,true) || line.Trim () == "#else")
 {
-defines._g1529 (ifLevel);
-defines._g1530 (ifLevel);
+defines.EndConditionalConstants (ifLevel);
+defines.EndConditionalMacros (ifLevel);
 }
 else
 if (_g1654._g1670(line,0,"#endif",true,true))
 {
-defines._g1529 (ifLevel);
-defines._g1530 (ifLevel);
+defines.EndConditionalConstants (ifLevel);
+defines.EndConditionalMacros (ifLevel);
 ifLevel-=1;
 }
 
@@ -724,7 +724,7 @@ if (! (_g468._g517(definition,name,defines,processOnly,ifLevel,true)))
 if (definition == name)
 {
 //add an empty item - just defining it
-defines.Copyright_LorriVik_g1531 (name,"",processOnly,ifLevel,false,previousFlag);
+defines.AddDefine (name,"",processOnly,ifLevel,false,previousFlag);
 }
 else
 {
@@ -732,7 +732,7 @@ string value = definition.Substring(name.Length).Trim();
 if (value.Length > 0)
 {
 //define with a value
-defines.Copyright_LorriVik_g1531 (name,value,processOnly,ifLevel,true,previousFlag);
+defines.AddDefine (name,value,processOnly,ifLevel,true,previousFlag);
 }
 }
 }

@@ -23,7 +23,7 @@ internal sealed class CppToPythonConverter
         bool hasModule = false;
         bool useOptionals = _useOptionals;
         _g1538 globalVariables = new();
-        _g1513 localVariables = new();
+        Definitions.DefinitionsClass localVariables = new();
 
         string code = _sourceCode;
         if (code.Length > 0) {
@@ -105,7 +105,7 @@ internal sealed class CppToPythonConverter
             return;
         }
 
-        _g2335._g2347(ref result);
+        HelperClassRegistry.AppendUsedHelpers(ref result);
         ConvertedCode = result;
 
         } finally { Copyright_LorriVik_g31._g39 = false; }

@@ -13,7 +13,7 @@ internal static class _g1255
     {
         if (issue == null) return "";
         string name = issue.ToString();
-        if (issue is string || name.Contains(' ')) return name;
+        if (issue is not Enum || name.Contains(' ')) return name;
         if (name == "None") return "";
         var sb = new StringBuilder();
         for (int i = 0; i < name.Length; i++)
@@ -29,7 +29,8 @@ internal static class _g1255
     public static string MessagePrefix(string text)
     {
         string t = text.ToLowerInvariant();
-        if (t.StartsWith("no equivalent") || t.Contains("not converted") || t.Contains("cannot") || t.Contains("could not") || t.Contains("not found") || t.Contains("not handled"))
+        string[] taskWords = ["no equivalent", "there is no", "there are no", "has no", "not available", "not converted", "cannot", "could not", "not found", "not handled", "manually"];
+        if (taskWords.Any(t.Contains))
             return Options._g318._g339;
         return t.StartsWith("warning") || t.Contains("moved") ? Options._g318._g337 : Options._g318._g335;
     }
@@ -38,7 +39,8 @@ internal static class _g1255
     {
         string text = MessageText(issue);
         if (text.StartsWith("warning:", StringComparison.OrdinalIgnoreCase)) text = text.Substring(8).TrimStart();
-        return commentMarker + " " + MessagePrefix(text) + " " + text;
+        string prefix = issue is CPlusToPythonLogic.MessageCenterHelper.Message message ? message.Prefix : MessagePrefix(text);
+        return commentMarker + " " + prefix + " " + text;
     }
 
     // record a converter comment for the line being converted
@@ -65,10 +67,12 @@ internal static class _g1255
     internal static void ClearPending() => pending.Clear();
 
     // a line that could not be converted: the comment goes out now, the caller appends the original line
-    public static void _g1278(StringBuilder output, object issue)
+    public static void _g1278(StringBuilder output, object issue) => AppendFailedLine(output, issue, "//");
+
+    internal static void AppendFailedLine(StringBuilder output, object issue, string commentMarker)
     {
         pending.Clear();
-        string text = CommentLine(MessageText(issue).Length > 0 ? issue : FailedLineText);
+        string text = CommentLine(MessageText(issue).Length > 0 ? issue : FailedLineText, commentMarker);
         output.Append(output.Length == 0 ? text : "\r\n" + text);
         errorCount++;
     }

@@ -1,0 +1,16 @@
+namespace CPlusPlusToCSharpConvert;
+
+// Converter comments of the C++ search-and-replace stage.
+internal static class Message
+{
+    public static void WriteConversionError(object error) => _g1255._g1277(error);
+
+    // a line that is one of the converter's own comments
+    public static bool IsConversionMessage(string line)
+    {
+        string text = line.TrimStart();
+        if (!text.StartsWith("//") && !text.StartsWith('#')) return false;
+        text = text.TrimStart('/', '#').TrimStart();
+        return text.StartsWith(Options._g318._g335) || text.StartsWith(Options._g318._g337) || text.StartsWith(Options._g318._g339);
+    }
+}

@@ -1,0 +1,2 @@
+[Flags]
+internal enum ExpressionOptions { None = 0 }

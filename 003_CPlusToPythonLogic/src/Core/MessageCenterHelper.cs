@@ -1,0 +1,32 @@
+namespace CPlusToPythonLogic;
+
+// A converter message of the message catalogue: its text, its kind of comment, and whether it may repeat on one line.
+internal static class MessageCenterHelper
+{
+    public enum MessageCategory { Note, Warning, Task }
+
+    public sealed class Message
+    {
+        public string Text { get; }
+        public MessageCategory Category { get; }
+        public bool AllowMultiple { get; }
+
+        public Message(string text, MessageCategory category = MessageCategory.Task, bool allowMultiple = false)
+        {
+            Text = text;
+            Category = category;
+            AllowMultiple = allowMultiple;
+        }
+
+        public Message(string text, bool allowMultiple) : this(text, MessageCategory.Task, allowMultiple) { }
+
+        public string Prefix => Category switch
+        {
+            MessageCategory.Note => Options._g318._g335,
+            MessageCategory.Warning => Options._g318._g337,
+            _ => Options._g318._g339
+        };
+
+        public override string ToString() => Text;
+    }
+}

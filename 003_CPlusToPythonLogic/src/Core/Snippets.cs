@@ -1,0 +1,6 @@
+namespace CPlusToPythonLogic;
+
+internal static class Snippets
+{
+    public const string CommentPrefix = "//";
+}

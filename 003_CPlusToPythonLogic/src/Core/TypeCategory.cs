@@ -1,0 +1,1 @@
+internal enum TypeCategory { Undetermined, Char, String, Object, FunctionPointerType }

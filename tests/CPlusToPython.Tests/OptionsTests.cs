@@ -1,0 +1,203 @@
+using System.Text;
+using Xunit;
+
+[Collection("Options")]
+public class OptionsTests : IDisposable
+{
+    public OptionsTests() => _g1912.Copyright_LorriVik_g1944();
+    public void Dispose() => _g1912.Copyright_LorriVik_g1944();
+
+    [Fact]
+    public void DefaultsFollowTheOptionsDialogHelp()
+    {
+        Assert.False(Options.Style.UseTypeHints);
+        Assert.True(Options.AlwaysOptionalInArgumentLists);
+        Assert.False(Options._g318.Copyright_LorriVik_g333);
+        Assert.True(Options.Current.ExpandFunctionMacros);
+        Assert.True(Options.Current.ConvertCopyConstruction);
+        Assert.True(Options.Current.ConvertBooleanMacros && Options.Current.RemoveBoolTypedef);
+        Assert.False(Options.Current.KeepCharPointers || Options.Current.KeepCharArrays);
+        Assert.True(Options.Current.AssumeStdNamespace);
+        Assert.False(Options.Current.UseSwitchStatements);
+        Assert.Contains(".cpp", Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823);
+        Assert.Contains(".h", Options.Current.SourceFileExtensions);
+    }
+
+    [Fact]
+    public void DialogSettingIsWhatTheLogicReads()
+    {
+        Options.Python.IncludeTypeHints = true;
+        Options.Python.SwitchToMatchCase = true;
+        Options.CPlusPlus.ConvertCharacterPointersToStrings = false;
+        Options.CPlusPlus.FileExtensions = "cpp; .inl";
+        Assert.True(Options._g912.Copyright_CalnoTia_Solutions_g921 && Options.Style.UseTypeHints);
+        Assert.True(Options.Current.UseSwitchStatements);
+        Assert.True(Options.Current.KeepCharPointers);
+        Assert.Equal([".cpp", ".inl"], Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823);
+    }
+
+    [Fact]
+    public void OptionsTextRoundTrip()
+    {
+        Options.General.KeepConsoleOpenForCommandLineConversions = true;
+        Options.CPlusPlus.ExpandMacrosInline = false;
+        Options.CPlusPlus.FileExtensions = ".cpp;.h\t;x";
+        _g1912.Copyright_LorriVik_g1641.Add(new _g420("NULL", "None", true));
+        _g1912._g1962.Add(new ElvaLin_g831("strlen", "std", 1, 1, false, true, "len", "", 0));
+        _g1912.Copyright_LorriVik_g2021.Add(@"C:\include\path");
+        string text = _g1912.Copyright_LorriVik_g1946;
+
+        _g1912.Copyright_LorriVik_g1944();
+        bool changed = false;
+        Assert.True(_g1912.Copyright_LorriVik_g1945(text, ref changed));
+
+        Assert.True(changed);
+        Assert.True(Options._g318._g329);
+        Assert.False(Options.Current.ExpandFunctionMacros);
+        Assert.Equal(".cpp;.h\t;x", Options.CPlusPlus.FileExtensions);
+        string line = "if (p == NULL || NULLABLE)";
+        Assert.True(_g1912.Copyright_LorriVik_g1641._g1642(ref line));
+        Assert.Equal("if (p == None || NULLABLE)", line);
+        Assert.Equal("len", _g1912._g1962.Single()._replacementMember);
+        Assert.Equal(@"C:\include\path", _g1912.Copyright_LorriVik_g2021.Single());
+
+        changed = true;
+        Assert.True(_g1912.Copyright_LorriVik_g1945(text, ref changed));
+        Assert.False(changed);
+    }
+
+    [Fact]
+    public void TextThatIsNoOptionsFileIsRefused()
+    {
+        Options.Python.IncludeTypeHints = true;
+        bool changed = false;
+        Assert.False(_g1912.Copyright_LorriVik_g1945("IncludeTypeHints=False", ref changed));
+        Assert.True(Options.Python.IncludeTypeHints);
+    }
+
+    [Fact]
+    public void ImportsFollowTheModulesTheFileUses()
+    {
+        var lines = new List<string> { "x = math.sqrt(y)", "def f(a: Optional[int]) -> List[str]:", "s = \"sys.exit\"" };
+        for (int i = 0; i < lines.Count; i++) { string l = lines[i]; Options.Imports.CollectFromLine(ref l, lines, i); }
+        Assert.Equal("import math\r\nfrom typing import List, Optional\r\n\r\n", Options.Imports.Header);
+        var next = new List<string> { "pass" };
+        string p = next[0];
+        Options.Imports.CollectFromLine(ref p, next, 0);
+        Assert.Equal("", Options.Imports.Header);
+    }
+}
+
+public class FoundationTests
+{
+    [Theory]
+    [InlineData("a = b; // b", "b", "c", "a = c; // c")]
+    [InlineData("s = \"b\" + b + bb;", "b", "c", "s = \"b\" + c + bb;")]
+    [InlineData("export class X", "export ", "", "class X")]
+    public void EntireWordsAreReplacedOutsideLiterals(string text, string find, string replacement, string expected) =>
+        Assert.Equal(expected, Conversion.ReplaceEntireWords(text, find, replacement, false, true));
+
+    [Fact]
+    public void SameLevelItemsIgnoreNestedSeparators()
+    {
+        Assert.Equal(["f(a, b)", " m<int, int> x", " \"a,b\""], Conversion.GetSameLevelItemsList("f(a, b), m<int, int> x, \"a,b\"", ",", false));
+        Assert.Equal('x', Conversion.PreviousNonWhiteChar("x  ", 2));
+        Assert.Equal("int a[3][4]", Conversion.NormalizeSpacing("int a [ 3 ] [ 4 ]", "[,]"));
+        Assert.Equal("a = !x;", Conversion.ReplaceRepeatedly("a = !!!!!x;", "!!", "", true, true));
+    }
+
+    [Fact]
+    public void DefinesAreReplacedAndMacrosExpanded()
+    {
+        var defines = new Definitions.DefinitionsClass();
+        defines.AddDefine("SIZE", "10", false, 0, true, false);
+        defines.AddDefine("MAX", "(a, b) ((a) > (b) ? (a) : (b))", false, 0, true, false);
+        defines.AddDefine("STR", "(s) #s", false, 0, true, false);
+        defines.AddDefine("CAT", "(a, b) a ## b", false, 0, true, false);
+        defines.AddDefine("LOOP", "LOOP + 1", false, 0, true, false);
+        defines.AddDefine("INNER", "1", false, 1, true, false);
+        var used = new HashSet<string>();
+        string line = "int x = MAX(SIZE, f(1, 2)); char* s = STR(hi); int CAT(my, Var) = LOOP; // \"SIZE\"";
+        bool again;
+        do
+        {
+            defines.ReplaceDefinedConstants(ref line, used, out bool c);
+            defines.ReplaceDefinedMacros(ref line, used, out bool m);
+            again = c || m;
+        } while (again);
+        Assert.Equal("int x = ((10) > (f(1, 2)) ? (10) : (f(1, 2))); char* s = \"hi\"; int myVar = LOOP; // \"SIZE\"", line);
+        Assert.Contains("MAX", used);
+        defines.EndConditionalConstants(1);
+        Assert.False(defines.Constants.ContainsKey("INNER"));
+        Assert.True(defines.Constants.ContainsKey("SIZE"));
+    }
+
+    [Theory]
+    [InlineData("#  define X 1", "#define X 1")]
+    [InlineData("# pragma once", "ignore")]
+    [InlineData("#pragma warning(disable: 4996)", "//#pragma warning(disable: 4996)")]
+    public void DirectivesArePrepared(string line, string expected)
+    {
+        Preprocessor.PrepareDirective(ref line);
+        Assert.Equal(expected, line);
+    }
+
+    [Theory]
+    [InlineData(new byte[] { 0xEF, 0xBB, 0xBF, 0x61, 0xC3, 0xA9 }, "aé", "utf-8")]
+    [InlineData(new byte[] { 0x61, 0xC3, 0xA9 }, "aé", "utf-8")]
+    [InlineData(new byte[] { 0xFF, 0xFE, 0x61, 0x00 }, "a", "utf-16")]
+    [InlineData(new byte[] { 0x61, 0xE9 }, "aé", "windows-1252")]
+    public void FilesAreReadWithTheirEncoding(byte[] bytes, string expected, string encoding)
+    {
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        string path = Path.GetTempFileName();
+        try
+        {
+            File.WriteAllBytes(path, bytes);
+            Copyright_LorriVik_g2693._g2702(path, out string text, out Encoding detected);
+            Assert.Equal(expected, text);
+            Assert.Equal(encoding, detected.WebName);
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Theory]
+    [InlineData("", false)]
+    [InlineData("src", false)]
+    [InlineData("src/out", false)]
+    [InlineData("out", true)]
+    public void TargetFolderMustLieOutsideTheSource(string target, bool valid)
+    {
+        string root = Path.Combine(Path.GetTempPath(), "fa_target_check");
+        Assert.Equal(valid, Copyright_LorriVik_g2693.Copyright_LorriVik_g2699(target.Length == 0 ? "" : Path.Combine(root, target), Path.Combine(root, "src"), out string message));
+        Assert.Equal(valid, message.Length == 0);
+    }
+
+    [Fact]
+    public void PendingCommentsAreWrittenBeforeTheLineAndFailedLinesAreFlagged()
+    {
+        _g158._g3();
+        var output = new StringBuilder("a = 1");
+        _g1255._g1277("There is no preprocessor in Python:");
+        _g1255._g1277("There is no preprocessor in Python:");
+        ConversionMessages.FlushTo(output);
+        ConversionState.CurrentLine = "goto x;";
+        ConversionMessages.AppendError(output);
+        Assert.Equal("a = 1\r\n# C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:\r\n" +
+                     "# C++ TO PYTHON CONVERTER TASK: The following line could not be converted:\r\ngoto x;", output.ToString());
+        var lines = new List<string> { "    static int n;" };
+        _g1255._g1279(lines, 0, new CPlusToPythonLogic.MessageCenterHelper.Message("Moved:", CPlusToPythonLogic.MessageCenterHelper.MessageCategory.Note));
+        Assert.Equal("    // C++ TO PYTHON CONVERTER NOTE: Moved:", lines[0]);
+        Assert.True(CPlusPlusToCSharpConvert.Message.IsConversionMessage(lines[0]));
+    }
+
+    [Fact]
+    public void FreeEditionStaysOnAndLicenceBlockStartsOff()
+    {
+        Assert.True(Copyright_LorriVik_g31.Copyright_LorriVik_g36);
+        Assert.True(ConversionState.IsLimitedEdition);
+        Assert.False(AppCore.LineLimitReached(AppCore.FreeEditionLineLimit));
+        Assert.True(AppCore.LineLimitReached(AppCore.FreeEditionLineLimit + 1));
+        Assert.NotEqual("", _g1288._g1297());
+    }
+}
