@@ -73,13 +73,15 @@ internal static class CPlusLineSupport
 
 internal static class CPlusIdentifierSupport
 {
+    // a line that declares the type by its keyword and name: "class Name;", "class Name", "class Ns::Name : Base {"
     private static bool IsForwardDeclaration(string line, string keyword)
     {
         string trimmed = line.Trim();
-        if (!trimmed.EndsWith(';') || !CPlusTypeConversion.CPlusStartsWithAny(trimmed, 0, keyword, false, true))
+        if (!CPlusTypeConversion.CPlusStartsWithAny(trimmed, 0, keyword, false, true))
             return false;
-        string name = trimmed.Substring(keyword.Length, trimmed.Length - keyword.Length - 1).Trim();
-        return name.Length > 0 && name.IndexOfAny(new[] { '{', '(', '=', ' ', ',', ':' }) == -1;
+        string name = CPlusIdentifierAtStartOfText(trimmed, keyword);
+        string rest = trimmed.Substring(keyword.Length).TrimStart().Substring(name.Length).TrimStart();
+        return name.Length > 0 && (rest.Length == 0 || ";{:".IndexOf(rest[0]) > -1);
     }
 
     public static bool CPlusIsForwardClassDeclaration(string line) => IsForwardDeclaration(line, CPlus.Class);
