@@ -81,7 +81,7 @@ FileInfo fileInfo = new FileInfo(file);
 Copyright_LorriVik_g2661._g2665 = fileInfo.DirectoryName;
 
 string cliLine = null;
-if (_g468._g509(code,ref cliLine))
+if (_g468.ContainsManagedCpp(code,out cliLine))
 {
 //C++/CLI
 await _g2622._g2628("C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t" + cliLine);
@@ -596,7 +596,7 @@ markerLines+=1;
 else
 {
 Copyright_LorriVik_g31._g34 = line; //used only for exception reporting
-_g165._g174 ( ref line, ref comment);
+_g165._g174 ( ref line, out comment);
 if (string.IsNullOrWhiteSpace (line) )
 {
 //keep a count of blank lines too
