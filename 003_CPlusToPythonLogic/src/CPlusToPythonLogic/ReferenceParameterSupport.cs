@@ -126,7 +126,7 @@ namespace Copyright_LorriVik.Extensions
             int end = index;
             while (end < text.Length && TextUtils.IsWordChar(text[end]))
                 end++;
-            return end == index ? text : text.Insert(end, ".arg_value");
+            return end == index ? text : text.Insert(end, "." + HelperClasses.RefArgValueFieldName);
         }
 
         /// <summary>Index of the first character that is not one of chars (the length when all are).</summary>
