@@ -98,7 +98,7 @@ sealed class ConvertedFiles
 					return;
 				
 				// remove any unwanted blank lines at the beginning
-				snippet = CodeFormatter.Format(snippet, currentSnippetOnlyFileName, false).TrimStart(new char[] {'\n', '\r'});
+				snippet = FinalPass.Execute(snippet, currentSnippetOnlyFileName, false).TrimStart(new char[] {'\n', '\r'});
 				
 				if (!string.IsNullOrWhiteSpace(snippet))
 				{
@@ -121,7 +121,7 @@ sealed class ConvertedFiles
 					var snippet = ConversionGlobals.GetDeclarations(fileNameWithPath);
 				
 					// remove any unwanted blank lines at the beginning
-					snippet = CodeFormatter.Format(snippet, "ConversionGlobals", false).TrimStart(new char[] {'\n', '\r'});
+					snippet = FinalPass.Execute(snippet, "ConversionGlobals", false).TrimStart(new char[] {'\n', '\r'});
 									
 					if (allConversionGlobalDeclarations.Length > 0)
 						allConversionGlobalDeclarations += "\r\n\r\n";
@@ -138,7 +138,7 @@ sealed class ConvertedFiles
 			if (snippetDefineConstants.Length > 0)
 			{
 				// remove any unwanted blank lines at the beginning
-				snippetDefineConstants = CodeFormatter.Format(snippetDefineConstants, "DefineConstants", false).TrimStart(new char[] {'\n', '\r'});
+				snippetDefineConstants = FinalPass.Execute(snippetDefineConstants, "DefineConstants", false).TrimStart(new char[] {'\n', '\r'});
 			
 				Files.Add(new ConvertedFile(snippetDefineConstants, new UTF8Encoding(PreferencesHandling.EmitUtf8Bom),
 					directoryWithBackSlash + Path.DirectorySeparatorChar + "DefineConstants" + ConversionFunctions.TargetFileExtension));

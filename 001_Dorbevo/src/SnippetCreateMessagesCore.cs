@@ -108,7 +108,7 @@ sealed class SnippetConverter
 					snippet = snippet + "\r\n" + IndentationSettings.IndentString + "main()";
 			}
 			
-			var result = CodeFormatter.Format(snippet, _fileName, _keepFormatting);
+			var result = FinalPass.Execute(snippet, _fileName, _keepFormatting);
 			
 			if (AppCore.CancelRequested)
 				return;

@@ -108,7 +108,7 @@ internal static class ConsoleCommon
             // Support for double quotes around command-line arguments
             // https://stackoverflow.com/questions/2821509/getting-original-command-line-when-main-takes-string-args#answer-2823184
             string[] args = SplitArguments(searchArgs);
-            await Program.PerformCommandLineConversion(args);
+            await CPlusToPythonConsole.Program.PerformCommandLineConversion(args);
         }
     }
 
