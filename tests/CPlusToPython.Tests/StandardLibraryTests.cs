@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using CPlusToPythonLogic;
+using CPlusToPythonLogic.HelperFunctions;
 using Xunit;
 
 public class StandardLibraryTests
@@ -43,5 +44,32 @@ public class StandardLibraryTests
         var notes = new System.Text.StringBuilder();
         _g1255.Flush(notes, "#");
         Assert.Contains("No equivalent to references to value types", notes.ToString());
+    }
+
+    // free function replacements the user specified, applied at the end of the conversion
+    [Theory]
+    [InlineData(true, false, "n = strlen(s);", "n = s.Length;")]
+    [InlineData(true, true, "n = strlen(s);", "n = s.Length();")]
+    [InlineData(false, true, "n = strlen(s);", "n = Text.Length(s);")]
+    public void FreeFunctionReplacementIsApplied(bool instance, bool method, string line, string expected)
+    {
+        ConversionMethods.conversions.Clear();
+        ConversionMethods.conversions.Add(new CSharpFunctionConversion("strlen", "", 1, 1, instance, method, "Length", "Text", 1));
+        CallConverter.ConvertCalls(ref line);
+        ConversionMethods.conversions.Clear();
+        Assert.Equal(expected, line);
+    }
+
+    [Fact]
+    public void FreeFunctionReplacementNeedsTheExpectedArgumentCount()
+    {
+        ConversionMethods.conversions.Clear();
+        ConversionMethods.conversions.Add(new CSharpFunctionConversion("strlen", "", 1, 1, true, false, "Length", "", 1));
+        Assert.True(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 1));
+        Assert.False(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 2));
+        string line = "n = strlen(s, 4);";
+        CallConverter.ConvertCalls(ref line);
+        ConversionMethods.conversions.Clear();
+        Assert.Equal("n = strlen(s, 4);", line);
     }
 }
