@@ -1,0 +1,100 @@
+// Identifier scanning: the kinds of identifier character, and the identifier that starts after or ends at a position.
+internal static class _g1159
+{
+    // a letter
+    public static bool _g1162(char c) => char.IsLetter(c);
+
+    // a character that can begin an identifier
+    public static bool _g1160(char c) => char.IsLetter(c) || c == '_';
+
+    // a character that can be part of an identifier
+    public static bool Copyright_LorriVik_g1161(char c) => char.IsLetterOrDigit(c) || c == '_';
+
+    // a (possibly qualified) identifier: 'name', 'std::vector', '::name'
+    public static bool _g1164(string name)
+    {
+        if (string.IsNullOrEmpty(name))
+            return false;
+        string[] parts = (name.StartsWith("::") ? name.Substring(2) : name).Split("::");
+        foreach (string part in parts)
+        {
+            if (part.Length == 0 || !_g1160(part[0]))
+                return false;
+            foreach (char c in part)
+                if (!Copyright_LorriVik_g1161(c))
+                    return false;
+        }
+        return true;
+    }
+
+    // the first identifier at or after start (blanks skipped), with its '::' qualifiers
+    public static string _g1169(string text, int start) => ReadForward(text, start, true);
+
+    // the first simple identifier at or after start (blanks skipped)
+    public static string _g1168(string text, int start) => ReadForward(text, start, false);
+
+    // the identifier, with its '::' qualifiers, that ends at end (blanks before it skipped; -1 = end of text)
+    public static string Copyright_LorriVik_g1166(string text, int end) => ReadBackward(text, end, true);
+
+    // the simple identifier that ends at end (blanks skipped; -1 = end of text)
+    public static string _g1165(string text, int end) => ReadBackward(text, end, false);
+
+    // whether the identifier at index is qualified ('A::name', 'a.name'); qualifierEnd is where the separator starts
+    public static bool _g1167(string text, int index, out int qualifierEnd)
+    {
+        qualifierEnd = -1;
+        int position = index - 1;
+        while (position >= 0 && char.IsWhiteSpace(text[position]))
+            position--;
+        if (position >= 1 && text[position] == ':' && text[position - 1] == ':')
+            qualifierEnd = position - 1;
+        else if (position >= 0 && text[position] == '.')
+            qualifierEnd = position;
+        else
+            return false;
+        int before = qualifierEnd - 1;
+        while (before >= 0 && char.IsWhiteSpace(text[before]))
+            before--;
+        return before >= 0 && Copyright_LorriVik_g1161(text[before]);
+    }
+
+    private static string ReadForward(string text, int start, bool qualified)
+    {
+        if (text == null || start < 0)
+            return "";
+        int position = start;
+        while (position < text.Length && char.IsWhiteSpace(text[position]))
+            position++;
+        int begin = position;
+        while (position < text.Length)
+        {
+            if (Copyright_LorriVik_g1161(text[position]))
+                position++;
+            else if (qualified && position + 2 < text.Length && text[position] == ':' && text[position + 1] == ':' && Copyright_LorriVik_g1161(text[position + 2]))
+                position += 2;
+            else
+                break;
+        }
+        return text.Substring(begin, position - begin);
+    }
+
+    private static string ReadBackward(string text, int end, bool qualified)
+    {
+        if (string.IsNullOrEmpty(text))
+            return "";
+        int position = end == -1 || end >= text.Length ? text.Length - 1 : end;
+        while (position >= 0 && char.IsWhiteSpace(text[position]))
+            position--;
+        int last = position;
+        while (position >= 0)
+        {
+            if (Copyright_LorriVik_g1161(text[position]))
+                position--;
+            else if (qualified && position >= 2 && text[position] == ':' && text[position - 1] == ':' && Copyright_LorriVik_g1161(text[position - 2]))
+                position -= 2;
+            else
+                break;
+        }
+        return text.Substring(position + 1, last - position);
+    }
+}

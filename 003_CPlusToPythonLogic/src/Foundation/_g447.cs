@@ -1,0 +1,16 @@
+// The kinds of conversion issue that the progress log (_g1255) writes as converter comments;
+// the comment text is the name split into words.
+internal enum _g447
+{
+    None,
+    IncludeFileNotFound,
+    NoEquivalentToTheFollowingMacro,
+    NoEquivalentToVolatileVariables,
+    DefineConstantDefinedInDifferentWays,
+    LockGuardBlock,
+    MostDeclSpecModifiersCannotBeConverted,
+    NoNeedToExportTemplateClasses,
+    NoNeedToImportTemplateClasses,
+    StaticLocalVariable,
+    StaticLocalVariableMoved
+}
