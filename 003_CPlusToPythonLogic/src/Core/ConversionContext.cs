@@ -1,0 +1,243 @@
+using System.Text;
+
+// The state of the main pass over one file: the class and method being converted, and the structure lines it rewrites
+// (preprocessor leftovers, class and method headers, access specifiers, braces). Statements are left to the final pass.
+internal sealed class ConversionContext
+{
+    private sealed class Scope
+    {
+        public string ClassName;   // null for a method body or a plain block
+        public List<string> Bases = [];
+        public string Indent = "";
+        public int BodyLines;
+        public bool IsMethod;
+    }
+
+    // statements that must follow the converted code (static member definitions need their class first)
+    internal sealed class DeferredLines
+    {
+        public readonly List<string> Lines = [];
+        public void WriteTo(StringBuilder output)
+        {
+            foreach (string line in Lines) output.Append((output.Length == 0 ? "" : "\r\n") + line);
+            Lines.Clear();
+        }
+    }
+
+    private static readonly string[] declarationModifiers = ["virtual ", "static ", "inline ", "explicit ", "constexpr ", "friend ", "extern "];
+    private static readonly string[] trailingModifiers = ["const", "override", "final", "noexcept", "= 0", "=0", "= default", "=default"];
+    private static readonly HashSet<string> statementWords = ["if", "while", "for", "switch", "return", "catch", "do", "else", "case", "sizeof", "throw", "delete", "new"];
+
+    private Stack<Scope> scopes = new();
+    private Scope pendingScope;
+    private string access = "public";
+
+    public static string CurrentFileName => ConversionState.CurrentFileName ?? "";
+
+    public DeferredLines Deferred { get; private set; } = new();
+
+    public ConversionContext Snapshot => new()
+    {
+        scopes = new Stack<Scope>(scopes.Reverse()),
+        pendingScope = pendingScope,
+        access = access,
+        Deferred = Deferred
+    };
+
+    public void Initialize(bool resetState)
+    {
+        scopes.Clear();
+        pendingScope = null;
+        access = "public";
+        if (resetState) Deferred = new DeferredLines();
+    }
+
+    private string CurrentClass => scopes.Count > 0 ? scopes.Peek().ClassName : null;
+
+    public void ProcessLine(ref string line, List<string> lines, ref int lineIndex, bool isNested, bool isExpression, List<string> declarations,
+        StringBuilder header, StringBuilder output, ref StringBuilder target, ref int insertPosition, bool isHeader, SymbolTable symbols,
+        bool inConditionalBlock, ClassScope classScope, Stack<string> scopeNames, ref bool foundEntryPoint, ref bool usesHelpers)
+    {
+        ConversionState.CurrentLine = line;
+        string text = line.Trim();
+        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        if (isExpression || text.StartsWith("//"))
+        {
+            Append(target, line);
+            return;
+        }
+
+        if (text.StartsWith('#'))
+        {
+            if (text.StartsWith("#include")) return;
+            _g1255._g1277("There is no preprocessor in Python:");
+            _g1255._g1270(target);
+            Append(target, indent + "//" + text);
+            return;
+        }
+
+        if (text is "public:" or "private:" or "protected:")
+        {
+            access = text.TrimEnd(':');
+            return;
+        }
+
+        if (text == "{")
+        {
+            scopes.Push(pendingScope ?? new Scope { Indent = indent });
+            pendingScope = null;
+            return;
+        }
+
+        if (text.StartsWith('}') && text.EndsWith('{')) return; // "} else {": one block ends, the next begins
+
+        if (text is "}" or "};" || (text.StartsWith('}') && text.EndsWith(';')))
+        {
+            if (scopes.Count > 0)
+            {
+                Scope closed = scopes.Pop();
+                if (closed.IsMethod && closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass");
+                if (closed.ClassName != null) scopeNames.TryPop(out _);
+            }
+            if (text.Length > 2) Append(target, indent + text); // "} while (x);"
+            return;
+        }
+
+        if (scopes.Count > 0 && text.Length > 0) scopes.Peek().BodyLines++;
+
+        if (TryClassHeader(text, indent, scopeNames, target)) return;
+        if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
+        if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
+
+        _g1255._g1270(target);
+        Append(target, line);
+        if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
+    }
+
+    private static void Append(StringBuilder target, string line) => target.Append(target.Length == 0 ? line : "\r\n" + line);
+
+    // "class Derived : public Base {" -> "class Derived(Base):"
+    private bool TryClassHeader(string text, string indent, Stack<string> scopeNames, StringBuilder target)
+    {
+        string keyword = text.StartsWith("class ") ? "class " : text.StartsWith("struct ") ? "struct " : null;
+        if (keyword == null || text.EndsWith(';')) return false;
+        string rest = text.Substring(keyword.Length).TrimEnd('{').Trim();
+        int colon = rest.IndexOf(':');
+        string name = (colon > -1 ? rest.Substring(0, colon) : rest).Trim();
+        if (name.Length == 0 || !name.All(c => char.IsLetterOrDigit(c) || c == '_')) return false;
+        var bases = colon > -1
+            ? Conversion.GetSameLevelItemsList(rest.Substring(colon + 1), ",", true)
+                .Select(b => string.Join(" ", b.Split(' ').Where(w => w is not ("public" or "protected" or "private" or "virtual"))).Replace("::", "."))
+                .Where(b => b.Length > 0).ToList()
+            : [];
+        _g1255._g1270(target);
+        Append(target, indent + "class " + name + (bases.Count > 0 ? "(" + string.Join(", ", bases) + ")" : "") + ":");
+        OpenScope(new Scope { ClassName = name, Indent = indent, Bases = bases }, text);
+        scopeNames.Push(name);
+        access = keyword == "struct " ? "public" : "private";
+        return true;
+    }
+
+    // "virtual void Method(int i = 0) const override {" -> "def Method(self, i=0):"
+    private bool TryMethodHeader(string text, string indent, List<string> lines, int lineIndex, StringBuilder target, ref bool foundEntryPoint)
+    {
+        int open = text.IndexOf('(');
+        if (open <= 0 || (scopes.Count > 0 && scopes.Peek().ClassName == null)) return false;
+        int close = MatchingParen(text, open);
+        if (close < 0) return false;
+        string after = text.Substring(close + 1).Trim();
+        bool opensBody = after.EndsWith('{');
+        bool pureVirtual = after.Replace(" ", "").EndsWith("=0;");
+        after = after.TrimEnd('{', ';').Trim();
+        string initializers = "";
+        int colon = after.IndexOf(':');
+        if (colon > -1) { initializers = after.Substring(colon + 1).Trim(); after = after.Substring(0, colon).Trim(); }
+        foreach (string modifier in trailingModifiers) after = after.Replace(modifier, "").Trim();
+        if (after.Length > 0) return false;
+        bool bodyFollows = opensBody || NextCodeLine(lines, lineIndex) == "{";
+        if (!bodyFollows && !pureVirtual) return false;
+
+        string declaration = text.Substring(0, open).Trim();
+        bool isStatic = false;
+        foreach (string modifier in declarationModifiers)
+            if (declaration.StartsWith(modifier)) { isStatic |= modifier == "static "; declaration = declaration.Substring(modifier.Length).TrimStart(); }
+        int nameStart = declaration.Length;
+        while (nameStart > 0 && (char.IsLetterOrDigit(declaration[nameStart - 1]) || declaration[nameStart - 1] is '_' or '~')) nameStart--;
+        string name = declaration.Substring(nameStart);
+        if (name.Length == 0 || statementWords.Contains(name) || declaration.Contains('=') || declaration.Contains("::")) return false;
+
+        string className = CurrentClass;
+        if (name == className) name = "__init__";
+        else if (name == "~" + className) name = "close";
+        else if (name.StartsWith('~')) return false;
+        else if (className != null && access == "private") name = "_" + name;
+        if (className == null && name == "main") foundEntryPoint = true;
+
+        var parameters = new List<string>();
+        if (className != null && !isStatic) parameters.Add("self");
+        foreach (string parameter in Conversion.GetSameLevelItemsList(text.Substring(open + 1, close - open - 1), ",", true))
+        {
+            if (parameter.Length == 0 || parameter == "void") continue;
+            int equals = parameter.IndexOf('=');
+            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Trim().TrimEnd(']', '[', ' ');
+            int start = declarator.Length;
+            while (start > 0 && (char.IsLetterOrDigit(declarator[start - 1]) || declarator[start - 1] == '_')) start--;
+            string parameterName = start < declarator.Length ? declarator.Substring(start) : "args";
+            parameters.Add(parameterName + (equals > -1 ? "=" + parameter.Substring(equals + 1).Trim() : ""));
+        }
+
+        _g1255._g1270(target);
+        if (isStatic && className != null) Append(target, indent + "@staticmethod");
+        Append(target, indent + "def " + name + "(" + string.Join(", ", parameters) + "):");
+        var scope = new Scope { IsMethod = true, Indent = indent };
+        foreach (string initializer in initializers.Length > 0 ? Conversion.GetSameLevelItemsList(initializers, ",", true) : [])
+        {
+            int paren = initializer.IndexOf('(');
+            if (paren <= 0 || !initializer.EndsWith(')')) continue;
+            string member = initializer.Substring(0, paren).Trim();
+            string value = initializer.Substring(paren + 1, initializer.Length - paren - 2).Trim();
+            Append(target, indent + _g2200._g2215 + (scopes.Count > 0 && scopes.Peek().Bases.Contains(member) ? "super().__init__(" + value + ")" : "self." + member + " = " + value));
+            scope.BodyLines++;
+        }
+        if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
+        else OpenScope(scope, text);
+        return true;
+    }
+
+    // "int Counter::count = 0;" at file level -> "Counter.count = 0" after the code
+    private bool TryStaticMemberDefinition(string text)
+    {
+        int scope = text.IndexOf("::");
+        int equals = text.IndexOf('=');
+        if (scope < 0 || equals < scope || !text.EndsWith(';') || text.Substring(0, scope).Contains('(')) return false;
+        string left = text.Substring(0, equals).Trim();
+        string qualifiedName = left.Substring(left.LastIndexOf(' ') + 1);
+        if (!qualifiedName.Contains("::") || qualifiedName.Contains('(')) return false;
+        Deferred.Lines.Add(qualifiedName.Replace("::", ".") + " = " + text.Substring(equals + 1).TrimEnd(';').Trim());
+        return true;
+    }
+
+    private void OpenScope(Scope scope, string text)
+    {
+        if (text.EndsWith('{')) scopes.Push(scope);
+        else pendingScope = scope;
+    }
+
+    private static int MatchingParen(string text, int open)
+    {
+        int depth = 0;
+        for (int i = open; i < text.Length; i++)
+        {
+            if (text[i] == '(') depth++;
+            else if (text[i] == ')' && --depth == 0) return i;
+        }
+        return -1;
+    }
+
+    private static string NextCodeLine(List<string> lines, int lineIndex)
+    {
+        for (int i = lineIndex + 1; i < lines.Count; i++)
+            if (!string.IsNullOrWhiteSpace(lines[i]) && lines[i] != "ignore") return lines[i].Trim();
+        return "";
+    }
+}
