@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PythonLogic.CodeUpgradeModule.CodeChangeClasses;
 
 internal static class Common
 {
@@ -1655,7 +1656,7 @@ internal static class Common
 			if (listOfConditions.Count == 2)
 			{
 				var assignment = listOfConditions[1].Trim();
-				text = StringUtil.ReplaceRange(text, indexOfOpenParen + 1, indexOfCloseParen - indexOfOpenParen - 1, assignment);
+				text = StringOps.ReplaceRange(text, indexOfOpenParen + 1, indexOfCloseParen - indexOfOpenParen - 1, assignment);
 
 				cSharpStatementList[i] = text;
 
@@ -1686,7 +1687,7 @@ internal static class Common
 							var assignment = insideOfParen.Substring(posOfAssignment + 1).TrimStart();
 							var assignmentWithSemicolon = insideOfParen.Substring(0, posOfAssignment).TrimEnd() + " = " + assignment + ";";
 
-							text = StringUtil.ReplaceRange(text, indexOfOpenParen + 1, indexOfCloseParen - indexOfOpenParen - 1, assignment);
+							text = StringOps.ReplaceRange(text, indexOfOpenParen + 1, indexOfCloseParen - indexOfOpenParen - 1, assignment);
 
 							cSharpStatementList[i] = text;
 

@@ -16,7 +16,7 @@ public static class FinalPass
 
         int lineCount = 0;
         int currentIndex = -1;
-        bool tracing = Debug.IsOn;
+        bool tracing = Copyright_LorriVik_g1061._g1072;
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -35,7 +35,7 @@ public static class FinalPass
             {
                 if (tracing)
                 {
-                    Debug.CallStackPush(line, "FinalPass.Execute", fileName, false);
+                    Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "FinalPass.Execute", fileName, false);
                 }
 
                 ConversionMessages.ClearLine();
@@ -287,7 +287,7 @@ public static class FinalPass
         ConversionState.CurrentLine = "";
         if (tracing)
         {
-            Debug.LogMethodPerformance(fileName, Environment.TickCount - startTime, "FP");
+            Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "FP");
         }
 
         string result = output.ToString();

@@ -64,7 +64,7 @@ public static class MainPass
             SourceScanner.ScanTypes(lines);
         }
 
-        bool tracing = Debug.IsOn;
+        bool tracing = Copyright_LorriVik_g1061._g1072;
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -79,7 +79,7 @@ public static class MainPass
             {
                 if (tracing)
                 {
-                    Debug.CallStackPush(line, "MainPass.Execute", fileName, isNested);
+                    Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "MainPass.Execute", fileName, isNested);
                 }
 
                 if (TextUtil.HasCharAt(line, 0, '#', true))
@@ -107,7 +107,7 @@ public static class MainPass
         }
         if (tracing)
         {
-            Debug.LogMethodPerformance(fileName, Environment.TickCount - startTime, "MP");
+            Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "MP");
         }
 
         if (isNested)

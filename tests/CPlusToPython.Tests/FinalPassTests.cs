@@ -1,0 +1,70 @@
+using System.Linq;
+using System.Text;
+using Xunit;
+
+[Collection("Conversion state")]
+public class FinalPassTests
+{
+    private static string Final(string code, bool snippet)
+    {
+        AppCore.Reset();
+        ConversionState.IsSnippet = snippet;
+        return FinalPass.Execute(code, snippet ? "" : "test.cpp", snippet);
+    }
+
+    [Theory]
+    [InlineData("x = this.value", "x = self.value")]
+    [InlineData("if done == true:", "if done == True:")]
+    [InlineData("throw ValueError(\"this is null\")", "raise ValueError(\"this is null\")")]
+    [InlineData("if node == null:", "if node is None:")]
+    [InlineData("if node != nullptr_t:", "if node != nullptr_t:")]
+    [InlineData("ok = !found && count > 0", "ok = not found and count > 0")]
+    [InlineData("i++;", "i += 1")]
+    [InlineData("if (ready):", "if ready:")]
+    [InlineData("value = flag ? 1 : 2;", "value = 1 if flag else 2")]
+    public void KeywordsAndOperatorsBecomePython(string line, string expected)
+    {
+        Assert.Equal(expected, Final(line, true));
+    }
+
+    [Fact]
+    public void RawStringsBecomeTripleQuotedStrings()
+    {
+        string line = "s = \"DorbevoTempRawStringOpenTaga DorbevoTempRawStringDoubleQuoteqDorbevoTempRawStringDoubleQuote DorbevoTempRawStringBackslashnDorbevoTempRawStringCloseTag\"";
+        Assert.Equal("s = \"\"\"a \\\"q\\\" \\\\nDorbevoTempRawStringCloseTag\"\"\"".Replace("DorbevoTempRawStringCloseTag", ""), Final(line, true));
+    }
+
+    [Fact]
+    public void FilesStopAtTheFreeEditionLineLimitButSnippetsDoNot()
+    {
+        string code = string.Join("\r\n", Enumerable.Range(1, AppCore.FreeEditionLineLimit + 20).Select(i => "x" + i + " = " + i));
+
+        string file = Final(code, false);
+        Assert.StartsWith(AppCore.LimitedEditionNotice, file);
+        Assert.Contains("x" + AppCore.FreeEditionLineLimit + " = ", file);
+        Assert.DoesNotContain("x" + (AppCore.FreeEditionLineLimit + 1) + " = ", file);
+        Assert.Contains("stops converting after " + AppCore.FreeEditionLineLimit + " lines", file);
+
+        string snippet = Final(code, true);
+        Assert.DoesNotContain("Free Edition", snippet);
+        Assert.Contains("x" + (AppCore.FreeEditionLineLimit + 20) + " = ", snippet);
+    }
+
+    [Fact]
+    public void ConversionNotesAreWrittenAboveTheLine()
+    {
+        string result = Final("n = sizeof(buffer)", true);
+        string[] lines = result.Split("\r\n");
+        Assert.Contains("There is no Python equivalent to 'sizeof'", lines[0]);
+        Assert.StartsWith("#", lines[0]);
+        Assert.Equal("n = sizeof(buffer)", lines[1]);
+    }
+
+    [Fact]
+    public void CommentsAndDeclarationsOfTheFinalPass()
+    {
+        Assert.Equal("# a note", Final("// a note", true));
+        Assert.Equal("count = 0 # items", Final("int count; // items", true));
+        Assert.Equal("name = \"x\"", Final("std::string name = \"x\";", true));
+    }
+}
