@@ -31,11 +31,6 @@ internal sealed class CodeBlockTracker
     }
 }
 
-// The class being converted when the main pass runs on the body of one class.
-internal sealed class ClassScope
-{
-}
-
 internal static class DirectiveHandler
 {
     // each branch of a preprocessor conditional is converted from the state the conversion had at its #if

@@ -23,7 +23,7 @@ internal sealed class SymbolTable
         internal string LeftSideQuote = "";
         internal bool IsVariable => true;
         internal bool IsFunctionPointer => Kind == TypeKind.FunctionPointerType || TypeName.Contains("(*");
-        internal bool IsNullable => IsPointer || TypeName.EndsWith('*') || Common.IsOptionalType(TypeName);
+        internal bool IsNullable => IsPointer || TypeMapper.IsNullable(TypeName);
     }
 
     internal void AddVariable(string name, string typeName, int line, bool isArray, bool isPointer, TypeKind kind, bool isConstant, string secondSegment, string leftSideQuote, bool replaceExisting)
