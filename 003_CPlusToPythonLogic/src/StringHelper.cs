@@ -439,6 +439,32 @@ internal static class StringHelper
         line = sb.ToString();
     }
 
+    /// <summary>
+    /// Prepares code for the line-by-line preprocessing: a preprocessor directive continued with '\\' is joined
+    /// into one line (an empty line stays for each joined line, so line numbers keep their place).
+    /// </summary>
+    public static void PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref string code)
+    {
+        List<string> lines = SmartSplit(code);
+        bool changed = false;
+        for (int i = 0; i < lines.Count; i++)
+        {
+            if (!lines[i].TrimStart().StartsWith('#'))
+                continue;
+            int joined = 0;
+            while (lines[i].TrimEnd().EndsWith('\\') && i + joined + 1 < lines.Count)
+            {
+                joined++;
+                lines[i] = lines[i].TrimEnd().TrimEnd('\\').TrimEnd() + " " + lines[i + joined].Trim();
+                lines[i + joined] = "";
+                changed = true;
+            }
+            i += joined;
+        }
+        if (changed)
+            code = string.Join("\r\n", lines);
+    }
+
     /// <summary>Splits the text into lines ("\r\n", "\n" or "\r").</summary>
     public static List<string> SmartSplit(string text)
     {
