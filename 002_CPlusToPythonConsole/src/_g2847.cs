@@ -13,7 +13,7 @@ internal static class _g2847
             return false;
         }
 
-        if (!_g2693._g2699(targetFolder, sourceFolder, out string targetErrorMessage))
+        if (!Copyright_LorriVik_g2693.Copyright_LorriVik_g2699(targetFolder, sourceFolder, out string targetErrorMessage))
         {
             Console.WriteLine(targetErrorMessage);
             return false;
@@ -28,7 +28,7 @@ internal static class _g2847
         List<string> files = new();
         foreach (string pattern in Options._g791._g823)
         {
-            _g2693._g2707(sourceFolder, "*" + pattern, files);
+            Copyright_LorriVik_g2693.Copyright_LorriVik_g2707(sourceFolder, "*" + pattern, files);
         }
 
         if (files.Count == 0)
@@ -38,7 +38,7 @@ internal static class _g2847
         }
 
         List<string> directoryList = new();
-        _g2693._g2710(sourceFolder, targetFolder, sourceFolder, targetFolder, directoryList);
+        Copyright_LorriVik_g2693.Copyright_LorriVik_g2710(sourceFolder, targetFolder, sourceFolder, targetFolder, directoryList);
         RecentFolders.LastConversionFolder = sourceFolder;
 
         // headers first (once), then the other files, as the desktop converter does
@@ -73,10 +73,10 @@ internal static class _g2847
             ConversionRunner.SaveResult(targetName, converter.ConvertedCode);
         }
 
-        _g2693._g2711(targetFolder, directoryList);
+        Copyright_LorriVik_g2693.Copyright_LorriVik_g2711(targetFolder, directoryList);
         if (Options._g318._g333)
         {
-            _g2693._g2700(sourceFolder, targetFolder, files);
+            Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, files);
         }
 
         if (!silent)
