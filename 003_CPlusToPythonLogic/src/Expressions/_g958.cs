@@ -1,0 +1,138 @@
+// Block ends in a list of code lines: the closing brace of a statement's block (with its else parts),
+// the kinds of block line, and C-style casts.
+internal static class _g958
+{
+    // the text of a line without comments and blanks
+    private static string Code(string line)
+    {
+        string code = line;
+        _g165._g174(ref code, out _);
+        return code.Trim();
+    }
+
+    // the index of the line with the brace that closes the block opened at or after startIndex
+    private static int CloseOfBlock(IReadOnlyList<string> lines, int startIndex)
+    {
+        int depth = 0;
+        bool opened = false;
+        for (int i = startIndex; i < lines.Count; i++)
+        {
+            string code = Code(lines[i]);
+            if (code.StartsWith('#'))
+                continue;
+            for (int c = 0; c < code.Length; c++)
+            {
+                char ch = code[c];
+                if (ch == '"' || ch == '\'')
+                {
+                    int end = c + 1;
+                    while (end < code.Length && code[end] != ch)
+                        end += code[end] == '\\' ? 2 : 1;
+                    c = end;
+                }
+                else if (ch == '{')
+                {
+                    depth++;
+                    opened = true;
+                }
+                else if (ch == '}' && --depth == 0 && opened)
+                    return i;
+            }
+            if (!opened && i > startIndex && code.EndsWith(';'))
+                return -1;
+        }
+        return -1;
+    }
+
+    // a line that starts an if statement
+    public static bool _g973(string line) => _g1654._g1670(line.Trim(), 0, "if", false, true);
+
+    // a line that starts an else-if part ('else if', '} else if')
+    public static bool _g974(string line)
+    {
+        string code = line.Trim().TrimStart('}').TrimStart();
+        return _g1654._g1670(code, 0, "else if", false, true);
+    }
+
+    // the closing brace of the statement that starts at startIndex, with the else parts that follow it
+    public static int _g964(IReadOnlyList<string> lines, int startIndex)
+    {
+        int endIndex = CloseOfBlock(lines, startIndex);
+        while (endIndex > -1)
+        {
+            string rest = Code(lines[endIndex]).TrimStart('}').Trim();
+            int next = endIndex;
+            if (rest.Length == 0)
+            {
+                next = endIndex + 1;
+                while (next < lines.Count && Code(lines[next]).Length == 0)
+                    next++;
+                if (next >= lines.Count)
+                    break;
+                rest = Code(lines[next]);
+            }
+            if (!_g1654._g1670(rest, 0, "else", false, true))
+                break;
+            int elseEnd = CloseOfBlock(lines, next);
+            if (elseEnd == -1 || elseEnd == endIndex)
+                break;
+            endIndex = elseEnd;
+        }
+        return endIndex;
+    }
+
+    // the closing brace of a while loop's body; found: the body has braces
+    public static int _g965(IReadOnlyList<string> lines, int startIndex, out bool found)
+    {
+        int endIndex = CloseOfBlock(lines, startIndex);
+        found = endIndex > -1;
+        return endIndex;
+    }
+
+    // the closing brace of a for loop's body
+    public static int Copyright_LorriVik_g966(IReadOnlyList<string> lines, int startIndex) => CloseOfBlock(lines, startIndex);
+
+    // a line of a do-while loop: 'do', 'do {' (isWhile false) or '} while (...);' (isWhile true);
+    // other: a statement follows 'do' on the same line
+    public static bool Copyright_LorriVik_g976(string line, out bool isWhile, out bool other)
+    {
+        isWhile = other = false;
+        string code = Code(line);
+        if (code.StartsWith('}') && _g1654._g1670(code.Substring(1).TrimStart(), 0, "while", false, true))
+        {
+            isWhile = true;
+            return true;
+        }
+        if (!_g1654._g1670(code, 0, "do", false, true) || code.Length > 2 && _g1159.Copyright_LorriVik_g1161(code[2]))
+            return false;
+        other = code.Substring(2).Trim().TrimStart('{').Trim().Length > 0;
+        return true;
+    }
+
+    // a C-style cast '(type)operand' at the parenthesis at parenIndex: its end, the type and the operand start
+    public static bool _g985(ref string statement, int parenIndex, out int closeIndex, out string typeName, out int operandIndex)
+    {
+        typeName = "";
+        operandIndex = -1;
+        closeIndex = _g132._g137(statement, parenIndex);
+        if (closeIndex == -1)
+            return false;
+        string inner = statement.Substring(parenIndex + 1, closeIndex - parenIndex - 1).Trim();
+        string bareType = inner.TrimEnd('*', '&', ' ');
+        int open = bareType.IndexOf('<');
+        string name = open > -1 ? bareType.Substring(0, open).TrimEnd() : bareType;
+        if (!(_g2059._g2122(name) != _g184.None || _g1159._g1164(name.Replace("const ", "").Trim()) && (inner.EndsWith('*') || inner.EndsWith('&') || open > -1 || char.IsUpper(name[name.LastIndexOf(':') + 1]))))
+            return false;
+        int next = closeIndex + 1;
+        while (next < statement.Length && statement[next] == ' ')
+            next++;
+        if (next >= statement.Length)
+            return false;
+        char c = statement[next];
+        if (!(_g1159.Copyright_LorriVik_g1161(c) || c == '(' || c == '&' || c == '*' || c == '"' || c == '\'' || c == '-' || c == '~' || c == '!'))
+            return false;
+        typeName = inner;
+        operandIndex = next;
+        return true;
+    }
+}
