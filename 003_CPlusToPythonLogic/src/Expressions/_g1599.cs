@@ -1,0 +1,14 @@
+// The standard library containers that have a collection of the target language.
+internal enum _g1599
+{
+    None,
+    STLVector,
+    STLMap,
+    STLUnorderedMap,
+    STLLinkedList,
+    STLStack,
+    STLQueue,
+    STLDeque,
+    STLSet,
+    STLUnorderedSet
+}
