@@ -2,7 +2,6 @@ using System.Text;
 using CPlusToPythonLogic;
 namespace CPlusToPythonConsole;
 
-using CUtil = CUtilityFunctions;
 
 internal static class PreprocessorPass
 {
@@ -93,13 +92,13 @@ internal static class PreprocessorPass
                 }
 
                 Encoding encodingOfFile;
-                FileHelper.DetermineFileEncoding(cppFilePath, out string fileText, out encodingOfFile);
+                Copyright_LorriVik_g2693._g2702(cppFilePath, out string fileText, out encodingOfFile);
                 fileToEncodingDict.Add(cppFilePath, encodingOfFile);
 
                 var fileInfo = new FileInfo(cppFilePath);
                 RecentFolders.LastCppFileFolder = fileInfo.DirectoryName;
 
-                if (IncludeProcessor.CheckForCppCLI(fileText, ref cliCodeFound))
+                if (_g468._g509(fileText, ref cliCodeFound))
                 {
                     Console.WriteLine($"C++/CLI code is not handled by this converter.");
                     return false;
@@ -109,7 +108,7 @@ internal static class PreprocessorPass
 
                 List<string> lines = StringHelper.SmartSplit(fileText);
 
-                IncludeProcessor.PostprocessComments(lines);
+                _g468.Copyright_LorriVik_g511(lines);
               
                 PreprocessEntityResult log =
                     PreprocessorPass.ProcessCppFile(lines, fileName, sourceFolder, filesRemainingToBeProcessed);
@@ -143,7 +142,7 @@ internal static class PreprocessorPass
 
         List<string> lines = StringHelper.SmartSplit(cppText);
 
-        IncludeProcessor.PostprocessComments(lines);
+        _g468.Copyright_LorriVik_g511(lines);
 
         PreprocessEntityResult log = PreprocessorPass.ProcessCppFile(lines, cppFileName, sourceFolder, null);
 
@@ -166,7 +165,7 @@ internal static class PreprocessorPass
         PreprocessorPass.PreprocessEntityResult result = new PreprocessorPass.PreprocessEntityResult();
         int startTime = Environment.TickCount;
 
-        ProcessedFileLog procLog = new ProcessedFileLog();
+        _g1513 procLog = new _g1513();
 
         result.LinesRemoved = 0;
         int totalIfs = 0;
@@ -181,7 +180,7 @@ internal static class PreprocessorPass
         Stack<FileInfo> headerPathAndFileStack = new Stack<FileInfo>();
         bool higherLevelAddedDorbevoProcessLines = false;
 
-        bool logPasses = TimerLogger.GlobalLogPasses;
+        bool logPasses = Copyright_LorriVik_g1061._g1072;
         int lineNumber = -1;
           
         while (lineNumber < fileInLines.Count - 1)
@@ -192,7 +191,7 @@ internal static class PreprocessorPass
                 return result;
             }
 
-            ProgressLogger.ProgressBarPrintProgress();
+            _g1255._g1269();
 
             string commentToCarryDown = "";
 
@@ -206,7 +205,7 @@ internal static class PreprocessorPass
 
                 if (logPasses)
                 {
-                    TimerLogger.RecordTime(line, "PreprocessorPass",
+                    Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "PreprocessorPass",
                         cppFileName, false);
                 }
 
@@ -245,14 +244,14 @@ internal static class PreprocessorPass
                     linesReadIn++;
                 }
 
-                if (CPreprocessorParser.IsCommentLine(line))
+                if (_g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
                 {
                     removedCommentLines++;
                 }
                 else
                 {
                     Globals.CurrentLine = line;
-                    CommentProcessor.ExtractCommentFromEndOfLine(ref line, ref commentToCarryDown);
+                    _g165._g174(ref line, out commentToCarryDown);
 
                     if (string.IsNullOrWhiteSpace(line))
                     {
@@ -274,9 +273,9 @@ internal static class PreprocessorPass
                         bool priorLineWasPH = higherLevelAddedDorbevoProcessLines;
                         higherLevelAddedDorbevoProcessLines = false;
                         bool isErrorDirective = false;
-                        if (CPreprocessorParser.IsPreprocessorLine(line))
+                        if (_g1654._g1670(line, 0, '#', true))
                         {
-                            while (CPreprocessorParser.IsPreprocessorLineN(line, "# "))
+                            while (_g1654._g1670(line, 0, "# ", true, true))
                             {
                                 line = line.ReplaceNPC("# ", "#");
                             }
@@ -297,30 +296,30 @@ internal static class PreprocessorPass
                                 line = line.Substring(0, definePosition).TrimEnd();
                             }
 
-                            MacroProcessor.ProcessIfElseDirectives(line, fileInLines, lineNumber,
-                                ref continueTop);
+                            ConditionalCompilation.ProcessDefinedSymbols(line, fileInLines, lineNumber,
+                                out continueTop);
                             if (continueTop)
                                 continue;
 
-                            MacroProcessor.ProcessIfDirectives(line, fileInLines, lineNumber,
-                                ref continueTop);
+                            ConditionalCompilation.ProcessCopyWithoutConversionSymbols(line, fileInLines, lineNumber,
+                                out continueTop);
                             if (continueTop)
                                 continue;
 
-                            if (IncludeProcessor.ProcessIncludeOrInsertionLines(line, fileInLines, lineNumber, ref higherLevelAddedDorbevoProcessLines))
+                            if (_g468._g553(line, fileInLines, lineNumber, ref higherLevelAddedDorbevoProcessLines))
                             {
                                 continue;
                             }
 
                             StringHelper.SimplifyMacroDefinitionSpacing(ref line);
 
-                            if (CPreprocessorParser.IsLineDirective(line, "#include"))
+                            if (_g1654._g1670(line, 0, "#include", true, true))
                             {
                                 result.FullCoverage = true;
 
-                                procLog.UpdateIfStackPathFromIfDirectives(ref line, null, ref anyMacroDefined);
+                                procLog._g1533(ref line, null, ref anyMacroDefined);
 
-                                procLog.UpdateIfStackPathForInclusionOfAllIncludedFiles(ref line, null, ref anyMacroIfsPresent);
+                                procLog._g1534(ref line, null, ref anyMacroIfsPresent);
 
                                 line = line.Replace("DorbevoTempFlag_", "");
 
@@ -349,46 +348,46 @@ internal static class PreprocessorPass
                             else if (line.Trim() == "#if 0" ||
                                      line.Trim() == "#elif 0")
                             {
-                                CommentProcessor.RemoveIfElseStatement(fileInLines, lineNumber);
+                                _g165._g178(fileInLines, lineNumber);
                             }
-                            else if (CPreprocessorParser.IsLineDirective(line, "#error"))
+                            else if (_g1654._g1670(line, 0, "#error", true, true))
                             {
                                 isErrorDirective = true;
                             }
 
                             if (!isErrorDirective)
                             {
-                                if (CPreprocessorParser.IsLineDirective(line, "#if"))
+                                if (_g1654._g1670(line, 0, "#if", true, true))
                                 {
                                     totalIfs++;
                                 }
-                                else if (CPreprocessorParser.IsLineDirective(line, "#elif")
+                                else if (_g1654._g1670(line, 0, "#elif", true, true)
                                          || line.Trim() == "#else")
                                 {
-                                    procLog.AddElseBlockPathItem(totalIfs);
-                                    procLog.AddIfDefPathToCurrentBlock(totalIfs);
+                                    procLog._g1529(totalIfs);
+                                    procLog._g1530(totalIfs);
                                 }
-                                else if (CPreprocessorParser.IsLineDirective(line, "#endif"))
+                                else if (_g1654._g1670(line, 0, "#endif", true, true))
                                 {
-                                    procLog.AddElseBlockPathItem(totalIfs);
-                                    procLog.AddIfDefPathToCurrentBlock(totalIfs);
+                                    procLog._g1529(totalIfs);
+                                    procLog._g1530(totalIfs);
                                     totalIfs--;
                                 }
 
-                                if (CPreprocessorParser.IsLineDirective(line, "#define "))
+                                if (_g1654._g1670(line, 0, "#define ", true, true))
                                 {
                                     int definePosition = line.IndexOfPC("#define ");
 
                                     string innerLine = line.Substring(definePosition + "#define ".Length)
                                         .Trim();
-                                    string name = CUtil.GetRestOfFirstIdentifierNPC(innerLine, 0);
+                                    string name = _g1159._g1169(innerLine, 0);
 
-                                    if (!IncludeProcessor.IsMacroAlreadyHandled(innerLine, name, procLog,
+                                    if (!_g468._g517(innerLine, name, procLog,
                                             processingDorbevoProcLines, totalIfs, true))
                                     {
                                         if (innerLine == name)
                                         {
-                                            procLog.AddMacroAttributeMap(name,
+                                            procLog.Copyright_LorriVik_g1531(name,
                                                 "",
                                                 processingDorbevoProcLines,
                                                 totalIfs,
@@ -400,7 +399,7 @@ internal static class PreprocessorPass
                                             string value = innerLine.Substring(name.Length).Trim();
                                             if (value.Length > 0)
                                             {
-                                                procLog.AddMacroAttributeMap(name,
+                                                procLog.Copyright_LorriVik_g1531(name,
                                                     value,
                                                     processingDorbevoProcLines,
                                                     totalIfs,
@@ -423,7 +422,7 @@ internal static class PreprocessorPass
                     processingDorbevoProcLines = false;
                 }
 
-                ProgressLogger.CheckOutputSize(fileSB);
+                _g1255._g1270(fileSB);
                 if (fileSB.Length == 0)
                     fileSB.Append(line);
                 else
@@ -431,7 +430,7 @@ internal static class PreprocessorPass
               
                 if (commentToCarryDown.Length > 0)
                 {
-                    fileSB.Append($" {CommentProcessor.COMMENT_MARKER}{commentToCarryDown}");
+                    fileSB.Append($" {_g165.Copyright_LorriVik_g166}{commentToCarryDown}");
                     commentToCarryDown = "";
                 }
             }
@@ -439,7 +438,7 @@ internal static class PreprocessorPass
             {
                 if (!processingDorbevoProcLines)
                 {
-                    ProgressLogger.RecordFailedLine(fileSB, ConversionIssue.Unknown);
+                    _g1255._g1278(fileSB, _g447.None);
                     fileSB.Append("\r\n" + Globals.CurrentLine);
                 }
             }
@@ -450,7 +449,7 @@ internal static class PreprocessorPass
 
         if (logPasses)
         {
-            TimerLogger.LogPassTime(cppFileName, System.Environment.TickCount - startTime,
+            Copyright_LorriVik_g1061._g1075(cppFileName, System.Environment.TickCount - startTime,
                 "PP");
         }
 
@@ -467,7 +466,7 @@ internal static class PreprocessorPass
     {
         PreprocessorPass.PreprocessIncludeDirectiveResult result = new PreprocessorPass.PreprocessIncludeDirectiveResult();
 
-        if (!CPreprocessorParser.IsLineDirective(line, "#include"))
+        if (!_g1654._g1670(line, 0, "#include", true, true))
             return result;
 
         string fileNameFromInclude = line.Trim().Substring("#include".Length).Trim();
@@ -500,8 +499,8 @@ internal static class PreprocessorPass
 
         if (_headersForIncludeHeaderPasses.Contains(fileNameFromInclude))
         {
-            ProgressLogger.BypassProgressBarCountering(ConversionIssue.IncludeFileNotProcessed);
-            result.UpdatedLine = CommentProcessor.ConvertToCommentedText(line);
+            _g1255._g1277(_g447.IncludeFileNotFound);
+            result.UpdatedLine = _g165.Copyright_LorriVik_g176(line);
             return result;
         }
 
@@ -635,9 +634,9 @@ internal static class PreprocessorPass
 
         if (!fileWasFound && !Options.PatternConversionOptions.IncludeFileByNameIfStandardFileUnavailable)
         {
-            ProgressLogger.BypassProgressBarCountering(ConversionIssue.IncludeFileNotProcessed);
+            _g1255._g1277(_g447.IncludeFileNotFound);
             result.UpdatedLine =
-                CommentProcessor.ConvertToCommentedText(line);
+                _g165.Copyright_LorriVik_g176(line);
             return result;
         }
 
@@ -709,12 +708,12 @@ internal static class PreprocessorPass
         headerPathAndFileStack.Push(fileInfo);
 
         string headerFileText;
-        FileHelper.DetermineFileEncoding(directoryOfFoundHeaderFile, out headerFileText);
+        Copyright_LorriVik_g2693._g2702(directoryOfFoundHeaderFile, out headerFileText);
         StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref headerFileText);
 
         List<string> headerFileLines = StringHelper.SmartSplit(headerFileText);
 
-        IncludeProcessor.PostprocessComments(headerFileLines);
+        _g468.Copyright_LorriVik_g511(headerFileLines);
 
         int newFirstLineNumberToProcess = 0;
 
@@ -722,20 +721,20 @@ internal static class PreprocessorPass
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{CommentProcessor.COMMENT_MARKER}Dorbevo Process Only Start");
+                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only Start");
         }
         else if (higherLevelIfWasDorbevoProcessOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{CommentProcessor.COMMENT_MARKER}Dorbevo Process Only Suspend Start");
+                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only Suspend Start");
         }
 
         if (Options.PatternConversionOptions.FlagIncludedFileName && !keepAsIncludeOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{CommentProcessor.COMMENT_MARKER}Dorbevo Original File Option Start:{fileNameFromInclude}");
+                $"{_g165.Copyright_LorriVik_g166}Dorbevo Original File Option Start:{fileNameFromInclude}");
         }
 
 
@@ -749,24 +748,24 @@ internal static class PreprocessorPass
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{CommentProcessor.COMMENT_MARKER}Dorbevo Process Only End");
+                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only End");
         }
         else if (higherLevelIfWasDorbevoProcessOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{CommentProcessor.COMMENT_MARKER}Dorbevo Process Only Suspend End");
+                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only Suspend End");
         }
 
         newFirstLineNumberToProcess++;
         fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-            $"{CommentProcessor.COMMENT_MARKER}Dorbevo Header File End");
+            $"{_g165.Copyright_LorriVik_g166}Dorbevo Header File End");
 
         if (Options.PatternConversionOptions.FlagIncludedFileName && !keepAsIncludeOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{CommentProcessor.COMMENT_MARKER}Dorbevo Original File Option End:{fileNameFromInclude}");
+                $"{_g165.Copyright_LorriVik_g166}Dorbevo Original File Option End:{fileNameFromInclude}");
         }
 
         result.UpdatedLine = "ignore";
