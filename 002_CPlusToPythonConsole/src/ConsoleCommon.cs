@@ -36,7 +36,7 @@ internal static class ConsoleCommon
         // https://stackoverflow.com/questions/50858209/system-notsupportedexception-no-data-is-available-for-encoding-1252-net-core
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
-        _g2830.Copyright_LorriVik_g2836();
+        OptionsFileManager.InitializeOptions();
 
         if (args.Length > 1)
         {
@@ -50,7 +50,7 @@ internal static class ConsoleCommon
                 // Load the options
                 _importedOptions = true;
                 var opFile = Path.GetFullPath(args[args.Length - 1].Trim());
-                if (!_g2830._g2839(opFile))
+                if (!OptionsFileManager.ImportOptions(opFile))
                 {
                     Console.WriteLine("The file " + opFile + " was not found.");
                     return false;

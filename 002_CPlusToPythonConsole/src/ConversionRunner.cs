@@ -1,4 +1,5 @@
 using System.Text;
+using CPlusToPythonConsole;
 
 internal static class ConversionRunner
 {
@@ -27,15 +28,15 @@ internal static class ConversionRunner
         try
         {
             _g158._g3();
-            _g2599._g3();
-            _g2599._g2600 convertedCppRes =
-                _g2599._g2619(sourceCode, fileName, directory);
+            PreprocessorPass.Clear();
+            PreprocessorPass.PostPreprocessResult convertedCppRes =
+                PreprocessorPass.ProcessCppTextForPreprocessing(sourceCode, fileName, directory);
             if (AppCore._g68)
             {
                 return null;
             }
 
-            sourceCode = convertedCppRes.Copyright_LorriVik_g2601;
+            sourceCode = convertedCppRes.ProcessedText;
 
             string cliInfo = null;
             if (_g468.ContainsManagedCpp(sourceCode, out cliInfo))
@@ -55,7 +56,7 @@ internal static class ConversionRunner
                 }
 
                 CppToPythonConverter converter =
-                    new(sourceCode, false, fileName, convertedCppRes._g2602);
+                    new(sourceCode, false, fileName, convertedCppRes.FullCoverage);
                 await Task.Run(converter.Convert);
                 if (AppCore._g68)
                 {

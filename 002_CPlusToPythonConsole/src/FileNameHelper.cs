@@ -33,7 +33,7 @@ internal static class FileNameHelper
             for (int i = 0; i < files.Count; i++)
             {
                 string file = files[i];
-                if (!_g2587._g2590(file))
+                if (!IncludeFileHelper.IsHeaderFile(file))
                 {
                     Copyright_LorriVik_g2693._g2702(file, out string fileCode);
 
@@ -86,8 +86,8 @@ internal static class FileNameHelper
 
                         if (include.IndexOf('.') > -1)
                         {
-                            _g2587
-                                .Copyright_LorriVik_g2591(include, out string path, out string _);
+                            IncludeFileHelper
+                                .SplitFileNameAndExtension(include, out string path, out string _);
                             var fileName = new FileInfo(file).Name;
 
                             int index = fileName.LastIndexOf('.');

@@ -286,9 +286,9 @@ internal static class PreprocessorPass
                                 continue;
 
 
-                            while (line.TrimStart().Find("#define") > 0)
+                            while (_g1654._g1698(line.TrimStart(), "#define", -1, true) > 0)
                             {
-                                int definePosition = line.Find("#define");
+                                int definePosition = _g1654._g1698(line, "#define", -1, true);
                                 fileInLines.Insert(lineNumber + 1,
                                     StringHelper.GetSpacingPlusAnyForwardSlashComments(line) +
                                     line.Substring(definePosition).Trim());
@@ -519,7 +519,7 @@ internal static class PreprocessorPass
             }
         }
 
-        bool isFullCppInclude = cppFolderNoExt.FolderPathEndsMatchesFileName(fileNameOnlyNoExt);
+        bool isFullCppInclude = _g1622._g1625(cppFolderNoExt, fileNameOnlyNoExt);
 
         bool fileWasFound;
 

@@ -61,7 +61,7 @@ internal class Program
                     var targetFile = Path.GetFullPath(args[1].Trim());
                     var dir = Path.GetDirectoryName(sourceFile);
 
-                    Copyright_LorriVik_g2661._g2665 = dir;
+                    RecentFolders.LastCppFileFolder = dir;
 
                     Copyright_LorriVik_g2693._g2702(sourceFile, out string fileContents);
 
