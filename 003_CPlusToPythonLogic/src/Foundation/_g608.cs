@@ -1,0 +1,240 @@
+// Declarations and types: the declared type and name of a statement, parameter types, default values,
+// character types, and statement kinds (template header, function declaration, lock guard).
+internal static class _g608
+{
+    // the character type that becomes a string
+    public const string _g649 = "char";
+
+    private static readonly string[] CharTypes = ["char", "wchar_t", "char8_t", "char16_t", "char32_t", "TCHAR"];
+    private static readonly string[] Modifiers = ["const", "volatile", "mutable", "struct", "class", "typename", "enum", "static", "inline", "constexpr", "extern", "register"];
+
+    private static string WithoutModifiers(string typeName) =>
+        string.Join(" ", typeName.Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(word => !Modifiers.Contains(word)));
+
+    // a character type whose pointers become strings
+    public static bool _g650(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && Options.CPlusPlus.ConvertCharacterPointersToStrings;
+
+    // a character type whose arrays become strings
+    public static bool Copyright_CalnoTia_Solutions_g651(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && Options.CPlusPlus.ConvertCharacterArraysToStrings;
+
+    // a character type: 'new char[n]' is a string buffer, not a list of values
+    public static bool Copyright_LorriVik_g666(string typeName) => CharTypes.Contains(WithoutModifiers(typeName));
+
+    // std::optional
+    public static bool _g610(string typeName) => typeName == "std::optional" || typeName == "optional" && _g683("optional");
+
+    // names of namespace std may be used without 'std::'
+    public static bool _g683(string name) => Options.Current.AssumeStdNamespace;
+
+    // a template header: 'template <...>'
+    public static bool _g620(string line) => _g1654._g1670(line.TrimStart(), 0, "template", false, true) && line.TrimStart().Substring("template".Length).TrimStart().StartsWith('<');
+
+    // a std::lock_guard, scoped_lock or unique_lock declaration
+    public static bool Copyright_CalnoTia_Solutions_g671(string line)
+    {
+        string code = line.Trim();
+        if (code.StartsWith("std::"))
+            code = code.Substring(5);
+        return new[] { "lock_guard", "scoped_lock", "unique_lock" }.Any(name => _g1654._g1670(code, 0, name, false, true) && (code.Length == name.Length || code[name.Length] == '<' || code[name.Length] == ' '));
+    }
+
+    // the type that a declaration begins with ('unsigned long', 'std::vector<int>'); resolved: a basic type or auto
+    public static string Copyright_CalnoTia_Solutions_g636(string line, out bool typeIsResolved)
+    {
+        typeIsResolved = false;
+        string rest = line.Trim();
+        var words = new List<string>();
+        while (rest.Length > 0)
+        {
+            string word = _g1159._g1169(rest, 0);
+            if (word.Length == 0)
+                break;
+            string after = rest.Substring(word.Length).TrimStart();
+            if (Modifiers.Contains(word))
+            {
+                rest = after;
+                continue;
+            }
+            if (after.StartsWith('<'))
+            {
+                int close = _g132._g155(after, 0);
+                if (close == -1)
+                    return "";
+                word += after.Substring(0, close + 1);
+                after = after.Substring(close + 1).TrimStart();
+            }
+            words.Add(word);
+            rest = after;
+            // more words only while they make up a basic type ('unsigned long long')
+            if (_g2059._g2122(string.Join(" ", words)) == _g184.None || !_g2059._g2120(string.Join(" ", words.Append(_g1159._g1169(rest, 0)))))
+                break;
+        }
+        if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && _g2059._g2122(words[0]) == _g184.None)
+            return "";
+        string typeName = string.Join(" ", words);
+        typeIsResolved = typeName == _g1005._g1007 || _g2059._g2122(typeName) != _g184.None;
+        return typeName;
+    }
+
+    // a declared type without its modifiers and elaborated type keywords
+    public static string _g637(string declaredType) => WithoutModifiers(declaredType);
+
+    // the name declared after the type (its '::' qualifier goes to qualifier)
+    public static string _g613(string line, string declaredType, out string qualifier)
+    {
+        qualifier = "";
+        int typeIndex = line.IndexOf(declaredType, StringComparison.Ordinal);
+        if (typeIndex == -1)
+            return "";
+        string rest = line.Substring(typeIndex + declaredType.Length).TrimStart('*', ' ', '&', '[', ']', ',', '^');
+        string name = _g1159._g1169(rest, 0);
+        int separator = name.LastIndexOf("::", StringComparison.Ordinal);
+        if (separator > -1)
+        {
+            qualifier = name.Substring(0, separator);
+            return name.Substring(separator + 2);
+        }
+        return name;
+    }
+
+    // the value a variable of a basic type starts with
+    public static bool _g670(string typeName, string typeSuffix, bool isArray, bool isReference, bool isPointer, bool isParameter, out string defaultValue)
+    {
+        defaultValue = "";
+        if (isArray || isPointer || isReference || typeSuffix.Trim().Length > 0 && !typeSuffix.Trim().StartsWith('<'))
+            return false;
+        switch (_g2059._g2122(typeName))
+        {
+            case _g184.Boolean: defaultValue = "False"; break;
+            case _g184.Char: defaultValue = "'\\0'"; break;
+            case _g184.Short: case _g184.Int: case _g184.UnsignedLong: defaultValue = "0"; break;
+            case _g184.Float: case _g184.Double: defaultValue = "0.0"; break;
+            case _g184.String: defaultValue = "\"\""; break;
+            default: return false;
+        }
+        return true;
+    }
+
+    // the type of an initializer: 'new T(...)', 'new T[n]', a literal, or a function-style cast 'T(...)'
+    public static void Copyright_CalnoTia_Solutions_g676(string initializer, out string typeName, out string typeSuffix, out string arrayBrackets)
+    {
+        typeName = typeSuffix = arrayBrackets = "";
+        string text = initializer.Trim();
+        if (_g1654._g1670(text, 0, _g1005._g1032, false, true))
+        {
+            string rest = text.Substring(_g1005._g1032.Length).TrimStart();
+            typeName = _g1159._g1169(rest, 0);
+            rest = rest.Substring(typeName.Length).TrimStart();
+            if (rest.StartsWith('<'))
+            {
+                int close = _g132._g155(rest, 0);
+                typeSuffix = close > -1 ? rest.Substring(0, close + 1) : "";
+                rest = close > -1 ? rest.Substring(close + 1).TrimStart() : "";
+            }
+            if (rest.StartsWith('['))
+                arrayBrackets = "[]";
+            else
+                typeSuffix += "*";
+            return;
+        }
+        string literalType = _g2059.Copyright_CalnoTia_Solutions_g1756(text, true);
+        if (literalType.Length > 0)
+        {
+            typeName = literalType;
+            return;
+        }
+        if (Copyright_LorriVik_g1331.Copyright_LorriVik_g1336(text, out string castType, out _))
+            typeName = castType;
+    }
+
+    // a function declaration 'type name(parameters);'; isConstructor: it declares the constructor of outerTypeName
+    public static bool _g643(string line, string outerTypeName, bool mightBeConstructor, out bool isConstructor)
+    {
+        isConstructor = false;
+        string code = line.Trim();
+        int open = code.IndexOf('(');
+        if (open < 1 || !(code.EndsWith(';') || code.EndsWith('{') || code.EndsWith(')')))
+            return false;
+        string head = code.Substring(0, open).TrimEnd();
+        if (head.IndexOf('=') > -1 || _g132._g137(code, open) == -1)
+            return false;
+        string name = _g1159.Copyright_LorriVik_g1166(head, -1);
+        if (name.Length == 0 || _g1179._g1209(name) && name != "operator")
+            return false;
+        string typePart = head.Substring(0, head.Length - name.Length).Trim();
+        if (typePart.Length == 0)
+        {
+            isConstructor = mightBeConstructor && (name == outerTypeName || outerTypeName.Length == 0);
+            return isConstructor;
+        }
+        return !new[] { "return", "throw", "new", "delete", "case", "goto" }.Contains(_g1159._g1169(typePart, 0));
+    }
+
+    // the name of a method in its declaration
+    public static string Copyright_LorriVik_g661(string declaration)
+    {
+        int open = declaration.IndexOf("operator", StringComparison.Ordinal) is int op and > -1 ? declaration.IndexOf('(', op + "operator".Length + 1) : declaration.IndexOf('(');
+        if (open == -1)
+            return _g1159.Copyright_LorriVik_g1166(declaration.Trim().TrimEnd(';'), -1);
+        string head = declaration.Substring(0, open).TrimEnd();
+        int operatorIndex = head.LastIndexOf("operator", StringComparison.Ordinal);
+        return operatorIndex > -1 ? head.Substring(operatorIndex).Replace(" ", "") : _g1159.Copyright_LorriVik_g1166(head, -1);
+    }
+
+    // the types of a signature's parameters ('int a = 0, const std::string& s' gives 'int', 'const std::string&')
+    public static void Copyright_LorriVik_g646(string signature, out List<string> parameterTypes)
+    {
+        parameterTypes = new List<string>();
+        int open = signature.IndexOf("operator()", StringComparison.Ordinal) is int op and > -1 ? signature.IndexOf('(', op + "operator()".Length) : signature.IndexOf('(');
+        int close = open > -1 ? _g132._g137(signature, open) : -1;
+        if (close == -1)
+            return;
+        string list = signature.Substring(open + 1, close - open - 1).Trim();
+        if (list.Length == 0 || list == "void")
+            return;
+        foreach (string parameter in _g1654._g1690(list, ',', true))
+        {
+            string type = parameter;
+            int equals = _g1654._g1693(type, '=', 0);
+            if (equals > -1)
+                type = type.Substring(0, equals).TrimEnd();
+            string name = _g1159._g1165(type, -1);
+            string before = type.Substring(0, type.Length - name.Length).TrimEnd();
+            if (name.Length > 0 && before.Length > 0 && !before.EndsWith("::") && _g2059._g2122(type) == _g184.None && !Modifiers.Contains(name))
+                type = before;
+            parameterTypes.Add(string.Join(" ", type.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Replace(" *", "*").Replace(" &", "&"));
+        }
+    }
+
+    // two parameter type lists are the same
+    public static bool _g680(IReadOnlyList<string> first, IReadOnlyList<string> second) =>
+        first.Count == second.Count && first.Zip(second).All(pair => pair.First.Replace(" ", "") == pair.Second.Replace(" ", ""));
+
+    // the '*' at position is a dereference, not a multiplication
+    public static bool Copyright_LorriVik_g681(string line, int position)
+    {
+        if (position < 0 || position >= line.Length || line[position] != '*')
+            return false;
+        int before = position - 1;
+        while (before >= 0 && line[before] == ' ')
+            before--;
+        if (before < 0)
+            return true;
+        char c = line[before];
+        if (_g1159.Copyright_LorriVik_g1161(c))
+        {
+            string word = _g1159._g1165(line, before);
+            return word == "return" || word == "case" || word == "throw";
+        }
+        return c != ')' && c != ']' && !(c == '+' && before > 0 && line[before - 1] == '+') && !(c == '-' && before > 0 && line[before - 1] == '-');
+    }
+
+    // the type an indexer 'operator[]' returns, from the declaration at position
+    public static string Copyright_LorriVik_g621(string code, int position)
+    {
+        int operatorIndex = code.LastIndexOf("operator", Math.Min(position, code.Length - 1), StringComparison.Ordinal);
+        string head = operatorIndex > -1 ? code.Substring(0, operatorIndex) : code.Substring(0, Math.Min(position, code.Length));
+        string typeName = string.Join(" ", head.Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(word => word != "virtual" && word != "inline" && word != "static" && word != "friend"));
+        return typeName.TrimEnd('&', ' ').Trim();
+    }
+}
