@@ -128,6 +128,24 @@ public class StringScanningTests
         Assert.Equal(expected, Brackets.IsInside(code, index, Enum.Parse<BracketType>(type)));
     }
 
+    [Fact]
+    public void EnclosingTemplateArgumentList()
+    {
+        const string line = "std::vector<std::function<void()>> handlers;";
+        Assert.True(_g132._g144(line, 27, _g130.Angle, out int open));
+        Assert.Equal(25, open);
+        Assert.Equal(11, _g132.Copyright_LorriVik_g136(line, 12, _g130.Angle));
+        Assert.False(_g132._g144(line, 40, _g130.Angle));
+    }
+
+    [Fact]
+    public void ContinuedPreprocessorLinesAreJoinedKeepingLineNumbers()
+    {
+        string code = "#define MAX(a, b) \\\r\n    ((a) > (b) ? (a) : (b))\r\nint x; \\\r\nint y;";
+        StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
+        Assert.Equal(new[] { "#define MAX(a, b) ((a) > (b) ? (a) : (b))", "", "int x; \\", "int y;" }, StringHelper.SmartSplit(code));
+    }
+
     // comment extraction leaves comment markers inside literals alone
     [Theory]
     [InlineData("x = 1; // one", "x = 1;", " one")]
