@@ -46,6 +46,8 @@ internal static class StatementConverter
             return;
         string condition = text.Substring(open + 1, close - open - 1).Trim();
         string body = text.Substring(close + 1).Trim().TrimEnd(';');
+        if (body == ":")
+            body = "";
         string header;
         switch (keyword)
         {

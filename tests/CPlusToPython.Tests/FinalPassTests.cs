@@ -22,6 +22,13 @@ public class FinalPassTests
     [InlineData("i++;", "i += 1")]
     [InlineData("if (ready):", "if ready:")]
     [InlineData("value = flag ? 1 : 2;", "value = 1 if flag else 2")]
+    [InlineData("} else if (a > b) {", "elif a > b:")]
+    [InlineData("while (n != 0)", "while n != 0:")]
+    [InlineData("for (const auto& item : items)", "for item in items:")]
+    [InlineData("catch (const std::exception& e)", "except std.exception as e:")]
+    [InlineData("n = static_cast<int>(x) + (int)y;", "n = int(x) + int(y)")]
+    [InlineData("names.push_back(name);", "names.append(name)")]
+    [InlineData("if (names.empty())", "if len(names) == 0:")]
     public void KeywordsAndOperatorsBecomePython(string line, string expected)
     {
         Assert.Equal(expected, Final(line, true));
@@ -58,6 +65,17 @@ public class FinalPassTests
         Assert.Contains("There is no Python equivalent to 'sizeof'", lines[0]);
         Assert.StartsWith("#", lines[0]);
         Assert.Equal("n = sizeof(buffer)", lines[1]);
+    }
+
+    [Fact]
+    public void PrototypesAreDroppedWhenTheBodyIsInTheFileAndNotedWhenItIsNot()
+    {
+        MemberCache.Clear();
+        string result = Final("int add(int a, int b);\r\nvoid log(int level);\r\ndef add(a, b):\r\n    return a + b", false);
+        Assert.DoesNotContain("int add(int a, int b)", result);
+        Assert.Contains("The implementation of the following method could not be found:", result);
+        Assert.Contains("void log(int level)", result);
+        Assert.Contains("def add(a, b):", result);
     }
 
     [Fact]
