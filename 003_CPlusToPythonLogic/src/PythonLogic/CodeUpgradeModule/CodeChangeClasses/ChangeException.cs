@@ -169,7 +169,9 @@ public enum ChangeExceptionType
     NoPreprocessor,
     DecompositionDeclaration,
     NoEquivalentToNamespaceAliases,
-    NoEquivalentToDesignatedInitializers
+    NoEquivalentToDesignatedInitializers,
+    DeclarativeAttributes,
+    FriendClassesNotSupported
 }
 internal enum StatementType
 {
