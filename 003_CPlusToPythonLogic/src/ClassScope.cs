@@ -1,4 +1,4 @@
 // The class being converted when the main pass runs on the body of one class.
-internal sealed class ClassScope
+public sealed class ClassScope
 {
 }

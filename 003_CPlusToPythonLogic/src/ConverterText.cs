@@ -1,18 +1,20 @@
 using System.Collections.Generic;
 
-// The texts of the conversion messages that the final pass writes into the output.
+using CPlusToPythonLogic;
+
+// The texts of the conversion messages that the final pass writes into the output (the message centre's catalogue).
 internal static class ConverterText
 {
-    private static readonly Dictionary<MessageID, MessageDetails> details = new Dictionary<MessageID, MessageDetails>();
+    private static readonly Dictionary<MessageID, MessageCenterHelper.Message> messages = new Dictionary<MessageID, MessageCenterHelper.Message>();
 
     static ConverterText()
     {
-        ConversionNotificationMessages.SetMessageDetails(details);
+        MessageCenter.AddMessages(messages);
     }
 
-    internal static string Text(MessageID id) => details.TryGetValue(id, out MessageDetails message) ? message.Text : _g1255.MessageText(id);
+    internal static string Text(MessageID id) => messages.TryGetValue(id, out MessageCenterHelper.Message message) ? message.Text : _g1255.MessageText(id);
 
     internal static string MethodImplementationNotFound => Text(MessageID.MethodImplementationNotFound);
 
-    internal static string NoEquivalentToSizeOf => "There is no Python equivalent to 'sizeof':";
+    internal static string NoEquivalentToSizeOf => Text(MessageID.NoEquivalentToSizeOf);
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 // The variables, methods and type names known to the conversion of one file.
-internal sealed class SymbolTable
+public sealed class SymbolTable
 {
     internal static SymbolTable Current { get; set; } = new SymbolTable();
 

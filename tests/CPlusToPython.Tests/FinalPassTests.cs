@@ -2,7 +2,11 @@ using System.Linq;
 using System.Text;
 using Xunit;
 
-[Collection("Conversion state")]
+// the passes share static conversion state (imports, pending messages): run alone
+[CollectionDefinition("Passes", DisableParallelization = true)]
+public class PassesCollection { }
+
+[Collection("Passes")]
 public class FinalPassTests
 {
     private static string Final(string code, bool snippet)

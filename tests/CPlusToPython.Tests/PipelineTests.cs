@@ -1,5 +1,6 @@
 using Xunit;
 
+[Collection("Passes")]
 public class PipelineTests
 {
     [Fact]
