@@ -765,7 +765,7 @@ internal static class StandardLibraryConverter
                 if (argumentText.Length == 0)
                     return;
                 List<string> arguments = TextUtils.SplitOutsideBrackets(argumentText, ',', false);
-                if (functionName == "sprintf")
+                if (!functionName.EndsWith("_s"))
                 {
                     if (arguments.Count == 2)
                     {
@@ -786,7 +786,7 @@ internal static class StandardLibraryConverter
                 }
                 string format;
                 int firstValueIndex;
-                if (functionName == "sprintf")
+                if (!functionName.EndsWith("_s"))
                 {
                     format = arguments[1].Trim();
                     firstValueIndex = 2;

@@ -73,10 +73,10 @@ public class StandardLibraryConverterTests
 
     // printf and cout output
     [Theory]
-    [InlineData("printf(\"%d items\\n\", n);", "python_print(\"{0:d} items\\n\".format(n), end = \"\");")]
-    [InlineData("printf(\"%-5s|%05.2f\", name, x);", "python_print(\"{0:<5}|{1:0>5.2f}\".format(name, x), end = \"\");")]
-    [InlineData("printf(\"{%d%%}\", n);", "python_print(\"{{{0:d}%}}\".format(n), end = \"\");")]
-    [InlineData("puts(s);", "python_print(s);")]
+    [InlineData("std::printf(\"%d items\\n\", n);", "python_print(\"{0:d} items\\n\".format(n), end = \"\");")]
+    [InlineData("std::printf(\"%-5s|%05.2f\", name, x);", "python_print(\"{0:<5}|{1:0>5.2f}\".format(name, x), end = \"\");")]
+    [InlineData("std::printf(\"{%d%%}\", n);", "python_print(\"{{{0:d}%}}\".format(n), end = \"\");")]
+    [InlineData("std::puts(s);", "python_print(s);")]
     public void PrintfBecomesPythonPrintWithFormat(string line, string expected)
     {
         int lineIndex = 0;
@@ -87,10 +87,22 @@ public class StandardLibraryConverterTests
     [Fact]
     public void SprintfAssignsTheFormattedText()
     {
-        string line = "sprintf(buffer, \"%x\", n);";
+        string line = "std::sprintf(buffer, \"%x\", n);";
         int lineIndex = 0;
         StandardLibraryConverter.ConvertStdioFunctions(ref line, new List<string> { line }, ref lineIndex, false, out _);
         Assert.Equal("buffer = \"{0:x}\".format(n);", line);
+    }
+
+    [Fact]
+    public void UnqualifiedPrintfIsConvertedOnlyAfterUsingNamespaceStd()
+    {
+        string line = "printf(\"%s\", s);";
+        int lineIndex = 0;
+        StandardLibraryConverter.ConvertStdioFunctions(ref line, new List<string> { line }, ref lineIndex, false, out _);
+        Assert.Equal("printf(\"%s\", s);", line);
+        UsingDirectives.MarkUsingDeclarationOccurred("std");
+        StandardLibraryConverter.ConvertStdioFunctions(ref line, new List<string> { line }, ref lineIndex, false, out _);
+        Assert.Equal("python_print(\"{0}\".format(s), end = \"\");", line);
     }
 
     [Fact]
@@ -125,5 +137,16 @@ public class StandardLibraryConverterTests
         line = "y = sqrt(x);";
         StandardLibraryConverter.ConvertMathFunctions(ref line);
         Assert.Equal("y = sqrt(x);", line);
+    }
+
+    // function-like macros kept as constants
+    [Theory]
+    [InlineData("MAX(a, b) ((a) > (b) ? (a) : (b))", true)]
+    [InlineData("F(x) 42", false)]
+    public void FunctionLikeMacroUsingItsParametersWaitsAsConstant(string line, bool kept)
+    {
+        var waiting = new CSharpToPythonLogic.WaitingLines();
+        Assert.Equal(kept, CPlusToPythonLogic.PreFunctions.AddIfConstant(line, line.Substring(0, line.IndexOf('(')), waiting, true, -1, true));
+        Assert.Equal(kept ? 1 : 0, waiting.Constants.Count);
     }
 }

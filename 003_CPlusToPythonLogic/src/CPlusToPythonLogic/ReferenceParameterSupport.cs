@@ -118,7 +118,7 @@ namespace Copyright_LorriVik.Extensions
 
         /// <summary>Whether value stands at start (atStart) or anywhere from start.</summary>
         public static bool Contains(this string text, string value, bool atStart, int start) =>
-            atStart ? TextUtils.StartsWithAt(text, start, value, false, false) : start <= text.Length && text.IndexOf(value, start, StringComparison.Ordinal) > -1;
+            atStart ? TextUtils.StartsWithAt(text, start, value, false, true) : start <= text.Length && text.IndexOf(value, start, StringComparison.Ordinal) > -1;
 
         /// <summary>Appends the reference wrapper's value field to the name starting at index: x becomes x.arg_value.</summary>
         public static string AddDelineationArgsBody(this string text, int index)

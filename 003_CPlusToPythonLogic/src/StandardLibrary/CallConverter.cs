@@ -70,7 +70,7 @@ internal static class CallConverter
     public static bool ReplaceAtMethod(ref string line, string name, int start, string method)
     {
         int end = start + name.Length;
-        if (end >= line.Length || !TextUtils.StartsWithAt(line, end, "." + method + "(", false, false))
+        if (end >= line.Length || !TextUtils.StartsWithAt(line, end, "." + method + "(", false, true))
             return false;
         int openParen = line.IndexOf('(', end);
         int closeParen = TextUtils.FindClosing(line, openParen);

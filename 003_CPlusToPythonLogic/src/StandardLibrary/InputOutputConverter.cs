@@ -35,7 +35,7 @@ internal static class InputOutputConverter
                 line = StringUtils.ReplaceRange(line, from, to - from, "len(" + name + ")");
             return;
         }
-        if (end >= line.Length || !TextUtils.StartsWithAt(line, end, ".begin()", false, false) || start < 2)
+        if (end >= line.Length || !TextUtils.StartsWithAt(line, end, ".begin()", false, true) || start < 2)
             return;
         if (TextUtils.PreviousNonSpaceChar(line, start - 1) != '(')
             return;

@@ -110,10 +110,10 @@ internal static class ConditionConverter
     public static void SimplifyNegation(ref string line, ref int start, ref int end)
     {
         int lenStart = start - "len(".Length;
-        if (lenStart < 1 || !TextUtils.StartsWithAt(line, lenStart, "len(", false, false))
+        if (lenStart < 1 || !TextUtils.StartsWithAt(line, lenStart, "len(", false, true))
             return;
         int closeParen = TextUtils.FindClosing(line, start - 1);
-        if (closeParen == -1 || !TextUtils.StartsWithAt(line, closeParen + 1, " == 0", false, false))
+        if (closeParen == -1 || !TextUtils.StartsWithAt(line, closeParen + 1, " == 0", false, true))
             return;
         int notIndex = lenStart - 1;
         while (notIndex >= 0 && char.IsWhiteSpace(line[notIndex]))
