@@ -61,3 +61,33 @@ internal abstract class TypeDeclaration
         BaseClasses = baseClasses;
     }
 }
+
+internal static class OperatorParser
+{
+    // the kind of the operator a declaration overloads; operators that Python cannot take over are OpNotConverted
+    public static OperatorKind GetKind(string declaration)
+    {
+        string text = NameParser.GetOperatorText(declaration);
+        if (text.Length == 0)
+            return OperatorKind.OpNotConverted;
+        string symbol = text.Substring("operator".Length).Trim();
+        if (symbol.Length > 0 && CPlusCharacterSupport.IsLetterOrUnderscore(symbol[0]) && !StringEdit.StartsWithWord(symbol, "new") && !StringEdit.StartsWithWord(symbol, "delete"))
+            return OperatorKind.OpExplicitCast;
+        int open = declaration.IndexOf('(', declaration.IndexOf(text) + text.Length);
+        int close = open == -1 ? -1 : ParenthesisMatcher.FindClosing(declaration, open);
+        bool noParameters = close > -1 && ParenthesisMatcher.GetContents(declaration, open, close).Trim().Length == 0;
+        switch (symbol)
+        {
+            case "+":
+                return OperatorKind.OpAdd;
+            case "!":
+                return OperatorKind.OpLogicalNot;
+            case "*":
+                return noParameters ? OperatorKind.OpIndirection : OperatorKind.OpNotConverted;
+            case "->":
+                return OperatorKind.OpDereference;
+            default:
+                return OperatorKind.OpNotConverted;
+        }
+    }
+}
