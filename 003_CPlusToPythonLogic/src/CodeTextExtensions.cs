@@ -6,10 +6,6 @@ internal static class CodeTextExtensions
 {
     private static readonly string[] assignmentOperators = { "<<=", ">>=", "+=", "-=", "*=", "/=", "%=", "&=", "|=", "^=", "=" };
 
-    public static char CharAt(this string text, int index) => CPlusTypeConversion.CPlusGetChar(text, index);
-
-    public static string ReplaceAt(this string text, int index, char c) => StringEdit.Replace(text, index, 1, c.ToString());
-
     // removes 'length' characters at 'start' and puts the replacement there
     public static string Remove(this string text, int start, int length, string replacement) => StringEdit.Replace(text, start, length, replacement);
 
