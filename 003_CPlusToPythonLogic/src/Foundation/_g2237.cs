@@ -1,0 +1,141 @@
+// Declaration modifiers and declarators: attributes, const/constexpr/mutable/volatile, template suffixes,
+// string declarators and brace initializers of arrays.
+internal static partial class _g2237
+{
+    private static string RemoveWord(string line, string word, out bool found)
+    {
+        int index = _g1654.Copyright_LorriVik_g1696(line, word, 0, true);
+        found = index > -1;
+        if (!found)
+            return line;
+        int end = index + word.Length;
+        while (end < line.Length && line[end] == ' ')
+            end++;
+        return line.Remove(index, end - index);
+    }
+
+    // removes attribute specifiers: [[nodiscard]], alignas(...), __declspec(...), __attribute__((...))
+    public static void _g2249(ref string line)
+    {
+        int open;
+        while ((open = line.IndexOf("[[", StringComparison.Ordinal)) > -1)
+        {
+            int close = line.IndexOf("]]", open, StringComparison.Ordinal);
+            if (close == -1)
+                break;
+            line = line.Remove(open, close + 2 - open).Insert(open, open > 0 && line[open - 1] != ' ' ? " " : "");
+            line = line.Replace("  ", " ");
+        }
+        foreach (string attribute in new[] { "alignas", "__declspec", "__attribute__" })
+        {
+            int index;
+            while ((index = _g1654.Copyright_LorriVik_g1696(line, attribute, 0, true)) > -1)
+            {
+                int parenOpen = line.IndexOf('(', index);
+                int parenClose = parenOpen > -1 ? _g132._g137(line, parenOpen) : -1;
+                if (parenClose == -1 || line.Substring(index + attribute.Length, parenOpen - index - attribute.Length).Trim().Length > 0)
+                    break;
+                int end = parenClose + 1;
+                while (end < line.Length && line[end] == ' ')
+                    end++;
+                line = line.Remove(index, end - index);
+            }
+        }
+    }
+
+    // removes constexpr, consteval and constinit (written as const when makeConst is set)
+    public static void _g2243(ref string line, bool makeConst)
+    {
+        foreach (string word in new[] { "constexpr", "consteval", "constinit" })
+        {
+            int index = _g1654.Copyright_LorriVik_g1696(line, word, 0, true);
+            if (index > -1)
+                line = RemoveWord(line, word, out _).Insert(index, makeConst ? "const " : "");
+        }
+    }
+
+    // removes mutable, thread_local and register (mutable and thread_local stay when asked to)
+    public static void _g2244(ref string line, bool keepMutable, bool keepThreadLocal)
+    {
+        if (!keepMutable)
+            line = RemoveWord(line, "mutable", out _);
+        if (!keepThreadLocal)
+            line = RemoveWord(line, "thread_local", out _);
+        line = RemoveWord(line, "register", out _);
+    }
+
+    // removes the leading mutable, const/constexpr and volatile modifiers of a declaration
+    public static void _g2238(ref string line, out bool isMutable, out bool isConstant, out bool isVolatile)
+    {
+        isMutable = isConstant = isVolatile = false;
+        string indent = _g1654._g1665(line);
+        string rest = line.TrimStart();
+        while (true)
+        {
+            string word = _g1159._g1168(rest, 0);
+            if (word == "mutable")
+                isMutable = true;
+            else if (word == "const" || word == "constexpr" || word == "constinit")
+                isConstant = true;
+            else if (word == "volatile")
+                isVolatile = true;
+            else
+                break;
+            rest = rest.Substring(word.Length).TrimStart();
+        }
+        line = indent + rest;
+    }
+
+    // a string declarator: the character array size and the pointer star go ('name[20] = "x"' becomes 'name = "x"')
+    public static void _g2239(ref string declarator)
+    {
+        string text = declarator.TrimStart().TrimStart('*', ' ');
+        int open = text.IndexOf('[');
+        int equals = text.IndexOf('=');
+        if (open > -1 && (equals == -1 || open < equals))
+        {
+            int close = text.LastIndexOf(']', equals == -1 ? text.Length - 1 : equals);
+            if (close > open)
+                text = text.Remove(open, close + 1 - open);
+        }
+        declarator = " " + text;
+    }
+
+    // the template arguments that follow the type name in the line ('std::vector <int>' gives '<int>')
+    public static void _g2240(ref string line, string typeName, out string typeSuffix)
+    {
+        typeSuffix = "";
+        int index = line.IndexOf(typeName, StringComparison.Ordinal);
+        if (index == -1)
+            return;
+        int after = index + typeName.Length;
+        int open = after;
+        while (open < line.Length && line[open] == ' ')
+            open++;
+        if (open >= line.Length || line[open] != '<')
+            return;
+        int close = _g132._g155(line, open);
+        if (close == -1)
+            return;
+        typeSuffix = line.Substring(open, close + 1 - open);
+        line = line.Remove(after, open - after);
+    }
+
+    // the brace initializer of an array declarator becomes a list: 'a = {{1, 2}, {3, 4}}' gives 'a = [[1, 2], [3, 4]]'
+    public static void _g2250(ref string declarator, string dimensions, string typeName, string typeSuffix, bool isPointer)
+    {
+        int equals = declarator.IndexOf('=');
+        int open = equals > -1 ? declarator.IndexOf('{', equals) : -1;
+        int close = open > -1 ? _g132._g137(declarator, open) : -1;
+        if (close == -1)
+            return;
+        declarator = declarator.Substring(0, open) + BracesToList(declarator.Substring(open, close + 1 - open)) + declarator.Substring(close + 1);
+    }
+
+    private static string BracesToList(string initializer)
+    {
+        string inner = initializer.Substring(1, initializer.Length - 2).Trim();
+        List<string> items = inner.Length == 0 ? [] : _g1654._g1690(inner, ',', true);
+        return "[" + string.Join(", ", items.Where(item => item.Length > 0).Select(item => item.StartsWith('{') && item.EndsWith('}') ? BracesToList(item) : item)) + "]";
+    }
+}
