@@ -1,0 +1,35 @@
+// The registry of the code being converted: its variables, members, constants and user types.
+internal sealed partial class _g2520
+{
+    public static _g2520 Copyright_LorriVik_g2501 { get; private set; } = new();
+
+    private sealed class Variable
+    {
+        public string Name, TypeName = "", TypeSuffix = "", ArrayBrackets = "", ClassName = "";
+        public int Depth, ArraySize;
+        public bool IsPointer, IsReference, IsString, IsConstant, IsStatic;
+    }
+
+    private readonly Dictionary<string, Variable> locals = new(), members = new();
+    private readonly HashSet<string> enumNames = new();
+
+    // a registered constant
+    public bool _g939(string name) =>
+        (locals.TryGetValue(name, out Variable variable) || members.TryGetValue(name, out variable)) && variable.IsConstant;
+
+    // an expression that names a registered array
+    public bool _g952(string expression)
+    {
+        string name = expression.Trim().TrimStart('&').Trim();
+        return (locals.TryGetValue(name, out Variable variable) || members.TryGetValue(name, out variable)) && variable.ArrayBrackets.Length > 0;
+    }
+
+    // a registered member of a class
+    public bool _g1780(string name) => members.ContainsKey(name);
+
+    // a registered local variable
+    public bool Copyright_LorriVik_g1791(string name) => locals.ContainsKey(name);
+
+    // a registered enum type
+    public bool _g1755(string typeName) => enumNames.Contains(typeName) || enumNames.Contains(_g1159._g1165(typeName, -1));
+}

@@ -1,0 +1,6 @@
+// The kinds of type that the switch conversion tells apart.
+internal enum TypeString
+{
+    Other,
+    String
+}
