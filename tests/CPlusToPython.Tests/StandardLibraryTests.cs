@@ -72,4 +72,85 @@ public class StandardLibraryTests
         ConversionMethods.conversions.Clear();
         Assert.Equal("n = strlen(s, 4);", line);
     }
+
+    // new, ->, dereference and copies
+    [Theory]
+    [InlineData("int* p = (int*)malloc(10 * sizeof(int));", "int* p = new int[10];")]
+    [InlineData("int* p = (int*)malloc(sizeof(int) * n);", "int* p = new int[n];")]
+    [InlineData("int* p = (int*)calloc(n, sizeof(int));", "int* p = new int[n];")]
+    [InlineData("int* p = (int*)malloc(size);", "int* p = (int*)malloc(size);")]
+    public void MallocAndCallocBecomeNewArrays(string line, string expected)
+    {
+        int start = line.IndexOf("p =");
+        Assert.Equal(line != expected, PointerConversion.ConvertAllocation(ref line, "p", "int", start));
+        Assert.Equal(expected, line);
+    }
+
+    [Fact]
+    public void ArrowOnSmartPointerCallsItsAccessor()
+    {
+        string line = "p->x = 1;";
+        PointerConversion.ConvertArrowAccess(ref line, "std::unique_ptr<Foo>", "get", 1);
+        Assert.Equal("p.get().x = 1;", line);
+    }
+
+    [Theory]
+    [InlineData("y = *p;", "y = p.get();")]
+    [InlineData("y = *(p);", "y = (p).get();")]
+    [InlineData("y = a * p;", "y = a * p;")]
+    [InlineData("y = *p.x;", "y = *p.x;")]
+    public void DereferenceBecomesAccessorCall(string line, string expected)
+    {
+        int start = line.LastIndexOf('p'), end = start + 1;
+        PointerConversion.ConvertDereference(ref line, "p", "Ptr", "get", false, ref start, ref end);
+        Assert.Equal(expected, line);
+    }
+
+    [Theory]
+    [InlineData("x = *arr;", "x = arr[0];", false)]
+    [InlineData("x = *(arr + i);", "x = arr[i];", false)]
+    [InlineData("g(*arr);", "g(arr[0]);", false)]
+    [InlineData("x = arr++;", "x = arr++;", true)]
+    public void ArrayPointerDereferenceBecomesIndexing(string line, string expected, bool noted)
+    {
+        _g1255.ClearPending();
+        int start = line.IndexOf("arr"), end = start + 3;
+        PointerConversion.ConvertArrayPointerDereference(ref line, "arr", ref start, ref end);
+        Assert.Equal(expected, line);
+        var notes = new System.Text.StringBuilder();
+        _g1255.Flush(notes, "#");
+        Assert.Equal(noted, notes.ToString().Contains("pointer arithmetic"));
+    }
+
+    [Theory]
+    [InlineData(true, false, "a = new Point(b)")]
+    [InlineData(false, true, "a.copy_from(b)")]
+    public void ObjectAssignmentCopiesTheSource(bool copyConstructor, bool assignmentOperator, string expected)
+    {
+        CodeModel.Current.AddClass(new ClassDefinition("Point") { DefinesCopyConstructor = copyConstructor, DefinesAssignmentOperator = assignmentOperator });
+        CodeModel.Current.AddVariable("b", "Point");
+        string line = "a = b;";
+        PointerConversion.ConvertObjectAssignment(ref line, "a", VariableKind.ClassicUserDefinedType, false, "Point", "", false);
+        Assert.Equal(expected, line);
+    }
+
+    [Fact]
+    public void StaticMemberThroughInstanceUsesTheClass()
+    {
+        var counter = new ClassDefinition("Counter");
+        counter.Methods.Add(new MethodDefinition("count", 0, true));
+        CodeModel.Current.AddClass(counter);
+        string line = "n = c.count();";
+        Assert.True(PointerConversion.ConvertStaticMemberAccess(new Identifier("c", "Counter"), ref line, "c", 4, 5));
+        Assert.Equal("n = Counter.count();", line);
+    }
+
+    [Fact]
+    public void CharArrayInitializerBecomesString()
+    {
+        string line = "s = new char[] {'h', 'i', '\\0'};";
+        int start = 0, end = 1;
+        PointerConversion.ConvertCharArrayDeclaration(ref line, ref start, ref end);
+        Assert.Equal("s = \"hi\";", line);
+    }
 }
