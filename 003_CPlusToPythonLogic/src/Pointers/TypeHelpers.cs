@@ -41,41 +41,6 @@ internal static class TypeHelper
     }
 }
 
-/// <summary>Type name text: its parts, its qualifier and its form in the converted code.</summary>
-internal sealed partial class TypeName
-{
-    /// <summary>"std::vector&lt;int&gt;[3]" gives std::vector, &lt;int&gt; and [3]; pointer and reference marks are dropped.</summary>
-    public static void Split(string type, out string name, out string typeArguments, out string arraySuffix)
-    {
-        string text = type.Trim().TrimEnd('*', '&', ' ');
-        arraySuffix = "";
-        int bracket = text.IndexOf('[');
-        if (bracket > -1)
-        {
-            arraySuffix = text.Substring(bracket);
-            text = text.Substring(0, bracket).TrimEnd().TrimEnd('*', '&', ' ');
-        }
-        int angle = text.IndexOf('<');
-        typeArguments = angle > -1 ? text.Substring(angle) : "";
-        name = angle > -1 ? text.Substring(0, angle).TrimEnd() : text;
-    }
-
-    /// <summary>The part of a qualified name before its last member: a.b.c gives a.b.</summary>
-    public static string GetQualifier(string expression)
-    {
-        string text = expression.Replace("::", ".").Replace("->", ".");
-        int dot = text.LastIndexOf('.');
-        return dot > 0 ? text.Substring(0, dot) : "";
-    }
-
-    /// <summary>A name as the converted code writes it: qualifiers and member access with '.', this as self.</summary>
-    public static string ConvertIdentifier(string name)
-    {
-        string converted = name.Replace("::", ".").Replace("->", ".");
-        return TargetLanguage.IsPython && (converted == "this" || converted.StartsWith("this.")) ? "self" + converted.Substring(4) : converted;
-    }
-}
-
 internal static class TypeRules
 {
     /// <summary>Assigning another object must construct a copy when the class has a copy constructor but no assignment operator.</summary>
