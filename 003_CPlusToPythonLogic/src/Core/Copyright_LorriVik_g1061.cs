@@ -22,7 +22,7 @@ internal static class Copyright_LorriVik_g1061
 
     private static void Write(string text)
     {
-        Debug.WriteLine(text);
+        System.Diagnostics.Debug.WriteLine(text);
         if (!_g1072) return;
         lock (sync) File.AppendAllText(traceFile, DateTime.Now.ToString("HH:mm:ss.fff") + " " + text + Environment.NewLine);
     }

@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+
+namespace CPlusToPythonLogic
+{
+	// String scanning used by CPlusRules (code-aware: literals are skipped).
+	internal static class StringParsingFunctions
+	{
+		public static bool startsWithStringAtIndex(string text, int index, string find, bool skipWhitespace, bool caseSensitive) => CodeAnalysisHelper.MatchesAt(text, index, find, skipWhitespace, caseSensitive);
+
+		public static string getLeadingWhitespace(string text) => CodeAnalysisHelper.GetIndentation(text);
+
+		public static char getCharAtIndex(string text, int index) => index >= 0 && index < text.Length ? text[index] : '\0';
+
+		// the last character before or at index that is not whitespace
+		public static char getCodeCharAtIndex(string text, int index) => CodeAnalysisHelper.PreviousNonSpaceChar(text, index);
+
+		public static int indexOfWord(string text, string word, int start, bool caseSensitive) => CodeAnalysisHelper.IndexOfIdentifier(text, word, start, caseSensitive);
+
+		public static int indexOfStringNotBetweenQuotes(string text, string find, int start, bool caseSensitive) => CodeAnalysisHelper.NextIndexOfCode(text, find, start, caseSensitive);
+
+		public static List<string> splitNotInNestedParentheses(string text, char delimiter, bool keepDelimiter) => CodeAnalysisHelper.SplitCode(text, delimiter, keepDelimiter);
+
+		public static string replaceString(string text, string find, string replacement, bool caseSensitive, bool codeOnly) => CodeAnalysisHelper.ReplaceTextInCode(text, find, replacement, caseSensitive, codeOnly);
+
+		public static int indexOfNotInParenthesesOrQuotes(string text, char find, int start) => indexOfNotInParenthesesOrQuotes(text, find.ToString(), start, true);
+
+		// index of find outside parentheses and string or character literals
+		public static int indexOfNotInParenthesesOrQuotes(string text, string find, int start, bool caseSensitive)
+		{
+			int depth = 0;
+			for (int i = 0; i < text.Length; i++)
+			{
+				char c = text[i];
+				if (c == '"' || c == '\'')
+				{
+					for (i++; i < text.Length && text[i] != c; i++)
+						if (text[i] == '\\')
+							i++;
+					continue;
+				}
+				if (depth == 0 && i >= start && CodeAnalysisHelper.MatchesAt(text, i, find, false, caseSensitive))
+					return i;
+				if (c == '(')
+					depth++;
+				else if (c == ')' && depth > 0)
+					depth--;
+			}
+			return -1;
+		}
+
+		// collapses runs of whitespace to one space, keeping the indentation
+		public static void removeExcessWhitespace(ref string text)
+		{
+			string indent = getLeadingWhitespace(text);
+			text = indent + string.Join(" ", text.Trim().Split(new[] { ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries));
+		}
+	}
+
+	internal static class StringHelperFunctions
+	{
+		public static bool startsWithIgnoreCase(string text, string find) => text.StartsWith(find, System.StringComparison.OrdinalIgnoreCase);
+
+		public static int indexOfSubstring(string text, string find, int start = 0) => start >= text.Length ? -1 : text.IndexOf(find, System.Math.Max(start, 0), System.StringComparison.Ordinal);
+
+		public static int lastIndexOfSubstring(string text, string find, int start) => start < 0 || text.Length == 0 ? -1 : text.LastIndexOf(find, System.Math.Min(start, text.Length - 1), System.StringComparison.Ordinal);
+
+		public static string replaceStringPortionAtIndex(string text, int index, int length, string replacement) => text.Substring(0, index) + replacement + text.Substring(index + length);
+
+		public static string replaceStringPortionAtIndex(string text, int index, int length, char replacement) => replaceStringPortionAtIndex(text, index, length, replacement.ToString());
+
+		public static string removeWhitespace(string text) => string.Concat(text.Where(c => !char.IsWhiteSpace(c)));
+	}
+
+	internal static class WordHelperFunctions
+	{
+		public static bool isValidWord(string text) => text.Length > 0 && !char.IsDigit(text[0]) && text.All(CodeAnalysisHelper.IsIdentifierChar);
+
+		// the first (possibly qualified) word at or after start
+		public static string getFirstWord(string text, int start)
+		{
+			while (start < text.Length && !CodeAnalysisHelper.IsIdentifierChar(text[start]))
+				start++;
+			int end = start;
+			while (end < text.Length)
+			{
+				if (CodeAnalysisHelper.IsIdentifierChar(text[end]))
+					end++;
+				else if (end + 2 < text.Length && text[end] == ':' && text[end + 1] == ':' && CodeAnalysisHelper.IsIdentifierChar(text[end + 2]))
+					end += 2;
+				else
+					break;
+			}
+			return start < text.Length ? text.Substring(start, end - start) : "";
+		}
+
+		public static string getNextWord(string text, int start) => getFirstWord(text, start);
+	}
+
+	internal static class BracketHelperFunctions
+	{
+		public static string getStringBetweenIndexes(string text, int openIndex, int closeIndex) => closeIndex > openIndex ? text.Substring(openIndex + 1, closeIndex - openIndex - 1) : "";
+
+		// index of the bracket closing the one at openIndex ('(', '[', '{' or '<'), literals skipped
+		public static int indexOfClosingBracket(string text, int openIndex)
+		{
+			if (openIndex < 0 || openIndex >= text.Length)
+				return -1;
+			char open = text[openIndex];
+			char close = open switch { '(' => ')', '[' => ']', '{' => '}', '<' => '>', _ => '\0' };
+			int depth = 0;
+			for (int i = openIndex; i < text.Length && close != '\0'; i++)
+			{
+				char c = text[i];
+				if ((c == '"' || c == '\'') && open != c)
+				{
+					for (i++; i < text.Length && text[i] != c; i++)
+						if (text[i] == '\\')
+							i++;
+				}
+				else if (c == open)
+					depth++;
+				else if (c == close && --depth == 0)
+					return i;
+			}
+			return -1;
+		}
+	}
+
+	internal static class StringConstants
+	{
+		public const string Space = " ";
+	}
+}

@@ -1,0 +1,15 @@
+// The pieces of a macro definition (MacroDefinitionBase in _g1538.cs).
+internal abstract class CodeElement
+{
+}
+
+internal enum TokenOrigin
+{
+    Definition,
+    Argument
+}
+
+internal sealed record SourcePosition(string FileName, int Line);
+
+internal sealed record MacroToken(string Text, bool IsStringLiteral, bool IsComment, bool IsParameter, int Start, int End,
+    bool FollowedByWhitespace, bool PrecededByWhitespace, TokenOrigin Origin, bool IsVariadic);

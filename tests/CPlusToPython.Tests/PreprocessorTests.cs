@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using CPlusToPythonLogic;
+using Xunit;
+using LogicOptions = dorbevoConversionLogic.Options;
+
+// macros, typedefs, #define constants and include guards keep static state: run alone
+[Collection("Passes")]
+public class PreprocessorTests
+{
+    private static MacroReplacer Macros()
+    {
+        var macros = new MacroReplacer();
+        macros.AddObjectMacro("MAX_ITEMS", "100", false, 0, false, false);
+        macros.AddFunctionMacro("SQUARE", new[] { "x" }, "((x)*(x))", false, false, 0, false);
+        macros.AddFunctionMacro("NAME", new[] { "s" }, "#s", false, false, 0, false);
+        macros.AddFunctionMacro("LOG", new[] { "fmt", "..." }, "printf(fmt, __VA_ARGS__)", true, false, 0, false);
+        return macros;
+    }
+
+    [Theory]
+    [InlineData("int items[MAX_ITEMS];", "int items[100];")]
+    [InlineData("#define LIMIT MAX_ITEMS + 1", "#define LIMIT 100 + 1")]
+    [InlineData("s = \"MAX_ITEMS\";", "s = \"MAX_ITEMS\";")]
+    [InlineData("int MAX_ITEMSX = 1;", "int MAX_ITEMSX = 1;")]
+    public void ObjectMacrosAreReplacedAsWholeWordsOutsideLiterals(string line, string expected)
+    {
+        Macros().ReplaceObjectMacros(ref line, new HashSet<string>(), out bool replaced);
+        Assert.Equal(expected, line);
+        Assert.Equal(expected != line || line.Contains("100"), replaced);
+    }
+
+    [Theory]
+    [InlineData("int a = SQUARE(b + 1);", "int a = ((b + 1)*(b + 1));")]
+    [InlineData("int a = SQUARE (2);", "int a = ((2)*(2));")]
+    [InlineData("const char* n = NAME(count);", "const char* n = \"count\";")]
+    [InlineData("LOG(\"%d %d\", a, b);", "printf(\"%d %d\", a, b);")]
+    [InlineData("int a = SQUARE(1, 2);", "int a = SQUARE(1, 2);")]
+    public void FunctionMacrosExpandInlineWithArgumentsStringizingAndVariadics(string line, string expected)
+    {
+        Macros().ReplaceFunctionMacros(ref line, null, out _);
+        Assert.Equal(expected, line);
+    }
+
+    [Fact]
+    public void FunctionMacrosStayWhenNotExpandedInline()
+    {
+        bool saved = LogicOptions.expandMacrosInline;
+        LogicOptions.expandMacrosInline = false;
+        try
+        {
+            string line = "int a = SQUARE(b);";
+            Macros().ReplaceFunctionMacros(ref line, null, out bool replaced);
+            Assert.Equal("int a = SQUARE(b);", line);
+            Assert.False(replaced);
+        }
+        finally
+        {
+            LogicOptions.expandMacrosInline = saved;
+        }
+    }
+
+    [Fact]
+    public void MacroDefinedDifferentlyInConditionalsIsLeftWithAComment()
+    {
+        var macros = new MacroReplacer();
+        macros.AddObjectMacro("MODE", "1", false, 1, false, false);
+        macros.AddObjectMacro("MODE", "2", false, 2, false, false);
+        macros.DeactivateObjectMacros(2);
+        string line = "int m = MODE;";
+        macros.ReplaceObjectMacros(ref line, null, out bool replaced);
+        Assert.Equal("int m = MODE;", line);
+        Assert.False(replaced);
+        Assert.True(macros.IsConditionalMacro("MODE"));
+        var output = new List<string>();
+        ConversionErrors.AppendErrors(output);
+        Assert.Contains(output, comment => comment.Contains("cannot be replaced: MODE"));
+    }
+
+    [Theory]
+    [InlineData("typedef unsigned int UINT;", "UINT count = 0;", "unsigned int count = 0;")]
+    [InlineData("typedef unsigned int UINT;", "struct UINT x; std::UINT y;", "struct UINT x; std::UINT y;")]
+    [InlineData("typedef char* PSTR;", "PSTR a, b;", "char* a, *b;")]
+    [InlineData("typedef int Row[4];", "Row r;", "int r[4];")]
+    [InlineData("typedef unsigned char BYTE;", "typedef BYTE* PBYTE;", "typedef unsigned char* PBYTE;")]
+    public void TypedefNamesAreReplacedByTheirDefinitions(string typedef, string line, string expected)
+    {
+        var typedefs = new TypedefReplacer();
+        typedefs.AddTypedef(typedef, "", out bool redefined, false, 0, 0, -1, -1);
+        Assert.False(redefined);
+        typedefs.ReplaceTypedefs(ref line, false, "", 0, -1, -1);
+        Assert.Equal(expected, line);
+    }
+
+    [Fact]
+    public void TypedefLinesAreRecognizedAndFunctionPointerTypedefsBecomeAliases()
+    {
+        var typedefs = new TypedefReplacer();
+        var output = new List<string>();
+        string line = "typedef void (*Callback)(int, char);";
+        Assert.True(typedefs.IsTypedef(ref line, output, false, out bool separately));
+        Assert.True(separately);
+        Assert.Equal("using Callback = std::function<void(int, char)>;", line);
+
+        line = "typedef struct {";
+        Assert.True(typedefs.IsTypedef(ref line, output, false, out separately) && separately);
+        line = "int typedefCount = 0;";
+        Assert.False(typedefs.IsTypedef(ref line, output, false, out _));
+        Assert.Empty(output);
+    }
+
+    [Fact]
+    public void DefineConstantsAreCollectedIntoTheConstantsClassAndQualified()
+    {
+        DefineConstantManager.ResetAll();
+        DefineConstantManager.ResetFile();
+        DefineConstantManager.AddDefine("MAX_SIZE", "MAX_SIZE = 100");
+        DefineConstantManager.AddDefine("lambda", "lambda = 2");
+        DefineConstantManager.AddDefine("MAX_SIZE", "MAX_SIZE = 100");
+
+        string line = "x = MAX_SIZE + lambda";
+        DefineConstantManager.QualifyDefineReferences(ref line);
+        Assert.Equal("x = DefineConstants.MAX_SIZE + DefineConstants.lambda_", line);
+
+        line = "int a[MAX_SIZE];";
+        DefineConstantManager.ReplaceDefinesWithValues(ref line);
+        Assert.Equal("int a[100];", line);
+
+        string code = DefineConstantManager.DefineConstantsClassCode;
+        Assert.StartsWith("\r\n\r\nclass DefineConstants:", code);
+        Assert.Contains("\r\n    MAX_SIZE = 100", code);
+        Assert.Equal(1, code.Split("MAX_SIZE = 100").Length - 1);
+
+        DefineConstantManager.AddDefine("MODE", "MODE = 1");
+        DefineConstantManager.AddDefine("MODE", "MODE = 2");
+        code = DefineConstantManager.DefineConstantsClassCode;
+        Assert.Contains("MODE = 1", code);
+        Assert.Contains("MODE = 2", code);
+        Assert.Contains("defined in different ways", code);
+
+        DefineConstantManager.ResetAll();
+        Assert.Equal("", DefineConstantManager.DefineConstantsClassCode);
+    }
+
+    [Theory]
+    [InlineData(new[] { "#ifndef FOO_H", "#define FOO_H", "int x;", "#endif" }, true, new[] { "#ifndef FOO_H", "ignore", "int x;", "ignore" })]
+    [InlineData(new[] { "#if !defined(FOO_H)", "#define FOO_H 1", "int x;", "#endif", "// end" }, true, new[] { "#if !defined(FOO_H)", "#define FOO_H 1", "int x;", "ignore", "// end" })]
+    [InlineData(new[] { "#ifndef FOO_H", "#define FOO_H", "int x;", "#endif", "int y;" }, false, new[] { "#ifndef FOO_H", "#define FOO_H", "int x;", "#endif", "int y;" })]
+    [InlineData(new[] { "#ifndef FOO_H", "#define BAR_H", "#endif" }, false, new[] { "#ifndef FOO_H", "#define BAR_H", "#endif" })]
+    public void IncludeGuardsAroundTheWholeFileAreRemoved(string[] file, bool removed, string[] expected)
+    {
+        var lines = new List<string>(file);
+        bool isGuard = false;
+        Assert.Equal(removed, CPlusRules.RemoveIncludeGuard(lines[0], lines, 0, ref isGuard));
+        Assert.Equal(expected, lines);
+        Assert.Equal(file[1].StartsWith("#define FOO_H"), isGuard);
+    }
+
+    [Fact]
+    public void ProcessOnlyPortionsOfIncludedHeadersAreRemoved()
+    {
+        var lines = new List<string>
+        {
+            "int a;", "// Dorbevo Process Only Start", "int fromHeader;", "// Dorbevo Process Only Suspend Start",
+            "int ownCode;", "// Dorbevo Process Only Suspend End", "int moreHeader;", "// Dorbevo Process Only End", "int b;"
+        };
+        Translator.RemoveWrappedPortions(lines);
+        Assert.Equal(new[] { "int a;", "int ownCode;", "int b;" }, lines);
+    }
+
+    [Fact]
+    public void ChunksKeptOnlyForDebugBuildsAreRemovedKeepingTheElsePart()
+    {
+        var lines = new List<string> { "int a;", "#ifdef _DEBUG", "log(a);", "#else", "run(a);", "#endif", "int b;" };
+        Translator.CondCompDirectives.Add(new ConditionalCompilationDirective("#ifdef _DEBUG"));
+        try
+        {
+            Translator.RemoveDuplicatedLinesKeptOnlyForDebug(lines);
+        }
+        finally
+        {
+            Translator.CondCompDirectives.Clear();
+        }
+        Assert.Equal(new[] { "int a;", "run(a);", "int b;" }, lines);
+    }
+}
