@@ -71,4 +71,16 @@ public class OrphanedMethodTests
     {
         Assert.Equal(past, OrphanedMethodImplementations.PastFirstOpenBrace(System.Enum.Parse<MethodHeaderType>(header), definition));
     }
+
+    [Fact]
+    public void ImplementationsLeftOverAreAppendedWithAWarning()
+    {
+        OrphanedMethodImplementations.ClearMethodImplementations();
+        var source = new List<string> { "int Shape.area() { return 0; }" };
+        Assert.True(Store("int Shape.area() { return 0; }", OrphanedMethodImplementations.OrphanedMethodImplementation + "area", source));
+        string output = "class Shape:";
+        OrphanedMethodImplementations.AppendMethodImplementations(ref output, "Shape", "  ");
+        Assert.Equal("class Shape:\r\n# C++ TO PYTHON CONVERTER WARNING: The original C++ declaration of the following method implementation was not found:" +
+            "\r\n      int area() { return 0; }", output);
+    }
 }

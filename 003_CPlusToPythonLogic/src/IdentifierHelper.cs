@@ -1,0 +1,37 @@
+// Identifier tests and the symbols (dotted names) next to a position.
+internal static class IdentifierHelper
+{
+    public static bool IsLetter(char c) => char.IsLetter(c);
+
+    public static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+
+    public static bool IsIdentifier(string text)
+    {
+        if (string.IsNullOrEmpty(text) || !(IsLetter(text[0]) || text[0] == '_'))
+            return false;
+        foreach (char c in text)
+            if (!IsIdentifierChar(c))
+                return false;
+        return true;
+    }
+
+    // the symbol that ends at 'index' ("ns.Type" before ".op_Implicit")
+    public static string GetSymbolBeforeIndex(string text, int index)
+    {
+        int start = System.Math.Min(index, text.Length - 1);
+        while (start >= 0 && (IsIdentifierChar(text[start]) || text[start] == '.'))
+            start--;
+        return index < 0 ? "" : text.Substring(start + 1, System.Math.Min(index, text.Length - 1) - start).Trim('.');
+    }
+
+    // the identifier that begins at 'index', after white space
+    public static string GetSymbolFollowingIndex(string text, int index)
+    {
+        while (index < text.Length && char.IsWhiteSpace(text[index]))
+            index++;
+        int end = index;
+        while (end < text.Length && IsIdentifierChar(text[end]))
+            end++;
+        return index >= text.Length ? "" : text.Substring(index, end - index);
+    }
+}
