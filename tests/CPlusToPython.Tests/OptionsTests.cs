@@ -201,3 +201,53 @@ public class FoundationTests
         Assert.NotEqual("", _g1288._g1297());
     }
 }
+
+[Collection("Options")]
+public class MainPassStructureTests
+{
+    // a snippet conversion: main pass, then final pass without the line limit
+    private static string Convert(string source, out bool foundEntryPoint)
+    {
+        _g158._g3();
+        ConversionState.IsSnippet = true;
+        try
+        {
+            string code = MainPass.Execute(source, false, false, true, false, "", null, null, out foundEntryPoint, out _);
+            return FinalPass.Execute(code, "", true);
+        }
+        finally { ConversionState.IsSnippet = false; }
+    }
+
+    [Theory]
+    [InlineData("class DerivedClass : public BaseClass\r\n{\r\npublic:\r\n\tvirtual void MethodOverrideOne() override\r\n\t{\r\n\t}\r\n\tvirtual void MethodOverrideTwo() final override\r\n\t{\r\n\t}\r\n};",
+        "class DerivedClass(BaseClass):\r\n    def MethodOverrideOne(self):\r\n        pass\r\n    def MethodOverrideTwo(self):\r\n        pass")]
+    [InlineData("class A : public B\r\n{\r\n\tint v;\r\n\tA(int i = 0) : v(i), B(i)\r\n\t{\r\n\t}\r\n\t~A()\r\n\t{\r\n\t}\r\n\tstatic int Count(void)\r\n\t{\r\n\t\treturn 1;\r\n\t}\r\npublic:\r\n\tvirtual void F() = 0;\r\n};",
+        "class A(B):\r\n    v = 0\r\n    def __init__(self, i=0):\r\n        self.v = i\r\n        super().__init__(i)\r\n    def close(self):\r\n        pass\r\n    @staticmethod\r\n    def _Count():\r\n        return 1\r\n    def F(self):\r\n        pass")]
+    [InlineData("#include <vector>\r\n#ifdef X\r\nint y = 1;\r\n#endif",
+        "# C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:\r\n##ifdef X\r\ny = 1\r\n# C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:\r\n##endif")]
+    public void ClassesMethodsAndDirectivesGetPythonStructure(string source, string expected) =>
+        Assert.Equal(expected, Convert(source, out _));
+
+    [Fact]
+    public void EntryPointIsFoundAndStaticMembersFollowTheCode()
+    {
+        string result = Convert("class C\r\n{\r\n};\r\nint C::count = 5;\r\nint main()\r\n{\r\n\tf(1);\r\n}", out bool foundEntryPoint);
+        Assert.True(foundEntryPoint);
+        Assert.EndsWith("def main():\r\n    f(1)\r\nC.count = 5", result);
+    }
+
+    [Fact]
+    public void FileOutputStopsAtTheFreeEditionLineLimit()
+    {
+        _g158._g3();
+        string code = string.Join("\r\n", Enumerable.Range(1, AppCore.FreeEditionLineLimit + 20).Select(i => "x" + i + " = " + i));
+        string result = FinalPass.Execute(code, "file.cpp");
+        Assert.StartsWith(AppCore.LimitedEditionNotice, result);
+        Assert.Contains("x" + AppCore.FreeEditionLineLimit + " = ", result);
+        Assert.DoesNotContain("x" + (AppCore.FreeEditionLineLimit + 1) + " = ", result);
+        Assert.EndsWith("stops converting after " + AppCore.FreeEditionLineLimit + " lines of code.", result);
+        ConversionState.IsSnippet = true;
+        try { Assert.DoesNotContain("Free Edition", FinalPass.Execute(code, "", true)); }
+        finally { ConversionState.IsSnippet = false; }
+    }
+}
