@@ -55,9 +55,9 @@ internal sealed class _g2483
                     {
                         _isPair = true;
                     }
-                    else if (_typeName == _g1600._g1615(_g1599.STLVector) ||
-                        _typeName == _g1600._g1615(_g1599.STLMap) ||
-                        _typeName == _g1600._g1615(_g1599.STLUnorderedMap))
+                    else if (_typeName == ContainerTypes.GetTargetName(_g1599.STLVector) ||
+                        _typeName == ContainerTypes.GetTargetName(_g1599.STLMap) ||
+                        _typeName == ContainerTypes.GetTargetName(_g1599.STLUnorderedMap))
                     {
                         _isCollection = true;
                     }

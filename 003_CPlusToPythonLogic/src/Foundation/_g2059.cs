@@ -12,7 +12,7 @@ internal static class _g2059
         ["unsigned long"] = _g184.UnsignedLong, ["unsigned long long"] = _g184.UnsignedLong, ["uint64_t"] = _g184.UnsignedLong, ["size_t"] = _g184.UnsignedLong,
         ["float"] = _g184.Float,
         ["double"] = _g184.Double, ["long double"] = _g184.Double,
-        ["std::string"] = _g184.String, ["string"] = _g184.String, ["std::wstring"] = _g184.String, ["wstring"] = _g184.String, ["str"] = _g184.String,
+        ["std::string"] = _g184.String, ["string"] = _g184.String, ["std::wstring"] = _g184.String, ["wstring"] = _g184.String, ["str"] = _g184.String, ["String"] = _g184.String,
     };
 
     // the value type of a type name ('const unsigned long' is UnsignedLong)
