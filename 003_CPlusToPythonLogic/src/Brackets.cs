@@ -83,9 +83,11 @@ internal static class Brackets
     public static bool IsTemplateOpen(string text, int index) => index > 0 && StringHelper.IsWordChar(text[index - 1]) && FindClosingAngleBracket(text, index) > -1;
 
     /// <summary>The matching opening bracket of the closing bracket at close (')', ']', '}' or '&gt;'); an opening bracket is returned as is.</summary>
-    public static int FindMatchingOpen(string text, int close)
+    public static int FindMatchingOpen(string text, int close) => text == null ? -1 : FindMatchingOpen(text, close, StringHelper.CodeMask(text));
+
+    private static int FindMatchingOpen(string text, int close, bool[] code)
     {
-        if (text == null || close < 0 || close >= text.Length)
+        if (close < 0 || close >= text.Length)
             return -1;
         char closeChar = text[close];
         if (ClosingOf(closeChar) != '\0')
@@ -93,7 +95,6 @@ internal static class Brackets
         char openChar = OpeningOf(closeChar);
         if (openChar == '\0')
             return -1;
-        bool[] code = StringHelper.CodeMask(text);
         int depth = 0;
         for (int i = close; i >= 0; i--)
         {
@@ -108,7 +109,7 @@ internal static class Brackets
                     return i;
                 else if (c == ')' || c == ']')
                 {
-                    i = FindMatchingOpen(text, i);
+                    i = FindMatchingOpen(text, i, code);
                     if (i == -1)
                         return -1;
                 }
@@ -175,7 +176,7 @@ internal static class Brackets
             char c = text[i];
             if (c == ')' || c == ']' || c == '}' || (c == '>' && openChar == '<' && !(i > 0 && text[i - 1] == '-')))
             {
-                int open = FindMatchingOpen(text, i);
+                int open = FindMatchingOpen(text, i, code);
                 if (open > -1)
                     i = open;
                 else if (c == '>')
