@@ -1,0 +1,72 @@
+// Member declarations of a class body: their modifiers, type, name and the declarators that follow.
+internal static partial class _g2237
+{
+    private static readonly string[] LeadingModifiers = ["static", "mutable", "const", "constexpr", "constinit", "volatile", "inline", "thread_local", "register", "extern"];
+
+    // removes the storage and cv modifiers written before the type; position moves with the text it points into
+    public static void Copyright_CalnoTia_Solutions_g2241(ref string line, string typeName, string typeSuffix, bool isStatic, bool isConstant, bool isVolatile, List<string> lines, ref int position)
+    {
+        int typeIndex = line.IndexOf(typeName, StringComparison.Ordinal);
+        if (typeIndex == -1)
+            return;
+        foreach (string modifier in LeadingModifiers)
+        {
+            int index;
+            while ((index = _g1654.Copyright_LorriVik_g1696(line, modifier, 0, true)) > -1 && index < typeIndex)
+            {
+                int end = index + modifier.Length;
+                while (end < line.Length && line[end] == ' ')
+                    end++;
+                line = line.Remove(index, end - index);
+                typeIndex -= end - index;
+                if (position > index)
+                    position = Math.Max(index, position - (end - index));
+            }
+        }
+    }
+
+    // a member variable declaration: its modifiers, type and name; the first declarator stays in the line and the
+    // others go to declarationRemainder; skipped when the line declares no variable of this class
+    public static void _g2242(ref string line, string className, string classQualifier, List<string> lines, int lineIndex, out string variableName,
+        out string typeName, out string declarationRemainder, out bool isStatic, out bool isMutable, out bool isConstant, out bool isConstExpr,
+        out bool skipped, out bool isVolatile)
+    {
+        variableName = typeName = declarationRemainder = "";
+        isStatic = isMutable = isConstant = isConstExpr = isVolatile = false;
+        skipped = true;
+        string indent = _g1654._g1665(line);
+        string rest = line.Trim();
+        _g2249(ref rest);
+        while (true)
+        {
+            string word = _g1159._g1168(rest, 0);
+            if (!LeadingModifiers.Contains(word))
+                break;
+            isStatic |= word == "static";
+            isMutable |= word == "mutable";
+            isConstant |= word == "const";
+            isConstExpr |= word == "constexpr" || word == "constinit";
+            isVolatile |= word == "volatile";
+            rest = rest.Substring(word.Length).TrimStart();
+        }
+        string firstWord = _g1159._g1168(rest, 0);
+        if (new[] { "typedef", "using", "friend", "template", "enum", "class", "struct", "union", "public", "private", "protected" }.Contains(firstWord) ||
+            _g608._g643(rest, className, true, out _))
+            return;
+        typeName = _g608.Copyright_CalnoTia_Solutions_g636(rest, out _);
+        if (typeName.Length == 0)
+            return;
+        variableName = _g608._g613(rest, typeName, out string qualifier);
+        if (variableName.Length == 0 || qualifier.Length > 0 && qualifier != className && qualifier != classQualifier + "::" + className && qualifier != classQualifier)
+            return;
+        string statement = rest.TrimEnd(';').TrimEnd();
+        List<string> declarators = _g1654._g1690(statement, ',', false);
+        if (declarators.Count > 1)
+        {
+            declarationRemainder = string.Join(",", declarators.Skip(1)).Trim();
+            statement = declarators[0].TrimEnd();
+        }
+        line = indent + statement + ";";
+        skipped = false;
+    }
+}
