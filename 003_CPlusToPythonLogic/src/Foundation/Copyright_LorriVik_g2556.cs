@@ -1,0 +1,30 @@
+// A user type of the code being converted (class, struct, enum): its methods, indexers and base types from
+// UserTypeInfo, with the using directives of its scope, its alias target and the lines of its constructor body.
+internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
+{
+    private readonly List<_g440> usings = new();
+    private readonly List<string> constructorLines = new();
+    private readonly List<(string Name, bool IsInstance, Copyright_LorriVik_g181 Origin, bool IsPublic)> staticMembers = new();
+
+    public Copyright_LorriVik_g2556(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters,
+        Copyright_LorriVik_g606 kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
+    {
+    }
+
+    // the using directives in the scope of the type
+    public IReadOnlyList<_g440> _g1487 => usings;
+
+    // the type has an indexer (operator[]), so 'name[i]' does not make name an array
+    public bool _g1577 => HasIndexers;
+
+    public IReadOnlyList<Copyright_LorriVik_g826> _g1578 => Indexers;
+
+    // the type an alias (typedef, using) stands for
+    public string Copyright_LorriVik_g781 { get; init; } = "";
+
+    // a line for the constructor body (member initializations)
+    public void _g2564(string line) => constructorLines.Add(line);
+
+    // a static member that the class keeps
+    public void _g1562(string name, bool isInstance, Copyright_LorriVik_g181 origin, bool isPublic) => staticMembers.Add((name, isInstance, origin, isPublic));
+}

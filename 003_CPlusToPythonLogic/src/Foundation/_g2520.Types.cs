@@ -1,0 +1,72 @@
+// The registry: the variables and members registered by the declaration converter, and the user types they belong to.
+internal sealed partial class _g2520
+{
+    // declared types by name, with their number of template parameters (-1: not known)
+    private readonly Dictionary<string, List<(int TemplateCount, Copyright_LorriVik_g2556 Type)>> types = new();
+    private readonly Dictionary<string, _g2519> memberKinds = new();
+
+    // the class whose member declarations are being converted
+    public Copyright_LorriVik_g2556 Copyright_CalnoTia_Solutions_g1741 { get; private set; }
+
+    private static Copyright_LorriVik_g2556 Find(List<(int TemplateCount, Copyright_LorriVik_g2556 Type)> found, int templateParameterCount) =>
+        found?.FirstOrDefault(entry => templateParameterCount == -1 || entry.TemplateCount == -1 || entry.TemplateCount == templateParameterCount).Type;
+
+    // the type of that name (and number of template parameters, -1 for any) declared in the code
+    public Copyright_LorriVik_g2556 _g1742(string name, int templateParameterCount = -1) =>
+        Find(types.GetValueOrDefault(name), templateParameterCount);
+
+    // the type of that name, also found by its last name when qualified
+    public Copyright_LorriVik_g2556 _g1743(string name, int templateParameterCount = -1) =>
+        _g1742(name, templateParameterCount) ?? Find(types.GetValueOrDefault(_g1159._g1165(name.Replace(".", "::"), -1)), templateParameterCount);
+
+    public bool _g1744(string name, out Copyright_LorriVik_g2556 typeInfo) => (typeInfo = _g1743(name)) != null;
+
+    public bool _g1744(string name, int templateParameterCount, out Copyright_LorriVik_g2556 typeInfo) => (typeInfo = _g1743(name, templateParameterCount)) != null;
+
+    // a type name, qualified with '::' or '.', that the code declares
+    public bool _g1807(string name) => (name.Contains("::") || name.Contains('.')) && _g1743(name) != null;
+
+    // every base type is a type that can become an interface
+    public bool _g940(List<_g440> baseTypes) => baseTypes.All(baseType => _g1743(baseType._g443, baseType._g445)?.CanBeInterface == true);
+
+    // the category of a type: that of a declared type, the default one otherwise
+    public Copyright_LorriVik_g606 _g944(string typeName) => _g1743(typeName)?.Kind ?? default;
+
+    // a local variable declared at the block depth
+    public void _g2528(string name, string typeName, int depth, bool isPointer, bool isReference, Copyright_LorriVik_g606 category, bool isString,
+        string typeSuffix, string arrayBrackets, bool isConstant)
+    {
+        locals[name] = new Variable { Name = name, TypeName = typeName, Depth = depth, IsPointer = isPointer, IsReference = isReference, IsString = isString,
+            TypeSuffix = typeSuffix, ArrayBrackets = arrayBrackets, IsConstant = isConstant };
+        if (category == Copyright_LorriVik_g606.EnumType)
+            enumNames.Add(typeName);
+    }
+
+    // a member variable of className; the class becomes a known type and the current class
+    public void _g2529(string name, bool isPublic, bool isProtected, string className, string typeName, bool isStatic, bool isPointer, bool isReference,
+        Copyright_LorriVik_g606 category, bool isString, string typeSuffix, string arrayBrackets, int arraySize, bool isConstant)
+    {
+        members[name] = new Variable { Name = name, TypeName = typeName, ClassName = className, IsStatic = isStatic, IsPointer = isPointer, IsReference = isReference,
+            IsString = isString, TypeSuffix = typeSuffix, ArrayBrackets = arrayBrackets, ArraySize = arraySize, IsConstant = isConstant };
+        if (category == Copyright_LorriVik_g606.EnumType)
+            enumNames.Add(typeName);
+        Copyright_LorriVik_g2556 owner = _g1742(className);
+        if (owner == null)
+        {
+            owner = new Copyright_LorriVik_g2556(className, className, _g185.Class, null, Copyright_LorriVik_g606.ClassicUserDefinedType, null);
+            if (!types.TryGetValue(className, out var list))
+                types[className] = list = new();
+            list.Add((-1, owner));
+        }
+        Copyright_CalnoTia_Solutions_g1741 = owner;
+    }
+
+    // the kind of a registered member
+    public bool Copyright_CalnoTia_Solutions_g1776(string name, out string className, out _g2519 kind)
+    {
+        className = members.TryGetValue(name, out Variable member) ? member.ClassName : "";
+        return memberKinds.TryGetValue(name, out kind) || member != null;
+    }
+
+    public void _g2537(string name, _g2519 kind) => memberKinds[name] = kind;
+}
