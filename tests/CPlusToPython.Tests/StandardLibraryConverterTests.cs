@@ -103,6 +103,9 @@ public class StandardLibraryConverterTests
         UsingDirectives.MarkUsingDeclarationOccurred("std");
         StandardLibraryConverter.ConvertStdioFunctions(ref line, new List<string> { line }, ref lineIndex, false, out _);
         Assert.Equal("python_print(\"{0}\".format(s), end = \"\");", line);
+        line = "std::printf(\"%d\", n);";
+        StandardLibraryConverter.ConvertStdioFunctions(ref line, new List<string> { line }, ref lineIndex, false, out _);
+        Assert.Equal("python_print(\"{0:d}\".format(n), end = \"\");", line);
     }
 
     [Fact]
