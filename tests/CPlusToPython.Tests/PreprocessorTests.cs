@@ -183,3 +183,24 @@ public class PreprocessorTests
         Assert.Equal(new[] { "int a;", "run(a);", "int b;" }, lines);
     }
 }
+
+[Collection("Passes")]
+public class ExcludedPreprocessorBlockTests
+{
+    [Fact]
+    public void ExcludedConditionalBlocksAreKeptAsCommentsWhenPreserved()
+    {
+        var statements = new List<string> { "//#if DEBUG", "log(x);", "", "//#endif", "run(x);" };
+        var output = new System.Text.StringBuilder();
+        int open = 0;
+        CPlusPlusToCSharpConvert.CppToCSharpSearchAndReplace.WriteExcludedPreproccessorStatementsToFile(statements, output, true, ref open);
+        Assert.Equal("////#if DEBUG\r\n//log(x);\r\n\r\n////#endif\r\n//run(x);", output.ToString());
+        Assert.Equal(0, open);
+        Assert.Empty(statements);
+
+        statements.AddRange(new[] { "//#if DEBUG", "log(x);", "//#endif" });
+        output.Clear();
+        CPlusPlusToCSharpConvert.CppToCSharpSearchAndReplace.WriteExcludedPreproccessorStatementsToFile(statements, output, false, ref open);
+        Assert.Equal("//#if DEBUG\r\nlog(x);\r\n//#endif", output.ToString());
+    }
+}
