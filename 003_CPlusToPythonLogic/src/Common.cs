@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PythonLogic.CodeUpgradeModule.CodeChangeClasses;
 
-internal static class Common
+internal static partial class Common
 {
 	public static bool IsOptionalType(string statement)
 	{

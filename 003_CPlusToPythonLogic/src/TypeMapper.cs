@@ -13,6 +13,16 @@ internal static class TypeMapper
         return category == TypeCategory.Char || category == TypeCategory.String ? "str" : category == TypeCategory.Object ? "object" : "";
     }
 
+    // the Python type of a C++ type name
+    internal static string GetTypeName(string cppType)
+    {
+        TypeCategory category = GetCategory(cppType);
+        if (category != TypeCategory.Undetermined)
+            return GetTypeName(category);
+        string type = cppType.Replace("const ", "").Trim();
+        return type is "float" or "double" or "long double" ? "float" : type == "bool" ? "bool" : valueTypes.Contains(type) ? "int" : type;
+    }
+
     internal static TypeCategory GetCategory(string typeName)
     {
         string type = typeName.Replace("const ", "").Trim();

@@ -6,7 +6,7 @@ namespace CPlusToPythonLogic
 
     public static partial class CleanupClass
     {
-        public static string CleanupPassOne(string code, bool convertClassDefinitions, bool reserved, string fileName, ref bool inNamespace, Definitions.TypeDefinitionsClass typeDefinitions, Definitions.DefinitionsClass defines)
+        internal static string CleanupPassOne(string code, bool convertClassDefinitions, bool reserved, string fileName, ref bool inNamespace, TypedefReplacer typeDefinitions, Definitions.DefinitionsClass defines)
         {
             int startTime = Environment.TickCount;
             int ifdefCount = 0;
@@ -34,14 +34,14 @@ namespace CPlusToPythonLogic
                 Lines.Add(CommentHelper.CommentMark + "Dorbevo Original File Option End:" + fileName);
             }
 
-            bool debug = DebugLog.IsEnabled;
+            bool debug = Copyright_LorriVik_g1061._g1072;
 
             int index = -1;
             while (index < Lines.Count - 1)
             {
                 if (AppCore.CancelRequested)
                     return "";
-                HelperClass.OnNextLine();
+                _g1255._g1269();
                 string originalComment = "";
                 try
                 {
@@ -56,7 +56,7 @@ namespace CPlusToPythonLogic
                         line = line.Substring(0, line.Length - 1); // Multiple semicolons after curly brace can mean the last semicolon belonged to a type declaration in VariableSearch which has been removed.
 
                     if (debug)
-                        DebugLog.Log(line, "CleanupPassOne", fileName, false);
+                        Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "CleanupPassOne", fileName, false);
 
                     InitialCleanup.Clean(ref line);
 
@@ -263,7 +263,7 @@ namespace CPlusToPythonLogic
                                     {
                                         if (upperClassStringLineIndex > -1 && StringHelper.StartsWith(upperClassName, "concept "))
                                         {
-                                            HelperClass.AddNote(ConversionWarning.ConceptsNotConverted);
+                                            _g1255._g1277(ConversionWarning.ConceptsNotConverted);
                                             line = CommentHelper.CommentOut(line);
                                             string tempLine = CommentHelper.CommentMark;
                                             for (int li = upperClassStringLineIndex; li < Lines.Count; li++)
@@ -292,7 +292,7 @@ namespace CPlusToPythonLogic
 
                                     if (classDefinition && index == Lines.Count - 1)
                                     {
-                                        HelperClass.AddNote(ConversionWarning.InvalidSyntax);
+                                        _g1255._g1277(ConversionWarning.InvalidSyntax);
                                         line = CommentHelper.CommentOut(line);
                                         classDefinition = false;
                                     }
@@ -343,7 +343,7 @@ namespace CPlusToPythonLogic
                                             multiLineCommentTempString = line;
                                             if (originalComment.Length > 0)
                                                 originalComment = "";
-                                            HelperClass.FlushPendingNotes(SBCode);
+                                            _g1255._g1270(SBCode);
                                             continue;
                                         }
                                         else
@@ -390,13 +390,13 @@ namespace CPlusToPythonLogic
                                         ifdefCount++;
                                     else if (Common.StringStartsWith(line, 0, ELIF, true, true) || line.Trim() == ELSE)
                                     {
-                                        typeDefinitions.CheckForExplicitTempVariablesNeeded(ifdefCount);
+                                        typeDefinitions.DeactivateTypedefs(ifdefCount);
                                         defines?.EndConditionalConstants(ifdefCount);
                                         defines?.EndConditionalMacros(ifdefCount);
                                     }
                                     else if (Common.StringStartsWith(line, 0, END, true, true))
                                     {
-                                        typeDefinitions.CheckForExplicitTempVariablesNeeded(ifdefCount);
+                                        typeDefinitions.DeactivateTypedefs(ifdefCount);
                                         defines?.EndConditionalConstants(ifdefCount);
                                         defines?.EndConditionalMacros(ifdefCount);
                                         ifdefCount--;
@@ -437,7 +437,7 @@ namespace CPlusToPythonLogic
 
                                                 if (valueString.Length > 0)
                                                 {
-                                                    typeDefinitions.ReplaceTypes(ref valueString, false, GetAccess(nameSpaceStack, nameSpaceStringStack), ternaryFixDummyVarIndex, nameSpaceStack.Count, nameSpaceStringStack.Count);
+                                                    typeDefinitions.ReplaceTypedefs(ref valueString, false, GetAccess(nameSpaceStack, nameSpaceStringStack), ternaryFixDummyVarIndex, nameSpaceStack.Count, nameSpaceStringStack.Count);
 
                                                     if (Common.IsQuoted_String(valueString) || CheckValueForStringToken(ref valueString))
                                                     {
@@ -723,7 +723,7 @@ namespace CPlusToPythonLogic
                                     if (bFoundAConditionalTypedef)
                                     {
                                         bCombined = true;
-                                        HelperClass.AddNote(ConversionWarning.ConditionalTypeDef);
+                                        _g1255._g1277(ConversionWarning.ConditionalTypeDef);
                                         line = CommentHelper.LineComment + line;
                                     }
                                     else
@@ -779,7 +779,7 @@ namespace CPlusToPythonLogic
                                             string typeString = "";
                                             if (!hackFlag)
                                                 typeString = GetAccess(nameSpaceStack, nameSpaceStringStack);
-                                            typeDefinitions.TypeDefConversions(line, typeString, out bool typedefShouldBeCommented, insideProtectedBlock, ifdefCount, ternaryFixDummyVarIndex, nameSpaceStack.Count, nameSpaceStringStack.Count);
+                                            typeDefinitions.AddTypedef(line, typeString, out bool typedefShouldBeCommented, insideProtectedBlock, ifdefCount, ternaryFixDummyVarIndex, nameSpaceStack.Count, nameSpaceStringStack.Count);
                                             if (insideProtectedBlock && typedefShouldBeCommented)
                                                 continue;
                                             line = VariableSearch.convertLine;
@@ -833,7 +833,7 @@ namespace CPlusToPythonLogic
                                     }
                                 }
 
-                                typeDefinitions.ReplaceTypes(ref line, false, GetAccess(nameSpaceStack, nameSpaceStringStack), ternaryFixDummyVarIndex, nameSpaceStack.Count, nameSpaceStringStack.Count);
+                                typeDefinitions.ReplaceTypedefs(ref line, false, GetAccess(nameSpaceStack, nameSpaceStringStack), ternaryFixDummyVarIndex, nameSpaceStack.Count, nameSpaceStringStack.Count);
 
                                 line = line.Replace("DorbevoTempFlag_", "");
 
@@ -841,7 +841,7 @@ namespace CPlusToPythonLogic
                                 if (!insideProtectedBlock)
                                 {
                                     if (StringHelper.IndexOf(line, "\\?") > -1)
-                                        HelperClass.AddNote(ConversionWarning.NoEscapingQuestionMark);
+                                        _g1255._g1277(ConversionWarning.NoEscapingQuestionMark);
                                 }
 
                                 if (fileName.Length > 0)
@@ -868,7 +868,7 @@ namespace CPlusToPythonLogic
                             if (protectedBlockEnds)
                                 insideProtectedBlock = false;
                         }
-                        HelperClass.FlushPendingNotes(SBCode);
+                        _g1255._g1270(SBCode);
                         if (SBCode.Length == 0)
                             SBCode.Append(line);
                         else
@@ -884,14 +884,14 @@ namespace CPlusToPythonLogic
                 {
                     if (!insideProtectedBlock)
                     {
-                        HelperClass.AppendNote(SBCode, ConversionWarning.LineCouldNotBeConverted);
+                        _g1255._g1278(SBCode, ConversionWarning.LineCouldNotBeConverted);
                         SBCode.Append("\r\n" + VariableSearch.convertLine);
                     }
                 }
             }
             VariableSearch.originalLine = "";
             if (debug)
-                DebugLog.LogTime(fileName, Environment.TickCount - startTime, "CP1");
+                Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "CP1");
             return SBCode.ToString();
         }
     }
