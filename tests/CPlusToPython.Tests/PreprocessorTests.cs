@@ -204,3 +204,76 @@ public class ExcludedPreprocessorBlockTests
         Assert.Equal("//#if DEBUG\r\nlog(x);\r\n//#endif", output.ToString());
     }
 }
+
+[Collection("Passes")]
+public class ConditionalCompilationTests
+{
+    private static List<string> CopyWithoutConversion(string[] file, out bool skipIfLine)
+    {
+        string saved = LogicOptions.copyWithoutConversionSymbols;
+        LogicOptions.copyWithoutConversionSymbols = "LEGACY;OLD_API";
+        try
+        {
+            var lines = new List<string>(file);
+            ConditionalCompilation.ProcessCopyWithoutConversionSymbols(lines[0], lines, 0, out skipIfLine);
+            return lines;
+        }
+        finally
+        {
+            LogicOptions.copyWithoutConversionSymbols = saved;
+        }
+    }
+
+    [Theory]
+    [InlineData("#ifdef LEGACY")]
+    [InlineData("#if defined(LEGACY)")]
+    [InlineData("#if defined LEGACY || defined(OLD_API)")]
+    public void BranchOfACopyWithoutConversionSymbolIsKeptVerbatimAndTheElseBranchDropped(string condition)
+    {
+        var lines = CopyWithoutConversion(new[] { condition, "    old(); // keep", "#else", "fresh();", "#endif", "after();" }, out bool skipIfLine);
+        Assert.True(skipIfLine);
+        Assert.Equal(new[] { condition, "//VerbatimCopyWithoutConversion    old(); // keep", "ignore", "ignore", "ignore", "after();" }, lines);
+
+        string saved = LogicOptions.copyWithoutConversionSymbols;
+        LogicOptions.copyWithoutConversionSymbols = "LEGACY";
+        string line = lines[1], comment = "";
+        ConditionalCompilation.RestoreCopyWithoutConversionLine(ref line, ref comment);
+        LogicOptions.copyWithoutConversionSymbols = saved;
+        Assert.Equal("    old();", line.TrimEnd());
+        Assert.Equal(" keep", comment);
+    }
+
+    [Fact]
+    public void ElifBranchesEndTheVerbatimBlock()
+    {
+        var lines = CopyWithoutConversion(new[] { "#ifdef LEGACY", "old();", "#elif defined(NEW_API)", "fresh();", "#endif" }, out bool skipIfLine);
+        Assert.True(skipIfLine);
+        Assert.Equal(new[] { "#ifdef LEGACY", "//VerbatimCopyWithoutConversionold();", "ignore", "ignore", "ignore" }, lines);
+    }
+
+    [Theory]
+    [InlineData("#ifdef NEW_API")]
+    [InlineData("#if !defined(LEGACY)")]
+    [InlineData("#if defined(LEGACY) && defined(NEW_API)")]
+    [InlineData("#if VERSION == 2")]
+    public void ConditionsNotDecidedByTheSymbolsLeaveTheBlockAlone(string condition)
+    {
+        string[] file = { condition, "a();", "#else", "b();", "#endif" };
+        var lines = CopyWithoutConversion(file, out bool skipIfLine);
+        Assert.False(skipIfLine);
+        Assert.Equal(file, lines);
+
+        string saved = LogicOptions.preprocessorSymbols;
+        LogicOptions.preprocessorSymbols = "LEGACY";
+        try
+        {
+            ConditionalCompilation.ProcessDefinedSymbols(lines[0], lines, 0, out bool decided);
+            Assert.False(decided);
+            Assert.Equal(file, lines);
+        }
+        finally
+        {
+            LogicOptions.preprocessorSymbols = saved;
+        }
+    }
+}
