@@ -49,7 +49,7 @@ internal static class _g1132
             {
                 char c = line[i];
                 if (c == '<') depth++;
-                else if (c == '>' && --depth == 0) close = i;
+                else if (c == '>') close = --depth == 0 ? i : -1;
                 else if (!(_g1159.Copyright_LorriVik_g1161(c) || " :,*&[]".IndexOf(c) > -1) || c == '&' && i + 1 < line.Length && line[i + 1] == '&')
                     break;
             }

@@ -69,7 +69,8 @@ internal static class _g608
             if (_g2059._g2122(string.Join(" ", words)) == _g184.None || !_g2059._g2120(string.Join(" ", words.Append(_g1159._g1169(rest, 0)))))
                 break;
         }
-        if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && _g2059._g2122(words[0]) == _g184.None)
+        if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && _g2059._g2122(words[0]) == _g184.None ||
+            rest.Length > 0 && !(_g1159._g1160(rest[0]) || rest[0] == '*' || rest[0] == '&' || rest[0] == '^' || rest.StartsWith("::")))
             return "";
         string typeName = string.Join(" ", words);
         typeIsResolved = typeName == _g1005._g1007 || _g2059._g2122(typeName) != _g184.None;
