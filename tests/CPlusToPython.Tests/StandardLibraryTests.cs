@@ -153,4 +153,17 @@ public class StandardLibraryTests
         PointerConversion.ConvertCharArrayDeclaration(ref line, ref start, ref end);
         Assert.Equal("s = \"hi\";", line);
     }
+
+    // container declarations and iterator types
+    [Theory]
+    [InlineData("std::vector<int> v;", true, "list<int> v;")]
+    [InlineData("std::map<std::string, int> m;", true, "dict<std::string, int> m;")]
+    [InlineData("vector<int> v;", false, "vector<int> v;")]
+    [InlineData("unordered_map<int, int> m;", true, "dict<int, int> m;")]
+    [InlineData("std::vector<int>::iterator it;", true, "list_iterator<int> it;")]
+    public void ContainerDeclarationsBecomePythonCollections(string code, bool includeUnqualified, string expected)
+    {
+        ContainerTypes.ConvertContainerTypes(ref code, includeUnqualified);
+        Assert.Equal(expected, code);
+    }
 }

@@ -1,5 +1,4 @@
-/// <summary>The standard library container kinds that have a Python equivalent.</summary>
-internal enum StlType { STLVector, STLMap, STLUnorderedMap }
+global using StlType = _g1599;
 
 internal enum ContainerKind { ListType, DictionaryType, TupleType }
 
@@ -9,9 +8,9 @@ internal enum TypeKind { ClassicUserDefinedType, EnumType, FunctionPointerType, 
 
 internal static class StlTypeNames
 {
-    public static string GetPythonType(StlType type) => type == StlType.STLVector ? "list" : "dict";
+    public static string GetPythonType(StlType type) => ContainerTypes.GetTargetName(type);
 
-    public static bool IsConvertible(string pythonType) => pythonType == "list" || pythonType == "dict";
+    public static bool IsConvertible(string pythonType) => ContainerTypes.IsTargetType(pythonType);
 
     /// <summary>The Python container for a C++ container type name (std::vector&lt;int&gt;, list&lt;int&gt;, std::map&lt;K, V&gt;, …); "" for others.</summary>
     internal static string PythonTypeOf(string typeName)
