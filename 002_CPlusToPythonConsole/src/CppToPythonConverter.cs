@@ -18,16 +18,17 @@ internal sealed class CppToPythonConverter
     public void Convert()
     {
         Copyright_LorriVik_g31._g39 = true;
+        ConversionState.IsSnippet = _isSnippet;
         try {
 
         bool hasModule = false;
         bool useOptionals = _useOptionals;
-        _g1538 globalVariables = new();
+        TypedefReplacer globalVariables = new();
         Definitions.DefinitionsClass localVariables = new();
 
         string code = _sourceCode;
         if (code.Length > 0) {
-            code = _g468._g512(code, true, _isSnippet, _fileName, ref useOptionals, globalVariables,
+            code = CleanupClass.CleanupPassOne(code, true, _isSnippet, _fileName, ref useOptionals, globalVariables,
                 localVariables); if (AppCore._g68)
             {
                 return;
@@ -60,7 +61,7 @@ internal sealed class CppToPythonConverter
         }
 
         // CONVERT CODE
-        code = _g2350._g4(code, false, false, hasModule, useOptionals, _fileName, globalVariables, localVariables,
+        code = MainPass.Execute(code, false, false, true, false, _fileName, SymbolTable.Current, null,
             out bool hasMainMethod, out bool passArgsToMain);
         if (AppCore._g68)
         {
@@ -81,7 +82,7 @@ internal sealed class CppToPythonConverter
             code += "\r\n\r\n" + asmCode;
         }
 
-        code += _g1500._g1512;
+        code += DefineConstantManager.DefineConstantsClassCode;
 
         // Add the main entry point if one was present
         if (hasMainMethod)
@@ -99,7 +100,7 @@ internal sealed class CppToPythonConverter
             }
         }
 
-        string result = _g2332._g4(code, _fileName, _isSnippet);
+        string result = FinalPass.Execute(code, _fileName, _isSnippet);
         if (AppCore._g68)
         {
             return;
