@@ -129,11 +129,10 @@ internal static class PostProcessor
         }
     }
 
-    // the helper classes that the converted code uses are written after it
+    // converter comments still waiting at the end of the pass are written before the deferred lines
     internal static void WriteDeferred(ConversionContext context, StringBuilder output)
     {
-        string helpers = "";
-        HelperClassRegistry.AppendUsedHelpers(ref helpers);
-        output.Append(helpers);
+        _g1255._g1270(output);
     }
+
 }

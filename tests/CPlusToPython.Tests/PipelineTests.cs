@@ -24,3 +24,26 @@ public class PipelineTests
         HelperClassRegistry.ResetAll();
     }
 }
+
+[Collection("Passes")]
+public class EndToEndTests
+{
+    [Fact]
+    public void SmallClassBecomesAPythonClass()
+    {
+        _g158._g3();
+        string source = "#include <iostream>\r\n\r\nclass Counter\r\n{\r\nprivate:\r\n    int count;\r\npublic:\r\n    Counter(int start)\r\n    {\r\n        count = start;\r\n    }\r\n    void increment()\r\n    {\r\n        if (count >= 0 && true)\r\n            count++;\r\n    }\r\n    int get() const { return count; }\r\n};\r\n";
+        var converter = new CppToPythonConverter(source, true, "", false);
+        converter.Convert();
+        string python = converter.ConvertedCode;
+        Assert.Contains("class Counter:", python);
+        Assert.Contains("    def __init__(self, start):", python);
+        Assert.Contains("    def increment(self):", python);
+        Assert.Contains("if count >= 0 and True:", python);
+        Assert.Contains("count += 1", python);
+        Assert.Contains("return count", python);
+        Assert.DoesNotContain("{", python);
+        Assert.DoesNotContain(";", python);
+        Assert.DoesNotContain("#include", python);
+    }
+}
