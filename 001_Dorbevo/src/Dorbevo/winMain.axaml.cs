@@ -1,0 +1,353 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Media;
+using Avalonia.Platform.Storage;
+
+namespace Dorbevo;
+
+// The main window: the Snippet Converter and Folder Converter tabs and the menus.
+partial class winMain : Window
+{
+    private static readonly string[] OptionsTitles = { "Additions and Omissions", "Conversion Message Options",
+        "Custom String Replacements", "Header File Options", "Library Free Function Replacements",
+        "Miscellaneous Options", "Naming Conventions", "System Headers", "Type and Member Replacements",
+        "White Space Formatting Options" };
+
+    private readonly FindController _findSource;
+    private readonly FindController _findConverted;
+    private FindController _lastFind;
+    private string _insertedFilePath = "";
+
+    public winMain()
+    {
+        InitializeComponent();
+
+        ShowEditionInTitle();
+
+        foreach (Sample sample in Enum.GetValues<Sample>())
+        {
+            MenuItem item = new MenuItem { Header = Samples.DisplayedName( sample ) };
+            item.Click += async ( sender, e ) => await ConvertSample( sample );
+            mnuSamples.Items.Add( item );
+        }
+
+        List<MenuItem> optionItems = new List<MenuItem>();
+        foreach (string title in OptionsTitles)
+        {
+            MenuItem item = new MenuItem { Header = title + "..." };
+            item.Click += async ( sender, e ) => await ShowOptionsWindow( title );
+            optionItems.Add( item );
+        }
+        mnuOptions.ItemsSource = optionItems;
+
+        _findSource = new FindController( txtSource, this );
+        _findConverted = new FindController( txtConverted, this );
+
+        SourceFontChange.GetSnippetSourceFont( out string fontName, out float fontSize );
+        SetFont( txtSource, fontName, fontSize );
+        SourceFontChange.GetSnippetTargetFont( out fontName, out fontSize );
+        SetFont( txtConverted, fontName, fontSize );
+
+        InitializeFolderTab();
+    }
+
+    #region What the conversion code uses
+
+    public string SourceCode
+    {
+        get { return txtSource.Text ?? ""; }
+        set { txtSource.Text = value; }
+    }
+
+    public string OutputCode
+    {
+        get { return txtConverted.Text ?? ""; }
+        set { txtConverted.Text = value; }
+    }
+
+    public void SetConvertedCode( string convertedCode )
+    {
+        txtConverted.Text = convertedCode;
+        txtConverted.CaretIndex = 0;
+    }
+
+    public void FocusOnSnippetSource()
+    {
+        tabMain.SelectedItem = tabSnippet;
+        txtSource.Focus();
+    }
+
+    public bool SnippetConversionEnabled
+    {
+        get { return cmdConvertSnippet.IsEnabled; }
+        set
+        {
+            cmdConvertSnippet.IsEnabled = value;
+            cmdInsertFile.IsEnabled = value;
+            cmdSamples.IsEnabled = value;
+        }
+    }
+
+    public void RevertToFreeEdition()
+    {
+        ShowEditionInTitle();
+    }
+
+    public Task CancelConversion()
+    {
+        AppCore._g68 = true;
+        return Task.CompletedTask;
+    }
+
+    #endregion
+
+    private void ShowEditionInTitle()
+    {
+        Title = AppCore.CurrentProductName + (Copyright_LorriVik_g31.Copyright_LorriVik_g36 ? " - Free Edition" : "");
+    }
+
+    private static void SetFont( TextBox textBox, string fontName, float fontSize )
+    {
+        textBox.FontFamily = new FontFamily( fontName );
+        textBox.FontSize = fontSize;
+    }
+
+    #region Snippet Converter tab
+
+    private async Task ConvertSample( Sample sample )
+    {
+        _insertedFilePath = "";
+        await SnippetConverter.ConvertSample( sample );
+    }
+
+    private async void cmdConvertSnippet_Click( object sender, RoutedEventArgs e )
+    {
+        await SnippetConverter.ConvertSnippet( SourceCode, _insertedFilePath, "" );
+    }
+
+    private async void cmdInsertFile_Click( object sender, RoutedEventArgs e )
+    {
+        List<string> patterns = new List<string>();
+        foreach (string extension in Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823)
+        {
+            patterns.Add( "*" + extension );
+        }
+
+        FilePickerOpenOptions options = new FilePickerOpenOptions
+        {
+            Title = "Insert File",
+            AllowMultiple = false,
+            FileTypeFilter = new[] { new FilePickerFileType( Copyright_LorriVik_g78.Copyright_LorriVik_g105 + " Files" ) { Patterns = patterns }, FilePickerFileTypes.All },
+            SuggestedStartLocation = await FolderOrNull( FolderPersistence.LastCppFileDir )
+        };
+        IReadOnlyList<IStorageFile> files = await StorageProvider.OpenFilePickerAsync( options );
+        string path = files.Count > 0 ? files[0].TryGetLocalPath() : null;
+        if (path == null)
+        {
+            return;
+        }
+
+        FolderPersistence.LastCppFileDir = Path.GetDirectoryName( path );
+        _g2693._g2702( path, out string text );
+        _insertedFilePath = path;
+        SourceCode = text;
+        OutputCode = "";
+    }
+
+    private void cmdClear_Click( object sender, RoutedEventArgs e )
+    {
+        _insertedFilePath = "";
+        SourceCode = "";
+        OutputCode = "";
+        txtSource.Focus();
+    }
+
+    private async void cmdCopy_Click( object sender, RoutedEventArgs e )
+    {
+        string text = string.IsNullOrEmpty( txtConverted.SelectedText ) ? OutputCode : txtConverted.SelectedText;
+        if (text.Length == 0)
+        {
+            await UserInterface.ShowInformation( this, "There is no converted code to copy." );
+            return;
+        }
+        await Clipboard.SetTextAsync( text );
+    }
+
+    private async void cmdSave_Click( object sender, RoutedEventArgs e )
+    {
+        if (OutputCode.Length == 0)
+        {
+            await UserInterface.ShowInformation( this, "There is no converted code to save." );
+            return;
+        }
+
+        string suggestedName = _insertedFilePath.Length > 0 ? Path.GetFileNameWithoutExtension( _insertedFilePath ) : "converted";
+        FilePickerSaveOptions options = new FilePickerSaveOptions
+        {
+            Title = "Save Converted Code",
+            SuggestedFileName = suggestedName + Copyright_LorriVik_g78.Copyright_LorriVik_g108,
+            DefaultExtension = Copyright_LorriVik_g78.Copyright_LorriVik_g108,
+            SuggestedStartLocation = await FolderOrNull( BrowserPersistence.LastSaveSnippetDir )
+        };
+        IStorageFile file = await StorageProvider.SaveFilePickerAsync( options );
+        string path = file?.TryGetLocalPath();
+        if (path != null)
+        {
+            SnippetConverter.SaveConvertedFile( path, OutputCode );
+        }
+    }
+
+    private async void cmdFindSource_Click( object sender, RoutedEventArgs e )
+    {
+        _lastFind = _findSource;
+        await _findSource.ShowFindDialog( SearchTarget.OriginalCode );
+    }
+
+    private async void cmdFindConverted_Click( object sender, RoutedEventArgs e )
+    {
+        _lastFind = _findConverted;
+        await _findConverted.ShowFindDialog( SearchTarget.ConvertedCode );
+    }
+
+    private async void cmdFindNext_Click( object sender, RoutedEventArgs e )
+    {
+        if (_lastFind == null)
+        {
+            _lastFind = _findConverted;
+            await _findConverted.ShowFindDialog( SearchTarget.ConvertedCode );
+            return;
+        }
+        await _lastFind.FindNext();
+    }
+
+    #endregion
+
+    #region Menus
+
+    private async Task ShowOptionsWindow( string title )
+    {
+        Window window = UserInterface.GetOptionsWindow( title );
+        await window.ShowDialog( this );
+
+        if ((window is IDialogOutcome outcome && outcome.DialogOutcome == DialogOutcome.OK) ||
+            (window is IResultWindow result && result.DialogResult == DialogResult.OK))
+        {
+            OptionsFileManager.SaveOptions();
+        }
+    }
+
+    private async void mnuImportOptions_Click( object sender, RoutedEventArgs e )
+    {
+        FilePickerOpenOptions options = new FilePickerOpenOptions
+        {
+            Title = "Import Options",
+            FileTypeFilter = new[] { new FilePickerFileType( "Options Files" ) { Patterns = new[] { "*" + OptionsFileManager.OptionsFileExtension } } },
+            SuggestedStartLocation = await FolderOrNull( BrowserPersistence.LastOptionsFolder )
+        };
+        IReadOnlyList<IStorageFile> files = await StorageProvider.OpenFilePickerAsync( options );
+        string path = files.Count > 0 ? files[0].TryGetLocalPath() : null;
+        if (path == null)
+        {
+            return;
+        }
+
+        BrowserPersistence.LastOptionsFolder = Path.GetDirectoryName( path );
+        if (OptionsFileManager.ImportOptions( path ))
+        {
+            OptionsFileManager.SaveOptions();
+            await UserInterface.ShowInformation( this, "The options were imported from " + path + "." );
+        }
+        else
+        {
+            await UserInterface.ShowError( this, "The options could not be imported from " + path + "." );
+        }
+    }
+
+    private async void mnuExportOptions_Click( object sender, RoutedEventArgs e )
+    {
+        FilePickerSaveOptions options = new FilePickerSaveOptions
+        {
+            Title = "Export Options",
+            SuggestedFileName = AppCore.CurrentProductName.Replace( '/', ' ' ) + OptionsFileManager.OptionsFileExtension,
+            DefaultExtension = OptionsFileManager.OptionsFileExtension,
+            FileTypeChoices = new[] { new FilePickerFileType( "Options Files" ) { Patterns = new[] { "*" + OptionsFileManager.OptionsFileExtension } } },
+            SuggestedStartLocation = await FolderOrNull( BrowserPersistence.LastOptionsFolder )
+        };
+        IStorageFile file = await StorageProvider.SaveFilePickerAsync( options );
+        string path = file?.TryGetLocalPath();
+        if (path != null)
+        {
+            BrowserPersistence.LastOptionsFolder = Path.GetDirectoryName( path );
+            OptionsFileManager.SaveOptions( path );
+        }
+    }
+
+    private void mnuExit_Click( object sender, RoutedEventArgs e )
+    {
+        Close();
+    }
+
+    private async void mnuSnippetSourceFont_Click( object sender, RoutedEventArgs e )
+    {
+        SourceFontChange.GetSnippetSourceFont( out string fontName, out float fontSize );
+        winFontSelection window = new winFontSelection( "Snippet Source Code Font", fontName, fontSize );
+        await window.ShowDialog( this );
+        if (window.DialogOutcome == DialogOutcome.OK)
+        {
+            SourceFontChange.SetSnippetSourceFont( window.SelectedFontName, window.SelectedFontSize );
+            SetFont( txtSource, window.SelectedFontName, window.SelectedFontSize );
+        }
+    }
+
+    private async void mnuSnippetTargetFont_Click( object sender, RoutedEventArgs e )
+    {
+        SourceFontChange.GetSnippetTargetFont( out string fontName, out float fontSize );
+        winFontSelection window = new winFontSelection( "Snippet Converted Code Font", fontName, fontSize );
+        await window.ShowDialog( this );
+        if (window.DialogOutcome == DialogOutcome.OK)
+        {
+            SourceFontChange.SetSnippetTargetFont( window.SelectedFontName, window.SelectedFontSize );
+            SetFont( txtConverted, window.SelectedFontName, window.SelectedFontSize );
+        }
+    }
+
+    private async void mnuSnippetHelp_Click( object sender, RoutedEventArgs e )
+    {
+        await new winHelp( "Snippet Converter", SnippetConverter.HelpText ).ShowDialog( this );
+    }
+
+    private async void mnuFolderHelp_Click( object sender, RoutedEventArgs e )
+    {
+        await new winHelp( "Folder Converter", FolderConversion.FolderConversionComment ).ShowDialog( this );
+    }
+
+    private void mnuSupportPage_Click( object sender, RoutedEventArgs e )
+    {
+        SnippetCreateMessages.OpenSupportPage();
+    }
+
+    private async void mnuLicense_Click( object sender, RoutedEventArgs e )
+    {
+        await new winHelp( "License Agreement", EUAText.LicenseText( Copyright_LorriVik_g78.Copyright_LorriVik_g105, "Python" ) ).ShowDialog( this );
+    }
+
+    private async void mnuAbout_Click( object sender, RoutedEventArgs e )
+    {
+        await UserInterface.ShowInformation( this, AppCore.CurrentProductName + "\r\n\r\nVersion: " + AppCore._g74 + "\r\nBuild date: " + AppCore.BuildDate.ToString() );
+    }
+
+    #endregion
+
+    private async Task<IStorageFolder> FolderOrNull( string path )
+    {
+        if (string.IsNullOrEmpty( path ) || !Directory.Exists( path ))
+        {
+            return null;
+        }
+        return await StorageProvider.TryGetFolderFromPathAsync( path );
+    }
+}
