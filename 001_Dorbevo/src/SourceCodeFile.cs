@@ -34,12 +34,12 @@ internal sealed class SourceCodeFile
 			if (!_fileHasBeenConverted)
 			{	// pulling original text from input file
 				System.Text.Encoding itr_encoding;
-				Copyright_LorriVik_g2693.Copyright_LorriVik_g2702(this.InputPath, out itr_str, out itr_encoding);
+				Copyright_LorriVik_g2693._g2702(this.InputPath, out itr_str, out itr_encoding);
 				this.Encoding = itr_encoding; // setting encoding of the original text
 			}
 			else if (System.IO.File.Exists(_tempFilePath))
 			{	// pulling converted text from temp file
-				Copyright_LorriVik_g2693.Copyright_LorriVik_g2702(_tempFilePath, out itr_str);
+				Copyright_LorriVik_g2693._g2702(_tempFilePath, out itr_str);
 			}
 			else
 			{	// temp file no longer exists
@@ -59,7 +59,7 @@ internal sealed class SourceCodeFile
 		this.OutputPath = outputPath;
 		this.InputFileName = System.IO.Path.GetFileName(inputPath);
 		this.OutputFileName = System.IO.Path.GetFileName(outputPath);
-		int itr_i = Copyright_LorriVik_g1622.Copyright_LorriVik_g1624(outputPath, -1);
+		int itr_i = _g1622.Copyright_LorriVik_g1624(outputPath, -1);
 		string fileName = outputPath.Substring(itr_i + 1);
 		int itr_idx = fileName.LastIndexOf('.');
 		if (itr_idx > -1)
@@ -71,7 +71,7 @@ internal sealed class SourceCodeFile
 	public void SetConvertedText(string convertedText)
 	{
 		_fileHasBeenConverted = true;
-		Copyright_LorriVik_g2693.Copyright_LorriVik_g2703(_tempFilePath, convertedText, Encoding);
+		Copyright_LorriVik_g2693._g2703(_tempFilePath, convertedText, Encoding);
 	}
 	#endregion
 
