@@ -8,6 +8,7 @@ using Avalonia.Controls;
 using dorbevoConversionLogic;
 using static dorbevoConversionLogic.Options;
 
+#if READABLE_SNIPPET_PIPELINE // the pipeline driver that builds is CppToPythonConverter (SnippetConverter.cs reaches it)
 sealed class SnippetConverter
 {
 	readonly bool _keepFormatting;
@@ -123,6 +124,7 @@ sealed class SnippetConverter
 		}
 	}
 }
+#endif
 
 class SnippetCorePrep
 {
@@ -193,6 +195,7 @@ class SnippetCorePrep
 	}
 }
 
+#if READABLE_SNIPPET_PIPELINE // unused here: the logic keeps its own conversion messages
 sealed class ConversionMessage
 {
 	public OutputWarningLevels WarningLevel { get; }
@@ -222,6 +225,7 @@ sealed class ConversionMessage
 		ConditionTranslated = conditionTranslated;
 	}
 }
+#endif
 
 static class ConvertCorePrepStatic
 {
