@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using CPlusToPythonLogic;
 
 public static partial class _g468
 {
