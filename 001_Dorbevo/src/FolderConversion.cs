@@ -3,9 +3,9 @@ using System.Collections.Generic;
 internal static class FolderConversion
 {
 	#region SaveConvertedCode
-	public static void SaveConvertedCode(Copyright_LorriVik_g2862 conversionLogic)
+	public static void SaveConvertedCode(ConvertedFiles conversionLogic)
 	{
-		foreach (ConvertedCodeFile itr_text in conversionLogic.Copyright_LorriVik_g2867)
+		foreach (ConvertedCodeFile itr_text in conversionLogic.Files)
 		{
 			Copyright_LorriVik_g2693._g2703(itr_text.OutputPath, itr_text.ConvertedText, itr_text.Encoding);
 		}
@@ -21,42 +21,42 @@ internal static class FolderConversion
 	{
 		if (Copyright_LorriVik_g31._g39)
 		{
-			await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628(Copyright_LorriVik_g2687.Copyright_LorriVik_g2688);
+			await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.ConversionInProgress);
 			return false;
 		}
 
 		if (sourceFolder.Length == 0)
 		{
-			await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628("Select a folder for the " + _g78._g105 + " source files.");
-			Copyright_LorriVik_g2622.Copyright_LorriVik_g2626.FocusOnFolderSource();
+			await Dorbevo.UserInterface.ShowInformation("Select a folder for the " + _g78._g105 + " source files.");
+			Dorbevo.UserInterface.MainWindow.FocusOnFolderSource();
 			return false;
 		}
 
 		if (!System.IO.Directory.Exists(sourceFolder))
 		{
-			await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628("The " + _g78._g105 + " source folder specified was not found.");
-			Copyright_LorriVik_g2622.Copyright_LorriVik_g2626.FocusOnFolderSource();
+			await Dorbevo.UserInterface.ShowInformation("The " + _g78._g105 + " source folder specified was not found.");
+			Dorbevo.UserInterface.MainWindow.FocusOnFolderSource();
 			return false;
 		}
 
 		string targetErrorMessage;
 		if (!Copyright_LorriVik_g2693.Copyright_LorriVik_g2699(targetFolder, sourceFolder, out targetErrorMessage))
 		{
-			await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628(targetErrorMessage);
-			Copyright_LorriVik_g2622.Copyright_LorriVik_g2626.FocusOnTarget();
+			await Dorbevo.UserInterface.ShowInformation(targetErrorMessage);
+			Dorbevo.UserInterface.MainWindow.FocusOnTarget();
 			return false;
 		}
 
 		try
 		{
-			Copyright_LorriVik_g2622.Copyright_LorriVik_g2626.FolderConversionEnabled = false;
+			Dorbevo.UserInterface.MainWindow.FolderConversionEnabled = false;
 
 			_g2670.Copyright_LorriVik_g2680 = targetFolder;
 			_g2670.Copyright_LorriVik_g2678 = sourceFolder;
 
 			_g1255.Copyright_LorriVik_g1268();
 			_g158._g3();
-			Copyright_LorriVik_g2599.Copyright_LorriVik_g3();
+			HeaderPreprocessor.Reset();
 
 			List<string> itr_fileSearchPatterns = new List<string>();
 			string[] itr_patternsArray = Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823;
@@ -65,20 +65,20 @@ internal static class FolderConversion
 
 			if (itr_fileSearchPatterns.Count == 0)
 			{
-				await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628("No " + _g78._g105 + " source files were found in the folder specified.");
-				Copyright_LorriVik_g2622.Copyright_LorriVik_g2626.FocusOnFolderSource();
+				await Dorbevo.UserInterface.ShowInformation("No " + _g78._g105 + " source files were found in the folder specified.");
+				Dorbevo.UserInterface.MainWindow.FocusOnFolderSource();
 				return false;
 			}
 
 			List<string> itr_directoryList = new List<string>();
 			Copyright_LorriVik_g2693.Copyright_LorriVik_g2710(sourceFolder, targetFolder, sourceFolder, targetFolder, itr_directoryList);
 
-			if (!await Copyright_LorriVik_g2944.Copyright_LorriVik_g2948(sourceFolder, itr_fileSearchPatterns, silent))
+			if (!await HeaderCreationUtilities.ListOfFilesToOmitFromSourceFileList(sourceFolder, itr_fileSearchPatterns, silent))
 				return false;
 
 			Copyright_LorriVik_g2661.Copyright_LorriVik_g2663 = sourceFolder;
 
-			var itr_mappedListToConvert = Copyright_LorriVik_g2944.Copyright_LorriVik_g2946(itr_fileSearchPatterns);
+			var itr_mappedListToConvert = HeaderCreationUtilities.GetMatchingHeaderBaseNames(itr_fileSearchPatterns);
 
 			if (AppCore._g68)
 				return false;
@@ -86,30 +86,30 @@ internal static class FolderConversion
 			var itr_fileEncodingDictionary = new Dictionary<string, System.Text.Encoding>();
 			var itr_pathRootDict = new Dictionary<string, string>();
 
-			if (!await Copyright_LorriVik_g2599.Copyright_LorriVik_g2618(sourceFolder, itr_fileSearchPatterns, false, itr_fileEncodingDictionary, itr_pathRootDict, itr_mappedListToConvert))
+			if (!await HeaderPreprocessor.PreprocessFiles(sourceFolder, itr_fileSearchPatterns, false, itr_fileEncodingDictionary, itr_pathRootDict, itr_mappedListToConvert))
 				return false;
-			if (!await Copyright_LorriVik_g2599.Copyright_LorriVik_g2618(sourceFolder, itr_fileSearchPatterns, true, itr_fileEncodingDictionary, itr_pathRootDict, itr_mappedListToConvert))
+			if (!await HeaderPreprocessor.PreprocessFiles(sourceFolder, itr_fileSearchPatterns, true, itr_fileEncodingDictionary, itr_pathRootDict, itr_mappedListToConvert))
 				return false;
 
 			Dictionary<string, string> itr_directoryMapper = null;
 			_g468.Copyright_LorriVik_g552(itr_pathRootDict, ref itr_directoryMapper);
 
-			Copyright_LorriVik_g2862 convLogic_ = new Copyright_LorriVik_g2862(sourceFolder, targetFolder, itr_pathRootDict, itr_fileEncodingDictionary, itr_directoryMapper);
+			ConvertedFiles convLogic_ = new ConvertedFiles(sourceFolder, targetFolder, itr_pathRootDict, itr_fileEncodingDictionary, itr_directoryMapper);
 
 			if (runWithoutWaitDialog)
-				await System.Threading.Tasks.Task.Run(new System.Func<System.Threading.Tasks.Task>(convLogic_.Copyright_LorriVik_g2869));
+				await System.Threading.Tasks.Task.Run(new System.Func<System.Threading.Tasks.Task>(convLogic_.Convert));
 			else
 				await new Dorbevo.winWait("Converting...", "", true,
-					async () => await System.Threading.Tasks.Task.Run(new System.Func<System.Threading.Tasks.Task>(convLogic_.Copyright_LorriVik_g2869))).ShowDialog(Copyright_LorriVik_g2622.Copyright_LorriVik_g2626);
+					async () => await System.Threading.Tasks.Task.Run(new System.Func<System.Threading.Tasks.Task>(convLogic_.Convert))).ShowDialog(Dorbevo.UserInterface.MainWindow);
 
 			if (AppCore._g68)
 			{
-				await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628(Copyright_LorriVik_g2687.Copyright_LorriVik_g2689);
+				await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.ConversionCancelled);
 				return false;
 			}
 
 			foreach (var itr_sourceCodeItem in HelperClassRegistry.UsedHelpers)
-				convLogic_.Copyright_LorriVik_g2867.Add(new ConvertedCodeFile(itr_sourceCodeItem.OutputText, new System.Text.UTF8Encoding(_g2733._g2805), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.FileName)));
+				convLogic_.Files.Add(new ConvertedCodeFile(itr_sourceCodeItem.OutputText, new System.Text.UTF8Encoding(_g2733._g2805), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.FileName)));
 
 			FolderConversion.SaveConvertedCode(convLogic_);
 
@@ -119,10 +119,10 @@ internal static class FolderConversion
 				Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, itr_fileSearchPatterns);
 
 			if (AppCore.Copyright_LorriVik_g69)
-				await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628(Copyright_LorriVik_g2687.Copyright_LorriVik_g2691);
+				await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.InterruptedStatementsMessage);
 
 			if (!silent)
-				await Copyright_LorriVik_g2622.Copyright_LorriVik_g2628("The converted source code files have been saved.");
+				await Dorbevo.UserInterface.ShowInformation("The converted source code files have been saved.");
 
 			int itr_successCount = 0, itr_commentCount = 0, itr_conversionErrorCount = 0;
 			_g1255.Copyright_LorriVik_g1265(ref itr_successCount, ref itr_commentCount, ref itr_conversionErrorCount);
@@ -131,14 +131,14 @@ internal static class FolderConversion
 			if (Copyright_LorriVik_g31.Copyright_LorriVik_g36 && Copyright_LorriVik_g31.Copyright_LorriVik_g41)
 			{
 				Copyright_LorriVik_g31.Copyright_LorriVik_g41 = false;
-				await (new Dorbevo.winFreeEditionNag()).ShowDialog(Copyright_LorriVik_g2622.Copyright_LorriVik_g2626);
+				await (new Dorbevo.winFreeEditionNag()).ShowDialog(Dorbevo.UserInterface.MainWindow);
 			}
 
 			return true;
 		}
 		finally
 		{
-			Copyright_LorriVik_g2622.Copyright_LorriVik_g2626.FolderConversionEnabled = true;
+			Dorbevo.UserInterface.MainWindow.FolderConversionEnabled = true;
 		}
 	}
 	#endregion

@@ -18,13 +18,13 @@ internal static class SnippetConverter {
 
     public static async Task ConvertSample(Sample sample, bool silent = false) {
         if (Copyright_LorriVik_g31._g39) { // in process of converting
-            await _g2622._g2628(_g2687._g2688);
+            await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.ConversionInProgress);
         }
         else {
             Samples.GetSourceAndTarget(sample, out var sourceCode, out var _);
 
             if (!silent)
-                _g2622.Copyright_LorriVik_g2626.SourceCode = sourceCode;
+                Dorbevo.UserInterface.MainWindow.SourceCode = sourceCode;
 
             await ConvertSnippet(sourceCode, "", "", silent);
         }
@@ -35,32 +35,32 @@ internal static class SnippetConverter {
         string checkLine = "";
 
         if (Copyright_LorriVik_g31._g39) { // in process of converting
-            await _g2622._g2628(_g2687._g2688);
+            await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.ConversionInProgress);
             return null;
         }
 
         if (string.IsNullOrWhiteSpace(sourceCode)) {
             if (!silent) { // Still on the main form.
-                await _g2622._g2628($"Enter some {_g78._g105} code to convert.");
-                _g2622.Copyright_LorriVik_g2626.FocusOnSnippetSource();
+                await Dorbevo.UserInterface.ShowInformation($"Enter some {_g78._g105} code to convert.");
+                Dorbevo.UserInterface.MainWindow.FocusOnSnippetSource();
             }
             return null;
         }
 
-        _g2622.Copyright_LorriVik_g2626.SnippetConversionEnabled = false;
+        Dorbevo.UserInterface.MainWindow.SnippetConversionEnabled = false;
 
         result = new ConversionResult();
 
         try {
             _g158._g3();
-            _g2599._g3();
-            _g2599._g2600 preprocessed = await _g2599._g2619(sourceCode, sourceFileName, targetFileName);
+            HeaderPreprocessor.Reset();
+            HeaderPreprocessor.PreprocessResult preprocessed = await HeaderPreprocessor.PreprocessCode(sourceCode, sourceFileName, targetFileName);
 
             if (AppCore._g68) {
                 return null;
             }
 
-            sourceCode = preprocessed.Copyright_LorriVik_g2601;
+            sourceCode = preprocessed.Code;
 
             if (_g468.ContainsManagedCpp(sourceCode, out checkLine)) {
                 result.Message = $"C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t{checkLine}";
@@ -71,12 +71,12 @@ internal static class SnippetConverter {
                 Copyright_LorriVik_g31._g40 = true;
 
                 _g158._g3();
-                _g2599._g3();
+                HeaderPreprocessor.Reset();
 
                 if (sourceCode == _g1288._g1298() || sourceCode == _g1288._g1297()) {
                     _g2808.Copyright_LorriVik_g2816();
                     result.ConvertedCode = _g1288._g1292();
-                    _g2622.Copyright_LorriVik_g2626.RevertToFreeEdition();
+                    Dorbevo.UserInterface.MainWindow.RevertToFreeEdition();
                 }
                 else if (sourceCode == _g1288._g1300() || sourceCode == _g1288._g1299()) {
                     result.ConvertedCode = _g1288._g1292();
@@ -84,12 +84,12 @@ internal static class SnippetConverter {
                 else if (_g2808._g2817) {
                     result.ConvertedCode = _g1288._g1292();
                 } else {
-                    var conversionLogic = new Copyright_LorriVik_g2871(sourceCode, false, sourceFileName, preprocessed._g2602);
+                    var conversionLogic = new Copyright_LorriVik_g2871(sourceCode, false, sourceFileName, preprocessed.HasIncludes);
                     if (!silent && sourceCode.Length >= 1000) {
-                        await new Dorbevo.winWait("Converting...", "", true, () => Task.Run(conversionLogic._g2869)).ShowDialog(_g2622.Copyright_LorriVik_g2626);
+                        await new Dorbevo.winWait("Converting...", "", true, () => Task.Run(conversionLogic._g2869)).ShowDialog(Dorbevo.UserInterface.MainWindow);
 
                         if (AppCore._g68) {
-                            result.Message = _g2687._g2689;
+                            result.Message = Dorbevo.ConversionMessages.ConversionCancelled;
                             return result;
                         }
                     }
@@ -104,7 +104,7 @@ internal static class SnippetConverter {
             }
         }
         finally {
-            _g2622.Copyright_LorriVik_g2626.SnippetConversionEnabled = true;
+            Dorbevo.UserInterface.MainWindow.SnippetConversionEnabled = true;
 
             await ShowConversionResult(result);
         }
@@ -114,16 +114,16 @@ internal static class SnippetConverter {
 
     private static async Task ShowConversionResult(ConversionResult conversionResult) {
         if (conversionResult.Message.Length > 0)
-            await _g2622._g2628(conversionResult.Message);
+            await Dorbevo.UserInterface.ShowInformation(conversionResult.Message);
 
         if (conversionResult.ConvertedCode.Length > 0)
-            _g2622.Copyright_LorriVik_g2626.SetConvertedCode(conversionResult.ConvertedCode);
+            Dorbevo.UserInterface.MainWindow.SetConvertedCode(conversionResult.ConvertedCode);
         else
-            _g2622.Copyright_LorriVik_g2626.OutputCode = "";
+            Dorbevo.UserInterface.MainWindow.OutputCode = "";
 
         if (Copyright_LorriVik_g31.Copyright_LorriVik_g36 && Copyright_LorriVik_g31.Copyright_LorriVik_g41) {
             Copyright_LorriVik_g31.Copyright_LorriVik_g41 = false;
-            await new Dorbevo.winFreeEditionNag().ShowDialog(_g2622.Copyright_LorriVik_g2626);
+            await new Dorbevo.winFreeEditionNag().ShowDialog(Dorbevo.UserInterface.MainWindow);
         }
     }
 

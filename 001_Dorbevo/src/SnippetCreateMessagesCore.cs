@@ -190,7 +190,7 @@ class SnippetCorePrep
 			if (WholeWord)
 				return StringFunctions.IndexOfWholeWord(sourceString, FindText, startLocation, false, false);
 			
-			return StringComparisons.IndexOfIgnoreCase(sourceString, FindText, startLocation);
+			return StringHelper.Search(sourceString, FindText, startLocation, false, false, false);
 		}
 	}
 }
@@ -332,11 +332,11 @@ static class HeaderCreationUtilities
 			{
 				var file = inclusionExclusionsList[j];
 				
-				if (FileTypes.IsHeaderFile(file))
+				if (IncludeFileHelper.IsHeaderFile(file))
 					continue;
 				
 				string sourceProjectFile;
-				FileReading.ReadAllTextWithEncodingDetection(file, out sourceProjectFile);
+				Copyright_LorriVik_g2693._g2702(file, out sourceProjectFile);
 				
 				int charLocation = -1;
 				while ((charLocation = StringFunctions.IndexOfIgnoringComments(sourceProjectFile, "#include", charLocation + 1, true)) > -1)
@@ -377,13 +377,13 @@ static class HeaderCreationUtilities
 					if (flexibleIncludeFileNameTest.IndexOf('.') > -1)
 					{
 						string base1, extension;
-						FileTypes.SplitFileName(flexibleIncludeFileNameTest, out base1, out extension);
+						IncludeFileHelper.SplitFileNameAndExtension(flexibleIncludeFileNameTest, out base1, out extension);
 						var parsedFileName = new FileInfo(file).Name;
 						var id = parsedFileName.LastIndexOf('.');
 						if (id > -1)
 						{
 							var parsedFileNameWithoutExtensionInLowerCase = parsedFileName.Substring(0, id);
-							if (StringComparisons.EqualsIgnoreCase(parsedFileNameWithoutExtensionInLowerCase, base1))
+							if (_g1622._g1625(parsedFileNameWithoutExtensionInLowerCase, base1))
 								result.Add(base1.ToUpper());
 						}
 					}
@@ -410,7 +410,7 @@ static class HeaderCreationUtilities
 		else
 		{
 			var winCPlusSourceFileSelection = new Dorbevo.winCPlusSourceFileSelection(projectFileName, filesToOmit);
-			await winCPlusSourceFileSelection.ShowDialog((Window)MessageDisplay.MainWindow);
+			await winCPlusSourceFileSelection.ShowDialog((Window)Dorbevo.UserInterface.MainWindow);
 			
 			if (winCPlusSourceFileSelection.ContinueConversion)
 			{
@@ -424,11 +424,11 @@ static class HeaderCreationUtilities
 		
 		foreach (string header in filesToOmit)
 		{
-			if (FileTypes.IsHeaderFile(header))
+			if (IncludeFileHelper.IsHeaderFile(header))
 			{
-				var i = StringComparisons.LastSeparatorIndex(header, -1);
+				var i = _g1622.Copyright_LorriVik_g1624(header, -1);
 				if (i > -1)
-					AssembledHeaders.Exclude(header.Substring(i + 1).Trim());
+					HeaderPreprocessor.AddProcessOnlyHeader(header.Substring(i + 1).Trim());
 			}
 		}
 		
@@ -468,7 +468,7 @@ static class SnippetCreateMessages
 		}
 		catch
 		{
-			await MessageDisplay.ShowMessageAsync("A default browser was not found.");
+			await Dorbevo.UserInterface.ShowInformation("A default browser was not found.");
 		}
 	}
 	
@@ -477,7 +477,7 @@ static class SnippetCreateMessages
 		if (Directory.Exists(fullPath))
 			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fullPath) { UseShellExecute = true });
 		else
-			await MessageDisplay.ShowMessageAsync("The path " + fullPath + " was not found.");
+			await Dorbevo.UserInterface.ShowInformation("The path " + fullPath + " was not found.");
 	}
 	
 	public static async Task OpenContainingFolder(string fileNameWithPath)
@@ -489,9 +489,9 @@ static class SnippetCreateMessages
 			if (Directory.Exists(directory))
 				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(directory) { UseShellExecute = true });
 			else
-				await MessageDisplay.ShowMessageAsync("The path " + directory + " was not found.");
+				await Dorbevo.UserInterface.ShowInformation("The path " + directory + " was not found.");
 		}
 		else
-			await MessageDisplay.ShowMessageAsync("The file " + fileNameWithPath + " was not found.");
+			await Dorbevo.UserInterface.ShowInformation("The file " + fileNameWithPath + " was not found.");
 	}
 }

@@ -84,7 +84,7 @@ string cliLine = null;
 if (_g468.ContainsManagedCpp(code,out cliLine))
 {
 //C++/CLI
-await _g2622._g2628("C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t" + cliLine);
+await Dorbevo.UserInterface.ShowInformation("C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t" + cliLine);
 return false;
 }
 Copyright_LorriVik_g1641._g1645(ref code);
@@ -346,7 +346,7 @@ title = "Find the File: " + headerName;
 List<FilePickerFileType> fileTypes=new List<FilePickerFileType>();
 var patterns=new[] { "*.h" };
 fileTypes.Add(new FilePickerFileType("C++ Header Files") { Patterns=patterns });
-string selectedPath = await _g2720._g2722(title,fileTypes,Copyright_LorriVik_g2661._g2667, _g2622.Copyright_LorriVik_g2626);
+string selectedPath = await _g2720._g2722(title,fileTypes,Copyright_LorriVik_g2661._g2667, Dorbevo.UserInterface.MainWindow);
 path=selectedPath;
 if (path.Length > 0)
 {
@@ -355,7 +355,7 @@ if (_g1622._g1625(selectedFile.Name,headerName)) {
 if (_g2587.Copyright_LorriVik_g2596(path))
 {
 //an #include in a cpp file has a file name that matches, but the found file is located in a system header file directory
-bool keepSearching = await _g2622.Copyright_LorriVik_g2631("The header file selected is located in a system header file folder (" + path + ") and will be ignored.  Would you like to continue searching for a non-system version of " + headerName + "?");
+bool keepSearching = await Dorbevo.UserInterface.AskYesNo("The header file selected is located in a system header file folder (" + path + ") and will be ignored.  Would you like to continue searching for a non-system version of " + headerName + "?");
 if (!keepSearching)
 {
 result.Line = "ignore";
@@ -372,12 +372,12 @@ userHeaderFolders.Add(selectedFile.DirectoryName);
 else
 {
 //notify the user mismatch
-await _g2622._g2628("The header file selected (" + selectedFile.Name + ") does not match the include file you need to find (" + headerName + ").");
+await Dorbevo.UserInterface.ShowInformation("The header file selected (" + selectedFile.Name + ") does not match the include file you need to find (" + headerName + ").");
 }
 }
 else
 {
-bool continueConversion = await _g2622.Copyright_LorriVik_g2631("Continue the conversion?");
+bool continueConversion = await Dorbevo.UserInterface.AskYesNo("Continue the conversion?");
 if (!continueConversion)
 {
 result.Cancel = true;
@@ -665,7 +665,7 @@ var includeResult = await ProcessInclude(line,lines,index,fileName,baseFolder,pr
 if (includeResult.Cancel)
 {
 //cancel the conversion!
-await _g2622.Copyright_LorriVik_g2626.CancelConversion();
+await Dorbevo.UserInterface.MainWindow.CancelConversion();
 result.Code = "";
 return result;
 }

@@ -91,7 +91,7 @@ partial class winMain
 
     private async void cmdBrowseSource_Click( object sender, RoutedEventArgs e )
     {
-        string folder = await PickFolder( "Select the " + Copyright_LorriVik_g78.Copyright_LorriVik_g105 + " Source Folder", SourceFolder );
+        string folder = await PickFolder( "Select the " + _g78._g105 + " Source Folder", SourceFolder );
         if (folder != null)
         {
             txtSourceFolder.Text = folder;
@@ -117,17 +117,6 @@ partial class winMain
         return folders.Count > 0 ? folders[0].TryGetLocalPath() : null;
     }
 
-    private async void cmdConvertFolder_Click( object sender, RoutedEventArgs e )
-    {
-        BrowserPersistence.LastSourceFolder = SourceFolder;
-        BrowserPersistence.LastTargetFolder = TargetFolder;
-
-        if (await FolderConversion.ConvertFolderAsync( SourceFolder, TargetFolder, false ))
-        {
-            LoadHistory();
-        }
-    }
-
     private async void cmdViewComments_Click( object sender, RoutedEventArgs e )
     {
         SelectedFolders( out string source, out string target );
@@ -137,7 +126,7 @@ partial class winMain
             return;
         }
 
-        List<string> files = new List<string>( Directory.GetFiles( target, "*" + Copyright_LorriVik_g78.Copyright_LorriVik_g108, SearchOption.AllDirectories ) );
+        List<string> files = new List<string>( Directory.GetFiles( target, "*" + _g78._g108, SearchOption.AllDirectories ) );
         MessagesViewModel viewModel = new MessagesViewModel( files, out bool noMessages );
         if (noMessages)
         {
@@ -147,15 +136,4 @@ partial class winMain
         await new winConverterComments( target, viewModel ).ShowDialog( this );
     }
 
-    private async void cmdCompare_Click( object sender, RoutedEventArgs e )
-    {
-        SelectedFolders( out string source, out string target );
-        await UserInput.CompareFolders( source, target );
-    }
-
-    private async void cmdOpenFolder_Click( object sender, RoutedEventArgs e )
-    {
-        SelectedFolders( out string source, out string target );
-        await SnippetCreateMessages.OpenFolder( target );
-    }
 }

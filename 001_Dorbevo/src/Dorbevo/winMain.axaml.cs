@@ -17,9 +17,6 @@ partial class winMain : Window
         "Miscellaneous Options", "Naming Conventions", "System Headers", "Type and Member Replacements",
         "White Space Formatting Options" };
 
-    private readonly FindController _findSource;
-    private readonly FindController _findConverted;
-    private FindController _lastFind;
     private string _insertedFilePath = "";
 
     public winMain()
@@ -27,13 +24,6 @@ partial class winMain : Window
         InitializeComponent();
 
         ShowEditionInTitle();
-
-        foreach (Sample sample in Enum.GetValues<Sample>())
-        {
-            MenuItem item = new MenuItem { Header = Samples.DisplayedName( sample ) };
-            item.Click += async ( sender, e ) => await ConvertSample( sample );
-            mnuSamples.Items.Add( item );
-        }
 
         List<MenuItem> optionItems = new List<MenuItem>();
         foreach (string title in OptionsTitles)
@@ -44,16 +34,17 @@ partial class winMain : Window
         }
         mnuOptions.ItemsSource = optionItems;
 
-        _findSource = new FindController( txtSource, this );
-        _findConverted = new FindController( txtConverted, this );
-
         SourceFontChange.GetSnippetSourceFont( out string fontName, out float fontSize );
         SetFont( txtSource, fontName, fontSize );
         SourceFontChange.GetSnippetTargetFont( out fontName, out fontSize );
         SetFont( txtConverted, fontName, fontSize );
 
         InitializeFolderTab();
+        ConnectConversion();
     }
+
+    // the conversion commands (winMain.Conversion.cs)
+    partial void ConnectConversion();
 
     #region What the conversion code uses
 
@@ -118,17 +109,6 @@ partial class winMain : Window
 
     #region Snippet Converter tab
 
-    private async Task ConvertSample( Sample sample )
-    {
-        _insertedFilePath = "";
-        await SnippetConverter.ConvertSample( sample );
-    }
-
-    private async void cmdConvertSnippet_Click( object sender, RoutedEventArgs e )
-    {
-        await SnippetConverter.ConvertSnippet( SourceCode, _insertedFilePath, "" );
-    }
-
     private async void cmdInsertFile_Click( object sender, RoutedEventArgs e )
     {
         List<string> patterns = new List<string>();
@@ -141,7 +121,7 @@ partial class winMain : Window
         {
             Title = "Insert File",
             AllowMultiple = false,
-            FileTypeFilter = new[] { new FilePickerFileType( Copyright_LorriVik_g78.Copyright_LorriVik_g105 + " Files" ) { Patterns = patterns }, FilePickerFileTypes.All },
+            FileTypeFilter = new[] { new FilePickerFileType( _g78._g105 + " Files" ) { Patterns = patterns }, FilePickerFileTypes.All },
             SuggestedStartLocation = await FolderOrNull( FolderPersistence.LastCppFileDir )
         };
         IReadOnlyList<IStorageFile> files = await StorageProvider.OpenFilePickerAsync( options );
@@ -152,7 +132,7 @@ partial class winMain : Window
         }
 
         FolderPersistence.LastCppFileDir = Path.GetDirectoryName( path );
-        _g2693._g2702( path, out string text );
+        Copyright_LorriVik_g2693._g2702( path, out string text );
         _insertedFilePath = path;
         SourceCode = text;
         OutputCode = "";
@@ -175,53 +155,6 @@ partial class winMain : Window
             return;
         }
         await Clipboard.SetTextAsync( text );
-    }
-
-    private async void cmdSave_Click( object sender, RoutedEventArgs e )
-    {
-        if (OutputCode.Length == 0)
-        {
-            await UserInterface.ShowInformation( this, "There is no converted code to save." );
-            return;
-        }
-
-        string suggestedName = _insertedFilePath.Length > 0 ? Path.GetFileNameWithoutExtension( _insertedFilePath ) : "converted";
-        FilePickerSaveOptions options = new FilePickerSaveOptions
-        {
-            Title = "Save Converted Code",
-            SuggestedFileName = suggestedName + Copyright_LorriVik_g78.Copyright_LorriVik_g108,
-            DefaultExtension = Copyright_LorriVik_g78.Copyright_LorriVik_g108,
-            SuggestedStartLocation = await FolderOrNull( BrowserPersistence.LastSaveSnippetDir )
-        };
-        IStorageFile file = await StorageProvider.SaveFilePickerAsync( options );
-        string path = file?.TryGetLocalPath();
-        if (path != null)
-        {
-            SnippetConverter.SaveConvertedFile( path, OutputCode );
-        }
-    }
-
-    private async void cmdFindSource_Click( object sender, RoutedEventArgs e )
-    {
-        _lastFind = _findSource;
-        await _findSource.ShowFindDialog( SearchTarget.OriginalCode );
-    }
-
-    private async void cmdFindConverted_Click( object sender, RoutedEventArgs e )
-    {
-        _lastFind = _findConverted;
-        await _findConverted.ShowFindDialog( SearchTarget.ConvertedCode );
-    }
-
-    private async void cmdFindNext_Click( object sender, RoutedEventArgs e )
-    {
-        if (_lastFind == null)
-        {
-            _lastFind = _findConverted;
-            await _findConverted.ShowFindDialog( SearchTarget.ConvertedCode );
-            return;
-        }
-        await _lastFind.FindNext();
     }
 
     #endregion
@@ -315,24 +248,9 @@ partial class winMain : Window
         }
     }
 
-    private async void mnuSnippetHelp_Click( object sender, RoutedEventArgs e )
-    {
-        await new winHelp( "Snippet Converter", SnippetConverter.HelpText ).ShowDialog( this );
-    }
-
-    private async void mnuFolderHelp_Click( object sender, RoutedEventArgs e )
-    {
-        await new winHelp( "Folder Converter", FolderConversion.FolderConversionComment ).ShowDialog( this );
-    }
-
-    private void mnuSupportPage_Click( object sender, RoutedEventArgs e )
-    {
-        SnippetCreateMessages.OpenSupportPage();
-    }
-
     private async void mnuLicense_Click( object sender, RoutedEventArgs e )
     {
-        await new winHelp( "License Agreement", EUAText.LicenseText( Copyright_LorriVik_g78.Copyright_LorriVik_g105, "Python" ) ).ShowDialog( this );
+        await new winHelp( "License Agreement", EUAText.LicenseText( _g78._g105, "Python" ) ).ShowDialog( this );
     }
 
     private async void mnuAbout_Click( object sender, RoutedEventArgs e )

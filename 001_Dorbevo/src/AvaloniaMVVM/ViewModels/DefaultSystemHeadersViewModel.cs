@@ -6,9 +6,9 @@ namespace AvaloniaMVVM.ViewModels
         public DefaultSystemHeadersViewModel()
         {
             _systemHeaders = new System.Collections.ObjectModel.ObservableCollection<SystemHeader>();
-            foreach (string str in _g2587._g2588)
+            foreach (string str in IncludeFileHelper.s_cppFiles)
             {
-                _systemHeaders.Add(new SystemHeader(str, !_g2587._g2594(str)));
+                _systemHeaders.Add(new SystemHeader(str, !IncludeFileHelper.IsIncludeFileToProcess(str)));
             }
         }
 
