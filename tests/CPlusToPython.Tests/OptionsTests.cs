@@ -43,7 +43,7 @@ public class OptionsTests : IDisposable
         Options.CPlusPlus.ExpandMacrosInline = false;
         Options.CPlusPlus.FileExtensions = ".cpp;.h\t;x";
         _g1912.Copyright_LorriVik_g1641.Add(new _g420("NULL", "None", true));
-        _g1912._g1962.Add(new ElvaLin_g831("strlen", "std", 1, 1, false, true, "len", "", 0));
+        _g1912._g1962.Add(new CPlusToPythonLogic.FunctionReplacementData("strlen", "std", 1, 1, false, true, "len", "", 0));
         _g1912.Copyright_LorriVik_g2021.Add(@"C:\include\path");
         string text = _g1912.Copyright_LorriVik_g1946;
 

@@ -11,8 +11,8 @@ namespace Dorbevo
     internal partial class winCPlusFreeFunctionReplacementItem : Window, IResultWindow
     {
         private readonly bool _newMode;
-        private FreeFunctionReplacement _newFunctionReplacement;
-        private readonly ObservableCollection<FreeFunctionReplacement> _currentFunctionReplacements = new();
+        private CPlusToPythonLogic.FunctionReplacementData _newFunctionReplacement;
+        private readonly ObservableCollection<CPlusToPythonLogic.FunctionReplacementData> _currentFunctionReplacements = new();
         private readonly string _originalFunctionToReplace = "";
 
         public DialogResult DialogResult
@@ -26,7 +26,7 @@ namespace Dorbevo
             InitializeComponent();
         }
 
-        public winCPlusFreeFunctionReplacementItem(ObservableCollection<FreeFunctionReplacement> currentFunctionReplacements) : this()
+        public winCPlusFreeFunctionReplacementItem(ObservableCollection<CPlusToPythonLogic.FunctionReplacementData> currentFunctionReplacements) : this()
         {
             _currentFunctionReplacements = currentFunctionReplacements;
             _newMode = true;
@@ -36,7 +36,7 @@ namespace Dorbevo
                 CustomizeForNonDotNetTarget();
         }
 
-        public winCPlusFreeFunctionReplacementItem(FreeFunctionReplacement FreeFunctionReplacement, ObservableCollection<FreeFunctionReplacement> currentFunctionReplacements) : this()
+        public winCPlusFreeFunctionReplacementItem(CPlusToPythonLogic.FunctionReplacementData FreeFunctionReplacement, ObservableCollection<CPlusToPythonLogic.FunctionReplacementData> currentFunctionReplacements) : this()
         {
             _currentFunctionReplacements = currentFunctionReplacements;
             _originalFunctionToReplace = FreeFunctionReplacement._functionToReplace;
@@ -70,7 +70,7 @@ namespace Dorbevo
             optStaticProperty.IsVisible = false;
         }
 
-        public FreeFunctionReplacement NewFunctionReplacement => _newFunctionReplacement;
+        public CPlusToPythonLogic.FunctionReplacementData NewFunctionReplacement => _newFunctionReplacement;
 
         protected override void OnOpened(EventArgs e)
         {
@@ -170,7 +170,7 @@ namespace Dorbevo
                 }
             }
 
-            _newFunctionReplacement = new FreeFunctionReplacement(txtFunctionToReplace.Text.Trim(), txtFunctionNamespace.Text.Trim(), Convert.ToInt32(numMinNumberArgs.Value), Convert.ToInt32(numMaxNumberArgs.Value), optInstanceMethod.IsChecked.Value || optInstanceProperty.IsChecked.Value, optInstanceMethod.IsChecked.Value || optStaticMethod.IsChecked.Value, txtReplacementMethod.Text.Trim(), txtStaticMemberClass.Text.Trim(), Convert.ToInt32(numArgBecomingInstance.Value));
+            _newFunctionReplacement = new CPlusToPythonLogic.FunctionReplacementData(txtFunctionToReplace.Text.Trim(), txtFunctionNamespace.Text.Trim(), Convert.ToInt32(numMinNumberArgs.Value), Convert.ToInt32(numMaxNumberArgs.Value), optInstanceMethod.IsChecked.Value || optInstanceProperty.IsChecked.Value, optInstanceMethod.IsChecked.Value || optStaticMethod.IsChecked.Value, txtReplacementMethod.Text.Trim(), txtStaticMemberClass.Text.Trim(), Convert.ToInt32(numArgBecomingInstance.Value));
             DialogResult = DialogResult.OK;
             Close();
         }

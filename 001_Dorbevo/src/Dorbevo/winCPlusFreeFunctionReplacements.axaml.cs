@@ -5,7 +5,6 @@ using static System.Net.Mime.MediaTypeNames;
 using System.Collections.Generic;
 using AvaloniaMVVM.ViewModels;
 using FunctionReplacementData = CPlusToPythonLogic.FunctionReplacementData;
-using static CPlusToPythonLogic.Enumerations;
 
 namespace Dorbevo;
 internal partial class winCPlusFreeFunctionReplacements : Window, IDialogResultWindow

@@ -16,12 +16,14 @@ partial class winMain
 
     partial void ConnectConversion()
     {
+        MenuFlyout samplesMenu = new MenuFlyout { Placement = PlacementMode.BottomEdgeAlignedLeft };
         foreach (Sample sample in Enum.GetValues<Sample>())
         {
             MenuItem item = new MenuItem { Header = Samples.DisplayedName( sample ) };
             item.Click += async ( sender, e ) => await ConvertSample( sample );
-            mnuSamples.Items.Add( item );
+            samplesMenu.Items.Add( item );
         }
+        cmdSamples.Flyout = samplesMenu;
 
         _findSource = new FindController( txtSource, this );
         _findConverted = new FindController( txtConverted, this );

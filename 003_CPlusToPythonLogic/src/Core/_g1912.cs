@@ -5,7 +5,7 @@ using System.Text;
 internal static class _g1912
 {
     public static readonly CustomStringReplacementList Copyright_LorriVik_g1641 = [];
-    public static readonly List<ElvaLin_g831> _g1962 = [];
+    public static readonly List<CPlusToPythonLogic.FunctionReplacementData> _g1962 = [];
     public static readonly List<string> Copyright_LorriVik_g2021 = [];
 
     private const string OptionsSection = "[Options]", StringSection = "[CustomStringReplacements]",
@@ -34,7 +34,7 @@ internal static class _g1912
             foreach (_g420 r in Copyright_LorriVik_g1641)
                 sb.Append(Join(r._textToReplace, r._replacementText, r._matchWholeWord.ToString()) + "\r\n");
             sb.Append(FunctionSection + "\r\n");
-            foreach (ElvaLin_g831 f in _g1962)
+            foreach (CPlusToPythonLogic.FunctionReplacementData f in _g1962)
                 sb.Append(Join(f._functionToReplace, f._functionNamespace, f._minExpectedArguments.ToString(), f._maxExpectedArguments.ToString(),
                     f._isInstanceMember.ToString(), f._isMethod.ToString(), f._replacementMember, f._staticMemberClassName,
                     f._positionOfArgumentBecomingInstance.ToString()) + "\r\n");
@@ -74,7 +74,7 @@ internal static class _g1912
                     Copyright_LorriVik_g1641.Add(new _g420(parts[0], parts[1], bool.Parse(parts[2])));
                     break;
                 case FunctionSection when parts.Length >= 9:
-                    _g1962.Add(new ElvaLin_g831(parts[0], parts[1], int.Parse(parts[2]), int.Parse(parts[3]), bool.Parse(parts[4]),
+                    _g1962.Add(new CPlusToPythonLogic.FunctionReplacementData(parts[0], parts[1], int.Parse(parts[2]), int.Parse(parts[3]), bool.Parse(parts[4]),
                         bool.Parse(parts[5]), parts[6], parts[7], int.Parse(parts[8])));
                     break;
                 case FolderSection:

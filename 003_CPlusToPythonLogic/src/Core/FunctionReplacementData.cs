@@ -1,5 +1,7 @@
+namespace CPlusToPythonLogic;
+
 // One free function replacement: a C/C++ library function call becomes a call of another method.
-public class ElvaLin_g831
+public class FunctionReplacementData
 {
     public string _functionToReplace { get; set; } = "";
     public string _functionNamespace { get; set; } = "";
@@ -11,9 +13,9 @@ public class ElvaLin_g831
     public string _staticMemberClassName { get; set; } = "";
     public int _positionOfArgumentBecomingInstance { get; set; } = 1;
 
-    public ElvaLin_g831() { }
+    public FunctionReplacementData() { }
 
-    public ElvaLin_g831(string functionToReplace, string functionNamespace, int minExpectedArguments, int maxExpectedArguments,
+    public FunctionReplacementData(string functionToReplace, string functionNamespace, int minExpectedArguments, int maxExpectedArguments,
         bool isInstanceMember, bool isMethod, string replacementMember, string staticMemberClassName, int positionOfArgumentBecomingInstance)
     {
         _functionToReplace = functionToReplace;
@@ -26,4 +28,14 @@ public class ElvaLin_g831
         _staticMemberClassName = staticMemberClassName;
         _positionOfArgumentBecomingInstance = positionOfArgumentBecomingInstance;
     }
+
+    // the columns of the replacements grid
+    public string FunctionToReplace => _functionToReplace;
+    public string FunctionNamespace => _functionNamespace;
+    public int MinimumArguments => _minExpectedArguments;
+    public int MaximumArguments => _maxExpectedArguments;
+    public string ReplacementType => (_isInstanceMember ? "Instance " : "Static ") + (_isMethod ? "method" : "property");
+    public string ReplacementMember => _replacementMember;
+    public string StaticMemberClass => _isInstanceMember ? "" : _staticMemberClassName;
+    public string ArgumentBecomingInstanceVariable => _isInstanceMember ? _positionOfArgumentBecomingInstance.ToString() : "";
 }
