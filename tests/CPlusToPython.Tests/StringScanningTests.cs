@@ -76,6 +76,28 @@ public class StringScanningTests
         Assert.Equal(expected, _g1654._g1670(line, 0, token, skipWhitespace, matchCase));
     }
 
+    // statement classification of the passes rests on the token tests
+    [Theory]
+    [InlineData("do {", true, false)]
+    [InlineData("double d = 1;", false, false)]
+    [InlineData("  return x;", false, true)]
+    [InlineData("returned = 2;", false, false)]
+    [InlineData("goto end;", false, true)]
+    public void ControlAndJumpStatements(string statement, bool control, bool jump)
+    {
+        Assert.Equal(control, Common.IsControlStatement(statement));
+        Assert.Equal(jump, Common.IsJumpStatement(statement));
+    }
+
+    [Theory]
+    [InlineData("class Widget : public Base", true)]
+    [InlineData("void f(class Widget* w)", false)]
+    [InlineData("std::vector<class Widget> items", false)]
+    public void ClassHeadersAreNotInsideBrackets(string statement, bool expected)
+    {
+        Assert.Equal(expected, Common.IsClassHeader(statement));
+    }
+
     [Theory]
     [InlineData("folder/file.H", true)]
     [InlineData("folder/file.hpp", true)]
