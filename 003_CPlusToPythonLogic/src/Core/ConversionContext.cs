@@ -10,7 +10,6 @@ internal sealed class ConversionContext
         public List<string> Bases = [];
         public string Indent = "";
         public int BodyLines;
-        public bool IsMethod;
     }
 
     // statements that must follow the converted code (static member definitions need their class first)
@@ -89,17 +88,16 @@ internal sealed class ConversionContext
             return;
         }
 
-        if (text.StartsWith('}') && text.EndsWith('{')) return; // "} else {": one block ends, the next begins
-
-        if (text is "}" or "};" || (text.StartsWith('}') && text.EndsWith(';')))
+        if (text.StartsWith('}') && (text.Length == 1 || text.EndsWith(';') || text.EndsWith('{')))
         {
             if (scopes.Count > 0)
             {
                 Scope closed = scopes.Pop();
-                if (closed.IsMethod && closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass");
+                if (closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass"); // an empty Python block needs 'pass'
                 if (closed.ClassName != null) scopeNames.TryPop(out _);
             }
-            if (text.Length > 2) Append(target, indent + text); // "} while (x);"
+            if (text != "};" && text.Length > 1) Append(target, indent + text); // "} while (x);", "} else {"
+            if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
             return;
         }
 
@@ -189,7 +187,7 @@ internal sealed class ConversionContext
         _g1255._g1270(target);
         if (isStatic && className != null) Append(target, indent + "@staticmethod");
         Append(target, indent + "def " + name + "(" + string.Join(", ", parameters) + "):");
-        var scope = new Scope { IsMethod = true, Indent = indent };
+        var scope = new Scope { Indent = indent };
         foreach (string initializer in initializers.Length > 0 ? Conversion.GetSameLevelItemsList(initializers, ",", true) : [])
         {
             int paren = initializer.IndexOf('(');
