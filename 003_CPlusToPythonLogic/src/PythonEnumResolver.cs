@@ -49,7 +49,7 @@ internal static class PythonEnumResolver
                 EnumEntry entry;
                 bool foundViaUsing;
 
-                entry = FindEntry(memberName, _g2500.Copyright_LorriVik_g2501.Copyright_LorriVik_g1471, currentNamespace, qualifier, out foundViaUsing);
+                entry = FindEntry(memberName, _g2500.Copyright_LorriVik_g2501.TypeFullName, currentNamespace, qualifier, out foundViaUsing);
                 if (entry != null && entry.EnumName != currentTypeName)
                 {
                     line = _g1654._g1689(line, memberName, entry.EnumName + "." + memberName, true, true);

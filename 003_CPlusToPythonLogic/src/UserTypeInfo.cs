@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
 {
-    public Copyright_LorriVik_g606 Kind { get; }
+    public TypeKind Kind { get; }
     public bool HasConstructor { get; private set; }
     public bool IsHierarchyRoot { get; private set; }
     public bool HasVirtualMethods { get; private set; }
@@ -16,7 +16,7 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
     private readonly List<Copyright_LorriVik_g826> _indexers = new();
     private bool _isExcludedFromInterfaces;
 
-    protected UserTypeInfo(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters, Copyright_LorriVik_g606 kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters)
+    protected UserTypeInfo(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters, TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters)
     {
         BaseTypes = baseTypes;
         Kind = kind;
@@ -94,7 +94,7 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
         }
     }
 
-    public bool IsEnum => Kind == Copyright_LorriVik_g606.EnumType;
+    public bool IsEnum => Kind == TypeKind.EnumType;
 
     public bool InheritsVirtualMethods
     {
@@ -275,13 +275,13 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
         }
     }
 
-    public static void ExcludeCurrentTypeFromInterfaces(Copyright_LorriVik_g606 kind)
+    public static void ExcludeCurrentTypeFromInterfaces(TypeKind kind)
     {
-        if (kind == Copyright_LorriVik_g606.EnumType)
+        if (kind == TypeKind.EnumType)
         {
-            if (_g2500.Copyright_LorriVik_g2501._g1462 > 0)
+            if (_g2500.Copyright_LorriVik_g2501.TypeDepth > 0)
             {
-                string typeName = _g2500.Copyright_LorriVik_g2501._g1479;
+                string typeName = _g2500.Copyright_LorriVik_g2501.TypeFullName;
                 Copyright_LorriVik_g2556 typeInfo = _g2520.Copyright_LorriVik_g2501._g1743(typeName);
 
                 if (typeInfo != null)
@@ -290,11 +290,11 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
                 }
             }
         }
-        else if (kind == Copyright_LorriVik_g606.ClassicUserDefinedType)
+        else if (kind == TypeKind.ClassicUserDefinedType)
         {
-            if (_g2500.Copyright_LorriVik_g2501._g1462 > 1)
+            if (_g2500.Copyright_LorriVik_g2501.TypeDepth > 1)
             {
-                string typeName = _g2500.Copyright_LorriVik_g2501._g1480;
+                string typeName = _g2500.Copyright_LorriVik_g2501.ContainingTypeFullName;
                 Copyright_LorriVik_g2556 typeInfo = _g2520.Copyright_LorriVik_g2501._g1743(typeName);
 
                 if (typeInfo != null)

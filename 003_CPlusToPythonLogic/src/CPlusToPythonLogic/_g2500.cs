@@ -1,6 +1,6 @@
 namespace CPlusToPythonLogic;
 
-internal sealed class _g2500 : _g1485
+internal sealed class _g2500 : ContextTracker
 {
     private _g2500()
     {
@@ -10,9 +10,9 @@ internal sealed class _g2500 : _g1485
     {
         get
         {
-            if (_g1437.Count > 0)
+            if (TypeStack.Count > 0)
             {
-                return ((ScopeEntry)_g1437.Peek()).Items;
+                return ((ScopeEntry)TypeStack.Peek()).Items;
             }
             return null;
         }
@@ -20,7 +20,7 @@ internal sealed class _g2500 : _g1485
 
     public void _g2505(System.Collections.Generic.IReadOnlyList<_g187> items)
     {
-        ((ScopeEntry)_g1437.Peek()).Items.AddRange(items);
+        ((ScopeEntry)TypeStack.Peek()).Items.AddRange(items);
     }
 
     public static void Copyright_LorriVik_g2506(System.Collections.Generic.Stack<_g2500> scopes)
@@ -32,29 +32,29 @@ internal sealed class _g2500 : _g1485
     {
         get
         {
-            return (_g2500)base._g164;
+            return (_g2500)base.DeepCopy;
         }
     }
 
     public void _g2507(string name, System.Collections.Generic.IReadOnlyList<string> templateParameters,
         _g185 kind, System.Collections.Generic.IReadOnlyList<_g440> baseTypes, bool firstFlag, bool secondFlag)
     {
-        if (_g1437.Count > 0 && _g1437.Peek().Copyright_LorriVik_g1441 == name)
+        if (TypeStack.Count > 0 && TypeStack.Peek().Name == name)
         {
             return;
         }
 
-        _g1437.Push(new ScopeEntry(name, templateParameters, kind, baseTypes, firstFlag, secondFlag));
-        _g1474();
-        Copyright_LorriVik_g1481();
+        TypeStack.Push(new ScopeEntry(name, templateParameters, kind, baseTypes, firstFlag, secondFlag));
+        UpdateTypeNames();
+        UpdateQualifiedNames();
     }
     public System.Collections.Generic.IReadOnlyList<Copyright_LorriVik_g826> _g2508
     {
         get
         {
-            if (_g1437.Count > 0)
+            if (TypeStack.Count > 0)
             {
-                return ((ScopeEntry)_g1437.Peek()).Members;
+                return ((ScopeEntry)TypeStack.Peek()).Members;
             }
             return null;
         }
@@ -62,20 +62,20 @@ internal sealed class _g2500 : _g1485
 
     public bool _g2509(string name)
     {
-        return _g1437.Count > 0 && ((ScopeEntry)_g1437.Peek()).Names.Contains(name);
+        return TypeStack.Count > 0 && ((ScopeEntry)TypeStack.Peek()).Names.Contains(name);
     }
 
     public void _g2510(string name)
     {
-        if (_g1437.Count > 0)
+        if (TypeStack.Count > 0)
         {
-            ((ScopeEntry)_g1437.Peek()).Names.Add(name);
+            ((ScopeEntry)TypeStack.Peek()).Names.Add(name);
         }
     }
 
     public static _g2500 Copyright_LorriVik_g2501 { get; private set; } = new _g2500();
 
-    private sealed class ScopeEntry : _g1485.Copyright_LorriVik_g1486
+    private sealed class ScopeEntry : ContextTracker.ClassTypeEntry
     {
         public System.Collections.Generic.IReadOnlyList<Copyright_LorriVik_g826> Members { get; private set; }
         public System.Collections.Generic.HashSet<string> Names { get; private set; } = new();
@@ -97,7 +97,7 @@ internal sealed class _g2500 : _g1485
         {
             get
             {
-                ScopeEntry copy = (ScopeEntry)base._g164;
+                ScopeEntry copy = (ScopeEntry)base.DeepCopy;
                 copy.Members = _g163._g164<Copyright_LorriVik_g826>(Members, null);
                 copy.Names = _g163._g164<string>(Names, null);
                 return copy;

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+
+// A named user type: its name, qualified name, the kind of scope it opens and its template parameters.
+internal abstract class Copyright_LorriVik_g1556
+{
+    public string Copyright_LorriVik_g1441 { get; }
+    public string QualifiedName { get; }
+    public _g185 ScopeKind { get; }
+    public IReadOnlyList<string> TemplateParameters { get; }
+
+    protected Copyright_LorriVik_g1556(string name, string qualifiedName, _g185 scopeKind, IReadOnlyList<string> templateParameters)
+    {
+        Copyright_LorriVik_g1441 = name;
+        QualifiedName = qualifiedName;
+        ScopeKind = scopeKind;
+        TemplateParameters = templateParameters;
+    }
+
+    public int TemplateParameterCount => TemplateParameters?.Count ?? 0;
+}
+
+// A method of a user type as far as overload matching needs it: its parameter types and whether it is private.
+internal sealed class _g828
+{
+    public IReadOnlyList<string> _g829 { get; }
+    public bool _g830 { get; }
+
+    public _g828(IReadOnlyList<string> parameterTypes, bool isPrivate)
+    {
+        _g829 = parameterTypes;
+        _g830 = isPrivate;
+    }
+}
+
+// An indexer (operator[] or operator()) of a user type: its parameter count and its element type.
+internal sealed class Copyright_LorriVik_g826
+{
+    public int ParameterCount { get; }
+    public string TypeName { get; }
+
+    public Copyright_LorriVik_g826(int parameterCount, string typeName)
+    {
+        ParameterCount = parameterCount;
+        TypeName = typeName;
+    }
+}
+
+// The type information kept for each user type (and type alias) of the code being converted.
+internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
+{
+    private readonly string aliasOf;
+    private readonly List<string> fieldInitializers = new List<string>();
+    private readonly List<string> staticMembers = new List<string>();
+
+    public Copyright_LorriVik_g2556(string name, string qualifiedName, _g185 scopeKind, IReadOnlyList<string> templateParameters, TypeKind kind, List<_g440> baseTypes, string aliasOf = "")
+        : base(name, qualifiedName, scopeKind, templateParameters, kind, baseTypes)
+    {
+        this.aliasOf = aliasOf;
+    }
+
+    // the base types (for a namespace scope: its using directives)
+    public IReadOnlyList<_g440> _g1487 => BaseTypes;
+
+    // the type a name stands for: the aliased type, or the type itself
+    public string Copyright_LorriVik_g781 => aliasOf.Length > 0 ? aliasOf : Copyright_LorriVik_g1441;
+
+    // a type whose instances take part in expressions through operator overloads (indexers)
+    public bool _g1577 => HasIndexers;
+
+    public IReadOnlyList<Copyright_LorriVik_g826> _g1578 => Indexers;
+
+    public IReadOnlyList<string> FieldInitializers => fieldInitializers;
+    public IReadOnlyList<string> StaticMembers => staticMembers;
+
+    // records a member declared in the type body
+    public void _g1562(string name, bool isInstance, Copyright_LorriVik_g181 origin, bool isPublic)
+    {
+        if (!isInstance)
+            staticMembers.Add(name);
+    }
+
+    // records an instance field initialization that the constructor body must carry
+    public void _g2564(string statement) => fieldInitializers.Add(statement);
+}
+
+// A name declared inside a type scope (kept per scope by _g2500).
+internal sealed class _g187
+{
+    public string Name { get; }
+    public string TypeName { get; }
+
+    public _g187(string name, string typeName)
+    {
+        Name = name;
+        TypeName = typeName;
+    }
+}
