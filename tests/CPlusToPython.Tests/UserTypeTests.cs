@@ -1,17 +1,18 @@
 using System.Collections.Generic;
+using System.Linq;
 using CPlusToPythonLogic;
 using Xunit;
 
 // The type registry, the scope tracker and the enum resolver share one state: one class, run in order.
 public class UserTypeTests
 {
-    private static Copyright_LorriVik_g2556 AddType(string name, string qualified, TypeKind kind, params string[] bases)
+    // registers a class the way the declaration converter does, through one of its members
+    private static Copyright_LorriVik_g2556 AddType(string name, params string[] bases)
     {
-        var baseTypes = new List<_g440>();
-        foreach (string text in bases)
-            baseTypes.Add(new _g440(text));
-        var type = new Copyright_LorriVik_g2556(name, qualified, _g185.Class, null, kind, bases.Length > 0 ? baseTypes : null);
-        _g2520.Copyright_LorriVik_g2501.AddType(type);
+        _g2520.Copyright_LorriVik_g2501._g2529("m_" + name, true, false, name, "int", false, false, false, TypeKind.ClassicUserDefinedType, false, "", "", 0, false);
+        Copyright_LorriVik_g2556 type = _g2520.Copyright_LorriVik_g2501._g1742(name);
+        if (bases.Length > 0)
+            type.SetBaseTypes(bases.Select(text => new _g440(text)).ToList());
         return type;
     }
 
@@ -38,16 +39,15 @@ public class UserTypeTests
     [Fact]
     public void ClassesInheritMethodsAndAbstractClassesCanBecomeInterfaces()
     {
-        _g2520.Copyright_LorriVik_g2501.ClearTypes();
         _g2500.Copyright_LorriVik_g2501.Initialize(false);
-        var shape = AddType("Shape", "Shape", TypeKind.ClassicUserDefinedType);
+        var shape = AddType("Shape");
         shape.AddAbstractMethod("virtual double area(int scale) = 0;");
         shape.AddAbstractMethod("virtual void draw() = 0;");
         shape.MarkVirtualMethod(true);
         Assert.True(shape.CanBeInterface && shape.HasOnlyAbstractMethods);
         shape.AddMethod("name", "const char* name()", "public");
 
-        var square = AddType("Square", "Square", TypeKind.ClassicUserDefinedType, "Shape");
+        var square = AddType("Square", "Shape");
         square.AddMethod("area", "double area(int scale)", "public");
         square.AddMethod("Square", "Square(const Square other)", "public");
         square.AddMethod("helper", "void helper(const char* text)", "private");
@@ -59,17 +59,18 @@ public class UserTypeTests
         Assert.False(square.TryFindMethod("area", "double area(float s)", out _, out _));
         Assert.False(square.CanBeInterface);
 
-        var pure = AddType("Drawable", "Drawable", TypeKind.ClassicUserDefinedType, "Shape");
+        var pure = AddType("Drawable", "Shape");
         pure.AddAbstractMethod("virtual void paint() = 0;");
         Assert.False(pure.CanBeInterface);
-        AddType("IPaint", "IPaint", TypeKind.ClassicUserDefinedType).AddAbstractMethod("virtual void paint() = 0;");
+        AddType("IPaint").AddAbstractMethod("virtual void paint() = 0;");
         pure.SetBaseTypes(new List<_g440> { new _g440("IPaint") });
         Assert.True(pure.CanBeInterface);
-        var color = AddType("Color", "Color", TypeKind.EnumType);
-        _g2500.Copyright_LorriVik_g2501._g2507("Color", null, _g185.Enum, null, false, false);
-        color.AddAbstractMethod("void f();");
+        var tint = AddType("Tint");
+        _g2500.Copyright_LorriVik_g2501._g2507("Tint", null, _g185.Enum, null, false, false);
+        tint.AddAbstractMethod("void f();");
+        Assert.True(tint.CanBeInterface);
         UserTypeInfo.ExcludeCurrentTypeFromInterfaces(TypeKind.EnumType);
-        Assert.True(color.IsEnum && !color.CanBeInterface);
+        Assert.False(tint.CanBeInterface);
 
         square.AddIndexer("double& operator[](int row)", 7);
         square.AddIndexer("double& operator[]()", 7);
