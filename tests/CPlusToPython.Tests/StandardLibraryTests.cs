@@ -46,33 +46,6 @@ public class StandardLibraryTests
         Assert.Contains("No equivalent to references to value types", notes.ToString());
     }
 
-    // free function replacements the user specified, applied at the end of the conversion
-    [Theory]
-    [InlineData(true, false, "n = strlen(s);", "n = s.Length;")]
-    [InlineData(true, true, "n = strlen(s);", "n = s.Length();")]
-    [InlineData(false, true, "n = strlen(s);", "n = Text.Length(s);")]
-    public void FreeFunctionReplacementIsApplied(bool instance, bool method, string line, string expected)
-    {
-        ConversionMethods.conversions.Clear();
-        ConversionMethods.conversions.Add(new CSharpFunctionConversion("strlen", "", 1, 1, instance, method, "Length", "Text", 1));
-        CallConverter.ConvertCalls(ref line);
-        ConversionMethods.conversions.Clear();
-        Assert.Equal(expected, line);
-    }
-
-    [Fact]
-    public void FreeFunctionReplacementNeedsTheExpectedArgumentCount()
-    {
-        ConversionMethods.conversions.Clear();
-        ConversionMethods.conversions.Add(new CSharpFunctionConversion("strlen", "", 1, 1, true, false, "Length", "", 1));
-        Assert.True(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 1));
-        Assert.False(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 2));
-        string line = "n = strlen(s, 4);";
-        CallConverter.ConvertCalls(ref line);
-        ConversionMethods.conversions.Clear();
-        Assert.Equal("n = strlen(s, 4);", line);
-    }
-
     // new, ->, dereference and copies
     [Theory]
     [InlineData("int* p = (int*)malloc(10 * sizeof(int));", "int* p = new int[10];")]
@@ -165,5 +138,39 @@ public class StandardLibraryTests
     {
         ContainerTypes.ConvertContainerTypes(ref code, includeUnqualified);
         Assert.Equal(expected, code);
+    }
+}
+
+[Collection("Options")]
+public class StandardLibraryOptionTests
+{
+    // free function replacements the user specified, applied at the end of the conversion
+    [Theory]
+    [InlineData(true, false, "", "n = strlen(s);", "n = s.Length;")]
+    [InlineData(true, true, "", "n = strlen(s);", "n = s.Length();")]
+    [InlineData(false, true, "", "n = strlen(s);", "n = Text.Length(s);")]
+    [InlineData(false, true, "std", "n = std::strlen(s);", "n = Text.Length(s);")]
+    [InlineData(false, true, "std", "n = strlen(s);", "n = strlen(s);")]
+    [InlineData(false, true, "", "n = std::strlen(s);", "n = std::strlen(s);")]
+    public void FreeFunctionReplacementIsApplied(bool instance, bool method, string namespaceName, string line, string expected)
+    {
+        _g1912._g1962.Clear();
+        _g1912._g1962.Add(new ElvaLin_g831("strlen", namespaceName, 1, 1, instance, method, "Length", "Text", 1));
+        CallConverter.ConvertCalls(ref line);
+        _g1912._g1962.Clear();
+        Assert.Equal(expected, line);
+    }
+
+    [Fact]
+    public void FreeFunctionReplacementNeedsTheExpectedArgumentCount()
+    {
+        _g1912._g1962.Clear();
+        _g1912._g1962.Add(new ElvaLin_g831("strlen", "", 1, 1, true, false, "Length", "", 1));
+        Assert.True(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 1));
+        Assert.False(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 2));
+        string line = "n = strlen(s, 4);";
+        CallConverter.ConvertCalls(ref line);
+        _g1912._g1962.Clear();
+        Assert.Equal("n = strlen(s, 4);", line);
     }
 }

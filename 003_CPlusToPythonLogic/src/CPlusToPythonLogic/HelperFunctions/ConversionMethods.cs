@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 
-/// <summary>The user's replacements for library free functions (edited in the free function replacements dialog).</summary>
+/// <summary>The user's replacements for library free functions, as the options store holds them (free function replacements dialog, options file).</summary>
 internal static class ConversionMethods
 {
-    public static readonly List<CSharpFunctionConversion> conversions = new();
+    public static IEnumerable<CSharpFunctionConversion> conversions => _g1912._g1962.Select(f => new CSharpFunctionConversion(f._functionToReplace, f._functionNamespace,
+        f._minExpectedArguments, f._maxExpectedArguments, f._isInstanceMember, f._isMethod, f._replacementMember, f._staticMemberClassName, f._positionOfArgumentBecomingInstance));
 }
 
 /// <summary>Known class names (a static replacement qualified with a class name applies only where that class exists).</summary>
