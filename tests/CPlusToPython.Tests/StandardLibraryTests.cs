@@ -155,7 +155,7 @@ public class StandardLibraryOptionTests
     public void FreeFunctionReplacementIsApplied(bool instance, bool method, string namespaceName, string line, string expected)
     {
         _g1912._g1962.Clear();
-        _g1912._g1962.Add(new ElvaLin_g831("strlen", namespaceName, 1, 1, instance, method, "Length", "Text", 1));
+        _g1912._g1962.Add(new FunctionReplacementData("strlen", namespaceName, 1, 1, instance, method, "Length", "Text", 1));
         CallConverter.ConvertCalls(ref line);
         _g1912._g1962.Clear();
         Assert.Equal(expected, line);
@@ -165,7 +165,7 @@ public class StandardLibraryOptionTests
     public void FreeFunctionReplacementNeedsTheExpectedArgumentCount()
     {
         _g1912._g1962.Clear();
-        _g1912._g1962.Add(new ElvaLin_g831("strlen", "", 1, 1, true, false, "Length", "", 1));
+        _g1912._g1962.Add(new FunctionReplacementData("strlen", "", 1, 1, true, false, "Length", "", 1));
         Assert.True(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 1));
         Assert.False(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 2));
         string line = "n = strlen(s, 4);";
