@@ -76,7 +76,7 @@ internal static class FolderConversion
 			if (!await HeaderCreationUtilities.ListOfFilesToOmitFromSourceFileList(sourceFolder, itr_fileSearchPatterns, silent))
 				return false;
 
-			Copyright_LorriVik_g2661.Copyright_LorriVik_g2663 = sourceFolder;
+			Dorbevo.FolderPersistence.LastConversionFolder = sourceFolder;
 
 			var itr_mappedListToConvert = HeaderCreationUtilities.GetMatchingHeaderBaseNames(itr_fileSearchPatterns);
 

@@ -84,9 +84,9 @@ internal static class SnippetConverter {
                 else if (_g2808._g2817) {
                     result.ConvertedCode = _g1288._g1292();
                 } else {
-                    var conversionLogic = new Copyright_LorriVik_g2871(sourceCode, false, sourceFileName, preprocessed.HasIncludes);
+                    var conversionLogic = new CppToPythonConverter(sourceCode, false, sourceFileName, preprocessed.HasIncludes);
                     if (!silent && sourceCode.Length >= 1000) {
-                        await new Dorbevo.winWait("Converting...", "", true, () => Task.Run(conversionLogic._g2869)).ShowDialog(Dorbevo.UserInterface.MainWindow);
+                        await new Dorbevo.winWait("Converting...", "", true, () => Task.Run(conversionLogic.Convert)).ShowDialog(Dorbevo.UserInterface.MainWindow);
 
                         if (AppCore._g68) {
                             result.Message = Dorbevo.ConversionMessages.ConversionCancelled;
@@ -94,9 +94,9 @@ internal static class SnippetConverter {
                         }
                     }
                     else
-                        await Task.Run(conversionLogic._g2869);
+                        await Task.Run(conversionLogic.Convert);
 
-                    result.ConvertedCode = conversionLogic.Copyright_LorriVik_g2846;
+                    result.ConvertedCode = conversionLogic.ConvertedCode;
                 }
             }
             finally {

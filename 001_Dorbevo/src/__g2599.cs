@@ -65,9 +65,9 @@ string file = files[fileIndex];
 Copyright_LorriVik_g31._g35 = file; //used only for exception reporting
 string fileName;
 string fileFolder;
-fileName = _g2587._g2598 (file,out fileFolder);
+fileName = IncludeFileHelper.SplitLastDirAndFileName (file,out fileFolder);
 //header files are processed in the header pass (once), other files in the normal pass
-bool isHeader = _g2587._g2590(file);
+bool isHeader = IncludeFileHelper.IsHeaderFile(file);
 if (isHeader ? (headerPass && ! convertedHeaders.Contains(fileName.ToUpper())) : ! headerPass)
 {
 string code;
@@ -78,7 +78,7 @@ Copyright_LorriVik_g2693._g2702(file,out code,out encoding);
 encodings.Add(file,encoding);
 
 FileInfo fileInfo = new FileInfo(file);
-Copyright_LorriVik_g2661._g2665 = fileInfo.DirectoryName;
+Dorbevo.FolderPersistence.LastCppFileDir = fileInfo.DirectoryName;
 
 string cliLine = null;
 if (_g468.ContainsManagedCpp(code,out cliLine))
@@ -87,7 +87,7 @@ if (_g468.ContainsManagedCpp(code,out cliLine))
 await Dorbevo.UserInterface.ShowInformation("C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t" + cliLine);
 return false;
 }
-Copyright_LorriVik_g1641._g1645(ref code);
+StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
 List<string> lines=_g1654._g1669(code);
 _g468.Copyright_LorriVik_g511(lines);
@@ -122,7 +122,7 @@ public static async Task<PreprocessResult> PreprocessCode (string source, string
 {
 var result = new PreprocessResult ();
 string code = source;
-Copyright_LorriVik_g1641._g1645(ref code);
+StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
 List<string> lines = _g1654._g1669(code);
 _g468.Copyright_LorriVik_g511(lines);
@@ -176,9 +176,9 @@ baseFile = fileName;
 include=include.Substring(1,include.Length - 2).Trim();
 string includeBaseName;
 string includeExtension;
-_g2587.Copyright_LorriVik_g2591(include,out includeBaseName,out includeExtension);
+IncludeFileHelper.SplitFileNameAndExtension(include,out includeBaseName,out includeExtension);
 
-if (_g2587._g2593(includeBaseName))
+if (IncludeFileHelper.IsIgnorableInclude(includeBaseName))
 {
 // Ignore STL or Boost libraries since already supported in Python. 
 result.Line = "ignore";
@@ -210,26 +210,26 @@ return result;
 bool ownHeader = _g1622._g1625(baseFile,includeBaseName);
 
 string headerFolder;
-string headerName = _g2587._g2598 (include,out headerFolder);
+string headerName = IncludeFileHelper.SplitLastDirAndFileName (include,out headerFolder);
 
 bool hasFolder = headerFolder.Length > 0;
 
 string path;
-bool found = _g2587._g2592(Copyright_LorriVik_g2661._g2665,include,hasFolder,headerFolder,headerName,out path);
+bool found = IncludeFileHelper.FilePathExistsIfJoined(Dorbevo.FolderPersistence.LastCppFileDir,include,hasFolder,headerFolder,headerName,out path);
 
 if (! (found) && includeStack.Count>0)
-found = _g2587._g2592(includeStack.Peek().DirectoryName,include,hasFolder,headerFolder,headerName,out path);
+found = IncludeFileHelper.FilePathExistsIfJoined(includeStack.Peek().DirectoryName,include,hasFolder,headerFolder,headerName,out path);
 
 if (! (found))
-found = _g2587._g2592(Copyright_LorriVik_g2661._g2663,include,hasFolder,headerFolder,headerName,out path);
+found = IncludeFileHelper.FilePathExistsIfJoined(Dorbevo.FolderPersistence.LastConversionFolder,include,hasFolder,headerFolder,headerName,out path);
 
 if (! (found))
-found = _g2587._g2592(Copyright_LorriVik_g2661._g2667,include,hasFolder,headerFolder,headerName,out path);
+found = IncludeFileHelper.FilePathExistsIfJoined(Dorbevo.FolderPersistence.LastHeaderFileDir,include,hasFolder,headerFolder,headerName,out path);
 
 if (! (found) && (include.Contains('/') || include.Contains('\\')))
 {
 //ignore system includes
-if (_g2587.Copyright_LorriVik_g2596(include))
+if (IncludeFileHelper.IsWellKnownIncludeFolder(include))
 {
 result.Line = "ignore";
 return result;
@@ -308,7 +308,7 @@ result.Line = _g165.Copyright_LorriVik_g176 (line);
 return result;
 }
 
-if (found && _g2587.Copyright_LorriVik_g2596(path))
+if (found && IncludeFileHelper.IsWellKnownIncludeFolder(path))
 {
 result.Line = "ignore";
 return result;
@@ -346,13 +346,13 @@ title = "Find the File: " + headerName;
 List<FilePickerFileType> fileTypes=new List<FilePickerFileType>();
 var patterns=new[] { "*.h" };
 fileTypes.Add(new FilePickerFileType("C++ Header Files") { Patterns=patterns });
-string selectedPath = await _g2720._g2722(title,fileTypes,Copyright_LorriVik_g2661._g2667, Dorbevo.UserInterface.MainWindow);
+string selectedPath = await _g2720._g2722(title,fileTypes,Dorbevo.FolderPersistence.LastHeaderFileDir, Dorbevo.UserInterface.MainWindow);
 path=selectedPath;
 if (path.Length > 0)
 {
 FileInfo selectedFile = new FileInfo(path);
 if (_g1622._g1625(selectedFile.Name,headerName)) {
-if (_g2587.Copyright_LorriVik_g2596(path))
+if (IncludeFileHelper.IsWellKnownIncludeFolder(path))
 {
 //an #include in a cpp file has a file name that matches, but the found file is located in a system header file directory
 bool keepSearching = await Dorbevo.UserInterface.AskYesNo("The header file selected is located in a system header file folder (" + path + ") and will be ignored.  Would you like to continue searching for a non-system version of " + headerName + "?");
@@ -365,7 +365,7 @@ return result;
 else
 {
 located = true;
-Copyright_LorriVik_g2661._g2667 = selectedFile.DirectoryName;
+Dorbevo.FolderPersistence.LastHeaderFileDir = selectedFile.DirectoryName;
 userHeaderFolders.Add(selectedFile.DirectoryName);
 }
 }
@@ -451,7 +451,7 @@ FileInfo includeFile = new FileInfo(path);
 includeStack.Push(includeFile);
 string includeCode;
 Copyright_LorriVik_g2693._g2702(path,out includeCode);
-Copyright_LorriVik_g1641._g1645(ref includeCode);
+StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref includeCode);
 List<string> includeLines=_g1654._g1669(includeCode);
 _g468.Copyright_LorriVik_g511(includeLines);
 int offset;
@@ -637,10 +637,10 @@ line = line.Substring(0,defineIndex).TrimEnd();
 
 //skip this section of code till #endif if any of the #if conditions are false
 bool skipLine = false;
-_g1494.Copyright_LorriVik_g1496(line,lines,index,ref skipLine);
+ConditionalCompilation.ProcessDefinedSymbols(line,lines,index,out skipLine);
 if (skipLine)
 continue;
-_g1494._g1497(line,lines,index,ref skipLine);
+ConditionalCompilation.ProcessCopyWithoutConversionSymbols(line,lines,index,out skipLine);
 if (skipLine)
 continue;
 

@@ -17,10 +17,10 @@ namespace Dorbevo
         {
             get
             {
-                if (ConverterCore.CurrentFileName != null)
+                if (Copyright_LorriVik_g31._g35 != null)
                 {
                     return "The conversion was cancelled (while processing file: " +
-                        ConverterCore.CurrentFileName + ").";
+                        Copyright_LorriVik_g31._g35 + ").";
                 }
 
                 return "The conversion was cancelled.";
