@@ -30,30 +30,30 @@ internal sealed partial class _g2520
     public bool _g940(List<_g440> baseTypes) => baseTypes.All(baseType => _g1743(baseType._g443, baseType._g445)?.CanBeInterface == true);
 
     // the category of a type: that of a declared type, the default one otherwise
-    public Copyright_LorriVik_g606 _g944(string typeName) => _g1743(typeName)?.Kind ?? default;
+    public TypeKind _g944(string typeName) => _g1743(typeName)?.Kind ?? default;
 
     // a local variable declared at the block depth
-    public void _g2528(string name, string typeName, int depth, bool isPointer, bool isReference, Copyright_LorriVik_g606 category, bool isString,
+    public void _g2528(string name, string typeName, int depth, bool isPointer, bool isReference, TypeKind category, bool isString,
         string typeSuffix, string arrayBrackets, bool isConstant)
     {
         locals[name] = new Variable { Name = name, TypeName = typeName, Depth = depth, IsPointer = isPointer, IsReference = isReference, IsString = isString,
             TypeSuffix = typeSuffix, ArrayBrackets = arrayBrackets, IsConstant = isConstant };
-        if (category == Copyright_LorriVik_g606.EnumType)
+        if (category == TypeKind.EnumType)
             enumNames.Add(typeName);
     }
 
     // a member variable of className; the class becomes a known type and the current class
     public void _g2529(string name, bool isPublic, bool isProtected, string className, string typeName, bool isStatic, bool isPointer, bool isReference,
-        Copyright_LorriVik_g606 category, bool isString, string typeSuffix, string arrayBrackets, int arraySize, bool isConstant)
+        TypeKind category, bool isString, string typeSuffix, string arrayBrackets, int arraySize, bool isConstant)
     {
         members[name] = new Variable { Name = name, TypeName = typeName, ClassName = className, IsStatic = isStatic, IsPointer = isPointer, IsReference = isReference,
             IsString = isString, TypeSuffix = typeSuffix, ArrayBrackets = arrayBrackets, ArraySize = arraySize, IsConstant = isConstant };
-        if (category == Copyright_LorriVik_g606.EnumType)
+        if (category == TypeKind.EnumType)
             enumNames.Add(typeName);
         Copyright_LorriVik_g2556 owner = _g1742(className);
         if (owner == null)
         {
-            owner = new Copyright_LorriVik_g2556(className, className, _g185.Class, null, Copyright_LorriVik_g606.ClassicUserDefinedType, null);
+            owner = new Copyright_LorriVik_g2556(className, className, _g185.Class, null, TypeKind.ClassicUserDefinedType, null);
             if (!types.TryGetValue(className, out var list))
                 types[className] = list = new();
             list.Add((-1, owner));
