@@ -1,3 +1,4 @@
+using CPlusToPythonLogic;
 using System.Text;
 using Xunit;
 
@@ -82,5 +83,58 @@ public class ExpressionTests
     public void CaseLabelThatMatchCannotExpressNeedsIf(string label, string[] lines, bool needsIf)
     {
         Assert.Equal(needsIf, CaseCondition.NeedsIfStatement(label, lines.ToList(), lines.Length - 1));
+    }
+
+    [Theory]
+    // the operand of an operator reaches as far as the operators that bind tighter
+    [InlineData("x = a * b + c;", " + ", "a * b", "c")]
+    [InlineData("x = a + b * c;", " + ", "a", "b * c")]
+    [InlineData("x = (a + b) * c;", " * ", "(a + b)", "c")]
+    [InlineData("x = a || b && c;", " || ", "a", "b && c")]
+    [InlineData("x = a << 2 < b;", " < ", "a << 2", "b")]
+    public void OperandsFollowOperatorPrecedence(string code, string operatorText, string left, string right)
+    {
+        int operatorIndex = code.IndexOf(operatorText) + 1;
+        int operatorEnd = operatorIndex + operatorText.Trim().Length - 1;
+        Assert.Equal(left, Copyright_LorriVik_g1816._g1879(code, operatorIndex).Trim());
+        Assert.Equal(right, Copyright_LorriVik_g1816._g1880(code, operatorEnd, _g1814.None).Trim());
+    }
+
+    [Theory]
+    [InlineData("(a + b)", true, "a + b", false)]
+    [InlineData("(a) + (b)", false, "(a) + (b)", true)]
+    [InlineData("a + b", false, "a + b", true)]
+    [InlineData("-x", false, "-x", true)]
+    [InlineData("foo(x)", false, "foo(x)", false)]
+    [InlineData("arr[i]", false, "arr[i]", false)]
+    public void ParenthesesAroundAnExpression(string code, bool enclosed, string withoutParentheses, bool needsParentheses)
+    {
+        Assert.Equal(enclosed, Copyright_LorriVik_g1816._g1889(code));
+        Assert.Equal(withoutParentheses, Copyright_LorriVik_g1816._g1890(code));
+        Assert.Equal(needsParentheses, Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(code));
+    }
+
+    [Fact]
+    public void TernaryOperandsAreFound()
+    {
+        Assert.True(Copyright_LorriVik_g1816._g1853("a > b ? a : b", out int trueIndex, out string trueBranch, out int falseIndex, out string falseBranch));
+        Assert.Equal((8, "a", 12, "b"), (trueIndex, trueBranch, falseIndex, falseBranch));
+        Assert.False(Copyright_LorriVik_g1816._g1853("a > b", out _, out _, out _, out _));
+    }
+
+    [Theory]
+    // each branch of a ternary is converted like a value of the declared type
+    [InlineData("int", "", "flag ? 1.5 : 2", false, true, "flag ? int(1.5) : 2")]
+    [InlineData("int", "", "2.5", false, true, "int(2.5)")]
+    [InlineData("int", "", "2.5", true, false, "2.5")]
+    [InlineData("char", "", "300UL", true, true, "char(300UL)")]
+    [InlineData("bool", "", "1", false, true, "true")]
+    [InlineData("bool", "", "count", false, false, "count")]
+    [InlineData("std::optional", "<int>", "std::nullopt", false, true, "null")]
+    public void ValuesAndTernaryBranchesGetTheDeclaredType(string typeName, string templateArguments, string value, bool inExpression, bool changed, string expected)
+    {
+        var valueType = new _g2483(typeName, templateArguments, "", false);
+        Assert.Equal(changed, valueType._g2489(ref value, inExpression));
+        Assert.Equal(expected, value);
     }
 }
