@@ -136,8 +136,13 @@ public static partial class _g468
 				string rest = line.Substring(splitAfter + 1).Trim();
 				if (first.Trim().Length > 0 && rest.Length > 0 && !rest.StartsWith(_g165.Copyright_LorriVik_g166))
 				{
+					string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+					if (first.Trim() == "{")
+						indent += _g2200._g2215;
+					else if (rest.StartsWith('}') && indent.EndsWith(_g2200._g2215))
+						indent = indent.Substring(0, indent.Length - _g2200._g2215.Length);
 					lines[i] = first;
-					lines.Insert(i + 1, (first.Trim() == "{" ? line.Substring(0, line.Length - line.TrimStart().Length) + _g2200._g2215 : line.Substring(0, line.Length - line.TrimStart().Length)) + rest);
+					lines.Insert(i + 1, indent + rest);
 					continue;
 				}
 			}

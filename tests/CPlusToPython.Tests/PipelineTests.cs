@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 [Collection("Passes")]
@@ -22,6 +23,100 @@ public class PipelineTests
         HelperClassRegistry.MarkUsed(HelperClassKind.ArrayHelper);
         Assert.Equal("converter_arrays.py", Assert.Single(HelperClassRegistry.UsedHelpers).FileName);
         HelperClassRegistry.ResetAll();
+    }
+}
+
+[Collection("Passes")]
+public class StatementAndCleanupTests
+{
+    [Theory]
+    [InlineData("class Foo", true, "ClassHeader")]
+    [InlineData("struct Point", true, "StructureHeader")]
+    [InlineData("enum class Color", true, "EnumHeader")]
+    [InlineData("namespace app", true, "NamespaceStatement")]
+    [InlineData("union Value", true, "UnionHeader")]
+    [InlineData("Foo(int a)", true, "ConstructorMethodHeader")]
+    [InlineData("int add(int a, int b)", true, "StandardMethodHeader")]
+    [InlineData("int add(int a, int b);", false, "StandardMethodHeaderDeclaration")]
+    [InlineData("Foo(int a);", false, "ConstructorMethodHeaderDeclaration")]
+    [InlineData("virtual void draw() = 0;", false, "StandardMethodHeader")]
+    [InlineData("int count;", false, "FieldDeclaration")]
+    [InlineData("count = 5;", false, "MethodLogic")]
+    public void StatementsAreClassified(string statement, bool isHeaderCode, string expected)
+    {
+        Assert.Equal(expected, Common.GetStatementType(statement, isHeaderCode, "Foo", new List<string>(), 0, false, "").ToString());
+    }
+
+    [Theory]
+    [InlineData("{", true, false, false)]
+    [InlineData("};", false, true, false)]
+    [InlineData("else", false, false, true)]
+    public void BracesAndElseAreKeywordStatements(string statement, bool opening, bool closing, bool isElse)
+    {
+        Common.ClassifyKeywordStatement(statement, false, out bool handled, out _, out bool handledAsElse, out _, out _, out _, out bool open, out bool close);
+        Assert.True(handled);
+        Assert.Equal((opening, closing, isElse), (open, close, handledAsElse));
+    }
+
+    [Fact]
+    public void CleanupPassRewritesDefinesSeparatorsDeclarationsAndOneLineClasses()
+    {
+        DefineConstantManager.ResetAll();
+        bool inNamespace = false;
+        string code = "#define MAX 100\r\n#define NAME \"abc\" \"def\"\r\n#define SQ(x) ((x)*(x))\r\nclass Fwd;\r\nint big = 1'000'000;\r\nint total = add(1,\r\n    MAX);\r\nstruct P { int x; int y; };\r\nint s = SQ(3);";
+        List<string> lines = new List<string>(CPlusToPythonLogic.CleanupClass.CleanupPassOne(code, true, false, "", ref inNamespace, new TypedefReplacer(), new Definitions.DefinitionsClass()).Split("\r\n"));
+        Assert.Equal("#define SQ(x) ((x)*(x))", lines[0]);
+        Assert.Contains("No need of forward class declarations", lines[1]);
+        Assert.Equal("//class Fwd;", lines[2]);
+        Assert.Equal("int big = 1_000_000;", lines[3]);
+        Assert.Equal("int total = add(1, DefineConstants.MAX);", lines[4]);
+        Assert.Equal(new[] { "struct P", "{", "    int x;", "    int y;", "};" }, lines.GetRange(5, 5));
+        Assert.Equal("int s = ((3)*(3));", lines[10]);
+        string constants = DefineConstantManager.DefineConstantsClassCode;
+        Assert.Contains("class DefineConstants:", constants);
+        Assert.Contains("MAX = 100", constants);
+        Assert.Contains("NAME = \"abcdef\"", constants);
+        DefineConstantManager.ResetAll();
+    }
+
+    [Theory]
+    [InlineData("public ref class Form1 : Form {", true)]
+    [InlineData("array<int>^ values = gcnew array<int>(3);", true)]
+    [InlineData("System::Int32 count = 0;", true)]
+    [InlineData("System::String^ name;", true)]
+    [InlineData("// ref class in a comment", false)]
+    [InlineData("std::vector<int> values;", false)]
+    public void CppCliInputIsRecognised(string line, bool isCli)
+    {
+        Assert.Equal(isCli, _g468.ContainsManagedCpp("int x;\r\n" + line, out string offending));
+        Assert.Equal(isCli ? line : "", offending);
+    }
+
+    [Fact]
+    public void LinePreparationSplitsStatementsAndNormalisesOperators()
+    {
+        string code = _g468._g514("if (a and not b) { x = 1; y = 2; }\r\nauto p = std::make_shared<Node>(1, 2);\r\nint* buffer = new int[10];", "");
+        Assert.Equal(new[] { "if (a && ! b)", "{", "    x = 1;", "    y = 2;", "}", "auto p = new Node(1, 2);", "int* buffer = new int[10];" }, code.Split("\r\n"));
+        Assert.True(_g468.IsRegisteredName("buffer"));
+    }
+
+    [Fact]
+    public void DeclarationScansFillTheSymbolTable()
+    {
+        SymbolTable.Current = new SymbolTable();
+        string code = "enum Color { Red, Green };\r\nclass Shape\r\n{\r\npublic:\r\n    int area(int scale = 1);\r\n};\r\nint counter = 0;\r\nvoid bump() { ::counter++; }";
+        foreach (_g0 kind in new[] { _g0.Types, _g0.Enums, _g0.Methods, _g0.Variables })
+            Copyright_LorriVik_g1._g4(code, kind, false, true, "a.cpp");
+        Assert.True(SymbolTable.Current.IsUserDefinedType("Shape"));
+        Assert.Equal(TypeKind.EnumType, SymbolTable.Current.GetTypeKind("Color"));
+        Assert.Equal("Color", SymbolTable.Current.GetVariableType("Green"));
+        Assert.True(SymbolTable.Current.HasMethod("area", 0, "Shape") && SymbolTable.Current.HasMethod("area", 1, "Shape"));
+        Assert.True(_g752.Copyright_LorriVik_g766);
+        Assert.Equal("class Globals:\r\n" + _g2200._g2215 + "counter = 0", _g752._g768("a.cpp"));
+        Assert.False(Copyright_LorriVik_g1._g9(code));
+        Assert.True(Copyright_LorriVik_g1._g9("module shapes;"));
+        _g752.Clear();
+        SymbolTable.Current = new SymbolTable();
     }
 }
 

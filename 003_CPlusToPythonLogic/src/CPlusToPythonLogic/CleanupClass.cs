@@ -12,7 +12,7 @@ namespace CPlusToPythonLogic
             int ifdefCount = 0;
             List<string> Lines = Common.ConvertStringToList(code);
             UsingLines = new List<UsingLine>();
-            LineConversions.ResetDictionary();
+            DefineConstantManager.ResetFile();
             StringBuilder SBCode = new StringBuilder(code.Length);
             Stack<string> elifDirectiveStack = new Stack<string>();
             bool buildingStatement = false;
@@ -649,7 +649,7 @@ namespace CPlusToPythonLogic
                                                     line = Common.GetIndent(line) + "#define " + defineName;
                                                     goto UniversalEnd;
                                                 }
-                                                LineConversions.AddDefineConversion(defineName, finalLine);
+                                                DefineConstantManager.AddDefine(defineName, finalLine);
 
                                                 continue;
                                             }

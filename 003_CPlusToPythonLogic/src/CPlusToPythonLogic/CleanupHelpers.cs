@@ -43,13 +43,6 @@ internal static class InitialCleanup
 
 internal static class LineConversions
 {
-    // #define constants converted to assignments, by name
-    private static readonly Dictionary<string, string> defineConversions = new Dictionary<string, string>();
-
-    internal static void ResetDictionary() => defineConversions.Clear();
-
-    internal static void AddDefineConversion(string name, string convertedLine) => defineConversions[name] = convertedLine;
-
     private static readonly string[] CompilerModifiers = { "__forceinline", "__inline", "__restrict", "__restrict__", "__unaligned", "__ptr32", "__ptr64", "__w64", "FORCEINLINE" };
 
     // compiler- and processor-specific modifiers are dropped
@@ -149,8 +142,10 @@ internal static class LineTools
 
     internal static int GetLineFromMultilineStatementStart(List<string> lines, int start) => FindClassDefineLine(lines, start, true);
 
+    // the uses of #define constants name the DefineConstants class that holds them
     internal static void CleanUp(ref string line)
     {
+        DefineConstantManager.QualifyDefineReferences(ref line);
         line = line.TrimEnd();
         while (line.EndsWith(";;"))
             line = line.Substring(0, line.Length - 1);
