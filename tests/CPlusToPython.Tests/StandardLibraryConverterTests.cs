@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using CPlusToPythonLogic.HelperFunctions.BCLFunctions;
 using Xunit;
 
+[Collection("Passes")]
 public class StandardLibraryConverterTests
 {
     // vector and map initializers and members

@@ -3,6 +3,7 @@ using CPlusToPythonLogic;
 using CPlusToPythonLogic.HelperFunctions;
 using Xunit;
 
+[Collection("Passes")]
 public class StandardLibraryTests
 {
     // reference parameters: a dereferenced pointer or reference parameter becomes the RefObject's value
