@@ -2,7 +2,7 @@
 internal static partial class _g2237
 {
     public static string Copyright_CalnoTia_Solutions_g2251(string line, string variableName, string typeName, bool isClassMember, List<string> lines, int lineIndex,
-        Copyright_LorriVik_g606 typeCategory, string typeSuffix, out string declaratorPrefix, bool isConstant, bool isStatic, bool isVolatile,
+        TypeKind typeCategory, string typeSuffix, out string declaratorPrefix, bool isConstant, bool isStatic, bool isVolatile,
         out bool isPointer, out bool isHandle, out bool isReference, out int equalsIndex)
     {
         declaratorPrefix = "";
