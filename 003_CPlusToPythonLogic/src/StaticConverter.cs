@@ -154,7 +154,7 @@ internal static class ArrayConversion
                                         }
                                         else
                                         {
-                                            defaultValue = _g2287._g2288(typeName);
+                                            defaultValue = RandomClassNameExtensions.RandomDefaultValueFromType(typeName);
                                         }
                                         line = _g1622._g1627(line, newPos, 1 + sizeClose - newPos, "[" + defaultValue + " for _ in range(" + sizeText + ")]");
                                     }
