@@ -31,7 +31,7 @@ namespace CPlusPlusToCSharpConvert
 
         public static char PreviousNonWhitespaceChar(string text, int index) => CodeAnalysisHelper.PreviousNonSpaceChar(text, index);
 
-        public static List<string> SplitParameterList(string text, char delimiter, bool keepDelimiter) => CodeAnalysisHelper.SplitCode(text, delimiter, keepDelimiter);
+        public static List<string> SplitParameterList(string text, char delimiter, bool trimEntries) => CodeAnalysisHelper.SplitCode(text, delimiter, trimEntries);
 
         public static string LeadingWhitespace(string text) => CodeAnalysisHelper.GetIndentation(text);
 

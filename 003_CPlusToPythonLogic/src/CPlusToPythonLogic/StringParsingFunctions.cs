@@ -18,7 +18,7 @@ namespace CPlusToPythonLogic
 
 		public static int indexOfStringNotBetweenQuotes(string text, string find, int start, bool caseSensitive) => CodeAnalysisHelper.NextIndexOfCode(text, find, start, caseSensitive);
 
-		public static List<string> splitNotInNestedParentheses(string text, char delimiter, bool keepDelimiter) => CodeAnalysisHelper.SplitCode(text, delimiter, keepDelimiter);
+		public static List<string> splitNotInNestedParentheses(string text, char delimiter, bool trimEntries) => CodeAnalysisHelper.SplitCode(text, delimiter, trimEntries);
 
 		public static string replaceString(string text, string find, string replacement, bool caseSensitive, bool codeOnly) => CodeAnalysisHelper.ReplaceTextInCode(text, find, replacement, caseSensitive, codeOnly);
 

@@ -10,7 +10,7 @@ internal static class CppToCs
     // find ends at endIndex
     public static bool IsString(string text, int endIndex, string find, bool skipWhitespace, bool caseSensitive) => CodeAnalysisHelper.MatchesAt(text, endIndex - find.Length + 1, find, skipWhitespace, caseSensitive);
 
-    public static List<string> DelimitStringAndTrim(string text, char delimiter, bool keepDelimiter) => CodeAnalysisHelper.SplitCode(text, delimiter, keepDelimiter).Select(part => part.Trim()).ToList();
+    public static List<string> DelimitStringAndTrim(string text, char delimiter, bool trimEntries) => CodeAnalysisHelper.SplitCode(text, delimiter, trimEntries).Select(part => part.Trim()).ToList();
 
     public static int IndexOfEx(this string text, string find, int start = 0, bool caseSensitive = true) =>
         start < 0 || start >= text.Length ? -1 : text.IndexOf(find, start, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
