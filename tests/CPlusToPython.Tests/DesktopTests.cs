@@ -1,8 +1,31 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
 using Dorbevo;
 using Xunit;
 
+[assembly: AvaloniaTestApplication( typeof( DesktopTestApp ) )]
+
+public class DesktopTestApp
+{
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>().UseHeadless( new AvaloniaHeadlessPlatformOptions() );
+}
+
+[Collection( "Passes" )]
 public class DesktopTests
 {
+    private static string Convert( string source )
+    {
+        _g158._g3();
+        CppToPythonConverter converter = new CppToPythonConverter( source, true, "", false );
+        converter.Convert();
+        return converter.ConvertedCode;
+    }
+
+    private static void Click( Button button ) => button.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+
     [Fact]
     public void SettingWrittenAndReadBackThroughTheSettingsFile()
     {
@@ -13,5 +36,80 @@ public class DesktopTests
         Assert.True( RegistryAccess.GetBool( key + "_flag", false ) );
         Assert.Equal( 7, RegistryAccess.GetInt( key + "_missing", 7 ) );
         Assert.Contains( key + "=42", System.IO.File.ReadAllText( System.IO.Path.Combine( Copyright_LorriVik_g2693.Copyright_LorriVik_g2698, "settings.txt" ) ) );
+    }
+
+    [Fact]
+    public void OptionsExportedAndImportedBackAreEqual()
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        Options.Python.SwitchToMatchCase = true;
+        Options.CPlusPlus.FileExtensions = ".cpp;.h;.ipp";
+        _g1912.Copyright_LorriVik_g1641.Add( new _g420( "printf", "print", true ) );
+        _g1912._g1962.Add( new CPlusToPythonLogic.FunctionReplacementData( "strlen", "", 1, 1, false, true, "len", "", 0 ) );
+        _g1912.Copyright_LorriVik_g2021.Add( "/usr/include/extra" );
+        string exported = _g1912.Copyright_LorriVik_g1946;
+        string path = System.IO.Path.Combine( System.IO.Path.GetTempPath(), "desktop_test_" + System.Guid.NewGuid().ToString( "N" ) + OptionsFileManager.OptionsFileExtension );
+        try
+        {
+            OptionsFileManager.SaveOptions( path );
+            _g1912.Copyright_LorriVik_g1944();
+            Assert.NotEqual( exported, _g1912.Copyright_LorriVik_g1946 );
+
+            Assert.True( OptionsFileManager.ImportOptions( path ) );
+            Assert.Equal( exported, _g1912.Copyright_LorriVik_g1946 );
+            Assert.False( OptionsFileManager.ImportOptions( System.IO.Path.ChangeExtension( path, ".dat" ) ) );
+        }
+        finally
+        {
+            System.IO.File.Delete( path );
+            _g1912.Copyright_LorriVik_g1944();
+        }
+    }
+
+    [AvaloniaFact]
+    public void MiscellaneousOptionsOkPathChangesTheConversion()
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        string source = "typedef int BOOL;\r\nBOOL same(BOOL b)\r\n{\r\n    return b;\r\n}\r\n";
+        Assert.DoesNotContain( "BOOL", Convert( source ) );
+
+        winMiscOptions window = (winMiscOptions)UserInterface.GetOptionsWindow( "Miscellaneous Options" );
+        window.Show();
+        window.FindControl<CheckBox>( "chkConvertBOOLTypedefToBool" ).IsChecked = false;
+        Click( window.FindControl<Button>( "cmdOK" ) );
+        try
+        {
+            Assert.Equal( DialogOutcome.OK, window.DialogOutcome );
+            Assert.False( Options.CPlusPlus.ConvertBOOLTypedefToBool );
+            Assert.Contains( "BOOL", Convert( source ) );
+        }
+        finally
+        {
+            _g1912.Copyright_LorriVik_g1944();
+        }
+    }
+
+    [AvaloniaFact]
+    public void CustomStringReplacementAddedInItsDialogChangesTheConversion()
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        winCustomStringReplacements window = (winCustomStringReplacements)UserInterface.GetOptionsWindow( "Custom String Replacements" );
+        window.Show();
+        Click( window.FindControl<Button>( "cmdAdd" ) );
+        _g420 replacement = (_g420)window.FindControl<DataGrid>( "grdReplacements" ).SelectedItem;
+        replacement._textToReplace = "total";
+        replacement._replacementText = "grand_total";
+        replacement._matchWholeWord = true;
+        Click( window.FindControl<Button>( "cmdOK" ) );
+        try
+        {
+            string python = Convert( "int total = 0;\r\nint totals = total + 1;\r\n" );
+            Assert.Contains( "grand_total = 0", python );
+            Assert.Contains( "totals = grand_total + 1", python );
+        }
+        finally
+        {
+            _g1912.Copyright_LorriVik_g1944();
+        }
     }
 }
