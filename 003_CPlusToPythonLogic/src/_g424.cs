@@ -1,0 +1,97 @@
+// What the reference checks need to know about a declared member: its name and shape, where its declaration
+// lies (or, for a method, its argument count range) and its storage.
+internal sealed class _g424
+{
+    public string Name { get; }
+    public bool IsArray { get; }
+    public bool IsMethod { get; }
+    public bool IsPointer { get; }
+    public int First { get; }
+    public int Last { get; }
+    public bool IsTemplate { get; }
+    public bool IsClassMember { get; }
+    public bool IsStatic { get; }
+
+    public _g424(string name, bool isArray, bool isMethod, bool isPointer, int first, int last, bool isTemplate, bool isClassMember, bool isStatic)
+    {
+        Name = name;
+        IsArray = isArray;
+        IsMethod = isMethod;
+        IsPointer = isPointer;
+        First = first;
+        Last = last;
+        IsTemplate = isTemplate;
+        IsClassMember = isClassMember;
+        IsStatic = isStatic;
+    }
+}
+
+// The scope that a reference check starts from.
+internal enum _g183
+{
+    Global,
+    Class,
+    Local
+}
+
+// Reference checks: is a name at a position a reference to the declared member?
+internal static class _g1223
+{
+    private static readonly string[] notTypes = { "return", "throw", "case", "goto", "delete", "new", "else", "do", "co_return", "co_yield", "sizeof" };
+
+    // the word that ends before 'index' (pointer and reference marks skipped)
+    private static string WordBefore(string code, int index, out int start)
+    {
+        int end = index - 1;
+        while (end >= 0 && (char.IsWhiteSpace(code[end]) || code[end] == '*' || code[end] == '&'))
+            end--;
+        if (end >= 0 && code[end] == '>')
+        {
+            int open = CSharpTypeConversion.MatchBracket(code, end, '>', '<', -1);
+            end = open - 1;
+            while (end >= 0 && char.IsWhiteSpace(code[end]))
+                end--;
+        }
+        start = end;
+        while (start >= 0 && (CPlusTypeConversion.IsIdentifierChar(code[start]) || code[start] == ':'))
+            start--;
+        start++;
+        return end < start ? "" : code.Substring(start, end - start + 1);
+    }
+
+    // is the name at 'position' declared there ("int count", "Foo* count")?
+    private static bool IsDeclarationAt(string code, int position)
+    {
+        string word = WordBefore(code, position, out int start);
+        if (word.Length == 0 || !CPlusCharacterSupport.IsLetterOrUnderscore(word[0]) || System.Array.IndexOf(notTypes, word) > -1)
+            return false;
+        int previous = start - 1;
+        while (previous >= 0 && char.IsWhiteSpace(code[previous]))
+            previous--;
+        return previous < 0 || code[previous] != '.' && !(code[previous] == '>' && previous > 0 && code[previous - 1] == '-');
+    }
+
+    // true when the name at 'position' is not a reference to the member: it is reached through an object or a
+    // qualifier, it is used as the other kind (call or variable), it is declared there, or (when locals are
+    // checked) a local declaration of the same name comes before it
+    public static bool _g1244(string code, int position, string name, string qualifier, bool isMethod, bool checkLocals, Copyright_LorriVik_g181 origin,
+        _g183 scope, _g424 variable, object parameters, bool isDeclaration, bool inClassBody, bool isStatic, bool isConstructor)
+    {
+        string before = code.Substring(0, position).TrimEnd();
+        if (before.EndsWith('.') || before.EndsWith("->") || (before.EndsWith("::") && qualifier.Length == 0))
+            return true;
+        bool isCall = WordSearch.NextNonBlankChar(code, position + name.Length) == '(';
+        if (isCall != isMethod)
+            return true;
+        if (IsDeclarationAt(code, position))
+            return true;
+        if (checkLocals)
+        {
+            int index = -1;
+            while ((index = CPlusTypeConversion.CPlusIndexOfWord(code, name, index + 1, true)) > -1 && index < position)
+                if (IsDeclarationAt(code, index))
+                    return true;
+        }
+        return false;
+    }
+}
