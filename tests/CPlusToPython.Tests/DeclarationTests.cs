@@ -1,6 +1,13 @@
 using System.Collections.Generic;
 using Xunit;
 
+// Tests that set the shared conversion state run alone.
+[CollectionDefinition("Declarations", DisableParallelization = true)]
+public class DeclarationsCollection
+{
+}
+
+[Collection("Declarations")]
 public class DeclarationTests
 {
     [Fact]

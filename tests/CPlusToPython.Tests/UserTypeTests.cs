@@ -4,6 +4,7 @@ using CPlusToPythonLogic;
 using Xunit;
 
 // The type registry, the scope tracker and the enum resolver share one state: one class, run in order.
+[Collection("Declarations")]
 public class UserTypeTests
 {
     // registers a class the way the declaration converter does, through one of its members
