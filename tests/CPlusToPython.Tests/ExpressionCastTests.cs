@@ -24,4 +24,16 @@ public class ExpressionCastTests
             CastConversion.ConvertDynamicCasts(ref line);
         Assert.Equal(expected, line);
     }
+
+    [Theory]
+    // an allocated array becomes a list of default values; a char buffer stays for the string conversion
+    [InlineData("values = new int[10];", "values = [0 for _ in range(10)];")]
+    [InlineData("names = new std::string[n];", "names = [\"\" for _ in range(n)];")]
+    [InlineData("grid = new Cell[4];", "grid = [None for _ in range(4)];")]
+    [InlineData("buffer = new char[64];", "buffer = new char[64];")]
+    public void AllocatedArraysBecomeLists(string line, string expected)
+    {
+        ArrayConversion.ConvertPointerArrays(ref line);
+        Assert.Equal(expected, line);
+    }
 }
