@@ -19,14 +19,14 @@ internal static class _g2847
             return false;
         }
 
-        _g2670._g2680 = targetFolder;
-        _g2670._g2678 = sourceFolder;
-        _g1255._g1268();
+        _g2670.Copyright_LorriVik_g2680 = targetFolder;
+        _g2670.Copyright_LorriVik_g2678 = sourceFolder;
+        _g1255.Copyright_LorriVik_g1268();
         _g158._g3();
         PreprocessorPass.Clear();
 
         List<string> files = new();
-        foreach (string pattern in Options._g791._g823)
+        foreach (string pattern in Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823)
         {
             Copyright_LorriVik_g2693.Copyright_LorriVik_g2707(sourceFolder, "*" + pattern, files);
         }
@@ -74,7 +74,7 @@ internal static class _g2847
         }
 
         Copyright_LorriVik_g2693.Copyright_LorriVik_g2711(targetFolder, directoryList);
-        if (Options._g318._g333)
+        if (Options._g318.Copyright_LorriVik_g333)
         {
             Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, files);
         }
