@@ -7,7 +7,7 @@ internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
     private readonly List<(string Name, bool IsInstance, Copyright_LorriVik_g181 Origin, bool IsPublic)> staticMembers = new();
 
     public Copyright_LorriVik_g2556(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters,
-        Copyright_LorriVik_g606 kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
+        TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
     {
     }
 
