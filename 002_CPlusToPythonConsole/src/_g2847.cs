@@ -74,7 +74,7 @@ internal static class _g2847
         }
 
         Copyright_LorriVik_g2693.Copyright_LorriVik_g2711(targetFolder, directoryList);
-        if (Options._g318._g333)
+        if (Options._g318.Copyright_LorriVik_g333)
         {
             Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, files);
         }
