@@ -35,7 +35,7 @@ namespace CPlusPlusToCSharpConvert
 
         public static string LeadingWhitespace(string text) => CodeAnalysisHelper.GetIndentation(text);
 
-        public static string Duplicate(int count, string text) => string.Concat(Enumerable.Repeat(text, Math.Max(count, 0)));
+        public static string Duplicate(int count, string text) => StringHelper.Repeat(count, text);
     }
 
     internal enum BracketKind

@@ -40,7 +40,7 @@ namespace CPlusToPythonLogic
 		// an operator outside string and character literals
 		public static int IndexOfOperator(string text, string op, int start) => CodeAnalysisHelper.NextIndexOfCode(text, op, start, true);
 
-		public static string RemoveAllWhiteSpace(string text) => string.Concat(text.Where(c => !char.IsWhiteSpace(c)));
+		public static string RemoveAllWhiteSpace(string text) => StringHelper.RemoveWhitespace(text);
 	}
 
 	internal static class DataTypes

@@ -68,7 +68,7 @@ namespace CPlusToPythonLogic
 
 		public static string replaceStringPortionAtIndex(string text, int index, int length, char replacement) => replaceStringPortionAtIndex(text, index, length, replacement.ToString());
 
-		public static string removeWhitespace(string text) => string.Concat(text.Where(c => !char.IsWhiteSpace(c)));
+		public static string removeWhitespace(string text) => StringHelper.RemoveWhitespace(text);
 	}
 
 	internal static class WordHelperFunctions
@@ -101,29 +101,7 @@ namespace CPlusToPythonLogic
 		public static string getStringBetweenIndexes(string text, int openIndex, int closeIndex) => closeIndex > openIndex ? text.Substring(openIndex + 1, closeIndex - openIndex - 1) : "";
 
 		// index of the bracket closing the one at openIndex ('(', '[', '{' or '<'), literals skipped
-		public static int indexOfClosingBracket(string text, int openIndex)
-		{
-			if (openIndex < 0 || openIndex >= text.Length)
-				return -1;
-			char open = text[openIndex];
-			char close = open switch { '(' => ')', '[' => ']', '{' => '}', '<' => '>', _ => '\0' };
-			int depth = 0;
-			for (int i = openIndex; i < text.Length && close != '\0'; i++)
-			{
-				char c = text[i];
-				if ((c == '"' || c == '\'') && open != c)
-				{
-					for (i++; i < text.Length && text[i] != c; i++)
-						if (text[i] == '\\')
-							i++;
-				}
-				else if (c == open)
-					depth++;
-				else if (c == close && --depth == 0)
-					return i;
-			}
-			return -1;
-		}
+		public static int indexOfClosingBracket(string text, int openIndex) => Brackets.FindClosingBracket(text, openIndex);
 	}
 
 	internal static class StringConstants

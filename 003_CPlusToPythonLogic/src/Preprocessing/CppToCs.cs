@@ -71,22 +71,7 @@ internal static class CppToCs
     public static int MatchingCloseAngle(this string text, int openIndex) => CPlusToPythonLogic.BracketHelperFunctions.indexOfClosingBracket(text, openIndex);
 
     // the bracket opening the one closing at closeIndex
-    public static int MatchingOpenParen(this string text, int closeIndex)
-    {
-        if (closeIndex < 0 || closeIndex >= text.Length)
-            return -1;
-        char close = text[closeIndex];
-        char open = close switch { ')' => '(', ']' => '[', '}' => '{', '>' => '<', _ => '\0' };
-        int depth = 0;
-        for (int i = closeIndex; i >= 0 && open != '\0'; i--)
-        {
-            if (text[i] == close)
-                depth++;
-            else if (text[i] == open && --depth == 0)
-                return i;
-        }
-        return -1;
-    }
+    public static int MatchingOpenParen(this string text, int closeIndex) => Brackets.FindMatchingOpen(text, closeIndex);
 
     private static int MatchingQuote(string text, int index, char quote)
     {
