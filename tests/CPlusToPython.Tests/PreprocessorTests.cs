@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using CPlusToPythonLogic;
 using Xunit;
 using LogicOptions = dorbevoConversionLogic.Options;
@@ -275,5 +276,36 @@ public class ConditionalCompilationTests
         {
             LogicOptions.preprocessorSymbols = saved;
         }
+    }
+}
+
+[Collection("Passes")]
+public class PreprocessorStatementTests
+{
+    [Theory]
+    [InlineData("int32 count = 1'000'000;", "int count = 1000000;")]
+    [InlineData("if(1)", "if (true)")]
+    [InlineData("for(auto& v: items)", "for (auto& v : items)")]
+    [InlineData("int __stdcall Run(int p);", "int Run(int p);")]
+    [InlineData("struct Point pt = {1, 2};", "Point pt = {1, 2};")]
+    [InlineData("x = (*fp)(3);", "x = fp(3);")]
+    [InlineData("y = a?b:c;", "y = a ? b : c;")]
+    [InlineData("int n = INT_MAX;", "int n = std::numeric_limits<int>::max();")]
+    [InlineData("std::vector<int> v = std::vector<int>(10);", "std::vector<int> v(10);")]
+    [InlineData("auto f = [&] (int x) { return x; };", "auto f = [&](int x) { return x; };")]
+    [InlineData("z = ::g(1);", "z = DorbevoGlobalScope.g(1);")]
+    [InlineData("Foo& operator=(const Foo&) = delete;", "")]
+    [InlineData("struct Forward;", "")]
+    public void StatementsAreBroughtIntoTheFormTheLaterPassesRead(string statement, string expected)
+    {
+        Assert.Equal(expected, CPlusPreprocessorConverter.ConvertPreprocessorStatements(statement, "test"));
+    }
+
+    [Fact]
+    public void UnsupportedFeaturesAreCommentedOutWithANoteAndAnonymousEnumsBecomeConstants()
+    {
+        string result = CPlusPreprocessorConverter.ConvertPreprocessorStatements("static_assert(sizeof (int) == 4);\r\nenum\r\n{\r\nMAX = 3\r\n};\r\nenum Color\r\n{\r\nRed\r\n};", "test");
+        Assert.Equal(new[] { "//static_assert(sizeof(int) == 4);", "MAX = 3", "enum Color", "Red", "};" }, result.Split("\r\n").Where(l => !l.Contains("CONVERTER")));
+        Assert.Contains("Static assert", result.Split("\r\n")[0]);
     }
 }

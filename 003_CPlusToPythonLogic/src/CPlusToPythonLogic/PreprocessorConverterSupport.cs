@@ -104,11 +104,11 @@ namespace CPlusToPythonLogic
 			return Regex.IsMatch(text, @"^enum\s+(class|struct)\s+" + (enumName.Length > 0 ? Regex.Escape(enumName) + @"\b" : ""));
 		}
 
-		// an enumerator line: names with optional values, separated by commas
-		public static bool CanBeIntegerConstantDefinition(string statement) => Regex.IsMatch(statement.Trim(), @"^[A-Za-z_]\w*(\s*=\s*[^,;{}]+)?(\s*,\s*[A-Za-z_]\w*(\s*=\s*[^,;{}]+)?)*\s*,?$");
+		// an anonymous enum ('enum {' or 'enum' alone): its enumerators only name integer constants
+		public static bool CanBeIntegerConstantDefinition(string statement) => Regex.IsMatch(statement.Trim(), @"^enum\s*(\{.*)?$");
 
-		// 'const enum X', 'enum X' opening an enumeration
-		public static bool CanBeEnumConstantDefinition(string statement) => Regex.IsMatch(AfterTypedef(statement), @"^(const\s+)?enum\b");
+		// an anonymous enum, possibly with an underlying type ('enum : unsigned {')
+		public static bool CanBeEnumConstantDefinition(string statement) => Regex.IsMatch(statement.Trim(), @"^enum\s*(:\s*[\w:\s]+)?(\{.*)?$");
 	}
 
 	internal static class CPlusToCSharpDataTypes
