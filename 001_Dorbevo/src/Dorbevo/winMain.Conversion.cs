@@ -33,11 +33,9 @@ partial class winMain
         cmdFindSource.Click += cmdFindSource_Click;
         cmdFindConverted.Click += cmdFindConverted_Click;
         cmdFindNext.Click += cmdFindNext_Click;
-        cmdConvertFolder.Click += cmdConvertFolder_Click;
         cmdCompare.Click += cmdCompare_Click;
         cmdOpenFolder.Click += cmdOpenFolder_Click;
         mnuSnippetHelp.Click += mnuSnippetHelp_Click;
-        mnuFolderHelp.Click += mnuFolderHelp_Click;
         mnuSupportPage.Click += mnuSupportPage_Click;
     }
 
@@ -104,26 +102,9 @@ partial class winMain
         await new winHelp( "Snippet Converter", SnippetConverter.HelpText ).ShowDialog( this );
     }
 
-    private async void mnuFolderHelp_Click( object sender, RoutedEventArgs e )
-    {
-        await new winHelp( "Folder Converter", FolderConversion.FolderConversionComment ).ShowDialog( this );
-    }
-
     private void mnuSupportPage_Click( object sender, RoutedEventArgs e )
     {
         SnippetCreateMessages.OpenSupportPage();
-    }
-
-
-    private async void cmdConvertFolder_Click( object sender, RoutedEventArgs e )
-    {
-        BrowserPersistence.LastSourceFolder = SourceFolder;
-        BrowserPersistence.LastTargetFolder = TargetFolder;
-
-        if (await FolderConversion.ConvertFolderAsync( SourceFolder, TargetFolder, false ))
-        {
-            LoadHistory();
-        }
     }
 
     private async void cmdCompare_Click( object sender, RoutedEventArgs e )

@@ -41,10 +41,14 @@ partial class winMain : Window
 
         InitializeFolderTab();
         ConnectConversion();
+        ConnectFolderConversion();
     }
 
     // the conversion commands (winMain.Conversion.cs)
     partial void ConnectConversion();
+
+    // the folder conversion commands (winMain.FolderConversion.cs)
+    partial void ConnectFolderConversion();
 
     #region What the conversion code uses
 
