@@ -84,7 +84,7 @@ internal static class SnippetConverter {
                 else if (_g2808._g2817) {
                     result.ConvertedCode = _g1288._g1292();
                 } else {
-                    var conversionLogic = new CppToPythonConverter(sourceCode, false, sourceFileName, preprocessed.HasIncludes);
+                    var conversionLogic = new CppToPythonConverter(sourceCode, true, sourceFileName, preprocessed.HasIncludes);
                     if (!silent && sourceCode.Length >= 1000) {
                         await new Dorbevo.winWait("Converting...", "", true, () => Task.Run(conversionLogic.Convert)).ShowDialog(Dorbevo.UserInterface.MainWindow);
 
