@@ -174,12 +174,12 @@ internal sealed class _g2483
 
         if (_isOptional)
         {
-            if (value == "std::nullopt" || (_g608._g683("") && value == "nullopt"))
+            if (value == "std::nullopt" || (UsingDirectives.IsStdImported("") && value == "nullopt"))
             {
                 value = "null";
                 return true;
             }
-            if (_g1622._g1629(value, "std::make_optional(") || (_g608._g683("") &&
+            if (_g1622._g1629(value, "std::make_optional(") || (UsingDirectives.IsStdImported("") &&
                 _g1622._g1629(value, "make_optional")))
             {
                 int openIndex = value.IndexOf('(');

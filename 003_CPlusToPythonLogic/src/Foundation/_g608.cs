@@ -21,10 +21,7 @@ internal static class _g608
     public static bool Copyright_LorriVik_g666(string typeName) => CharTypes.Contains(WithoutModifiers(typeName));
 
     // std::optional
-    public static bool _g610(string typeName) => typeName == "std::optional" || typeName == "optional" && _g683("optional");
-
-    // names of namespace std may be used without 'std::'
-    public static bool _g683(string name) => Options.Current.AssumeStdNamespace;
+    public static bool _g610(string typeName) => typeName == "std::optional" || typeName == "optional" && UsingDirectives.IsStdImported("optional");
 
     // a template header: 'template <...>'
     public static bool _g620(string line) => _g1654._g1670(line.TrimStart(), 0, "template", false, true) && line.TrimStart().Substring("template".Length).TrimStart().StartsWith('<');
