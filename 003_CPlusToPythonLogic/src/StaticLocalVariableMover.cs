@@ -57,7 +57,7 @@ internal static class StaticLocalVariableMover
                         nextLine = splitVars[0].TrimEnd() + ";";
                     }
 
-                    string variableName = _g608._g613(nextLine, arrayType, out _);
+                    string variableName = Common.GetParameterNameAfterType(nextLine, arrayType, out _);
 
                     if (constVariableTypes != null)
                         constVariableTypes.Add(variableName);

@@ -137,11 +137,11 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
 
         if (_abstractMethods.Count > 0 && _abstractMethods.ContainsKey(name))
         {
-            _g608.Copyright_LorriVik_g646(signature, out var parameterTypes);
+            Common.ExtractParameters(signature, out var parameterTypes);
 
             foreach (var method in _abstractMethods[name])
             {
-                if (_g608._g680(parameterTypes, method._g829))
+                if (Common.ParameterTypesMatch(parameterTypes, method._g829))
                 {
                     isAbstract = true;
                     isPrivate = false;
@@ -152,11 +152,11 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
 
         if (_methods.Count > 0 && _methods.ContainsKey(name))
         {
-            _g608.Copyright_LorriVik_g646(signature, out var methodParameterTypes);
+            Common.ExtractParameters(signature, out var methodParameterTypes);
 
             foreach (var method in _methods[name])
             {
-                if (_g608._g680(methodParameterTypes, method._g829))
+                if (Common.ParameterTypesMatch(methodParameterTypes, method._g829))
                 {
                     isAbstract = false;
                     isPrivate = method._g830;
@@ -170,8 +170,8 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
 
     public void AddAbstractMethod(string declaration)
     {
-        string methodName = _g608.Copyright_LorriVik_g661(declaration);
-        _g608.Copyright_LorriVik_g646(declaration, out var parameterTypes);
+        string methodName = Common.GetMethodName(declaration);
+        Common.ExtractParameters(declaration, out var parameterTypes);
 
         _abstractMethods.TryAdd(methodName, new List<_g828>());
         _abstractMethods[methodName].Add(new _g828(parameterTypes, false));
@@ -179,7 +179,7 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
 
     public void AddMethod(string name, string signature, string access)
     {
-        _g608.Copyright_LorriVik_g646(signature, out var parameterTypes);
+        Common.ExtractParameters(signature, out var parameterTypes);
 
         if (name == Copyright_LorriVik_g1441)
         {
@@ -214,7 +214,7 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
 
                     foreach (var existing in _methods[methodName])
                     {
-                        if (_g608._g680(inherited._g829, existing._g829))
+                        if (Common.ParameterTypesMatch(inherited._g829, existing._g829))
                         {
                             isOverridden = true;
                             break;
@@ -249,7 +249,7 @@ internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
 
                     foreach (var existing in _methods[methodName])
                     {
-                        if (_g608._g680(inherited._g829, existing._g829))
+                        if (Common.ParameterTypesMatch(inherited._g829, existing._g829))
                         {
                             isOverridden = true;
                             break;

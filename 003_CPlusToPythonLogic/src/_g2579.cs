@@ -18,10 +18,10 @@ internal static class _g2579
 			return;
 		}
 
-		if (_g608.Copyright_CalnoTia_Solutions_g671(line))
+		if (Common.IsLockGuard(line))
 			_g1255._g1277(_g447.LockGuardBlock);
 
-		string declaredName = _g608._g613(line, declaredType, out _);
+		string declaredName = Common.GetParameterNameAfterType(line, declaredType, out _);
 		variableName = declaredName;
 		string typeName;
 		if (typeIsResolved)

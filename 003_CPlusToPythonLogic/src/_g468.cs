@@ -371,7 +371,7 @@ public static partial class _g468
 					if (line.EndsWith(';'))
 					{
 						string withoutDeclspec = line.Remove(declspecPos, declspecLength);
-						if (_g608._g643(withoutDeclspec, "", false, out _))
+						if (Common.IsMethodSignature(withoutDeclspec, "", false, out _))
 						{
 							if (line.Copyright_LorriVik_g1696(_g1005._g429, 0, true) > -1)
 								line = line._g1665() + "[DllImport(<dll file name>)]" + withoutDeclspec.TrimStart();
@@ -541,7 +541,7 @@ public static partial class _g468
 		}
 		else if (firstWord == _g1005._g1024 || firstWord == _g1005._g1060 || firstWord == _g1005._g1049 || firstWord == _g1005.Copyright_LorriVik_g1011)
 			hasCondition = true;
-		else if (_g608._g620(line))
+		else if (Common.IsTemplateHeader(line))
 		{
 			int angleOpen = line.IndexOf('<');
 			int angleClose = _g132._g155(line, angleOpen);

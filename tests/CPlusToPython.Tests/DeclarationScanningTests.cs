@@ -143,35 +143,16 @@ public class DeclarationScanningTests
     }
 
     [Theory]
-    [InlineData("const unsigned long long total = 0;", "unsigned long long", true, "total")]
-    [InlineData("std::vector<int> *items;", "std::vector<int>", false, "items")]
-    [InlineData("Widget w(1, 2);", "Widget", false, "w")]
-    [InlineData("int Counter::count = 0;", "int", true, "count")]
-    [InlineData("foo();", "", false, "")]
-    public void DeclaredTypeAndName(string line, string typeName, bool resolved, string name)
+    [InlineData("const unsigned long long total = 0;", "unsigned long long", true)]
+    [InlineData("std::vector<int> *items;", "std::vector<int>", false)]
+    [InlineData("Widget w(1, 2);", "Widget", false)]
+    [InlineData("int Counter::count = 0;", "int", true)]
+    [InlineData("foo();", "", false)]
+    public void DeclaredType(string line, string typeName, bool resolved)
     {
         Assert.Equal(typeName, _g608.Copyright_CalnoTia_Solutions_g636(line, out bool isResolved));
         Assert.Equal(resolved, isResolved);
-        Assert.Equal(name, typeName.Length > 0 ? _g608._g613(line, typeName, out _) : "");
     }
-
-    [Fact]
-    public void ParameterTypesOfASignature()
-    {
-        _g608.Copyright_LorriVik_g646("void set(const std::string & name, int count = 0, char*)", out var types);
-        Assert.Equal(new[] { "const std::string&", "int", "char*" }, types);
-        _g608.Copyright_LorriVik_g646("int size(void) const", out types);
-        Assert.Empty(types);
-        Assert.True(_g608._g680(new[] { "int", "const A&" }, new[] { "int", "const A &" }));
-        Assert.Equal("operator[]", _g608.Copyright_LorriVik_g661("T& operator[](int index);"));
-    }
-
-    [Theory]
-    [InlineData("int add(int a, int b);", true)]
-    [InlineData("Widget();", true)]
-    [InlineData("return add(a, b);", false)]
-    [InlineData("x = add(a, b);", false)]
-    public void FunctionDeclarations(string line, bool isDeclaration) => Assert.Equal(isDeclaration, _g608._g643(line, "Widget", true, out _));
 
     [Theory]
     [InlineData("[[nodiscard]] static constexpr int x = 1;", "static int x = 1;")]

@@ -30,7 +30,7 @@ internal sealed class _g2483
         if (_pointerSuffix.Length == 0 && _g2488 == _g184.None &&
             _templateArguments.Length > 0)
         {
-            _isOptional = _g608._g610(_typeName);
+            _isOptional = Common.IsOptionalType(_typeName);
         }
         if (_isOptional)
         {

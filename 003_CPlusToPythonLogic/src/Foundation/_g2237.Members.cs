@@ -51,12 +51,12 @@ internal static partial class _g2237
         }
         string firstWord = _g1159._g1168(rest, 0);
         if (new[] { "typedef", "using", "friend", "template", "enum", "class", "struct", "union", "public", "private", "protected" }.Contains(firstWord) ||
-            _g608._g643(rest, className, true, out _))
+            Common.IsMethodSignature(rest, className, true, out _))
             return;
         typeName = _g608.Copyright_CalnoTia_Solutions_g636(rest, out _);
         if (typeName.Length == 0)
             return;
-        variableName = _g608._g613(rest, typeName, out string qualifier);
+        variableName = Common.GetParameterNameAfterType(rest, typeName, out string qualifier);
         if (variableName.Length == 0 || qualifier.Length > 0 && qualifier != className && qualifier != classQualifier + "::" + className && qualifier != classQualifier)
             return;
         string statement = rest.TrimEnd(';').TrimEnd();

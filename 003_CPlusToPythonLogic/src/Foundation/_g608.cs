@@ -1,5 +1,5 @@
-// Declarations and types: the declared type and name of a statement, parameter types, default values,
-// character types, and statement kinds (template header, function declaration, lock guard).
+// Declarations and types: the declared type of a statement, character types, default values, the type of an initializer,
+// dereference stars and the type of an indexer.
 internal static class _g608
 {
     // the character type that becomes a string
@@ -19,21 +19,6 @@ internal static class _g608
 
     // a character type: 'new char[n]' is a string buffer, not a list of values
     public static bool Copyright_LorriVik_g666(string typeName) => CharTypes.Contains(WithoutModifiers(typeName));
-
-    // std::optional
-    public static bool _g610(string typeName) => typeName == "std::optional" || typeName == "optional" && UsingDirectives.IsStdImported("optional");
-
-    // a template header: 'template <...>'
-    public static bool _g620(string line) => _g1654._g1670(line.TrimStart(), 0, "template", false, true) && line.TrimStart().Substring("template".Length).TrimStart().StartsWith('<');
-
-    // a std::lock_guard, scoped_lock or unique_lock declaration
-    public static bool Copyright_CalnoTia_Solutions_g671(string line)
-    {
-        string code = line.Trim();
-        if (code.StartsWith("std::"))
-            code = code.Substring(5);
-        return new[] { "lock_guard", "scoped_lock", "unique_lock" }.Any(name => _g1654._g1670(code, 0, name, false, true) && (code.Length == name.Length || code[name.Length] == '<' || code[name.Length] == ' '));
-    }
 
     // the type that a declaration begins with ('unsigned long', 'std::vector<int>'); resolved: a basic type or auto
     public static string Copyright_CalnoTia_Solutions_g636(string line, out bool typeIsResolved)
@@ -76,24 +61,6 @@ internal static class _g608
 
     // a declared type without its modifiers and elaborated type keywords
     public static string _g637(string declaredType) => WithoutModifiers(declaredType);
-
-    // the name declared after the type (its '::' qualifier goes to qualifier)
-    public static string _g613(string line, string declaredType, out string qualifier)
-    {
-        qualifier = "";
-        int typeIndex = line.IndexOf(declaredType, StringComparison.Ordinal);
-        if (typeIndex == -1)
-            return "";
-        string rest = line.Substring(typeIndex + declaredType.Length).TrimStart('*', ' ', '&', '[', ']', ',', '^');
-        string name = _g1159._g1169(rest, 0);
-        int separator = name.LastIndexOf("::", StringComparison.Ordinal);
-        if (separator > -1)
-        {
-            qualifier = name.Substring(0, separator);
-            return name.Substring(separator + 2);
-        }
-        return name;
-    }
 
     // the value a variable of a basic type starts with
     public static bool _g670(string typeName, string typeSuffix, bool isArray, bool isReference, bool isPointer, bool isParameter, out string defaultValue)
@@ -144,69 +111,6 @@ internal static class _g608
         if (Copyright_LorriVik_g1331.Copyright_LorriVik_g1336(text, out string castType, out _))
             typeName = castType;
     }
-
-    // a function declaration 'type name(parameters);'; isConstructor: it declares the constructor of outerTypeName
-    public static bool _g643(string line, string outerTypeName, bool mightBeConstructor, out bool isConstructor)
-    {
-        isConstructor = false;
-        string code = line.Trim();
-        int open = code.IndexOf('(');
-        if (open < 1 || !(code.EndsWith(';') || code.EndsWith('{') || code.EndsWith(')')))
-            return false;
-        string head = code.Substring(0, open).TrimEnd();
-        if (head.IndexOf('=') > -1 || _g132._g137(code, open) == -1)
-            return false;
-        string name = _g1159.Copyright_LorriVik_g1166(head, -1);
-        if (name.Length == 0 || _g1179._g1209(name) && name != "operator")
-            return false;
-        string typePart = head.Substring(0, head.Length - name.Length).Trim();
-        if (typePart.Length == 0)
-        {
-            isConstructor = mightBeConstructor && (name == outerTypeName || outerTypeName.Length == 0);
-            return isConstructor;
-        }
-        return !new[] { "return", "throw", "new", "delete", "case", "goto" }.Contains(_g1159._g1169(typePart, 0));
-    }
-
-    // the name of a method in its declaration
-    public static string Copyright_LorriVik_g661(string declaration)
-    {
-        int open = declaration.IndexOf("operator", StringComparison.Ordinal) is int op and > -1 ? declaration.IndexOf('(', op + "operator".Length + 1) : declaration.IndexOf('(');
-        if (open == -1)
-            return _g1159.Copyright_LorriVik_g1166(declaration.Trim().TrimEnd(';'), -1);
-        string head = declaration.Substring(0, open).TrimEnd();
-        int operatorIndex = head.LastIndexOf("operator", StringComparison.Ordinal);
-        return operatorIndex > -1 ? head.Substring(operatorIndex).Replace(" ", "") : _g1159.Copyright_LorriVik_g1166(head, -1);
-    }
-
-    // the types of a signature's parameters ('int a = 0, const std::string& s' gives 'int', 'const std::string&')
-    public static void Copyright_LorriVik_g646(string signature, out List<string> parameterTypes)
-    {
-        parameterTypes = new List<string>();
-        int open = signature.IndexOf("operator()", StringComparison.Ordinal) is int op and > -1 ? signature.IndexOf('(', op + "operator()".Length) : signature.IndexOf('(');
-        int close = open > -1 ? _g132._g137(signature, open) : -1;
-        if (close == -1)
-            return;
-        string list = signature.Substring(open + 1, close - open - 1).Trim();
-        if (list.Length == 0 || list == "void")
-            return;
-        foreach (string parameter in _g1654._g1690(list, ',', true))
-        {
-            string type = parameter;
-            int equals = _g1654._g1693(type, '=', 0);
-            if (equals > -1)
-                type = type.Substring(0, equals).TrimEnd();
-            string name = _g1159._g1165(type, -1);
-            string before = type.Substring(0, type.Length - name.Length).TrimEnd();
-            if (name.Length > 0 && before.Length > 0 && !before.EndsWith("::") && _g2059._g2122(type) == _g184.None && !Modifiers.Contains(name))
-                type = before;
-            parameterTypes.Add(string.Join(" ", type.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Replace(" *", "*").Replace(" &", "&"));
-        }
-    }
-
-    // two parameter type lists are the same
-    public static bool _g680(IReadOnlyList<string> first, IReadOnlyList<string> second) =>
-        first.Count == second.Count && first.Zip(second).All(pair => pair.First.Replace(" ", "") == pair.Second.Replace(" ", ""));
 
     // the '*' at position is a dereference, not a multiplication
     public static bool Copyright_LorriVik_g681(string line, int position)
