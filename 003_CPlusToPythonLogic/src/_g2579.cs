@@ -29,7 +29,7 @@ internal static class _g2579
 		else
 			typeName = _g608._g637(declaredType);
 
-		Copyright_CalnoTia_Solutions_g606 typeCategory = _g2520.Copyright_LorriVik_g2501._g944(typeName);
+		TypeKind typeCategory = _g2520.Copyright_LorriVik_g2501._g944(typeName);
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant, false, isVolatile, out string arrayBrackets, out int arraySize, false, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
 
 		if (variableName.Length > 0 && typeName.Length > 0)
@@ -56,7 +56,7 @@ internal static class _g2579
 				{
 					if (isArray)
 						initializer = "None";
-					else if (typeCategory == Copyright_CalnoTia_Solutions_g606.FunctionPointerType)
+					else if (typeCategory == TypeKind.FunctionPointerType)
 						initializer = "new " + typeName + "()";
 					else if (_g608._g670(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
 						initializer = defaultValue;
@@ -117,7 +117,7 @@ internal static class _g2579
 
 		isStaticMember = isStatic || isConstant;
 
-		Copyright_CalnoTia_Solutions_g606 typeCategory = _g2520.Copyright_LorriVik_g2501._g944(typeName);
+		TypeKind typeCategory = _g2520.Copyright_LorriVik_g2501._g944(typeName);
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant || isConstExpr, isStatic, isVolatile, out string arrayBrackets, out int arraySize, true, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
 
 		if (isVolatile)
@@ -145,7 +145,7 @@ internal static class _g2579
 			{
 				if (isArray)
 					initializer = "None";
-				else if (typeCategory == Copyright_CalnoTia_Solutions_g606.FunctionPointerType)
+				else if (typeCategory == TypeKind.FunctionPointerType)
 					initializer = "new " + typeName + "()";
 				else if (_g608._g670(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
 					initializer = defaultValue;
@@ -178,7 +178,7 @@ internal static class _g2579
 				{
 					if (isStaticMember)
 					{
-						constructorBody._g1562(variableName, false, Copyright_CalnoTia_Solutions_g181.UserCode, isPrimaryAccess);
+						constructorBody._g1562(variableName, false, Copyright_LorriVik_g181.UserCode, isPrimaryAccess);
 						return;
 					}
 					if (arrayBrackets.Length > 0 && initializer.StartsWith('{') && _g132._g137(initializer, 0) == initializer.Length - 1)
@@ -220,7 +220,7 @@ internal static class _g2579
 	}
 
 
-	private static void ConvertDeclaration(ref string line, string variableName, string typeName, List<string> lines, int lineIndex, ref int position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, Copyright_CalnoTia_Solutions_g606 typeCategory, out string typeSuffix, bool isConstant, bool isStatic, bool isVolatile, out string arrayBrackets, out int arraySize, bool isClassMember, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets)
+	private static void ConvertDeclaration(ref string line, string variableName, string typeName, List<string> lines, int lineIndex, ref int position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, TypeKind typeCategory, out string typeSuffix, bool isConstant, bool isStatic, bool isVolatile, out string arrayBrackets, out int arraySize, bool isClassMember, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets)
 	{
 		isArray = false;
 		isMultiDimensional = false;

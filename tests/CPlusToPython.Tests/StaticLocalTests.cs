@@ -39,3 +39,19 @@ public class StaticMemberTests
         Assert.DoesNotContain("Counter." + name, code);
     }
 }
+
+public class ParameterTypeTests
+{
+    [Fact]
+    public void TemplateParameterTypeTakesTheCallsArgumentType()
+    {
+        var parameter = new CPlusToPythonLogic._g2494("T", "", "*", false, false, true, false, "", "nullptr");
+        CPlusToPythonLogic._g2494 copy = parameter._g164;
+        parameter._g2498(new[] { "K", "T" }, new[] { "int", "std::vector<Item>" });
+        Assert.Equal(("std::vector", "<Item>", ""), (parameter._g417, parameter.Copyright_LorriVik_g2461, parameter._g439));
+        Assert.True(parameter._g2459.IsSubstituted && parameter._g893);
+        Assert.Equal(("T", false), (copy._g417, copy._g2459.IsSubstituted));
+        parameter._g2498(new[] { "U" }, new[] { "double" });
+        Assert.Equal("std::vector", parameter._g417);
+    }
+}

@@ -20,7 +20,9 @@ internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
     public IReadOnlyList<Copyright_LorriVik_g826> _g1578 => Indexers;
 
     // the type an alias (typedef, using) stands for
-    public string Copyright_LorriVik_g781 { get; init; } = "";
+    // (the type's own name when it is not an alias)
+    public string Copyright_LorriVik_g781 { get => aliasOf.Length > 0 ? aliasOf : Copyright_LorriVik_g1441; init => aliasOf = value; }
+    private readonly string aliasOf = "";
 
     // a line for the constructor body (member initializations)
     public void _g2564(string line) => constructorLines.Add(line);
