@@ -15,7 +15,7 @@ sealed class ConvertedFiles
 	readonly Dictionary<string, Encoding> readEncodingDict;
 	readonly Dictionary<string, string> lineEndingsDict;
 	
-	public List<ConvertedFile> Files { get; } = new List<ConvertedFile>();
+	public List<ConvertedCodeFile> Files { get; } = new List<ConvertedCodeFile>();
 	
 	public ConvertedFiles(string _directory, string _directoryWithBackSlash, Dictionary<string, string> initaliClassNameCaseSensitiveDictionary,
 		Dictionary<string, Encoding> _readEncodingDict, Dictionary<string, string> _LineEndingsDict)
@@ -31,7 +31,7 @@ sealed class ConvertedFiles
 	{
 		ConversionState.IsConverting = true;
 		
-		OutputPostProcessor.Reset();
+		HelperClassRegistry.ResetAll();
 		
 		List<string> assembledHeadersFileNames = new List<string>();
 		
@@ -46,53 +46,55 @@ sealed class ConvertedFiles
 				
 				ConversionState.CurrentFileName = fileNameWithPath;
 				
-				PerFileState.Reset();
+				ConversionState.Current = new ConversionState.FileState();
 				
 				var currentSnippetOnlyFileName = Path.GetFileName(fileNameWithPath);
 			
 				var snippet = _initaliClassNameCaseSensitiveDictionary[fileNameWithPath];
 				
+#if PREPROCESSOR_ONLY_TEXT // the include preprocessor (HeaderPreprocessor) already writes the process-only blocks
 				var preprocessorOnlyString = ConversionLogic.GetPreprocessorOnlyText(snippet, lineEndingsDict);
 				if (preprocessorOnlyString.Length > 0)
 					snippet = SourceSyntax.LineCommentPrefix + "Dorbevo Process Only Start\r\n" + preprocessorOnlyString + "\r\n" +
 						SourceSyntax.LineCommentPrefix + "Dorbevo Process Only End\r\n" + snippet;
+#endif
 				
 				var needsException = false;
-				var methodLocations = new MergeSeparateMethodsAndLogFileLocations();
-				var errorSettings = new ErrorSettingFields();
+				var methodLocations = new TypedefReplacer();
+				var errorSettings = new Definitions.DefinitionsClass();
 				
-				snippet = ConversionLogic.PreprocessSource(snippet, false, false, currentSnippetOnlyFileName, ref needsException, methodLocations, errorSettings);
+				snippet = CPlusToPythonLogic.CleanupClass.CleanupPassOne(snippet, true, false, currentSnippetOnlyFileName, ref needsException, methodLocations, errorSettings);
 				
 				if (AppCore.CancelRequested)
 					return;
 													
-				snippet = ConversionLogic.ResolveTypes(snippet, currentSnippetOnlyFileName);
+				snippet = _g468._g514(snippet, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;
 				
-				WriteToMessageLog.Write(snippet, DestinationLanguage.CS, false, false, currentSnippetOnlyFileName);
-				
-				if (AppCore.CancelRequested)
-					return;
-							
-				WriteToMessageLog.Write(snippet, DestinationLanguage.Java,  false, false, currentSnippetOnlyFileName);
+				Copyright_LorriVik_g1._g4(snippet, _g0.Types, false, false, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;
 							
-				WriteToMessageLog.Write(snippet, DestinationLanguage.Python, false, needsException, currentSnippetOnlyFileName);
+				Copyright_LorriVik_g1._g4(snippet, _g0.Enums,  false, false, currentSnippetOnlyFileName);
+				
+				if (AppCore.CancelRequested)
+					return;
+							
+				Copyright_LorriVik_g1._g4(snippet, _g0.Methods, false, needsException, currentSnippetOnlyFileName);
 
 				if (AppCore.CancelRequested)
 					return;
 							
-				WriteToMessageLog.Write(snippet, DestinationLanguage.VisualBasic, false, false, currentSnippetOnlyFileName);
+				Copyright_LorriVik_g1._g4(snippet, _g0.Variables, false, false, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;
 				
 				bool addMainGuard, mainHasArgs;
-				snippet = OutputLogic.Generate(snippet, false, false, false, needsException, currentSnippetOnlyFileName, methodLocations, errorSettings, out addMainGuard, out mainHasArgs);
+				snippet = MainPass.Execute(snippet, false, false, true, false, currentSnippetOnlyFileName, SymbolTable.Current, null, out addMainGuard, out mainHasArgs);
 				
 				if (AppCore.CancelRequested)
 					return;
@@ -106,19 +108,19 @@ sealed class ConvertedFiles
 					
 					assembledHeadersFileNames.Add(convertedFileName);
 					
-					Files.Add(new ConvertedFile(snippet, GetEncoding(readEncodingDict, fileNameWithPath), convertedFileName));
+					Files.Add(new ConvertedCodeFile(snippet, GetEncoding(readEncodingDict, fileNameWithPath), convertedFileName));
 				}
 			}
 			
 			_initaliClassNameCaseSensitiveDictionary.Clear();
 			
-			if (ConversionGlobals.HasGlobals)
+			if (_g752.Copyright_LorriVik_g766)
 			{
 				var allConversionGlobalDeclarations = "";
 				
-				foreach (string fileNameWithPath in ConversionGlobals.FileNames)
+				foreach (string fileNameWithPath in _g752._g762)
 				{
-					var snippet = ConversionGlobals.GetDeclarations(fileNameWithPath);
+					var snippet = _g752._g768(fileNameWithPath);
 				
 					// remove any unwanted blank lines at the beginning
 					snippet = FinalPass.Execute(snippet, "ConversionGlobals", false).TrimStart(new char[] {'\n', '\r'});
@@ -129,18 +131,18 @@ sealed class ConvertedFiles
 					allConversionGlobalDeclarations += snippet;
 				}
 				
-				Files.Add(new ConvertedFile(allConversionGlobalDeclarations, new UTF8Encoding(PreferencesHandling.EmitUtf8Bom),
+				Files.Add(new ConvertedCodeFile(allConversionGlobalDeclarations, new UTF8Encoding(PreferencesHandling.EmitUtf8Bom),
 					directoryWithBackSlash + Path.DirectorySeparatorChar + "ConversionGlobals" + ConversionFunctions.TargetFileExtension));
 			}
 			
-			var snippetDefineConstants = DefineConstantsCollector.Declarations;
+			var snippetDefineConstants = DefineConstantManager.DefineConstantsClassCode;
 			 
 			if (snippetDefineConstants.Length > 0)
 			{
 				// remove any unwanted blank lines at the beginning
 				snippetDefineConstants = FinalPass.Execute(snippetDefineConstants, "DefineConstants", false).TrimStart(new char[] {'\n', '\r'});
 			
-				Files.Add(new ConvertedFile(snippetDefineConstants, new UTF8Encoding(PreferencesHandling.EmitUtf8Bom),
+				Files.Add(new ConvertedCodeFile(snippetDefineConstants, new UTF8Encoding(PreferencesHandling.EmitUtf8Bom),
 					directoryWithBackSlash + Path.DirectorySeparatorChar + "DefineConstants" + ConversionFunctions.TargetFileExtension));
 			}
 		}

@@ -1,0 +1,121 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Dorbevo;
+using Xunit;
+
+[Collection( "Passes" )]
+public class DesktopConversionTests
+{
+    private static winMain ShowMainWindow()
+    {
+        winMain main = new winMain();
+        UserInterface.MainWindow = main;
+        main.Show();
+        return main;
+    }
+
+    [AvaloniaFact]
+    public async Task EmptySnippetIsRefusedWithItsMessage()
+    {
+        winMain main = ShowMainWindow();
+        Task<SnippetConverter.ConversionResult> conversion = SnippetConverter.ConvertSnippet( "  \r\n\t", "", "" );
+
+        winMessageBoxSimple box = Assert.IsType<winMessageBoxSimple>( Assert.Single( main.OwnedWindows ) );
+        Assert.Equal( "Enter some C++ code to convert.", box.Message );
+        box.Close();
+
+        Assert.Null( await conversion );
+        Assert.True( main.SnippetConversionEnabled );
+        Assert.Equal( "", main.OutputCode );
+    }
+
+    [AvaloniaTheory]
+    [InlineData( Sample.ConstructorsAndDestructors, "def __init__(self" )]
+    [InlineData( Sample.Inheritance, "class " )]
+    [InlineData( Sample.Loops, "while " )]
+    public async Task SampleConvertsIntoTheConvertedBox( Sample sample, string expected )
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        winMain main = ShowMainWindow();
+        Task conversion = SnippetConverter.ConvertSample( sample, true );
+        while (!conversion.IsCompleted)
+        {
+            Dispatcher.UIThread.RunJobs();
+            foreach (Avalonia.Controls.Window window in main.OwnedWindows.ToList())
+            {
+                Assert.IsType<winFreeEditionNag>( window ); // shown once, after the first conversion
+                window.Close();
+            }
+            await Task.Delay( 10 );
+        }
+        await conversion;
+
+        Assert.Contains( expected, main.OutputCode );
+        Assert.True( main.SnippetConversionEnabled );
+    }
+
+    private static async Task<T> CloseNagWhileWaiting<T>( winMain main, Task<T> task )
+    {
+        while (!task.IsCompleted)
+        {
+            Dispatcher.UIThread.RunJobs();
+            foreach (Avalonia.Controls.Window window in main.OwnedWindows.ToList())
+            {
+                Assert.IsType<winFreeEditionNag>( window );
+                window.Close();
+            }
+            await Task.Delay( 10 );
+        }
+        return await task;
+    }
+
+    [AvaloniaFact]
+    public async Task FolderWithAHeaderAndTwoSourcesConvertsIntoItsTree()
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        string root = Path.Combine( Path.GetTempPath(), "desktop_folder_" + System.Guid.NewGuid().ToString( "N" ) );
+        string source = Path.Combine( root, "src" ), target = Path.Combine( root, "out" );
+        Directory.CreateDirectory( Path.Combine( source, "sub" ) );
+        File.WriteAllText( Path.Combine( source, "shape.h" ), "class Shape\r\n{\r\npublic:\r\n    int sides;\r\n    Shape(int s) { sides = s; }\r\n};\r\n" );
+        File.WriteAllText( Path.Combine( source, "main.cpp" ), "#include \"shape.h\"\r\n\r\nint main()\r\n{\r\n    Shape square(4);\r\n    return 0;\r\n}\r\n" );
+        File.WriteAllText( Path.Combine( source, "sub", "util.cpp" ), "int twice(int x)\r\n{\r\n    return x * 2;\r\n}\r\n" );
+        try
+        {
+            winMain main = ShowMainWindow();
+            Assert.True( await CloseNagWhileWaiting( main, FolderConversion.ConvertFolderAsync( source, target, true, true ) ) );
+
+            Assert.Contains( "def main(", File.ReadAllText( Path.Combine( target, "main.py" ) ) );
+            Assert.Contains( "def twice(x", File.ReadAllText( Path.Combine( target, "sub", "util.py" ) ) );
+            Assert.Contains( _g2733.HistoryEntries, entry => entry[0] == source && entry[1] == target );
+            Assert.True( main.FolderConversionEnabled );
+        }
+        finally
+        {
+            Directory.Delete( root, true );
+        }
+    }
+
+    [AvaloniaFact]
+    public async Task FolderWithoutSourceFilesIsRefusedWithItsMessage()
+    {
+        string source = Path.Combine( Path.GetTempPath(), "desktop_empty_" + System.Guid.NewGuid().ToString( "N" ) );
+        Directory.CreateDirectory( source );
+        try
+        {
+            winMain main = ShowMainWindow();
+            Task<bool> conversion = FolderConversion.ConvertFolderAsync( source, source + "_out", true, true );
+
+            winMessageBoxSimple box = Assert.IsType<winMessageBoxSimple>( Assert.Single( main.OwnedWindows ) );
+            Assert.Equal( "No C++ source files were found in the folder specified.", box.Message );
+            box.Close();
+            Assert.False( await conversion );
+        }
+        finally
+        {
+            Directory.Delete( source, true );
+        }
+    }
+}
