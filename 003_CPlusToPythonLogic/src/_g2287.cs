@@ -1,0 +1,115 @@
+using CPlusToPythonLogic;
+
+// Python defaults and type hints for declared C++ types.
+internal static class _g2287
+{
+    private static string PythonName(string typeName) => ExpressionParser.StripTemplateArguments(typeName).Replace("std::", "").Replace("::", ".").Trim();
+
+    // the value a declaration without initializer gets: an empty container, or a new instance of the class
+    public static string _g2288(string typeName)
+    {
+        switch (PythonName(typeName))
+        {
+            case "string" or "wstring": return "\"\"";
+            case "vector" or "list" or "deque" or "array" or "set" or "unordered_set" or "stack" or "queue": return PythonName(typeName) is "set" or "unordered_set" ? "set()" : "[]";
+            case "map" or "unordered_map" or "multimap": return "{}";
+            default: return PythonName(typeName) + "()";
+        }
+    }
+
+    // the Python type hint for a declared type ("std::vector<int>" gives "List[int]", "Widget*" gives "Optional[Widget]")
+    public static string _g2289(string typeName, string typeSuffix, string arrayBrackets, _g2353 context, bool inArgumentList)
+    {
+        string name = PythonName(typeName);
+        string python = _g2059._g2122(typeName) switch
+        {
+            _g184.Boolean => "bool",
+            _g184.Char or _g184.String => "str",
+            _g184.Float or _g184.Double => "float",
+            _g184.None => name switch
+            {
+                "string" or "wstring" => "str",
+                "vector" or "list" or "deque" or "array" => "list",
+                "map" or "unordered_map" or "multimap" => "dict",
+                "optional" => "optional",
+                _ => name
+            },
+            _ => "int"
+        };
+        string arguments = "";
+        int open = typeName.IndexOf('<');
+        if (open > -1 && CSharpTypeConversion.CPlusIndexOfMatchingRightAngleBracket(typeName, open) is int close and > -1)
+        {
+            foreach (string argument in StringExtensions.SplitSimpleTypes(CSharpTypeConversion.CPlusSubstring(typeName, open, close)))
+                arguments += (arguments.Length > 0 ? ", " : "") + _g2289(argument, "", "", context, true);
+            if (python is "list" or "dict" or "optional")
+                arguments = arguments.Replace("Optional[", "").Replace("]", "");
+        }
+        if (typeSuffix.Trim().StartsWith('*') && python is "int" or "float" or "bool" or "str")
+            python = "Optional[" + python + "]";
+        return RandomClassNameExtensions.RandomPythonType(python, arguments, arrayBrackets, null, inArgumentList);
+    }
+}
+
+// Reference and pointer declarations: the reference and pointer marks have no place in Python.
+internal static class _g834
+{
+    private static void RemoveMark(ref string line, string variableName, char mark)
+    {
+        int name = CPlusTypeConversion.CPlusIndexOfWord(line, variableName, 0, true);
+        int index = name > 0 ? line.LastIndexOf(mark, name - 1) : -1;
+        if (index > -1 && line.Substring(index + 1, name - index - 1).Trim().Length == 0)
+            line = line.Remove(index, 1);
+    }
+
+    public static void _g845(ref string line, string variableName, string typeName, string initializer) => RemoveMark(ref line, variableName, '&');
+
+    // "Foo* p = new Foo(1);" becomes "Foo p = Foo(1);"; a character pointer to a string keeps the string
+    public static void _g842(ref string line, string variableName, string typeName, bool isString, bool isStringArray, bool isArray, string arrayBrackets, System.Collections.Generic.List<string> lines, int lineIndex, bool isMember)
+    {
+        RemoveMark(ref line, variableName, '*');
+        line = CPlusTypeConversion.CPlus_ReplaceWord(line, "new " + typeName, typeName, true, true);
+    }
+}
+
+// Array declarators: "values[2][3]" gives the name with dimensions "[2][3]" and empty brackets "[][]".
+internal static class Copyright_CalnoTia_Solutions_g11
+{
+    public static void _g15(ref string declarator, out string dimensions, out string brackets)
+    {
+        dimensions = "";
+        brackets = "";
+        int start = declarator.IndexOf('[');
+        int stop = declarator.IndexOfAny(new[] { '=', '(', '{' });
+        if (start == -1 || (stop > -1 && stop < start))
+            return;
+        int end = start;
+        while (end < declarator.Length && declarator[end] == '[')
+        {
+            int close = StringSearch.GetIndexClosingBracket(declarator, end);
+            if (close == -1)
+                break;
+            brackets += "[]";
+            end = close + 1;
+            while (end < declarator.Length && declarator[end] == ' ')
+                end++;
+        }
+        dimensions = declarator.Substring(start, end - start).Trim();
+        string rest = declarator.Substring(end).Trim();
+        declarator = declarator.Substring(0, start).TrimEnd() + (rest.Length > 0 ? " " + rest : "");
+    }
+}
+
+// Brace initializers turned into Python lists: element initializers left in braces become tuples.
+internal static class Copyright_CalnoTia_Solutions_g2416
+{
+    public static void Copyright_CalnoTia_Solutions_g2421(ref string line, int openIndex)
+    {
+        int close = StringSearch.GetIndexClosingBracket(line, openIndex);
+        if (close == -1)
+            return;
+        string list = line.Substring(openIndex, close - openIndex + 1);
+        string converted = list.Replace('{', '(').Replace('}', ')');
+        line = line.Substring(0, openIndex) + converted + line.Substring(close + 1);
+    }
+}
