@@ -100,7 +100,7 @@ internal static class Copyright_CalnoTia_Solutions_g11
     }
 }
 
-// Brace initializers turned into Python lists: element initializers left in braces become tuples.
+// Initializer lists and call arguments: element initializers left in braces become tuples; arguments are converted for their parameters.
 internal static class Copyright_CalnoTia_Solutions_g2416
 {
     public static void Copyright_CalnoTia_Solutions_g2421(ref string line, int openIndex)
@@ -111,5 +111,28 @@ internal static class Copyright_CalnoTia_Solutions_g2416
         string list = line.Substring(openIndex, close - openIndex + 1);
         string converted = list.Replace('{', '(').Replace('}', ')');
         line = line.Substring(0, openIndex) + converted + line.Substring(close + 1);
+    }
+
+    // the arguments of a call converted for their parameters: each by its parameter type's converter, and the
+    // address-of operator dropped where the parameter is a pointer
+    public static string _g2418(ref string line, string arguments, System.Collections.Generic.IReadOnlyList<_g2494> parameters, string qualifier,
+        string genericArguments, _g2353 context, System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
+        out bool lineChanged, string name)
+    {
+        lineChanged = false;
+        var converted = new System.Collections.Generic.List<string>();
+        var parts = CPlusTypeConversion.CPlus_Split(arguments, ',', false);
+        for (int index = 0; index < parts.Count; index++)
+        {
+            string argument = parts[index].Trim();
+            if (index < parameters.Count)
+            {
+                if (parameters[index]._g2452 && argument.StartsWith('&') && !argument.StartsWith("&&"))
+                    argument = argument.Substring(1).TrimStart();
+                parameters[index]._g2425?._g2489(ref argument, false);
+            }
+            converted.Add(argument);
+        }
+        return string.Join(", ", converted);
     }
 }

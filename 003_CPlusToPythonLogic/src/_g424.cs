@@ -94,4 +94,36 @@ internal static class _g1223
         }
         return false;
     }
+
+    // is the name at 'position' a call of the function whose signature is given (argument count from First to Last;
+    // Last below zero: no upper bound)? gives its qualifier ("ns::" or "obj." before the name) and the end of the call
+    public static bool _g1230(string line, string name, int position, out string qualifier, out int qualifierStart, out int end,
+        bool skipDeclarations, _g424 signature, System.Collections.Generic.IReadOnlyList<CPlusToPythonLogic._g2494> parameters, bool isMarked, bool isMember)
+    {
+        qualifier = "";
+        qualifierStart = position;
+        end = -1;
+        if (position < 0 || position + name.Length > line.Length || CPlusTypeConversion.CPlusIndexOfWord(line, name, position, true) != position)
+            return false;
+        if (skipDeclarations && IsDeclarationAt(line, position))
+            return false;
+        string before = line.Substring(0, position).TrimEnd();
+        string separator = before.EndsWith("::") ? "::" : before.EndsWith('.') ? "." : "";
+        if (separator.Length > 0)
+        {
+            qualifier = ExpressionParser.GetPrecedingExpression(before, before.Length - separator.Length, ExpressionOptions.None).Trim();
+            qualifierStart = qualifier.Length > 0 ? before.Length - separator.Length - qualifier.Length : position;
+        }
+        int open = line.IndexOfCallOpenParen(position, name, out _);
+        int close = open == -1 ? -1 : ParenthesisMatcher.FindClosing(line, open);
+        if (close == -1)
+            return false;
+        string arguments = ParenthesisMatcher.GetContents(line, open, close).Trim();
+        int count = arguments.Length == 0 ? 0 : CPlusTypeConversion.CPlus_Split(arguments, ',', false).Count;
+        if (count < signature.First || (signature.Last >= 0 && count > signature.Last))
+            return false;
+        end = close + 1;
+        return true;
+    }
 }
+

@@ -55,3 +55,28 @@ public class ParameterTypeTests
         Assert.Equal("std::vector", parameter._g417);
     }
 }
+
+public class GlobalFunctionCallTests
+{
+    private static CPlusToPythonLogic.Copyright_LorriVik_g2511 Scale() =>
+        new CPlusToPythonLogic.Copyright_LorriVik_g2511("scale", "Shape", false, 1, 2, new[]
+        {
+            new CPlusToPythonLogic._g2494("int", "", "", false, false, false, false, "", ""),
+            new CPlusToPythonLogic._g2494("Widget", "", "*", false, false, true, false, "", "nullptr")
+        });
+
+    [Theory]
+    [InlineData("r = scale(2, &w);", 4, true, "r = scale(2, w);")]
+    [InlineData("r = geo::scale(2);", 9, true, "r = geo::scale(2);")]
+    [InlineData("r = scale();", 4, false, "r = scale();")]
+    [InlineData("r = scale(1, 2, 3);", 4, false, "r = scale(1, 2, 3);")]
+    [InlineData("r = rescale(2);", 6, false, "r = rescale(2);")]
+    public void CallArgumentsAreConvertedForTheirParameters(string line, int start, bool converted, string expected)
+    {
+        int lineIndex = 0;
+        Assert.Equal(converted, Scale()._g2517(ref line, "scale", start, new System.Text.StringBuilder(), new System.Collections.Generic.List<string>(), ref lineIndex, false, new _g2353()));
+        Assert.Equal(expected, line);
+        string other = "r = scale(2);";
+        Assert.False(Scale().Copyright_LorriVik_g2516(ref other, 4, "Circle", new System.Text.StringBuilder(), new System.Collections.Generic.List<string>(), ref lineIndex, false, new _g2353()));
+    }
+}

@@ -75,7 +75,7 @@ internal sealed class Copyright_LorriVik_g2511
 
         if (arguments.Length > 0 && _g1518 != null)
         {
-            string converted = Copyright_LorriVik_g2416._g2418(ref line, arguments, _g1518, qualifier, genericArguments, context, lines, ref lineIndex,
+            string converted = Copyright_CalnoTia_Solutions_g2416._g2418(ref line, arguments, _g1518, qualifier, genericArguments, context, lines, ref lineIndex,
                 output, out bool lineChanged, "");
             if (lineChanged)
             {
