@@ -309,3 +309,42 @@ public class PreprocessorStatementTests
         Assert.Contains("Static assert", result.Split("\r\n")[0]);
     }
 }
+
+[Collection("Passes")]
+public class PreprocessorRuleTests
+{
+    [Theory]
+    [InlineData(true, "x = true; y = false; p = null; f = a | b & c; g = TRUE(1);")]
+    [InlineData(false, "x = 1; y = 0; p = null; f = a | b & c; g = TRUE(1);")]
+    public void BooleanAndLogicalMacroConstantsAreReplaced(bool toBoolLiterals, string expected)
+    {
+        bool saved = LogicOptions.trueFalseMacrosToBoolLiterals;
+        LogicOptions.trueFalseMacrosToBoolLiterals = toBoolLiterals;
+        try
+        {
+            string code = "x = TRUE; y = FALSE; p = NULL; f = a OR b AND c; g = TRUE(1);";
+            CPlusRules.ConvertOtherKeywords(ref code, false);
+            Assert.Equal(expected, code);
+        }
+        finally
+        {
+            LogicOptions.trueFalseMacrosToBoolLiterals = saved;
+        }
+    }
+
+    [Fact]
+    public void ModulePartitionsAreMergedIntoTheirPrimaryModule()
+    {
+        var files = new Dictionary<string, string>
+        {
+            { "a.cppm", "export module A;\r\nexport import :B;\r\nint a;" },
+            { "b.cppm", "export module A:B;\r\nint b;" },
+            { "main.cpp", "import A;\r\nint main() {}" }
+        };
+        CPlusRules.MergeModulePartitions(files, out var modules);
+        Assert.Equal("export module A;\r\nexport import :B;\r\nint a;\r\n\r\nint b;", modules["A"]);
+        Assert.Equal(modules["A"], files["a.cppm"]);
+        Assert.Equal("ignore", files["b.cppm"]);
+        Assert.Equal("import A;\r\nint main() {}", files["main.cpp"]);
+    }
+}

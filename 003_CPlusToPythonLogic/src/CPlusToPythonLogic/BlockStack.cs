@@ -50,17 +50,26 @@ namespace CPlusToPythonLogic
 			}
 		}
 
-		// the closing brace about to be handled ends the innermost block
-		public bool IsClosingBlock => blocks.Count > 0 && blocks.Peek().Depth == depth;
+		private bool ClosesTopBlock => blocks.Count > 0 && blocks.Peek().Depth == depth;
+
+		// asked once for each closing brace: whether it ends the innermost block (then CloseBlock follows);
+		// a brace that ends no block of this kind is counted off here
+		public bool IsClosingBlock
+		{
+			get
+			{
+				bool closing = ClosesTopBlock;
+				if (!closing && depth > 0)
+					depth--;
+				return closing;
+			}
+		}
 
 		public bool CloseBlock(out T block)
 		{
-			block = null;
-			if (IsClosingBlock)
-			{
-				block = blocks.Pop().Block;
+			block = ClosesTopBlock ? blocks.Pop().Block : null;
+			if (block != null)
 				EndingLine = block is NamespaceBlock ns ? ns.LineIndex : block is ClassOrStructBlock cs ? cs.LineIndex : -1;
-			}
 			if (depth > 0)
 				depth--;
 			return block != null;
