@@ -3,6 +3,9 @@ internal sealed partial class _g2520
 {
     public static _g2520 Copyright_LorriVik_g2501 { get; private set; } = new();
 
+    // a new conversion registers its own code
+    internal static void Reset() => Copyright_LorriVik_g2501 = new();
+
     private sealed class Variable
     {
         public string Name, TypeName = "", TypeSuffix = "", ArrayBrackets = "", ClassName = "";
