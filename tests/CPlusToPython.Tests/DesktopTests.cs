@@ -47,6 +47,9 @@ public class DesktopTests
         _g1912.Copyright_LorriVik_g1641.Add( new _g420( "printf", "print", true ) );
         _g1912._g1962.Add( new CPlusToPythonLogic.FunctionReplacementData( "strlen", "", 1, 1, false, true, "len", "", 0 ) );
         _g1912.Copyright_LorriVik_g2021.Add( "/usr/include/extra" );
+        Options.Renamer.MethodNames["GetCount"] = "get_count";
+        _g2200._g2215 = "\t";
+        ProjConsoleHandling.IncludeFilesToProcess.Add( "vector" );
         string exported = _g1912.Copyright_LorriVik_g1946;
         string path = System.IO.Path.Combine( System.IO.Path.GetTempPath(), "desktop_test_" + System.Guid.NewGuid().ToString( "N" ) + OptionsFileManager.OptionsFileExtension );
         try

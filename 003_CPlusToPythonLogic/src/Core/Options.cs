@@ -19,6 +19,8 @@ internal static class Options
     internal static bool copyNonCodeFiles, keepConsoleOpen;
     internal static string notePrefix = Defaults.NotePrefix, warningPrefix = Defaults.WarningPrefix, taskPrefix = Defaults.TaskPrefix;
     internal static string preprocessorSymbols = "", copyWithoutConversionSymbols = "";
+    // white space: one indentation level of the converted code
+    internal static string indentString = "    ";
     // C++
     internal static bool expandMacrosInline = true, includeCommentedDefineMacro = true, detectCopyAssignmentOrConstruction = true,
         trueFalseMacrosToBoolLiterals = true, convertBOOLTypedefToBool = true, convertCharacterPointersToStrings = true,
@@ -39,6 +41,7 @@ internal static class Options
         fileExtensions = Defaults.FileExtensions;
         notePrefix = Defaults.NotePrefix; warningPrefix = Defaults.WarningPrefix; taskPrefix = Defaults.TaskPrefix;
         preprocessorSymbols = copyWithoutConversionSymbols = "";
+        indentString = "    ";
         flagIncludedFileName = includeByNameIfStandardFileUnavailable = processIncludeFilesByName = expandStandaloneConstantLists = false;
         processFoundIncludeFiles = true;
         _bUseCSExceptions = _bUseNativeCSComponents = _bUseVisualCPP = bIgnoreCase = bScopeResolutionFunctions = false;

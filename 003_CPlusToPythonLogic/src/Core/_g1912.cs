@@ -9,7 +9,11 @@ internal static class _g1912
     public static readonly List<string> Copyright_LorriVik_g2021 = [];
 
     private const string OptionsSection = "[Options]", StringSection = "[CustomStringReplacements]",
-        FunctionSection = "[FreeFunctionReplacements]", FolderSection = "[AdditionalIncludeFolders]";
+        FunctionSection = "[FreeFunctionReplacements]", FolderSection = "[AdditionalIncludeFolders]",
+        NameSection = "[NamingConventions]", HeaderSection = "[SystemHeadersToProcess]";
+
+    // the renamed methods, fields and global variables, by kind
+    private static Dictionary<string, string>[] NameLists => [Options.Renamer.MethodNames, Options.Renamer.FieldNames, Options.Renamer.GlobalVariableNames];
 
     // the stored settings of Options, by name
     private static IEnumerable<FieldInfo> Settings =>
@@ -22,6 +26,8 @@ internal static class _g1912
         Copyright_LorriVik_g1641.Clear();
         _g1962.Clear();
         Copyright_LorriVik_g2021.Clear();
+        foreach (var names in NameLists) names.Clear();
+        ProjConsoleHandling.IncludeFilesToProcess.Clear();
     }
 
     public static string Copyright_LorriVik_g1946
@@ -40,6 +46,11 @@ internal static class _g1912
                     f._positionOfArgumentBecomingInstance.ToString()) + "\r\n");
             sb.Append(FolderSection + "\r\n");
             foreach (string folder in Copyright_LorriVik_g2021) sb.Append(Escape(folder) + "\r\n");
+            sb.Append(NameSection + "\r\n");
+            for (int kind = 0; kind < 3; kind++)
+                foreach (var pair in NameLists[kind]) sb.Append(Join(kind.ToString(), pair.Key, pair.Value) + "\r\n");
+            sb.Append(HeaderSection + "\r\n");
+            foreach (string header in ProjConsoleHandling.IncludeFilesToProcess) sb.Append(Escape(header) + "\r\n");
             return sb.ToString();
         }
     }
@@ -57,7 +68,7 @@ internal static class _g1912
         {
             string line = raw.TrimEnd();
             if (line.Length == 0) continue;
-            if (line is StringSection or FunctionSection or FolderSection) { section = line; continue; }
+            if (line is StringSection or FunctionSection or FolderSection or NameSection or HeaderSection) { section = line; continue; }
             string[] parts = line.Split('\t').Select(Unescape).ToArray();
             switch (section)
             {
@@ -79,6 +90,12 @@ internal static class _g1912
                     break;
                 case FolderSection:
                     Copyright_LorriVik_g2021.Add(parts[0]);
+                    break;
+                case NameSection when parts.Length >= 3 && int.TryParse(parts[0], out int kind) && kind is >= 0 and < 3:
+                    NameLists[kind][parts[1]] = parts[2];
+                    break;
+                case HeaderSection:
+                    ProjConsoleHandling.IncludeFilesToProcess.Add(parts[0]);
                     break;
             }
         }
