@@ -252,6 +252,28 @@ public class ConditionalCompilationTests
         Assert.Equal(new[] { "#ifdef LEGACY", "//VerbatimCopyWithoutConversionold();", "ignore", "ignore", "ignore" }, lines);
     }
 
+    // the branches of the listed symbols are left out of the conversion; an #else or #elif branch takes their place
+    [Theory]
+    [InlineData(new[] { "#ifdef WIN32", "win();", "#else", "posix();", "#endif", "after();" }, new[] { "#ifdef WIN32", "ignore", "ignore", "posix();", "ignore", "after();" })]
+    [InlineData(new[] { "#if defined(WIN32)", "win();", "#endif", "after();" }, new[] { "#if defined(WIN32)", "ignore", "ignore", "after();" })]
+    [InlineData(new[] { "#if defined(WIN32)", "win();", "#elif defined(MAC)", "mac();", "#endif" }, new[] { "#if defined(WIN32)", "ignore", "#if defined(MAC)", "mac();", "#endif" })]
+    public void BranchesOfTheListedSymbolsAreLeftOut(string[] file, string[] expected)
+    {
+        string saved = LogicOptions.preprocessorSymbols;
+        LogicOptions.preprocessorSymbols = "WIN32";
+        try
+        {
+            var lines = new List<string>(file);
+            ConditionalCompilation.ProcessDefinedSymbols(lines[0], lines, 0, out bool skipIfLine);
+            Assert.True(skipIfLine);
+            Assert.Equal(expected, lines);
+        }
+        finally
+        {
+            LogicOptions.preprocessorSymbols = saved;
+        }
+    }
+
     [Theory]
     [InlineData("#ifdef NEW_API")]
     [InlineData("#if !defined(LEGACY)")]
