@@ -7,7 +7,7 @@ internal static class _g253
     {
         "False", "None", "True", "and", "as", "assert", "async", "await", "break", "class", "continue", "def", "del", "elif", "else",
         "except", "finally", "for", "from", "global", "if", "import", "in", "is", "lambda", "nonlocal", "not", "or", "pass", "raise",
-        "return", "try", "while", "with", "yield", "match", "case", "print", "self"
+        "return", "try", "while", "with", "yield"
     };
 
     // true when name must be renamed for Python; validName is then the name to use
