@@ -102,8 +102,13 @@ partial class winMain
         await new winHelp( "Snippet Converter", SnippetConverter.HelpText ).ShowDialog( this );
     }
 
-    private void mnuSupportPage_Click( object sender, RoutedEventArgs e )
+    private async void mnuSupportPage_Click( object sender, RoutedEventArgs e )
     {
+        if (WebAddresses.SupportPage.Length == 0)
+        {
+            await UserInterface.ShowInformation( this, "No support page address is set (setting 'support_page_address')." );
+            return;
+        }
         SnippetCreateMessages.OpenSupportPage();
     }
 

@@ -252,6 +252,28 @@ partial class winMain : Window
         }
     }
 
+    private async void mnuOriginalCodeFont_Click( object sender, RoutedEventArgs e )
+    {
+        SourceFontChange.GetOriginalCodeFont( out string fontName, out float fontSize );
+        winFontSelection window = new winFontSelection( "Compared Original Code Font", fontName, fontSize );
+        await window.ShowDialog( this );
+        if (window.DialogOutcome == DialogOutcome.OK)
+        {
+            SourceFontChange.SetOriginalCodeFont( window.SelectedFontName, window.SelectedFontSize );
+        }
+    }
+
+    private async void mnuConvertedCodeFont_Click( object sender, RoutedEventArgs e )
+    {
+        SourceFontChange.GetConvertedCodeFont( out string fontName, out float fontSize );
+        winFontSelection window = new winFontSelection( "Compared Converted Code Font", fontName, fontSize );
+        await window.ShowDialog( this );
+        if (window.DialogOutcome == DialogOutcome.OK)
+        {
+            SourceFontChange.SetConvertedCodeFont( window.SelectedFontName, window.SelectedFontSize );
+        }
+    }
+
     private async void mnuLicense_Click( object sender, RoutedEventArgs e )
     {
         await new winHelp( "License Agreement", EUAText.LicenseText( _g78._g105, "Python" ) ).ShowDialog( this );
