@@ -8,7 +8,7 @@ internal sealed class GlobalMember
     public string SourceFile {get;}
     public MemberSignature Signature {get;}
 
-    public GlobalMember(string name, string declarationScope, string ownerName, bool isStatic, bool isExtern, bool isConst, int firstLine, int lastLine, IReadOnlyList<ParameterInfo> parameters, bool isConstType, string typeName, string elementTypeName, string modifiers, bool hasReturnType, bool isTemplate, bool isPointer, bool isReference, TypeCategory typeCategory, DeclarationOrigin origin, string newName, bool isInline, bool isExternC)
+    public GlobalMember(string name, string declarationScope, string ownerName, bool isStatic, bool isExtern, bool isConst, int firstLine, int lastLine, IReadOnlyList<CPlusToPythonLogic._g2494> parameters, bool isConstType, string typeName, string elementTypeName, string modifiers, bool hasReturnType, bool isTemplate, bool isPointer, bool isReference, TypeCategory typeCategory, DeclarationOrigin origin, string newName, bool isInline, bool isExternC)
     {
         Parameters = parameters;
 
@@ -43,14 +43,14 @@ internal sealed class GlobalMember
         get
         {
             GlobalMember copy = (GlobalMember)MemberwiseClone();
-            copy.Parameters = ListCopier.Clone<ParameterInfo>(Parameters, p => p.Clone);
-            copy.UsingNamespaces = ListCopier.Clone<string>(UsingNamespaces, null);
+            copy.Parameters = _g163._g164<CPlusToPythonLogic._g2494>(Parameters, p => p._g164);
+            copy.UsingNamespaces = _g163._g164<string>(UsingNamespaces, null);
             return copy;
         }
     }
 
     public List<string> UsingNamespaces {get;private set;} = new List<string>();
-    public IReadOnlyList<ParameterInfo> Parameters {get;private set;}
+    public IReadOnlyList<CPlusToPythonLogic._g2494> Parameters {get;private set;}
     public bool IsDefined {get; private set;}
     public bool IsForwardDeclared {get; private set;}
     public bool IsStatic {get; private set;}
@@ -116,7 +116,7 @@ internal sealed class GlobalMember
 
             if (ReferenceMatcher.IsMatch(line, Signature.Name, position, ReferenceScope.Global, OwnerName, BlockDepth,
                 UsingNamespaces, out qualifier, out qualifierStart, out referenceEnd, out templateArguments, true,
-                scopeName, Signature, isDeclaration, CodeSource.UserCode,
+                scopeName, Signature, isDeclaration, Copyright_LorriVik_g181.UserCode,
                 Parameters, IsDefined, IsForwardDeclared, false, false))
             {
                 if (Signature.IsStaticClassMember)
@@ -201,7 +201,7 @@ internal sealed class GlobalMember
             string templateArguments;
 
             if (ReferenceMatcher.IsMatch(line, name, position, scope, OwnerName, BlockDepth, UsingNamespaces, out qualifier, out qualifierStart, out referenceEnd,
-                out templateArguments, false, scopeName, Signature, isDeclaration, CodeSource.UserCode,
+                out templateArguments, false, scopeName, Signature, isDeclaration, Copyright_LorriVik_g181.UserCode,
                 Parameters, IsDefined, IsForwardDeclared, false, false))
             {
                 ConvertReference(ref line, name, ref qualifier, typeConversionOnly, templateArguments, addedLines, ref lineIndex, output, ref qualifierStart, ref position,
@@ -425,7 +425,7 @@ internal sealed class GlobalMember
         {
             for (int index = 0; index < Parameters.Count; index++)
             {
-                Parameters[index].ReplaceTypeNames(oldNames, newNames);
+                Parameters[index]._g2498(oldNames, newNames);
             }
         }
     }
