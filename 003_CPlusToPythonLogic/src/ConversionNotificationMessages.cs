@@ -83,11 +83,11 @@ internal static class ConversionNotificationMessages
 
         messageDetailsByMessageID.Add(MessageID.CopyAssignment,
             new MessageDetails("The following line was determined to be a copy assignment (rather than a reference assignment) - " +
-            "this should be verified and a '" + TargetLanguageClassGeneratingParserLogic.CopyFromMethodName + "' method should be created:",
+            "this should be verified and a '" + Common.CopyMethodName + "' method should be created:",
             SW.SharedClasses.MessageSeverity.Task, true));
 
         messageDetailsByMessageID.Add(MessageID.CopyFromMethodConvertedFromCopyAssignmentOperator,
-            new MessageDetails("This '" + TargetLanguageClassGeneratingParserLogic.CopyFromMethodName +
+            new MessageDetails("This '" + Common.CopyMethodName +
             "' method was converted from the original copy assignment operator:",
             SW.SharedClasses.MessageSeverity.Note, true));
 

@@ -6,9 +6,3 @@ internal static class TCBLanguageParserLogic
     // each ignored #define gets its own message
     internal static bool FollowDirectiveDefineIsIgnored = true;
 }
-
-internal static class TargetLanguageClassGeneratingParserLogic
-{
-    // the method written for a converted copy assignment operator
-    internal static string CopyFromMethodName => "copy_from";
-}
