@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using CPlusToPythonLogic;
 using Xunit;
 using LogicOptions = dorbevoConversionLogic.Options;
@@ -202,5 +203,109 @@ public class ExcludedPreprocessorBlockTests
         output.Clear();
         CPlusPlusToCSharpConvert.CppToCSharpSearchAndReplace.WriteExcludedPreproccessorStatementsToFile(statements, output, false, ref open);
         Assert.Equal("//#if DEBUG\r\nlog(x);\r\n//#endif", output.ToString());
+    }
+}
+
+[Collection("Passes")]
+public class ConditionalCompilationTests
+{
+    private static List<string> CopyWithoutConversion(string[] file, out bool skipIfLine)
+    {
+        string saved = LogicOptions.copyWithoutConversionSymbols;
+        LogicOptions.copyWithoutConversionSymbols = "LEGACY;OLD_API";
+        try
+        {
+            var lines = new List<string>(file);
+            ConditionalCompilation.ProcessCopyWithoutConversionSymbols(lines[0], lines, 0, out skipIfLine);
+            return lines;
+        }
+        finally
+        {
+            LogicOptions.copyWithoutConversionSymbols = saved;
+        }
+    }
+
+    [Theory]
+    [InlineData("#ifdef LEGACY")]
+    [InlineData("#if defined(LEGACY)")]
+    [InlineData("#if defined LEGACY || defined(OLD_API)")]
+    public void BranchOfACopyWithoutConversionSymbolIsKeptVerbatimAndTheElseBranchDropped(string condition)
+    {
+        var lines = CopyWithoutConversion(new[] { condition, "    old(); // keep", "#else", "fresh();", "#endif", "after();" }, out bool skipIfLine);
+        Assert.True(skipIfLine);
+        Assert.Equal(new[] { condition, "//VerbatimCopyWithoutConversion    old(); // keep", "ignore", "ignore", "ignore", "after();" }, lines);
+
+        string saved = LogicOptions.copyWithoutConversionSymbols;
+        LogicOptions.copyWithoutConversionSymbols = "LEGACY";
+        string line = lines[1], comment = "";
+        ConditionalCompilation.RestoreCopyWithoutConversionLine(ref line, ref comment);
+        LogicOptions.copyWithoutConversionSymbols = saved;
+        Assert.Equal("    old();", line.TrimEnd());
+        Assert.Equal(" keep", comment);
+    }
+
+    [Fact]
+    public void ElifBranchesEndTheVerbatimBlock()
+    {
+        var lines = CopyWithoutConversion(new[] { "#ifdef LEGACY", "old();", "#elif defined(NEW_API)", "fresh();", "#endif" }, out bool skipIfLine);
+        Assert.True(skipIfLine);
+        Assert.Equal(new[] { "#ifdef LEGACY", "//VerbatimCopyWithoutConversionold();", "ignore", "ignore", "ignore" }, lines);
+    }
+
+    [Theory]
+    [InlineData("#ifdef NEW_API")]
+    [InlineData("#if !defined(LEGACY)")]
+    [InlineData("#if defined(LEGACY) && defined(NEW_API)")]
+    [InlineData("#if VERSION == 2")]
+    public void ConditionsNotDecidedByTheSymbolsLeaveTheBlockAlone(string condition)
+    {
+        string[] file = { condition, "a();", "#else", "b();", "#endif" };
+        var lines = CopyWithoutConversion(file, out bool skipIfLine);
+        Assert.False(skipIfLine);
+        Assert.Equal(file, lines);
+
+        string saved = LogicOptions.preprocessorSymbols;
+        LogicOptions.preprocessorSymbols = "LEGACY";
+        try
+        {
+            ConditionalCompilation.ProcessDefinedSymbols(lines[0], lines, 0, out bool decided);
+            Assert.False(decided);
+            Assert.Equal(file, lines);
+        }
+        finally
+        {
+            LogicOptions.preprocessorSymbols = saved;
+        }
+    }
+}
+
+[Collection("Passes")]
+public class PreprocessorStatementTests
+{
+    [Theory]
+    [InlineData("int32 count = 1'000'000;", "int count = 1000000;")]
+    [InlineData("if(1)", "if (true)")]
+    [InlineData("for(auto& v: items)", "for (auto& v : items)")]
+    [InlineData("int __stdcall Run(int p);", "int Run(int p);")]
+    [InlineData("struct Point pt = {1, 2};", "Point pt = {1, 2};")]
+    [InlineData("x = (*fp)(3);", "x = fp(3);")]
+    [InlineData("y = a?b:c;", "y = a ? b : c;")]
+    [InlineData("int n = INT_MAX;", "int n = std::numeric_limits<int>::max();")]
+    [InlineData("std::vector<int> v = std::vector<int>(10);", "std::vector<int> v(10);")]
+    [InlineData("auto f = [&] (int x) { return x; };", "auto f = [&](int x) { return x; };")]
+    [InlineData("z = ::g(1);", "z = DorbevoGlobalScope.g(1);")]
+    [InlineData("Foo& operator=(const Foo&) = delete;", "")]
+    [InlineData("struct Forward;", "")]
+    public void StatementsAreBroughtIntoTheFormTheLaterPassesRead(string statement, string expected)
+    {
+        Assert.Equal(expected, CPlusPreprocessorConverter.ConvertPreprocessorStatements(statement, "test"));
+    }
+
+    [Fact]
+    public void UnsupportedFeaturesAreCommentedOutWithANoteAndAnonymousEnumsBecomeConstants()
+    {
+        string result = CPlusPreprocessorConverter.ConvertPreprocessorStatements("static_assert(sizeof (int) == 4);\r\nenum\r\n{\r\nMAX = 3\r\n};\r\nenum Color\r\n{\r\nRed\r\n};", "test");
+        Assert.Equal(new[] { "//static_assert(sizeof(int) == 4);", "MAX = 3", "enum Color", "Red", "};" }, result.Split("\r\n").Where(l => !l.Contains("CONVERTER")));
+        Assert.Contains("Static assert", result.Split("\r\n")[0]);
     }
 }

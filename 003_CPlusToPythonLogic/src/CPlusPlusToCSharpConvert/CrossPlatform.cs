@@ -31,11 +31,11 @@ namespace CPlusPlusToCSharpConvert
 
         public static char PreviousNonWhitespaceChar(string text, int index) => CodeAnalysisHelper.PreviousNonSpaceChar(text, index);
 
-        public static List<string> SplitParameterList(string text, char delimiter, bool keepDelimiter) => CodeAnalysisHelper.SplitCode(text, delimiter, keepDelimiter);
+        public static List<string> SplitParameterList(string text, char delimiter, bool trimEntries) => CodeAnalysisHelper.SplitCode(text, delimiter, trimEntries);
 
         public static string LeadingWhitespace(string text) => CodeAnalysisHelper.GetIndentation(text);
 
-        public static string Duplicate(int count, string text) => string.Concat(Enumerable.Repeat(text, Math.Max(count, 0)));
+        public static string Duplicate(int count, string text) => StringHelper.Repeat(count, text);
     }
 
     internal enum BracketKind
