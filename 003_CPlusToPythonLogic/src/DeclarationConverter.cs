@@ -15,12 +15,37 @@ internal static class TypeConverter
         ("unsigned", "int"), ("short", "int"), ("long", "int"), ("char", "str"),
     };
 
+    // without 'std::' (using namespace std) the containers are only taken when their template arguments follow
+    private static readonly (string CppType, string PythonType)[] Containers =
+    {
+        ("unordered_map", "dict"), ("unordered_set", "set"), ("vector", "list"), ("deque", "list"), ("map", "dict"),
+    };
+
     internal static void ConvertTypes(ref string line)
     {
         foreach (var (cppType, pythonType) in PythonTypes)
         {
             if (TextUtil.IndexOfWord(line, cppType, 0, true) > -1)
                 line = TextUtil.ReplaceAll(line, cppType, pythonType, true, true);
+        }
+        foreach (var (cppType, pythonType) in Containers)
+        {
+            int pos = -1;
+            while ((pos = TextUtil.IndexOfWord(line, cppType, pos + 1, true)) > -1)
+            {
+                if (pos + cppType.Length < line.Length && line[pos + cppType.Length] == '<' && (pos == 0 || line[pos - 1] != '.'))
+                    line = line.Remove(pos, cppType.Length).Insert(pos, pythonType);
+            }
+        }
+        // wide and UTF-8 string literals are Python strings
+        foreach (string prefix in new[] { "u8\"", "L\"" })
+        {
+            int pos = -1;
+            while ((pos = TextUtil.IndexOfCode(line, prefix, pos + 1, true)) > -1)
+            {
+                if (pos == 0 || !TextUtil.IsIdentifierChar(line[pos - 1]))
+                    line = line.Remove(pos, prefix.Length - 1);
+            }
         }
         // template arguments of the Python containers are dropped: list<int> -> list
         foreach (string container in new[] { "list", "dict", "set" })
@@ -79,7 +104,7 @@ internal static class DeclarationConverter
         while (type.Length < text.Length && text.Substring(type.Length).StartsWith("::", System.StringComparison.Ordinal))
             type += "::" + IdentifierParser.ReadIdentifier(text, type.Length + 2);
         bool known = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);
-        if (type.Length == 0 || !known)
+        if (type.Length == 0 || !known && !IsTypeAndName(text, type))
             return;
         string rest = text.Substring(type.Length);
         if (rest.StartsWith('<'))
@@ -89,23 +114,63 @@ internal static class DeclarationConverter
                 return;
             rest = rest.Substring(close + 1);
         }
+        bool isPointer = rest.TrimStart().StartsWith('*');
         rest = rest.TrimStart('*', '&', ' ');
         string name = IdentifierParser.ReadIdentifier(rest, 0);
         if (name.Length == 0)
             return;
         string after = rest.Substring(name.Length).Trim();
         string value;
-        if (after.Length == 0)
+        if (after.StartsWith('['))
+        {
+            // arrays: 'int a[3]' -> a = [0] * 3, 'int a[] = {1, 2}' -> a = [1, 2] (the final pass turns the braces into brackets)
+            int equals = TextUtil.IndexOfCode(after, "=", 0, true);
+            string dimensions = equals > -1 ? after.Substring(0, equals).Trim() : after;
+            if (equals > -1)
+                value = after.Substring(equals + 1).Trim();
+            else
+            {
+                string size = dimensions.Substring(1, dimensions.IndexOf(']') - 1).Trim();
+                string element = PythonTypeNames.DefaultValues.TryGetValue(type, out string elementValue) ? elementValue : "None";
+                value = size.Length > 0 && dimensions.IndexOf('[', 1) == -1 ? "[" + element + "] * " + size : "[]";
+            }
+        }
+        else if (after.Length == 0 && isPointer)
+            value = "None";
+        else if (after.Length == 0)
             value = PythonTypeNames.DefaultValues.TryGetValue(type, out string defaultValue) ? defaultValue : type.Replace("::", ".") + "()";
         else if (after.StartsWith('=') && !after.StartsWith("=="))
             value = after.Substring(1).Trim();
-        else if ((after.StartsWith('(') && after.EndsWith(')') || after.StartsWith('{') && after.EndsWith('}')) && TypeCache.IsType(type))
+        else if ((after.StartsWith('(') && after.EndsWith(')') || after.StartsWith('{') && after.EndsWith('}')) && (TypeCache.IsType(type) || !known))
             value = type.Replace("::", ".") + "(" + after.Substring(1, after.Length - 2) + ")";
         else
             return;
         if (value.StartsWith("new "))
             value = value.Substring(4).TrimStart();
         line = indent + name + " = " + value;
+    }
+
+    private static readonly HashSet<string> StatementWords = new HashSet<string> { "return", "delete", "throw", "else", "case", "goto", "co_return", "co_yield", "co_await", "using", "typedef", "namespace", "class", "struct", "enum", "union", "template", "friend", "operator", "def", "import", "from", "raise", "pass", "print", "not", "and", "or", "in", "is", "lambda", "yield", "del", "assert", "global", "with" };
+
+    // an unknown type followed by a name ('Foo f', 'Foo* p = ...'): a declaration of a class the file does not define
+    private static bool IsTypeAndName(string text, string type)
+    {
+        if (StatementWords.Contains(type) || type.Contains('.') || text.Contains('(') && text.IndexOf('(') < text.IndexOf(' ') || text.Contains(" operator"))
+            return false;
+        string rest = text.Substring(type.Length);
+        if (rest.StartsWith('<'))
+        {
+            int close = PythonTypeNames.ClosingAngle(rest, 0);
+            if (close == -1)
+                return false;
+            rest = rest.Substring(close + 1);
+        }
+        if (rest.Length == 0 || !(char.IsWhiteSpace(rest[0]) || rest[0] == '*' || rest[0] == '&'))
+            return false;
+        rest = rest.TrimStart('*', '&', ' ');
+        string name = IdentifierParser.ReadIdentifier(rest, 0);
+        string after = rest.Substring(name.Length).TrimStart();
+        return name.Length > 0 && !StatementWords.Contains(name) && (after.Length == 0 || after[0] == '=' && !after.StartsWith("==") || after[0] == '[' || after[0] == '(' || after[0] == '{');
     }
 
     internal static void InsertDeclarations(List<string> declarations, StringBuilder target, int position, ref int insertPosition)

@@ -48,6 +48,12 @@ internal static class StatementConverter
         string body = text.Substring(close + 1).Trim().TrimEnd(';');
         if (body == ":")
             body = "";
+        // the end of a do-while loop: 'while (c);' leaves the 'while True:' loop when c is false
+        if (keyword == "while" && body.Length == 0 && text.EndsWith(';'))
+        {
+            line = indent + _g2200._g2215 + "if not (" + condition + "):\r\n" + indent + _g2200._g2215 + _g2200._g2215 + "break";
+            return;
+        }
         string header;
         switch (keyword)
         {
@@ -73,7 +79,12 @@ internal static class StatementConverter
             default:
                 int colon = TextUtil.SplitTopLevel(condition, ';', false).Count == 1 ? TopLevelColon(condition) : -1;
                 if (colon == -1)
-                    return;
+                {
+                    header = CountingLoop(condition);
+                    if (header.Length == 0)
+                        return;
+                    break;
+                }
                 string variable = IdentifierParser.GetWord(condition.Substring(0, colon).Replace("&", " ").Replace("*", " "), -1);
                 header = "for " + variable + " in " + condition.Substring(colon + 1).Trim() + ":";
                 break;
@@ -81,10 +92,91 @@ internal static class StatementConverter
         line = indent + header + (body.Length > 0 ? " " + body : "");
     }
 
+    // for (int i = a; i < b; i++) -> for i in range(a, b): (other three-part loops are left as they are)
+    private static string CountingLoop(string condition)
+    {
+        List<string> parts = TextUtil.SplitTopLevel(condition, ';', false);
+        if (parts.Count != 3)
+            return "";
+        string init = parts[0].Trim();
+        int equals = init.IndexOf('=');
+        if (equals < 1 || init.Contains(','))
+            return "";
+        string variable = IdentifierParser.GetIdentifierBefore(init, equals - 1);
+        string start = init.Substring(equals + 1).Trim();
+        string test = parts[1].Trim();
+        string step = parts[2].Trim().Replace(" ", "");
+        int stepValue;
+        if (step == variable + "++" || step == "++" + variable)
+            stepValue = 1;
+        else if (step == variable + "--" || step == "--" + variable)
+            stepValue = -1;
+        else if (step.StartsWith(variable + "+=") && int.TryParse(step.Substring(variable.Length + 2), out stepValue) || step.StartsWith(variable + "-=") && int.TryParse(step.Substring(variable.Length + 2), out stepValue) && (stepValue = -stepValue) != 0)
+        {
+        }
+        else
+            return "";
+        if (variable.Length == 0 || !test.StartsWith(variable) || stepValue == 0)
+            return "";
+        string comparison = test.Substring(variable.Length).TrimStart();
+        string op = comparison.StartsWith("<=") || comparison.StartsWith(">=") ? comparison.Substring(0, 2) : comparison.StartsWith('<') || comparison.StartsWith('>') ? comparison.Substring(0, 1) : "";
+        if (op.Length == 0 || (op[0] == '<') != (stepValue > 0))
+            return "";
+        string end = comparison.Substring(op.Length).Trim();
+        if (op == "<=")
+            end += " + 1";
+        else if (op == ">=")
+            end += " - 1";
+        string range = stepValue == 1 ? start + ", " + end : start + ", " + end + ", " + stepValue;
+        return "for " + variable + " in range(" + range + "):";
+    }
+
+    // a match block: 'break' ends a case by itself in Python, and cases without a body share the next case's body
+    internal static void CleanUpMatch(List<string> lines, int matchIndex)
+    {
+        string matchIndent = lines[matchIndex].Substring(0, lines[matchIndex].Length - lines[matchIndex].TrimStart().Length);
+        int caseIndent = -1;
+        bool caseHasBody = false;
+        for (int i = matchIndex + 1; i < lines.Count; i++)
+        {
+            string text = lines[i].Trim();
+            if (text.Length == 0 || text == "ignore" || text == "{" || text.StartsWith("//"))
+                continue;
+            int indent = lines[i].Length - lines[i].TrimStart().Length;
+            if (indent <= matchIndent.Length || text.StartsWith('}'))
+                break;
+            bool isCase = text.StartsWith("case ") || text == "default:";
+            if (isCase && caseIndent == -1)
+                caseIndent = indent;
+            if (!isCase && (text == "break;" || text == "break") && indent > caseIndent)
+                lines[i] = caseHasBody ? "ignore" : lines[i].Substring(0, indent) + "pass";
+            if (!isCase)
+                caseHasBody = true;
+            else if (indent == caseIndent)
+            {
+                caseHasBody = false;
+                int next = i + 1;
+                while (next < lines.Count && (lines[next].Trim().Length == 0 || lines[next] == "ignore"))
+                    next++;
+                string following = next < lines.Count ? lines[next].Trim() : "";
+                if ((following.StartsWith("case ") || following == "default:") && following.EndsWith(':') && text.EndsWith(':'))
+                {
+                    string pattern = following == "default:" ? "_" : CaseValue(text) + " | " + CaseValue(following);
+                    lines[next] = lines[next].Substring(0, lines[next].Length - lines[next].TrimStart().Length) + "case " + pattern + ":";
+                    lines[i] = "ignore";
+                }
+            }
+        }
+    }
+
+    private static string CaseValue(string caseLine) => caseLine == "default:" ? "_" : caseLine.Substring(5, caseLine.Length - 6).Trim();
+
     // a block header whose parentheses close on a later line is joined with the next line and converted there
     internal static bool TryHandleBlockStart(string line, List<string> lines, ref int currentIndex, string comment)
     {
         string text = line.TrimStart();
+        if (text.StartsWith("match ") && text.EndsWith(':'))
+            CleanUpMatch(lines, currentIndex);
         if (text.StartsWith("else "))
             text = text.Substring(5).TrimStart();
         string keyword = IdentifierParser.ReadIdentifier(text, 0);

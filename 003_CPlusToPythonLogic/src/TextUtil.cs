@@ -114,6 +114,12 @@ internal static class TextUtil
         return '\0';
     }
 
+    // '<' opens template arguments when a name stands right before it (a comparison has spaces or no name)
+    private static bool IsTemplateOpen(string text, int index)
+    {
+        return index > 0 && IsIdentifierChar(text[index - 1]) && index + 1 < text.Length && text[index + 1] != ' ' && text[index + 1] != '=' && text[index + 1] != '<';
+    }
+
     // splits at the separators that are outside brackets and literals
     internal static List<string> SplitTopLevel(string text, char separator, bool removeEmpty)
     {
@@ -124,9 +130,9 @@ internal static class TextUtil
             char c = text[i];
             if (c == '"' || c == '\'')
                 i = LiteralEnd(text, i);
-            else if (c == '(' || c == '[' || c == '{' || c == '<' && separator != '<')
+            else if (c == '(' || c == '[' || c == '{' || c == '<' && IsTemplateOpen(text, i))
                 depth++;
-            else if (c == ')' || c == ']' || c == '}' || c == '>' && separator != '>' && depth > 0 && !(i > 0 && text[i - 1] == '-'))
+            else if (c == ')' || c == ']' || c == '}' || c == '>' && depth > 0 && !(i > 0 && text[i - 1] == '-') && !(i + 1 < text.Length && text[i + 1] == '='))
                 depth--;
             else if (c == separator && depth <= 0)
             {

@@ -134,7 +134,7 @@ public static partial class _g468
 			{
 				string first = line.Substring(0, splitAfter + 1).TrimEnd();
 				string rest = line.Substring(splitAfter + 1).Trim();
-				if (first.Trim().Length > 0 && rest.Length > 0 && !rest.StartsWith(_g165.Copyright_LorriVik_g166))
+				if (first.Trim().Length > 0 && rest.Length > 0 && rest != ";" && !rest.StartsWith(_g165.Copyright_LorriVik_g166))
 				{
 					string indent = line.Substring(0, line.Length - line.TrimStart().Length);
 					if (first.Trim() == "{")

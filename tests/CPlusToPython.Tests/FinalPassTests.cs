@@ -32,6 +32,15 @@ public class FinalPassTests
     [InlineData("catch (const std::exception& e)", "except std.exception as e:")]
     [InlineData("n = static_cast<int>(x) + (int)y;", "n = int(x) + int(y)")]
     [InlineData("names.push_back(name);", "names.append(name)")]
+    [InlineData("for (int i = 0; i < 10; i++)", "for i in range(0, 10):")]
+    [InlineData("for (int i = n; i >= 1; i--)", "for i in range(n, 1 - 1, -1):")]
+    [InlineData("for (int i = 0, j = 2; i < x; i++, j++)", "for (int i = 0, j = 2; i < x; i++, j++)")]
+    [InlineData("while (more);", "    if not (more):\r\n        break")]
+    [InlineData("int values[3];", "values = [0] * 3")]
+    [InlineData("Widget* owner;", "owner = None")]
+    [InlineData("Widget main_window(640, 480);", "main_window = Widget(640, 480)")]
+    [InlineData("vector<int> v = {1, 2};", "v = [1, 2]")]
+    [InlineData("s = L\"wide\";", "s = \"wide\"")]
     [InlineData("if (names.empty())", "if len(names) == 0:")]
     public void KeywordsAndOperatorsBecomePython(string line, string expected)
     {
@@ -69,6 +78,13 @@ public class FinalPassTests
         Assert.Contains("There is no Python equivalent to 'sizeof'", lines[0]);
         Assert.StartsWith("#", lines[0]);
         Assert.Equal("n = sizeof(buffer)", lines[1]);
+    }
+
+    [Fact]
+    public void SwitchCasesDropTheirBreaksAndShareBodies()
+    {
+        string result = Final("switch (pivot)\r\n    case 1:\r\n        foo();\r\n        break;\r\n    case 2:\r\n    case 3:\r\n        bar();\r\n        break;\r\n    case 4:\r\n        break;\r\n    default:\r\n        ack();", true);
+        Assert.Equal("match pivot:\r\n    case 1:\r\n        foo()\r\n    case 2 | 3:\r\n        bar()\r\n    case 4:\r\n        pass\r\n    case _:\r\n        ack()", result);
     }
 
     [Fact]

@@ -141,4 +141,22 @@ public class EndToEndTests
         Assert.DoesNotContain(";", python);
         Assert.DoesNotContain("#include", python);
     }
+
+    [Theory]
+    [InlineData(Sample.Loops, "for i in range(0, 10):")]
+    [InlineData(Sample.Switch, "match pivot:")]
+    [InlineData(Sample.ExceptionHandling, "except Foo as f:")]
+    [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):")]
+    [InlineData(Sample.Arrays, "x1 = [0] * 2")]
+    [InlineData(Sample.DefaultParameterValues, "def Method3(self, i, j=1, k=2):")]
+    public void SamplesConvertToPython(Sample sample, string expected)
+    {
+        Samples.GetSourceAndTarget(sample, out string source, out _);
+        _g158._g3();
+        var converter = new CppToPythonConverter(source, true, "", false);
+        converter.Convert();
+        Assert.Contains(expected, converter.ConvertedCode);
+        foreach (string line in converter.ConvertedCode.Split("\r\n"))
+            Assert.False(line.TrimEnd().EndsWith(';') || line.TrimEnd().EndsWith('{'), line);
+    }
 }

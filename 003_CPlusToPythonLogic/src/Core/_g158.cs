@@ -7,5 +7,6 @@ internal static class _g158
         _g1255.ClearPending();
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
+        DefineConstantManager.ResetAll();
     }
 }
