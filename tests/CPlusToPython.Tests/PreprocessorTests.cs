@@ -252,6 +252,28 @@ public class ConditionalCompilationTests
         Assert.Equal(new[] { "#ifdef LEGACY", "//VerbatimCopyWithoutConversionold();", "ignore", "ignore", "ignore" }, lines);
     }
 
+    // the branches of the listed symbols are left out of the conversion; an #else or #elif branch takes their place
+    [Theory]
+    [InlineData(new[] { "#ifdef WIN32", "win();", "#else", "posix();", "#endif", "after();" }, new[] { "#ifdef WIN32", "ignore", "ignore", "posix();", "ignore", "after();" })]
+    [InlineData(new[] { "#if defined(WIN32)", "win();", "#endif", "after();" }, new[] { "#if defined(WIN32)", "ignore", "ignore", "after();" })]
+    [InlineData(new[] { "#if defined(WIN32)", "win();", "#elif defined(MAC)", "mac();", "#endif" }, new[] { "#if defined(WIN32)", "ignore", "#if defined(MAC)", "mac();", "#endif" })]
+    public void BranchesOfTheListedSymbolsAreLeftOut(string[] file, string[] expected)
+    {
+        string saved = LogicOptions.preprocessorSymbols;
+        LogicOptions.preprocessorSymbols = "WIN32";
+        try
+        {
+            var lines = new List<string>(file);
+            ConditionalCompilation.ProcessDefinedSymbols(lines[0], lines, 0, out bool skipIfLine);
+            Assert.True(skipIfLine);
+            Assert.Equal(expected, lines);
+        }
+        finally
+        {
+            LogicOptions.preprocessorSymbols = saved;
+        }
+    }
+
     [Theory]
     [InlineData("#ifdef NEW_API")]
     [InlineData("#if !defined(LEGACY)")]
@@ -307,5 +329,44 @@ public class PreprocessorStatementTests
         string result = CPlusPreprocessorConverter.ConvertPreprocessorStatements("static_assert(sizeof (int) == 4);\r\nenum\r\n{\r\nMAX = 3\r\n};\r\nenum Color\r\n{\r\nRed\r\n};", "test");
         Assert.Equal(new[] { "//static_assert(sizeof(int) == 4);", "MAX = 3", "enum Color", "Red", "};" }, result.Split("\r\n").Where(l => !l.Contains("CONVERTER")));
         Assert.Contains("Static assert", result.Split("\r\n")[0]);
+    }
+}
+
+[Collection("Passes")]
+public class PreprocessorRuleTests
+{
+    [Theory]
+    [InlineData(true, "x = true; y = false; p = null; f = a | b & c; g = TRUE(1);")]
+    [InlineData(false, "x = 1; y = 0; p = null; f = a | b & c; g = TRUE(1);")]
+    public void BooleanAndLogicalMacroConstantsAreReplaced(bool toBoolLiterals, string expected)
+    {
+        bool saved = LogicOptions.trueFalseMacrosToBoolLiterals;
+        LogicOptions.trueFalseMacrosToBoolLiterals = toBoolLiterals;
+        try
+        {
+            string code = "x = TRUE; y = FALSE; p = NULL; f = a OR b AND c; g = TRUE(1);";
+            CPlusRules.ConvertOtherKeywords(ref code, false);
+            Assert.Equal(expected, code);
+        }
+        finally
+        {
+            LogicOptions.trueFalseMacrosToBoolLiterals = saved;
+        }
+    }
+
+    [Fact]
+    public void ModulePartitionsAreMergedIntoTheirPrimaryModule()
+    {
+        var files = new Dictionary<string, string>
+        {
+            { "a.cppm", "export module A;\r\nexport import :B;\r\nint a;" },
+            { "b.cppm", "export module A:B;\r\nint b;" },
+            { "main.cpp", "import A;\r\nint main() {}" }
+        };
+        CPlusRules.MergeModulePartitions(files, out var modules);
+        Assert.Equal("export module A;\r\nexport import :B;\r\nint a;\r\n\r\nint b;", modules["A"]);
+        Assert.Equal(modules["A"], files["a.cppm"]);
+        Assert.Equal("ignore", files["b.cppm"]);
+        Assert.Equal("import A;\r\nint main() {}", files["main.cpp"]);
     }
 }

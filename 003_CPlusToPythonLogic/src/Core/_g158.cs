@@ -8,5 +8,6 @@ internal static class _g158
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();
+        _g2520.Reset();
     }
 }
