@@ -169,4 +169,32 @@ internal static class ExpressionParser
             lines[i] = PythonIndentation.IndentUnit + lines[i];
         lines.Insert(last + 1, indent + "}");
     }
+
+    private static readonly string[] notTypeWords = { "return", "throw", "case", "goto", "delete", "new", "else", "do", "co_return", "co_yield", "sizeof", "typename" };
+
+    // is the name at 'position' declared there ("int count", "Box* box", "std::vector<int> items") rather than used?
+    public static bool DeclaresNameAt(string code, int position)
+    {
+        string before = code.Substring(0, System.Math.Max(0, position)).TrimEnd();
+        if (before.EndsWith('*') || before.EndsWith('&'))
+        {
+            string marks = before.TrimEnd('*', '&');
+            if (marks.Length == 0 || char.IsWhiteSpace(marks[marks.Length - 1]))
+                return false;
+            before = marks;
+        }
+        if (before.EndsWith('>'))
+        {
+            int open = CSharpTypeConversion.MatchBracket(before, before.Length - 1, '>', '<', -1);
+            if (open <= 0)
+                return false;
+            before = before.Substring(0, open).TrimEnd();
+        }
+        string word = CPlusCharacterSupport.CSharpRemove(before, -1);
+        if (word.Length == 0 || !CPlusCharacterSupport.IsLetterOrUnderscore(word[0]) || System.Array.IndexOf(notTypeWords, word) > -1)
+            return false;
+        string rest = before.Substring(0, before.Length - word.Length);
+        return !(rest.EndsWith('.') || rest.EndsWith("->"));
+    }
 }
+

@@ -188,12 +188,7 @@ internal static class ReferenceMatcher
     }
 
     // a declaration of the same name at the position ("int count" shadows a global count)
-    private static bool IsDeclaredAt(string line, int position)
-    {
-        string before = line.Substring(0, position).TrimEnd(' ', '*', '&');
-        string word = CPlusCharacterSupport.CSharpRemove(before, -1);
-        return word.Length > 0 && CPlusCharacterSupport.IsLetterOrUnderscore(word[0]) && word is not ("return" or "throw" or "case" or "delete" or "new" or "else" or "do");
-    }
+    private static bool IsDeclaredAt(string line, int position) => ExpressionParser.DeclaresNameAt(line, position);
 }
 
 internal static class StaticMemberQualifier

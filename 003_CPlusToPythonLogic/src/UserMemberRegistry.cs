@@ -16,7 +16,7 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 		}
 		return null;
 	}
-	public void AddMethod(string name, string className, bool isStatic, bool isVirtual, bool isGlobal, int startLine, int endLine, System.Collections.Generic.IReadOnlyList<MethodParameter> parameters, bool isConst, string returnType, string accessModifier, string comment, bool isInline, bool keepOriginalName, bool isOverride, bool isTemplate, UserTypeKind ownerKind, string aliasName, bool hasBody, bool isDeleted)
+	public void AddMethod(string name, string className, bool isStatic, bool isVirtual, bool isGlobal, int startLine, int endLine, System.Collections.Generic.IReadOnlyList<MethodParameter> parameters, bool isConst, string returnType, string accessModifier, string comment, bool isInline, bool keepOriginalName, bool isOverride, bool isTemplate, TypeKind ownerKind, string aliasName, bool hasBody, bool isDeleted)
 	{
 		MemberNameConflict conflict = MemberNameConflict.None;
 		string convertedName;
@@ -44,7 +44,7 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 			}
 			if (!TypeExists(ownerFullName, 0))
 			{
-				AddType(ownerName, ownerFullName, 0, UserTypeKind.ClassicUserDefinedType, (System.Collections.Generic.List<BaseTypeReference>)null);
+				AddType(ownerName, ownerFullName, 0, TypeKind.ClassicUserDefinedType, (System.Collections.Generic.List<BaseTypeReference>)null);
 			}
 			isGlobal = true;
 		}
@@ -301,7 +301,7 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 			}
 		}
 	}
-	public UserField AddGlobalVariable(string name, string typeName, int line, bool isArray, bool isPointer, UserTypeKind typeKind, bool hasInitializer, string initializer, string comment, bool isConstant)
+	public UserField AddGlobalVariable(string name, string typeName, int line, bool isArray, bool isPointer, TypeKind typeKind, bool hasInitializer, string initializer, string comment, bool isConstant)
 	{
 		string convertedName = PythonNaming.ConvertGlobalVariableName(name, isConstant);
 		MemberNameConflict conflict = MemberNameConflict.None;
@@ -318,7 +318,7 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 		GlobalVariables.Add(variable);
 		return variable;
 	}
-	public UserField AddField(string name, bool isStatic, bool isReadOnly, string className, string typeName, bool isGlobal, bool isArray, bool isPointer, UserTypeKind typeKind, bool hasInitializer, string initializer, string comment, int arraySize, bool isConstant)
+	public UserField AddField(string name, bool isStatic, bool isReadOnly, string className, string typeName, bool isGlobal, bool isArray, bool isPointer, TypeKind typeKind, bool hasInitializer, string initializer, string comment, int arraySize, bool isConstant)
 	{
 		string convertedName = PythonNaming.ConvertFieldName(name, isConstant, isStatic);
 		MemberNameConflict conflict = MemberNameConflict.None;
@@ -339,7 +339,7 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 			}
 			if (!TypeExists(ownerFullName, 0))
 			{
-				AddType(ownerName, ownerFullName, 0, UserTypeKind.ClassicUserDefinedType, (System.Collections.Generic.List<BaseTypeReference>)null);
+				AddType(ownerName, ownerFullName, 0, TypeKind.ClassicUserDefinedType, (System.Collections.Generic.List<BaseTypeReference>)null);
 			}
 			isGlobal = true;
 		}
@@ -379,9 +379,9 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 		UserTypeInfo enumType = FindTypeByFullName(enumFullName, 0);
 		if (enumType != null)
 		{
-			enumType.AddMember(name, false, SymbolOrigin.UserCode, false);
+			enumType.AddMember(name, false, Copyright_LorriVik_g181.UserCode, false);
 		}
-		UserField member = new UserField(name, true, enumName, enumFullName, false, false, enumFullName, true, false, false, UserTypeKind.EnumType, 0, false, "", "", -1, true, MemberNameConflict.None, convertedName);
+		UserField member = new UserField(name, true, enumName, enumFullName, false, false, enumFullName, true, false, false, TypeKind.EnumType, 0, false, "", "", -1, true, MemberNameConflict.None, convertedName);
 		FieldsByClass.TryAdd(enumFullName, new System.Collections.Generic.List<UserField>());
 		FieldsByClass[enumFullName].Add(member);
 	}
@@ -550,7 +550,7 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 	{
 		if (conflict == MemberNameConflict.MemberNamedSameAsNestedType)
 		{
-			ConversionWarnings.Add(WarningKind.MemberNamedSameAsNestedType);
+			ConversionWarnings.Add(MessageID.MemberNamedSameAsNestedType);
 		}
 	}
 	public static UserMemberRegistry Instance

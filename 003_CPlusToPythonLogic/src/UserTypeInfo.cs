@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal abstract class UserTypeInfo : Copyright_LorriVik_g1556
+internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 {
     public TypeKind Kind { get; }
     public bool HasConstructor { get; private set; }

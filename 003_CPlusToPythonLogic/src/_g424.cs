@@ -37,39 +37,7 @@ internal enum _g183
 // Reference checks: is a name at a position a reference to the declared member?
 internal static class _g1223
 {
-    private static readonly string[] notTypes = { "return", "throw", "case", "goto", "delete", "new", "else", "do", "co_return", "co_yield", "sizeof" };
-
-    // the word that ends before 'index' (pointer and reference marks skipped)
-    private static string WordBefore(string code, int index, out int start)
-    {
-        int end = index - 1;
-        while (end >= 0 && (char.IsWhiteSpace(code[end]) || code[end] == '*' || code[end] == '&'))
-            end--;
-        if (end >= 0 && code[end] == '>')
-        {
-            int open = CSharpTypeConversion.MatchBracket(code, end, '>', '<', -1);
-            end = open - 1;
-            while (end >= 0 && char.IsWhiteSpace(code[end]))
-                end--;
-        }
-        start = end;
-        while (start >= 0 && (CPlusTypeConversion.IsIdentifierChar(code[start]) || code[start] == ':'))
-            start--;
-        start++;
-        return end < start ? "" : code.Substring(start, end - start + 1);
-    }
-
-    // is the name at 'position' declared there ("int count", "Foo* count")?
-    private static bool IsDeclarationAt(string code, int position)
-    {
-        string word = WordBefore(code, position, out int start);
-        if (word.Length == 0 || !CPlusCharacterSupport.IsLetterOrUnderscore(word[0]) || System.Array.IndexOf(notTypes, word) > -1)
-            return false;
-        int previous = start - 1;
-        while (previous >= 0 && char.IsWhiteSpace(code[previous]))
-            previous--;
-        return previous < 0 || code[previous] != '.' && !(code[previous] == '>' && previous > 0 && code[previous - 1] == '-');
-    }
+    private static bool IsDeclarationAt(string code, int position) => ExpressionParser.DeclaresNameAt(code, position);
 
     // true when the name at 'position' is not a reference to the member: it is reached through an object or a
     // qualifier, it is used as the other kind (call or variable), it is declared there, or (when locals are

@@ -1,0 +1,473 @@
+using System.Collections.Generic;
+using System.Text;
+
+// The members that UserMemberRegistry keeps (methods, constructors, fields, global variables) and the rewriting
+// of their references into Python: instance members through 'self', static and global ones through their owner.
+
+internal enum MemberNameConflict
+{
+    None,
+    MemberNamedSameAsNestedType
+}
+
+internal enum NameCasing
+{
+    None,
+    Unchanged
+}
+
+internal sealed class MethodParameter
+{
+    public string Name { get; }
+    public string TypeName { get; }
+    public string DefaultValue { get; }
+
+    public MethodParameter(string name, string typeName, string defaultValue)
+    {
+        Name = name;
+        TypeName = typeName;
+        DefaultValue = defaultValue;
+    }
+}
+
+internal sealed class BaseTypeReference
+{
+    public string FullName { get; }
+
+    public BaseTypeReference(string fullName)
+    {
+        FullName = fullName;
+    }
+}
+
+internal sealed class ResolvedType
+{
+    public string FullName { get; }
+
+    public ResolvedType(string fullName)
+    {
+        FullName = fullName;
+    }
+}
+
+// the namespace and class of the code being converted, as the scope tracker follows them
+internal sealed class CurrentScope
+{
+    public static CurrentScope Instance { get; } = new CurrentScope();
+
+    private static CPlusToPythonLogic._g2500 Tracker => CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501;
+
+    public string Namespace => Tracker.ContainerFullName.Replace(".", "::");
+    public string ClassName => Tracker.TypeFullName;
+    public string ClassFullName => Tracker.QualifiedTypeName.Length > 0 && Tracker.TypeDepth > 0 ? Tracker.QualifiedTypeName : "";
+
+    public string GetDottedNamespace() => Tracker.ContainerFullName;
+}
+
+// Python keeps the C++ names (as the samples show); custom names come from Options.Renamer
+internal static class PythonNaming
+{
+    public static NameCasing EnumMemberCasing { get; set; } = NameCasing.Unchanged;
+
+    public static string ConvertMethodName(string name, bool isStatic) => name;
+
+    public static string ConvertFieldName(string name, bool isConstant, bool isStatic) => name;
+
+    public static string ConvertGlobalVariableName(string name, bool isConstant) => name;
+
+    public static void ConvertEnumMemberName(string name, out string convertedName) => convertedName = name;
+}
+
+internal static class IdentifierReader
+{
+    // the last dotted segment ("geo.shapes" gives "shapes"); 'end' -1: the whole name
+    public static string LastSegment(string fullName, int end)
+    {
+        string name = end > -1 && end < fullName.Length ? fullName.Substring(0, end) : fullName;
+        return name.Substring(name.LastIndexOf('.') + 1);
+    }
+
+    public static string ReadIdentifierAt(string line, int start) => CPlusTypeConversion.CPlusGetChar(line, start) is char c && CPlusCharacterSupport.IsLetterOrUnderscore(c) ? IdentifierHelper.GetSymbolFollowingIndex(line, start) : "";
+
+    // a (qualified, templated) type name after white space: "geo::Box<int>"
+    public static string ReadTypeNameAt(string line, int start)
+    {
+        while (start < line.Length && line[start] == ' ')
+            start++;
+        int end = start;
+        while (end < line.Length)
+        {
+            if (CPlusTypeConversion.IsIdentifierChar(line[end]) || line[end] == '.')
+                end++;
+            else if (line[end] == ':' && end + 1 < line.Length && line[end + 1] == ':')
+                end += 2;
+            else if (line[end] == '<' && CSharpTypeConversion.CPlusIndexOfMatchingRightAngleBracket(line, end) is int close and > -1)
+                end = close + 1;
+            else
+                break;
+        }
+        return line.Substring(start, end - start);
+    }
+}
+
+internal static class CodeSearch
+{
+    public static bool MatchesAt(string text, int index, string value, bool skipWhitespace, bool wholeWord) => CPlusTypeConversion.CPlusStartsWithAny(text, index, value, skipWhitespace, wholeWord);
+
+    public static int IndexOfToken(string text, string token, int start, bool skipLiterals) => CPlusTypeConversion.Find(text, token, start, skipLiterals, true);
+
+    public static int IndexOfCharOutsideLiterals(string text, char c, int start) => CPlusTypeConversion.CSharpIndexOf(text, c, start);
+}
+
+internal static class ConversionWarnings
+{
+    public static void Add(object warning) => _g1255._g1277(warning);
+}
+
+// Python has no overloads: a second method (or constructor) of one name is reported
+internal static class OverloadTracker
+{
+    public static void RegisterMethod(UserMethod method, Dictionary<string, List<UserMethod>> methodsByClass, string prefix)
+    {
+        if (methodsByClass.TryGetValue(method.OwnerFullName, out List<UserMethod> methods) && methods.Exists(other => other.Declaration.Name == method.Declaration.Name))
+            ConversionWarnings.Add(MessageID.MethodOverloads);
+    }
+
+    public static void RegisterConstructor(UserConstructor constructor, Dictionary<string, List<UserConstructor>> constructorsByClass)
+    {
+        if (constructorsByClass.TryGetValue(constructor.ClassFullName, out List<UserConstructor> constructors) && constructors.Count > 0)
+            ConversionWarnings.Add(MessageID.MultipleConstructors);
+    }
+}
+
+internal static class MemberListPruner
+{
+    // forgets the global variables declared at or after the line (the part of the file converted again)
+    public static void PruneFromLine(int lineIndex, List<UserField> variables) => variables.RemoveAll(variable => variable.Line >= lineIndex);
+}
+
+internal static class GlobalVariableList
+{
+    public static void RemoveByName(string name, List<UserField> variables) => variables.RemoveAll(variable => variable.Name == name);
+}
+
+internal static class TypeNameMatcher
+{
+    // does "geo.Box" name the type written as "Box", "geo::Box" or "Box<int>"?
+    public static bool MatchesTypeName(string fullName, string typeName)
+    {
+        string written = ExpressionParser.StripTemplateArguments(typeName).Replace("::", ".");
+        return fullName == written || fullName.EndsWith("." + written);
+    }
+}
+
+internal static class ScopeResolver
+{
+    // a nested type is reachable by its simple name only from inside its outer class
+    public static bool IsAccessible(string typeName, string fullName)
+    {
+        int dot = fullName.LastIndexOf('.');
+        if (dot == -1 || typeName.Contains("::") || typeName.Contains('.'))
+            return true;
+        string outer = fullName.Substring(0, dot);
+        return !UserMemberRegistry.Instance.TypeExists(outer) || CurrentScope.Instance.ClassFullName.StartsWith(outer);
+    }
+}
+
+internal static class ExpressionTypeResolver
+{
+    // the user type an expression stands for: a type name itself, 'this', or a variable or field of a user type
+    public static ResolvedType Resolve(string expression, out bool isTypeName)
+    {
+        string name = expression.Trim().Replace("::", ".").Replace("->", ".");
+        isTypeName = UserMemberRegistry.Instance.TypeExists(name);
+        if (isTypeName)
+            return new ResolvedType(name);
+        if (name is "this" or "self")
+            return CurrentScope.Instance.ClassFullName.Length > 0 ? new ResolvedType(CurrentScope.Instance.ClassFullName) : null;
+        string typeName = UserMemberRegistry.Instance.FindVariableType(name);
+        string bare = ExpressionParser.StripTemplateArguments(typeName.Replace("const ", "").Trim().TrimEnd('*', '&', ' ')).Replace("::", ".");
+        return bare.Length > 0 && UserMemberRegistry.Instance.TypeExists(bare) ? new ResolvedType(bare) : null;
+    }
+}
+
+// rewrites references of one member name in a line
+internal static class MemberReference
+{
+    // replaces each unqualified reference (not reached through an object, not declared there) of 'name';
+    // 'call' tells whether the references are calls; "this->name" and "this.name" count as unqualified
+    public static bool Replace(ref string line, string name, string replacement, bool call)
+    {
+        bool changed = false;
+        int index = -1;
+        while ((index = CPlusTypeConversion.Find(line, name, index + 1, true, true)) > -1)
+        {
+            if (AppCore.CancelRequested)
+                break;
+            string before = line.Substring(0, index).TrimEnd();
+            int start = index;
+            if (before.EndsWith("this->") || before.EndsWith("this."))
+                start = before.LastIndexOf("this", System.StringComparison.Ordinal);
+            else if (before.EndsWith('.') || before.EndsWith("->") || before.EndsWith("::") || before.EndsWith('~'))
+                continue;
+            if ((WordSearch.NextNonBlankChar(line, index + name.Length) == '(') != call)
+                continue;
+            if (start == index && ExpressionParser.DeclaresNameAt(line, index))
+                continue;
+            line = StringEdit.Replace(line, start, index + name.Length - start, replacement);
+            index = start + replacement.Length - 1;
+            changed = true;
+        }
+        return changed;
+    }
+
+    // renames the member that starts at 'start' ("obj.name"); 'start' moves past it
+    public static bool Rename(ref string line, ref int start, string name, string newName, bool call)
+    {
+        if (!CPlusTypeConversion.CPlusStartsWithAny(line, start, name, false, true) || (WordSearch.NextNonBlankChar(line, start + name.Length) == '(') != call)
+            return false;
+        line = StringEdit.Replace(line, start, name.Length, newName);
+        start += newName.Length;
+        return true;
+    }
+
+    public static string NameOrFinal(string name, string finalName) => finalName.Length > 0 ? finalName : name;
+}
+
+internal sealed class UserMethod
+{
+    public MemberDescriptor Declaration { get; }
+    public string OwnerName { get; }
+    public string OwnerFullName { get; }
+    public bool IsGlobal { get; }
+    public IReadOnlyList<MethodParameter> Parameters { get; }
+    public string AccessModifier { get; }
+    public MemberNameConflict Conflict { get; }
+    public string FinalName { get; }
+
+    public UserMethod(string name, string ownerName, string ownerFullName, bool isStatic, bool isVirtual, bool isGlobal, int startLine, int endLine,
+        IReadOnlyList<MethodParameter> parameters, bool isConst, string returnType, string accessModifier, string comment, bool isInline, bool keepOriginalName,
+        bool isOverride, bool isTemplate, TypeKind ownerKind, MemberNameConflict conflict, string finalName, bool hasBody, bool isDeleted)
+    {
+        Declaration = new MemberDescriptor(name, isStatic, Copyright_LorriVik_g181.UserCode, accessModifier != "private");
+        OwnerName = ownerName;
+        OwnerFullName = ownerFullName;
+        IsGlobal = isGlobal;
+        Parameters = parameters;
+        AccessModifier = accessModifier;
+        Conflict = conflict;
+        FinalName = MemberReference.NameOrFinal(name, finalName);
+    }
+
+    private string Target(string ownerName, bool inStaticMethod) =>
+        IsGlobal ? (ownerName == "Globals" ? FinalName : ownerName + "." + FinalName) : Declaration.IsStatic || inStaticMethod ? ownerName + "." + FinalName : "self." + FinalName;
+
+    // unqualified calls inside the owner: "area()" becomes "self.area()", a static method's "Owner.area()"
+    public void ConvertMethodCalls(ref string line, string ownerName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context) =>
+        MemberReference.Replace(ref line, Declaration.Name, Target(ownerName, inStaticMethod), true);
+
+    // static methods of the outer class called from a nested class
+    public void ConvertOuterClassMethodCalls(ref string line, string outerClassName, string qualifier, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context)
+    {
+        if (Declaration.IsStatic)
+            MemberReference.Replace(ref line, Declaration.Name, IdentifierReader.LastSegment(outerClassName, -1) + "." + FinalName, true);
+    }
+
+    // "obj.area()" with a renamed method
+    public bool ConvertQualifiedCall(ref string line, ref int memberStart, string ownerName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context) =>
+        MemberReference.Rename(ref line, ref memberStart, Declaration.Name, FinalName, true);
+}
+
+internal sealed class UserConstructor
+{
+    public MemberDescriptor Declaration { get; }
+    public string ClassFullName { get; }
+    public bool IsPrivate { get; }
+    public IReadOnlyList<MethodParameter> Parameters { get; }
+
+    public UserConstructor(string className, string classFullName, bool isPrivate, int startLine, int endLine, IReadOnlyList<MethodParameter> parameters)
+    {
+        Declaration = new MemberDescriptor(className, false, Copyright_LorriVik_g181.UserCode, !isPrivate);
+        ClassFullName = classFullName;
+        IsPrivate = isPrivate;
+        Parameters = parameters;
+    }
+
+    // does the call's argument count fit the parameters (those with defaults may be left out)?
+    private bool Accepts(string line, int open, out int close)
+    {
+        close = open < 0 ? -1 : ParenthesisMatcher.FindClosing(line, open);
+        if (close == -1)
+            return false;
+        string arguments = ParenthesisMatcher.GetContents(line, open, close).Trim();
+        int count = arguments.Length == 0 ? 0 : CPlusTypeConversion.CPlus_Split(arguments, ',', false).Count;
+        int total = Parameters?.Count ?? 0;
+        int required = 0;
+        for (int i = 0; i < total; i++)
+            if (Parameters[i].DefaultValue.Length == 0)
+                required = i + 1;
+        return count >= required && count <= total;
+    }
+
+    // a delegating "this(...)" call becomes "self.__init__(...)"
+    public bool ConvertThisCall(ref string line, int thisIndex, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
+    {
+        if (!Accepts(line, line.IndexOf('(', thisIndex), out _))
+            return false;
+        line = StringEdit.Replace(line, thisIndex, "this".Length, "self.__init__");
+        return true;
+    }
+
+    // a base class constructor call "base(...)" becomes "super().__init__(...)"
+    public bool ConvertBaseCall(ref string line, int baseIndex, string baseFullName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
+    {
+        if (!Accepts(line, line.IndexOf('(', baseIndex), out _))
+            return false;
+        line = StringEdit.Replace(line, baseIndex, "base".Length, "super().__init__");
+        return true;
+    }
+
+    // "new Box(1, 2)" becomes "Box(1, 2)" ('typeNameStart' is just after "new")
+    public bool ConvertNewExpression(ref string line, string typeName, int typeNameStart, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
+    {
+        int start = typeNameStart;
+        while (start < line.Length && line[start] == ' ')
+            start++;
+        int open = line.IndexOfCallOpenParen(start, typeName, out _);
+        if (open == -1 || !Accepts(line, open, out _))
+            return false;
+        int newIndex = typeNameStart - Keywords.NewKeyword.Length;
+        line = line.Remove(newIndex, start - newIndex);
+        return true;
+    }
+}
+
+internal sealed class UserField
+{
+    public string Name { get; }
+    public bool IsMember { get; }
+    public string OwnerName { get; }
+    public string OwnerFullName { get; }
+    public bool IsStatic { get; }
+    public string TypeName { get; }
+    public bool IsGlobal { get; }
+    public TypeKind TypeKind { get; }
+    public int Line { get; }
+    public bool IsConstant { get; }
+    public MemberNameConflict Conflict { get; }
+    public string FinalName { get; }
+
+    public UserField(string name, bool isMember, string ownerName, string ownerFullName, bool isStatic, bool isReadOnly, string typeName, bool isGlobal, bool isArray,
+        bool isPointer, TypeKind typeKind, int line, bool hasInitializer, string initializer, string comment, int arraySize, bool isConstant, MemberNameConflict conflict,
+        string finalName)
+    {
+        Name = name;
+        IsMember = isMember;
+        OwnerName = ownerName;
+        OwnerFullName = ownerFullName;
+        IsStatic = isStatic;
+        TypeName = typeName;
+        IsGlobal = isGlobal;
+        TypeKind = typeKind;
+        Line = line;
+        IsConstant = isConstant;
+        Conflict = conflict;
+        FinalName = MemberReference.NameOrFinal(name, finalName);
+    }
+
+    // unqualified references inside the owner: instance fields through 'self', static fields, enum members and
+    // namespace variables through their owner
+    public void ConvertFieldReferences(ref string line, string ownerName, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context)
+    {
+        string owner = ownerName.Length > 0 ? ownerName : OwnerName;
+        string target = TypeKind == TypeKind.EnumType || IsStatic || IsGlobal ? owner + "." + FinalName : inStaticMethod ? FinalName : "self." + FinalName;
+        MemberReference.Replace(ref line, Name, target, false);
+    }
+
+    public void ConvertOuterClassFieldReferences(ref string line, string outerClassName, string qualifier, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context)
+    {
+        if (IsStatic || TypeKind == TypeKind.EnumType)
+            MemberReference.Replace(ref line, Name, IdentifierReader.LastSegment(outerClassName, -1) + "." + FinalName, false);
+    }
+
+    // a global variable takes its new name
+    public void ConvertGlobalVariableReferences(ref string line, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context)
+    {
+        if (FinalName != Name)
+            MemberReference.Replace(ref line, Name, FinalName, false);
+    }
+
+    public bool ConvertQualifiedReference(ref string line, ref int memberStart, string ownerName, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context) =>
+        MemberReference.Rename(ref line, ref memberStart, Name, FinalName, false);
+}
+
+// the user types, methods, constructors, fields and global variables found in the code
+internal abstract class CodeModelRegistry
+{
+    private readonly Dictionary<string, UserTypeInfo> types = new();
+
+    protected Dictionary<string, List<UserMethod>> MethodsByClass { get; } = new();
+    protected Dictionary<string, List<UserConstructor>> ConstructorsByClass { get; } = new();
+    protected Dictionary<string, List<UserField>> FieldsByClass { get; } = new();
+    protected List<UserField> GlobalVariables { get; } = new();
+
+    public void AddType(string name, string fullName, int templateParameterCount, TypeKind kind, List<BaseTypeReference> baseTypes)
+    {
+        var templateParameters = new List<string>();
+        for (int i = 0; i < templateParameterCount; i++)
+            templateParameters.Add("T" + (i + 1));
+        types[fullName] = new Copyright_LorriVik_g2556(name, fullName, kind == TypeKind.EnumType ? _g185.Enum : _g185.Class, templateParameters, kind,
+            baseTypes?.ConvertAll(baseType => new _g440(baseType.FullName.Replace(".", "::"))));
+    }
+
+    public bool TypeExists(string fullName) => types.ContainsKey(fullName);
+
+    public bool TypeExists(string fullName, int templateParameterCount) => types.TryGetValue(fullName, out UserTypeInfo type) && type.TemplateParameterCount == templateParameterCount;
+
+    public UserTypeInfo FindTypeByFullName(string fullName, int templateParameterCount) => TypeExists(fullName, templateParameterCount) ? types[fullName] : null;
+
+    // a type by its written name, from the current class outwards
+    public UserTypeInfo FindType(string typeName, int lineIndex)
+    {
+        string name = ExpressionParser.StripTemplateArguments(typeName).Replace("::", ".");
+        string scope = CurrentScope.Instance.ClassFullName;
+        while (true)
+        {
+            if (types.TryGetValue(scope.Length > 0 ? scope + "." + name : name, out UserTypeInfo type))
+                return type;
+            if (scope.Length == 0)
+                return null;
+            scope = scope.Contains('.') ? scope.Substring(0, scope.LastIndexOf('.')) : "";
+        }
+    }
+
+    public bool GlobalVariableExists(string name) => GlobalVariables.Exists(variable => variable.Name == name);
+
+    // the declared type of a global variable or field of that name
+    public string FindVariableType(string name)
+    {
+        UserField found = GlobalVariables.Find(variable => variable.Name == name);
+        if (found == null)
+            foreach (List<UserField> fields in FieldsByClass.Values)
+                if ((found = fields.Find(field => field.Name == name)) != null)
+                    break;
+        return found?.TypeName ?? "";
+    }
+
+    // "ns::Outer::member" gives "ns", "Outer" and "member" (a known type decides where the namespace ends)
+    public void ParseQualifiedName(string qualifiedName, out string namespaceName, out string className, out string memberName)
+    {
+        string[] parts = qualifiedName.Replace(".", "::").Split("::");
+        memberName = parts[parts.Length - 1];
+        namespaceName = "";
+        className = "";
+        for (int i = 0; i < parts.Length - 1; i++)
+        {
+            string candidate = string.Join(".", parts, 0, i + 1);
+            if (types.ContainsKey(candidate) || className.Length > 0)
+                className += (className.Length > 0 ? "." : "") + parts[i];
+            else
+                namespaceName += (namespaceName.Length > 0 ? "::" : "") + parts[i];
+        }
+    }
+}
