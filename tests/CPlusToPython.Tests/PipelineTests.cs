@@ -142,6 +142,20 @@ public class EndToEndTests
         Assert.DoesNotContain("#include", python);
     }
 
+    [Fact]
+    public void FileConversionsStopAtTheLineLimitSnippetsDoNot()
+    {
+        string source = "void fill()\r\n{\r\n" + string.Join("\r\n", System.Linq.Enumerable.Range(1, AppCore.FreeEditionLineLimit + 10).Select(i => "    total += " + i + ";")) + "\r\n}";
+        foreach (bool snippet in new[] { false, true })
+        {
+            _g158._g3();
+            var converter = new CppToPythonConverter(source, snippet, snippet ? "" : "fill.cpp", false);
+            converter.Convert();
+            Assert.Equal(!snippet, converter.ConvertedCode.StartsWith(AppCore.LimitedEditionNotice));
+            Assert.Equal(snippet, converter.ConvertedCode.Contains("total += " + (AppCore.FreeEditionLineLimit + 10)));
+        }
+    }
+
     [Theory]
     [InlineData(Sample.Loops, "for i in range(0, 10):")]
     [InlineData(Sample.Switch, "match pivot:")]
