@@ -98,7 +98,7 @@ internal static class PreprocessorPass
                 var fileInfo = new FileInfo(cppFilePath);
                 RecentFolders.LastCppFileFolder = fileInfo.DirectoryName;
 
-                if (_g468._g509(fileText, ref cliCodeFound))
+                if (_g468.ContainsManagedCpp(fileText, out cliCodeFound))
                 {
                     Console.WriteLine($"C++/CLI code is not handled by this converter.");
                     return false;
@@ -165,7 +165,7 @@ internal static class PreprocessorPass
         PreprocessorPass.PreprocessEntityResult result = new PreprocessorPass.PreprocessEntityResult();
         int startTime = Environment.TickCount;
 
-        _g1513 procLog = new _g1513();
+        Definitions.DefinitionsClass procLog = new Definitions.DefinitionsClass();
 
         result.LinesRemoved = 0;
         int totalIfs = 0;
@@ -317,9 +317,9 @@ internal static class PreprocessorPass
                             {
                                 result.FullCoverage = true;
 
-                                procLog._g1533(ref line, null, ref anyMacroDefined);
+                                procLog.ReplaceDefinedConstants(ref line, null, out anyMacroDefined);
 
-                                procLog._g1534(ref line, null, ref anyMacroIfsPresent);
+                                procLog.ReplaceDefinedMacros(ref line, null, out anyMacroIfsPresent);
 
                                 line = line.Replace("DorbevoTempFlag_", "");
 
@@ -364,13 +364,13 @@ internal static class PreprocessorPass
                                 else if (_g1654._g1670(line, 0, "#elif", true, true)
                                          || line.Trim() == "#else")
                                 {
-                                    procLog._g1529(totalIfs);
-                                    procLog._g1530(totalIfs);
+                                    procLog.EndConditionalConstants(totalIfs);
+                                    procLog.EndConditionalMacros(totalIfs);
                                 }
                                 else if (_g1654._g1670(line, 0, "#endif", true, true))
                                 {
-                                    procLog._g1529(totalIfs);
-                                    procLog._g1530(totalIfs);
+                                    procLog.EndConditionalConstants(totalIfs);
+                                    procLog.EndConditionalMacros(totalIfs);
                                     totalIfs--;
                                 }
 
@@ -387,7 +387,7 @@ internal static class PreprocessorPass
                                     {
                                         if (innerLine == name)
                                         {
-                                            procLog.Copyright_LorriVik_g1531(name,
+                                            procLog.AddDefine(name,
                                                 "",
                                                 processingDorbevoProcLines,
                                                 totalIfs,
@@ -399,7 +399,7 @@ internal static class PreprocessorPass
                                             string value = innerLine.Substring(name.Length).Trim();
                                             if (value.Length > 0)
                                             {
-                                                procLog.Copyright_LorriVik_g1531(name,
+                                                procLog.AddDefine(name,
                                                     value,
                                                     processingDorbevoProcLines,
                                                     totalIfs,

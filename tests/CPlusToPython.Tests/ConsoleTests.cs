@@ -1,0 +1,156 @@
+using System.Net;
+using System.Net.Sockets;
+using CPlusToPythonConsole;
+using Xunit;
+
+[CollectionDefinition("Console", DisableParallelization = true)]
+public class ConsoleCollection { }
+
+[Collection("Console")]
+public class ConsoleTests
+{
+    private const string SampleClass = "class Point\n{\npublic:\n    int x;\n    Point(int x)\n    {\n        this->x = x;\n    }\n};\n";
+
+    private static string NewFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "cpp2py_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    private static async Task<string> RunLoop(string input)
+    {
+        TextReader oldIn = Console.In;
+        TextWriter oldOut = Console.Out;
+        var output = new StringWriter();
+        try
+        {
+            Console.SetIn(new StringReader(input));
+            Console.SetOut(output);
+            await ConsoleCommon.ConsoleLoop();
+        }
+        finally
+        {
+            Console.SetIn(oldIn);
+            Console.SetOut(oldOut);
+        }
+
+        return output.ToString();
+    }
+
+    [Fact]
+    public async Task StartRefusesInTheFreeEdition()
+    {
+        TextWriter oldOut = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Assert.False(await ConsoleCommon.InitializeConsoleApp(["a.cpp", "a.py"]));
+        }
+        finally
+        {
+            Console.SetOut(oldOut);
+        }
+
+        Assert.Contains("Free Edition", output.ToString());
+    }
+
+    [Fact]
+    public async Task OneFileIsConvertedAndSaved()
+    {
+        string dir = NewFolder();
+        string source = Path.Combine(dir, "point.cpp");
+        string target = Path.Combine(dir, "point.py");
+        File.WriteAllText(source, SampleClass);
+
+        await CPlusToPythonConsole.Program.PerformCommandLineConversion([source, target]);
+
+        string python = File.ReadAllText(target);
+        Assert.Contains("class Point", python);
+        Assert.Contains("def __init__(self, x", python);
+    }
+
+    [Fact]
+    public async Task FolderIsConvertedWithItsTree()
+    {
+        string source = NewFolder();
+        string target = NewFolder();
+        Directory.CreateDirectory(Path.Combine(source, "geometry"));
+        File.WriteAllText(Path.Combine(source, "geometry", "shapes.h"), "#pragma once\n" + SampleClass);
+        File.WriteAllText(Path.Combine(source, "geometry", "point.cpp"), "#include \"shapes.h\"\nint twice(int a)\n{\n    return a * 2;\n}\n");
+        File.WriteAllText(Path.Combine(source, "main.cpp"), "int main()\n{\n    return 0;\n}\n");
+
+        await CPlusToPythonConsole.Program.PerformCommandLineConversion([source, target]);
+
+        Assert.True(File.Exists(Path.Combine(target, "main.py")));
+        Assert.Contains("class Point", File.ReadAllText(Path.Combine(target, "geometry", "shapes.py")));
+        Assert.Contains("def twice(a", File.ReadAllText(Path.Combine(target, "geometry", "point.py")));
+    }
+
+    [Fact]
+    public void OptionsFileIsLoadedAndAMissingOneRefused()
+    {
+        string dir = NewFolder();
+        string file = Path.Combine(dir, "saved.opt");
+        bool original = Options._g318._g329;
+        try
+        {
+            Options._g318._g329 = !original;
+            OptionsFileManager.SaveOptions(file);
+            Options._g318._g329 = original;
+
+            Assert.True(OptionsFileManager.ImportOptions(file));
+            Assert.Equal(!original, Options._g318._g329);
+            Assert.False(OptionsFileManager.ImportOptions(Path.Combine(dir, "missing.opt")));
+        }
+        finally
+        {
+            Options._g318._g329 = original;
+        }
+    }
+
+    [Fact]
+    public async Task HelpListsTheCommandsAndExamples()
+    {
+        string output = await RunLoop("help\nexit\n");
+
+        Assert.Contains("Available commands:", output);
+        Assert.Contains("version or v", output);
+    }
+
+    [Fact]
+    public async Task VersionShowsTheFetchedLatestVersion()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        var server = Task.Run(async () =>
+        {
+            using TcpClient client = await listener.AcceptTcpClientAsync();
+            using NetworkStream stream = client.GetStream();
+            var reader = new StreamReader(stream);
+            while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
+            byte[] reply = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 6\r\nConnection: close\r\n\r\n99.0.0");
+            await stream.WriteAsync(reply);
+        });
+        string saved = AvailableProjects.Settings.GetSetting(_g2253.AddressSettingKey, "");
+        try
+        {
+            AvailableProjects.Settings.SetSetting(_g2253.AddressSettingKey, $"http://127.0.0.1:{port}/latest-version.txt");
+            await _g2253._g2269();
+            await _g2253.Copyright_LorriVik_g2271();
+            await _g2253._g2272();
+            await server;
+        }
+        finally
+        {
+            AvailableProjects.Settings.SetSetting(_g2253.AddressSettingKey, saved);
+            listener.Stop();
+        }
+
+        string output = await RunLoop("version\n");
+
+        Assert.Contains(AppCore._g74 + " (latest version: 99.0.0)", output);
+    }
+}
