@@ -7,6 +7,7 @@ internal static class _g158
         _g1255.ClearPending();
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
+        DefineConstantManager.ResetAll();
         _g2520.Reset();
     }
 }
