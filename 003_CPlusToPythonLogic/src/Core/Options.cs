@@ -19,8 +19,8 @@ internal static class Options
     internal static bool copyNonCodeFiles, keepConsoleOpen;
     internal static string notePrefix = Defaults.NotePrefix, warningPrefix = Defaults.WarningPrefix, taskPrefix = Defaults.TaskPrefix;
     internal static string preprocessorSymbols = "", copyWithoutConversionSymbols = "";
-    // white space: one indentation level of the converted code
-    internal static string indentString = "    ";
+    // white space: one indentation level of the converted code, "tab" or a number of spaces
+    internal static string indentation = "4";
     // C++
     internal static bool expandMacrosInline = true, includeCommentedDefineMacro = true, detectCopyAssignmentOrConstruction = true,
         trueFalseMacrosToBoolLiterals = true, convertBOOLTypedefToBool = true, convertCharacterPointersToStrings = true,
@@ -41,7 +41,7 @@ internal static class Options
         fileExtensions = Defaults.FileExtensions;
         notePrefix = Defaults.NotePrefix; warningPrefix = Defaults.WarningPrefix; taskPrefix = Defaults.TaskPrefix;
         preprocessorSymbols = copyWithoutConversionSymbols = "";
-        indentString = "    ";
+        indentation = "4";
         flagIncludedFileName = includeByNameIfStandardFileUnavailable = processIncludeFilesByName = expandStandaloneConstantLists = false;
         processFoundIncludeFiles = true;
         _bUseCSExceptions = _bUseNativeCSComponents = _bUseVisualCPP = bIgnoreCase = bScopeResolutionFunctions = false;

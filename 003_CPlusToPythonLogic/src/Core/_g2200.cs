@@ -1,7 +1,11 @@
 // Indentation of the converted Python code and the console's examples text.
 internal static class _g2200
 {
-    public static string _g2215 { get => Options.indentString; set => Options.indentString = value; } // one indentation level (an option)
+    public static string _g2215 // one indentation level (an option)
+    {
+        get => Options.indentation == "tab" ? "\t" : new string(' ', int.TryParse(Options.indentation, out int spaces) ? spaces : 4);
+        set => Options.indentation = value == "\t" ? "tab" : value.Length.ToString();
+    }
     public static string _g2228 => "_switch_value"; // temporary variable of a converted switch
 
     public static string _g2235 =>
