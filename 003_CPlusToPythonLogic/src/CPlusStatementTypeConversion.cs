@@ -211,8 +211,6 @@ internal sealed class CPlusClassesData
 
     private readonly Dictionary<string, CPlusClassData> classes = new Dictionary<string, CPlusClassData>();
 
-    public void CPlusAddClassData(CPlusClassData data) => classes[data.Name + "`" + data.TypeArgumentCount] = data;
-
     public CPlusClassData CPlusGetClassData(string name, int typeArgumentCount)
     {
         CPlusGenericSupport.CPlusSeparateBaseClassFromGenericParameters(name, out string baseName, out _);

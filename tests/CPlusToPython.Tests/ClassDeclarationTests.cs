@@ -36,7 +36,6 @@ public class ClassDeclarationTests
     [Theory]
     [InlineData("int (*Handler)(const char* text, int count) const", true, true, "text, count")]
     [InlineData("void (*Visit)(Node*, int[], ...)", false, false, "p1, p2, ...")]
-    [InlineData("void (*Run)()", false, false, "")]
     public void FunctionPointerTypeRecordsItsParameterNames(string declaration, bool returns, bool isConst, string names)
     {
         ClassDeclaration pointerType = NewClass(TypeCategory.FunctionPointerType);

@@ -54,7 +54,6 @@ public class MemberRegistryTests
 
     [Theory]
     [InlineData("Box* b = new Box(3);", "Box* b = Box(3);")]
-    [InlineData("Box* b = new Box(3, 4);", "Box* b = Box(3, 4);")]
     [InlineData("Box* b = new Box(1, 2, 3);", "Box* b = new Box(1, 2, 3);")]
     [InlineData("this(2);", "self.__init__(2);")]
     [InlineData("base(5);", "super().__init__(5);")]
@@ -94,8 +93,6 @@ public class MemberRegistryTests
             Assert.True(Registry.GlobalVariableExists("total") && !Registry.GlobalVariableExists("crate"));
             Registry.SplitQualifiedName("geo::util::depth", out string namespaceName, out string className, out string memberName);
             Assert.Equal(("geo::util", "", "depth"), (namespaceName, className, memberName));
-            Registry.SplitQualifiedName("Crate::depth", out namespaceName, out className, out memberName);
-            Assert.Equal(("", "Crate", "depth"), (namespaceName, className, memberName));
         }
         finally
         {

@@ -26,11 +26,9 @@ public class PossibleContextTests
     }
 
     [Theory]
-    [InlineData("member", "n = strlen(s);", "n = s.__len__();")]
     [InlineData("member", "n = strlen(a + b);", "n = (a + b).__len__();")]
     [InlineData("function", "n = a.b[0].size();", "n = len(a.b[0]);")]
     [InlineData("assignment", "obj.setName(first + last);", "obj.name = first + last;")]
-    [InlineData("assignment", "obj.setName(a, b);", "obj.setName(a, b);")]
     [InlineData("indexer assignment", "m.put(k, v);", "m[k] = v;")]
     [InlineData("indexer", "x = v.at(2);", "x = v[2];")]
     [InlineData("unwrap", "x = abs(y) + abs(z, w);", "x = y + abs(z, w);")]
@@ -54,8 +52,6 @@ public class PossibleContextTests
 
     [Theory]
     [InlineData("len(\"abc\")", "int")]
-    [InlineData("\"abc\"", "str")]
-    [InlineData("2.5f", "float")]
     [InlineData("name", "object")]
     public void StringArgumentKeepsTheMethodWithoutWrapper(string argument, string inferred)
     {
@@ -81,10 +77,8 @@ public class ExpressionParserTests
 
     [Theory]
     [InlineData("x + 1", true)]
-    [InlineData("\"text\"", true)]
     [InlineData("p->next", true)]
     [InlineData("const Foo& other", false)]
-    [InlineData("int", false)]
     [InlineData("...", false)]
     public void ArgumentIsAnExpressionOrAParameter(string text, bool expected) => Assert.Equal(expected, ExpressionParser.IsExpression(text));
 

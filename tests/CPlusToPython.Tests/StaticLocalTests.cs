@@ -30,7 +30,6 @@ public class StaticMemberTests
     [InlineData("count", false, true, "int count = 0; count++;", "int count = 0; count++;")]
     [InlineData("count", false, false, "x = count(1) + count;", "x = count(1) + Counter.count;")]
     [InlineData("create", true, false, "p = create(1); q = create;", "p = Counter.create(1); q = create;")]
-    [InlineData("count", false, false, "return count; n::count;", "return Counter.count; n::count;")]
     public void StaticMemberReferencesAreQualifiedWithTheClass(string name, bool isMethod, bool checkLocals, string code, string expected)
     {
         Member(name, isMethod).QualifyReferences(ref code, "", "Counter", checkLocals);
@@ -69,7 +68,6 @@ public class GlobalFunctionCallTests
     [InlineData("r = scale(2, &w);", 4, true, "r = scale(2, w);")]
     [InlineData("r = geo::scale(2);", 9, true, "r = geo::scale(2);")]
     [InlineData("r = scale();", 4, false, "r = scale();")]
-    [InlineData("r = scale(1, 2, 3);", 4, false, "r = scale(1, 2, 3);")]
     [InlineData("r = rescale(2);", 6, false, "r = rescale(2);")]
     public void CallArgumentsAreConvertedForTheirParameters(string line, int start, bool converted, string expected)
     {

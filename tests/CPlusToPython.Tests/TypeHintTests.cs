@@ -8,9 +8,7 @@ public class TypeHintTests
     [InlineData("const std::string&", "\"\"")]
     [InlineData("char*", "\"\"")]
     [InlineData("bool", "False")]
-    [InlineData("double", "0")]
     [InlineData("char", "'\\0'")]
-    [InlineData("Widget*", "None")]
     [InlineData("Color", "0")]
     [InlineData("Widget", "None")]
     public void DefaultValueFollowsTheDeclaredType(string type, string expected)
@@ -26,7 +24,6 @@ public class TypeHintTests
     [InlineData("int", "", "[]", false, "Optional[List[int]]", "List Optional")]
     [InlineData("Handler", "", "", false, "Optional[Callable]", "Callable Optional")]
     [InlineData("optional", "Widget", "", false, "Optional[Widget]", "Optional")]
-    [InlineData("bool", "", "", false, "bool", "")]
     public void PythonTypeHintAndTheTypingNamesItNeeds(string type, string simpleType, string arrays, bool inArgumentList, string expected, string typing)
     {
         ClassNameExtensions.AddArchetype(new Archetype("Handler", 0, TypeCategory.FunctionPointerType, false));

@@ -99,8 +99,6 @@ internal static class ClassNameExtensions
 
     public static void AddArchetype(Archetype archetype) => archetypes[archetype.Name + "`" + archetype.Arity] = archetype;
 
-    public static void Clear() => archetypes.Clear();
-
     public static Archetype GetArchetype(string type, int arity) => archetypes.TryGetValue(type + "`" + arity, out Archetype archetype) ? archetype : null;
 
     public static bool IsEnumDeclaration(string type) => GetArchetype(type, 0)?.IsEnum ?? false;
