@@ -27,7 +27,7 @@ internal static class ExpressionParser
             else if (c == '"' || c == '\'')
             {
                 int open = text.LastIndexOf(c, System.Math.Max(start - 1, 0));
-                while (open > 0 && text[open - 1] == '\\')
+                while (open > 1 && text[open - 1] == '\\')
                     open = text.LastIndexOf(c, open - 2);
                 if (open < 0 || open == start)
                     break;

@@ -48,7 +48,7 @@ internal static class ParameterNameParser
             text = text.Substring(0, assignment);
         text = text.Trim();
         int pointer = text.IndexOf("(*");
-        if (pointer > -1)
+        if (pointer > -1 && text.IndexOf(')', pointer) > -1)
             text = text.Substring(pointer + 2, text.IndexOf(')', pointer) - pointer - 2);
         int bracket = text.IndexOf('[');
         if (bracket > -1)
