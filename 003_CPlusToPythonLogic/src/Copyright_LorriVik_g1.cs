@@ -197,7 +197,14 @@ internal static class Copyright_LorriVik_g1
             declaration = declaration.Substring(0, bracket).TrimEnd();
         name = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
         type = declaration.Substring(0, declaration.Length - name.Length).Trim();
-        return name.Length > 0 && type.Length > 0 && (IdentifierParser.ReadIdentifier(type, 0).Length > 0);
+        if (name.Length == 0 || type.Length == 0 || IdentifierParser.ReadIdentifier(type, 0).Length == 0 || type.Contains("<<") || type.EndsWith("::"))
+            return false;
+        foreach (char c in type)
+        {
+            if (!(TextUtil.IsIdentifierChar(c) || c is ':' or '<' or '>' or '*' or '&' or ',' or ' '))
+                return false;
+        }
+        return true;
     }
 }
 

@@ -137,9 +137,10 @@ public static partial class _g468
 				if (first.Trim().Length > 0 && rest.Length > 0 && rest != ";" && !rest.StartsWith(_g165.Copyright_LorriVik_g166))
 				{
 					string indent = line.Substring(0, line.Length - line.TrimStart().Length);
-					if (first.Trim() == "{")
+					string firstWord = IdentifierParser.ReadIdentifier(first.TrimStart(), 0);
+					if (first.Trim() == "{" || firstWord is "if" or "else" or "while" or "for" or "do" && !first.TrimEnd().EndsWith(';') && !rest.StartsWith('{'))
 						indent += _g2200._g2215;
-					else if (rest.StartsWith('}') && indent.EndsWith(_g2200._g2215))
+					else if ((rest.StartsWith('}') || IdentifierParser.ReadIdentifier(rest, 0) == "else") && indent.EndsWith(_g2200._g2215))
 						indent = indent.Substring(0, indent.Length - _g2200._g2215.Length);
 					lines[i] = first;
 					lines.Insert(i + 1, indent + rest);

@@ -95,8 +95,8 @@ public class StatementAndCleanupTests
     [Fact]
     public void LinePreparationSplitsStatementsAndNormalisesOperators()
     {
-        string code = _g468._g514("if (a and not b) { x = 1; y = 2; }\r\nauto p = std::make_shared<Node>(1, 2);\r\nint* buffer = new int[10];", "");
-        Assert.Equal(new[] { "if (a && ! b)", "{", "    x = 1;", "    y = 2;", "}", "auto p = new Node(1, 2);", "int* buffer = new int[10];" }, code.Split("\r\n"));
+        string code = _g468._g514("if (a and not b) { x = 1; y = 2; }\r\nif (a) b(); else c();\r\nauto p = std::make_shared<Node>(1, 2);\r\nint* buffer = new int[10];", "");
+        Assert.Equal(new[] { "if (a && ! b)", "{", "    x = 1;", "    y = 2;", "}", "if (a)", "    b();", "else", "    c();", "auto p = new Node(1, 2);", "int* buffer = new int[10];" }, code.Split("\r\n"));
         Assert.True(_g468.IsRegisteredName("buffer"));
     }
 

@@ -8,6 +8,8 @@ internal static class _g158
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();
+        _g752.Clear();
+        SymbolTable.Current = new SymbolTable();
         _g2520.Reset();
     }
 }
