@@ -16,12 +16,29 @@ internal static class _g165
     /// <summary>The line commented out, keeping its indentation.</summary>
     public static string Copyright_LorriVik_g176(string line) => CommentHelper.CommentOut(line);
 
-    /// <summary>Turns "#if 0" / "#elif 0" into "#if false" / "#elif false" so that the block is always skipped.</summary>
+    /// <summary>
+    /// Removes the branch of an "#if 0" / "#elif 0" at index: its lines, up to the matching #else, #elif or #endif,
+    /// become "ignore" (the line marker that the preprocessing passes skip), so the branch is never converted.
+    /// </summary>
     public static void _g178(List<string> lines, int index)
     {
-        string line = lines[index];
-        int zero = line.LastIndexOf('0');
-        if (zero > -1)
-            lines[index] = line.Substring(0, zero) + "false" + line.Substring(zero + 1);
+        int depth = 0;
+        for (int i = index + 1; i < lines.Count; i++)
+        {
+            string directive = DirectiveOf(lines[i]);
+            if (directive == "if" || directive == "ifdef" || directive == "ifndef")
+                depth++;
+            else if (directive == "endif" && depth > 0)
+                depth--;
+            else if (depth == 0 && (directive == "endif" || directive == "else" || directive.StartsWith("elif", StringComparison.Ordinal)))
+                return;
+            lines[i] = "ignore";
+        }
+    }
+
+    private static string DirectiveOf(string line)
+    {
+        string trimmed = line.TrimStart();
+        return trimmed.StartsWith('#') ? WordHelper.GetNextWord(trimmed, 1) : "";
     }
 }

@@ -182,6 +182,14 @@ public class StringScanningTests
     }
 
     [Fact]
+    public void DisabledBranchIsRemovedUpToItsElse()
+    {
+        var lines = new List<string> { "#if 0", "a();", "#ifdef X", "b();", "#endif", "# else", "c();", "#endif" };
+        _g165._g178(lines, 0);
+        Assert.Equal(new[] { "#if 0", "ignore", "ignore", "ignore", "ignore", "# else", "c();", "#endif" }, lines);
+    }
+
+    [Fact]
     public void CommentedOutLineKeepsIndentation()
     {
         Assert.Equal("    //return x;", _g165.Copyright_LorriVik_g176("    return x;"));
