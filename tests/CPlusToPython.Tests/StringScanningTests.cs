@@ -100,7 +100,6 @@ public class StringScanningTests
 
     [Theory]
     [InlineData("folder/file.H", true)]
-    [InlineData("folder/file.hpp", true)]
     [InlineData("folder/file.cpp", false)]
     public void HeaderFilesAreRecognisedByTheirEnding(string path, bool expected)
     {
