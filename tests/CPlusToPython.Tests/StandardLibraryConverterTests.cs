@@ -130,6 +130,20 @@ public class StandardLibraryConverterTests
         Assert.Equal("python_print(\"{0:>6.2f}\".format(x), end = \"\");", lines[^1]);
     }
 
+    [Fact]
+    public void CoutManipulatorWithoutPrintEquivalentIsReported()
+    {
+        CInputOutputFunctions.ResetClassData();
+        _g1255.ClearPending();
+        string output = "cout<<std::boolalpha<<b;";
+        var lines = new List<string> { output };
+        CInputOutputFunctions.TraceAndDebugConversion(ref output, new System.Text.StringBuilder(), lines, 0, false, out _);
+        var notes = new System.Text.StringBuilder();
+        _g1255.Flush(notes, "#");
+        Assert.Contains("No equivalent to the stream's 'boolalpha'", notes.ToString());
+        Assert.Equal("python_print(b, end = \"\");", lines[^1]);
+    }
+
     // library functions and user definitions
     [Fact]
     public void MathFunctionsBecomeMathModuleCallsUnlessUserDefined()

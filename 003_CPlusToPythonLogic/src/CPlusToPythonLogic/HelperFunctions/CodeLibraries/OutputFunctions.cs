@@ -12,8 +12,12 @@ namespace CPlusToPythonLogic.CodeLibraries
     {
         public static readonly string indentIncreaseString = TextUtils.IndentUnit;
 
+        private static readonly string[] featureNames = { "setf with two arguments", "boolalpha", "fill", "flush", "internal", "noboolalpha", "noshowbase",
+            "noshowpoint", "noshowpos", "nounitbuf", "nouppercase", "setbase", "setfill", "showbase", "showpoint", "showpos", "unitbuf", "uppercase" };
+
         /// <summary>Records a converter comment on the stream feature for the line being converted.</summary>
-        public static void AppendToCodeBlock(CodeBlockType type) => _g1255._g1277(type);
+        public static void AppendToCodeBlock(CodeBlockType type) =>
+            _g1255._g1277("No equivalent to the stream's '" + featureNames[(int)type] + "' in Python's print: it was not converted");
 
         /// <summary>A Python format field such as {0:>5.2f}; the same field printf's format specifiers become.</summary>
         public static string GetFormatString(int argumentIndex, string width, char conversion, string precision, bool isString, bool leftAlign, bool zeroPad) =>
