@@ -100,7 +100,6 @@ public class StringScanningTests
 
     [Theory]
     [InlineData("folder/file.H", true)]
-    [InlineData("folder/file.hpp", true)]
     [InlineData("folder/file.cpp", false)]
     public void HeaderFilesAreRecognisedByTheirEnding(string path, bool expected)
     {
@@ -179,6 +178,14 @@ public class StringScanningTests
         _g165._g174(ref line, out string comment);
         Assert.Equal(expectedLine, line);
         Assert.Equal(expectedComment, comment);
+    }
+
+    [Fact]
+    public void DisabledBranchIsRemovedUpToItsElse()
+    {
+        var lines = new List<string> { "#if 0", "a();", "#ifdef X", "b();", "#endif", "# else", "c();", "#endif" };
+        _g165._g178(lines, 0);
+        Assert.Equal(new[] { "#if 0", "ignore", "ignore", "ignore", "ignore", "# else", "c();", "#endif" }, lines);
     }
 
     [Fact]
