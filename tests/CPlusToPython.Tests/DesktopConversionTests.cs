@@ -82,6 +82,7 @@ public class DesktopConversionTests
         File.WriteAllText( Path.Combine( source, "shape.h" ), "class Shape\r\n{\r\npublic:\r\n    int sides;\r\n    Shape(int s) { sides = s; }\r\n};\r\n" );
         File.WriteAllText( Path.Combine( source, "main.cpp" ), "#include \"shape.h\"\r\n\r\nint main()\r\n{\r\n    Shape square(4);\r\n    return 0;\r\n}\r\n" );
         File.WriteAllText( Path.Combine( source, "sub", "util.cpp" ), "int twice(int x)\r\n{\r\n    return x * 2;\r\n}\r\n" );
+        byte[] history = File.Exists( _g2733.HistoryFile ) ? File.ReadAllBytes( _g2733.HistoryFile ) : null; // the user's history stays as it was
         try
         {
             winMain main = ShowMainWindow();
@@ -95,6 +96,7 @@ public class DesktopConversionTests
         finally
         {
             Directory.Delete( root, true );
+            if (history != null) File.WriteAllBytes( _g2733.HistoryFile, history ); else File.Delete( _g2733.HistoryFile );
         }
     }
 
