@@ -236,7 +236,8 @@ internal static class MethodConverter
             return false;
         string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
         string beforeName = text.Substring(0, text.LastIndexOf(name, open, System.StringComparison.Ordinal)).Trim();
-        if (name.Length == 0 || beforeName.Length == 0 || beforeName == "new" || beforeName == "delete" || beforeName.EndsWith("::"))
+        if (name.Length == 0 || beforeName.Length == 0 || beforeName == "new" || beforeName == "delete" || beforeName.EndsWith("::")
+            || beforeName == "throw" || beforeName == "typedef" || Keywords.IsReservedKeyword(name))
             return false;
         if (text.EndsWith(") = 0;"))
             return false;

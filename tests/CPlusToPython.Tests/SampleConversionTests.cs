@@ -1,0 +1,49 @@
+using Xunit;
+
+// The desktop's samples converted as the console converts a file (ConversionRunner.ConvertCode: preprocessor pass,
+// then the converter); each fragment must be in the sample's expected Python and in the converted one.
+[Collection("Passes")]
+public class SampleConversionTests
+{
+    internal static string Convert(Sample sample, out string expected)
+    {
+        Samples.GetSourceAndTarget(sample, out string source, out expected);
+        TextWriter oldOut = Console.Out;
+        Console.SetOut(new StringWriter());
+        try
+        {
+            string code = ConversionRunner.ConvertCode(source, sample + ".cpp", Path.GetTempPath()).GetAwaiter().GetResult()?.ConvertedCode ?? "";
+            return code.Replace("\r\n", "\n");
+        }
+        finally
+        {
+            Console.SetOut(oldOut);
+        }
+    }
+
+    [Theory]
+    [InlineData(Sample.Arrays, "class Arrays:", "c3 = \"sample string\"", "c5 = \"sample string\"")]
+    [InlineData(Sample.Collections, "class CollectionsDemo:", "myList.append(1)", "j = len(myDictionary)", "b = len(myDictionary) == 0")]
+    [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "z = InternalFoo(1)")]
+    [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):")]
+    [InlineData(Sample.DefaultParameterValues, "def __init__(self, i=0):", "def Method2(self, i=0, j=1):", "def Method3(self, i, j=1, k=2):")]
+    [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"")]
+    [InlineData(Sample.ExceptionHandling, "try:\n        pass\n    except Foo as f:\n        raise Foo()", "except Bar:\n        raise Bar()", "except:\n        raise FooBar()")]
+    [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "def _method(self):", "def _matchedMethod(self):")]
+    [InlineData(Sample.Indexers, "class indexers:")]
+    [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):", "def MethodOverrideOne(self):", "def MethodOverrideTwo(self):")]
+    [InlineData(Sample.Loops, "while while_condition:\n        foo()", "for i in range(0, 10):", "for f in FooList:\n        foo()")]
+    [InlineData(Sample.PureVirtualMethods, "class PureVirtualMethods:\n    def A(self):\n        pass\n    def B(self):")]
+    [InlineData(Sample.Switch, "match pivot:\n        case 1:\n            foo()\n        case 2 | 3:\n            bar()\n        case 4:\n            pass")]
+    public void SamplesConvertAsTheConsoleConvertsAFile(Sample sample, params string[] fragments)
+    {
+        string python = Convert(sample, out string expected);
+        expected = expected.Replace("\r\n", "\n").Replace('\r', '\n');
+        foreach (string fragment in fragments)
+        {
+            Assert.Contains(fragment, expected);
+            Assert.Contains(fragment, python);
+        }
+        Assert.DoesNotContain(";\n", python);
+    }
+}
