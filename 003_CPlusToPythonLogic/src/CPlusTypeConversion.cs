@@ -5,7 +5,7 @@ using System.Text;
 // 'skipLiterals' means that matches inside string and character literals are ignored.
 internal static class CPlusTypeConversion
 {
-    public static string CPlusIndentation = "    ";
+    public static string CPlusIndentation => PythonIndentation.IndentUnit;
 
     internal static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
 
