@@ -27,7 +27,7 @@ public class SampleConversionTests
     [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "z = InternalFoo(1)")]
     [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):")]
     [InlineData(Sample.DefaultParameterValues, "def __init__(self, i=0):", "def Method2(self, i=0, j=1):", "def Method3(self, i, j=1, k=2):")]
-    [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"")]
+    [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "x = 'c'", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"")]
     [InlineData(Sample.ExceptionHandling, "try:\n        pass\n    except Foo as f:\n        raise Foo()", "except Bar:\n        raise Bar()", "except:\n        raise FooBar()")]
     [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "def _method(self):", "def _matchedMethod(self):")]
     [InlineData(Sample.Indexers, "class indexers:")]

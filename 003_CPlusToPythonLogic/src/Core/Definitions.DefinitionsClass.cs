@@ -103,6 +103,7 @@ internal static partial class Definitions
                 string name = macro.Parameters[p];
                 string value = name == "..." ? string.Join(", ", args.Skip(p)) : p < args.Count ? args[p] : "";
                 if (name == "...") name = "__VA_ARGS__";
+                body = ReplaceWord(body, "#@" + name, _ => "'" + value + "'", true);
                 body = ReplaceWord(body, "#" + name, _ => "\"" + value.Replace("\"", "\\\"") + "\"", true);
                 body = ReplaceWord(body, name, _ => value);
             }
