@@ -25,6 +25,7 @@ public class MemberRegistryTests
     public void MembersAreReachedThroughSelfOrTheirClassAndTakeTheirNewNames()
     {
         Options.Renamer.FieldNames["size"] = "size_";
+        Options.Renamer.FieldNames["Item"] = "Item_";
         try
         {
             EnterClass("Box");
@@ -42,6 +43,9 @@ public class MemberRegistryTests
             Registry.ConvertMethodCalls(ref line, "Box", true, new StringBuilder(), new List<string>(), ref index, false, false, new ConversionContext());
             Assert.Equal("return self.width * self.area() + Box.count + self.size_ + Box.make().width + other.width;", line);
 
+            Registry.AddType("Item", "Box.Item", 0, TypeKind.ClassicUserDefinedType, null);
+            UserField clash = Registry.AddField("Item", false, false, "Box", "int", false, false, false, TypeKind.ClassicUserDefinedType, false, "", "", -1, false);
+            Assert.Equal((MemberNameConflict.MemberNamedSameAsNestedType, "Item_"), (clash.Conflict, clash.FinalName));
             string inStatic = "int width = 1; return width + count;";
             Registry.ConvertFieldReferences(ref inStatic, "Box", true, new List<string>(), ref index, new StringBuilder(), true, false, new ConversionContext());
             Assert.Equal("int width = 1; return width + Box.count;", inStatic);
@@ -49,6 +53,7 @@ public class MemberRegistryTests
         finally
         {
             Options.Renamer.FieldNames.Remove("size");
+            Options.Renamer.FieldNames.Remove("Item");
         }
     }
 
