@@ -253,3 +253,17 @@ public class MainPassStructureTests
         finally { ConversionState.IsSnippet = false; }
     }
 }
+
+public class ConverterCommentTests
+{
+    [Theory]
+    [InlineData(_g447.StaticLocalVariableMoved, "// C++ TO PYTHON CONVERTER NOTE: This static local variable declaration (not allowed in Python) has been moved just prior to the method:")]
+    [InlineData(_g447.IncludeFileNotFound, "// C++ TO PYTHON CONVERTER TASK: Include file not found:")]
+    [InlineData("There is no preprocessor in Python:", "// C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:")]
+    public void IssuesBecomeCommentsWithTheCataloguedTextAndKind(object issue, string expected)
+    {
+        var lines = new List<string> { "x = 1;" };
+        _g1255._g1279(lines, 0, issue);
+        Assert.Equal(expected, lines[0]);
+    }
+}

@@ -73,7 +73,7 @@ public class PreprocessorTests
         Assert.True(macros.IsConditionalMacro("MODE"));
         var output = new List<string>();
         ConversionErrors.AppendErrors(output);
-        Assert.Contains(output, comment => comment.Contains("cannot be replaced: MODE"));
+        Assert.Contains(output, comment => comment.Contains("cannot be replaced in-line: MODE"));
     }
 
     [Theory]

@@ -43,7 +43,7 @@ public class StandardLibraryTests
         Assert.Equal("p = x.arg_value;", phrase);
         var notes = new System.Text.StringBuilder();
         _g1255.Flush(notes, "#");
-        Assert.Contains("No equivalent to references to value types", notes.ToString());
+        Assert.Contains("Python does not have an equivalent to references to value types", notes.ToString());
     }
 
     // free function replacements the user specified, applied at the end of the conversion

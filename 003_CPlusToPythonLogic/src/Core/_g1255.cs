@@ -8,9 +8,27 @@ internal static class _g1255
 
     public const string FailedLineText = "The following line could not be converted:";
 
-    // text and comment prefix (NOTE / WARNING / TODO TASK) of an issue: a text, or a named value
+    private static Dictionary<MessageID, MessageCenterHelper.Message> catalogue;
+    private static Dictionary<string, MessageCenterHelper.Message> catalogueByText;
+
+    // the message centre's entry for an issue named like a message, or for its text
+    private static object Resolve(object issue)
+    {
+        if (catalogue == null)
+        {
+            var messages = new Dictionary<MessageID, MessageCenterHelper.Message>();
+            MessageCenter.AddMessages(messages);
+            catalogueByText = messages.Values.GroupBy(m => m.Text).ToDictionary(g => g.Key, g => g.First());
+            catalogue = messages;
+        }
+        if (issue is Enum && Enum.TryParse(issue.ToString(), out MessageID id) && catalogue.TryGetValue(id, out var message)) return message;
+        return issue is string text && catalogueByText.TryGetValue(text, out message) ? message : issue;
+    }
+
+    // text and comment prefix (NOTE / WARNING / TODO TASK) of an issue: a text, a catalogued message, or a named value
     public static string MessageText(object issue)
     {
+        issue = Resolve(issue);
         if (issue == null) return "";
         string name = issue.ToString();
         if (issue is not Enum || name.Contains(' ')) return name;
@@ -37,9 +55,10 @@ internal static class _g1255
 
     public static string CommentLine(object issue, string commentMarker = "//")
     {
+        issue = Resolve(issue);
         string text = MessageText(issue);
         if (text.StartsWith("warning:", StringComparison.OrdinalIgnoreCase)) text = text.Substring(8).TrimStart();
-        string prefix = issue is CPlusToPythonLogic.MessageCenterHelper.Message message ? message.Prefix : MessagePrefix(text);
+        string prefix = issue is MessageCenterHelper.Message message ? message.Prefix : MessagePrefix(text);
         return commentMarker + " " + prefix + " " + text;
     }
 
