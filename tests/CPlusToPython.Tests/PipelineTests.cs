@@ -66,7 +66,7 @@ public class StatementAndCleanupTests
         string code = "#define MAX 100\r\n#define NAME \"abc\" \"def\"\r\n#define SQ(x) ((x)*(x))\r\nclass Fwd;\r\nint big = 1'000'000;\r\nint total = add(1,\r\n    MAX);\r\nstruct P { int x; int y; };\r\nint s = SQ(3);";
         List<string> lines = new List<string>(CPlusToPythonLogic.CleanupClass.CleanupPassOne(code, true, false, "", ref inNamespace, new TypedefReplacer(), new Definitions.DefinitionsClass()).Split("\r\n"));
         Assert.Equal("#define SQ(x) ((x)*(x))", lines[0]);
-        Assert.Contains("No need of forward class declarations", lines[1]);
+        Assert.Contains("Python has no need of forward class declarations", lines[1]);
         Assert.Equal("//class Fwd;", lines[2]);
         Assert.Equal("int big = 1_000_000;", lines[3]);
         Assert.Equal("int total = add(1, DefineConstants.MAX);", lines[4]);
