@@ -1,6 +1,9 @@
 using System.Text;
 using Xunit;
 
+// the conversion passes keep their state in static classes: tests run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 [Collection("Options")]
 public class OptionsTests : IDisposable
 {
