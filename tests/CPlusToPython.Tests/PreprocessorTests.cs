@@ -306,6 +306,6 @@ public class PreprocessorStatementTests
     {
         string result = CPlusPreprocessorConverter.ConvertPreprocessorStatements("static_assert(sizeof (int) == 4);\r\nenum\r\n{\r\nMAX = 3\r\n};\r\nenum Color\r\n{\r\nRed\r\n};", "test");
         Assert.Equal(new[] { "//static_assert(sizeof(int) == 4);", "MAX = 3", "enum Color", "Red", "};" }, result.Split("\r\n").Where(l => !l.Contains("CONVERTER")));
-        Assert.Contains("Static assert", result.Split("\r\n")[0]);
+        Assert.Contains("to 'static_assert'", result.Split("\r\n")[0]);
     }
 }
