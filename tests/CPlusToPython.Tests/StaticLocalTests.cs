@@ -33,6 +33,7 @@ public class StaticMemberTests
     [InlineData("count", false, false, "return count; n::count;", "return Counter.count; n::count;")]
     public void StaticMemberReferencesAreQualifiedWithTheClass(string name, bool isMethod, bool checkLocals, string code, string expected)
     {
+        _g158._g3(); // a new conversion: nothing registered by an earlier one
         Member(name, isMethod).QualifyReferences(ref code, "", "Counter", checkLocals);
         Assert.Equal(expected, code);
         Member(name, isMethod).RemoveQualification(ref code, "", "Counter");
