@@ -45,6 +45,7 @@ public class OptionsTests : IDisposable
         Options.General.KeepConsoleOpenForCommandLineConversions = true;
         Options.CPlusPlus.ExpandMacrosInline = false;
         Options.CPlusPlus.FileExtensions = ".cpp;.h\t;x";
+        _g2200._g2215 = "  ";
         _g1912.Copyright_LorriVik_g1641.Add(new _g420("NULL", "None", true));
         _g1912._g1962.Add(new CPlusToPythonLogic.FunctionReplacementData("strlen", "std", 1, 1, false, true, "len", "", 0));
         _g1912.Copyright_LorriVik_g2021.Add(@"C:\include\path");
@@ -58,6 +59,7 @@ public class OptionsTests : IDisposable
         Assert.True(Options._g318._g329);
         Assert.False(Options.Current.ExpandFunctionMacros);
         Assert.Equal(".cpp;.h\t;x", Options.CPlusPlus.FileExtensions);
+        Assert.Equal("  ", _g2200._g2215);
         string line = "if (p == NULL || NULLABLE)";
         Assert.True(_g1912.Copyright_LorriVik_g1641._g1642(ref line));
         Assert.Equal("if (p == None || NULLABLE)", line);

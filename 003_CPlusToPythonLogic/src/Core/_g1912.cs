@@ -66,9 +66,9 @@ internal static class _g1912
         string section = OptionsSection;
         foreach (string raw in lines.Skip(1))
         {
-            string line = raw.TrimEnd();
-            if (line.Length == 0) continue;
-            if (line is StringSection or FunctionSection or FolderSection or NameSection or HeaderSection) { section = line; continue; }
+            string line = raw.TrimEnd('\r'); // values may end in spaces (the indentation)
+            if (line.Trim().Length == 0) continue;
+            if (line.Trim() is StringSection or FunctionSection or FolderSection or NameSection or HeaderSection) { section = line.Trim(); continue; }
             string[] parts = line.Split('\t').Select(Unescape).ToArray();
             switch (section)
             {
