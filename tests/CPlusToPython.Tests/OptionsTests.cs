@@ -1,6 +1,9 @@
 using System.Text;
 using Xunit;
 
+// the conversion passes keep their state in static classes: tests run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 [Collection("Options")]
 public class OptionsTests : IDisposable
 {
@@ -42,6 +45,7 @@ public class OptionsTests : IDisposable
         Options.General.KeepConsoleOpenForCommandLineConversions = true;
         Options.CPlusPlus.ExpandMacrosInline = false;
         Options.CPlusPlus.FileExtensions = ".cpp;.h\t;x";
+        _g2200._g2215 = "  ";
         _g1912.Copyright_LorriVik_g1641.Add(new _g420("NULL", "None", true));
         _g1912._g1962.Add(new CPlusToPythonLogic.FunctionReplacementData("strlen", "std", 1, 1, false, true, "len", "", 0));
         _g1912.Copyright_LorriVik_g2021.Add(@"C:\include\path");
@@ -55,6 +59,7 @@ public class OptionsTests : IDisposable
         Assert.True(Options._g318._g329);
         Assert.False(Options.Current.ExpandFunctionMacros);
         Assert.Equal(".cpp;.h\t;x", Options.CPlusPlus.FileExtensions);
+        Assert.Equal("  ", _g2200._g2215);
         string line = "if (p == NULL || NULLABLE)";
         Assert.True(_g1912.Copyright_LorriVik_g1641._g1642(ref line));
         Assert.Equal("if (p == None || NULLABLE)", line);
@@ -251,5 +256,19 @@ public class MainPassStructureTests
         ConversionState.IsSnippet = true;
         try { Assert.DoesNotContain("Free Edition", FinalPass.Execute(code, "", true)); }
         finally { ConversionState.IsSnippet = false; }
+    }
+}
+
+public class ConverterCommentTests
+{
+    [Theory]
+    [InlineData(_g447.StaticLocalVariableMoved, "// C++ TO PYTHON CONVERTER NOTE: This static local variable declaration (not allowed in Python) has been moved just prior to the method:")]
+    [InlineData(_g447.IncludeFileNotFound, "// C++ TO PYTHON CONVERTER TASK: Include file not found:")]
+    [InlineData("There is no preprocessor in Python:", "// C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:")]
+    public void IssuesBecomeCommentsWithTheCataloguedTextAndKind(object issue, string expected)
+    {
+        var lines = new List<string> { "x = 1;" };
+        _g1255._g1279(lines, 0, issue);
+        Assert.Equal(expected, lines[0]);
     }
 }
