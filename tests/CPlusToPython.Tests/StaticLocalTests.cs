@@ -32,6 +32,7 @@ public class StaticMemberTests
     [InlineData("create", true, false, "p = create(1); q = create;", "p = Counter.create(1); q = create;")]
     public void StaticMemberReferencesAreQualifiedWithTheClass(string name, bool isMethod, bool checkLocals, string code, string expected)
     {
+        _g158._g3(); // a new conversion: nothing registered by an earlier one
         Member(name, isMethod).QualifyReferences(ref code, "", "Counter", checkLocals);
         Assert.Equal(expected, code);
         Member(name, isMethod).RemoveQualification(ref code, "", "Counter");
