@@ -44,7 +44,7 @@ public class StandardLibraryTests
         Assert.Equal("p = x.arg_value;", phrase);
         var notes = new System.Text.StringBuilder();
         _g1255.Flush(notes, "#");
-        Assert.Contains("No equivalent to references to value types", notes.ToString());
+        Assert.Contains("Python does not have an equivalent to references to value types", notes.ToString());
     }
 
     // new, ->, dereference and copies
