@@ -21,6 +21,6 @@ namespace Dorbevo
 
     internal static class HelpLinks
     {
-        public static string LibraryFreeFunctionReplacements => AppCore.CurrentProductName + " is primarily a syntax converter, ignoring most calls to C/C++ library 'free' functions (library functions which don't belong to a class or struct). However, you can specify your own custom replacements for these free function calls. These replacements will occur at the end of the conversion process. You specify the new method name, the expected number of arguments, and whether to transform the function call to an instance method call (using one of the arguments as the instance variable), or a static method call (where you specify a class name in addition to the new method name).";
+        public static string LibraryFreeFunctionReplacements => CPlusToPythonLogic.HelperFunctions.ConversionMethodsReplacementFunctions.Description;
     }
 }
