@@ -23,6 +23,13 @@ partial class winCPlusSourceFileSelection : Window
         _filesToOmit = filesToOmit;
         _viewModel = new FileAndFolderViewModel( sourceFolder, filesToOmit );
         treFiles.DataContext = _viewModel;
+        Opened += ( sender, e ) =>
+        {
+            if (treFiles.ContainerFromIndex( 0 ) is TreeViewItem root)
+            {
+                root.IsExpanded = true;
+            }
+        };
     }
 
     private void CollectOmitted( IEnumerable<Node> nodes, bool parentSelected )
