@@ -88,6 +88,9 @@ internal static class PythonTypeNames
 
 internal static class DeclarationConverter
 {
+    // the local variables declared in the method being converted (they hide the class's members of the same name)
+    internal static readonly HashSet<string> DeclaredNames = new HashSet<string>();
+
     private static readonly string[] Modifiers = { "const ", "static ", "constexpr ", "volatile ", "register ", "mutable ", "inline " };
 
     // 'Type name = value' becomes 'name = value'; 'Type name;' gets the type's default value; 'Type name(args)' a constructor call
@@ -147,6 +150,7 @@ internal static class DeclarationConverter
             return;
         if (value.StartsWith("new "))
             value = value.Substring(4).TrimStart();
+        DeclaredNames.Add(name);
         line = indent + name + " = " + value;
     }
 

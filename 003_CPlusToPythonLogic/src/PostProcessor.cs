@@ -54,8 +54,15 @@ internal static class PostProcessor
         (".size()", "len({0})"), (".length()", "len({0})"), (".empty()", "len({0}) == 0"), (".c_str()", "{0}")
     };
 
+    // the class and method that the final pass is in (from the Python lines it has converted)
+    private static string currentClass = "";
+    private static int classIndent = -1, methodIndent = -1;
+    private static string memberPrefix = "";
+    private static readonly HashSet<string> methodLocals = new HashSet<string>();
+
     internal static void FixMemberCalls(ref string line)
     {
+        QualifyMembers(ref line);
         line = TextUtil.ReplaceAll(line, ".push_back(", ".append(", false, true);
         foreach (var (method, format) in MemberCalls)
         {
@@ -68,6 +75,61 @@ internal static class PostProcessor
                 if (start == pos)
                     break;
                 line = line.Substring(0, start) + string.Format(format, line.Substring(start, pos - start)) + line.Substring(pos + method.Length);
+            }
+        }
+    }
+
+    // inside a method the class's fields and methods are reached through self (through the class in a static method)
+    private static void QualifyMembers(ref string line)
+    {
+        string text = line.Trim();
+        if (text.Length == 0)
+            return;
+        int indent = line.Length - line.TrimStart().Length;
+        if (classIndent > -1 && indent <= classIndent)
+        {
+            currentClass = "";
+            classIndent = methodIndent = -1;
+        }
+        if (methodIndent > -1 && indent <= methodIndent)
+            methodIndent = -1;
+        if (text.StartsWith("class ") && text.EndsWith(':'))
+        {
+            currentClass = IdentifierParser.ReadIdentifier(text, "class ".Length);
+            classIndent = indent;
+            return;
+        }
+        if (currentClass.Length == 0)
+            return;
+        if (text.StartsWith("def ") && text.EndsWith(':'))
+        {
+            methodLocals.Clear();
+            DeclarationConverter.DeclaredNames.Clear();
+            int open = text.IndexOf('(');
+            int close = text.LastIndexOf(')');
+            List<string> parameters = open > -1 && close > open ? TextUtil.SplitTopLevel(text.Substring(open + 1, close - open - 1), ',', true) : new List<string>();
+            foreach (string parameter in parameters)
+                methodLocals.Add(IdentifierParser.ReadIdentifier(parameter.Trim().TrimStart('*'), 0));
+            memberPrefix = parameters.Count > 0 && parameters[0].Trim() == "self" ? "self." : currentClass + ".";
+            methodIndent = indent;
+            return;
+        }
+        if (methodIndent == -1)
+            return;
+        if (text.StartsWith("for ") && text.Contains(" in "))
+            methodLocals.Add(IdentifierParser.ReadIdentifier(text, 4));
+        foreach (string member in TypeCache.GetMembers(currentClass))
+        {
+            if (methodLocals.Contains(member) || DeclarationConverter.DeclaredNames.Contains(member))
+                continue;
+            int pos = -1;
+            while ((pos = TextUtil.IndexOfWord(line, member, pos + 1, true)) > -1)
+            {
+                char before = TextUtil.PreviousNonSpaceChar(line, pos - 1);
+                if (before == '.' || pos + member.Length < line.Length && TextUtil.NextNonSpaceChar(line, pos + member.Length) == '=' && before is '(' or ',' && !TextUtil.HasCharAt(line, pos + member.Length, "==", true))
+                    continue;
+                line = line.Insert(pos, memberPrefix);
+                pos += memberPrefix.Length;
             }
         }
     }

@@ -38,11 +38,24 @@ internal static class SourceScanner
             else if (currentType.Length > 0 && depth == typeDepth + 1)
             {
                 int open = text.IndexOf('(');
-                if (open > 0)
+                int equals = TextUtil.IndexOfCode(text, "=", 0, true);
+                if (open > 0 && (equals == -1 || open < equals))
                 {
                     string method = IdentifierParser.GetIdentifierBefore(text, open - 1);
-                    if (method.Length > 0)
+                    if (method.Length > 0 && method != currentType)
                         TypeCache.AddMember(currentType, method);
+                }
+                else if (text.EndsWith(';') && !text.StartsWith("using ") && !text.StartsWith("typedef ") && !text.StartsWith("friend "))
+                {
+                    // a field: the name before '=', '[', '{' or ';'
+                    string declaration = equals > -1 ? text.Substring(0, equals) : text.TrimEnd(';');
+                    int bracket = declaration.IndexOfAny(new[] { '[', '{' });
+                    if (bracket > -1)
+                        declaration = declaration.Substring(0, bracket);
+                    declaration = declaration.TrimEnd();
+                    string field = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
+                    if (field.Length > 0 && field.Length < declaration.Length)
+                        TypeCache.AddMember(currentType, field);
                 }
             }
             foreach (char c in text)
@@ -92,6 +105,8 @@ internal static class TypeCache
     }
 
     internal static bool HasMember(string typeName, string memberName) => members.TryGetValue(typeName, out HashSet<string> names) && names.Contains(memberName);
+
+    internal static IEnumerable<string> GetMembers(string typeName) => members.TryGetValue(typeName, out HashSet<string> names) ? names : new HashSet<string>();
 
     internal static void ClearTypes() => types.Clear();
 

@@ -9,6 +9,9 @@ public class PassesCollection { }
 [Collection("Passes")]
 public class FinalPassTests
 {
+    // other tests change the indentation option
+    public FinalPassTests() => _g2200._g2215 = "    ";
+
     private static string Final(string code, bool snippet)
     {
         AppCore.Reset();
@@ -78,6 +81,19 @@ public class FinalPassTests
         Assert.Contains("There is no Python equivalent to 'sizeof'", lines[0]);
         Assert.StartsWith("#", lines[0]);
         Assert.Equal("n = sizeof(buffer)", lines[1]);
+    }
+
+    [Fact]
+    public void MembersAreReachedThroughSelfInMethods()
+    {
+        TypeCache.ClearMembers();
+        TypeCache.AddMember("Account", "total");
+        TypeCache.AddMember("Account", "log");
+        string code = "class Account:\r\n    total = 0\r\n    def add(self, n):\r\n        total += n\r\n        log(\"total\")\r\n    def reset(self, total):\r\n        int log = 0;\r\n        log = total\r\n    @staticmethod\r\n    def zero():\r\n        return total\r\ntotal = 1";
+        string[] lines = Final(code, true).Split("\r\n");
+        Assert.Equal(new[] { "    total = 0", "        self.total += n", "        self.log(\"total\")", "        log = 0", "        log = total", "        return Account.total", "total = 1" },
+            new[] { lines[1], lines[3], lines[4], lines[6], lines[7], lines[10], lines[11] });
+        TypeCache.ClearMembers();
     }
 
     [Fact]

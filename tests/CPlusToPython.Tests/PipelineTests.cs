@@ -4,6 +4,8 @@ using Xunit;
 [Collection("Passes")]
 public class PipelineTests
 {
+    public PipelineTests() => _g2200._g2215 = "    ";
+
     [Fact]
     public void HelperClassesAreAppendedOnlyWhenUsedAndOnlyOnce()
     {
@@ -29,6 +31,8 @@ public class PipelineTests
 [Collection("Passes")]
 public class StatementAndCleanupTests
 {
+    public StatementAndCleanupTests() => _g2200._g2215 = "    ";
+
     [Theory]
     [InlineData("class Foo", true, "ClassHeader")]
     [InlineData("struct Point", true, "StructureHeader")]
@@ -123,6 +127,8 @@ public class StatementAndCleanupTests
 [Collection("Passes")]
 public class EndToEndTests
 {
+    public EndToEndTests() => _g2200._g2215 = "    ";
+
     [Fact]
     public void SmallClassBecomesAPythonClass()
     {
@@ -134,9 +140,10 @@ public class EndToEndTests
         Assert.Contains("class Counter:", python);
         Assert.Contains("    def __init__(self, start):", python);
         Assert.Contains("    def increment(self):", python);
-        Assert.Contains("if count >= 0 and True:", python);
-        Assert.Contains("count += 1", python);
-        Assert.Contains("return count", python);
+        Assert.Contains("        self.count = start", python);
+        Assert.Contains("if self.count >= 0 and True:", python);
+        Assert.Contains("self.count += 1", python);
+        Assert.Contains("return self.count", python);
         Assert.DoesNotContain("{", python);
         Assert.DoesNotContain(";", python);
         Assert.DoesNotContain("#include", python);
