@@ -177,7 +177,8 @@ internal sealed class ConversionContext
         {
             if (parameter.Length == 0 || parameter == "void") continue;
             int equals = parameter.IndexOf('=');
-            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Trim().TrimEnd(']', '[', ' ');
+            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Trim();
+            if (declarator.Contains('[')) declarator = declarator.Substring(0, declarator.IndexOf('[')).TrimEnd(); // "int a[2][3]"
             int start = declarator.Length;
             while (start > 0 && (char.IsLetterOrDigit(declarator[start - 1]) || declarator[start - 1] == '_')) start--;
             string parameterName = start < declarator.Length ? declarator.Substring(start) : "args";
