@@ -74,7 +74,7 @@ public class PreprocessorTests
         Assert.True(macros.IsConditionalMacro("MODE"));
         var output = new List<string>();
         ConversionErrors.AppendErrors(output);
-        Assert.Contains(output, comment => comment.Contains("cannot be replaced: MODE"));
+        Assert.Contains(output, comment => comment.Contains("cannot be replaced in-line: MODE"));
     }
 
     [Theory]
@@ -328,7 +328,7 @@ public class PreprocessorStatementTests
     {
         string result = CPlusPreprocessorConverter.ConvertPreprocessorStatements("static_assert(sizeof (int) == 4);\r\nenum\r\n{\r\nMAX = 3\r\n};\r\nenum Color\r\n{\r\nRed\r\n};", "test");
         Assert.Equal(new[] { "//static_assert(sizeof(int) == 4);", "MAX = 3", "enum Color", "Red", "};" }, result.Split("\r\n").Where(l => !l.Contains("CONVERTER")));
-        Assert.Contains("Static assert", result.Split("\r\n")[0]);
+        Assert.Contains("to 'static_assert'", result.Split("\r\n")[0]);
     }
 }
 
