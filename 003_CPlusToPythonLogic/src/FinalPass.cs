@@ -89,6 +89,15 @@ public static class FinalPass
 
                                     CommentHandler.ExtractComment(ref line, out comment);
                                     ConversionState.CurrentCode = line;
+                                    string streamLine = System.Text.RegularExpressions.Regex.Replace(line, @"^(\s*(?:std::)?w?cout)\s*<<", "$1<<");
+                                    int lineTotal = lines.Count;
+                                    CPlusToPythonLogic.HelperFunctions.BCLFunctions.CInputOutputFunctions.TraceAndDebugConversion(ref streamLine, new StringBuilder(), lines, currentIndex, false, out bool isCout);
+                                    if (isCout)
+                                    {
+                                        for (int printIndex = currentIndex + 1; printIndex <= currentIndex + lines.Count - lineTotal; printIndex++)
+                                            lines[printIndex] = line.Substring(0, line.Length - line.TrimStart().Length) + lines[printIndex];
+                                        continue;
+                                    }
                                     if (TextUtil.IndexOfWord(line, "sizeof", 0, true) > -1)
                                     {
                                         ConversionMessages.AddWarning(ConverterText.NoEquivalentToSizeOf);
@@ -100,6 +109,10 @@ public static class FinalPass
                                         line = TextUtil.ReplaceAll(line, Keywords.OptionalModifier + " ", "", false, true);
                                     }
 
+                                    StandardLibraryConverter.ConvertStringConversionFunctions(ref line);
+                                    StandardLibraryConverter.ConvertMathFunctions(ref line);
+                                    StandardLibraryConverter.ConvertStdioFunctions(ref line, lines, ref currentIndex, true, out _);
+                                    line = TextUtil.ReplaceAll(line, "python_print", "print", true, true);
                                     TypeConverter.ConvertTypes(ref line);
                                     OperatorConverter.ConvertOperators(ref line);
                                     DeclarationConverter.ConvertLine(ref line);

@@ -9,5 +9,5 @@ internal static class UsingDirectives
     public static void MarkUsingDeclarationOccurred(string name) => imported.Add(name.Trim());
 
     /// <summary>Whether std (or std::name) may be used unqualified.</summary>
-    public static bool IsStdImported(string name) => imported.Contains("std") || (name.Length > 0 && imported.Contains("std::" + name));
+    public static bool IsStdImported(string name) => imported.Contains("std") || Common.AssumeStdNamespace() || (name.Length > 0 && imported.Contains("std::" + name));
 }

@@ -89,6 +89,7 @@ public class FinalPassTests
         TypeCache.ClearMembers();
         TypeCache.AddMember("Account", "total");
         TypeCache.AddMember("Account", "log");
+        SymbolTable.Current.AddMethod("log", 1, "Account");
         string code = "class Account:\r\n    total = 0\r\n    def add(self, n):\r\n        total += n\r\n        log(\"total\")\r\n    def reset(self, total):\r\n        int log = 0;\r\n        log = total\r\n    @staticmethod\r\n    def zero():\r\n        return total\r\ntotal = 1";
         string[] lines = Final(code, true).Split("\r\n");
         Assert.Equal(new[] { "    total = 0", "        self.total += n", "        self.log(\"total\")", "        log = 0", "        log = total", "        return Account.total", "total = 1" },

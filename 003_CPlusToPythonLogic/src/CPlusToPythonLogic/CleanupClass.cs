@@ -12,6 +12,7 @@ namespace CPlusToPythonLogic
             int ifdefCount = 0;
             List<string> Lines = Common.ConvertStringToList(code);
             UsingLines = new List<UsingLine>();
+            UsingNamespaceStd = false;
             DefineConstantManager.ResetFile();
             StringBuilder SBCode = new StringBuilder(code.Length);
             Stack<string> elifDirectiveStack = new Stack<string>();

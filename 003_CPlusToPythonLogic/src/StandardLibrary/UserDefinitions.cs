@@ -10,7 +10,7 @@ internal static class UserDefinitions
     public static bool IsUserDefinedFunction(string name, int argumentCount) => IsUserDefinedFunction(name, "", argumentCount);
 
     public static bool IsUserDefinedFunction(string name, string namespaceName, int argumentCount) =>
-        Functions.Contains("::" + name + "/" + argumentCount) || (namespaceName.Length > 0 && Functions.Contains(namespaceName + "::" + name + "/" + argumentCount));
+        Functions.Contains("::" + name + "/" + argumentCount) || SymbolTable.Current.HasMethod(name, argumentCount, "") || (namespaceName.Length > 0 && Functions.Contains(namespaceName + "::" + name + "/" + argumentCount));
 }
 
 /// <summary>The Python modules the converted code needs to import.</summary>

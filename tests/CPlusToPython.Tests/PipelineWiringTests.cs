@@ -1,0 +1,35 @@
+using Xunit;
+
+// The standard library, stream and pointer conversions as the passes reach them in a file conversion.
+[Collection("Passes")]
+public class PipelineWiringTests
+{
+    public PipelineWiringTests() => _g2200._g2215 = "    ";
+
+    private static string ConvertFile(string body)
+    {
+        _g158._g3();
+        var converter = new CppToPythonConverter("#include <iostream>\r\nusing namespace std;\r\n\r\nint main()\r\n{\r\n" + body + "\r\n    return 0;\r\n}\r\n", false, "main.cpp", false);
+        try { converter.Convert(); }
+        finally { FileContext.UsesStdNamespace = false; }
+        return converter.ConvertedCode;
+    }
+
+    [Fact]
+    public void LibraryCallsBecomePythonCalls()
+    {
+        string python = ConvertFile("    int x = 2;\r\n    printf(\"%d items\\n\", x);\r\n    string s = to_string(x);\r\n    double r = std::pow(2.0, 3);");
+        Assert.Contains("    print(\"{0:d} items\\n\".format(x), end = \"\")", python);
+        Assert.Contains("    s = str(x)", python);
+        Assert.Contains("    r = math.pow(2.0, 3)", python);
+        Assert.Contains("import math", python);
+    }
+
+    [Fact]
+    public void CoutSequenceBecomesIndentedPrints()
+    {
+        string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl;\r\n    }");
+        Assert.Contains("    if x > 1:\r\n        print(\"x = \", end = \"\")\r\n        print(x, end = \"\")\r\n        print()", python);
+        Assert.DoesNotContain("cout", python);
+    }
+}
