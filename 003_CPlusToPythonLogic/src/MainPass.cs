@@ -87,6 +87,15 @@ public static class MainPass
                     DirectiveHandler.HandleCommentLine(line.TrimStart(), lines, lineIndex, contextStack, ref context, blockStack);
                 }
 
+                if (StringHelper.StartsWithWord(line, 0, "switch", true, true))
+                {
+                    SwitchStatementConverter.Convert(lines, lineIndex);
+                    if ((line = lines[lineIndex]) == "ignore")
+                    {
+                        continue;
+                    }
+                }
+
                 context.ProcessLine(ref line, lines, ref lineIndex, isNested, isExpression, declarations, header, output, ref target, ref insertPosition, isHeader, symbols, contextStack.Count > 0, classScope, scopeNames, ref foundEntryPoint, ref usesHelpers);
             }
         }

@@ -42,7 +42,8 @@ internal static class StatementConverter
         }
         int open = text.IndexOf('(', keyword.Length);
         int close = MatchingParen(text, open);
-        if (close == -1 || text.Substring(close + 1).Trim().Length > 0 && !text.Substring(close + 1).Trim().StartsWith(';') && keyword != "if" && keyword != "while")
+        if (close == -1 || text.Substring(close + 1).Trim().Length > 0 && !text.Substring(close + 1).Trim().StartsWith(';') && keyword != "if" && keyword != "while"
+            || text.EndsWith(':') && text.Substring(close + 1).Trim() != ":")
             return;
         string condition = text.Substring(open + 1, close - open - 1).Trim();
         string body = text.Substring(close + 1).Trim().TrimEnd(';');

@@ -158,7 +158,7 @@ public class EndToEndTests
 
     [Theory]
     [InlineData(Sample.Loops, "for i in range(0, 10):")]
-    [InlineData(Sample.Switch, "match pivot:")]
+    [InlineData(Sample.Switch, "elif pivot == 4:")]
     [InlineData(Sample.ExceptionHandling, "except Foo as f:")]
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):")]
     [InlineData(Sample.Arrays, "x1 = [0] * 2")]

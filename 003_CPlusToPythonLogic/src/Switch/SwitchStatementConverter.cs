@@ -1,0 +1,56 @@
+using System.Text;
+
+// Drives CaseConverter over one switch statement of the main pass (braces still in place): the labels become an
+// if/elif chain, or match cases when the 'switch to match' option is on and every label allows it.
+internal static class SwitchStatementConverter
+{
+    internal static void Convert(List<string> lines, int switchIndex)
+    {
+        string header = lines[switchIndex].TrimEnd().TrimEnd('{').TrimEnd();
+        if (EndStructure.SwitchEndIndex(lines, switchIndex + 1) < 0 || header.IndexOf('(') < 0)
+            return;
+        var converter = new CaseConverter(header, lines, switchIndex);
+        bool useCases = Options.Current.UseSwitchStatements && converter.UseCases;
+        int headerIndent = StringHelper.LeadingWhitespace(header).Length, labelIndent = -1, level = 0;
+        for (int i = switchIndex + 1, end = EndStructure.SwitchEndIndex(lines, i), count = lines.Count; i <= end; end += lines.Count - count, count = lines.Count, i++)
+        {
+            string code = lines[i], text = code.Trim();
+            int indent = StringHelper.LeadingWhitespace(code).Length;
+            if (text.Length == 0 || text == "ignore")
+                continue;
+            if (!useCases && (i == end || text == "{" && labelIndent < 0))
+            {
+                lines[i] = "ignore";
+                continue;
+            }
+            bool isLabel = (StringHelper.StartsWithWord(text, 0, "case", false, true) || text == "default:") && (labelIndent < 0 || indent == labelIndent);
+            if (isLabel && labelIndent < 0)
+            {
+                labelIndent = indent;
+                level = indent - headerIndent;
+            }
+            bool exit = false;
+            int labelLine = i;
+            if (isLabel && text != "default:")
+                converter.Case_ProcessCaseLabel(ref code, lines, i, out exit);
+            else if (isLabel)
+                converter.Case_ProcessDefaultLabel(ref code, lines, ref i, new StringBuilder(), out exit);
+            else if (text == "pass" && indent == 0)
+                code = new string(' ', indent = labelIndent + level) + "pass";
+            else if (text == "break;" && indent == labelIndent + level)
+                exit = true;
+            if (exit)
+            {
+                if (i == labelLine)
+                    lines[i] = "ignore";
+                continue;
+            }
+            // in an if/elif chain the bodies move out by one level (two once the default label is removed: its body then stands alone)
+            if (!isLabel && !useCases)
+                code = code.Substring(Math.Min(indent, converter.BlockRemoved ? level * 2 : level));
+            lines[i] = code;
+        }
+        if (!useCases)
+            lines[switchIndex] = "ignore";
+    }
+}
