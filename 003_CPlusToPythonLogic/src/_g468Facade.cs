@@ -55,7 +55,8 @@ public static partial class _g468
 	{
 		foreach (string directive in DirectivesWithoutPythonMeaning)
 		{
-			if (_g1654._g1670(line, 0, directive, true, true) && TextUtil.NextNonSpaceChar(line, line.IndexOf(directive) + directive.Length) is ' ' or '\0' or '"' or '<' or '(' )
+			int end = line.IndexOf(directive) + directive.Length;
+			if (_g1654._g1670(line, 0, directive, true, true) && (end == line.Length || !TextUtil.IsIdentifierChar(line[end])))
 			{
 				lines[index] = _g165.Copyright_LorriVik_g176(line);
 				replaced = true;

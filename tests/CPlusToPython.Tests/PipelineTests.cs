@@ -105,6 +105,24 @@ public class StatementAndCleanupTests
     }
 
     [Fact]
+    public void PreprocessingHelpersOfTheFacade()
+    {
+        var lines = new List<string> { "int a; /* starts", " * middle", " ends */ int b;", "/* one line */ int c;" };
+        _g468.Copyright_LorriVik_g511(lines);
+        Assert.Equal(new[] { "int a; // starts", "// middle", "// ends", "int b;", "/* one line */ int c;" }, lines);
+
+        bool replaced = false;
+        var directives = new List<string> { "#pragma warning(disable: 4996)", "#include <map>" };
+        Assert.True(_g468._g553(directives[0], directives, 0, ref replaced));
+        Assert.True(replaced && directives[0].StartsWith("//"));
+        Assert.False(_g468._g553(directives[1], directives, 1, ref replaced));
+
+        Dictionary<string, string> endings = null;
+        _g468.Copyright_LorriVik_g552(new Dictionary<string, string> { { "a.cpp", "x\r\ny" }, { "b.cpp", "x\ny" } }, ref endings);
+        Assert.Equal(("\r\n", "\n"), (endings["a.cpp"], endings["b.cpp"]));
+    }
+
+    [Fact]
     public void DeclarationScansFillTheSymbolTable()
     {
         SymbolTable.Current = new SymbolTable();
