@@ -25,6 +25,14 @@ internal static class StatementConverter
             line = indent + (text == "do" ? "while True" : text) + ":";
             return;
         }
+        if (text.StartsWith("delete[]") || text.StartsWith("delete []"))
+        {
+            // the elements of a deleted array are closed by the array helper class, which is then written after the code
+            string array = text.Substring(text.IndexOf(']') + 1).Trim().TrimEnd(';').Trim();
+            line = indent + HelperClasses.ArrayHelperClassName + "." + HelperClasses.ArrayDeleteMethodName + "(" + array + ")";
+            HelperClassRegistry.MarkUsed(HelperClassKind.ArrayHelper);
+            return;
+        }
         if (text == "default:")
         {
             line = indent + "case _:";

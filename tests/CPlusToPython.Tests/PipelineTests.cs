@@ -168,6 +168,20 @@ public class EndToEndTests
     }
 
     [Fact]
+    public void DeletedArraysUseTheArrayHelperWhichIsAppendedOnce()
+    {
+        _g158._g3();
+        HelperClassRegistry.ResetAll();
+        var converter = new CppToPythonConverter("void release(Item** items, Item** more)\r\n{\r\n    delete[] items;\r\n    delete [] more;\r\n}", true, "", false);
+        converter.Convert();
+        string python = converter.ConvertedCode;
+        Assert.Contains("    Arrays.delete_array(items)", python);
+        Assert.Contains("    Arrays.delete_array(more)", python);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(python, "class Arrays:"));
+        Assert.True(python.IndexOf("class Arrays:") > python.IndexOf("delete_array(more)"));
+    }
+
+    [Fact]
     public void FileConversionsStopAtTheLineLimitSnippetsDoNot()
     {
         string source = "void fill()\r\n{\r\n" + string.Join("\r\n", System.Linq.Enumerable.Range(1, AppCore.FreeEditionLineLimit + 10).Select(i => "    total += " + i + ";")) + "\r\n}";

@@ -9,6 +9,7 @@ internal static class _g158
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();
         _g752.Clear();
+        HelperClassRegistry.ResetAll();
         SymbolTable.Current = new SymbolTable();
         _g2520.Reset();
     }
