@@ -4,6 +4,8 @@ using Xunit;
 [Collection("Passes")]
 public class PipelineTests
 {
+    public PipelineTests() => _g2200._g2215 = "    ";
+
     [Fact]
     public void HelperClassesAreAppendedOnlyWhenUsedAndOnlyOnce()
     {
@@ -29,6 +31,8 @@ public class PipelineTests
 [Collection("Passes")]
 public class StatementAndCleanupTests
 {
+    public StatementAndCleanupTests() => _g2200._g2215 = "    ";
+
     [Theory]
     [InlineData("class Foo", true, "ClassHeader")]
     [InlineData("struct Point", true, "StructureHeader")]
@@ -101,6 +105,24 @@ public class StatementAndCleanupTests
     }
 
     [Fact]
+    public void PreprocessingHelpersOfTheFacade()
+    {
+        var lines = new List<string> { "int a; /* starts", " * middle", " ends */ int b;", "/* one line */ int c;" };
+        _g468.Copyright_LorriVik_g511(lines);
+        Assert.Equal(new[] { "int a; // starts", "// middle", "// ends", "int b;", "/* one line */ int c;" }, lines);
+
+        bool replaced = false;
+        var directives = new List<string> { "#pragma warning(disable: 4996)", "#include <map>" };
+        Assert.True(_g468._g553(directives[0], directives, 0, ref replaced));
+        Assert.True(replaced && directives[0].StartsWith("//"));
+        Assert.False(_g468._g553(directives[1], directives, 1, ref replaced));
+
+        Dictionary<string, string> endings = null;
+        _g468.Copyright_LorriVik_g552(new Dictionary<string, string> { { "a.cpp", "x\r\ny" }, { "b.cpp", "x\ny" } }, ref endings);
+        Assert.Equal(("\r\n", "\n"), (endings["a.cpp"], endings["b.cpp"]));
+    }
+
+    [Fact]
     public void DeclarationScansFillTheSymbolTable()
     {
         SymbolTable.Current = new SymbolTable();
@@ -123,6 +145,8 @@ public class StatementAndCleanupTests
 [Collection("Passes")]
 public class EndToEndTests
 {
+    public EndToEndTests() => _g2200._g2215 = "    ";
+
     [Fact]
     public void SmallClassBecomesAPythonClass()
     {
@@ -134,12 +158,27 @@ public class EndToEndTests
         Assert.Contains("class Counter:", python);
         Assert.Contains("    def __init__(self, start):", python);
         Assert.Contains("    def increment(self):", python);
-        Assert.Contains("if count >= 0 and True:", python);
-        Assert.Contains("count += 1", python);
-        Assert.Contains("return count", python);
+        Assert.Contains("        self.count = start", python);
+        Assert.Contains("if self.count >= 0 and True:", python);
+        Assert.Contains("self.count += 1", python);
+        Assert.Contains("return self.count", python);
         Assert.DoesNotContain("{", python);
         Assert.DoesNotContain(";", python);
         Assert.DoesNotContain("#include", python);
+    }
+
+    [Fact]
+    public void DeletedArraysUseTheArrayHelperWhichIsAppendedOnce()
+    {
+        _g158._g3();
+        HelperClassRegistry.ResetAll();
+        var converter = new CppToPythonConverter("void release(Item** items, Item** more)\r\n{\r\n    delete[] items;\r\n    delete [] more;\r\n}", true, "", false);
+        converter.Convert();
+        string python = converter.ConvertedCode;
+        Assert.Contains("    Arrays.delete_array(items)", python);
+        Assert.Contains("    Arrays.delete_array(more)", python);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(python, "class Arrays:"));
+        Assert.True(python.IndexOf("class Arrays:") > python.IndexOf("delete_array(more)"));
     }
 
     [Fact]
