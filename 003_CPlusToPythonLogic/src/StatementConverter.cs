@@ -250,6 +250,16 @@ internal static class MethodConverter
             return false;
         if (text.EndsWith(") = 0;"))
             return false;
+        // inside a method body 'Foo y(1);' declares a local object
+        for (int k = currentIndex - 1, indent = line.Length - line.TrimStart().Length; k >= 0 && indent > 0; k--)
+        {
+            int outer = lines[k].Length - lines[k].TrimStart().Length;
+            if (lines[k].Trim().Length == 0 || lines[k] == "ignore" || outer >= indent)
+                continue;
+            if (lines[k].TrimStart().StartsWith("def "))
+                return false;
+            indent = outer;
+        }
         if (MemberCache.TryGet(name, out bool hasImplementation))
         {
             implementationNotFound = !hasImplementation;
