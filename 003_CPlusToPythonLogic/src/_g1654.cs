@@ -86,6 +86,8 @@ internal static class _g1654
     /// <summary>The start of the literal that ends just before end, or -1.</summary>
     private static int LiteralStartEndingAt(string text, int end)
     {
+        if (end > text.Length)
+            return -1;
         int i = 0;
         while (i < end)
         {
