@@ -382,7 +382,7 @@ internal static class PreprocessorPass
                                         .Trim();
                                     string name = _g1159._g1169(innerLine, 0);
 
-                                    if (!_g468._g517(innerLine, name, procLog,
+                                    if (!CPlusToPythonLogic.CleanupClass.CheckHash(innerLine, name, procLog,
                                             processingDorbevoProcLines, totalIfs, true))
                                     {
                                         if (innerLine == name)
