@@ -25,6 +25,14 @@ internal static class StatementConverter
             line = indent + (text == "do" ? "while True" : text) + ":";
             return;
         }
+        if (text.StartsWith("delete[]") || text.StartsWith("delete []"))
+        {
+            // the elements of a deleted array are closed by the array helper class, which is then written after the code
+            string array = text.Substring(text.IndexOf(']') + 1).Trim().TrimEnd(';').Trim();
+            line = indent + HelperClasses.ArrayHelperClassName + "." + HelperClasses.ArrayDeleteMethodName + "(" + array + ")";
+            HelperClassRegistry.MarkUsed(HelperClassKind.ArrayHelper);
+            return;
+        }
         if (text == "default:")
         {
             line = indent + "case _:";
@@ -42,7 +50,8 @@ internal static class StatementConverter
         }
         int open = text.IndexOf('(', keyword.Length);
         int close = MatchingParen(text, open);
-        if (close == -1 || text.Substring(close + 1).Trim().Length > 0 && !text.Substring(close + 1).Trim().StartsWith(';') && keyword != "if" && keyword != "while")
+        if (close == -1 || text.Substring(close + 1).Trim().Length > 0 && !text.Substring(close + 1).Trim().StartsWith(';') && keyword != "if" && keyword != "while"
+            || text.EndsWith(':') && text.Substring(close + 1).Trim() != ":")
             return;
         string condition = text.Substring(open + 1, close - open - 1).Trim();
         string body = text.Substring(close + 1).Trim().TrimEnd(';');
@@ -241,6 +250,16 @@ internal static class MethodConverter
             return false;
         if (text.EndsWith(") = 0;"))
             return false;
+        // inside a method body 'Foo y(1);' declares a local object
+        for (int k = currentIndex - 1, indent = line.Length - line.TrimStart().Length; k >= 0 && indent > 0; k--)
+        {
+            int outer = lines[k].Length - lines[k].TrimStart().Length;
+            if (lines[k].Trim().Length == 0 || lines[k] == "ignore" || outer >= indent)
+                continue;
+            if (lines[k].TrimStart().StartsWith("def "))
+                return false;
+            indent = outer;
+        }
         if (MemberCache.TryGet(name, out bool hasImplementation))
         {
             implementationNotFound = !hasImplementation;

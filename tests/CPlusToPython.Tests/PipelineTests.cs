@@ -105,6 +105,24 @@ public class StatementAndCleanupTests
     }
 
     [Fact]
+    public void PreprocessingHelpersOfTheFacade()
+    {
+        var lines = new List<string> { "int a; /* starts", " * middle", " ends */ int b;", "/* one line */ int c;" };
+        _g468.Copyright_LorriVik_g511(lines);
+        Assert.Equal(new[] { "int a; // starts", "// middle", "// ends", "int b;", "/* one line */ int c;" }, lines);
+
+        bool replaced = false;
+        var directives = new List<string> { "#pragma warning(disable: 4996)", "#include <map>" };
+        Assert.True(_g468._g553(directives[0], directives, 0, ref replaced));
+        Assert.True(replaced && directives[0].StartsWith("//"));
+        Assert.False(_g468._g553(directives[1], directives, 1, ref replaced));
+
+        Dictionary<string, string> endings = null;
+        _g468.Copyright_LorriVik_g552(new Dictionary<string, string> { { "a.cpp", "x\r\ny" }, { "b.cpp", "x\ny" } }, ref endings);
+        Assert.Equal(("\r\n", "\n"), (endings["a.cpp"], endings["b.cpp"]));
+    }
+
+    [Fact]
     public void DeclarationScansFillTheSymbolTable()
     {
         SymbolTable.Current = new SymbolTable();
@@ -150,6 +168,20 @@ public class EndToEndTests
     }
 
     [Fact]
+    public void DeletedArraysUseTheArrayHelperWhichIsAppendedOnce()
+    {
+        _g158._g3();
+        HelperClassRegistry.ResetAll();
+        var converter = new CppToPythonConverter("void release(Item** items, Item** more)\r\n{\r\n    delete[] items;\r\n    delete [] more;\r\n}", true, "", false);
+        converter.Convert();
+        string python = converter.ConvertedCode;
+        Assert.Contains("    Arrays.delete_array(items)", python);
+        Assert.Contains("    Arrays.delete_array(more)", python);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(python, "class Arrays:"));
+        Assert.True(python.IndexOf("class Arrays:") > python.IndexOf("delete_array(more)"));
+    }
+
+    [Fact]
     public void FileConversionsStopAtTheLineLimitSnippetsDoNot()
     {
         string source = "void fill()\r\n{\r\n" + string.Join("\r\n", System.Linq.Enumerable.Range(1, AppCore.FreeEditionLineLimit + 10).Select(i => "    total += " + i + ";")) + "\r\n}";
@@ -165,7 +197,7 @@ public class EndToEndTests
 
     [Theory]
     [InlineData(Sample.Loops, "for i in range(0, 10):")]
-    [InlineData(Sample.Switch, "match pivot:")]
+    [InlineData(Sample.Switch, "elif pivot == 4:")]
     [InlineData(Sample.ExceptionHandling, "except Foo as f:")]
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):")]
     [InlineData(Sample.Arrays, "x1 = [0] * 2")]

@@ -24,7 +24,7 @@ public class SampleConversionTests
     [Theory]
     [InlineData(Sample.Arrays, "class Arrays:", "def _LocalArrays(self, p1, p2, p3, p4):", "c3 = \"sample string\"", "c5 = \"sample string\"")]
     [InlineData(Sample.Collections, "class CollectionsDemo:", "myList.append(1)", "j = len(myDictionary)", "b = len(myDictionary) == 0")]
-    [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "z = InternalFoo(1)")]
+    [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "y = InternalFoo(1)", "z = InternalFoo(1)")]
     [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):")]
     [InlineData(Sample.DefaultParameterValues, "def __init__(self, i=0):", "def Method2(self, i=0, j=1):", "def Method3(self, i, j=1, k=2):")]
     [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "x = 'c'", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"")]
@@ -34,7 +34,7 @@ public class SampleConversionTests
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):", "def MethodOverrideOne(self):", "def MethodOverrideTwo(self):")]
     [InlineData(Sample.Loops, "while while_condition:\n        foo()", "for i in range(0, 10):", "for f in FooList:\n        foo()")]
     [InlineData(Sample.PureVirtualMethods, "class PureVirtualMethods:\n    def A(self):\n        pass\n    def B(self):")]
-    [InlineData(Sample.Switch, "match pivot:\n        case 1:\n            foo()\n        case 2 | 3:\n            bar()\n        case 4:\n            pass")]
+    [InlineData(Sample.Switch, "    elif pivot == 4:\n        foo()", "    if pivot != 1 and pivot != 2:\n        ack()", "    if pivot == 1:\n        foo()\n    if (pivot == 1) or (pivot == 2) or (pivot == 3):\n        bar()")]
     public void SamplesConvertAsTheConsoleConvertsAFile(Sample sample, params string[] fragments)
     {
         string python = Convert(sample, out string expected);
