@@ -111,6 +111,10 @@ public static class FinalPass
 
                                     StandardLibraryConverter.ConvertStringConversionFunctions(ref line);
                                     StandardLibraryConverter.ConvertMathFunctions(ref line);
+                                    StandardLibraryConverter.ConvertCStdLibFunctions(ref line, new ImportTracker());
+                                    StandardLibraryConverter.ConvertCStringFunctions(ref line, UsingDirectives.IsStdImported(""));
+                                    StandardLibraryConverter.ConvertMakePair(ref line);
+                                    StandardLibraryConverter.ConvertGetline(ref line);
                                     StandardLibraryConverter.ConvertStdioFunctions(ref line, lines, ref currentIndex, true, out _);
                                     line = TextUtil.ReplaceAll(line, "python_print", "print", true, true);
                                     TypeConverter.ConvertTypes(ref line);

@@ -26,6 +26,16 @@ public class PipelineWiringTests
     }
 
     [Fact]
+    public void InputRandomCStringAndPairCallsConvertAndUsingDirectivesGo()
+    {
+        string python = ConvertFile("    srand(time(NULL));\r\n    string name;\r\n    getline(cin, name);\r\n    int n = strlen(\"abc\");\r\n    auto p = make_pair(1, n);");
+        Assert.Contains("    random.seed(int(time.time()))\r\n", python);
+        Assert.Contains("    name = input()\r\n    n = len(\"abc\")\r\n    p = (1, n)", python);
+        Assert.Contains("import random\r\nimport time", python);
+        Assert.DoesNotContain("using", python);
+    }
+
+    [Fact]
     public void CoutSequenceBecomesIndentedPrints()
     {
         string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl;\r\n    }");

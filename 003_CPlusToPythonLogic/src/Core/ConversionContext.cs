@@ -75,6 +75,8 @@ internal sealed class ConversionContext
             return;
         }
 
+        if (Common.IsUsingStatement(text) && !text.Contains('=')) return; // 'using namespace std;': Python names need no using directive
+
         if (text is "public:" or "private:" or "protected:")
         {
             access = text.TrimEnd(':');
