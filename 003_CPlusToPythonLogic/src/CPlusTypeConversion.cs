@@ -7,7 +7,7 @@ internal static class CPlusTypeConversion
 {
     public static string CPlusIndentation => PythonIndentation.IndentUnit;
 
-    internal static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+    internal static bool IsIdentifierChar(char c) => StringHelper.IsWordChar(c);
 
     // index of the first code position at or after 'start' where 'value' occurs; literals skipped when asked
     internal static int Find(string text, string value, int start, bool skipLiterals, bool wholeWord)
@@ -94,7 +94,7 @@ internal static class CPlusTypeConversion
         return !wholeWord || IsWordAt(text, start, value.Length);
     }
 
-    public static string CPlusLeadingWhitespace(string text) => text.Substring(0, text.Length - text.TrimStart().Length);
+    public static string CPlusLeadingWhitespace(string text) => StringHelper.LeadingWhitespace(text);
 
     // splits at separators that are outside brackets and literals; parts are not trimmed
     public static List<string> CPlus_Split(string text, char separator, bool removeEmpty)
@@ -204,9 +204,9 @@ internal static class CPlusCharacterSupport
 
 internal static class CPlusStringSupport
 {
-    public static bool StartsWithText(string text, string value) => text.StartsWith(value, System.StringComparison.Ordinal);
+    public static bool StartsWithText(string text, string value) => StringHelper.StartsWithOrdinal(text, value);
 
-    public static bool EndsWithText(string text, string value) => text.EndsWith(value, System.StringComparison.Ordinal);
+    public static bool EndsWithText(string text, string value) => StringHelper.EndsWithOrdinal(text, value);
 
     public static int IndexOfWholeWord(string text, string word) => CPlusTypeConversion.CPlusIndexOfWord(text, word, 0, true);
 }

@@ -27,13 +27,7 @@ internal static class CodeTextExtensions
         return found;
     }
 
-    public static char PreviousNonBlankChar(this string text, int index)
-    {
-        for (int i = System.Math.Min(index, text.Length - 1); i >= 0; i--)
-            if (!char.IsWhiteSpace(text[i]))
-                return text[i];
-        return '\0';
-    }
+    public static char PreviousNonBlankChar(this string text, int index) => StringHelper.PreviousNonSpaceChar(text, index);
 
     public static int IndexOfClosingBracket(this string text, int openIndex) => StringSearch.GetIndexClosingBracket(text, openIndex);
 
@@ -42,7 +36,7 @@ internal static class CodeTextExtensions
     // the text inside the bracket opened at 'openIndex' (to its matching close, or to 'closeIndex')
     public static string GetBetween(this string text, int openIndex) => GetBetween(text, openIndex, text.IndexOfClosingBracket(openIndex));
 
-    public static string GetBetween(this string text, int openIndex, int closeIndex) => openIndex < 0 || closeIndex <= openIndex ? "" : text.Substring(openIndex + 1, closeIndex - openIndex - 1).Trim();
+    public static string GetBetween(this string text, int openIndex, int closeIndex) => Brackets.GetTextBetween(text, openIndex, closeIndex).Trim();
 
     public static List<string> SplitArguments(this string text, char separator, bool removeEmpty) => CPlusTypeConversion.CPlus_Split(text, separator, removeEmpty);
 

@@ -1,14 +1,11 @@
 // Ordinal string tests of the statement helpers (Common).
 internal static class StringUtil
 {
-    internal static bool StartsWithOrdinal(string text, string value) => text.StartsWith(value, System.StringComparison.Ordinal);
+    internal static bool StartsWithOrdinal(string text, string value) => StringHelper.StartsWithOrdinal(text, value);
 
-    internal static bool EndsWithOrdinal(string text, string value) => text.EndsWith(value, System.StringComparison.Ordinal);
+    internal static bool EndsWithOrdinal(string text, string value) => StringHelper.EndsWithOrdinal(text, value);
 
-    internal static int IndexOfOrdinal(string text, string value, int startIndex = 0)
-    {
-        return startIndex > text.Length ? -1 : text.IndexOf(value, startIndex, System.StringComparison.Ordinal);
-    }
+    internal static int IndexOfOrdinal(string text, string value, int startIndex = 0) => startIndex > text.Length ? -1 : StringHelper.IndexOfOrdinal(text, value, startIndex);
 
     // backwards from startIndex (from the end when none is given), like string.LastIndexOf
     internal static int LastIndexOfOrdinal(string text, string value, int startIndex = int.MaxValue)
@@ -18,14 +15,5 @@ internal static class StringUtil
         return text.LastIndexOf(value, System.Math.Min(startIndex, text.Length - 1), System.StringComparison.Ordinal);
     }
 
-    internal static string RemoveWhitespace(string text)
-    {
-        System.Text.StringBuilder result = new System.Text.StringBuilder(text.Length);
-        foreach (char c in text)
-        {
-            if (!char.IsWhiteSpace(c))
-                result.Append(c);
-        }
-        return result.ToString();
-    }
+    internal static string RemoveWhitespace(string text) => StringHelper.RemoveWhitespace(text);
 }

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 // Line-level text helpers of the passes: they skip string and character literals when asked to.
 internal static class TextUtil
 {
-    internal static List<string> SplitLines(string code)
-    {
-        return new List<string>(code.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n'));
-    }
+    internal static List<string> SplitLines(string code) => StringHelper.SmartSplit(code);
 
-    internal static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+    internal static bool IsIdentifierChar(char c) => StringHelper.IsWordChar(c);
 
     // the end of the string or character literal that starts at index
     internal static int LiteralEnd(string text, int index)
@@ -94,25 +91,9 @@ internal static class TextUtil
         return line;
     }
 
-    internal static char NextNonSpaceChar(string line, int index)
-    {
-        for (int i = System.Math.Max(index, 0); i < line.Length; i++)
-        {
-            if (!char.IsWhiteSpace(line[i]))
-                return line[i];
-        }
-        return '\0';
-    }
+    internal static char NextNonSpaceChar(string line, int index) => StringHelper.NextNonSpaceChar(line, index);
 
-    internal static char PreviousNonSpaceChar(string line, int index)
-    {
-        for (int i = System.Math.Min(index, line.Length - 1); i >= 0; i--)
-        {
-            if (!char.IsWhiteSpace(line[i]))
-                return line[i];
-        }
-        return '\0';
-    }
+    internal static char PreviousNonSpaceChar(string line, int index) => StringHelper.PreviousNonSpaceChar(line, index);
 
     // '<' opens template arguments when a name stands right before it (a comparison has spaces or no name)
     private static bool IsTemplateOpen(string text, int index)

@@ -14,13 +14,7 @@ internal static class WordSearch
 
     public static bool StartsWithAt(string text, int index, string value, bool skipWhitespace, bool wholeWord) => CPlusTypeConversion.CPlusStartsWithAny(text, index, value, skipWhitespace, wholeWord);
 
-    public static char NextNonBlankChar(string text, int index)
-    {
-        for (int i = System.Math.Max(index, 0); i < text.Length; i++)
-            if (!char.IsWhiteSpace(text[i]))
-                return text[i];
-        return '\0';
-    }
+    public static char NextNonBlankChar(string text, int index) => StringHelper.NextNonSpaceChar(text, index);
 
     public static List<string> SplitOutsideBrackets(string text, char separator, bool removeEmpty) => CPlusTypeConversion.CPlus_Split(text, separator, removeEmpty);
 }
@@ -42,5 +36,5 @@ internal static class StringEdit
 
     public static bool StartsWithWord(string text, string word) => CPlusTypeConversion.CPlusStartsWithAny(text, 0, word, false, true);
 
-    public static string Replace(string text, int index, int length, string replacement) => text.Remove(index, length).Insert(index, replacement);
+    public static string Replace(string text, int index, int length, string replacement) => StringHelper.ReplaceAt(text, index, length, replacement);
 }

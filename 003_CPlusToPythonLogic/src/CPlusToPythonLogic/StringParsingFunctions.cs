@@ -60,11 +60,11 @@ namespace CPlusToPythonLogic
 	{
 		public static bool startsWithIgnoreCase(string text, string find) => text.StartsWith(find, System.StringComparison.OrdinalIgnoreCase);
 
-		public static int indexOfSubstring(string text, string find, int start = 0) => start >= text.Length ? -1 : text.IndexOf(find, System.Math.Max(start, 0), System.StringComparison.Ordinal);
+		public static int indexOfSubstring(string text, string find, int start = 0) => StringOps.IndexOfText(text, find, start);
 
-		public static int lastIndexOfSubstring(string text, string find, int start) => start < 0 || text.Length == 0 ? -1 : text.LastIndexOf(find, System.Math.Min(start, text.Length - 1), System.StringComparison.Ordinal);
+		public static int lastIndexOfSubstring(string text, string find, int start) => StringHelper.LastIndexOfOrdinal(text, find, start);
 
-		public static string replaceStringPortionAtIndex(string text, int index, int length, string replacement) => text.Substring(0, index) + replacement + text.Substring(index + length);
+		public static string replaceStringPortionAtIndex(string text, int index, int length, string replacement) => StringHelper.ReplaceAt(text, index, length, replacement);
 
 		public static string replaceStringPortionAtIndex(string text, int index, int length, char replacement) => replaceStringPortionAtIndex(text, index, length, replacement.ToString());
 

@@ -60,7 +60,7 @@ internal static class CppToCs
 
     public static string ReplaceEx(this string text, string find, string replacement, bool caseSensitive, bool codeOnly) => CodeAnalysisHelper.ReplaceIdentifier(text, find, replacement, caseSensitive, codeOnly);
 
-    public static string ReplaceSubstring(this string text, int index, int length, string replacement) => text.Substring(0, index) + replacement + text.Substring(index + length);
+    public static string ReplaceSubstring(this string text, int index, int length, string replacement) => StringHelper.ReplaceAt(text, index, length, replacement);
 
     public static string GetFrontSpaces(this string text) => CodeAnalysisHelper.GetIndentation(text);
 
@@ -91,7 +91,7 @@ internal static class CppToCs
 
     public static int MatchingSingleQuote(this string text, int index) => MatchingQuote(text, index, '\'');
 
-    public static string InnerTextInsideBracesRaw(this string text, int openIndex, int closeIndex) => closeIndex > openIndex ? text.Substring(openIndex + 1, closeIndex - openIndex - 1) : "";
+    public static string InnerTextInsideBracesRaw(this string text, int openIndex, int closeIndex) => CPlusToPythonLogic.BracketHelperFunctions.getStringBetweenIndexes(text, openIndex, closeIndex);
 
     public static string InnerTextInsideBraces(this string text, int openIndex, int closeIndex) => text.InnerTextInsideBracesRaw(openIndex, closeIndex).Trim();
 

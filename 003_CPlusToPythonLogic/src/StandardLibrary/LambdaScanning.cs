@@ -13,13 +13,13 @@ internal static class StringScanner
 
 internal static class BracketMatcher
 {
-    public static int FindClosingBracket(string text, int open) => TextUtils.FindClosing(text, open);
+    public static int FindClosingBracket(string text, int open) => Brackets.FindClosingBracket(text, open);
     public static int FindClosingAngleBracket(string text, int open) => TextUtils.FindClosing(text, open);
-    public static int FindOpening(string text, int close) => TextUtils.FindOpening(text, close);
+    public static int FindOpening(string text, int close) => Brackets.FindOpening(text, close);
     public static string GetInner(string text, int open, int close) => close > open ? text.Substring(open + 1, close - open - 1) : "";
 
     /// <summary>The text inside the bracket at open and its closing bracket; "" when unmatched.</summary>
-    public static string GetBracketContents(string text, int open) => GetInner(text, open, TextUtils.FindClosing(text, open));
+    public static string GetBracketContents(string text, int open) => Brackets.GetInnerText(text, open);
 }
 
 internal static class TokenSearch

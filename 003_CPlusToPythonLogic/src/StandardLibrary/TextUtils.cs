@@ -8,20 +8,7 @@ internal static class TextUtils
     internal static bool IsWordChar(char c) => StringHelper.IsWordChar(c);
 
     /// <summary>Index of the closing quote of the literal opening at index, or index itself when no literal opens there.</summary>
-    internal static int SkipLiteral(string text, int index)
-    {
-        char quote = text[index];
-        if (quote != '"' && quote != '\'')
-            return index;
-        for (int i = index + 1; i < text.Length; i++)
-        {
-            if (text[i] == '\\')
-                i++;
-            else if (text[i] == quote)
-                return i;
-        }
-        return text.Length - 1;
-    }
+    internal static int SkipLiteral(string text, int index) => text[index] != '"' && text[index] != '\'' ? index : TextUtil.LiteralEnd(text, index);
 
     internal static bool IsInsideLiteral(string text, int index) => StringHelper.IsInQuotesOrComment(text, index);
 

@@ -29,5 +29,5 @@ internal static class StringParser
         return blank == -1 ? text : text.Substring(0, blank);
     }
 
-    public static bool StartsWithText(string text, string prefix) => text.StartsWith(prefix, StringComparison.Ordinal);
+    public static bool StartsWithText(string text, string prefix) => StringHelper.StartsWithOrdinal(text, prefix);
 }
