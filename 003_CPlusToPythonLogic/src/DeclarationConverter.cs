@@ -133,9 +133,11 @@ internal static class DeclarationConverter
                 value = after.Substring(equals + 1).Trim();
             else
             {
-                string size = dimensions.Substring(1, dimensions.IndexOf(']') - 1).Trim();
+                string[] sizes = dimensions.Trim('[', ']').Split("][");
                 string element = PythonTypeNames.DefaultValues.TryGetValue(type, out string elementValue) ? elementValue : "None";
-                value = size.Length > 0 && dimensions.IndexOf('[', 1) == -1 ? "[" + element + "] * " + size : "[]";
+                value = System.Array.Exists(sizes, size => size.Trim().Length == 0) ? "[]" : "[" + element + "] * " + sizes[^1].Trim();
+                for (int dimension = sizes.Length - 2; dimension >= 0 && value != "[]"; dimension--)
+                    value = "[" + value + " for _ in range(" + sizes[dimension].Trim() + ")]";
             }
         }
         else if (after.Length == 0 && isPointer)
