@@ -36,6 +36,13 @@ public class PipelineWiringTests
     }
 
     [Fact]
+    public void NullPointerConstantsAndBooleanMacrosBecomePythonValues()
+    {
+        string python = ConvertFile("    int* p = nullptr;\r\n    int* q = NULL;\r\n    bool b = TRUE;\r\n    if (nullptr == p)\r\n        b = FALSE;");
+        Assert.Contains("    p = None\r\n    q = None\r\n    b = True\r\n    if p is None:\r\n        b = False", python);
+    }
+
+    [Fact]
     public void CoutSequenceBecomesIndentedPrints()
     {
         string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl;\r\n    }");
