@@ -5,6 +5,8 @@ using Xunit;
 [Collection("Passes")]
 public class SampleConversionTests
 {
+    public SampleConversionTests() => _g2200._g2215 = "    ";
+
     internal static string Convert(Sample sample, out string expected)
     {
         Samples.GetSourceAndTarget(sample, out string source, out expected);
@@ -45,5 +47,15 @@ public class SampleConversionTests
             Assert.Contains(fragment, python);
         }
         Assert.DoesNotContain(";\n", python);
+    }
+
+    [Fact]
+    public void NestedSwitchWithLabelsAtTheSwitchIndentBecomesNestedIfChains()
+    {
+        string source = "void f(int a, int b)\n{\n    switch (a) {\n    case 1:\n        switch (b)\n        {\n        case 2:\n            g();\n            break;\n        default:\n            h();\n        }\n        break;\n    default:\n        return;\n    }\n}\n";
+        _g158._g3();
+        var converter = new CppToPythonConverter(source.Replace("\n", "\r\n"), true, "", false);
+        converter.Convert();
+        Assert.Equal("def f(a, b):\r\n    if a == 1:\r\n        if b == 2:\r\n            g()\r\n        else:\r\n            h()\r\n    else:\r\n        return", converter.ConvertedCode.Trim());
     }
 }

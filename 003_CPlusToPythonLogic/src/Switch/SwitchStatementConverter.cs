@@ -11,7 +11,7 @@ internal static class SwitchStatementConverter
             return;
         var converter = new CaseConverter(header, lines, switchIndex);
         bool useCases = Options.Current.UseSwitchStatements && converter.UseCases;
-        int headerIndent = StringHelper.LeadingWhitespace(header).Length, labelIndent = -1, level = 0;
+        int headerIndent = StringHelper.LeadingWhitespace(header).Length, labelIndent = -1, level = 0, bodyIndent = -1;
         for (int i = switchIndex + 1, end = EndStructure.SwitchEndIndex(lines, i), count = lines.Count; i <= end; end += lines.Count - count, count = lines.Count, i++)
         {
             string code = lines[i], text = code.Trim();
@@ -29,6 +29,8 @@ internal static class SwitchStatementConverter
                 labelIndent = indent;
                 level = indent - headerIndent;
             }
+            if (!isLabel && bodyIndent < 0 && labelIndent > -1 && indent > labelIndent)
+                bodyIndent = indent;
             bool exit = false;
             int labelLine = i;
             if (isLabel && text != "default:")
@@ -36,8 +38,11 @@ internal static class SwitchStatementConverter
             else if (isLabel)
                 converter.Case_ProcessDefaultLabel(ref code, lines, ref i, new StringBuilder(), out exit);
             else if (text == "pass" && indent == 0)
-                code = new string(' ', indent = labelIndent + level) + "pass";
-            else if (text == "break;" && indent == labelIndent + level)
+            {
+                code = (bodyIndent < 0 ? new string(' ', labelIndent) + _g2200._g2215 : new string(' ', bodyIndent)) + "pass";
+                indent = StringHelper.LeadingWhitespace(code).Length;
+            }
+            else if (text == "break;" && indent == bodyIndent)
                 exit = true;
             if (exit)
             {
