@@ -54,7 +54,7 @@ internal static class CPlusTypeConversion
 
     public static string CPlus_Replace(string text, string value, string replacement, bool replaceAll, bool skipLiterals) => Replace(text, value, replacement, replaceAll, skipLiterals, false);
 
-    private static string Replace(string text, string value, string replacement, bool replaceAll, bool skipLiterals, bool wholeWord)
+    internal static string Replace(string text, string value, string replacement, bool replaceAll, bool skipLiterals, bool wholeWord)
     {
         int index = 0;
         while ((index = Find(text, value, index, skipLiterals, wholeWord)) > -1)

@@ -96,7 +96,7 @@ internal static class DeclarationConverter
     // 'Type name = value' becomes 'name = value'; 'Type name;' gets the type's default value; 'Type name(args)' a constructor call
     internal static void ConvertLine(ref string line)
     {
-        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim().TrimEnd(';').TrimEnd();
         foreach (string modifier in Modifiers)
         {

@@ -3,7 +3,7 @@ internal static class IdentifierHelper
 {
     public static bool IsLetter(char c) => char.IsLetter(c);
 
-    public static bool IsIdentifierChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+    public static bool IsIdentifierChar(char c) => StringHelper.IsWordChar(c);
 
     public static bool IsIdentifier(string text)
     {

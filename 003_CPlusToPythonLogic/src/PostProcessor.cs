@@ -162,7 +162,7 @@ internal static class PostProcessor
     // x++; ++x; x--; --x as statements
     internal static void FixIncrements(ref string line)
     {
-        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim().TrimEnd(';').TrimEnd();
         foreach (string op in new[] { "++", "--" })
         {
@@ -178,7 +178,7 @@ internal static class PostProcessor
     // redundant parentheses around a condition: if (a): -> if a:
     internal static void FixConditions(ref string line)
     {
-        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim();
         foreach (string keyword in new[] { "if ", "elif ", "while ", "match " })
         {

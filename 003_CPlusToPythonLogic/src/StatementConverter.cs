@@ -7,7 +7,7 @@ internal static class StatementConverter
 
     internal static void ConvertStatement(ref string line)
     {
-        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim();
         bool opensBlock = text.EndsWith('{');
         if (opensBlock)
@@ -143,7 +143,7 @@ internal static class StatementConverter
     // a match block: 'break' ends a case by itself in Python, and cases without a body share the next case's body
     internal static void CleanUpMatch(List<string> lines, int matchIndex)
     {
-        string matchIndent = lines[matchIndex].Substring(0, lines[matchIndex].Length - lines[matchIndex].TrimStart().Length);
+        string matchIndent = StringHelper.LeadingWhitespace(lines[matchIndex]);
         int caseIndent = -1;
         bool caseHasBody = false;
         for (int i = matchIndex + 1; i < lines.Count; i++)
@@ -171,7 +171,7 @@ internal static class StatementConverter
                 if ((following.StartsWith("case ") || following == "default:") && following.EndsWith(':') && text.EndsWith(':'))
                 {
                     string pattern = following == "default:" ? "_" : CaseValue(text) + " | " + CaseValue(following);
-                    lines[next] = lines[next].Substring(0, lines[next].Length - lines[next].TrimStart().Length) + "case " + pattern + ":";
+                    lines[next] = StringHelper.LeadingWhitespace(lines[next]) + "case " + pattern + ":";
                     lines[i] = "ignore";
                 }
             }

@@ -94,18 +94,7 @@ internal static class StringUtility
 
     public static string ReplaceAll(string text, string value, string replacement, bool skipLiterals, bool wholeWord) => Replace(text, value, replacement, skipLiterals, wholeWord, true);
 
-    private static string Replace(string text, string value, string replacement, bool skipLiterals, bool wholeWord, bool all)
-    {
-        int index = 0;
-        while ((index = CPlusTypeConversion.Find(text, value, index, skipLiterals, wholeWord)) > -1)
-        {
-            text = StringEdit.Replace(text, index, value.Length, replacement);
-            index += replacement.Length;
-            if (!all)
-                break;
-        }
-        return text;
-    }
+    private static string Replace(string text, string value, string replacement, bool skipLiterals, bool wholeWord, bool all) => CPlusTypeConversion.Replace(text, value, replacement, all, skipLiterals, wholeWord);
 
     // splits at separators outside literals and brackets
     public static List<string> SplitPreserveDoubleQuotes(string text, char separator, bool removeEmpty) => CPlusTypeConversion.CPlus_Split(text, separator, removeEmpty);

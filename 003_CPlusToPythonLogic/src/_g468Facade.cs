@@ -33,7 +33,7 @@ public static partial class _g468
 				continue;
 			string code = line.Substring(0, start).TrimEnd();
 			string comment = line.Substring(start + 2).Trim();
-			indent = line.Substring(0, line.Length - line.TrimStart().Length);
+			indent = StringHelper.LeadingWhitespace(line);
 			lines[i] = (code.Length > 0 ? code + " " : indent) + _g165.Copyright_LorriVik_g166 + (comment.Length > 0 ? " " + comment : "");
 			inBlock = true;
 		}
@@ -137,7 +137,7 @@ public static partial class _g468
 				string rest = line.Substring(splitAfter + 1).Trim();
 				if (first.Trim().Length > 0 && rest.Length > 0 && rest != ";" && !rest.StartsWith(_g165.Copyright_LorriVik_g166))
 				{
-					string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+					string indent = StringHelper.LeadingWhitespace(line);
 					string firstWord = IdentifierParser.ReadIdentifier(first.TrimStart(), 0);
 					if (first.Trim() == "{" || firstWord is "if" or "else" or "while" or "for" or "do" && !first.TrimEnd().EndsWith(';') && !rest.StartsWith('{'))
 						indent += _g2200._g2215;

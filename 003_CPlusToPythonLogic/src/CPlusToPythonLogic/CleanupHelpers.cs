@@ -295,7 +295,7 @@ internal static class ClassDefinitionHandler
         int close = line.LastIndexOf('}');
         if (open == -1 || close < open)
             return;
-        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string indent = StringHelper.LeadingWhitespace(line);
         string header = line.Substring(0, open).TrimEnd();
         string ending = line.Substring(close).Trim();
         List<string> members = new List<string>();

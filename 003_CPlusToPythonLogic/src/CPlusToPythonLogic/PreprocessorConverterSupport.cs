@@ -29,7 +29,7 @@ namespace CPlusToPythonLogic
 
 	internal static class TextHelper
 	{
-		public static string Replace(string text, int index, int length, string replacement) => text.Substring(0, index) + replacement + text.Substring(index + length);
+		public static string Replace(string text, int index, int length, string replacement) => StringHelper.ReplaceAt(text, index, length, replacement);
 
 		public static bool StartsWith(string text, string value) => text.StartsWith(value, StringComparison.Ordinal);
 

@@ -5,19 +5,13 @@ internal static class Conversion
 {
     public const char ZeroWidthSpace = '\u200B';
 
-    public static List<string> GetLinesFromCode(string code) =>
-        code.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n').ToList();
+    public static List<string> GetLinesFromCode(string code) => StringHelper.SmartSplit(code);
 
-    public static string GetLeadingWhiteSpace(string text) => text.Substring(0, text.Length - text.TrimStart().Length);
+    public static string GetLeadingWhiteSpace(string text) => StringHelper.LeadingWhitespace(text);
 
     public static char CharAt(string text, int index) => index >= 0 && index < text.Length ? text[index] : '\0';
 
-    public static char PreviousNonWhiteChar(string text, int index)
-    {
-        for (int i = Math.Min(index, text.Length - 1); i >= 0; i--)
-            if (!char.IsWhiteSpace(text[i])) return text[i];
-        return '\0';
-    }
+    public static char PreviousNonWhiteChar(string text, int index) => StringHelper.PreviousNonSpaceChar(text, index);
 
     // true for each position inside a string or character literal
     private static bool[] LiteralMap(string text)
@@ -42,7 +36,7 @@ internal static class Conversion
         return map;
     }
 
-    private static bool IsWordChar(char c) => char.IsLetterOrDigit(c) || c == '_';
+    private static bool IsWordChar(char c) => StringHelper.IsWordChar(c);
 
     private static int Find(string text, string value, int start, bool ignoreCase, bool outsideLiterals, bool wholeWord, bool[] map = null)
     {

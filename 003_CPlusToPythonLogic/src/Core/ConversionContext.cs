@@ -59,7 +59,7 @@ internal sealed class ConversionContext
     {
         ConversionState.CurrentLine = line;
         string text = line.Trim();
-        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string indent = StringHelper.LeadingWhitespace(line);
         if (isExpression || text.StartsWith("//"))
         {
             Append(target, line);

@@ -100,7 +100,7 @@ internal static class _g1255
     public static void _g1279(List<string> lines, int index, object issue)
     {
         if (MessageText(issue).Length == 0) return;
-        string indent = index < lines.Count ? lines[index].Substring(0, lines[index].Length - lines[index].TrimStart().Length) : "";
+        string indent = index < lines.Count ? StringHelper.LeadingWhitespace(lines[index]) : "";
         lines.Insert(Math.Min(index, lines.Count), indent + CommentLine(issue));
         commentCount++;
     }

@@ -8,7 +8,7 @@ internal static class _g1159
     public static bool _g1160(char c) => char.IsLetter(c) || c == '_';
 
     // a character that can be part of an identifier
-    public static bool Copyright_LorriVik_g1161(char c) => char.IsLetterOrDigit(c) || c == '_';
+    public static bool Copyright_LorriVik_g1161(char c) => StringHelper.IsWordChar(c);
 
     // a (possibly qualified) identifier: 'name', 'std::vector', '::name'
     public static bool _g1164(string name)

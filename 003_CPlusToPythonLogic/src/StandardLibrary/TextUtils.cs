@@ -19,14 +19,7 @@ internal static class TextUtils
     public static int IndexOfWord(string text, string word, int start, bool matchCase) => StringHelper.IndexOfWord(text, word, start, matchCase);
 
     /// <summary>Index of value outside literals; a whole word is not matched as the last part of a qualified name (printf in std::printf).</summary>
-    public static int IndexOfOutsideStrings(string text, string value, int start, bool wholeWord)
-    {
-        int index = start - 1;
-        while ((index = StringHelper.Search(text, value, index + 1, true, wholeWord, true)) > 1)
-            if (!wholeWord || !IsWordChar(value[0]) || text[index - 1] != ':' || text[index - 2] != ':')
-                break;
-        return index;
-    }
+    public static int IndexOfOutsideStrings(string text, string value, int start, bool wholeWord) => wholeWord && value.Length > 0 && IsWordChar(value[0]) ? CodeAnalysisHelper.IndexOfIdentifier(text, value, start, true) : StringHelper.Search(text, value, start, true, wholeWord, true);
 
     public static int IndexOfOutsideStrings(string text, char value, int start) => StringHelper.IndexOfUnquoted(text, value, start);
 

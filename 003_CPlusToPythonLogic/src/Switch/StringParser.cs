@@ -1,26 +1,7 @@
 // Searches in a line of code that skip string and character literals.
 internal static class StringParser
 {
-    public static int IndexOfKeepOutsideStrings(string text, string find)
-    {
-        char quote = '\0';
-        for (int i = 0; i < text.Length; i++)
-        {
-            char c = text[i];
-            if (quote != '\0')
-            {
-                if (c == '\\')
-                    i++;
-                else if (c == quote)
-                    quote = '\0';
-            }
-            else if (c == '"' || c == '\'')
-                quote = c;
-            else if (string.CompareOrdinal(text, i, find, 0, find.Length) == 0)
-                return i;
-        }
-        return -1;
-    }
+    public static int IndexOfKeepOutsideStrings(string text, string find) => CPlusTypeConversion.CSharpIndexOf(text, find, 0, true);
 
     // the text before the first blank
     public static string BeforeFirstChar(string text)
