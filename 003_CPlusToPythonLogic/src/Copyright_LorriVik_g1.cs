@@ -45,11 +45,14 @@ internal static class Copyright_LorriVik_g1
             {
                 string name = DefinitionChecks.GetTypeName(text);
                 if (kind == _g0.Types && !isEnum && name.Length > 0)
+                {
                     SymbolTable.Current.AddType(name, TypeKind.ClassicUserDefinedType);
+                    DictionariesAndSets.AllClassNames[name] = name;
+                }
                 else if (kind == _g0.Enums && isEnum && name.Length > 0)
                 {
                     SymbolTable.Current.AddType(name, TypeKind.EnumType);
-                    RegisterEnumMembers(lines, i, name);
+                    RegisterEnumMembers(lines, i, name, CurrentNamespace(scopes));
                 }
                 pendingScope = name;
                 pendingIsType = true;
@@ -69,7 +72,11 @@ internal static class Copyright_LorriVik_g1
                     method = method.Substring(qualifier + 2);
                 }
                 for (int count = useOptionals ? parameterCount - optionalCount : parameterCount; count <= parameterCount; count++)
+                {
                     SymbolTable.Current.AddMethod(method, count, className);
+                    if (className.Length == 0)
+                        UserDefinitions.AddFunction(method, CurrentNamespace(scopes), count);
+                }
             }
             else if (kind == _g0.Variables && !HasTypeScope(scopes) && IsVariableDeclaration(text, out string variable, out string type, out string value))
             {
@@ -114,7 +121,17 @@ internal static class Copyright_LorriVik_g1
         return "";
     }
 
-    private static void RegisterEnumMembers(List<string> lines, int index, string enumName)
+    private static string CurrentNamespace(Stack<(string Name, bool IsType)> scopes)
+    {
+        foreach (var scope in scopes)
+        {
+            if (!scope.IsType)
+                return scope.Name;
+        }
+        return "";
+    }
+
+    private static void RegisterEnumMembers(List<string> lines, int index, string enumName, string namespaceName)
     {
         string body = "";
         for (int i = index; i < lines.Count; i++)
@@ -131,7 +148,10 @@ internal static class Copyright_LorriVik_g1
         {
             string name = IdentifierParser.ReadIdentifier(member.Trim(), 0);
             if (name.Length > 0)
+            {
                 SymbolTable.Current.AddVariable(name, enumName, index + 1, false, false, TypeKind.EnumType, true, "", "", false);
+                PythonEnumResolver.AddEnumMember(enumName, name, namespaceName);
+            }
         }
     }
 

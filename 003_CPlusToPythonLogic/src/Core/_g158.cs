@@ -11,6 +11,9 @@ internal static class _g158
         _g752.Clear();
         HelperClassRegistry.ResetAll();
         SymbolTable.Current = new SymbolTable();
+        PythonEnumResolver.Clear();
+        UserDefinitions.Clear();
+        DictionariesAndSets.AllClassNames.Clear();
         _g2520.Reset();
     }
 }

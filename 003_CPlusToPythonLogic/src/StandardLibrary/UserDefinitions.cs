@@ -7,6 +7,8 @@ internal static class UserDefinitions
 
     public static void AddFunction(string name, string namespaceName, int argumentCount) => Functions.Add(namespaceName + "::" + name + "/" + argumentCount);
 
+    public static void Clear() => Functions.Clear();
+
     public static bool IsUserDefinedFunction(string name, int argumentCount) => IsUserDefinedFunction(name, "", argumentCount);
 
     public static bool IsUserDefinedFunction(string name, string namespaceName, int argumentCount) =>
