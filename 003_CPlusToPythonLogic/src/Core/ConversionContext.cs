@@ -59,7 +59,7 @@ internal sealed class ConversionContext
     {
         ConversionState.CurrentLine = line;
         string text = line.Trim();
-        string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+        string indent = StringHelper.LeadingWhitespace(line);
         if (isExpression || text.StartsWith("//"))
         {
             Append(target, line);
@@ -74,6 +74,8 @@ internal sealed class ConversionContext
             Append(target, indent + "//" + text);
             return;
         }
+
+        if (Common.IsUsingStatement(text) && !text.Contains('=')) return; // 'using namespace std;': Python names need no using directive
 
         if (text is "public:" or "private:" or "protected:")
         {

@@ -8,20 +8,7 @@ internal static class TextUtils
     internal static bool IsWordChar(char c) => StringHelper.IsWordChar(c);
 
     /// <summary>Index of the closing quote of the literal opening at index, or index itself when no literal opens there.</summary>
-    internal static int SkipLiteral(string text, int index)
-    {
-        char quote = text[index];
-        if (quote != '"' && quote != '\'')
-            return index;
-        for (int i = index + 1; i < text.Length; i++)
-        {
-            if (text[i] == '\\')
-                i++;
-            else if (text[i] == quote)
-                return i;
-        }
-        return text.Length - 1;
-    }
+    internal static int SkipLiteral(string text, int index) => text[index] != '"' && text[index] != '\'' ? index : TextUtil.LiteralEnd(text, index);
 
     internal static bool IsInsideLiteral(string text, int index) => StringHelper.IsInQuotesOrComment(text, index);
 
@@ -32,14 +19,7 @@ internal static class TextUtils
     public static int IndexOfWord(string text, string word, int start, bool matchCase) => StringHelper.IndexOfWord(text, word, start, matchCase);
 
     /// <summary>Index of value outside literals; a whole word is not matched as the last part of a qualified name (printf in std::printf).</summary>
-    public static int IndexOfOutsideStrings(string text, string value, int start, bool wholeWord)
-    {
-        int index = start - 1;
-        while ((index = StringHelper.Search(text, value, index + 1, true, wholeWord, true)) > 1)
-            if (!wholeWord || !IsWordChar(value[0]) || text[index - 1] != ':' || text[index - 2] != ':')
-                break;
-        return index;
-    }
+    public static int IndexOfOutsideStrings(string text, string value, int start, bool wholeWord) => wholeWord && value.Length > 0 && IsWordChar(value[0]) ? CodeAnalysisHelper.IndexOfIdentifier(text, value, start, true) : StringHelper.Search(text, value, start, true, wholeWord, true);
 
     public static int IndexOfOutsideStrings(string text, char value, int start) => StringHelper.IndexOfUnquoted(text, value, start);
 
