@@ -69,7 +69,7 @@ internal static class PythonTypeNames
 {
     internal static readonly Dictionary<string, string> DefaultValues = new Dictionary<string, string>
     {
-        { "int", "0" }, { "float", "0.0" }, { "str", "\"\"" }, { "bool", "False" }, { "list", "[]" }, { "dict", "{}" }, { "set", "set()" }, { "auto", "None" }
+        { "int", "0" }, { "float", "0.0" }, { "str", "\"\"" }, { "bool", "False" }, { "list", "[]" }, { "dict", "dict()" }, { "set", "set()" }, { "auto", "None" }
     };
 
     internal static int ClosingAngle(string text, int open)
@@ -90,6 +90,7 @@ internal static class DeclarationConverter
 {
     // the local variables declared in the method being converted (they hide the class's members of the same name)
     internal static readonly HashSet<string> DeclaredNames = new HashSet<string>();
+    internal static readonly Dictionary<string, string> DeclaredTypes = new Dictionary<string, string>(); // name -> type, for member conversions
 
     private static readonly string[] Modifiers = { "const ", "static ", "constexpr ", "volatile ", "register ", "mutable ", "inline " };
 
@@ -109,12 +110,13 @@ internal static class DeclarationConverter
         bool known = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);
         if (type.Length == 0 || !known && !IsTypeAndName(text, type))
             return;
-        string rest = text.Substring(type.Length);
+        string rest = text.Substring(type.Length), templateArguments = "";
         if (rest.StartsWith('<'))
         {
             int close = PythonTypeNames.ClosingAngle(rest, 0);
             if (close == -1)
                 return;
+            templateArguments = rest.Substring(0, close + 1);
             rest = rest.Substring(close + 1);
         }
         bool isPointer = rest.TrimStart().StartsWith('*');
@@ -153,6 +155,7 @@ internal static class DeclarationConverter
         if (value.StartsWith("new "))
             value = value.Substring(4).TrimStart();
         DeclaredNames.Add(name);
+        DeclaredTypes[name] = type + templateArguments;
         line = indent + name + " = " + value;
     }
 

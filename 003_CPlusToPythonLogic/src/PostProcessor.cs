@@ -63,6 +63,21 @@ internal static class PostProcessor
     internal static void FixMemberCalls(ref string line)
     {
         QualifyMembers(ref line);
+        // members of strings and containers (variables the declaration scans met) are converted by the standard library converter
+        int dot = -1;
+        while ((dot = TextUtil.IndexOfCode(line, ".", dot + 1, true)) > 0)
+        {
+            int start = dot, end = dot, lineIndex = 0;
+            while (start > 0 && TextUtil.IsIdentifierChar(line[start - 1]))
+                start--;
+            string type = start == dot || start > 0 && line[start - 1] == '.' || !DeclarationConverter.DeclaredTypes.TryGetValue(line.Substring(start, dot - start), out string declared) ? "" : declared;
+            string pythonType = type == "str" ? "str" : StlTypeNames.PythonTypeOf(type);
+            string before = line;
+            if (pythonType.Length > 0)
+                MemberAccessConverter.ConvertMemberAccess(new MemberAccessConverter(pythonType, false, false, TypeKind.ClassicUserDefinedType, false, type, ""), ref line, false, null, ref lineIndex, ref start, ref end, false, false);
+            if (line != before)
+                dot = start;
+        }
         line = TextUtil.ReplaceAll(line, ".push_back(", ".append(", false, true);
         foreach (var (method, format) in MemberCalls)
         {

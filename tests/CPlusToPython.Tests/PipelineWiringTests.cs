@@ -43,6 +43,13 @@ public class PipelineWiringTests
     }
 
     [Fact]
+    public void MembersOfDeclaredStringsAndContainersConvert()
+    {
+        string python = ConvertFile("    string s = \"abc\";\r\n    string t = s.substr(1);\r\n    vector<int> v;\r\n    v.pop_back();\r\n    int f = v.front();\r\n    map<string, int> m;\r\n    m.erase(\"a\");");
+        Assert.Contains("    t = s[1:]\r\n    v = []\r\n    v.pop()\r\n    f = v[0]\r\n    m = dict()\r\n    m.pop(\"a\")", python);
+    }
+
+    [Fact]
     public void CoutSequenceBecomesIndentedPrints()
     {
         string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl;\r\n    }");
