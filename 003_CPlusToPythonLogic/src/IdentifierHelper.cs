@@ -5,15 +5,7 @@ internal static class IdentifierHelper
 
     public static bool IsIdentifierChar(char c) => StringHelper.IsWordChar(c);
 
-    public static bool IsIdentifier(string text)
-    {
-        if (string.IsNullOrEmpty(text) || !(IsLetter(text[0]) || text[0] == '_'))
-            return false;
-        foreach (char c in text)
-            if (!IsIdentifierChar(c))
-                return false;
-        return true;
-    }
+    public static bool IsIdentifier(string text) => WordHelper.IsIdentifier(text);
 
     // the symbol that ends at 'index' ("ns.Type" before ".op_Implicit")
     public static string GetSymbolBeforeIndex(string text, int index)

@@ -73,7 +73,7 @@ namespace CPlusToPythonLogic
 
 	internal static class WordHelperFunctions
 	{
-		public static bool isValidWord(string text) => text.Length > 0 && !char.IsDigit(text[0]) && text.All(CodeAnalysisHelper.IsIdentifierChar);
+		public static bool isValidWord(string text) => WordHelper.IsIdentifier(text);
 
 		// the first (possibly qualified) word at or after start
 		public static string getFirstWord(string text, int start)

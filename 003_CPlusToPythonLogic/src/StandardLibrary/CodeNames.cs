@@ -4,20 +4,12 @@ using System.Globalization;
 
 internal static class Identifiers
 {
-    public static bool IsLetter(char c) => char.IsLetter(c) || c == '_';
+    public static bool IsLetter(char c) => WordHelper.IsLetter(c);
 
-    public static bool IsIdentifier(string text) => text.Length > 0 && IsLetter(text[0]) && text.All(TextUtils.IsWordChar);
+    public static bool IsIdentifier(string text) => WordHelper.IsIdentifier(text);
 
     /// <summary>The identifier starting at index (after any spaces).</summary>
-    public static string GetIdentifierAt(string text, int index)
-    {
-        while (index < text.Length && index >= 0 && char.IsWhiteSpace(text[index]))
-            index++;
-        int start = index;
-        while (index < text.Length && index >= 0 && TextUtils.IsWordChar(text[index]))
-            index++;
-        return start < 0 || start >= text.Length || char.IsDigit(text[start]) ? "" : text.Substring(start, index - start);
-    }
+    public static string GetIdentifierAt(string text, int index) => WordHelper.GetNextWord(text, index);
 
     /// <summary>The segment-th part of a qualified name (a.b, a->b, a::b).</summary>
     public static string GetIdentifierSegment(string name, int segment)
