@@ -73,12 +73,7 @@ internal static class TextUtil
     }
 
     // whether text stands at index (after any white space when skipWhiteSpace is set)
-    internal static bool HasCharAt(string line, int index, string text, bool skipWhiteSpace, bool matchCase = true)
-    {
-        while (skipWhiteSpace && index < line.Length && char.IsWhiteSpace(line[index]))
-            index++;
-        return index + text.Length <= line.Length && string.Compare(line, index, text, 0, text.Length, matchCase ? System.StringComparison.Ordinal : System.StringComparison.OrdinalIgnoreCase) == 0;
-    }
+    internal static bool HasCharAt(string line, int index, string text, bool skipWhiteSpace, bool matchCase = true) => CodeAnalysisHelper.MatchesAt(line, index, text, skipWhiteSpace, matchCase);
 
     internal static bool HasCharAt(string line, int index, char c, bool skipWhiteSpace) => HasCharAt(line, index, c.ToString(), skipWhiteSpace);
 

@@ -56,7 +56,7 @@ namespace CPlusPlusToCSharpConvert
 
         public static string SubstringWithinOuterMostCharacters(string text, int openIndex) => SubstringWithinOuterMostCharacters(text, openIndex, IndexOfWithinOuterMostCharacters(text, openIndex));
 
-        public static string SubstringWithinOuterMostCharacters(string text, int openIndex, int closeIndex) => closeIndex > openIndex && openIndex >= 0 ? text.Substring(openIndex + 1, closeIndex - openIndex - 1) : "";
+        public static string SubstringWithinOuterMostCharacters(string text, int openIndex, int closeIndex) => Brackets.GetTextBetween(text, openIndex, closeIndex);
 
         public static string GetContentsWithinBrackets(string text, int openIndex) => SubstringWithinOuterMostCharacters(text, openIndex);
 

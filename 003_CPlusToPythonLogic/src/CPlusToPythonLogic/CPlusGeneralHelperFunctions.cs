@@ -102,7 +102,7 @@ namespace CPlusToPythonLogic
 	{
 		public const string PreservedLineMarker = "//Dorbevo multiline preserve";
 
-		public static string commentOut(string line) => CodeAnalysisHelper.GetIndentation(line) + "//" + line.TrimStart();
+		public static string commentOut(string line) => CommentHelper.CommentOut(line);
 
 		public static int indexOfFirstCodeChar(string line)
 		{
@@ -113,13 +113,7 @@ namespace CPlusToPythonLogic
 		}
 
 		// separates a trailing // comment from the code of a line
-		public static void preProcessLine(ref string line, out string comment)
-		{
-			int index = CodeAnalysisHelper.NextIndexOfCode(line, "//", 0, true);
-			comment = index > -1 ? line.Substring(index + 2) : "";
-			if (index > -1)
-				line = line.Substring(0, index).TrimEnd();
-		}
+		public static void preProcessLine(ref string line, out string comment) => Comment.RemoveLastComment(ref line, out comment);
 	}
 
 	internal static class LineContinuations

@@ -80,7 +80,7 @@ internal static class PreFunctionsText
 
     public static int FindOpeningBracket(this string text, int close) => TextUtils.FindOpening(text, close);
 
-    public static string GetContentBetween(this string text, int open, int close) => close > open ? text.Substring(open + 1, close - open - 1) : "";
+    public static string GetContentBetween(this string text, int open, int close) => BracketMatcher.GetInner(text, open, close);
 
     /// <summary>Whether the character at index (or the last non-space one before it) is c.</summary>
     public static bool IsCharAt(this string text, int index, char c, bool skipSpaces) => TextUtils.EndsWithAt(text, index, c, skipSpaces);

@@ -94,7 +94,7 @@ namespace Copyright_LorriVik.Extensions
         /// <summary>The text inside the bracket at open (and its closing bracket, or close).</summary>
         public static string GetDelineatedPhrase(this string text, int open) => text.GetDelineatedPhrase(open, TextUtils.FindClosing(text, open));
 
-        public static string GetDelineatedPhrase(this string text, int open, int close) => close > open ? text.Substring(open + 1, close - open - 1) : "";
+        public static string GetDelineatedPhrase(this string text, int open, int close) => BracketMatcher.GetInner(text, open, close);
 
         public static List<string> DelineateParameters(this string text) => TextUtils.SplitOutsideBrackets(text, ',', true);
 

@@ -98,7 +98,7 @@ namespace CPlusToPythonLogic
 
 	internal static class BracketHelperFunctions
 	{
-		public static string getStringBetweenIndexes(string text, int openIndex, int closeIndex) => closeIndex > openIndex ? text.Substring(openIndex + 1, closeIndex - openIndex - 1) : "";
+		public static string getStringBetweenIndexes(string text, int openIndex, int closeIndex) => BracketMatcher.GetInner(text, openIndex, closeIndex);
 
 		// index of the bracket closing the one at openIndex ('(', '[', '{' or '<'), literals skipped
 		public static int indexOfClosingBracket(string text, int openIndex) => Brackets.FindClosingBracket(text, openIndex);
