@@ -23,4 +23,14 @@ public class DeclarationWiringTests
         ConvertFile("class Shape\r\n{\r\n};\r\n");
         Assert.True(DictionariesAndSets.AllClassNames.ContainsKey("Shape"));
     }
+
+    [Fact]
+    public void EnumBecomesEnumClassAndMembersAreQualified()
+    {
+        string python = ConvertFile("enum Color\r\n{\r\n    Red,\r\n    Green = 5,\r\n    Blue\r\n};\r\n\r\nint Pick(int v)\r\n{\r\n    Color c = Green;\r\n    return c == Red ? 1 : 0;\r\n}\r\n");
+        Assert.Contains("class Color(Enum):\r\n    Red = 0\r\n    Green = 5\r\n    Blue = 6", python);
+        Assert.Contains("    c = Color.Green", python);
+        Assert.Contains("1 if c == Color.Red else 0", python);
+        Assert.Contains("from enum import Enum", python);
+    }
 }

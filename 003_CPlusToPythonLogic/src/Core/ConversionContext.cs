@@ -10,6 +10,7 @@ internal sealed class ConversionContext
         public List<string> Bases = [];
         public string Indent = "";
         public int BodyLines;
+        public string EnumValue;   // the value of the last member of an enum body ("-1" before the first)
     }
 
     // statements that must follow the converted code (static member definitions need their class first)
@@ -105,13 +106,41 @@ internal sealed class ConversionContext
 
         if (scopes.Count > 0 && text.Length > 0) scopes.Peek().BodyLines++;
 
+        if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
+        if (TryEnumHeader(text, indent, target)) return;
         if (TryClassHeader(text, indent, scopeNames, target)) return;
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
+        PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         _g1255._g1270(target);
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
+    }
+
+    // "enum class Color : int {" -> "class Color(Enum):"; its members are numbered as C++ numbers them
+    private bool TryEnumHeader(string text, string indent, StringBuilder target)
+    {
+        if (!DefinitionChecks.IsEnumDefinition(text) || text.EndsWith(';') && !text.Contains('{')) return false;
+        string name = DefinitionChecks.GetTypeName(text);
+        if (name.Length == 0) return false;
+        _g1255._g1270(target);
+        Append(target, indent + "class " + name + "(Enum):");
+        OpenScope(new Scope { ClassName = name, Indent = indent, EnumValue = "-1" }, text);
+        return true;
+    }
+
+    private static void AppendEnumMembers(Scope scope, string text, string indent, StringBuilder target)
+    {
+        foreach (string member in Conversion.GetSameLevelItemsList(text.TrimEnd(','), ",", true))
+        {
+            int equals = member.IndexOf('=');
+            string name = (equals > -1 ? member.Substring(0, equals) : member).Trim();
+            if (name.Length == 0) continue;
+            scope.EnumValue = equals > -1 ? member.Substring(equals + 1).Trim().Replace("::", ".")
+                : int.TryParse(scope.EnumValue, out int last) ? (last + 1).ToString() : scope.EnumValue + " + 1";
+            Append(target, indent + name + " = " + scope.EnumValue);
+        }
     }
 
     private static void Append(StringBuilder target, string line) => target.Append(target.Length == 0 ? line : "\r\n" + line);
