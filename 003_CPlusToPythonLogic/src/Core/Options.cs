@@ -234,7 +234,7 @@ internal static class Options
         {
             int tabs = 0;
             while (tabs < line.Length && line[tabs] == '\t') tabs++;
-            return tabs == 0 ? line : string.Concat(Enumerable.Repeat(_g2200._g2215, tabs)) + line.Substring(tabs);
+            return tabs == 0 ? line : _g1654._g1717(tabs) + line.Substring(tabs);
         }
     }
 
