@@ -117,6 +117,20 @@ internal static class DeclarationConverter
                 return;
             rest = rest.Substring(close + 1);
         }
+        // 'int a = 1, *b;' declares each name in turn
+        List<string> declarators = TextUtil.SplitTopLevel(rest, ',', true);
+        if (declarators.Count > 1)
+        {
+            string typeText = text.Substring(0, text.Length - rest.Length);
+            for (int i = 0; i < declarators.Count; i++)
+            {
+                string single = indent + typeText + " " + declarators[i].Trim();
+                ConvertLine(ref single);
+                declarators[i] = single;
+            }
+            line = string.Join("\r\n", declarators);
+            return;
+        }
         bool isPointer = rest.TrimStart().StartsWith('*');
         rest = rest.TrimStart('*', '&', ' ');
         string name = IdentifierParser.ReadIdentifier(rest, 0);

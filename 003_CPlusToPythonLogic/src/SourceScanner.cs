@@ -47,15 +47,19 @@ internal static class SourceScanner
                 }
                 else if (text.EndsWith(';') && !text.StartsWith("using ") && !text.StartsWith("typedef ") && !text.StartsWith("friend "))
                 {
-                    // a field: the name before '=', '[', '{' or ';'
-                    string declaration = equals > -1 ? text.Substring(0, equals) : text.TrimEnd(';');
-                    int bracket = declaration.IndexOfAny(new[] { '[', '{' });
-                    if (bracket > -1)
-                        declaration = declaration.Substring(0, bracket);
-                    declaration = declaration.TrimEnd();
-                    string field = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
-                    if (field.Length > 0 && field.Length < declaration.Length)
-                        TypeCache.AddMember(currentType, field);
+                    // a field (or several: 'int a, b = 1;'): the name before '=', '[', '{' or ';'
+                    foreach (string part in TextUtil.SplitTopLevel(text.TrimEnd(';'), ',', true))
+                    {
+                        int partEquals = TextUtil.IndexOfCode(part, "=", 0, true);
+                        string declaration = partEquals > -1 ? part.Substring(0, partEquals) : part;
+                        int bracket = declaration.IndexOfAny(new[] { '[', '{' });
+                        if (bracket > -1)
+                            declaration = declaration.Substring(0, bracket);
+                        declaration = declaration.TrimEnd();
+                        string field = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
+                        if (field.Length > 0 && (field.Length < declaration.Length || part != text.TrimEnd(';') && declaration.Trim() == field))
+                            TypeCache.AddMember(currentType, field);
+                    }
                 }
             }
             foreach (char c in text)

@@ -33,4 +33,13 @@ public class DeclarationWiringTests
         Assert.Contains("1 if c == Color.Red else 0", python);
         Assert.Contains("from enum import Enum", python);
     }
+
+    [Fact]
+    public void MultipleVariableDeclarationDeclaresEachName()
+    {
+        string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    int width, height;\r\n    int Area()\r\n    {\r\n        int a = 1, *b;\r\n        return width * height;\r\n    }\r\n};\r\n");
+        Assert.Contains("    width = 0\r\n    height = 0", python);
+        Assert.Contains("        a = 1\r\n        b = None", python);
+        Assert.Contains("return self.width * self.height", python);
+    }
 }
