@@ -36,7 +36,7 @@ public class SampleConversionTests
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):", "def MethodOverrideOne(self):", "def MethodOverrideTwo(self):")]
     [InlineData(Sample.Loops, "while while_condition:\n        foo()", "for i in range(0, 10):", "for f in FooList:\n        foo()")]
     [InlineData(Sample.PureVirtualMethods, "class PureVirtualMethods:\n    def A(self):\n        pass\n    def B(self):")]
-    [InlineData(Sample.Switch, "    elif pivot == 4:\n        foo()", "    if pivot != 1 and pivot != 2:\n        ack()", "    if pivot == 1:\n        foo()\n    if (pivot == 1) or (pivot == 2) or (pivot == 3):\n        bar()")]
+    [InlineData(Sample.Switch, "    elif pivot == 4:\n        foo()\n\n    if pivot != 1 and pivot != 2:\n        ack()", "    if pivot == 1:\n        foo()\n    if (pivot == 1) or (pivot == 2) or (pivot == 3):\n        bar()")]
     public void SamplesConvertAsTheConsoleConvertsAFile(Sample sample, params string[] fragments)
     {
         string python = Convert(sample, out string expected);

@@ -36,7 +36,15 @@ internal static class SwitchStatementConverter
             if (isLabel && text != "default:")
                 converter.Case_ProcessCaseLabel(ref code, lines, i, out exit);
             else if (isLabel)
-                converter.Case_ProcessDefaultLabel(ref code, lines, ref i, new StringBuilder(), out exit);
+            {
+                var notBodyLines = new StringBuilder();
+                converter.Case_ProcessDefaultLabel(ref code, lines, ref i, notBodyLines, out exit);
+                if (notBodyLines.Length > 0 && i == labelLine)
+                {
+                    lines.Insert(i, "");
+                    i = ++labelLine;
+                }
+            }
             else if (text == "pass" && indent == 0)
             {
                 code = (bodyIndent < 0 ? new string(' ', labelIndent) + _g2200._g2215 : new string(' ', bodyIndent)) + "pass";
