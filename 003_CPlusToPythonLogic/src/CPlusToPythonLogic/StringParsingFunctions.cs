@@ -73,7 +73,7 @@ namespace CPlusToPythonLogic
 
 	internal static class WordHelperFunctions
 	{
-		public static bool isValidWord(string text) => text.Length > 0 && !char.IsDigit(text[0]) && text.All(CodeAnalysisHelper.IsIdentifierChar);
+		public static bool isValidWord(string text) => WordHelper.IsIdentifier(text);
 
 		// the first (possibly qualified) word at or after start
 		public static string getFirstWord(string text, int start)
@@ -98,7 +98,7 @@ namespace CPlusToPythonLogic
 
 	internal static class BracketHelperFunctions
 	{
-		public static string getStringBetweenIndexes(string text, int openIndex, int closeIndex) => closeIndex > openIndex ? text.Substring(openIndex + 1, closeIndex - openIndex - 1) : "";
+		public static string getStringBetweenIndexes(string text, int openIndex, int closeIndex) => BracketMatcher.GetInner(text, openIndex, closeIndex);
 
 		// index of the bracket closing the one at openIndex ('(', '[', '{' or '<'), literals skipped
 		public static int indexOfClosingBracket(string text, int openIndex) => Brackets.FindClosingBracket(text, openIndex);
