@@ -118,6 +118,7 @@ public static class FinalPass
                                     StandardLibraryConverter.ConvertStdioFunctions(ref line, lines, ref currentIndex, true, out _);
                                     line = TextUtil.ReplaceAll(line, "python_print", "print", true, true);
                                     CPlusToPythonLogic.CPlusRules.ConvertOtherKeywords(ref line, false);
+                                    ArrayConversion.ConvertPointerArrays(ref line);
                                     TypeConverter.ConvertTypes(ref line);
                                     OperatorConverter.ConvertOperators(ref line);
                                     DeclarationConverter.ConvertLine(ref line);

@@ -50,6 +50,13 @@ public class PipelineWiringTests
     }
 
     [Fact]
+    public void ArraysAllocatedWithNewBecomeLists()
+    {
+        string python = ConvertFile("    int n = 4;\r\n    double* d = new double[n];\r\n    std::string* s = new std::string[2];");
+        Assert.Contains("    d = [0.0 for _ in range(n)]\r\n    s = [\"\" for _ in range(2)]", python);
+    }
+
+    [Fact]
     public void CoutSequenceBecomesIndentedPrints()
     {
         string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl;\r\n    }");
