@@ -32,7 +32,7 @@ internal static class CPlusStatementTypeConversion
         line = line.Substring(0, index).TrimEnd();
     }
 
-    public static string CPlusSetElementToComment(string line) => CPlusTypeConversion.CPlusLeadingWhitespace(line) + CPlusCommentCharacters + line.TrimStart();
+    public static string CPlusSetElementToComment(string line) => CommentHelper.CommentOut(line);
 }
 
 internal static class CPlusLineSupport

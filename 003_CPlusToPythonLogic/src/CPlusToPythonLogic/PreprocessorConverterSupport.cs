@@ -35,7 +35,7 @@ namespace CPlusToPythonLogic
 
 		public static bool EndsWith(string text, string value) => text.EndsWith(value, StringComparison.Ordinal);
 
-		public static int IndexOf(string text, string value, int start = 0) => start >= text.Length ? -1 : text.IndexOf(value, start, StringComparison.Ordinal);
+		public static int IndexOf(string text, string value, int start = 0) => StringOps.IndexOfText(text, value, start);
 
 		// an operator outside string and character literals
 		public static int IndexOfOperator(string text, string op, int start) => CodeAnalysisHelper.NextIndexOfCode(text, op, start, true);
