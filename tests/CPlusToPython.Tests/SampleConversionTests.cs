@@ -26,7 +26,7 @@ public class SampleConversionTests
     [Theory]
     [InlineData(Sample.Arrays, "class Arrays:", "def _LocalArrays(self, p1, p2, p3, p4):", "c3 = \"sample string\"", "c5 = \"sample string\"", " for _ in range(2)]")]
     [InlineData(Sample.Collections, "class CollectionsDemo:", "myList.append(1)", "j = len(myDictionary)", "b = len(myDictionary) == 0")]
-    [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "y = InternalFoo(1)", "z = InternalFoo(1)")]
+    [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "y = InternalFoo(1)", "z = InternalFoo(1)", "u = InternalFoo(1)\n        v = InternalFoo()\n        w = InternalFoo(2)\n        x = f(g)")]
     [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):")]
     [InlineData(Sample.DefaultParameterValues, "def __init__(self, i=0):", "def Method2(self, i=0, j=1):", "def Method3(self, i, j=1, k=2):")]
     [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "x = 'c'", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"")]
