@@ -69,7 +69,7 @@ internal static class PythonTypeNames
 {
     internal static readonly Dictionary<string, string> DefaultValues = new Dictionary<string, string>
     {
-        { "int", "0" }, { "float", "0.0" }, { "str", "\"\"" }, { "bool", "False" }, { "list", "[]" }, { "dict", "dict()" }, { "set", "set()" }, { "auto", "None" }
+        { "int", "0" }, { "float", "0.0" }, { "str", "\"\"" }, { "bool", "False" }, { "list", "[]" }, { "dict", "{}" }, { "set", "set()" }, { "auto", "None" }
     };
 
     internal static int ClosingAngle(string text, int open)
@@ -168,6 +168,8 @@ internal static class DeclarationConverter
             return;
         if (value.StartsWith("new "))
             value = value.Substring(4).TrimStart();
+        if (value.StartsWith('{'))
+            StandardLibraryConverter.ConvertContainerInitializer(ref value, type + templateArguments, StlTypeNames.PythonTypeOf(type));
         DeclaredNames.Add(name);
         DeclaredTypes[name] = type + templateArguments;
         line = indent + name + " = " + value;

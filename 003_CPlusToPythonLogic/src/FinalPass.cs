@@ -109,6 +109,7 @@ public static class FinalPass
                                         line = TextUtil.ReplaceAll(line, Keywords.OptionalModifier + " ", "", false, true);
                                     }
 
+                                    PostProcessor.ConvertLibraryMembers(ref line);
                                     StandardLibraryConverter.ConvertStringConversionFunctions(ref line);
                                     StandardLibraryConverter.ConvertMathFunctions(ref line);
                                     StandardLibraryConverter.ConvertCStdLibFunctions(ref line, new ImportTracker());

@@ -60,10 +60,9 @@ internal static class PostProcessor
     private static string memberPrefix = "";
     private static readonly HashSet<string> methodLocals = new HashSet<string>();
 
-    internal static void FixMemberCalls(ref string line)
+    // members of strings and containers (variables declared in the converted lines) are converted by the standard library converter
+    internal static void ConvertLibraryMembers(ref string line)
     {
-        QualifyMembers(ref line);
-        // members of strings and containers (variables the declaration scans met) are converted by the standard library converter
         int dot = -1;
         while ((dot = TextUtil.IndexOfCode(line, ".", dot + 1, true)) > 0)
         {
@@ -78,6 +77,11 @@ internal static class PostProcessor
             if (line != before)
                 dot = start;
         }
+    }
+
+    internal static void FixMemberCalls(ref string line)
+    {
+        QualifyMembers(ref line);
         line = TextUtil.ReplaceAll(line, ".push_back(", ".append(", false, true);
         foreach (var (method, format) in MemberCalls)
         {
@@ -158,6 +162,8 @@ internal static class PostProcessor
             char before = TextUtil.PreviousNonSpaceChar(line, open - 1);
             if (before != '=' && before != '(' && before != ',' && before != '[' && !line.Substring(0, open).TrimEnd().EndsWith("return"))
                 continue;
+            if (before == '=' && DeclarationConverter.DeclaredTypes.TryGetValue(line.Substring(0, open).Trim().TrimEnd('=').Trim(), out string declared) && declared.StartsWith("dict"))
+                continue; // a dict's braces stay
             int depth = 0, close = -1;
             for (int i = open; i < line.Length && close == -1; i++)
             {
@@ -170,6 +176,8 @@ internal static class PostProcessor
             }
             if (close == -1)
                 break;
+            if (TextUtil.SplitTopLevel(line.Substring(open + 1, close - open - 1), ':', false).Count > 1)
+                continue; // a dict literal ({key: value}) stays
             line = line.Substring(0, open) + "[" + line.Substring(open + 1, close - open - 1) + "]" + line.Substring(close + 1);
         }
     }

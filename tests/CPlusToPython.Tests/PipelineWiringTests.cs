@@ -46,7 +46,14 @@ public class PipelineWiringTests
     public void MembersOfDeclaredStringsAndContainersConvert()
     {
         string python = ConvertFile("    string s = \"abc\";\r\n    string t = s.substr(1);\r\n    vector<int> v;\r\n    v.pop_back();\r\n    int f = v.front();\r\n    map<string, int> m;\r\n    m.erase(\"a\");");
-        Assert.Contains("    t = s[1:]\r\n    v = []\r\n    v.pop()\r\n    f = v[0]\r\n    m = dict()\r\n    m.pop(\"a\")", python);
+        Assert.Contains("    t = s[1:]\r\n    v = []\r\n    v.pop()\r\n    f = v[0]\r\n    m = {}\r\n    m.pop(\"a\")", python);
+    }
+
+    [Fact]
+    public void MapInitializersAndInsertedPairsBecomeDictLiterals()
+    {
+        string python = ConvertFile("    map<string, int> m = { {\"a\", 1}, {\"b\", 2} };\r\n    m.insert(make_pair(\"c\", 3));");
+        Assert.Contains("    m = {\"a\": 1, \"b\": 2}\r\n    m.update({\"c\": 3})", python);
     }
 
     [Fact]
