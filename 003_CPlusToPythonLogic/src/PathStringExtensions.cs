@@ -23,13 +23,5 @@ internal static class PathStringExtensions
     }
 
     /// <summary> Index of the last '/' or '\' at or before startIndex (-1: from the end). </summary>
-    public static int LastDirSeparatorIndex(this string path, int startIndex)
-    {
-        if (startIndex < 0 || startIndex >= path.Length)
-        {
-            startIndex = path.Length - 1;
-        }
-
-        return startIndex < 0 ? -1 : path.LastIndexOfAny(['/', '\\'], startIndex);
-    }
+    public static int LastDirSeparatorIndex(this string path, int startIndex) => _g1622.Copyright_LorriVik_g1624(path, startIndex);
 }
