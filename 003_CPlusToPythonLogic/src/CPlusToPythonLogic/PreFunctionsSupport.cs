@@ -71,7 +71,7 @@ internal static class PreFunctionsText
 
     public static bool IsLetter(this char c) => char.IsLetter(c);
 
-    public static char CharAt(this string text, int index) => index >= 0 && index < text.Length ? text[index] : '\0';
+    public static char CharAt(this string text, int index) => CPlusTypeConversion.CPlusGetChar(text, index);
 
     public static string ReplaceAt(this string text, int index, char c) => StringUtils.ReplaceCharAt(text, index, c);
 

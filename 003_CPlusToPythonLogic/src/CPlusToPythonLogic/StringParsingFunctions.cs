@@ -9,7 +9,7 @@ namespace CPlusToPythonLogic
 
 		public static string getLeadingWhitespace(string text) => CodeAnalysisHelper.GetIndentation(text);
 
-		public static char getCharAtIndex(string text, int index) => index >= 0 && index < text.Length ? text[index] : '\0';
+		public static char getCharAtIndex(string text, int index) => CPlusTypeConversion.CPlusGetChar(text, index);
 
 		// the last character before or at index that is not whitespace
 		public static char getCodeCharAtIndex(string text, int index) => CodeAnalysisHelper.PreviousNonSpaceChar(text, index);

@@ -9,7 +9,7 @@ internal static class Conversion
 
     public static string GetLeadingWhiteSpace(string text) => StringHelper.LeadingWhitespace(text);
 
-    public static char CharAt(string text, int index) => index >= 0 && index < text.Length ? text[index] : '\0';
+    public static char CharAt(string text, int index) => CPlusTypeConversion.CPlusGetChar(text, index);
 
     public static char PreviousNonWhiteChar(string text, int index) => StringHelper.PreviousNonSpaceChar(text, index);
 

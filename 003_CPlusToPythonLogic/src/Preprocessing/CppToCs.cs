@@ -19,7 +19,7 @@ internal static class CppToCs
 
     public static int IndexOfWholeWord(this string text, string word, int start, bool caseSensitive) => CodeAnalysisHelper.IndexOfIdentifier(text, word, start, caseSensitive);
 
-    public static char GetCharAt(this string text, int index) => index >= 0 && index < text.Length ? text[index] : '\0';
+    public static char GetCharAt(this string text, int index) => CPlusTypeConversion.CPlusGetChar(text, index);
 
     // the last non-blank character at or before index
     public static char GetPrecedingCharAt(this string text, int index) => CodeAnalysisHelper.PreviousNonSpaceChar(text, index);
