@@ -49,13 +49,16 @@ public class SampleConversionTests
         Assert.DoesNotContain(";\n", python);
     }
 
-    [Fact]
-    public void NestedSwitchWithLabelsAtTheSwitchIndentBecomesNestedIfChains()
+    [Theory]
+    [InlineData("void f(int a, int b)\n{\n    switch (a) {\n    case 1:\n        switch (b)\n        {\n        case 2:\n            g();\n            break;\n        default:\n            h();\n        }\n        break;\n    default:\n        return;\n    }\n}\n",
+        "def f(a, b):\n    if a == 1:\n        if b == 2:\n            g()\n        else:\n            h()\n    else:\n        return")]
+    [InlineData("int f(char c)\n{\n    switch (c)\n    {\n    case 'a': return 1;\n    case 'c': foo(); break;\n    }\n    return 0;\n}\n",
+        "def f(c):\n    if c == 'a':\n        return 1\n    elif c == 'c':\n        foo()\n    return 0")]
+    public void SwitchesWithLabelsAtTheSwitchIndentBecomeIfChains(string source, string expected)
     {
-        string source = "void f(int a, int b)\n{\n    switch (a) {\n    case 1:\n        switch (b)\n        {\n        case 2:\n            g();\n            break;\n        default:\n            h();\n        }\n        break;\n    default:\n        return;\n    }\n}\n";
         _g158._g3();
         var converter = new CppToPythonConverter(source.Replace("\n", "\r\n"), true, "", false);
         converter.Convert();
-        Assert.Equal("def f(a, b):\r\n    if a == 1:\r\n        if b == 2:\r\n            g()\r\n        else:\r\n            h()\r\n    else:\r\n        return", converter.ConvertedCode.Trim());
+        Assert.Equal(expected, converter.ConvertedCode.Trim().Replace("\r\n", "\n"));
     }
 }

@@ -29,6 +29,12 @@ internal static class SwitchStatementConverter
                 labelIndent = indent;
                 level = indent - headerIndent;
             }
+            // a statement written on its label's line (split off by the clean-up pass) or the 'pass' of an empty case goes into the case body
+            if (!isLabel && labelIndent > -1 && indent <= labelIndent && text != "{" && text != "}")
+            {
+                code = (bodyIndent < 0 ? new string(' ', labelIndent) + _g2200._g2215 : new string(' ', bodyIndent)) + text;
+                indent = StringHelper.LeadingWhitespace(code).Length;
+            }
             if (!isLabel && bodyIndent < 0 && labelIndent > -1 && indent > labelIndent)
                 bodyIndent = indent;
             bool exit = false;
@@ -44,11 +50,6 @@ internal static class SwitchStatementConverter
                     lines.Insert(i, "");
                     i = ++labelLine;
                 }
-            }
-            else if (text == "pass" && indent == 0)
-            {
-                code = (bodyIndent < 0 ? new string(' ', labelIndent) + _g2200._g2215 : new string(' ', bodyIndent)) + "pass";
-                indent = StringHelper.LeadingWhitespace(code).Length;
             }
             else if (text == "break;" && indent == bodyIndent)
                 exit = true;
