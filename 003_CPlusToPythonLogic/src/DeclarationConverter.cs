@@ -167,7 +167,9 @@ internal static class DeclarationConverter
         if (value.StartsWith("new "))
             value = value.Substring(4).TrimStart();
         DeclaredNames.Add(name);
-        line = indent + name + " = " + value;
+        // the 'Include type hints' option: 'name: hint = value'
+        string typeHint = Options._g912.Copyright_CalnoTia_Solutions_g921 ? ": " + _g2287._g2289(type, isPointer ? "*" : "", after.StartsWith('[') ? "[]" : "", null, false) : "";
+        line = indent + name + typeHint + " = " + value;
     }
 
     private static readonly HashSet<string> StatementWords = new HashSet<string> { "return", "delete", "throw", "else", "case", "goto", "co_return", "co_yield", "co_await", "using", "typedef", "namespace", "class", "struct", "enum", "union", "template", "friend", "operator", "def", "import", "from", "raise", "pass", "print", "not", "and", "or", "in", "is", "lambda", "yield", "del", "assert", "global", "with" };

@@ -42,4 +42,19 @@ public class DeclarationWiringTests
         Assert.Contains("        a = 1\r\n        b = None", python);
         Assert.Contains("return self.width * self.height", python);
     }
+
+    [Fact]
+    public void TypeHintsOptionAnnotatesDeclarations()
+    {
+        Options.Python.IncludeTypeHints = true;
+        try
+        {
+            string python = ConvertFile("class Widget\r\n{\r\n};\r\n\r\nvoid Run()\r\n{\r\n    int a = 1, b[3];\r\n    double d;\r\n    Widget* w;\r\n}\r\n");
+            Assert.Contains("    a: int = 1\r\n    b: Optional[List[int]] = [0] * 3", python);
+            Assert.Contains("    d: float = 0.0", python);
+            Assert.Contains("    w: Optional[Widget] = None", python);
+            Assert.Contains("from typing import List, Optional", python);
+        }
+        finally { Options.Python.IncludeTypeHints = false; }
+    }
 }
