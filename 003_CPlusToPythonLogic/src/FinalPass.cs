@@ -252,6 +252,7 @@ public static class FinalPass
 
                                     PostProcessor.FixCollections(ref line);
 
+                                    CastConversion.ConvertDynamicCasts(ref line);
                                     CastConverter.RemoveCasts(ref line);
 
                                     if (StatementConverter.TryHandleBlockStart(line, lines, ref currentIndex, comment))

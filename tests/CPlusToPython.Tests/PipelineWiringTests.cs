@@ -6,10 +6,10 @@ public class PipelineWiringTests
 {
     public PipelineWiringTests() => _g2200._g2215 = "    ";
 
-    private static string ConvertFile(string body)
+    private static string ConvertFile(string body, string declarations = "")
     {
         _g158._g3();
-        var converter = new CppToPythonConverter("#include <iostream>\r\nusing namespace std;\r\n\r\nint main()\r\n{\r\n" + body + "\r\n    return 0;\r\n}\r\n", false, "main.cpp", false);
+        var converter = new CppToPythonConverter("#include <iostream>\r\nusing namespace std;\r\n" + declarations + "\r\nint main()\r\n{\r\n" + body + "\r\n    return 0;\r\n}\r\n", false, "main.cpp", false);
         try { converter.Convert(); }
         finally { FileContext.UsesStdNamespace = false; }
         return converter.ConvertedCode;
@@ -61,6 +61,13 @@ public class PipelineWiringTests
     {
         string python = ConvertFile("    int n = 4;\r\n    double* d = new double[n];\r\n    std::string* s = new std::string[2];");
         Assert.Contains("    d = [0.0 for _ in range(n)]\r\n    s = [\"\" for _ in range(2)]", python);
+    }
+
+    [Fact]
+    public void DynamicCastsBecomeTypeTests()
+    {
+        string python = ConvertFile("    Derived* d = dynamic_cast<Derived*>(b);\r\n    if (dynamic_cast<Derived*>(b) != nullptr)\r\n        d = 0;", "class Base { };\r\nclass Derived : public Base { };\r\n");
+        Assert.Contains("    d = b if isinstance(b, Derived) else None\r\n    if isinstance(b, Derived):", python);
     }
 
     [Fact]
