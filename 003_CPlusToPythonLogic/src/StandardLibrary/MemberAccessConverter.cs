@@ -39,6 +39,9 @@ internal sealed class MemberAccessConverter
             case "dict":
                 StandardLibraryConverter.ConvertMapMember(ref line, name, ref start, ref end);
                 break;
+            case "tuple":
+                StandardLibraryConverter.ConvertPairMember(ref line, name, converter.TypeArguments, ref start, ref end);
+                break;
         }
     }
 }
