@@ -52,7 +52,7 @@ internal static class Copyright_LorriVik_g1
                 else if (kind == _g0.Enums && isEnum && name.Length > 0)
                 {
                     SymbolTable.Current.AddType(name, TypeKind.EnumType);
-                    RegisterEnumMembers(lines, i, name, CurrentNamespace(scopes));
+                    RegisterEnumMembers(lines, i, name, ScopePath(scopes));
                 }
                 pendingScope = name;
                 pendingIsType = true;
@@ -129,6 +129,18 @@ internal static class Copyright_LorriVik_g1
                 return scope.Name;
         }
         return "";
+    }
+
+    // the names of the enclosing namespaces and types, outermost first: 'ns.Type' (the scope an enum is reached through)
+    private static string ScopePath(Stack<(string Name, bool IsType)> scopes)
+    {
+        string path = "";
+        foreach (var scope in scopes)
+        {
+            if (scope.Name.Length > 0)
+                path = path.Length > 0 ? scope.Name + "." + path : scope.Name;
+        }
+        return path;
     }
 
     private static void RegisterEnumMembers(List<string> lines, int index, string enumName, string namespaceName)

@@ -57,6 +57,7 @@ internal static class PostProcessor
     // the class and method that the final pass is in (from the Python lines it has converted)
     private static string currentClass = "";
     private static int classIndent = -1, methodIndent = -1;
+    private static readonly Stack<(string Class, int Indent)> outerClasses = new Stack<(string, int)>();
     private static string memberPrefix = "";
     private static readonly HashSet<string> methodLocals = new HashSet<string>();
 
@@ -101,15 +102,18 @@ internal static class PostProcessor
         if (text.Length == 0)
             return;
         int indent = line.Length - line.TrimStart().Length;
-        if (classIndent > -1 && indent <= classIndent)
+        while (classIndent > -1 && indent <= classIndent)
         {
-            currentClass = "";
-            classIndent = methodIndent = -1;
+            // the end of a nested class goes back to its outer class
+            (currentClass, classIndent) = outerClasses.Count > 0 ? outerClasses.Pop() : ("", -1);
+            methodIndent = -1;
         }
         if (methodIndent > -1 && indent <= methodIndent)
             methodIndent = -1;
         if (text.StartsWith("class ") && text.EndsWith(':'))
         {
+            if (classIndent > -1 && methodIndent == -1)
+                outerClasses.Push((currentClass, classIndent));
             currentClass = IdentifierParser.ReadIdentifier(text, "class ".Length);
             classIndent = indent;
             return;

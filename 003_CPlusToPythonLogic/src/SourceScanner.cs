@@ -22,6 +22,7 @@ internal static class SourceScanner
     {
         string currentType = "";
         int depth = 0, typeDepth = -1;
+        Stack<(string Type, int Depth)> outerTypes = new Stack<(string, int)>();
         foreach (string line in lines)
         {
             string text = line.Trim();
@@ -31,6 +32,9 @@ internal static class SourceScanner
                 TypeCache.AddType(name);
                 if (!text.EndsWith(';'))
                 {
+                    // after a nested type its class's members follow
+                    if (currentType.Length > 0)
+                        outerTypes.Push((currentType, typeDepth));
                     currentType = name;
                     typeDepth = depth;
                 }
@@ -67,10 +71,7 @@ internal static class SourceScanner
                 if (c == '{')
                     depth++;
                 else if (c == '}' && --depth == typeDepth)
-                {
-                    currentType = "";
-                    typeDepth = -1;
-                }
+                    (currentType, typeDepth) = outerTypes.Count > 0 ? outerTypes.Pop() : ("", -1);
             }
         }
     }

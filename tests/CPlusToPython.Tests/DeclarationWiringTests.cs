@@ -57,4 +57,13 @@ public class DeclarationWiringTests
         }
         finally { Options.Python.IncludeTypeHints = false; }
     }
+
+    [Fact]
+    public void EnumInClassIsQualifiedThroughTheScopeTracker()
+    {
+        string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    enum Kind { Round, Square };\r\n    Kind k = Round;\r\n    int Get() { return k == Square ? 1 : 0; }\r\n};\r\n\r\nint Use()\r\n{\r\n    return Shape::Round;\r\n}\r\n");
+        Assert.Contains("    class Kind(Enum):\r\n        Round = 0\r\n        Square = 1\r\n    k = Kind.Round", python);
+        Assert.Contains("return 1 if self.k == Kind.Square else 0", python);
+        Assert.Contains("return Shape.Kind.Round", python);
+    }
 }

@@ -97,7 +97,7 @@ internal sealed class ConversionContext
             {
                 Scope closed = scopes.Pop();
                 if (closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass"); // an empty Python block needs 'pass'
-                if (closed.ClassName != null) scopeNames.TryPop(out _);
+                if (closed.ClassName != null && closed.EnumValue == null) { scopeNames.TryPop(out _); CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PopType(); }
             }
             if (text != "};" && text.Length > 1) Append(target, indent + text); // "} while (x);", "} else {"
             if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -163,6 +163,7 @@ internal sealed class ConversionContext
         Append(target, indent + "class " + name + (bases.Count > 0 ? "(" + string.Join(", ", bases) + ")" : "") + ":");
         OpenScope(new Scope { ClassName = name, Indent = indent, Bases = bases }, text);
         scopeNames.Push(name);
+        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PushType(name, null, keyword == "struct " ? _g185.Struct : _g185.Class, false, false, null);
         access = keyword == "struct " ? "public" : "private";
         return true;
     }
