@@ -109,6 +109,7 @@ public static class FinalPass
                                         line = TextUtil.ReplaceAll(line, Keywords.OptionalModifier + " ", "", false, true);
                                     }
 
+                                    PostProcessor.ConvertLibraryMembers(ref line);
                                     StandardLibraryConverter.ConvertStringConversionFunctions(ref line);
                                     StandardLibraryConverter.ConvertMathFunctions(ref line);
                                     StandardLibraryConverter.ConvertCStdLibFunctions(ref line, new ImportTracker());
@@ -251,6 +252,7 @@ public static class FinalPass
 
                                     PostProcessor.FixCollections(ref line);
 
+                                    CastConversion.ConvertDynamicCasts(ref line);
                                     CastConverter.RemoveCasts(ref line);
 
                                     if (StatementConverter.TryHandleBlockStart(line, lines, ref currentIndex, comment))
