@@ -96,6 +96,8 @@ public static class FinalPass
                                     {
                                         for (int printIndex = currentIndex + 1; printIndex <= currentIndex + lines.Count - lineTotal; printIndex++)
                                             lines[printIndex] = line.Substring(0, line.Length - line.TrimStart().Length) + lines[printIndex];
+                                        if (comment.Length > 0)
+                                            lines[currentIndex + lines.Count - lineTotal] += " //" + comment;
                                         continue;
                                     }
                                     if (TextUtil.IndexOfWord(line, "sizeof", 0, true) > -1)

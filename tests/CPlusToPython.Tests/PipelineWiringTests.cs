@@ -73,8 +73,8 @@ public class PipelineWiringTests
     [Fact]
     public void CoutSequenceBecomesIndentedPrints()
     {
-        string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl;\r\n    }");
-        Assert.Contains("    if x > 1:\r\n        print(\"x = \", end = \"\")\r\n        print(x, end = \"\")\r\n        print()", python);
+        string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl; // x\r\n    }");
+        Assert.Contains("    if x > 1:\r\n        print(\"x = \", end = \"\")\r\n        print(x, end = \"\")\r\n        print() # x", python);
         Assert.DoesNotContain("cout", python);
     }
 }
