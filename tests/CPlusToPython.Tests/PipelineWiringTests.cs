@@ -45,8 +45,8 @@ public class PipelineWiringTests
     [Fact]
     public void MembersOfDeclaredStringsAndContainersConvert()
     {
-        string python = ConvertFile("    string s = \"abc\";\r\n    string t = s.substr(1);\r\n    vector<int> v;\r\n    v.pop_back();\r\n    int f = v.front();\r\n    map<string, int> m;\r\n    m.erase(\"a\");\r\n    pair<int, string> p = make_pair(1, s);\r\n    int a = p.first;");
-        Assert.Contains("    t = s[1:]\r\n    v = []\r\n    v.pop()\r\n    f = v[0]\r\n    m = {}\r\n    m.pop(\"a\")\r\n    p = (1, s)\r\n    a = p[0]", python);
+        string python = ConvertFile("    string s = \"abc\";\r\n    string t = s.substr(1);\r\n    vector<int> v;\r\n    v.pop_back();\r\n    sort(v.begin(), v.end());\r\n    int f = v.front();\r\n    map<string, int> m;\r\n    m.erase(\"a\");\r\n    pair<int, string> p = make_pair(1, s);\r\n    int a = p.first;");
+        Assert.Contains("    t = s[1:]\r\n    v = []\r\n    v.pop()\r\n    v.sort()\r\n    f = v[0]\r\n    m = {}\r\n    m.pop(\"a\")\r\n    p = (1, s)\r\n    a = p[0]", python);
     }
 
     [Fact]
