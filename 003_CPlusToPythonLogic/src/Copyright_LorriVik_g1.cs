@@ -49,7 +49,7 @@ internal static class Copyright_LorriVik_g1
                     SymbolTable.Current.AddType(name, TypeKind.ClassicUserDefinedType);
                     DictionariesAndSets.AllClassNames[name] = name;
                 }
-                else if (kind == _g0.Enums && isEnum && name.Length > 0)
+                else if (kind == _g0.Enums && isEnum && (name = ConversionContext.EnumName(text)).Length > 0)
                 {
                     SymbolTable.Current.AddType(name, TypeKind.EnumType);
                     RegisterEnumMembers(lines, i, name, ScopePath(scopes));
@@ -148,7 +148,9 @@ internal static class Copyright_LorriVik_g1
         string body = "";
         for (int i = index; i < lines.Count; i++)
         {
-            body += " " + lines[i];
+            string line = lines[i];
+            CommentHelper.RemoveOriginalCommentFromLine(ref line, out _);
+            body += " " + line;
             if (lines[i].Contains('}'))
                 break;
         }

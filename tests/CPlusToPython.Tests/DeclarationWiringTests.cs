@@ -32,6 +32,10 @@ public class DeclarationWiringTests
         Assert.Contains("    c = Color.Green", python);
         Assert.Contains("1 if c == Color.Red else 0", python);
         Assert.Contains("from enum import Enum", python);
+        python = ConvertFile("typedef enum { Small, Large } Size;\r\nenum Flags\r\n{\r\n    Read = 1,   // r\r\n    Write = 2\r\n};\r\n\r\nint F()\r\n{\r\n    Size s = Large;\r\n    return Read | Write;\r\n}\r\n");
+        Assert.Contains("class Size(Enum):\r\n    Small = 0\r\n    Large = 1", python);
+        Assert.Contains("    Read = 1 # r\r\n    Write = 2", python);
+        Assert.Contains("    s = Size.Large\r\n    return Flags.Read | Flags.Write", python);
     }
 
     [Fact]

@@ -122,16 +122,28 @@ internal sealed class ConversionContext
     private bool TryEnumHeader(string text, string indent, StringBuilder target)
     {
         if (!DefinitionChecks.IsEnumDefinition(text) || text.EndsWith(';') && !text.Contains('{')) return false;
-        string name = DefinitionChecks.GetTypeName(text);
+        string name = EnumName(text);
         if (name.Length == 0) return false;
         _g1255._g1270(target);
         Append(target, indent + "class " + name + "(Enum):");
-        OpenScope(new Scope { ClassName = name, Indent = indent, EnumValue = "-1" }, text);
+        var scope = new Scope { ClassName = name, Indent = indent, EnumValue = "-1" };
+        int open = text.IndexOf('{'), close = text.LastIndexOf('}');
+        if (open > -1 && close > open) AppendEnumMembers(scope, text.Substring(open + 1, close - open - 1), indent + _g2200._g2215, target);
+        else OpenScope(scope, text);
         return true;
+    }
+
+    // the name a typedef gives an enum ('typedef enum { A } Name;') or the enum's own name
+    internal static string EnumName(string text)
+    {
+        int close = text.LastIndexOf('}');
+        string typedefName = text.StartsWith("typedef ") && close > -1 ? IdentifierParser.ReadIdentifier(text.Substring(close + 1).Trim(), 0) : "";
+        return typedefName.Length > 0 ? typedefName : DefinitionChecks.GetTypeName(text);
     }
 
     private static void AppendEnumMembers(Scope scope, string text, string indent, StringBuilder target)
     {
+        CommentHelper.RemoveOriginalCommentFromLine(ref text, out string comment);
         foreach (string member in Conversion.GetSameLevelItemsList(text.TrimEnd(','), ",", true))
         {
             int equals = member.IndexOf('=');
@@ -141,6 +153,7 @@ internal sealed class ConversionContext
                 : int.TryParse(scope.EnumValue, out int last) ? (last + 1).ToString() : scope.EnumValue + " + 1";
             Append(target, indent + name + " = " + scope.EnumValue);
         }
+        if (comment.Length > 0) target.Append(" //" + comment);
     }
 
     private static void Append(StringBuilder target, string line) => target.Append(target.Length == 0 ? line : "\r\n" + line);
