@@ -71,6 +71,13 @@ public class PipelineWiringTests
     }
 
     [Fact]
+    public void StreamFlagsDoNotCarryOverToTheNextConversion()
+    {
+        Assert.Contains("print(\"{0:x}\".format(x), end = \"\")", ConvertFile("    cout << hex << x;"));
+        Assert.Contains("    print(y, end = \"\")", ConvertFile("    cout << y;"));
+    }
+
+    [Fact]
     public void CoutSequenceBecomesIndentedPrints()
     {
         string python = ConvertFile("    int x = 2;\r\n    if (x > 1)\r\n    {\r\n        cout << \"x = \" << x << endl; // x\r\n    }");

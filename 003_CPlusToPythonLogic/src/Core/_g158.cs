@@ -16,5 +16,7 @@ internal static class _g158
         UserDefinitions.Clear();
         DictionariesAndSets.AllClassNames.Clear();
         _g2520.Reset();
+        CPlusToPythonLogic.HelperFunctions.BCLFunctions.CInputOutputFunctions.ResetClassData();
+        DeclarationConverter.DeclaredTypes.Clear();
     }
 }
