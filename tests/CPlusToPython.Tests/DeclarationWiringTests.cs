@@ -36,6 +36,9 @@ public class DeclarationWiringTests
         Assert.Contains("class Size(Enum):\r\n    Small = 0\r\n    Large = 1", python);
         Assert.Contains("    Read = 1 # r\r\n    Write = 2", python);
         Assert.Contains("    s = Size.Large\r\n    return Flags.Read | Flags.Write", python);
+        python = ConvertFile("enum Color { Red, Green };\r\nstruct Pixel { int Red; };\r\n\r\nint F(Pixel px)\r\n{\r\n    return px.Red + Green;\r\n}\r\n");
+        Assert.Contains("class Pixel:\r\n    Red = 0", python);
+        Assert.Contains("return px.Red + Color.Green", python);
     }
 
     [Fact]

@@ -112,7 +112,7 @@ internal sealed class ConversionContext
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
-        PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
+        if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         _g1255._g1270(target);
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -131,6 +131,17 @@ internal sealed class ConversionContext
         if (open > -1 && close > open) AppendEnumMembers(scope, text.Substring(open + 1, close - open - 1), indent + _g2200._g2215, target);
         else OpenScope(scope, text);
         return true;
+    }
+
+    // a declaration of a name that is also an enum member ('int Red;') keeps its name
+    private static bool DeclaresEnumMemberName(string text)
+    {
+        int end = text.IndexOfAny(['=', ';', '[', '{', '(', ',']);
+        string head = (end > -1 ? text.Substring(0, end) : text).TrimEnd();
+        string name = head.Length > 0 ? IdentifierParser.GetIdentifierBefore(head, head.Length - 1) : "";
+        string type = head.Substring(0, head.Length - name.Length).TrimEnd();
+        return name.Length > 0 && type.Length > 0 && (char.IsLetterOrDigit(type[^1]) || type[^1] is '_' or '*' or '&' or '>')
+            && !statementWords.Contains(type) && SymbolTable.Current.Lookup(name)?.Kind == TypeKind.EnumType;
     }
 
     // the name a typedef gives an enum ('typedef enum { A } Name;') or the enum's own name
