@@ -73,4 +73,11 @@ public class DeclarationWiringTests
         Assert.Contains("return 1 if self.k == Kind.Square else 0", python);
         Assert.Contains("return Shape.Kind.Round", python);
     }
+
+    [Fact]
+    public void NestedClassEndsWithTheOuterClassAccessAndMembers()
+    {
+        string python = ConvertFile("class Outer\r\n{\r\n    class Inner\r\n    {\r\n    public:\r\n        Inner(int x) {}\r\n    };\r\n    int count;\r\n    void Call()\r\n    {\r\n        Inner u(1), w(2);\r\n        count = 1;\r\n    }\r\n};\r\n");
+        Assert.Contains("    def _Call(self):\r\n        u = Inner(1)\r\n        w = Inner(2)\r\n        self.count = 1", python);
+    }
 }

@@ -11,6 +11,7 @@ internal sealed class ConversionContext
         public string Indent = "";
         public int BodyLines;
         public string EnumValue;   // the value of the last member of an enum body ("-1" before the first)
+        public string OuterAccess; // the access in force in the enclosing class, back after a nested class
     }
 
     // statements that must follow the converted code (static member definitions need their class first)
@@ -97,7 +98,7 @@ internal sealed class ConversionContext
             {
                 Scope closed = scopes.Pop();
                 if (closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass"); // an empty Python block needs 'pass'
-                if (closed.ClassName != null && closed.EnumValue == null) { scopeNames.TryPop(out _); CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PopType(); }
+                if (closed.ClassName != null && closed.EnumValue == null) { scopeNames.TryPop(out _); CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PopType(); access = closed.OuterAccess ?? access; }
             }
             if (text != "};" && text.Length > 1) Append(target, indent + text); // "} while (x);", "} else {"
             if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -185,7 +186,7 @@ internal sealed class ConversionContext
             : [];
         _g1255._g1270(target);
         Append(target, indent + "class " + name + (bases.Count > 0 ? "(" + string.Join(", ", bases) + ")" : "") + ":");
-        OpenScope(new Scope { ClassName = name, Indent = indent, Bases = bases }, text);
+        OpenScope(new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access }, text);
         scopeNames.Push(name);
         CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PushType(name, null, keyword == "struct " ? _g185.Struct : _g185.Class, false, false, null);
         access = keyword == "struct " ? "public" : "private";
