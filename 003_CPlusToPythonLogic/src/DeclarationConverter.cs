@@ -99,10 +99,14 @@ internal static class DeclarationConverter
     {
         string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim().TrimEnd(';').TrimEnd();
+        bool isStatic = false;
         foreach (string modifier in Modifiers)
         {
             while (text.StartsWith(modifier, System.StringComparison.Ordinal))
+            {
+                isStatic |= modifier == "static ";
                 text = text.Substring(modifier.Length).TrimStart();
+            }
         }
         string type = IdentifierParser.ReadIdentifier(text, 0);
         while (type.Length < text.Length && text.Substring(type.Length).StartsWith("::", System.StringComparison.Ordinal))
@@ -126,7 +130,7 @@ internal static class DeclarationConverter
             string typeText = text.Substring(0, text.Length - rest.Length);
             for (int i = 0; i < declarators.Count; i++)
             {
-                string single = indent + typeText + " " + declarators[i].Trim();
+                string single = indent + (isStatic ? "static " : "") + typeText + " " + declarators[i].Trim();
                 ConvertLine(ref single);
                 declarators[i] = single;
             }
@@ -173,7 +177,9 @@ internal static class DeclarationConverter
         DeclaredNames.Add(name);
         DeclaredTypes[name] = type + templateArguments;
         // the 'Include type hints' option: 'name: hint = value'
-        string typeHint = Options._g912.Copyright_CalnoTia_Solutions_g921 ? ": " + _g2287._g2289(type + templateArguments, isPointer ? "*" : "", after.StartsWith('[') ? "[]" : "", null, false) : "";
+        string typeHint = Options._g912.Copyright_CalnoTia_Solutions_g921 ? _g2287._g2289(type + templateArguments, isPointer ? "*" : "", after.StartsWith('[') ? "[]" : "", null, false) : "";
+        if (typeHint.Length > 0)
+            typeHint = ": " + (isStatic && PostProcessor.IsClassLevel(indent.Length) ? "ClassVar[" + typeHint + "]" : typeHint);
         line = indent + name + typeHint + " = " + value;
     }
 

@@ -80,6 +80,10 @@ internal static class PostProcessor
         }
     }
 
+    // a line at that indentation is in a class body, outside its methods (as the lines converted so far show)
+    internal static bool IsClassLevel(int indent) => classIndent > -1 && (indent > classIndent
+        ? methodIndent == -1 || indent <= methodIndent : outerClasses.Count > 0 && outerClasses.Peek().Indent < indent);
+
     internal static void FixMemberCalls(ref string line)
     {
         QualifyMembers(ref line);

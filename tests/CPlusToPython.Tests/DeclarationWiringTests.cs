@@ -61,6 +61,10 @@ public class DeclarationWiringTests
             Assert.Contains("    d: float = 0.0", python);
             Assert.Contains("    w: Optional[Widget] = None", python);
             Assert.Contains("from typing import List, Optional", python);
+            python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count, limit;\r\n    int value;\r\n    void Add()\r\n    {\r\n        static int calls = 0;\r\n    }\r\n};\r\n");
+            Assert.Contains("    count: ClassVar[int] = 0\r\n    limit: ClassVar[int] = 0\r\n    value: int = 0", python);
+            Assert.Contains("        calls: int = 0", python);
+            Assert.Contains("from typing import ClassVar", python);
         }
         finally { Options.Python.IncludeTypeHints = false; }
     }

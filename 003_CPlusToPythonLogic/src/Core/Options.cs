@@ -165,7 +165,7 @@ internal static class Options
             ("math.", "import math"), ("sys.", "import sys"), ("os.", "import os"), ("re.", "import re"),
             ("random.", "import random"), ("time.", "import time"), ("copy.", "import copy"), ("threading.", "import threading")
         ];
-        private static readonly string[] typingNames = ["Optional", "List", "Dict", "Set", "Tuple", "Callable", "Any"];
+        private static readonly string[] typingNames = ["Optional", "List", "Dict", "Set", "Tuple", "Callable", "Any", "ClassVar"];
         private readonly SortedSet<string> imports = new(StringComparer.Ordinal);
         private readonly SortedSet<string> typing = new(StringComparer.Ordinal);
         private List<string> currentLines;
