@@ -149,6 +149,12 @@ internal static class PostProcessor
         {
             if (methodLocals.Contains(member) || DeclarationConverter.DeclaredNames.Contains(member))
                 continue;
+            if (TypeCache.IsStaticMember(currentClass, member))
+            {
+                // a static field is reached through its class
+                new StaticMemberInfo(member, false, false, false, 0, 0, true, false, Copyright_LorriVik_g181.UserCode, true).QualifyReferences(ref line, "", currentClass, false);
+                continue;
+            }
             int pos = -1;
             while ((pos = TextUtil.IndexOfWord(line, member, pos + 1, true)) > -1)
             {

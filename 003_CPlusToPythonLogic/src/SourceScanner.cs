@@ -62,7 +62,7 @@ internal static class SourceScanner
                         declaration = declaration.TrimEnd();
                         string field = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
                         if (field.Length > 0 && (field.Length < declaration.Length || part != text.TrimEnd(';') && declaration.Trim() == field))
-                            TypeCache.AddMember(currentType, field);
+                            TypeCache.AddMember(currentType, field, StringOps.StartsWithWord(text, "static") || StringOps.StartsWithWord(text, "inline static"));
                     }
                 }
             }
@@ -97,17 +97,22 @@ internal static class TypeCache
 {
     private static readonly HashSet<string> types = new HashSet<string>();
     private static readonly Dictionary<string, HashSet<string>> members = new Dictionary<string, HashSet<string>>();
+    private static readonly HashSet<string> staticMembers = new HashSet<string>();
 
     internal static void AddType(string name) => types.Add(name);
 
     internal static bool IsType(string name) => types.Contains(name);
 
-    internal static void AddMember(string typeName, string memberName)
+    internal static void AddMember(string typeName, string memberName, bool isStatic = false)
     {
         if (!members.TryGetValue(typeName, out HashSet<string> names))
             members[typeName] = names = new HashSet<string>();
         names.Add(memberName);
+        if (isStatic)
+            staticMembers.Add(typeName + "." + memberName);
     }
+
+    internal static bool IsStaticMember(string typeName, string memberName) => staticMembers.Contains(typeName + "." + memberName);
 
     internal static bool HasMember(string typeName, string memberName) => members.TryGetValue(typeName, out HashSet<string> names) && names.Contains(memberName);
 
@@ -115,7 +120,11 @@ internal static class TypeCache
 
     internal static void ClearTypes() => types.Clear();
 
-    internal static void ClearMembers() => members.Clear();
+    internal static void ClearMembers()
+    {
+        members.Clear();
+        staticMembers.Clear();
+    }
 }
 
 // whether a method has an implementation in the file, remembered per method name

@@ -84,4 +84,11 @@ public class DeclarationWiringTests
         string python = ConvertFile("class Outer\r\n{\r\n    class Inner\r\n    {\r\n    public:\r\n        Inner(int x) {}\r\n    };\r\n    int count;\r\n    void Call()\r\n    {\r\n        Inner u(1), w(2);\r\n        count = 1;\r\n    }\r\n};\r\n");
         Assert.Contains("    def _Call(self):\r\n        u = Inner(1)\r\n        w = Inner(2)\r\n        self.count = 1", python);
     }
+
+    [Fact]
+    public void StaticFieldIsReachedThroughItsClass()
+    {
+        string python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count;\r\n    int value;\r\n    void Add()\r\n    {\r\n        count++;\r\n        value = count + 1;\r\n    }\r\n};\r\n");
+        Assert.Contains("        Counter.count += 1\r\n        self.value = Counter.count + 1", python);
+    }
 }
