@@ -123,6 +123,7 @@ public static class FinalPass
                                     CPlusToPythonLogic.CPlusRules.ConvertOtherKeywords(ref line, false);
                                     ArrayConversion.ConvertPointerArrays(ref line);
                                     TypeConverter.ConvertTypes(ref line);
+                                    CPlusPlusToCSharpConvert.CppToCSharpSearchAndReplace.CorrectPrimitivePointerToMemberDereferenceCasesInExpression(ref line);
                                     OperatorConverter.ConvertOperators(ref line);
                                     DeclarationConverter.ConvertLine(ref line);
 

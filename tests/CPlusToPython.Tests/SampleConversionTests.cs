@@ -31,7 +31,7 @@ public class SampleConversionTests
     [InlineData(Sample.DefaultParameterValues, "def __init__(self, i=0):", "def Method2(self, i=0, j=1):", "def Method3(self, i, j=1, k=2):")]
     [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "x = 'c'", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"")]
     [InlineData(Sample.ExceptionHandling, "try:\n        pass\n    except Foo as f:\n        raise Foo()", "except Bar:\n        raise Bar()", "except:\n        raise FooBar()")]
-    [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "def _method(self):", "def _matchedMethod(self):")]
+    [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "def _method(self):", "def _matchedMethod(self):", "        Ptr1.invoke()\n", "        Ptr2.invoke()\n")]
     [InlineData(Sample.Indexers, "class indexers:")]
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):", "def MethodOverrideOne(self):", "def MethodOverrideTwo(self):")]
     [InlineData(Sample.Loops, "while while_condition:\n        foo()", "for i in range(0, 10):", "for f in FooList:\n        foo()")]
