@@ -61,6 +61,7 @@ public static class MainPass
             TypeCache.ClearMembers();
             MemberCache.Clear();
 
+            SourceScanner.MoveStaticLocals(lines);
             SourceScanner.ScanTypes(lines);
         }
 

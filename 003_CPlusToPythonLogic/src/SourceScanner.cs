@@ -17,6 +17,50 @@ internal static class SourceScanner
         }
     }
 
+    // static locals of a class's methods become static fields just before the method, named method_variable
+    internal static void MoveStaticLocals(List<string> lines)
+    {
+        Stack<(string Type, int Depth, string Access)> classes = new Stack<(string, int, string)>();
+        int depth = 0;
+        for (int i = 0; i < lines.Count; i++)
+        {
+            string text = lines[i].Trim();
+            string name = text.EndsWith(';') ? "" : TypeNameDeclared(text);
+            if (name.Length > 0 && !text.StartsWith("enum"))
+                classes.Push((name, depth, text.StartsWith("struct") ? "public" : "private"));
+            else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && text is "public:" or "private:" or "protected:")
+                classes.Push((classes.Pop() with { Access = text.TrimEnd(':') }));
+            else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && text.IndexOf('(') > 0 && !text.EndsWith(';'))
+            {
+                string method = IdentifierParser.GetIdentifierBefore(text, text.IndexOf('(') - 1);
+                List<string> moved = new List<string>();
+                if (method.Length > 0 && StaticLocalVariableMover.Convert(lines, i, true, moved, method, classes.Peek().Access))
+                {
+                    int header = i;
+                    while (header < lines.Count && lines[header].Trim() != text)
+                        header++;
+                    for (int bodyDepth = 0, j = header; j < lines.Count && (j == header || bodyDepth > 0 || !lines[j - 1].Contains('{')); j++)
+                    {
+                        string line = lines[j];
+                        StaticLocalVariableMover.QualifyMovedVariables(ref line, method, moved);
+                        lines[j] = line;
+                        bodyDepth += line.Split('{').Length - line.Split('}').Length;
+                        if (bodyDepth == 0 && line.Contains('}'))
+                            break;
+                    }
+                    i = header;
+                }
+            }
+            foreach (char c in text)
+            {
+                if (c == '{')
+                    depth++;
+                else if (c == '}' && --depth == (classes.Count > 0 ? classes.Peek().Depth : -1))
+                    classes.Pop();
+            }
+        }
+    }
+
     // the names of the classes, structs, enums and type aliases, and the methods declared in each class
     internal static void ScanTypes(List<string> lines)
     {

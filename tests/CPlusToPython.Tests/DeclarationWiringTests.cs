@@ -63,7 +63,7 @@ public class DeclarationWiringTests
             Assert.Contains("from typing import List, Optional", python);
             python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count, limit;\r\n    int value;\r\n    void Add()\r\n    {\r\n        static int calls = 0;\r\n    }\r\n};\r\n");
             Assert.Contains("    count: ClassVar[int] = 0\r\n    limit: ClassVar[int] = 0\r\n    value: int = 0", python);
-            Assert.Contains("        calls: int = 0", python);
+            Assert.Contains("    Add_calls: ClassVar[int] = 0", python);
             Assert.Contains("from typing import ClassVar", python);
         }
         finally { Options.Python.IncludeTypeHints = false; }
@@ -90,5 +90,14 @@ public class DeclarationWiringTests
     {
         string python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count;\r\n    int value;\r\n    void Add()\r\n    {\r\n        count++;\r\n        value = count + 1;\r\n    }\r\n};\r\n");
         Assert.Contains("        Counter.count += 1\r\n        self.value = Counter.count + 1", python);
+    }
+
+    [Fact]
+    public void StaticLocalOfMethodMovesBeforeTheMethod()
+    {
+        string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    int Area()\r\n    {\r\n        static int calls = 0;\r\n        calls++;\r\n        return calls;\r\n    }\r\n    void Other() {}\r\n};\r\n");
+        Assert.Contains("class Shape:\r\n    Area_calls = 0\r\n", python);
+        Assert.Contains("has been moved just prior to the method:", python);
+        Assert.Contains("        Shape.Area_calls += 1\r\n        return Shape.Area_calls\r\n    def Other(self):", python);
     }
 }
