@@ -30,7 +30,7 @@ internal static class SourceScanner
                 classes.Push((name, depth, text.StartsWith("struct") ? "public" : "private"));
             else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && text is "public:" or "private:" or "protected:")
                 classes.Push((classes.Pop() with { Access = text.TrimEnd(':') }));
-            else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && text.IndexOf('(') > 0 && !text.EndsWith(';'))
+            else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && text.IndexOf('(') > 0 && (text.EndsWith('{') || i + 1 < lines.Count && lines[i + 1].Trim().StartsWith('{')))
             {
                 string method = IdentifierParser.GetIdentifierBefore(text, text.IndexOf('(') - 1);
                 List<string> moved = new List<string>();
