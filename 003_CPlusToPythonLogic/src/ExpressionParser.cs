@@ -170,7 +170,8 @@ internal static class ExpressionParser
         lines.Insert(last + 1, indent + "}");
     }
 
-    private static readonly string[] notTypeWords = { "return", "throw", "case", "goto", "delete", "new", "else", "do", "co_return", "co_yield", "sizeof", "typename" };
+    private static readonly string[] notTypeWords = { "return", "throw", "case", "goto", "delete", "new", "else", "do", "co_return", "co_yield", "sizeof", "typename",
+        "if", "elif", "while", "not", "and", "or", "in", "is", "yield", "raise", "del", "assert", "lambda", "await" }; // and the Python words before an expression
 
     // is the name at 'position' declared there ("int count", "Box* box", "std::vector<int> items") rather than used?
     public static bool DeclaresNameAt(string code, int position)

@@ -88,8 +88,9 @@ public class DeclarationWiringTests
     [Fact]
     public void StaticFieldIsReachedThroughItsClass()
     {
-        string python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count;\r\n    int value;\r\n    void Add()\r\n    {\r\n        count++;\r\n        value = count + 1;\r\n    }\r\n};\r\n");
+        string python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count;\r\n    int value;\r\n    void Add()\r\n    {\r\n        count++;\r\n        value = count + 1;\r\n        if (value > 1)\r\n            value = 0;\r\n        else if (count > 2)\r\n            value = 1;\r\n    }\r\n};\r\n");
         Assert.Contains("        Counter.count += 1\r\n        self.value = Counter.count + 1", python);
+        Assert.Contains("        elif Counter.count > 2:", python);
     }
 
     [Fact]
