@@ -101,4 +101,14 @@ public class DeclarationWiringTests
         Assert.Contains("has been moved just prior to the method:", python);
         Assert.Contains("        Shape.Area_calls += 1\r\n        return Shape.Area_calls\r\n    def Other(self):", python);
     }
+
+    [Fact]
+    public void OutOfClassDefinitionsMoveIntoTheirClass()
+    {
+        string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    Shape(int w, int h);\r\n    ~Shape();\r\n    static int Twice(int n);\r\n    int Area() const;\r\nprivate:\r\n    int width;\r\n    int height;\r\n};\r\nShape::Shape(int w, int h) : width(w), height(h)\r\n{\r\n}\r\nShape::~Shape()\r\n{\r\n}\r\nint Shape::Twice(int n) { return n * 2; }\r\nint Shape::Area() const\r\n{\r\n    return width * height;\r\n}\r\n");
+        Assert.Contains("class Shape:\r\n    def __init__(self, w, h):\r\n        self.width = w\r\n        self.height = h\r\n    def close(self):", python);
+        Assert.Contains("    @staticmethod\r\n    def Twice(n):\r\n        return n * 2\r\n    def Area(self):\r\n        return self.width * self.height", python);
+        Assert.DoesNotContain("Shape.", python);
+        Assert.DoesNotContain("could not be found", python);
+    }
 }

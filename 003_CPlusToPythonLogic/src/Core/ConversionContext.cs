@@ -110,6 +110,7 @@ internal sealed class ConversionContext
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
         if (TryClassHeader(text, indent, scopeNames, target)) return;
+        if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
@@ -257,6 +258,29 @@ internal sealed class ConversionContext
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
         else OpenScope(scope, text);
         return true;
+    }
+
+    // a prototype whose definition stands outside the class ("int Shape::Area() const {") is replaced by that definition
+    private bool TryMoveDefinitionIntoClass(string text, List<string> lines, int lineIndex)
+    {
+        int open = text.IndexOf('(');
+        if (CurrentClass == null || open <= 0 || !text.EndsWith(';')) return false;
+        string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
+        string qualified = CurrentClass + "::" + (text.Substring(0, open).TrimEnd().EndsWith("~" + name) ? "~" : "") + name;
+        for (int i = lineIndex + 1; i < lines.Count; i++)
+        {
+            int at = TextUtil.IndexOfWord(lines[i], qualified, 0, true);
+            string definition = lines[i].Trim();
+            if (at < 0 || at > 0 && lines[i][at - 1] == ':' || TextUtil.NextNonSpaceChar(lines[i], at + qualified.Length) != '(' || !definition.EndsWith('{') && NextCodeLine(lines, i) != "{") continue;
+            definition = (text.StartsWith("static ") ? "static " : "") + definition.Replace(qualified, qualified.Replace("::", "."));
+            string pending = CPlusToPythonLogic.OrphanedMethodImplementations.OrphanedMethodImplementation + qualified.Substring(CurrentClass.Length + 2);
+            if (!CPlusToPythonLogic.OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref pending, lines, i)) return false;
+            lines[i] = "ignore";
+            string marker = "# " + CPlusToPythonLogic.OrphanedMethodImplementations.MethodImplementationNotFound + CurrentClass + "-" + qualified.Substring(CurrentClass.Length + 2);
+            int offset = lineIndex;
+            return CPlusToPythonLogic.OrphanedMethodImplementations.InsertMethodImplementation(ref marker, lines, ref offset, out _);
+        }
+        return false;
     }
 
     // "int Counter::count = 0;" at file level -> "Counter.count = 0" after the code
