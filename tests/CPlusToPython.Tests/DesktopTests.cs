@@ -8,6 +8,13 @@ using Xunit;
 
 [assembly: AvaloniaTestApplication( typeof( DesktopTestApp ) )]
 
+// The tests keep the program's settings (settings file, options, history) in a folder of their own, not the user's.
+internal static class TestSettingsFolder
+{
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Use() => Environment.SetEnvironmentVariable( "XDG_CONFIG_HOME", Path.Combine( Path.GetTempPath(), "dorbevo-tests-" + Environment.ProcessId ) );
+}
+
 public class DesktopTestApp
 {
     public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>().UseHeadless( new AvaloniaHeadlessPlatformOptions() );
