@@ -23,6 +23,13 @@ internal static class TypeConverter
 
     internal static void ConvertTypes(ref string line)
     {
+        // a declaration is converted first: its conversion needs the C++ type
+        DeclarationConverter.ConvertLine(ref line);
+        ConvertTypeNames(ref line);
+    }
+
+    internal static void ConvertTypeNames(ref string line)
+    {
         foreach (var (cppType, pythonType) in PythonTypes)
         {
             if (TextUtil.IndexOfWord(line, cppType, 0, true) > -1)
@@ -94,7 +101,8 @@ internal static class DeclarationConverter
 
     private static readonly string[] Modifiers = { "const ", "static ", "constexpr ", "volatile ", "register ", "mutable ", "inline " };
 
-    // 'Type name = value' becomes 'name = value'; 'Type name;' gets the type's default value; 'Type name(args)' a constructor call
+    // 'Type name = value' becomes 'name = value', through the first commit's declaration conversion (_g2579): the type's default
+    // value, char arrays as strings, arrays as lists ('new int[n]' as ArrayConversion writes it), the type hint
     internal static void ConvertLine(ref string line)
     {
         string indent = StringHelper.LeadingWhitespace(line);
@@ -111,7 +119,16 @@ internal static class DeclarationConverter
         string type = IdentifierParser.ReadIdentifier(text, 0);
         while (type.Length < text.Length && text.Substring(type.Length).StartsWith("::", System.StringComparison.Ordinal))
             type += "::" + IdentifierParser.ReadIdentifier(text, type.Length + 2);
-        bool known = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);
+        // the C++ names of basic types may be several words ('unsigned long long')
+        foreach (var (cppType, _) in TypeConverter.PythonTypes)
+        {
+            if (cppType.Length > type.Length && text.StartsWith(cppType, System.StringComparison.Ordinal) && text.Length > cppType.Length && !TextUtil.IsIdentifierChar(text[cppType.Length]))
+            {
+                type = cppType;
+                break;
+            }
+        }
+        bool known = PythonTypeNames.DefaultValues.ContainsKey(type) || _g2059._g2122(type) != _g184.None || StlTypeNames.PythonTypeOf(type).Length > 0 || TypeCache.IsType(type);
         if (type.Length == 0 || !known && !IsTypeAndName(text, type))
             return;
         string rest = text.Substring(type.Length), templateArguments = "";
@@ -137,50 +154,63 @@ internal static class DeclarationConverter
             line = string.Join("\r\n", declarators);
             return;
         }
-        bool isPointer = rest.TrimStart().StartsWith('*');
-        rest = rest.TrimStart('*', '&', ' ');
-        string name = IdentifierParser.ReadIdentifier(rest, 0);
-        if (name.Length == 0)
+        string declarator = rest.TrimStart('*', '&', ' ');
+        string name = IdentifierParser.ReadIdentifier(declarator, 0);
+        string after = declarator.Substring(name.Length).Trim();
+        if (name.Length == 0 || StatementWords.Contains(name) || !(after.Length == 0 || after[0] is '[' or '(' or '{' || after[0] == '=' && !after.StartsWith("==")))
             return;
-        string after = rest.Substring(name.Length).Trim();
-        string value;
-        if (after.StartsWith('['))
+        string declaration = line.Trim().TrimEnd(';').TrimEnd();
+        if (after.StartsWith('{') && after.EndsWith('}'))
         {
-            // arrays: 'int a[3]' -> a = [0] * 3, 'int a[] = {1, 2}' -> a = [1, 2] (the final pass turns the braces into brackets)
-            int equals = TextUtil.IndexOfCode(after, "=", 0, true);
-            string dimensions = equals > -1 ? after.Substring(0, equals).Trim() : after;
-            if (equals > -1)
-                value = after.Substring(equals + 1).Trim();
-            else
-            {
-                string[] sizes = dimensions.Trim('[', ']').Split("][");
-                string element = PythonTypeNames.DefaultValues.TryGetValue(type, out string elementValue) ? elementValue : "None";
-                value = System.Array.Exists(sizes, size => size.Trim().Length == 0) ? "[]" : "[" + element + "] * " + sizes[^1].Trim();
-                for (int dimension = sizes.Length - 2; dimension >= 0 && value != "[]"; dimension--)
-                    value = "[" + value + " for _ in range(" + sizes[dimension].Trim() + ")]";
-            }
+            // 'Foo f{1}' constructs as 'Foo f(1)' does; a container's braces are its elements
+            string initializer = StlTypeNames.PythonTypeOf(type).Length > 0 || !TypeCache.IsType(type) && known ? " = " + after : "(" + after.Substring(1, after.Length - 2) + ")";
+            declaration = declaration.Substring(0, declaration.Length - after.Length).TrimEnd() + initializer;
         }
-        else if (after.Length == 0 && isPointer)
-            value = "None";
-        else if (after.Length == 0)
-            value = PythonTypeNames.DefaultValues.TryGetValue(type, out string defaultValue) ? defaultValue : type.Replace("::", ".") + "()";
-        else if (after.StartsWith('=') && !after.StartsWith("=="))
-            value = after.Substring(1).Trim();
-        else if ((after.StartsWith('(') && after.EndsWith(')') || after.StartsWith('{') && after.EndsWith('}')) && (TypeCache.IsType(type) || !known))
-            value = type.Replace("::", ".") + "(" + after.Substring(1, after.Length - 2) + ")";
-        else
+        else if (after.Length == 0 && rest.TrimStart().StartsWith('*'))
+            declaration += " = None"; // a pointer declared without a value points to no object
+        declaration = indent + declaration + ";";
+        List<string> declarationLines = new List<string> { declaration };
+        int position = 0;
+        string typeHint = "";
+        bool skipped = true;
+        if (PostProcessor.IsClassLevel(indent.Length))
+            _g2579.Copyright_CalnoTia_Solutions_g2581(ref declaration, declarationLines, 0, ref position, PostProcessor.CurrentClass, "", out _, "public", false, new _g2353(), out _, out _, out skipped, out typeHint);
+        if (skipped)
+            _g2579._g2580(ref declaration, declarationLines, 0, ref position, true, new _g2353(), out _, out typeHint);
+        int equals = declaration.IndexOf(" = ", System.StringComparison.Ordinal);
+        if (equals == -1 || declaration.Substring(0, equals).Trim() != name)
             return;
+        string value = ArrayValue(declaration.Substring(equals + 3).Trim().TrimEnd(';').TrimEnd());
         if (value.StartsWith("new "))
             value = value.Substring(4).TrimStart();
+        string pythonType = type + templateArguments;
+        TypeConverter.ConvertTypeNames(ref pythonType);
         if (value.StartsWith('{'))
-            StandardLibraryConverter.ConvertContainerInitializer(ref value, type + templateArguments, StlTypeNames.PythonTypeOf(type));
+            StandardLibraryConverter.ConvertContainerInitializer(ref value, pythonType, StlTypeNames.PythonTypeOf(pythonType));
         DeclaredNames.Add(name);
-        DeclaredTypes[name] = type + templateArguments;
-        // the 'Include type hints' option: 'name: hint = value'
-        string typeHint = Options._g912.Copyright_CalnoTia_Solutions_g921 ? _g2287._g2289(type + templateArguments, isPointer ? "*" : "", after.StartsWith('[') ? "[]" : "", null, false) : "";
-        if (typeHint.Length > 0)
-            typeHint = ": " + (isStatic && PostProcessor.IsClassLevel(indent.Length) ? "ClassVar[" + typeHint + "]" : typeHint);
+        DeclaredTypes[name] = pythonType;
         line = indent + name + typeHint + " = " + value;
+    }
+
+    // 'new int[2][3]': ArrayConversion writes the list of the last dimension, the dimensions before it repeat that list
+    private static string ArrayValue(string value)
+    {
+        if (value.StartsWith("new String(new char[", System.StringComparison.Ordinal))
+            return "\"\""; // a char buffer is a string, empty until it is written
+        int open = value.IndexOf('[');
+        if (!value.StartsWith("new ") || open == -1 || !value.EndsWith(']'))
+            return value;
+        List<string> sizes = new List<string>();
+        for (int close; open < value.Length && value[open] == '[' && (close = value.IndexOf(']', open)) > -1; open = close + 1)
+            sizes.Add(value.Substring(open + 1, close - open - 1).Trim());
+        string list = "x = " + value.Substring(0, value.IndexOf('[')) + "[" + sizes[^1] + "]";
+        ArrayConversion.ConvertPointerArrays(ref list);
+        if (list.Contains("new "))
+            return value;
+        list = list.Substring(4);
+        for (int dimension = sizes.Count - 2; dimension >= 0; dimension--)
+            list = "[" + list + " for _ in range(" + sizes[dimension] + ")]";
+        return list;
     }
 
     private static readonly HashSet<string> StatementWords = new HashSet<string> { "return", "delete", "throw", "else", "case", "goto", "co_return", "co_yield", "co_await", "using", "typedef", "namespace", "class", "struct", "enum", "union", "template", "friend", "operator", "def", "import", "from", "raise", "pass", "print", "not", "and", "or", "in", "is", "lambda", "yield", "del", "assert", "global", "with" };

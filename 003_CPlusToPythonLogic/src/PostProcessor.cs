@@ -80,6 +80,8 @@ internal static class PostProcessor
         }
     }
 
+    internal static string CurrentClass => currentClass;
+
     // a line at that indentation is in a class body, outside its methods (as the lines converted so far show)
     internal static bool IsClassLevel(int indent) => classIndent > -1 && (indent > classIndent
         ? methodIndent == -1 || indent <= methodIndent : outerClasses.Count > 0 && outerClasses.Peek().Indent < indent);

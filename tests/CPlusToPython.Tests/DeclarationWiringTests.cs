@@ -56,10 +56,10 @@ public class DeclarationWiringTests
         Options.Python.IncludeTypeHints = true;
         try
         {
-            string python = ConvertFile("class Widget\r\n{\r\n};\r\n\r\nvoid Run()\r\n{\r\n    int a = 1, b[3];\r\n    double d;\r\n    Widget* w;\r\n}\r\n");
-            Assert.Contains("    a: int = 1\r\n    b: Optional[List[int]] = [0] * 3", python);
+            string python = ConvertFile("class Widget\r\n{\r\n};\r\n\r\nvoid Run()\r\n{\r\n    int a = 1, b[3];\r\n    double d;\r\n    Widget* w;\r\n    std::vector<int> items;\r\n}\r\n");
+            Assert.Contains("    a: int = 1\r\n    b: Optional[List[int]] = [0 for _ in range(3)]", python);
             Assert.Contains("    d: float = 0.0", python);
-            Assert.Contains("    w: Optional[Widget] = None", python);
+            Assert.Contains("    w: Optional[Widget] = None\r\n    items: List[int] = []", python);
             Assert.Contains("from typing import List, Optional", python);
             python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count, limit;\r\n    int value;\r\n    void Add()\r\n    {\r\n        static int calls = 0;\r\n    }\r\n};\r\n");
             Assert.Contains("    count: ClassVar[int] = 0\r\n    limit: ClassVar[int] = 0\r\n    value: int = 0", python);

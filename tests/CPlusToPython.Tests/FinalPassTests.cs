@@ -39,7 +39,7 @@ public class FinalPassTests
     [InlineData("for (int i = n; i >= 1; i--)", "for i in range(n, 1 - 1, -1):")]
     [InlineData("for (int i = 0, j = 2; i < x; i++, j++)", "for (int i = 0, j = 2; i < x; i++, j++)")]
     [InlineData("while (more);", "    if not (more):\r\n        break")]
-    [InlineData("int values[3];", "values = [0] * 3")]
+    [InlineData("int values[3];", "values = [0 for _ in range(3)]")]
     [InlineData("Widget* owner;", "owner = None")]
     [InlineData("Widget main_window(640, 480);", "main_window = Widget(640, 480)")]
     [InlineData("vector<int> v = {1, 2};", "v = [1, 2]")]

@@ -200,7 +200,7 @@ public class EndToEndTests
     [InlineData(Sample.Switch, "elif pivot == 4:")]
     [InlineData(Sample.ExceptionHandling, "except Foo as f:")]
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):")]
-    [InlineData(Sample.Arrays, "x1 = [0] * 2")]
+    [InlineData(Sample.Arrays, "x1 = [0 for _ in range(2)]")]
     [InlineData(Sample.DefaultParameterValues, "def Method3(self, i, j=1, k=2):")]
     public void SamplesConvertToPython(Sample sample, string expected)
     {

@@ -24,7 +24,7 @@ public class SampleConversionTests
     }
 
     [Theory]
-    [InlineData(Sample.Arrays, "class Arrays:", "def _LocalArrays(self, p1, p2, p3, p4):", "c3 = \"sample string\"", "c5 = \"sample string\"", " for _ in range(2)]")]
+    [InlineData(Sample.Arrays, "class Arrays:", "def _LocalArrays(self, p1, p2, p3, p4):", "c1 = \"sample\"", "c3 = \"sample string\"", "c5 = \"sample string\"", "w1 = [[0 for _ in range(3)] for _ in range(2)]")]
     [InlineData(Sample.Collections, "class CollectionsDemo:", "myList.append(1)", "j = len(myDictionary)", "b = len(myDictionary) == 0")]
     [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "y = InternalFoo(1)", "z = InternalFoo(1)", "u = InternalFoo(1)\n        v = InternalFoo()\n        w = InternalFoo(2)\n        x = f(g)")]
     [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):")]
