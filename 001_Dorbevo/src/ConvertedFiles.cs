@@ -104,7 +104,7 @@ sealed class ConvertedFiles
 				
 				if (!string.IsNullOrWhiteSpace(snippet))
 				{
-					var convertedFileName = HeaderCreationUtilities.GetConvertedFileName(fileNameWithPath, directory, directoryWithBackSlash, assembledHeadersFileNames);
+					var convertedFileName = FileNameHelper.GetTargetFileName(fileNameWithPath, directory, directoryWithBackSlash, assembledHeadersFileNames);
 					
 					assembledHeadersFileNames.Add(convertedFileName);
 					

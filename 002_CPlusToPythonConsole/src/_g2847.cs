@@ -1,8 +1,8 @@
 using System.Text;
 using CPlusToPythonConsole;
 
-/// <summary> The console's folder converter: every C/C++ file of a folder tree converted into a Python
-/// file at the same place in the target tree. </summary>
+/// <summary> The console's folder converter: the steps of the desktop's FolderConversion.ConvertFolderAsync, with the
+/// files converted by the same ConvertedFiles (the defines once in DefineConstants.py, the globals in ConversionGlobals.py). </summary>
 internal static class _g2847
 {
     public static async Task<bool> _g2850(string sourceFolder, string targetFolder, bool silent, bool runWithoutWaitDialog)
@@ -39,38 +39,48 @@ internal static class _g2847
 
         List<string> directoryList = new();
         Copyright_LorriVik_g2693.Copyright_LorriVik_g2710(sourceFolder, targetFolder, sourceFolder, targetFolder, directoryList);
+
+        // the files left out of this folder's conversions (chosen in the desktop converter)
+        FileNameHelper.RemoveNames(files, PreferencesHandling.GetFilesToOmit(sourceFolder));
+
         RecentFolders.LastConversionFolder = sourceFolder;
 
-        // headers first (once), then the other files, as the desktop converter does
-        var encodings = new Dictionary<string, Encoding>();
-        var preprocessed = new Dictionary<string, string>();
-        if (!PreprocessorPass.ProcessFiles(sourceFolder, files, true, encodings, preprocessed, null) ||
-            !PreprocessorPass.ProcessFiles(sourceFolder, files, false, encodings, preprocessed, null))
+        List<string> matchingIncludes = FileNameHelper.GetMatchingIncludes(files);
+
+        if (AppCore._g68)
         {
             return false;
         }
 
-        ConsoleCommon.SetPass("Converting");
-        List<string> targetNames = new();
-        foreach (var (filePath, code) in preprocessed)
+        // the source files, then the headers that none of them converted
+        var encodings = new Dictionary<string, Encoding>();
+        var preprocessed = new Dictionary<string, string>();
+        if (!PreprocessorPass.ProcessFiles(sourceFolder, files, false, encodings, preprocessed, matchingIncludes) ||
+            !PreprocessorPass.ProcessFiles(sourceFolder, files, true, encodings, preprocessed, matchingIncludes))
         {
-            if (AppCore._g68)
-            {
-                return false;
-            }
+            return false;
+        }
 
-            Console.WriteLine(filePath);
-            Copyright_LorriVik_g31._g35 = filePath;
-            var converter = new CppToPythonConverter(code, false, Path.GetFileName(filePath), false);
-            await Task.Run(converter.Convert);
-            if (converter.ConvertedCode.Trim().Length == 0)
-            {
-                continue;
-            }
+        Dictionary<string, string> directoryMapper = null;
+        _g468.Copyright_LorriVik_g552(preprocessed, ref directoryMapper);
 
-            string targetName = FileNameHelper.GetTargetFileName(filePath, sourceFolder, targetFolder, targetNames);
-            targetNames.Add(targetName);
-            ConversionRunner.SaveResult(targetName, converter.ConvertedCode);
+        ConsoleCommon.SetPass("Converting");
+        ConvertedFiles convertedFiles = new(sourceFolder, targetFolder, preprocessed, encodings, directoryMapper);
+        await Task.Run(convertedFiles.Convert);
+
+        if (AppCore._g68)
+        {
+            return false;
+        }
+
+        foreach (var helper in HelperClassRegistry.UsedHelpers)
+        {
+            convertedFiles.Files.Add(new ConvertedCodeFile(helper.OutputText, new UTF8Encoding(_g2733._g2805), Path.Combine(targetFolder, helper.FileName)));
+        }
+
+        foreach (ConvertedCodeFile file in convertedFiles.Files)
+        {
+            Copyright_LorriVik_g2693._g2703(file.OutputPath, file.ConvertedText, file.Encoding);
         }
 
         Copyright_LorriVik_g2693.Copyright_LorriVik_g2711(targetFolder, directoryList);

@@ -72,20 +72,22 @@ public class ConsoleTests
     }
 
     [Fact]
-    public async Task FolderIsConvertedWithItsTree()
+    public async Task FolderIsConvertedWithItsTreeAndTheDefinesOnce()
     {
         string source = NewFolder();
         string target = NewFolder();
         Directory.CreateDirectory(Path.Combine(source, "geometry"));
         File.WriteAllText(Path.Combine(source, "geometry", "shapes.h"), "#pragma once\n" + SampleClass);
-        File.WriteAllText(Path.Combine(source, "geometry", "point.cpp"), "#include \"shapes.h\"\nint twice(int a)\n{\n    return a * 2;\n}\n");
+        File.WriteAllText(Path.Combine(source, "geometry", "point.cpp"), "#include \"shapes.h\"\n#define FACTOR 2\nint twice(int a)\n{\n    return a * FACTOR;\n}\n");
         File.WriteAllText(Path.Combine(source, "main.cpp"), "int main()\n{\n    return 0;\n}\n");
 
         await CPlusToPythonConsole.Program.PerformCommandLineConversion([source, target]);
 
-        Assert.True(File.Exists(Path.Combine(target, "main.py")));
-        Assert.Contains("class Point", File.ReadAllText(Path.Combine(target, "geometry", "shapes.py")));
-        Assert.Contains("def twice(a", File.ReadAllText(Path.Combine(target, "geometry", "point.py")));
+        string point = File.ReadAllText(Path.Combine(target, "geometry", "point.py"));
+        Assert.Contains("class Point", point); // the header goes into the first source file that includes it
+        Assert.Contains("def twice(a", point);
+        Assert.DoesNotContain("class DefineConstants", point + File.ReadAllText(Path.Combine(target, "main.py")));
+        Assert.Contains("FACTOR = 2", File.ReadAllText(Path.Combine(target, "DefineConstants.py")));
     }
 
     [Fact]

@@ -4,6 +4,7 @@ internal static class _g158
     public static void _g3()
     {
         AppCore.Reset();
+        ConversionState.IsSnippet = false;
         _g1255.ClearPending();
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
