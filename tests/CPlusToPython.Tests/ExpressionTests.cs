@@ -57,6 +57,23 @@ public class ExpressionTests
         Assert.Equal(new[] { "match pivot:", "case other:", "    ack()" }, ConvertSwitch(true, "case 1:", "default:", "ack();"));
     }
 
+    [Fact]
+    public void CaseLabelsAtTheSwitchIndentStandInsideTheMatch()
+    {
+        Options.Python.SwitchToMatchCase = true;
+        try
+        {
+            _g158._g3();
+            var converter = new CppToPythonConverter("int name(int c)\r\n{\r\n    switch (c)\r\n    {\r\n    case 1: return 10;\r\n    default: return 0;\r\n    }\r\n}", true, "", false);
+            converter.Convert();
+            Assert.Contains("    match c:\r\n        case 1:\r\n            return 10\r\n        case other:\r\n            return 0", converter.ConvertedCode);
+        }
+        finally
+        {
+            Options.Python.SwitchToMatchCase = false;
+        }
+    }
+
     [Theory]
     // fall-through into default: the default runs when none of the other conditions held
     [InlineData(new[] { "case 1:", "foo();", "break;", "case 2:", "bar();", "break;", "case 4:", "foo();", "default:", "ack();", "break;" },

@@ -12,6 +12,8 @@ internal static class SwitchStatementConverter
         var converter = new CaseConverter(header, lines, switchIndex);
         bool useCases = Options.Current.UseSwitchStatements && converter.UseCases;
         int headerIndent = StringHelper.LeadingWhitespace(header).Length, labelIndent = -1, level = 0, bodyIndent = -1;
+        if (useCases)
+            IndentLabelsUnderMatch(lines, switchIndex, headerIndent);
         for (int i = switchIndex + 1, end = EndStructure.SwitchEndIndex(lines, i), count = lines.Count; i <= end; end += lines.Count - count, count = lines.Count, i++)
         {
             string code = lines[i], text = code.Trim();
@@ -66,5 +68,20 @@ internal static class SwitchStatementConverter
         }
         if (!useCases)
             lines[switchIndex] = "ignore";
+    }
+
+    // labels written at the switch's own indent ('switch (c) {' / 'case Red:' one under the other) move in by one level
+    // with their statements: Python's case lines stand inside the match
+    private static void IndentLabelsUnderMatch(List<string> lines, int switchIndex, int headerIndent)
+    {
+        int end = EndStructure.SwitchEndIndex(lines, switchIndex + 1);
+        string firstLabel = lines.Skip(switchIndex + 1).Take(end - switchIndex).FirstOrDefault(l => StringHelper.StartsWithWord(l.Trim(), 0, "case", false, true) || l.Trim() == "default:");
+        if (firstLabel == null || StringHelper.LeadingWhitespace(firstLabel).Length > headerIndent)
+            return;
+        for (int i = switchIndex + 1; i < end; i++)
+        {
+            if (lines[i].Trim() is not ("" or "ignore" or "{" or "}"))
+                lines[i] = _g2200._g2215 + lines[i];
+        }
     }
 }
