@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>The functions the user's own code defines; a library function of the same name and arity is left as it is.</summary>
+/// <summary>The functions the user's own code defines or the user replaces; a library function of the same name and arity is left as it is.</summary>
 internal static class UserDefinitions
 {
     private static readonly HashSet<string> Functions = new();
@@ -11,8 +11,10 @@ internal static class UserDefinitions
 
     public static bool IsUserDefinedFunction(string name, int argumentCount) => IsUserDefinedFunction(name, "", argumentCount);
 
+    // a function that the code defines, or that the user's free function replacements replace, is not a library call
     public static bool IsUserDefinedFunction(string name, string namespaceName, int argumentCount) =>
-        Functions.Contains("::" + name + "/" + argumentCount) || SymbolTable.Current.HasMethod(name, argumentCount, "") || (namespaceName.Length > 0 && Functions.Contains(namespaceName + "::" + name + "/" + argumentCount));
+        Functions.Contains("::" + name + "/" + argumentCount) || SymbolTable.Current.HasMethod(name, argumentCount, "") || (namespaceName.Length > 0 && Functions.Contains(namespaceName + "::" + name + "/" + argumentCount))
+        || CPlusToPythonLogic.HelperFunctions.ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced(name, argumentCount) || (namespaceName.Length > 0 && CPlusToPythonLogic.HelperFunctions.ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced(name, namespaceName, argumentCount));
 }
 
 /// <summary>The Python modules the converted code needs to import.</summary>
