@@ -36,6 +36,7 @@ public class DesktopConversionTests
     [InlineData( Sample.ConstructorsAndDestructors, "def __init__(self" )]
     [InlineData( Sample.Inheritance, "class " )]
     [InlineData( Sample.Loops, "while " )]
+    [InlineData( Sample.DefinesSample, "# ORIGINAL LINE: #define MAX_TEST(y, z)y>z?y:z" )]
     public async Task SampleConvertsIntoTheConvertedBox( Sample sample, string expected )
     {
         _g1912.Copyright_LorriVik_g1944();

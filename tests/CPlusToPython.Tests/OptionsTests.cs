@@ -111,32 +111,6 @@ public class FoundationTests
         Assert.Equal("a = !x;", Conversion.ReplaceRepeatedly("a = !!!!!x;", "!!", "", true, true));
     }
 
-    [Fact]
-    public void DefinesAreReplacedAndMacrosExpanded()
-    {
-        var defines = new Definitions.DefinitionsClass();
-        defines.AddDefine("SIZE", "10", false, 0, true, false);
-        defines.AddDefine("MAX", "(a, b) ((a) > (b) ? (a) : (b))", false, 0, true, false);
-        defines.AddDefine("STR", "(s) #s", false, 0, true, false);
-        defines.AddDefine("CAT", "(a, b) a ## b", false, 0, true, false);
-        defines.AddDefine("LOOP", "LOOP + 1", false, 0, true, false);
-        defines.AddDefine("INNER", "1", false, 1, true, false);
-        var used = new HashSet<string>();
-        string line = "int x = MAX(SIZE, f(1, 2)); char* s = STR(hi); int CAT(my, Var) = LOOP; // \"SIZE\"";
-        bool again;
-        do
-        {
-            defines.ReplaceDefinedConstants(ref line, used, out bool c);
-            defines.ReplaceDefinedMacros(ref line, used, out bool m);
-            again = c || m;
-        } while (again);
-        Assert.Equal("int x = ((10) > (f(1, 2)) ? (10) : (f(1, 2))); char* s = \"hi\"; int myVar = LOOP; // \"SIZE\"", line);
-        Assert.Contains("MAX", used);
-        defines.EndConditionalConstants(1);
-        Assert.False(defines.Constants.ContainsKey("INNER"));
-        Assert.True(defines.Constants.ContainsKey("SIZE"));
-    }
-
     [Theory]
     [InlineData("#  define X 1", "#define X 1")]
     [InlineData("# pragma once", "ignore")]
@@ -232,7 +206,7 @@ public class MainPassStructureTests
     [InlineData("void F()\r\n{\r\n\ttry\r\n\t{\r\n\t}\r\n\tcatch (...)\r\n\t{\r\n\t\t// ignored\r\n\t}\r\n}",
         "def F():\r\n    try:\r\n        pass\r\n    except:\r\n        # ignored\r\n        pass")]
     [InlineData("#include <vector>\r\n#ifdef X\r\nint y = 1;\r\n#endif",
-        "# C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:\r\n##ifdef X\r\ny = 1\r\n# C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:\r\n##endif")]
+        "# C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:\r\n##ifdef X\r\ny = 1\r\n##endif")]
     public void ClassesMethodsAndDirectivesGetPythonStructure(string source, string expected) =>
         Assert.Equal(expected, Convert(source, out _));
 

@@ -8,38 +8,28 @@ using LogicOptions = dorbevoConversionLogic.Options;
 [Collection("Passes")]
 public class PreprocessorTests
 {
-    private static MacroReplacer Macros()
+    private static string ConvertSnippet(string source)
     {
-        var macros = new MacroReplacer();
-        macros.AddObjectMacro("MAX_ITEMS", "100", false, 0, false, false);
-        macros.AddFunctionMacro("SQUARE", new[] { "x" }, "((x)*(x))", false, false, 0, false);
-        macros.AddFunctionMacro("NAME", new[] { "s" }, "#s", false, false, 0, false);
-        macros.AddFunctionMacro("LOG", new[] { "fmt", "..." }, "printf(fmt, __VA_ARGS__)", true, false, 0, false);
-        return macros;
+        _g158._g3();
+        var converter = new CppToPythonConverter(source, true, "", false);
+        converter.Convert();
+        return converter.ConvertedCode;
     }
 
+    // the #define macros are kept and replaced by the define store (MacroReplacer) in the cleanup pass
     [Theory]
-    [InlineData("int items[MAX_ITEMS];", "int items[100];")]
-    [InlineData("#define LIMIT MAX_ITEMS + 1", "#define LIMIT 100 + 1")]
-    [InlineData("s = \"MAX_ITEMS\";", "s = \"MAX_ITEMS\";")]
-    [InlineData("int MAX_ITEMSX = 1;", "int MAX_ITEMSX = 1;")]
-    public void ObjectMacrosAreReplacedAsWholeWordsOutsideLiterals(string line, string expected)
+    [InlineData("#define LIMIT COUNT + 1", "n = f(\"LIMIT\", LIMIT, LIMITX);", "n = f(\"LIMIT\", COUNT + 1, LIMITX)", true)]
+    [InlineData("#define LOOP LOOP + 1", "n = LOOP;", "n = LOOP + 1", true)]
+    [InlineData("#define SQUARE(x) ((x)*(x))", "a = SQUARE (b + 1);", "a = ((b + 1)*(b + 1))", true)]
+    [InlineData("#define ADD(a, b) a + b\r\n#define TOP base * 2", "x = ADD(TOP, f(1, 2));", "x = base * 2 + f(1, 2)", true)]
+    [InlineData("#define CALL(f, ...) f(__VA_ARGS__)", "CALL(g, 1, h(2, 3));", "g(1, h(2, 3))", true)]
+    [InlineData("#ifdef A\r\n#define MODE x1\r\n#else\r\n#define MODE x2\r\n#endif", "m = MODE;", "m = MODE", true)]
+    [InlineData("#define F(x) 42", "n = F(1);", "n = 42", false)]
+    public void MacrosAreReplacedInLine(string defines, string statement, string expected, bool originalLineKept)
     {
-        Macros().ReplaceObjectMacros(ref line, new HashSet<string>(), out bool replaced);
-        Assert.Equal(expected, line);
-        Assert.Equal(expected != line || line.Contains("100"), replaced);
-    }
-
-    [Theory]
-    [InlineData("int a = SQUARE(b + 1);", "int a = ((b + 1)*(b + 1));")]
-    [InlineData("int a = SQUARE (2);", "int a = ((2)*(2));")]
-    [InlineData("const char* n = NAME(count);", "const char* n = \"count\";")]
-    [InlineData("LOG(\"%d %d\", a, b);", "printf(\"%d %d\", a, b);")]
-    [InlineData("int a = SQUARE(1, 2);", "int a = SQUARE(1, 2);")]
-    public void FunctionMacrosExpandInlineWithArgumentsStringizingAndVariadics(string line, string expected)
-    {
-        Macros().ReplaceFunctionMacros(ref line, null, out _);
-        Assert.Equal(expected, line);
+        string python = ConvertSnippet(defines + "\r\nvoid f()\r\n{\r\n    " + statement + "\r\n}");
+        Assert.Contains("    " + expected + "\r\n", python + "\r\n");
+        Assert.Equal(originalLineKept, python.Contains("# C++ TO PYTHON CONVERTER NOTE: The following #define macro was replaced in-line:\r\n# ORIGINAL LINE: #define "));
     }
 
     [Fact]
@@ -49,32 +39,14 @@ public class PreprocessorTests
         LogicOptions.expandMacrosInline = false;
         try
         {
-            string line = "int a = SQUARE(b);";
-            Macros().ReplaceFunctionMacros(ref line, null, out bool replaced);
-            Assert.Equal("int a = SQUARE(b);", line);
-            Assert.False(replaced);
+            string python = ConvertSnippet("#define SQUARE(x) ((x)*(x))\r\nint a = SQUARE(b);");
+            Assert.Contains("a = SQUARE(b)", python);
+            Assert.Contains("There is no preprocessor in Python:\r\n##define SQUARE(x) ((x)*(x))", python);
         }
         finally
         {
             LogicOptions.expandMacrosInline = saved;
         }
-    }
-
-    [Fact]
-    public void MacroDefinedDifferentlyInConditionalsIsLeftWithAComment()
-    {
-        var macros = new MacroReplacer();
-        macros.AddObjectMacro("MODE", "1", false, 1, false, false);
-        macros.AddObjectMacro("MODE", "2", false, 2, false, false);
-        macros.DeactivateObjectMacros(2);
-        string line = "int m = MODE;";
-        macros.ReplaceObjectMacros(ref line, null, out bool replaced);
-        Assert.Equal("int m = MODE;", line);
-        Assert.False(replaced);
-        Assert.True(macros.IsConditionalMacro("MODE"));
-        var output = new List<string>();
-        ConversionErrors.AppendErrors(output);
-        Assert.Contains(output, comment => comment.Contains("cannot be replaced in-line: MODE"));
     }
 
     [Theory]

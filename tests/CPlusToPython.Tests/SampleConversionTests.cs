@@ -29,7 +29,8 @@ public class SampleConversionTests
     [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "y = InternalFoo(1)", "z = InternalFoo(1)", "u = InternalFoo(1)\n        v = InternalFoo()\n        w = InternalFoo(2)\n        x = f(g)")]
     [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):")]
     [InlineData(Sample.DefaultParameterValues, "def __init__(self, i=0):", "def Method2(self, i=0, j=1):", "def Method3(self, i, j=1, k=2):")]
-    [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "x = 'c'", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"")]
+    [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "x = 'c'", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"",
+        "##define BLANK_TEXT\n# C++ TO PYTHON CONVERTER NOTE: The following #define macro was replaced in-line:\n# ORIGINAL LINE: #define XX YY\n", "##if XX\n", "##elif ! FOO\n", "##if ! FOO\n", "##undef FOO")]
     [InlineData(Sample.ExceptionHandling, "try:\n        pass\n    except Foo as f:\n        raise Foo()", "except Bar:\n        raise Bar()", "except:\n        raise FooBar()")]
     [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "def _method(self):", "def _matchedMethod(self):", "        Ptr1.invoke()\n", "        Ptr2.invoke()\n")]
     [InlineData(Sample.Indexers, "class indexers:")]

@@ -156,15 +156,4 @@ public class StandardLibraryConverterTests
         StandardLibraryConverter.ConvertMathFunctions(ref line);
         Assert.Equal("y = sqrt(x);", line);
     }
-
-    // function-like macros kept as constants
-    [Theory]
-    [InlineData("MAX(a, b) ((a) > (b) ? (a) : (b))", true)]
-    [InlineData("F(x) 42", false)]
-    public void FunctionLikeMacroUsingItsParametersWaitsAsConstant(string line, bool kept)
-    {
-        var waiting = new CSharpToPythonLogic.WaitingLines();
-        Assert.Equal(kept, CPlusToPythonLogic.PreFunctions.AddIfConstant(line, line.Substring(0, line.IndexOf('(')), waiting, true, -1, true));
-        Assert.Equal(kept ? 1 : 0, waiting.Constants.Count);
-    }
 }

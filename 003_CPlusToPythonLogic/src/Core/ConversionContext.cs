@@ -70,8 +70,8 @@ internal sealed class ConversionContext
 
         if (text.StartsWith('#'))
         {
-            if (text.StartsWith("#include")) return;
-            _g1255._g1277("There is no preprocessor in Python:");
+            if (text.StartsWith("#include") || text.StartsWith("#define ") && TryReplacedMacro(text, indent, target)) return;
+            if (!(text.StartsWith("#elif") || text.StartsWith("#else") || text.StartsWith("#endif"))) _g1255._g1277(MessageID.NoPreprocessor); // one note for a whole #if block
             _g1255._g1270(target);
             Append(target, indent + "//" + text);
             return;
@@ -118,6 +118,23 @@ internal sealed class ConversionContext
         _g1255._g1270(target);
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
+    }
+
+    // a #define kept by the cleanup pass is a name defined without a value (commented out), or a macro replaced in-line: its original
+    // line is kept as a comment (if the options say so), unless PreFunctions finds the function-like macro's line is not to be added
+    private static bool TryReplacedMacro(string text, string indent, StringBuilder target)
+    {
+        string definition = text.Substring("#define ".Length).Trim();
+        string name = IdentifierParser.ReadIdentifier(definition, 0);
+        bool isFunction = definition.Length > name.Length && definition[name.Length] == '(';
+        if (isFunction && !Options.Current.ExpandFunctionMacros) return false;
+        if (definition == name) Append(target, indent + "//" + text);
+        if (definition == name) return true;
+        if (!Options.Current.ConvertMacroConstants || isFunction && !CPlusToPythonLogic.PreFunctions.AddIfConstant(definition, name, null, true, -1, true)) return true;
+        _g1255._g1277(MessageID.MacroReplacedInLine);
+        _g1255._g1270(target);
+        Append(target, indent + "// ORIGINAL LINE: " + text);
+        return true;
     }
 
     // "enum class Color : int {" -> "class Color(Enum):"; its members are numbered as C++ numbers them

@@ -12,6 +12,10 @@ internal static class Preprocessor
             line = "ignore";
         else if (word is "pragma" or "line" or "error" or "warning" or "ident" or "sccs")
             line = indent + "//" + directive;
+        else if (word is "ifdef" or "ifndef")   // "#ifndef X" -> "#if ! X": the name is not a macro to replace
+            line = indent + "#if " + (word == "ifndef" ? "! " : "") + directive.Substring(1 + word.Length).Trim();
+        else if (word is "if" or "elif")         // "#if defined(X)" -> "#if X"
+            line = indent + System.Text.RegularExpressions.Regex.Replace(directive, @"\bdefined\s*(?:\(\s*(\w+)\s*\)|(\w+))", "$1$2");
         else
             line = indent + directive;
     }
