@@ -97,6 +97,7 @@ public class StandardLibraryConverterTests
     [Fact]
     public void UnqualifiedPrintfIsConvertedOnlyAfterUsingNamespaceStd()
     {
+        ConversionState.IsSnippet = false; // a file: 'using namespace std' is not assumed
         string line = "printf(\"%s\", s);";
         int lineIndex = 0;
         StandardLibraryConverter.ConvertStdioFunctions(ref line, new List<string> { line }, ref lineIndex, false, out _);
