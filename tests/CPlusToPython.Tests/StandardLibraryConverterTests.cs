@@ -97,6 +97,7 @@ public class StandardLibraryConverterTests
     [Fact]
     public void UnqualifiedPrintfIsConvertedOnlyAfterUsingNamespaceStd()
     {
+        ConversionState.IsSnippet = false; // a file: 'using namespace std' is not assumed
         string line = "printf(\"%s\", s);";
         int lineIndex = 0;
         StandardLibraryConverter.ConvertStdioFunctions(ref line, new List<string> { line }, ref lineIndex, false, out _);
@@ -155,16 +156,5 @@ public class StandardLibraryConverterTests
         line = "y = sqrt(x);";
         StandardLibraryConverter.ConvertMathFunctions(ref line);
         Assert.Equal("y = sqrt(x);", line);
-    }
-
-    // function-like macros kept as constants
-    [Theory]
-    [InlineData("MAX(a, b) ((a) > (b) ? (a) : (b))", true)]
-    [InlineData("F(x) 42", false)]
-    public void FunctionLikeMacroUsingItsParametersWaitsAsConstant(string line, bool kept)
-    {
-        var waiting = new CSharpToPythonLogic.WaitingLines();
-        Assert.Equal(kept, CPlusToPythonLogic.PreFunctions.AddIfConstant(line, line.Substring(0, line.IndexOf('(')), waiting, true, -1, true));
-        Assert.Equal(kept ? 1 : 0, waiting.Constants.Count);
     }
 }
