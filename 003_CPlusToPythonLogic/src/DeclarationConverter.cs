@@ -269,24 +269,15 @@ internal static class IndentationHelper
 
 internal static class CastConverter
 {
-    private static readonly string[] CastKeywords = { "static_cast", "dynamic_cast", "reinterpret_cast", "const_cast" };
-
-    // casts to a Python value type become conversions (int(x)); other casts are dropped
+    // the first commit's cast conversion writes the casts as '(T)x'; casts to a Python value type then become conversions
+    // (int(x)), other casts are dropped
     internal static void RemoveCasts(ref string line)
     {
-        foreach (string keyword in CastKeywords)
-        {
-            int pos;
-            while ((pos = TextUtil.IndexOfWord(line, keyword, 0, true)) > -1)
-            {
-                int open = pos + keyword.Length;
-                int close = open < line.Length && line[open] == '<' ? PythonTypeNames.ClosingAngle(line, open) : -1;
-                if (close == -1 || close + 1 >= line.Length || line[close + 1] != '(')
-                    break;
-                string type = line.Substring(open + 1, close - open - 1).Trim();
-                line = line.Remove(pos, close + 1 - pos).Insert(pos, CastTarget(type));
-            }
-        }
+        CastConversion.ConvertStaticCasts(ref line);
+        CastConversion.ConvertKeywordCasts(ref line, "reinterpret_cast");
+        CastConversion.ConvertKeywordCasts(ref line, "const_cast");
+        CastConversion.ConvertFunctionStyleCasts(ref line);
+        CastConversion.ConvertQualifiedNames(ref line);
         int paren = -1;
         while ((paren = TextUtil.IndexOfCode(line, "(", paren + 1, true)) > -1)
         {
@@ -294,31 +285,24 @@ internal static class CastConverter
             if (close == -1)
                 break;
             string type = line.Substring(paren + 1, close - paren - 1).Trim();
-            string bare = type.TrimEnd('*', '&', ' ');
-            bool isType = bare.Length > 0 && (PythonTypeNames.DefaultValues.ContainsKey(bare) || TypeCache.IsType(bare)) && !(paren > 0 && TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, paren - 1)));
-            if (!isType || close + 1 >= line.Length || !(TextUtil.IsIdentifierChar(line[close + 1]) || line[close + 1] == '('))
+            int start = close + 1;
+            while (start < line.Length && line[start] == ' ')
+                start++;
+            if (type.Length == 0 || paren > 0 && TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, paren - 1)) || start >= line.Length)
                 continue;
-            string operand = line[close + 1] == '(' ? line.Substring(close + 1, ClosingParen(line, close + 1) - close) : IdentifierParser.ReadIdentifier(line, close + 1);
+            // a type in parentheses before a name is a cast; before a parenthesis, a type the file or Python knows
+            bool isType = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);
+            if (!(TextUtil.IsIdentifierChar(line[start]) && (isType || !char.IsDigit(type[0]) && System.Linq.Enumerable.All(type, c => TextUtil.IsIdentifierChar(c) || c is '.' or ':'))
+                || line[start] == '(' && isType && _g132._g137(line, start) > -1))
+                continue;
+            string operand = line[start] == '(' ? line.Substring(start, _g132._g137(line, start) + 1 - start) : IdentifierParser.ReadIdentifier(line, start);
             string target = CastTarget(type);
-            line = line.Substring(0, paren) + (target.Length > 0 ? target + (operand.StartsWith('(') ? operand : "(" + operand + ")") : operand) + line.Substring(close + 1 + operand.Length);
+            line = line.Substring(0, paren) + (target.Length > 0 ? target + (operand.StartsWith('(') ? operand : "(" + operand + ")") : operand) + line.Substring(start + operand.Length);
         }
     }
 
     private static string CastTarget(string type)
     {
         return type == "int" || type == "float" || type == "str" || type == "bool" ? type : "";
-    }
-
-    private static int ClosingParen(string text, int open)
-    {
-        int depth = 0;
-        for (int i = open; i < text.Length; i++)
-        {
-            if (text[i] == '(')
-                depth++;
-            else if (text[i] == ')' && --depth == 0)
-                return i;
-        }
-        return text.Length - 1;
     }
 }

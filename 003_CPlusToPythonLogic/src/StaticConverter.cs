@@ -879,7 +879,7 @@ internal static class CastConversion
     }
 
     // Converts keyword casts such as static_cast<T>(x) to regular cast notation.
-    private static void ConvertKeywordCasts(ref string line, string castKeyword)
+    internal static void ConvertKeywordCasts(ref string line, string castKeyword)
     {
         int keywordPos = -1;
         while ((keywordPos = _g1654._g1693(line, castKeyword, keywordPos + 1, true)) > -1)

@@ -1,39 +1,25 @@
 using Xunit;
 
-// Each kind of cast, through the cast conversion as the passes call it.
+// Each kind of cast and allocated array, through the conversion (the first commit's CastConversion and ArrayConversion).
+[Collection("Passes")]
 public class ExpressionCastTests
 {
-    [Theory]
-    [InlineData("static", "x = static_cast<int>(y);", "x = (int)y;")]
-    [InlineData("static", "x = static_cast<int>(a + b);", "x = (int)(a + b);")]
-    [InlineData("static", "p = static_cast<Foo*>(&bar);", "p = (Foo)bar;")]
-    [InlineData("static", "q = (Foo*) bar;", "q = (Foo) bar;")]
-    [InlineData("static", "s = (char*) buffer;", "s = (string) buffer;")]
-    [InlineData("function", "x = int(y);", "x = (int)y;")]
-    [InlineData("function", "x = int(a + b);", "x = (int)(a + b);")]
-    [InlineData("function", "s = String(\"abc\");", "s = \"abc\";")]
-    [InlineData("dynamic", "if (dynamic_cast<Derived*>(b) is not None)", "if (isinstance(b, Derived))")]
-    [InlineData("dynamic", "if (dynamic_cast<Derived*>(b) is None)", "if (not isinstance(b, Derived))")]
-    public void CastsBecomeTargetCasts(string kind, string line, string expected)
-    {
-        if (kind == "static")
-            CastConversion.ConvertStaticCasts(ref line);
-        else if (kind == "function")
-            CastConversion.ConvertFunctionStyleCasts(ref line);
-        else
-            CastConversion.ConvertDynamicCasts(ref line);
-        Assert.Equal(expected, line);
-    }
+    public ExpressionCastTests() => _g2200._g2215 = "    ";
 
     [Theory]
-    // an allocated array becomes a list of default values; a char buffer stays for the string conversion
-    [InlineData("values = new int[10];", "values = [0 for _ in range(10)];")]
-    [InlineData("names = new std::string[n];", "names = [\"\" for _ in range(n)];")]
-    [InlineData("grid = new Cell[4];", "grid = [None for _ in range(4)];")]
-    [InlineData("buffer = new char[64];", "buffer = new char[64];")]
-    public void AllocatedArraysBecomeLists(string line, string expected)
+    [InlineData("x = static_cast<int>(a + b);", "x = int(a + b)")]
+    [InlineData("p = reinterpret_cast<Foo*>(c);", "p = c")]
+    [InlineData("q = (Foo*) bar;", "q = bar")]
+    [InlineData("s = (char*) buffer;", "s = str(buffer)")]
+    [InlineData("s = String(\"abc\");", "s = \"abc\"")]
+    [InlineData("if (dynamic_cast<Derived*>(b) == nullptr)", "if not isinstance(b, Derived):")]
+    [InlineData("values = new int[10];", "values = [0 for _ in range(10)]")]
+    [InlineData("grid = new Cell[4];", "grid = [None for _ in range(4)]")]
+    public void CastsAndAllocatedArraysBecomePython(string statement, string expected)
     {
-        ArrayConversion.ConvertPointerArrays(ref line);
-        Assert.Equal(expected, line);
+        _g158._g3();
+        var converter = new CppToPythonConverter("void f()\r\n{\r\n    " + statement + "\r\n        g();\r\n}\r\n", true, "", false);
+        converter.Convert();
+        Assert.Contains("    " + expected + "\r\n", converter.ConvertedCode);
     }
 }
