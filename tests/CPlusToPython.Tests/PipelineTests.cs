@@ -167,6 +167,26 @@ public class EndToEndTests
         Assert.DoesNotContain("#include", python);
     }
 
+    [Theory]
+    [InlineData("    ", "  ")]
+    [InlineData("  ", "\t")]
+    public void EachLevelOfTheSourceIsOneLevelOfTheIndentationOption(string sourceLevel, string level)
+    {
+        _g158._g3();
+        _g2200._g2215 = level;
+        try
+        {
+            string source = "class A\r\n{\r\npublic:\r\n#int f(int x)\r\n#{\r\n##if (x > 0)\r\n###return x;\r\n##return 0;\r\n#}\r\n};\r\n";
+            var converter = new CppToPythonConverter(source.Replace("#", sourceLevel), true, "", false);
+            converter.Convert();
+            Assert.Contains("class A:\r\n#def f(self, x):\r\n##if x > 0:\r\n###return x\r\n##return 0".Replace("#", level), converter.ConvertedCode);
+        }
+        finally
+        {
+            _g2200._g2215 = "    ";
+        }
+    }
+
     [Fact]
     public void DeletedArraysUseTheArrayHelperWhichIsAppendedOnce()
     {

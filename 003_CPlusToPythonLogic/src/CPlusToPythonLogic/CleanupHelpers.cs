@@ -26,6 +26,33 @@ internal static class InitialCleanup
 {
     internal static string IndentString => _g2200._g2215;
 
+    // source indented with spaces: each level (the indent step the source uses most) becomes a tab, which the
+    // cleanup pass writes as one level of the converted code (IndentString); what is left over stays spaces
+    internal static void SpaceLevelsToTabs(List<string> lines)
+    {
+        var steps = new Dictionary<int, int>();
+        int previous = 0;
+        foreach (string line in lines)
+        {
+            string text = line.TrimStart(' ');
+            if (text.Trim().Length == 0 || text[0] is '\t' or '*' or '#')
+                continue;
+            int spaces = line.Length - text.Length;
+            if (spaces > previous)
+                steps[spaces - previous] = steps.GetValueOrDefault(spaces - previous) + 1;
+            previous = spaces;
+        }
+        int unit = steps.Count == 0 ? 0 : steps.OrderByDescending(step => step.Value).ThenBy(step => step.Key).First().Key;
+        if (unit == 0 || unit == IndentString.Length && IndentString[0] == ' ')
+            return;
+        for (int i = 0; i < lines.Count; i++)
+        {
+            int spaces = lines[i].Length - lines[i].TrimStart(' ').Length;
+            if (spaces >= unit)
+                lines[i] = new string('\t', spaces / unit) + lines[i].Substring(spaces - spaces % unit);
+        }
+    }
+
     // characters that have no place in code: zero-width spaces, byte order marks, form feeds
     internal static void Clean(ref string line)
     {

@@ -26,7 +26,7 @@ namespace CPlusToPythonLogic
 
     internal static class CodeFormatting
     {
-        public const string Tab = "    ";
+        public static string Tab => _g2200._g2215;
     }
 
     internal static class PythonCode

@@ -10,7 +10,7 @@ namespace CPlusToPythonLogic.CodeLibraries
 
     internal static class OutputFunctions
     {
-        public static readonly string indentIncreaseString = TextUtils.IndentUnit;
+        public static string indentIncreaseString => TextUtils.IndentUnit;
 
         private static readonly string[] featureNames = { "setf with two arguments", "boolalpha", "fill", "flush", "internal", "noboolalpha", "noshowbase",
             "noshowpoint", "noshowpos", "nounitbuf", "nouppercase", "setbase", "setfill", "showbase", "showpoint", "showpos", "unitbuf", "uppercase" };
