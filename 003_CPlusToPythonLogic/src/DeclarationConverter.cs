@@ -10,7 +10,7 @@ internal static class TypeConverter
         ("unsigned long long", "int"), ("unsigned short", "int"), ("unsigned long", "int"), ("unsigned char", "int"),
         ("unsigned int", "int"), ("long long", "int"), ("long double", "float"), ("std::wstring", "str"),
         ("std::string", "str"), ("std::vector", "list"), ("std::list", "list"), ("std::deque", "list"),
-        ("std::map", "dict"), ("std::unordered_map", "dict"), ("std::set", "set"), ("std::unordered_set", "set"),
+        ("std::map", "dict"), ("std::unordered_map", "dict"), ("std::set", "set"), ("std::unordered_set", "set"), ("std::pair", "tuple"), ("std::tuple", "tuple"),
         ("wstring", "str"), ("string", "str"), ("wchar_t", "str"), ("double", "float"), ("size_t", "int"),
         ("unsigned", "int"), ("short", "int"), ("long", "int"), ("char", "str"),
     };
@@ -48,7 +48,7 @@ internal static class TypeConverter
             }
         }
         // template arguments of the Python containers are dropped: list<int> -> list
-        foreach (string container in new[] { "list", "dict", "set" })
+        foreach (string container in new[] { "list", "dict", "set", "tuple" })
         {
             int pos = -1;
             while ((pos = TextUtil.IndexOfWord(line, container, pos + 1, true)) > -1)

@@ -32,6 +32,14 @@ public class PreprocessorTests
         Assert.Equal(originalLineKept, python.Contains("# C++ TO PYTHON CONVERTER NOTE: The following #define macro was replaced in-line:\r\n# ORIGINAL LINE: #define "));
     }
 
+    // the cleanup pass's pre-conversion (PreFunctions): continued lines, library types and exceptions, braced initializers
+    [Theory]
+    [InlineData("#define SUM(a, b) \\\r\n    a + b\r\nvoid f()\r\n{\r\n    x = SUM(1, 2);\r\n}", "    x = 1 + 2\r\n")]
+    [InlineData("void f()\r\n{\r\n    s = \"ab\\\r\ncd\";\r\n}", "    s = \"abcd\"\r\n")]
+    [InlineData("void f()\r\n{\r\n    std::string::size_type k = 0;\r\n    throw std::runtime_error(\"bad\");\r\n}", "    k = 0\r\n    raise RuntimeError(\"bad\")\r\n")]
+    [InlineData("void f()\r\n{\r\n    g(std::vector<int>{1, 2});\r\n}", "    g(list([1, 2]))\r\n")]
+    public void StatementsArePreConverted(string source, string expected) => Assert.Contains(expected, ConvertSnippet(source) + "\r\n");
+
     [Fact]
     public void FunctionMacrosStayWhenNotExpandedInline()
     {

@@ -11,6 +11,7 @@ namespace CPlusToPythonLogic
             int startTime = Environment.TickCount;
             int ifdefCount = 0;
             List<string> Lines = Common.ConvertStringToList(code);
+            PreFunctions.JoinContinuedLines(Lines);
             UsingLines = new List<UsingLine>();
             UsingNamespaceStd = false;
             DefineConstantManager.ResetFile();

@@ -238,6 +238,7 @@ public static partial class CleanupClass
     // calling conventions have no meaning in Python
     private static void PrepareLine(ref string line, bool inInterface)
     {
+        PreFunctions.ConvertStatement(ref line);
         foreach (string convention in CallingConventions)
         {
             if (TextUtil.IndexOfWord(line, convention, 0, true) > -1)

@@ -7,6 +7,18 @@ namespace CPlusToPythonLogic
         /// <summary>Marks a brace initializer whose type was written before it (Type{...}); ConvertArrays turns it into Type(...).</summary>
         internal const string InitializerTypeSpecified = "/*initializer type specified*/";
 
+        /// <summary>The pre-conversion of a file's lines: a line continued with a backslash is joined with the lines that continue it.</summary>
+        internal static void JoinContinuedLines(List<string> fileLines) => ConvertBackSlashes(fileLines);
+
+        /// <summary>The pre-conversion of a statement: library types and exceptions, braced initializers, enum declarations and reserved words.</summary>
+        internal static void ConvertStatement(ref string line)
+        {
+            UpdateTypes(ref line);
+            ConvertArrays(ref line);
+            SetAsSystemType(ref line);
+            CheckForReservedKeywords(ref line);
+        }
+
         /// <summary>Keywords of the target language that are ordinary identifiers in C++ and must be escaped with '@' (C# targets only).</summary>
         private static IEnumerable<string> _reservedKeywords => TargetLanguage.IsCSharp
             ? new[] { "as", "base", "checked", "decimal", "event", "fixed", "foreach", "implicit", "in", "internal", "is", "lock", "object", "out", "params", "readonly", "ref", "sbyte", "sealed", "stackalloc", "string", "ulong", "ushort" }
