@@ -140,6 +140,43 @@ internal static class StatementConverter
         return "for " + variable + " in range(" + range + "):";
     }
 
+    // a three-part 'for' loop that is not a counting loop ('for (int i = 0, j = 2; i < x; i++, j++)') becomes its
+    // initialisations and a 'while' loop whose body ends with the increments (the first commit's _g1899 puts them there);
+    // an iterator loop becomes 'for x in v' (Common.ConvertIteratorForLoop). The main pass calls this while the loop
+    // body still has its braces.
+    internal static bool TryConvertForLoop(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output)
+    {
+        string text = line.Trim();
+        int open = text.IndexOf('(');
+        int close = open > -1 ? MatchingParen(text, open) : -1;
+        if (CPlusToPythonLogic.Copyright_LorriVik_g1816._g1898(line) != _g1815.ForBlock || close == -1 || text.Substring(close + 1).Trim() is not ("" or "{"))
+            return false;
+        string condition = text.Substring(open + 1, close - open - 1);
+        List<string> parts = StringHelper.SplitTopLevel(condition, ';', false);
+        if (parts.Count != 3 || CountingLoop(condition).Length > 0)
+            return false;
+        string indent = StringHelper.LeadingWhitespace(line);
+        if (Common.ConvertIteratorForLoop(line, parts, lineIndex, lines, lineIndex, out bool isIterator, out string header, out _) || isIterator)
+        {
+            line = header + (text.EndsWith('{') ? " {" : "");
+            return false;
+        }
+        foreach (string initialization in StringHelper.SplitTopLevel(parts[0], ',', false))
+        {
+            int equals = initialization.IndexOf('=');
+            string statement = equals > 0 && initialization[equals + 1] != '=' ? initialization.Substring(0, equals).Trim() + " = " + initialization.Substring(equals + 1).Trim() : initialization.Trim();
+            if (statement.Length > 0)
+                output.Append((output.Length == 0 ? "" : "\r\n") + indent + statement + ";");
+        }
+        List<string> increments = StringHelper.SplitTopLevel(parts[2], ',', false).FindAll(increment => increment.Trim().Length > 0).ConvertAll(increment => increment.Trim() + ";");
+        string test = parts[1].Trim().Length > 0 ? parts[1].Trim() : "true";
+        CPlusToPythonLogic.Copyright_LorriVik_g1816._g1899(ref line, _g1815.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+            string.Join("\r\n" + indent + _g2200._g2215, increments));
+        if (output.Length > 0 && output[0] == '\r')
+            output.Remove(0, 2);
+        return true;
+    }
+
     // a match block: 'break' ends a case by itself in Python, and cases without a body share the next case's body
     internal static void CleanUpMatch(List<string> lines, int matchIndex)
     {

@@ -37,7 +37,6 @@ public class FinalPassTests
     [InlineData("names.push_back(name);", "names.append(name)")]
     [InlineData("for (int i = 0; i < 10; i++)", "for i in range(0, 10):")]
     [InlineData("for (int i = n; i >= 1; i--)", "for i in range(n, 1 - 1, -1):")]
-    [InlineData("for (int i = 0, j = 2; i < x; i++, j++)", "for (int i = 0, j = 2; i < x; i++, j++)")]
     [InlineData("while (more);", "    if not (more):\r\n        break")]
     [InlineData("int values[3];", "values = [0 for _ in range(3)]")]
     [InlineData("Widget* owner;", "owner = None")]

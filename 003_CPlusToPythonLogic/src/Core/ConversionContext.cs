@@ -116,6 +116,7 @@ internal sealed class ConversionContext
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         _g1255._g1270(target);
+        if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
     }
