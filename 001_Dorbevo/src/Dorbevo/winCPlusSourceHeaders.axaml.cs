@@ -15,7 +15,7 @@ partial class winCPlusSourceHeaders : OptionsWindow
         InitializeComponent();
         chkProcessFoundIncludeFiles.IsChecked = Options.Copyright_LorriVik_g791._g817;
         chkProcessIncludeFilesByName.IsChecked = Options.Copyright_LorriVik_g791._g819;
-        chkIncludeByNameIfStandardFileUnavailable.IsChecked = Options.Copyright_LorriVik_g791._g815;
+        chkAskForIncludeFilesNotFound.IsChecked = Options.Copyright_LorriVik_g791._g815;
         chkFlagIncludedFileName.IsChecked = Options.Copyright_LorriVik_g791._g807;
         lstFolders.ItemsSource = _folders;
     }
@@ -44,7 +44,7 @@ partial class winCPlusSourceHeaders : OptionsWindow
     {
         Options.processFoundIncludeFiles = chkProcessFoundIncludeFiles.IsChecked == true;
         Options.processIncludeFilesByName = chkProcessIncludeFilesByName.IsChecked == true;
-        Options.includeByNameIfStandardFileUnavailable = chkIncludeByNameIfStandardFileUnavailable.IsChecked == true;
+        Options.askForIncludeFilesNotFound = chkAskForIncludeFilesNotFound.IsChecked == true;
         Options.flagIncludedFileName = chkFlagIncludedFileName.IsChecked == true;
         _g1912.Copyright_LorriVik_g2021.Clear();
         _g1912.Copyright_LorriVik_g2021.AddRange( _folders );
@@ -60,7 +60,7 @@ partial class winCPlusSourceHeaders : OptionsWindow
     {
         await new winHelp( Title, "• Process the #include files that are found: the declarations of included files are taken into account in the conversion." +
             "\n\n• Process #include files by name: only quoted #include files are looked up." +
-            "\n\n• Don't ask for #include files that are not found: otherwise you are asked to find each #include file that is not in the source folders or the additional #include folders." +
+            "\n\n• Ask for #include files that are not found: you are asked to find each #include file that is not in the source folders or the additional #include folders; otherwise its #include is commented out with a note." +
             "\n\n• Mark the code of each included file with its file name." +
             "\n\n• Additional #include folders are searched (with their subfolders) for #include files." ).ShowDialog( this );
     }

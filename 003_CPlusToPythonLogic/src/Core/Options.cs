@@ -26,8 +26,8 @@ internal static class Options
         trueFalseMacrosToBoolLiterals = true, convertBOOLTypedefToBool = true, convertCharacterPointersToStrings = true,
         convertCharacterArraysToStrings = true, assumeUsingNamespaceStdForSnippets = true, compilableCode;
     internal static string fileExtensions = Defaults.FileExtensions;
-    // header files
-    internal static bool flagIncludedFileName, includeByNameIfStandardFileUnavailable, processFoundIncludeFiles = true, processIncludeFilesByName;
+    // header files (askForIncludeFilesNotFound: the desktop asks the user to find an #include file that is not found)
+    internal static bool flagIncludedFileName, askForIncludeFilesNotFound, processFoundIncludeFiles = true, processIncludeFilesByName;
     // legacy (C# target)
     internal static bool expandStandaloneConstantLists;
     public static bool _bUseCSExceptions, _bUseNativeCSComponents, _bUseVisualCPP, bIgnoreCase, bScopeResolutionFunctions;
@@ -42,7 +42,7 @@ internal static class Options
         notePrefix = Defaults.NotePrefix; warningPrefix = Defaults.WarningPrefix; taskPrefix = Defaults.TaskPrefix;
         preprocessorSymbols = copyWithoutConversionSymbols = "";
         indentation = "4";
-        flagIncludedFileName = includeByNameIfStandardFileUnavailable = processIncludeFilesByName = expandStandaloneConstantLists = false;
+        flagIncludedFileName = askForIncludeFilesNotFound = processIncludeFilesByName = expandStandaloneConstantLists = false;
         processFoundIncludeFiles = true;
         _bUseCSExceptions = _bUseNativeCSComponents = _bUseVisualCPP = bIgnoreCase = bScopeResolutionFunctions = false;
     }
@@ -110,7 +110,7 @@ internal static class Options
     public sealed class Group791
     {
         public bool _g807 => flagIncludedFileName;
-        public bool _g815 => includeByNameIfStandardFileUnavailable;
+        public bool _g815 => askForIncludeFilesNotFound;
         public bool _g817 => processFoundIncludeFiles;
         public bool _g819 => processIncludeFilesByName;
         public string[] Copyright_LorriVik_g823 => ExtensionList;
@@ -123,7 +123,7 @@ internal static class Options
 
     public sealed class PatternGroup
     {
-        public bool IncludeFileByNameIfStandardFileUnavailable => includeByNameIfStandardFileUnavailable;
+        public bool IncludeFileByNameIfStandardFileUnavailable => askForIncludeFilesNotFound;
         public bool AttemptToProcessFoundIncludeFiles => processFoundIncludeFiles;
         public bool ProcessIncludeFilesByName => processIncludeFilesByName;
         public bool FlagIncludedFileName => flagIncludedFileName;
