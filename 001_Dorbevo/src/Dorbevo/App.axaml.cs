@@ -37,7 +37,13 @@ public class App : Application
             try
             {
                 startupSequence += "Restoring the main window size\r\n";
+                PixelPoint centred = mainWindow.Position;
                 PersistentWindowSizes.RestoreMainWindow(mainWindow);
+                // a position saved at the last exit is where the window opens; without one it opens centred
+                if (mainWindow.Position != centred)
+                {
+                    mainWindow.WindowStartupLocation = WindowStartupLocation.Manual;
+                }
             }
             catch (Exception ex)
             {
