@@ -12,7 +12,12 @@ using Xunit;
 internal static class TestSettingsFolder
 {
     [System.Runtime.CompilerServices.ModuleInitializer]
-    internal static void Use() => Environment.SetEnvironmentVariable( "XDG_CONFIG_HOME", Path.Combine( Path.GetTempPath(), "dorbevo-tests-" + Environment.ProcessId ) );
+    internal static void Use()
+    {
+        string folder = Path.Combine( Path.GetTempPath(), "dorbevo-tests-" + Environment.ProcessId );
+        Environment.SetEnvironmentVariable( "XDG_CONFIG_HOME", folder );
+        AppDomain.CurrentDomain.ProcessExit += ( sender, e ) => { if (Directory.Exists( folder )) Directory.Delete( folder, true ); };
+    }
 }
 
 public class DesktopTestApp
