@@ -88,8 +88,6 @@ internal static class PythonTypeNames
 
 internal static class DeclarationConverter
 {
-    // the local variables declared in the method being converted (they hide the class's members of the same name)
-    internal static readonly HashSet<string> DeclaredNames = new HashSet<string>();
     internal static readonly Dictionary<string, string> DeclaredTypes = new Dictionary<string, string>(); // name -> type, for member conversions
 
     private static readonly string[] Modifiers = { "const ", "static ", "constexpr ", "volatile ", "register ", "mutable ", "inline " };
@@ -174,7 +172,6 @@ internal static class DeclarationConverter
             value = value.Substring(4).TrimStart();
         if (value.StartsWith('{'))
             StandardLibraryConverter.ConvertContainerInitializer(ref value, type + templateArguments, StlTypeNames.PythonTypeOf(type));
-        DeclaredNames.Add(name);
         DeclaredTypes[name] = type + templateArguments;
         // the 'Include type hints' option: 'name: hint = value'
         string typeHint = Options._g912.Copyright_CalnoTia_Solutions_g921 ? _g2287._g2289(type + templateArguments, isPointer ? "*" : "", after.StartsWith('[') ? "[]" : "", null, false) : "";

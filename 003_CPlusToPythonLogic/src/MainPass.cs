@@ -58,7 +58,6 @@ public static class MainPass
             SourceScanner.ScanDeclarations(lines);
 
             TypeCache.ClearTypes();
-            TypeCache.ClearMembers();
             MemberCache.Clear();
 
             SourceScanner.MoveStaticLocals(lines);

@@ -58,8 +58,6 @@ internal static class PostProcessor
     private static string currentClass = "";
     private static int classIndent = -1, methodIndent = -1;
     private static readonly Stack<(string Class, int Indent)> outerClasses = new Stack<(string, int)>();
-    private static string memberPrefix = "";
-    private static readonly HashSet<string> methodLocals = new HashSet<string>();
 
     // members of strings and containers (variables declared in the converted lines) are converted by the standard library converter
     internal static void ConvertLibraryMembers(ref string line)
@@ -86,7 +84,7 @@ internal static class PostProcessor
 
     internal static void FixMemberCalls(ref string line)
     {
-        QualifyMembers(ref line);
+        TrackClassLevel(line);
         line = TextUtil.ReplaceAll(line, ".push_back(", ".append(", false, true);
         foreach (var (method, format) in MemberCalls)
         {
@@ -103,8 +101,8 @@ internal static class PostProcessor
         }
     }
 
-    // inside a method the class's fields and methods are reached through self (through the class in a static method)
-    private static void QualifyMembers(ref string line)
+    // follows the class and the method of the converted lines (the main pass has reached the members through self)
+    private static void TrackClassLevel(string line)
     {
         string text = line.Trim();
         if (text.Length == 0)
@@ -124,47 +122,9 @@ internal static class PostProcessor
                 outerClasses.Push((currentClass, classIndent));
             currentClass = IdentifierParser.ReadIdentifier(text, "class ".Length);
             classIndent = indent;
-            return;
         }
-        if (currentClass.Length == 0)
-            return;
-        if (text.StartsWith("def ") && text.EndsWith(':'))
-        {
-            methodLocals.Clear();
-            DeclarationConverter.DeclaredNames.Clear();
-            int open = text.IndexOf('(');
-            int close = text.LastIndexOf(')');
-            List<string> parameters = open > -1 && close > open ? TextUtil.SplitTopLevel(text.Substring(open + 1, close - open - 1), ',', true) : new List<string>();
-            foreach (string parameter in parameters)
-                methodLocals.Add(IdentifierParser.ReadIdentifier(parameter.Trim().TrimStart('*'), 0));
-            memberPrefix = parameters.Count > 0 && parameters[0].Trim() == "self" ? "self." : currentClass + ".";
+        else if (currentClass.Length > 0 && text.StartsWith("def ") && text.EndsWith(':'))
             methodIndent = indent;
-            return;
-        }
-        if (methodIndent == -1)
-            return;
-        if (text.StartsWith("for ") && text.Contains(" in "))
-            methodLocals.Add(IdentifierParser.ReadIdentifier(text, 4));
-        foreach (string member in TypeCache.GetMembers(currentClass))
-        {
-            if (methodLocals.Contains(member) || DeclarationConverter.DeclaredNames.Contains(member))
-                continue;
-            if (TypeCache.IsStaticMember(currentClass, member))
-            {
-                // a static field is reached through its class
-                new StaticMemberInfo(member, false, false, false, 0, 0, true, false, Copyright_LorriVik_g181.UserCode, true).QualifyReferences(ref line, "", currentClass, false);
-                continue;
-            }
-            int pos = -1;
-            while ((pos = TextUtil.IndexOfWord(line, member, pos + 1, true)) > -1)
-            {
-                char before = TextUtil.PreviousNonSpaceChar(line, pos - 1);
-                if (before == '.' || pos + member.Length < line.Length && TextUtil.NextNonSpaceChar(line, pos + member.Length) == '=' && before is '(' or ',' && !TextUtil.HasCharAt(line, pos + member.Length, "==", true))
-                    continue;
-                line = line.Insert(pos, memberPrefix);
-                pos += memberPrefix.Length;
-            }
-        }
     }
 
     // brace initializer lists become Python lists

@@ -61,15 +61,20 @@ internal static class SourceScanner
         }
     }
 
-    // the names of the classes, structs, enums and type aliases, and the methods declared in each class
+    // the names of the classes, structs, enums and type aliases; the classes with their members go to UserMemberRegistry
+    // and ClassDeclaration (the lines of instance fields become 'ignore': they are written in __init__)
     internal static void ScanTypes(List<string> lines)
     {
-        string currentType = "";
+        UserMemberRegistry.Instance.Clear();
+        CPlusToPythonLogic._g2500 tracker = CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501;
+        tracker.Initialize(false);
+        ClassDeclaration currentClass = null;
+        string access = "public";
         int depth = 0, typeDepth = -1;
-        Stack<(string Type, int Depth)> outerTypes = new Stack<(string, int)>();
-        foreach (string line in lines)
+        Stack<(ClassDeclaration Class, int Depth, string Access)> outerTypes = new Stack<(ClassDeclaration, int, string)>();
+        for (int i = 0; i < lines.Count; i++)
         {
-            string text = line.Trim();
+            string text = lines[i].Trim();
             string name = TypeNameDeclared(text);
             if (name.Length > 0)
             {
@@ -77,37 +82,21 @@ internal static class SourceScanner
                 if (!text.EndsWith(';'))
                 {
                     // after a nested type its class's members follow
-                    if (currentType.Length > 0)
-                        outerTypes.Push((currentType, typeDepth));
-                    currentType = name;
+                    if (typeDepth > -1)
+                        outerTypes.Push((currentClass, typeDepth, access));
                     typeDepth = depth;
+                    currentClass = DefinitionChecks.IsEnumDefinition(text) ? null : RegisterClass(text, name);
+                    access = text.StartsWith("class ") ? "private" : "public";
                 }
             }
-            else if (currentType.Length > 0 && depth == typeDepth + 1)
+            else if (currentClass != null && depth == typeDepth + 1)
             {
-                int open = text.IndexOf('(');
-                int equals = TextUtil.IndexOfCode(text, "=", 0, true);
-                if (open > 0 && (equals == -1 || open < equals))
+                if (text is "public:" or "private:" or "protected:")
+                    access = text.TrimEnd(':');
+                else
                 {
-                    string method = IdentifierParser.GetIdentifierBefore(text, open - 1);
-                    if (method.Length > 0 && method != currentType)
-                        TypeCache.AddMember(currentType, method);
-                }
-                else if (text.EndsWith(';') && !text.StartsWith("using ") && !text.StartsWith("typedef ") && !text.StartsWith("friend "))
-                {
-                    // a field (or several: 'int a, b = 1;'): the name before '=', '[', '{' or ';'
-                    foreach (string part in TextUtil.SplitTopLevel(text.TrimEnd(';'), ',', true))
-                    {
-                        int partEquals = TextUtil.IndexOfCode(part, "=", 0, true);
-                        string declaration = partEquals > -1 ? part.Substring(0, partEquals) : part;
-                        int bracket = declaration.IndexOfAny(new[] { '[', '{' });
-                        if (bracket > -1)
-                            declaration = declaration.Substring(0, bracket);
-                        declaration = declaration.TrimEnd();
-                        string field = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
-                        if (field.Length > 0 && (field.Length < declaration.Length || part != text.TrimEnd(';') && declaration.Trim() == field))
-                            TypeCache.AddMember(currentType, field, StringOps.StartsWithWord(text, "static") || StringOps.StartsWithWord(text, "inline static"));
-                    }
+                    CurrentScope.Instance.Access = access;
+                    RegisterMember(lines, i, currentClass, access);
                 }
             }
             foreach (char c in text)
@@ -115,9 +104,115 @@ internal static class SourceScanner
                 if (c == '{')
                     depth++;
                 else if (c == '}' && --depth == typeDepth)
-                    (currentType, typeDepth) = outerTypes.Count > 0 ? outerTypes.Pop() : ("", -1);
+                {
+                    if (currentClass != null)
+                        tracker.PopType();
+                    (currentClass, typeDepth, access) = outerTypes.Count > 0 ? outerTypes.Pop() : (null, -1, "public");
+                }
             }
         }
+        CurrentScope.Instance.Access = "public";
+    }
+
+    // "class Derived : public Base" becomes a known user type of the registry with its ClassDeclaration
+    private static ClassDeclaration RegisterClass(string text, string name)
+    {
+        bool isStruct = text.StartsWith("struct "), isUnion = text.StartsWith("union ");
+        int colon = TextUtil.IndexOfCode(text, ":", 0, true);
+        List<string> bases = new List<string>();
+        if (colon > -1 && !text.Substring(colon).StartsWith("::"))
+            foreach (string baseClass in TextUtil.SplitTopLevel(text.Substring(colon + 1).TrimEnd('{').Trim(), ',', true))
+                bases.Add(string.Join(" ", baseClass.Trim().Split(' ').Where(w => w is not ("public" or "protected" or "private" or "virtual"))));
+        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, null, isStruct ? _g185.Struct : isUnion ? _g185.Union : _g185.Class,
+            bases.ConvertAll(baseClass => new _g440(baseClass)), false, false);
+        string fullName = CurrentScope.Instance.ClassFullName;
+        UserMemberRegistry.Instance.AddType(name, fullName, 0, TypeKind.ClassicUserDefinedType, bases.ConvertAll(baseClass => new BaseTypeReference(baseClass.Replace("::", "."))));
+        var declaration = new ClassDeclaration(name, fullName, isStruct ? DeclarationKind.Struct : isUnion ? DeclarationKind.Union : DeclarationKind.Class, TypeCategory.Object,
+            bases.ConvertAll(baseClass => new BaseClassInfo(baseClass, "public", new List<string>())), new List<string>());
+        UserMemberRegistry.Instance.AddDeclaration(declaration);
+        return declaration;
+    }
+
+    private static readonly string[] notMembers = { "using ", "typedef ", "friend ", "static_assert", "template" };
+
+    // a method, constructor, operator or field of the class
+    private static void RegisterMember(List<string> lines, int index, ClassDeclaration owner, string access)
+    {
+        string text = lines[index].Trim();
+        CommentHelper.RemoveOriginalCommentFromLine(ref text, out string comment);
+        text = text.Trim();
+        if (text.Length == 0 || text == "{" || text.StartsWith('}') || text.StartsWith('#') || Array.Exists(notMembers, word => text.StartsWith(word)))
+            return;
+        UserMemberRegistry registry = UserMemberRegistry.Instance;
+        UserTypeInfo typeInfo = registry.FindTypeByFullName(owner.FullName, 0);
+        int open = text.IndexOf('(');
+        int equals = TextUtil.IndexOfCode(text, "=", 0, true);
+        if (open > 0 && (equals == -1 || open < equals) && !Common.IsFunctionPointerDeclaration(text))
+        {
+            int close = StatementConverter.MatchingParen(text, open);
+            string head = text.Substring(0, open).TrimEnd(), after = close > -1 ? text.Substring(close + 1).Trim() : "";
+            List<MethodParameter> parameters = MethodParameter.Parse(close > -1 ? text.Substring(open + 1, close - open - 1) : "");
+            bool hasBody = after.EndsWith('{') || index + 1 < lines.Count && lines[index + 1].Trim() == "{";
+            bool deleted = after.Replace(" ", "").EndsWith("=delete;") || after.Replace(" ", "").EndsWith("=default;");
+            if (TextUtil.IndexOfWord(head, "operator", 0, true) > -1)
+            {
+                owner.AddOperator(text, out _);
+                return;
+            }
+            string method = IdentifierParser.GetIdentifierBefore(head, head.Length - 1);
+            if (method.Length == 0 || head.EndsWith("~" + method))
+                return;
+            if (method == owner.Name)
+            {
+                if (deleted)
+                    return;
+                owner.AddConstructor();
+                registry.AddConstructor(method, access == "private", StringOps.StartsWithWord(head, "explicit"), index, index, parameters);
+                typeInfo?.AddMethod(method, text, access);
+                return;
+            }
+            bool isStatic = TextUtil.IndexOfWord(head, "static", 0, true) > -1, isVirtual = TextUtil.IndexOfWord(head, "virtual", 0, true) > -1;
+            bool isPure = after.Replace(" ", "").EndsWith("=0;");
+            registry.AddMethod(method, owner.Name, isStatic, isVirtual, false, index, index, parameters, TextUtil.IndexOfWord(after, "const", 0, true) > -1,
+                head.Substring(0, head.Length - method.Length).Trim(), access, comment, TextUtil.IndexOfWord(head, "inline", 0, true) > -1, false,
+                TextUtil.IndexOfWord(after, "override", 0, true) > -1, false, TypeKind.ClassicUserDefinedType, "", hasBody, deleted);
+            if (isVirtual || isPure)
+                typeInfo?.MarkVirtualMethod(isPure);
+            if (isPure)
+                typeInfo?.AddAbstractMethod(text);
+            else
+                typeInfo?.AddMethod(method, text, access);
+            return;
+        }
+        if (!text.EndsWith(';'))
+            return;
+        RegisterFields(lines, index, text, comment, owner);
+    }
+
+    // 'int a, b[2] = {1, 2};': each field is registered; instance fields are kept by the ClassDeclaration as they are set
+    // in __init__ ("self.a = 0"), and their line is left out of the class body
+    private static void RegisterFields(List<string> lines, int index, string text, string comment, ClassDeclaration owner)
+    {
+        string converted = StringHelper.LeadingWhitespace(lines[index]) + text;
+        TypeConverter.ConvertTypes(ref converted);
+        DeclarationConverter.ConvertLine(ref converted);
+        if (converted.TrimEnd().EndsWith(';') || !converted.Contains(" = "))
+            return;
+        bool isStatic = StringOps.StartsWithWord(text, "static") || TextUtil.IndexOfWord(text.Substring(0, Math.Max(0, text.IndexOfAny(new[] { '=', '[', ';' }))), "static", 0, true) > -1;
+        bool isConstant = TextUtil.IndexOfWord(text, "const", 0, true) > -1 || TextUtil.IndexOfWord(text, "constexpr", 0, true) > -1;
+        foreach (string field in converted.Split("\r\n"))
+        {
+            string assignment = field.Trim();
+            string name = IdentifierParser.ReadIdentifier(assignment, 0);
+            string type = DeclarationConverter.DeclaredTypes.GetValueOrDefault(name, "");
+            int valueStart = assignment.IndexOf(" = ") + 3;
+            UserField member = UserMemberRegistry.Instance.AddField(name, isStatic, isConstant, owner.Name, type, false, text.Contains('['), text.Contains('*'),
+                SymbolTable.Current.GetTypeKind(type), true, assignment.Substring(valueStart), comment, -1, isConstant);
+            if (!isStatic)
+                owner.AddInstanceField("self." + member.FinalName + assignment.Substring(name.Length) + (comment.Length > 0 ? " //" + comment : ""));
+        }
+        if (!isStatic)
+            lines[index] = "ignore";
     }
 
     private static string TypeNameDeclared(string text)
@@ -140,35 +235,12 @@ internal static class SourceScanner
 internal static class TypeCache
 {
     private static readonly HashSet<string> types = new HashSet<string>();
-    private static readonly Dictionary<string, HashSet<string>> members = new Dictionary<string, HashSet<string>>();
-    private static readonly HashSet<string> staticMembers = new HashSet<string>();
 
     internal static void AddType(string name) => types.Add(name);
 
     internal static bool IsType(string name) => types.Contains(name);
 
-    internal static void AddMember(string typeName, string memberName, bool isStatic = false)
-    {
-        if (!members.TryGetValue(typeName, out HashSet<string> names))
-            members[typeName] = names = new HashSet<string>();
-        names.Add(memberName);
-        if (isStatic)
-            staticMembers.Add(typeName + "." + memberName);
-    }
-
-    internal static bool IsStaticMember(string typeName, string memberName) => staticMembers.Contains(typeName + "." + memberName);
-
-    internal static bool HasMember(string typeName, string memberName) => members.TryGetValue(typeName, out HashSet<string> names) && names.Contains(memberName);
-
-    internal static IEnumerable<string> GetMembers(string typeName) => members.TryGetValue(typeName, out HashSet<string> names) ? names : new HashSet<string>();
-
     internal static void ClearTypes() => types.Clear();
-
-    internal static void ClearMembers()
-    {
-        members.Clear();
-        staticMembers.Clear();
-    }
 }
 
 // whether a method has an implementation in the file, remembered per method name

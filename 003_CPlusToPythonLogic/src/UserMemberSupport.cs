@@ -28,6 +28,25 @@ internal sealed class MethodParameter
         TypeName = typeName;
         DefaultValue = defaultValue;
     }
+
+    // the parameters of a C++ parameter list ("int a, const char* b = nullptr")
+    public static List<MethodParameter> Parse(string parameterList)
+    {
+        var parameters = new List<MethodParameter>();
+        foreach (string parameter in Conversion.GetSameLevelItemsList(parameterList, ",", true))
+        {
+            if (parameter.Length == 0 || parameter == "void")
+                continue;
+            int equals = parameter.IndexOf('=');
+            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Split('[')[0].TrimEnd();
+            int start = declarator.Length;
+            while (start > 0 && (char.IsLetterOrDigit(declarator[start - 1]) || declarator[start - 1] == '_'))
+                start--;
+            parameters.Add(new MethodParameter(start < declarator.Length ? declarator.Substring(start) : "args", declarator.Substring(0, start).Trim(),
+                equals > -1 ? parameter.Substring(equals + 1).Trim() : ""));
+        }
+        return parameters;
+    }
 }
 
 internal sealed class BaseTypeReference
@@ -62,16 +81,22 @@ internal sealed class CurrentScope
     public string ClassFullName => Tracker.QualifiedTypeName.Length > 0 && Tracker.TypeDepth > 0 ? Tracker.QualifiedTypeName : "";
 
     public string GetDottedNamespace() => Tracker.ContainerFullName;
+
+    // the access in force where the member being registered is declared ("public", "protected", "private")
+    public string Access { get; set; } = "public";
 }
 
-// Python keeps the C++ names (as the samples show); custom names come from Options.Renamer
+// Python keeps the C++ names (as the samples show), private members take a leading '_' and the accessors of a
+// __declspec property take its get_/set_ names; custom names come from Options.Renamer
 internal static class PythonNaming
 {
     public static NameCasing EnumMemberCasing { get; set; } = NameCasing.Unchanged;
 
-    public static string ConvertMethodName(string name, bool isStatic) => name;
+    private static string Private(string name) => CurrentScope.Instance.Access == "private" ? "_" + name : name;
 
-    public static string ConvertFieldName(string name, bool isConstant, bool isStatic) => name;
+    public static string ConvertMethodName(string name, bool isStatic) => _g468.DeclspecAccessorName(name) ?? Private(name);
+
+    public static string ConvertFieldName(string name, bool isConstant, bool isStatic) => isStatic ? name : Private(name);
 
     public static string ConvertGlobalVariableName(string name, bool isConstant) => name;
 
@@ -124,19 +149,16 @@ internal static class ConversionWarnings
     public static void Add(object warning) => _g1255._g1277(warning);
 }
 
-// Python has no overloads: a second method (or constructor) of one name is reported
+// Python has no overloads: the main pass writes the task comment at each of a class's constructors where there are
+// several (ClassDeclaration.ConstructorCount), so registering them reports nothing
 internal static class OverloadTracker
 {
     public static void RegisterMethod(UserMethod method, Dictionary<string, List<UserMethod>> methodsByClass, string prefix)
     {
-        if (methodsByClass.TryGetValue(method.OwnerFullName, out List<UserMethod> methods) && methods.Exists(other => other.Declaration.Name == method.Declaration.Name))
-            ConversionWarnings.Add(MessageID.MethodOverloads);
     }
 
     public static void RegisterConstructor(UserConstructor constructor, Dictionary<string, List<UserConstructor>> constructorsByClass)
     {
-        if (constructorsByClass.TryGetValue(constructor.ClassFullName, out List<UserConstructor> constructors) && constructors.Count > 0)
-            ConversionWarnings.Add(MessageID.MultipleConstructors);
     }
 }
 
@@ -195,9 +217,11 @@ internal static class ExpressionTypeResolver
 internal static class MemberReference
 {
     // replaces each unqualified reference (not reached through an object, not declared there) of 'name';
-    // 'call' tells whether the references are calls; "this->name" and "this.name" count as unqualified
-    public static bool Replace(ref string line, string name, string replacement, bool call)
+    // 'call' tells whether the references are calls; "this->name" and "this.name" count as unqualified, and are
+    // the only ones replaced where a local variable hides the member ('context' knows the method's locals)
+    public static bool Replace(ref string line, string name, string replacement, bool call, ConversionContext context = null)
     {
+        bool hidden = context != null && context.HidesMember(line, name);
         bool changed = false;
         int index = -1;
         while ((index = CPlusTypeConversion.Find(line, name, index + 1, true, true)) > -1)
@@ -208,7 +232,7 @@ internal static class MemberReference
             int start = index;
             if (before.EndsWith("this->") || before.EndsWith("this."))
                 start = before.LastIndexOf("this", System.StringComparison.Ordinal);
-            else if (before.EndsWith('.') || before.EndsWith("->") || before.EndsWith("::") || before.EndsWith('~'))
+            else if (hidden || before.EndsWith('.') || before.EndsWith("->") || before.EndsWith("::") || before.EndsWith('~'))
                 continue;
             if ((WordSearch.NextNonBlankChar(line, index + name.Length) == '(') != call)
                 continue;
@@ -264,13 +288,13 @@ internal sealed class UserMethod
 
     // unqualified calls inside the owner: "area()" becomes "self.area()", a static method's "Owner.area()"
     public void ConvertMethodCalls(ref string line, string ownerName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context) =>
-        MemberReference.Replace(ref line, Declaration.Name, Target(ownerName, inStaticMethod), true);
+        MemberReference.Replace(ref line, Declaration.Name, Target(ownerName, inStaticMethod), true, context);
 
     // static methods of the outer class called from a nested class
     public void ConvertOuterClassMethodCalls(ref string line, string outerClassName, string qualifier, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context)
     {
         if (Declaration.IsStatic)
-            MemberReference.Replace(ref line, Declaration.Name, IdentifierReader.LastSegment(outerClassName, -1) + "." + FinalName, true);
+            MemberReference.Replace(ref line, Declaration.Name, IdentifierReader.LastSegment(outerClassName, -1) + "." + FinalName, true, context);
     }
 
     // "obj.area()" with a renamed method
@@ -352,6 +376,7 @@ internal sealed class UserField
     public string TypeName { get; }
     public bool IsGlobal { get; }
     public TypeKind TypeKind { get; }
+    public bool IsPointer { get; }
     public int Line { get; }
     public bool IsConstant { get; }
     public MemberNameConflict Conflict { get; }
@@ -369,6 +394,7 @@ internal sealed class UserField
         TypeName = typeName;
         IsGlobal = isGlobal;
         TypeKind = typeKind;
+        IsPointer = isPointer;
         Line = line;
         IsConstant = isConstant;
         Conflict = conflict;
@@ -380,14 +406,20 @@ internal sealed class UserField
     public void ConvertFieldReferences(ref string line, string ownerName, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context)
     {
         string owner = ownerName.Length > 0 ? ownerName : OwnerName;
-        string target = TypeKind == TypeKind.EnumType || IsStatic || IsGlobal ? owner + "." + FinalName : inStaticMethod ? FinalName : "self." + FinalName;
-        MemberReference.Replace(ref line, Name, target, false);
+        if (IsStatic && !IsGlobal)
+        {
+            // a static field is reached through its class, where no local variable hides it
+            if (context == null || !context.HidesMember(line, Name))
+                new StaticMemberInfo(Name, false, IsPointer, false, 0, 0, true, IsConstant, Copyright_LorriVik_g181.UserCode, true).QualifyReferences(ref line, "", owner, false);
+            return;
+        }
+        MemberReference.Replace(ref line, Name, IsGlobal ? owner + "." + FinalName : inStaticMethod ? FinalName : "self." + FinalName, false, context);
     }
 
     public void ConvertOuterClassFieldReferences(ref string line, string outerClassName, string qualifier, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context)
     {
-        if (IsStatic || TypeKind == TypeKind.EnumType)
-            MemberReference.Replace(ref line, Name, IdentifierReader.LastSegment(outerClassName, -1) + "." + FinalName, false);
+        if (IsStatic || IsGlobal)
+            MemberReference.Replace(ref line, Name, IdentifierReader.LastSegment(outerClassName, -1) + "." + FinalName, false, context);
     }
 
     // a global variable takes its new name
@@ -419,6 +451,27 @@ internal abstract class CodeModelRegistry
         types[fullName] = new Copyright_LorriVik_g2556(name, fullName, kind == TypeKind.EnumType ? _g185.Enum : _g185.Class, templateParameters, kind,
             baseTypes?.ConvertAll(baseType => new _g440(baseType.FullName.Replace(".", "::"))));
     }
+
+    private readonly Dictionary<string, ClassDeclaration> declarations = new();
+
+    // a new file: nothing of the last one is known
+    public void Clear()
+    {
+        types.Clear();
+        declarations.Clear();
+        MethodsByClass.Clear();
+        ConstructorsByClass.Clear();
+        FieldsByClass.Clear();
+        GlobalVariables.Clear();
+    }
+
+    public void AddDeclaration(ClassDeclaration declaration) => declarations[declaration.FullName] = declaration;
+
+    public ClassDeclaration FindDeclaration(string fullName) => declarations.GetValueOrDefault(fullName);
+
+    public UserMethod FindMethod(string ownerFullName, string name) => MethodsByClass.GetValueOrDefault(ownerFullName)?.Find(method => method.Declaration.Name == name);
+
+    public UserField FindField(string ownerFullName, string name) => FieldsByClass.GetValueOrDefault(ownerFullName)?.Find(field => field.Name == name);
 
     public bool TypeExists(string fullName) => types.ContainsKey(fullName);
 

@@ -178,6 +178,19 @@ public static partial class _g468
 	}
 }
 
+public static partial class _g468
+{
+	// the Python name of a method that a __declspec property (found by _g523) names as its getter or setter:
+	// get_ or set_ and the property's name; null for other methods
+	internal static string DeclspecAccessorName(string method)
+	{
+		_g498 property = _items.Find(item => item.Getter == method || item.Setter == method);
+		return property == null ? null : property.Getter == method ? Common.GetGetterName(property.PropertyName) : Common.GetSetterName(property.PropertyName);
+	}
+
+	internal static void ClearDeclspecProperties() => _items.Clear();
+}
+
 // a property declared with __declspec(property(get=..., put=...))
 internal sealed class _g498
 {

@@ -37,7 +37,7 @@ public class DeclarationWiringTests
         Assert.Contains("    Read = 1 # r\r\n    Write = 2", python);
         Assert.Contains("    s = Size.Large\r\n    return Flags.Read | Flags.Write", python);
         python = ConvertFile("enum Color { Red, Green };\r\nstruct Pixel { int Red; };\r\n\r\nint F(Pixel px)\r\n{\r\n    return px.Red + Green;\r\n}\r\n");
-        Assert.Contains("class Pixel:\r\n    Red = 0", python);
+        Assert.Contains("class Pixel:\r\n\r\n    def __init__(self):\r\n        # instance fields found by C++ to Python Converter:\r\n        self.Red = 0", python);
         Assert.Contains("return px.Red + Color.Green", python);
     }
 
@@ -45,7 +45,7 @@ public class DeclarationWiringTests
     public void MultipleVariableDeclarationDeclaresEachName()
     {
         string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    int width, height;\r\n    int Area()\r\n    {\r\n        int a = 1, *b;\r\n        return width * height;\r\n    }\r\n};\r\n");
-        Assert.Contains("    width = 0\r\n    height = 0", python);
+        Assert.Contains("        self.width = 0\r\n        self.height = 0", python);
         Assert.Contains("        a = 1\r\n        b = None", python);
         Assert.Contains("return self.width * self.height", python);
     }
@@ -62,7 +62,8 @@ public class DeclarationWiringTests
             Assert.Contains("    w: Optional[Widget] = None", python);
             Assert.Contains("from typing import List, Optional", python);
             python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count, limit;\r\n    int value;\r\n    void Add()\r\n    {\r\n        static int calls = 0;\r\n    }\r\n};\r\n");
-            Assert.Contains("    count: ClassVar[int] = 0\r\n    limit: ClassVar[int] = 0\r\n    value: int = 0", python);
+            Assert.Contains("        self.value: int = 0", python);
+            Assert.Contains("    count: ClassVar[int] = 0\r\n    limit: ClassVar[int] = 0", python);
             Assert.Contains("    Add_calls: ClassVar[int] = 0", python);
             Assert.Contains("from typing import ClassVar", python);
         }
@@ -73,7 +74,7 @@ public class DeclarationWiringTests
     public void EnumInClassIsQualifiedThroughTheScopeTracker()
     {
         string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    enum Kind { Round, Square };\r\n    Kind k = Round;\r\n    int Get() { return k == Square ? 1 : 0; }\r\n};\r\n\r\nint Use()\r\n{\r\n    return Shape::Round;\r\n}\r\n");
-        Assert.Contains("    class Kind(Enum):\r\n        Round = 0\r\n        Square = 1\r\n    k = Kind.Round", python);
+        Assert.Contains("        self.k = Kind.Round\r\n\r\n    class Kind(Enum):\r\n        Round = 0\r\n        Square = 1", python);
         Assert.Contains("return 1 if self.k == Kind.Square else 0", python);
         Assert.Contains("return Shape.Kind.Round", python);
     }
@@ -82,7 +83,7 @@ public class DeclarationWiringTests
     public void NestedClassEndsWithTheOuterClassAccessAndMembers()
     {
         string python = ConvertFile("class Outer\r\n{\r\n    class Inner\r\n    {\r\n    public:\r\n        Inner(int x) {}\r\n    };\r\n    int count;\r\n    void Call()\r\n    {\r\n        Inner u(1), w(2);\r\n        count = 1;\r\n    }\r\n};\r\n");
-        Assert.Contains("    def _Call(self):\r\n        u = Inner(1)\r\n        w = Inner(2)\r\n        self.count = 1", python);
+        Assert.Contains("    def _Call(self):\r\n        u = Inner(1)\r\n        w = Inner(2)\r\n        self._count = 1", python);
     }
 
     [Fact]
@@ -106,9 +107,47 @@ public class DeclarationWiringTests
     public void OutOfClassDefinitionsMoveIntoTheirClass()
     {
         string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    Shape(int w, int h);\r\n    ~Shape();\r\n    static int Twice(int n);\r\n    int Area() const;\r\nprivate:\r\n    int width;\r\n    int height;\r\n};\r\nShape::Shape(int w, int h) : width(w), height(h)\r\n{\r\n}\r\nShape::~Shape()\r\n{\r\n}\r\nint Shape::Twice(int n) { return n * 2; }\r\nint Shape::Area() const\r\n{\r\n    return width * height;\r\n}\r\n");
-        Assert.Contains("class Shape:\r\n    def __init__(self, w, h):\r\n        self.width = w\r\n        self.height = h\r\n    def close(self):", python);
-        Assert.Contains("    @staticmethod\r\n    def Twice(n):\r\n        return n * 2\r\n    def Area(self):\r\n        return self.width * self.height", python);
+        Assert.Contains("        self._width = 0\r\n        self._height = 0\r\n\r\n        self._width = w\r\n        self._height = h\r\n    def close(self):", python);
+        Assert.Contains("    @staticmethod\r\n    def Twice(n):\r\n        return n * 2\r\n    def Area(self):\r\n        return self._width * self._height", python);
         Assert.DoesNotContain("Shape.", python);
         Assert.DoesNotContain("could not be found", python);
+    }
+
+    // classes: the scan registers them and their members (UserMemberRegistry, ClassDeclaration); the main pass writes the
+    // instance fields and reaches the members with their Python names
+    [Theory]
+    // no constructor: an __init__ of its own
+    [InlineData("struct P\n{\n    int x[2], y = 1;\n    static int n;\n};\n",
+        "class P:\n\n    def __init__(self):\n        # instance fields found by C++ to Python Converter:\n        self.x = [0] * 2\n        self.y = 1\n\n    n = 0")]
+    // one constructor: the fields come first in it, then its member initializers (of a class type: a construction)
+    [InlineData("class Q\n{\n    Foo f;\n    Q(int a) : f(a, 2)\n    {\n    }\n};\n",
+        "    def __init__(self, a):\n        # instance fields found by C++ to Python Converter:\n        self._f = Foo()\n\n        self._f = Foo(a, 2)")]
+    // several constructors: _initialize_instance_fields, called by each, and the task comment
+    [InlineData("class R\n{\n    int v;\n    R() {}\n    R(int a) : v(a) {}\n};\n",
+        "    def _initialize_instance_fields(self):\n        # instance fields found by C++ to Python Converter:\n        self._v = 0\n\n# C++ TO PYTHON CONVERTER TASK: There is no Python equivalent to multiple constructors:\n# ORIGINAL LINE: R()\n    def __init__(self):\n        self._initialize_instance_fields()\n\n")]
+    public void InstanceFieldsAreSetInInit(string source, string expected)
+    {
+        Assert.Contains(expected, ConvertFile(source.Replace("\n", "\r\n")).Replace("\r\n", "\n"));
+    }
+
+    [Theory]
+    // private members take a leading '_'; a parameter or local of the member's name hides it, but not this->
+    [InlineData("class A\n{\n    int v;\n    void f(int v)\n    {\n        this->v = v;\n        g();\n    }\n    void g()\n    {\n        int v = 1;\n        v++;\n    }\n};\n",
+        "        self._v = v\n        self._g()", "        v = 1\n        v += 1")]
+    // static fields and methods are reached through their class; so are instance fields in a static method
+    [InlineData("class B\n{\npublic:\n    static int n;\n    int w;\n    static int make() { return n; }\n    int get() { return make() + w; }\n};\n",
+        "        return B.n", "        return B.make() + self.w")]
+    // a name given in Naming Conventions replaces the member's name
+    [InlineData("class C\n{\npublic:\n    int depth;\n    int get() { return depth; }\n};\n", "        self.depth_ = 0", "        return self.depth_")]
+    public void MembersAreReachedWithTheirPythonNames(string source, params string[] fragments)
+    {
+        Options.Renamer.FieldNames["depth"] = "depth_";
+        try
+        {
+            string python = ConvertFile(source.Replace("\n", "\r\n")).Replace("\r\n", "\n");
+            foreach (string fragment in fragments)
+                Assert.Contains(fragment, python);
+        }
+        finally { Options.Renamer.FieldNames.Remove("depth"); }
     }
 }

@@ -84,20 +84,6 @@ public class FinalPassTests
     }
 
     [Fact]
-    public void MembersAreReachedThroughSelfInMethods()
-    {
-        TypeCache.ClearMembers();
-        TypeCache.AddMember("Account", "total");
-        TypeCache.AddMember("Account", "log");
-        SymbolTable.Current.AddMethod("log", 1, "Account");
-        string code = "class Account:\r\n    total = 0\r\n    def add(self, n):\r\n        total += n\r\n        log(\"total\")\r\n    def reset(self, total):\r\n        int log = 0;\r\n        log = total\r\n    @staticmethod\r\n    def zero():\r\n        return total\r\ntotal = 1";
-        string[] lines = Final(code, true).Split("\r\n");
-        Assert.Equal(new[] { "    total = 0", "        self.total += n", "        self.log(\"total\")", "        log = 0", "        log = total", "        return Account.total", "total = 1" },
-            new[] { lines[1], lines[3], lines[4], lines[6], lines[7], lines[10], lines[11] });
-        TypeCache.ClearMembers();
-    }
-
-    [Fact]
     public void SwitchCasesDropTheirBreaksAndShareBodies()
     {
         string result = Final("switch (pivot)\r\n    case 1:\r\n        foo();\r\n        break;\r\n    case 2:\r\n    case 3:\r\n        bar();\r\n        break;\r\n    case 4:\r\n        break;\r\n    default:\r\n        ack();", true);

@@ -227,7 +227,7 @@ public class MainPassStructureTests
     [InlineData("class DerivedClass : public BaseClass\r\n{\r\npublic:\r\n\tvirtual void MethodOverrideOne() override\r\n\t{\r\n\t}\r\n\tvirtual void MethodOverrideTwo() final override\r\n\t{\r\n\t}\r\n};",
         "class DerivedClass(BaseClass):\r\n    def MethodOverrideOne(self):\r\n        pass\r\n    def MethodOverrideTwo(self):\r\n        pass")]
     [InlineData("class A : public B\r\n{\r\n\tint v;\r\n\tA(int i = 0) : v(i), B(i)\r\n\t{\r\n\t}\r\n\t~A()\r\n\t{\r\n\t}\r\n\tstatic int Count(void)\r\n\t{\r\n\t\treturn 1;\r\n\t}\r\npublic:\r\n\tvirtual void F() = 0;\r\n};",
-        "class A(B):\r\n    v = 0\r\n    def __init__(self, i=0):\r\n        self.v = i\r\n        super().__init__(i)\r\n    def close(self):\r\n        pass\r\n    @staticmethod\r\n    def _Count():\r\n        return 1\r\n    def F(self):\r\n        pass")]
+        "class A(B):\r\n    def __init__(self, i=0):\r\n        # instance fields found by C++ to Python Converter:\r\n        self._v = 0\r\n\r\n        self._v = i\r\n        super().__init__(i)\r\n    def close(self):\r\n        pass\r\n    @staticmethod\r\n    def _Count():\r\n        return 1\r\n    def F(self):\r\n        pass")]
     [InlineData("void G(int a[2], char *b[], int c[2][3] = 0)\r\n{\r\n}", "def G(a, b, c=0):\r\n    pass")]
     [InlineData("void F()\r\n{\r\n\ttry\r\n\t{\r\n\t}\r\n\tcatch (...)\r\n\t{\r\n\t\t// ignored\r\n\t}\r\n}",
         "def F():\r\n    try:\r\n        pass\r\n    except:\r\n        # ignored\r\n        pass")]

@@ -158,10 +158,10 @@ public class EndToEndTests
         Assert.Contains("class Counter:", python);
         Assert.Contains("    def __init__(self, start):", python);
         Assert.Contains("    def increment(self):", python);
-        Assert.Contains("        self.count = start", python);
-        Assert.Contains("if self.count >= 0 and True:", python);
-        Assert.Contains("self.count += 1", python);
-        Assert.Contains("return self.count", python);
+        Assert.Contains("        self._count = start", python);
+        Assert.Contains("if self._count >= 0 and True:", python);
+        Assert.Contains("self._count += 1", python);
+        Assert.Contains("return self._count", python);
         Assert.DoesNotContain("{", python);
         Assert.DoesNotContain(";", python);
         Assert.DoesNotContain("#include", python);

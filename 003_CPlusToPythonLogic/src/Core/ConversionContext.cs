@@ -12,6 +12,9 @@ internal sealed class ConversionContext
         public int BodyLines;
         public string EnumValue;   // the value of the last member of an enum body ("-1" before the first)
         public string OuterAccess; // the access in force in the enclosing class, back after a nested class
+        public ClassDeclaration Declaration; // a class body: its fields and constructors
+        public string Unit;        // a class body: one level of indentation as the source writes it
+        public bool IsMethod, IsStatic, IsConstructor; // a method body
     }
 
     // statements that must follow the converted code (static member definitions need their class first)
@@ -32,6 +35,9 @@ internal sealed class ConversionContext
     private Stack<Scope> scopes = new();
     private Scope pendingScope;
     private string access = "public";
+    private HashSet<string> locals = []; // the parameters and local variables of the method being converted
+
+    private const string InitializeInstanceFields = "_initialize_instance_fields";
 
     public static string CurrentFileName => ConversionState.CurrentFileName ?? "";
 
@@ -42,6 +48,7 @@ internal sealed class ConversionContext
         scopes = new Stack<Scope>(scopes.Reverse()),
         pendingScope = pendingScope,
         access = access,
+        locals = [.. locals],
         Deferred = Deferred
     };
 
@@ -89,6 +96,7 @@ internal sealed class ConversionContext
         {
             scopes.Push(pendingScope ?? new Scope { Indent = indent });
             pendingScope = null;
+            OpenClassBody(scopes.Peek(), target);
             return;
         }
 
@@ -109,12 +117,13 @@ internal sealed class ConversionContext
 
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
-        if (TryClassHeader(text, indent, scopeNames, target)) return;
+        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) return;
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
+        if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
         _g1255._g1270(target);
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -172,7 +181,7 @@ internal sealed class ConversionContext
     private static void Append(StringBuilder target, string line) => target.Append(target.Length == 0 ? line : "\r\n" + line);
 
     // "class Derived : public Base {" -> "class Derived(Base):"
-    private bool TryClassHeader(string text, string indent, Stack<string> scopeNames, StringBuilder target)
+    private bool TryClassHeader(string text, string indent, Stack<string> scopeNames, StringBuilder target, List<string> lines, int lineIndex)
     {
         string keyword = text.StartsWith("class ") ? "class " : text.StartsWith("struct ") ? "struct " : null;
         if (keyword == null || text.EndsWith(';')) return false;
@@ -187,11 +196,96 @@ internal sealed class ConversionContext
             : [];
         _g1255._g1270(target);
         Append(target, indent + "class " + name + (bases.Count > 0 ? "(" + string.Join(", ", bases) + ")" : "") + ":");
-        OpenScope(new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access }, text);
         scopeNames.Push(name);
-        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PushType(name, null, keyword == "struct " ? _g185.Struct : _g185.Class, false, false, null);
+        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, null, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
+        var scope = new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access, Unit = IndentUnit(indent, lines, lineIndex),
+            Declaration = UserMemberRegistry.Instance.FindDeclaration(CurrentScope.Instance.ClassFullName) };
+        OpenScope(scope, text);
+        if (text.EndsWith('{')) OpenClassBody(scope, target);
         access = keyword == "struct " ? "public" : "private";
         return true;
+    }
+
+    // one level of indentation as the class body writes it (its first member's indentation after the class's), or the option's
+    private static string IndentUnit(string indent, List<string> lines, int lineIndex)
+    {
+        for (int i = lineIndex + 1; i < lines.Count; i++)
+        {
+            string text = lines[i].Trim();
+            if (text.Length == 0 || text == "{" || text == "ignore" || text.EndsWith(':') && text is "public:" or "private:" or "protected:") continue;
+            string memberIndent = StringHelper.LeadingWhitespace(lines[i]);
+            return memberIndent.Length > indent.Length && memberIndent.StartsWith(indent) && !text.StartsWith('}') ? memberIndent.Substring(indent.Length) : _g2200._g2215;
+        }
+        return _g2200._g2215;
+    }
+
+    // a class with instance fields and no constructor, or several, sets its fields in a method of their own:
+    // __init__, or _initialize_instance_fields called by each constructor
+    private void OpenClassBody(Scope scope, StringBuilder target)
+    {
+        ClassDeclaration declaration = scope.Declaration;
+        if (declaration == null || !declaration.HasInstanceFields || declaration.ConstructorCount == 1) return;
+        Append(target, "");
+        Append(target, scope.Indent + scope.Unit + "def " + (declaration.ConstructorCount == 0 ? "__init__" : InitializeInstanceFields) + "(self):");
+        AppendInstanceFields(declaration, scope.Indent + scope.Unit + scope.Unit, target);
+        scope.BodyLines++;
+    }
+
+    // "# instance fields found by C++ to Python Converter:" and the fields, as ClassDeclaration inserts them; their values
+    // reach enum members and other members as the class's statements do
+    private void AppendInstanceFields(ClassDeclaration declaration, string indent, StringBuilder target)
+    {
+        List<string> fields = [];
+        int index = -1;
+        declaration.InsertInstanceFields(fields, ref index, indent);
+        HashSet<string> methodLocals = locals;
+        locals = [];
+        foreach (string field in fields)
+        {
+            int equals = field.IndexOf(" = ");
+            string value = equals > -1 ? field.Substring(equals + 3) : "";
+            PythonEnumResolver.QualifyEnumMembers(ref value, "", declaration.Name);
+            ConvertMemberReferences(ref value, new Scope { IsMethod = true, IsConstructor = true }, [], 0, target);
+            Append(target, equals > -1 ? field.Substring(0, equals + 3) + value : field);
+        }
+        locals = methodLocals;
+    }
+
+    // the method whose body is being converted, when it is a method of a class
+    private Scope CurrentMethod
+    {
+        get
+        {
+            Scope method = scopes.FirstOrDefault(scope => scope.IsMethod || scope.ClassName != null);
+            return method != null && method.IsMethod ? method : null;
+        }
+    }
+
+    private Scope CurrentClassScope => scopes.FirstOrDefault(scope => scope.ClassName != null && scope.EnumValue == null);
+
+    // a local variable or parameter of the method hides the class's member of that name; a declaration of the name
+    // in the line makes it a local variable
+    internal bool HidesMember(string line, string name)
+    {
+        if (locals.Contains(name)) return true;
+        for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1; index = TextUtil.IndexOfWord(line, name, index + 1, true))
+            if (ExpressionParser.DeclaresNameAt(line, index)) return locals.Add(name);
+        return false;
+    }
+
+    // the class's fields and methods are reached through self (through the class in a static method), with their Python names
+    private void ConvertMemberReferences(ref string line, Scope method, List<string> lines, int lineIndex, StringBuilder target)
+    {
+        UserMemberRegistry registry = UserMemberRegistry.Instance;
+        string owner = CurrentScope.Instance.ClassFullName;
+        if (owner.Length == 0) return;
+        registry.ConvertFieldReferences(ref line, owner, true, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertMethodCalls(ref line, owner, true, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertOuterClassFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertOuterClassMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertQualifiedFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertQualifiedMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertConstructorCalls(ref line, CurrentClassScope?.Bases.ConvertAll(name => new BaseTypeReference(name)), target, lines, ref lineIndex, method.IsStatic, this);
     }
 
     // "virtual void Method(int i = 0) const override {" -> "def Method(self, i=0):"
@@ -223,41 +317,67 @@ internal sealed class ConversionContext
         if (name.Length == 0 || statementWords.Contains(name) || declaration.Contains('=') || declaration.Contains("::")) return false;
 
         string className = CurrentClass;
-        if (name == className) name = "__init__";
+        bool isConstructor = name == className;
+        if (isConstructor) name = "__init__";
         else if (name == "~" + className) name = "close";
         else if (name.StartsWith('~')) return false;
-        else if (className != null && access == "private") name = "_" + name;
+        else if (className != null) name = UserMemberRegistry.Instance.FindMethod(CurrentScope.Instance.ClassFullName, name)?.FinalName ?? (access == "private" ? "_" + name : name);
         if (className == null && name == "main") foundEntryPoint = true;
 
+        List<MethodParameter> methodParameters = MethodParameter.Parse(text.Substring(open + 1, close - open - 1));
         var parameters = new List<string>();
         if (className != null && !isStatic) parameters.Add("self");
-        foreach (string parameter in Conversion.GetSameLevelItemsList(text.Substring(open + 1, close - open - 1), ",", true))
-        {
-            if (parameter.Length == 0 || parameter == "void") continue;
-            int equals = parameter.IndexOf('=');
-            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Split('[')[0].TrimEnd();
-            int start = declarator.Length;
-            while (start > 0 && (char.IsLetterOrDigit(declarator[start - 1]) || declarator[start - 1] == '_')) start--;
-            string parameterName = start < declarator.Length ? declarator.Substring(start) : "args";
-            parameters.Add(parameterName + (equals > -1 ? "=" + parameter.Substring(equals + 1).Trim() : ""));
-        }
+        foreach (MethodParameter parameter in methodParameters)
+            parameters.Add(parameter.Name + (parameter.DefaultValue.Length > 0 ? "=" + parameter.DefaultValue : ""));
+        locals = [.. methodParameters.Select(parameter => parameter.Name)];
 
+        Scope classScope = className != null ? scopes.Peek() : null;
+        string bodyIndent = indent + (classScope?.Unit ?? _g2200._g2215);
+        ClassDeclaration fields = isConstructor ? classScope.Declaration : null;
         _g1255._g1270(target);
+        if (fields?.ConstructorCount > 1)
+        {
+            _g1255._g1277("There is no Python equivalent to multiple constructors:");
+            _g1255._g1270(target);
+            Append(target, "// ORIGINAL LINE: " + text.TrimEnd('{').TrimEnd());
+        }
         if (isStatic && className != null) Append(target, indent + "@staticmethod");
         Append(target, indent + "def " + name + "(" + string.Join(", ", parameters) + "):");
-        var scope = new Scope { Indent = indent };
+        var scope = new Scope { Indent = indent, IsMethod = className != null, IsStatic = isStatic, IsConstructor = isConstructor };
+        if (fields != null && fields.HasInstanceFields)
+        {
+            if (fields.ConstructorCount == 1) AppendInstanceFields(fields, bodyIndent, target);
+            else
+            {
+                Append(target, bodyIndent + "self." + InitializeInstanceFields + "()");
+                Append(target, "");
+            }
+            scope.BodyLines++;
+        }
         foreach (string initializer in initializers.Length > 0 ? Conversion.GetSameLevelItemsList(initializers, ",", true) : [])
         {
             int paren = initializer.IndexOf('(');
             if (paren <= 0 || !initializer.EndsWith(')')) continue;
             string member = initializer.Substring(0, paren).Trim();
             string value = initializer.Substring(paren + 1, initializer.Length - paren - 2).Trim();
-            Append(target, indent + _g2200._g2215 + (scopes.Count > 0 && scopes.Peek().Bases.Contains(member) ? "super().__init__(" + value + ")" : "self." + member + " = " + value));
+            ConvertMemberReferences(ref value, scope, lines, lineIndex, target);
+            Append(target, bodyIndent + (classScope != null && classScope.Bases.Contains(member) ? "super().__init__(" + value + ")" : MemberInitialization(member, value)));
             scope.BodyLines++;
         }
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
         else OpenScope(scope, text);
         return true;
+    }
+
+    // "m_obj1(1, 2)" of a constructor: "self._m_obj1 = Foo(1, 2)" for a field of a class type, "self._m_val1 = value1" for others
+    private static string MemberInitialization(string member, string value)
+    {
+        UserField field = UserMemberRegistry.Instance.FindField(CurrentScope.Instance.ClassFullName, member);
+        if (field == null) return "self." + member + " = " + value;
+        string declaration = field.TypeName + " " + member + "(" + value + ")";
+        if (!field.IsPointer && field.TypeName.Length > 0) DeclarationConverter.ConvertLine(ref declaration);
+        int equals = declaration.IndexOf(" = ");
+        return "self." + field.FinalName + " = " + (declaration.StartsWith(member) && equals > -1 ? declaration.Substring(equals + 3) : value);
     }
 
     // a prototype whose definition stands outside the class ("int Shape::Area() const {") is replaced by that definition

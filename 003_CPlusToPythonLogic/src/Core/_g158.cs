@@ -9,6 +9,7 @@ internal static class _g158
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();
         _g752.Clear();
+        _g468.ClearDeclspecProperties();
         HelperClassRegistry.ResetAll();
         SymbolTable.Current = new SymbolTable();
         PythonEnumResolver.Clear();
