@@ -78,6 +78,8 @@ internal static class PostProcessor
         }
     }
 
+    internal static string CurrentClass => currentClass;
+
     // a line at that indentation is in a class body, outside its methods (as the lines converted so far show)
     internal static bool IsClassLevel(int indent) => classIndent > -1 && (indent > classIndent
         ? methodIndent == -1 || indent <= methodIndent : outerClasses.Count > 0 && outerClasses.Peek().Indent < indent);
@@ -99,6 +101,13 @@ internal static class PostProcessor
                 line = line.Substring(0, start) + string.Format(format, line.Substring(start, pos - start)) + line.Substring(pos + method.Length);
             }
         }
+    }
+
+    // a new file: no class is open (the declaration scan converts its fields as declarations outside a class)
+    internal static void ResetClassLevel()
+    {
+        (currentClass, classIndent, methodIndent) = ("", -1, -1);
+        outerClasses.Clear();
     }
 
     // follows the class and the method of the converted lines (the main pass has reached the members through self)

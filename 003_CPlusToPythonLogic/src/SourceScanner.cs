@@ -66,6 +66,7 @@ internal static class SourceScanner
     internal static void ScanTypes(List<string> lines)
     {
         UserMemberRegistry.Instance.Clear();
+        PostProcessor.ResetClassLevel();
         CPlusToPythonLogic._g2500 tracker = CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501;
         tracker.Initialize(false);
         ClassDeclaration currentClass = null;
@@ -190,29 +191,49 @@ internal static class SourceScanner
     }
 
     // 'int a, b[2] = {1, 2};': each field is registered; instance fields are kept by the ClassDeclaration as they are set
-    // in __init__ ("self.a = 0"), and their line is left out of the class body
+    // in __init__ ("self.a = 0", the value as a declaration of the final pass gives it), and their line is left out of the
+    // class body; static fields stay in it
     private static void RegisterFields(List<string> lines, int index, string text, string comment, ClassDeclaration owner)
     {
+        int end = text.IndexOfAny(new[] { '=', '[', '{', ';' });
+        bool isStatic = TextUtil.IndexOfWord(text.Substring(0, Math.Max(0, end)), "static", 0, true) > -1;
+        bool isConstant = TextUtil.IndexOfWord(text, "const", 0, true) > -1 || TextUtil.IndexOfWord(text, "constexpr", 0, true) > -1;
+        if (isStatic)
+        {
+            foreach (string name in FieldNames(text))
+                UserMemberRegistry.Instance.AddField(name, true, isConstant, owner.Name, "", false, text.Contains('['), text.Contains('*'), TypeKind.ClassicUserDefinedType, text.Contains('='), "", comment, -1, isConstant);
+            return;
+        }
         string converted = StringHelper.LeadingWhitespace(lines[index]) + text;
         TypeConverter.ConvertTypes(ref converted);
         DeclarationConverter.ConvertLine(ref converted);
         if (converted.TrimEnd().EndsWith(';') || !converted.Contains(" = "))
             return;
-        bool isStatic = StringOps.StartsWithWord(text, "static") || TextUtil.IndexOfWord(text.Substring(0, Math.Max(0, text.IndexOfAny(new[] { '=', '[', ';' }))), "static", 0, true) > -1;
-        bool isConstant = TextUtil.IndexOfWord(text, "const", 0, true) > -1 || TextUtil.IndexOfWord(text, "constexpr", 0, true) > -1;
         foreach (string field in converted.Split("\r\n"))
         {
             string assignment = field.Trim();
             string name = IdentifierParser.ReadIdentifier(assignment, 0);
             string type = DeclarationConverter.DeclaredTypes.GetValueOrDefault(name, "");
-            int valueStart = assignment.IndexOf(" = ") + 3;
-            UserField member = UserMemberRegistry.Instance.AddField(name, isStatic, isConstant, owner.Name, type, false, text.Contains('['), text.Contains('*'),
-                SymbolTable.Current.GetTypeKind(type), true, assignment.Substring(valueStart), comment, -1, isConstant);
-            if (!isStatic)
-                owner.AddInstanceField("self." + member.FinalName + assignment.Substring(name.Length) + (comment.Length > 0 ? " //" + comment : ""));
+            UserField member = UserMemberRegistry.Instance.AddField(name, false, isConstant, owner.Name, type, false, text.Contains('['), text.Contains('*'),
+                TypeKind.ClassicUserDefinedType, true, assignment.Substring(assignment.IndexOf(" = ") + 3), comment, -1, isConstant);
+            owner.AddInstanceField("self." + member.FinalName + assignment.Substring(name.Length) + (comment.Length > 0 ? " //" + comment : ""));
         }
-        if (!isStatic)
-            lines[index] = "ignore";
+        lines[index] = "ignore";
+    }
+
+    // the names a field declaration declares: 'static int a = 1, b[2];' gives a and b
+    private static IEnumerable<string> FieldNames(string text)
+    {
+        foreach (string part in TextUtil.SplitTopLevel(text.TrimEnd(';'), ',', true))
+        {
+            int equals = TextUtil.IndexOfCode(part, "=", 0, true);
+            string declaration = equals > -1 ? part.Substring(0, equals) : part;
+            int bracket = declaration.IndexOfAny(new[] { '[', '{' });
+            declaration = (bracket > -1 ? declaration.Substring(0, bracket) : declaration).TrimEnd();
+            string field = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
+            if (field.Length > 0 && (field.Length < declaration.Length || part != text.TrimEnd(';') && declaration.Trim() == field))
+                yield return field;
+        }
     }
 
     private static string TypeNameDeclared(string text)

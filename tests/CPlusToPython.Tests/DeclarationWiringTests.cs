@@ -56,10 +56,10 @@ public class DeclarationWiringTests
         Options.Python.IncludeTypeHints = true;
         try
         {
-            string python = ConvertFile("class Widget\r\n{\r\n};\r\n\r\nvoid Run()\r\n{\r\n    int a = 1, b[3];\r\n    double d;\r\n    Widget* w;\r\n}\r\n");
-            Assert.Contains("    a: int = 1\r\n    b: Optional[List[int]] = [0] * 3", python);
+            string python = ConvertFile("class Widget\r\n{\r\n};\r\n\r\nvoid Run()\r\n{\r\n    int a = 1, b[3];\r\n    double d;\r\n    Widget* w;\r\n    std::vector<int> items;\r\n}\r\n");
+            Assert.Contains("    a: int = 1\r\n    b: Optional[List[int]] = [0 for _ in range(3)]", python);
             Assert.Contains("    d: float = 0.0", python);
-            Assert.Contains("    w: Optional[Widget] = None", python);
+            Assert.Contains("    w: Optional[Widget] = None\r\n    items: List[int] = []", python);
             Assert.Contains("from typing import List, Optional", python);
             python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count, limit;\r\n    int value;\r\n    void Add()\r\n    {\r\n        static int calls = 0;\r\n    }\r\n};\r\n");
             Assert.Contains("        self.value: int = 0", python);
@@ -118,7 +118,7 @@ public class DeclarationWiringTests
     [Theory]
     // no constructor: an __init__ of its own
     [InlineData("struct P\n{\n    int x[2], y = 1;\n    static int n;\n};\n",
-        "class P:\n\n    def __init__(self):\n        # instance fields found by C++ to Python Converter:\n        self.x = [0] * 2\n        self.y = 1\n\n    n = 0")]
+        "class P:\n\n    def __init__(self):\n        # instance fields found by C++ to Python Converter:\n        self.x = [0 for _ in range(2)]\n        self.y = 1\n\n    n = 0")]
     // one constructor: the fields come first in it, then its member initializers (of a class type: a construction)
     [InlineData("class Q\n{\n    Foo f;\n    Q(int a) : f(a, 2)\n    {\n    }\n};\n",
         "    def __init__(self, a):\n        # instance fields found by C++ to Python Converter:\n        self._f = Foo()\n\n        self._f = Foo(a, 2)")]
