@@ -95,8 +95,6 @@ internal static class PythonTypeNames
 
 internal static class DeclarationConverter
 {
-    // the local variables declared in the method being converted (they hide the class's members of the same name)
-    internal static readonly HashSet<string> DeclaredNames = new HashSet<string>();
     internal static readonly Dictionary<string, string> DeclaredTypes = new Dictionary<string, string>(); // name -> type, for member conversions
 
     private static readonly string[] Modifiers = { "const ", "static ", "constexpr ", "volatile ", "register ", "mutable ", "inline " };
@@ -187,7 +185,6 @@ internal static class DeclarationConverter
         TypeConverter.ConvertTypeNames(ref pythonType);
         if (value.StartsWith('{'))
             StandardLibraryConverter.ConvertContainerInitializer(ref value, pythonType, StlTypeNames.PythonTypeOf(pythonType));
-        DeclaredNames.Add(name);
         DeclaredTypes[name] = pythonType;
         line = indent + name + typeHint + " = " + value;
     }
