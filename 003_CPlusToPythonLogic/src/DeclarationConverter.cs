@@ -157,6 +157,9 @@ internal static class DeclarationConverter
         string after = declarator.Substring(name.Length).Trim();
         if (name.Length == 0 || StatementWords.Contains(name) || !(after.Length == 0 || after[0] is '[' or '(' or '{' || after[0] == '=' && !after.StartsWith("==")))
             return;
+        if (after.StartsWith('(') && (!after.EndsWith(')') || after.Substring(1, after.Length - 2).Trim().Length == 0
+            || TextUtil.SplitTopLevel(after.Substring(1, after.Length - 2), ',', true).Exists(argument => ExpressionParser.IsDeclaration(argument, out _, out _))))
+            return; // 'Type name()' and 'Type name(int a)' declare functions
         string declaration = line.Trim().TrimEnd(';').TrimEnd();
         if (after.StartsWith('{') && after.EndsWith('}'))
         {

@@ -59,6 +59,7 @@ public static class MainPass
 
             TypeCache.ClearTypes();
             MemberCache.Clear();
+            Common.OverloadedOperators.Clear();
 
             SourceScanner.MoveStaticLocals(lines);
             SourceScanner.ScanTypes(lines);

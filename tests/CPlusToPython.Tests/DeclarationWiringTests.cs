@@ -87,6 +87,13 @@ public class DeclarationWiringTests
     }
 
     [Fact]
+    public void MethodWithQualifiedOrReferenceReturnTypeBecomesDef()
+    {
+        string python = ConvertFile("class A\r\n{\r\npublic:\r\n    std::string name() const { return name_; }\r\n    const std::string& ref() const { return name_; }\r\nprivate:\r\n    std::string name_;\r\n};\r\n");
+        Assert.Contains("    def name(self):\r\n        return self._name_\r\n    def ref(self):\r\n        return self._name_", python);
+    }
+
+    [Fact]
     public void StaticFieldIsReachedThroughItsClass()
     {
         string python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count;\r\n    int value;\r\n    void Add()\r\n    {\r\n        count++;\r\n        value = count + 1;\r\n        if (value > 1)\r\n            value = 0;\r\n        else if (count > 2)\r\n            value = 1;\r\n    }\r\n};\r\n");

@@ -329,16 +329,16 @@ internal sealed class ConversionContext
         bool isStatic = false;
         foreach (string modifier in declarationModifiers)
             if (declaration.StartsWith(modifier)) { isStatic |= modifier == "static "; declaration = declaration.Substring(modifier.Length).TrimStart(); }
-        int nameStart = declaration.Length;
-        while (nameStart > 0 && (char.IsLetterOrDigit(declaration[nameStart - 1]) || declaration[nameStart - 1] is '_' or '~')) nameStart--;
-        string name = declaration.Substring(nameStart);
-        if (name.Length == 0 || statementWords.Contains(name) || declaration.Contains('=') || declaration.Contains("::")) return false;
+        string name = Common.GetMethodName(declaration + "()"); // the return type may be qualified ('std::string name()'), the name may not
+        int nameStart = declaration.LastIndexOf(name, StringComparison.Ordinal);
+        if (name.Length == 0 || nameStart == -1 || statementWords.Contains(name) || declaration.Substring(0, nameStart).Contains('=') || declaration.Substring(0, nameStart).TrimEnd().EndsWith("::")) return false;
 
         string className = CurrentClass;
         bool isConstructor = name == className;
         if (isConstructor) name = "__init__";
         else if (name == "~" + className) name = "close";
         else if (name.StartsWith('~')) return false;
+        else if (name.StartsWith("operator") && (name = Common.GetOperatorMethodName(name, className)).Length == 0) return false;
         else if (className != null) name = UserMemberRegistry.Instance.FindMethod(CurrentScope.Instance.ClassFullName, name)?.FinalName ?? (access == "private" ? "_" + name : name);
         if (className == null && name == "main") foundEntryPoint = true;
 
@@ -403,8 +403,7 @@ internal sealed class ConversionContext
     {
         int open = text.IndexOf('(');
         if (CurrentClass == null || open <= 0 || !text.EndsWith(';')) return false;
-        string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
-        string qualified = CurrentClass + "::" + (text.Substring(0, open).TrimEnd().EndsWith("~" + name) ? "~" : "") + name;
+        string qualified = CurrentClass + "::" + Common.GetMethodName(text); // 'operator+' and '~Name' too
         for (int i = lineIndex + 1; i < lines.Count; i++)
         {
             int at = TextUtil.IndexOfWord(lines[i], qualified, 0, true);
