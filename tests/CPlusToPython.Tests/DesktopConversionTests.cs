@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Dorbevo;
 using Xunit;
@@ -98,6 +101,61 @@ public class DesktopConversionTests
         {
             Directory.Delete( root, true );
             if (history != null) File.WriteAllBytes( _g2733.HistoryFile, history ); else File.Delete( _g2733.HistoryFile );
+        }
+    }
+
+    [AvaloniaFact]
+    public void OptionsMenuOpensEachOptionsPage()
+    {
+        winMain main = ShowMainWindow();
+        List<MenuItem> items = main.FindControl<MenuItem>( "mnuOptions" ).ItemsSource.Cast<MenuItem>().ToList();
+        Assert.Equal( 10, items.Count );
+        Assert.All( items, item => Assert.NotNull( UserInterface.GetOptionsWindow( ((string)item.Header).TrimEnd( '.' ) ) ) );
+    }
+
+    [AvaloniaFact]
+    public void FindNextAsksForATermUntilOneIsGivenThenFindsTheNextMatch()
+    {
+        winMain main = ShowMainWindow();
+        main.OutputCode = "total = 1\r\ntotal += 2";
+        Button findNext = main.FindControl<Button>( "cmdFindNext" );
+        findNext.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        Assert.IsType<winFind>( Assert.Single( main.OwnedWindows ) ).Close(); // closed without a term: asked again
+        findNext.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        winFind find = Assert.IsType<winFind>( Assert.Single( main.OwnedWindows ) );
+        find.FindControl<TextBox>( "txtTerm" ).Text = "total";
+        find.FindControl<Button>( "cmdFindNext" ).RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        find.Close();
+
+        TextBox converted = main.FindControl<TextBox>( "txtConverted" );
+        Assert.Equal( "total = 1\r\n".Length, converted.SelectionStart );
+        findNext.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        Assert.Empty( main.OwnedWindows );
+        Assert.Equal( 0, converted.SelectionStart ); // from the end the search starts again at the top
+    }
+
+    [AvaloniaFact]
+    public async Task CompareShowsEachOriginalFileBesideItsConvertedFile()
+    {
+        string root = Path.Combine( Path.GetTempPath(), "desktop_compare_" + System.Guid.NewGuid().ToString( "N" ) );
+        Directory.CreateDirectory( Path.Combine( root, "src" ) );
+        Directory.CreateDirectory( Path.Combine( root, "out" ) );
+        File.WriteAllText( Path.Combine( root, "src", "count.cpp" ), "int count = 0;" );
+        File.WriteAllText( Path.Combine( root, "out", "count.py" ), "count = 0" );
+        try
+        {
+            winMain main = ShowMainWindow();
+            Task compare = UserInput.CompareFolders( Path.Combine( root, "src" ), Path.Combine( root, "out" ) );
+            winCompareNonSynced window = Assert.IsType<winCompareNonSynced>( Assert.Single( main.OwnedWindows ) );
+            Dispatcher.UIThread.RunJobs();
+            Assert.Equal( "int count = 0;", window.FindControl<TextBox>( "txtOriginal" ).Text );
+            Assert.Equal( "count = 0", window.FindControl<TextBox>( "txtConverted" ).Text );
+            window.Close();
+            await compare;
+        }
+        finally
+        {
+            Directory.Delete( root, true );
         }
     }
 

@@ -9,8 +9,8 @@ namespace Dorbevo;
 // Shows an original file beside the converted file of the same name; the two panes scroll independently.
 partial class winCompareNonSynced : Window
 {
-    private readonly List<string> _originalFiles = new List<string>();
-    private readonly List<string> _convertedFiles = new List<string>();
+    // each original file paired with the converted file of the same name ("" when there is none)
+    private readonly List<SourceCodeFile> _files = new List<SourceCodeFile>();
 
     public winCompareNonSynced()
     {
@@ -19,12 +19,12 @@ partial class winCompareNonSynced : Window
 
     public winCompareNonSynced( List<string> originalFiles, List<string> convertedFiles ) : this()
     {
-        _originalFiles = originalFiles;
-        _convertedFiles = convertedFiles;
         List<string> names = new List<string>();
         foreach (string file in originalFiles)
         {
-            names.Add( Path.GetFileName( file ) );
+            string converted = convertedFiles.Find( f => string.Equals( Path.GetFileNameWithoutExtension( f ), Path.GetFileNameWithoutExtension( file ), System.StringComparison.OrdinalIgnoreCase ) );
+            _files.Add( new SourceCodeFile( file, converted ?? "" ) );
+            names.Add( _files[_files.Count - 1].InputFileName );
         }
         lstFiles.ItemsSource = names;
 
@@ -40,7 +40,7 @@ partial class winCompareNonSynced : Window
     {
         base.OnOpened( e );
         UiAssistant.WindowSetup( this );
-        if (_originalFiles.Count > 0)
+        if (_files.Count > 0)
         {
             lstFiles.SelectedIndex = 0;
         }
@@ -60,16 +60,14 @@ partial class winCompareNonSynced : Window
             return;
         }
 
-        string original = _originalFiles[index];
-        Copyright_LorriVik_g2693._g2702( original, out string text );
-        lblOriginal.Content = original;
-        txtOriginal.Text = text;
+        SourceCodeFile file = _files[index];
+        lblOriginal.Content = file.FullFilePath;
+        txtOriginal.Text = file.CurrentText;
 
-        string converted = _convertedFiles.Find( f => string.Equals( Path.GetFileNameWithoutExtension( f ), Path.GetFileNameWithoutExtension( original ), System.StringComparison.OrdinalIgnoreCase ) );
-        if (converted != null)
+        if (file.OutputPath.Length > 0)
         {
-            Copyright_LorriVik_g2693._g2702( converted, out text );
-            lblConverted.Content = converted;
+            Copyright_LorriVik_g2693._g2702( file.OutputPath, out string text );
+            lblConverted.Content = file.OutputPath;
             txtConverted.Text = text;
         }
         else

@@ -88,10 +88,11 @@ partial class winMain
 
     private async void cmdFindNext_Click( object sender, RoutedEventArgs e )
     {
-        if (_lastFind == null)
+        // with no term to find yet, Find Next asks for one
+        _lastFind ??= _findConverted;
+        if (!SnippetCorePrep.HasFindText)
         {
-            _lastFind = _findConverted;
-            await _findConverted.ShowFindDialog( SearchTarget.ConvertedCode );
+            await _lastFind.ShowFindDialog( _lastFind == _findSource ? SearchTarget.OriginalCode : SearchTarget.ConvertedCode );
             return;
         }
         await _lastFind.FindNext();

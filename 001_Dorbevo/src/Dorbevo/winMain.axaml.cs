@@ -12,11 +12,6 @@ namespace Dorbevo;
 // The main window: the Snippet Converter and Folder Converter tabs and the menus.
 partial class winMain : Window
 {
-    private static readonly string[] OptionsTitles = { "Additions and Omissions", "Conversion Message Options",
-        "Custom String Replacements", "Header File Options", "Library Free Function Replacements",
-        "Miscellaneous Options", "Naming Conventions", "System Headers", "Type and Member Replacements",
-        "White Space Formatting Options" };
-
     private string _insertedFilePath = "";
 
     public winMain()
@@ -26,8 +21,12 @@ partial class winMain : Window
         ShowEditionInTitle();
 
         List<MenuItem> optionItems = new List<MenuItem>();
-        foreach (string title in OptionsTitles)
+        foreach (string title in ConvertCorePrepStatic.ExpanderCategories)
         {
+            if (!ConvertCorePrepStatic.IsCategoryVisible( title ))
+            {
+                continue;
+            }
             MenuItem item = new MenuItem { Header = title + "..." };
             item.Click += async ( sender, e ) => await ShowOptionsWindow( title );
             optionItems.Add( item );
