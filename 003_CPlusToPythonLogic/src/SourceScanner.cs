@@ -77,7 +77,9 @@ internal static class SourceScanner
         {
             string text = lines[i].Trim();
             string name = TypeNameDeclared(text);
-            if (name.Length > 0)
+            if (IsFunctionPointerType(text, out string pointerType, out string declaration))
+                RegisterFunctionPointerType(pointerType, declaration);
+            else if (name.Length > 0)
             {
                 TypeCache.AddType(name);
                 if (!text.EndsWith(';'))
@@ -134,6 +136,39 @@ internal static class SourceScanner
         return declaration;
     }
 
+    // 'typedef void (Class::*Name)(int);' or 'using Name = void (Class::*)(int);': the type's name, and its declaration as
+    // a typedef writes it ('void (Class::*Name)(int)')
+    internal static bool IsFunctionPointerType(string text, out string name, out string declaration)
+    {
+        name = declaration = "";
+        if (text.StartsWith("typedef "))
+            declaration = text.Substring("typedef ".Length).Trim().TrimEnd(';');
+        else if (text.StartsWith("using ") && text.Contains('='))
+        {
+            name = IdentifierParser.ReadIdentifier(text, "using ".Length);
+            declaration = text.Substring(text.IndexOf('=') + 1).Trim().TrimEnd(';');
+            int star = declaration.IndexOf("*)");
+            declaration = star > -1 && name.Length > 0 ? declaration.Insert(star + 1, name) : "";
+        }
+        if (declaration.Length == 0 || !Common.IsFunctionPointerDeclaration(declaration))
+            return false;
+        int close = StatementConverter.MatchingParen(declaration, declaration.IndexOf('('));
+        if (name.Length == 0 && close > 0)
+            name = IdentifierParser.GetIdentifierBefore(declaration, close - 1);
+        return name.Length > 0;
+    }
+
+    // a function pointer type becomes a class of its own (with an 'invoke' method of the pointer's parameters)
+    private static void RegisterFunctionPointerType(string name, string declaration)
+    {
+        string owner = CurrentScope.Instance.ClassFullName;
+        var pointerType = new ClassDeclaration(name, owner.Length > 0 ? owner + "." + name : name, DeclarationKind.Class, TypeCategory.FunctionPointerType,
+            new List<BaseClassInfo>(), new List<string>());
+        pointerType.SetFunctionPointerSignature(declaration, declaration.Substring(0, declaration.IndexOf('(')).Trim() != "void");
+        UserMemberRegistry.Instance.AddDeclaration(pointerType);
+        TypeCache.AddType(name);
+    }
+
     private static readonly string[] notMembers = { "using ", "typedef ", "friend ", "static_assert", "template" };
 
     // a method, constructor, operator or field of the class
@@ -155,9 +190,19 @@ internal static class SourceScanner
             List<MethodParameter> parameters = MethodParameter.Parse(close > -1 ? text.Substring(open + 1, close - open - 1) : "");
             bool hasBody = after.EndsWith('{') || index + 1 < lines.Count && lines[index + 1].Trim() == "{";
             bool deleted = after.Replace(" ", "").EndsWith("=delete;") || after.Replace(" ", "").EndsWith("=default;");
-            if (TextUtil.IndexOfWord(head, "operator", 0, true) > -1)
+            int operatorAt = TextUtil.IndexOfWord(head, "operator", 0, true);
+            if (operatorAt > -1)
             {
                 owner.AddOperator(text, out _);
+                // operator[]: an indexer, written as the methods get and set
+                int bracket = text.IndexOf('[', operatorAt);
+                if (bracket > -1 && bracket < open && text.Substring(operatorAt + "operator".Length, bracket - operatorAt - "operator".Length).Trim().Length == 0)
+                {
+                    typeInfo?.AddIndexer(text, bracket);
+                    foreach (string accessor in new[] { LogicReservedWords.Get, LogicReservedWords.Set })
+                        registry.AddMethod(accessor, owner.Name, false, false, false, index, index, parameters, false, "", access, comment, false, true, false, false,
+                            TypeKind.ClassicUserDefinedType, "", hasBody, deleted);
+                }
                 return;
             }
             string method = IdentifierParser.GetIdentifierBefore(head, head.Length - 1);

@@ -137,6 +137,9 @@ public class DeclarationWiringTests
     // static fields and methods are reached through their class; so are instance fields in a static method
     [InlineData("class B\n{\npublic:\n    static int n;\n    int w;\n    static int make() { return n; }\n    int get() { return make() + w; }\n};\n",
         "        return B.n", "        return B.make() + self.w")]
+    // the uses of a class's indexer (operator[]) call its get and set
+    [InlineData("class Row\n{\npublic:\n    int c[4];\n    int& operator[](int i)\n    {\n        return c[i];\n    }\n};\nclass T\n{\n    Row first;\n    void Fill(Row& r)\n    {\n        first[1] = r[2];\n    }\n};\n",
+        "    def set(self, i, value):\n        self.c[i] = value", "        self._first.set(1, r.get(2))")]
     // a name given in Naming Conventions replaces the member's name
     [InlineData("class C\n{\npublic:\n    int depth;\n    int get() { return depth; }\n};\n", "        self.depth_ = 0", "        return self.depth_")]
     public void MembersAreReachedWithTheirPythonNames(string source, params string[] fragments)

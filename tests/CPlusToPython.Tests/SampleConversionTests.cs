@@ -24,16 +24,16 @@ public class SampleConversionTests
     }
 
     [Theory]
-    [InlineData(Sample.Arrays, "class Arrays:", "def _LocalArrays(self, p1, p2, p3, p4):", "c1 = \"sample\"", "c3 = \"sample string\"", "c5 = \"sample string\"", "w1 = [[0 for _ in range(3)] for _ in range(2)]")]
+    [InlineData(Sample.Arrays, "class Arrays:", "    def __init__(self):\n        # instance fields found by C++ to Python Converter:\n        self._x1 = ", "def _LocalArrays(self, p1, p2, p3, p4):", "c1 = \"sample\"", "c3 = \"sample string\"", "c5 = \"sample string\"", "w1 = [[0 for _ in range(3)] for _ in range(2)]")]
     [InlineData(Sample.Collections, "class CollectionsDemo:", "myList.append(1)", "j = len(myDictionary)", "b = len(myDictionary) == 0")]
-    [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "def __init__(self, value1):", "def close(self):", "y = InternalFoo(1)", "z = InternalFoo(1)", "u = InternalFoo(1)\n        v = InternalFoo()\n        w = InternalFoo(2)\n        x = f(g)")]
-    [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):")]
+    [InlineData(Sample.ConstructorsAndDestructors, "class ClassOne:", "# ORIGINAL LINE: ClassTwo(int value1) : m_val1(value1), m_val2(2)\n    def __init__(self, value1):\n        self._initialize_instance_fields()", "self._m_obj1 = Foo(1,2)", "def close(self):", "y = InternalFoo(1)", "z = InternalFoo(1)", "u = InternalFoo(1)\n        v = InternalFoo()\n        w = InternalFoo(2)\n        x = f(g)")]
+    [InlineData(Sample.DeclspecProperties, "class X:", "def get_Size(self):", "def set_Size(self, size):", "self._size_ = size", "def set_the_prop(self, j):", "def get_the_prop(self):")]
     [InlineData(Sample.DefaultParameterValues, "def __init__(self, i=0):", "def Method2(self, i=0, j=1):", "def Method3(self, i, j=1, k=2):")]
     [InlineData(Sample.DefinesSample, "x = DefineConstants.PI * 3", "y = AB", "y = \"test\"", "x = 'c'", "SomeFunction(x, y, z)", "class DefineConstants:\n    TEST_STRING = \"abc\"",
         "##define BLANK_TEXT\n# C++ TO PYTHON CONVERTER NOTE: The following #define macro was replaced in-line:\n# ORIGINAL LINE: #define XX YY\n", "##if XX\n", "##elif ! FOO\n", "##if ! FOO\n", "##undef FOO")]
     [InlineData(Sample.ExceptionHandling, "try:\n        pass\n    except Foo as f:\n        raise Foo()", "except Bar:\n        raise Bar()", "except:\n        raise FooBar()")]
-    [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "def _method(self):", "def _matchedMethod(self):", "        Ptr1.invoke()\n", "        Ptr2.invoke()\n")]
-    [InlineData(Sample.Indexers, "class indexers:")]
+    [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "    class Foo1:\n        def invoke(self):\n            pass", "Ptr2 = lambda : self._matchedMethod()", "def _method(self):", "def _matchedMethod(self):", "        Ptr1.invoke()\n", "        Ptr2.invoke()\n")]
+    [InlineData(Sample.Indexers, "class indexers:", "    def get(self, i):\n        return self.z[i]\n    def set(self, i, value):\n        self.z[i] = value")]
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):", "def MethodOverrideOne(self):", "def MethodOverrideTwo(self):")]
     [InlineData(Sample.Loops, "while while_condition:\n        foo()", "for i in range(0, 10):", "for f in FooList:\n        foo()")]
     [InlineData(Sample.PureVirtualMethods, "class PureVirtualMethods:\n    def A(self):\n        pass\n    def B(self):")]

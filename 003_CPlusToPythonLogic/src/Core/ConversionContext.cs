@@ -35,7 +35,7 @@ internal sealed class ConversionContext
     private Stack<Scope> scopes = new();
     private Scope pendingScope;
     private string access = "public";
-    private HashSet<string> locals = []; // the parameters and local variables of the method being converted
+    private Dictionary<string, string> locals = []; // the parameters and local variables of the method being converted, with their types
 
     private const string InitializeInstanceFields = "_initialize_instance_fields";
 
@@ -48,7 +48,7 @@ internal sealed class ConversionContext
         scopes = new Stack<Scope>(scopes.Reverse()),
         pendingScope = pendingScope,
         access = access,
-        locals = [.. locals],
+        locals = new(locals),
         Deferred = Deferred
     };
 
@@ -118,7 +118,9 @@ internal sealed class ConversionContext
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
         if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) return;
+        if (TryFunctionPointerType(text, indent, target)) return;
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
+        TryIndexer(ref text, lines, lineIndex);
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
@@ -223,6 +225,23 @@ internal sealed class ConversionContext
         return true;
     }
 
+    // a function pointer type ("typedef void (Class::*Foo1)();") becomes a class whose 'invoke' takes the pointer's parameters
+    private bool TryFunctionPointerType(string text, string indent, StringBuilder target)
+    {
+        if (!SourceScanner.IsFunctionPointerType(text, out string name, out _)) return false;
+        string owner = CurrentScope.Instance.ClassFullName;
+        ClassDeclaration pointerType = UserMemberRegistry.Instance.FindDeclaration(owner.Length > 0 ? owner + "." + name : name);
+        if (pointerType == null) return false;
+        pointerType.GetFunctionPointerSignature(out _, out _, out string parameters);
+        string unit = CurrentClassScope?.Unit ?? _g2200._g2215;
+        _g1255._g1270(target);
+        Append(target, indent + "class " + name + ":");
+        Append(target, indent + unit + "def invoke(self" + (parameters.Length > 0 ? ", " + parameters : "") + "):");
+        Append(target, indent + unit + unit + "pass");
+        Append(target, "");
+        return true;
+    }
+
     // one level of indentation as the class body writes it (its first member's indentation after the class's), or the option's
     private static string IndentUnit(string indent, List<string> lines, int lineIndex)
     {
@@ -255,7 +274,7 @@ internal sealed class ConversionContext
         List<string> fields = [];
         int index = -1;
         declaration.InsertInstanceFields(fields, ref index, indent);
-        HashSet<string> methodLocals = locals;
+        Dictionary<string, string> methodLocals = locals;
         locals = [];
         foreach (string field in fields)
         {
@@ -284,10 +303,28 @@ internal sealed class ConversionContext
     // in the line makes it a local variable
     internal bool HidesMember(string line, string name)
     {
-        if (locals.Contains(name)) return true;
+        if (locals.ContainsKey(name)) return true;
         for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1; index = TextUtil.IndexOfWord(line, name, index + 1, true))
-            if (ExpressionParser.DeclaresNameAt(line, index)) return locals.Add(name);
+            if (ExpressionParser.DeclaresNameAt(line, index)) return locals.TryAdd(name, "");
         return false;
+    }
+
+    // "&Class::method" of a method of the class becomes a lambda calling it, as C# writes one ("() => method()"), which the
+    // final pass writes the Python way
+    private static void ConvertMethodAddresses(ref string line, string owner)
+    {
+        for (int index = line.IndexOf('&'); index > -1; index = line.IndexOf('&', index + 1))
+        {
+            string qualified = IdentifierReader.ReadTypeNameAt(line, index + 1);
+            int scope = qualified.LastIndexOf("::");
+            if (scope < 1 || TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, index - 1)) || TextUtil.NextNonSpaceChar(line, line.IndexOf(qualified, index) + qualified.Length) == '(')
+                continue;
+            string name = qualified.Substring(scope + 2);
+            UserMethod method = UserMemberRegistry.Instance.FindMethod(owner, name);
+            if (method == null || !owner.EndsWith(qualified.Substring(0, scope).Replace("::", "."))) continue;
+            string parameters = string.Join(", ", method.Parameters.Select(parameter => parameter.Name));
+            line = line.Substring(0, index) + "(" + parameters + ") => " + name + "(" + parameters + ")" + line.Substring(line.IndexOf(qualified, index) + qualified.Length);
+        }
     }
 
     // the class's fields and methods are reached through self (through the class in a static method), with their Python names
@@ -296,6 +333,8 @@ internal sealed class ConversionContext
         UserMemberRegistry registry = UserMemberRegistry.Instance;
         string owner = CurrentScope.Instance.ClassFullName;
         if (owner.Length == 0) return;
+        ConvertMethodAddresses(ref line, owner);
+        ConvertIndexerUses(ref line);
         registry.ConvertFieldReferences(ref line, owner, true, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
         registry.ConvertMethodCalls(ref line, owner, true, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
         registry.ConvertOuterClassFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
@@ -346,7 +385,7 @@ internal sealed class ConversionContext
         if (className != null && !isStatic) parameters.Add("self");
         foreach (MethodParameter parameter in methodParameters)
             parameters.Add(parameter.Name + (parameter.DefaultValue.Length > 0 ? "=" + parameter.DefaultValue : ""));
-        locals = [.. methodParameters.Select(parameter => parameter.Name)];
+        locals = methodParameters.DistinctBy(parameter => parameter.Name).ToDictionary(parameter => parameter.Name, parameter => parameter.TypeName);
 
         Scope classScope = className != null ? scopes.Peek() : null;
         string bodyIndent = indent + (classScope?.Unit ?? _g2200._g2215);
@@ -395,6 +434,51 @@ internal sealed class ConversionContext
         if (!field.IsPointer && field.TypeName.Length > 0) DeclarationConverter.ConvertLine(ref declaration);
         int equals = declaration.IndexOf(" = ");
         return "self." + field.FinalName + " = " + (declaration.StartsWith(member) && equals > -1 ? declaration.Substring(equals + 3) : value);
+    }
+
+    // "int& operator[](int i)" becomes the getter 'get'; where it returns a reference to an element ("return z[i];"), a setter
+    // 'set' of the same parameters and the value follows it, assigning that element
+    private void TryIndexer(ref string text, List<string> lines, int lineIndex)
+    {
+        int at = TextUtil.IndexOfWord(text, Keywords.OperatorKeyword, 0, true), open = text.IndexOf('[');
+        int close = open > -1 ? text.IndexOf(']', open) : -1;
+        if (CurrentClass == null || at < 0 || open < 0 || close < 0 || text.Substring(at + Keywords.OperatorKeyword.Length, open - at - Keywords.OperatorKeyword.Length).Trim().Length > 0
+            || text.Substring(open + 1, close - open - 1).Trim().Length > 0)
+            return;
+        string returnType = text.Substring(0, at).Trim();
+        text = text.Substring(0, at) + LogicReservedWords.Get + text.Substring(close + 1);
+        int body = text.EndsWith('{') ? lineIndex : lines.FindIndex(lineIndex + 1, line => line.Trim().Length > 0 && line != "ignore");
+        if (!returnType.EndsWith('&') || StringOps.StartsWithWord(returnType, "const") || body < 0 || lines[body].Trim() != "{" && body != lineIndex) return;
+        int end = body + 1, depth = 1;
+        List<int> statements = [];
+        for (; end < lines.Count && depth > 0; end++)
+        {
+            string line = lines[end].Trim();
+            depth += line.Count(c => c == '{') - line.Count(c => c == '}');
+            if (depth > 0 && line.Length > 0 && line != "ignore" && !line.StartsWith("//")) statements.Add(end);
+        }
+        string statement = statements.Count == 1 ? lines[statements[0]].Trim() : "";
+        if (!StringOps.StartsWithWord(statement, "return") || !statement.EndsWith(';')) return;
+        int parametersOpen = text.IndexOf('(');
+        int parametersClose = MatchingParen(text, parametersOpen);
+        string parameters = parametersClose > parametersOpen ? text.Substring(parametersOpen + 1, parametersClose - parametersOpen - 1).Trim() : "";
+        string indent = StringHelper.LeadingWhitespace(lines[lineIndex]);
+        lines.InsertRange(end, [indent + "void " + LogicReservedWords.Set + "(" + parameters + (parameters.Length > 0 ? ", " : "") + returnType.TrimEnd('&').Trim() + " " + LogicReservedWords.Value + ")",
+            indent + "{", StringHelper.LeadingWhitespace(lines[statements[0]]) + statement.Substring("return".Length).Trim().TrimEnd(';') + " = " + LogicReservedWords.Value + ";", indent + "}"]);
+    }
+
+    // "v[i]" of a variable whose class has an indexer: "v.get(i)", or "v.set(i, x)" where it is assigned
+    private void ConvertIndexerUses(ref string line)
+    {
+        for (int open = TextUtil.IndexOfCode(line, "[", 0, true); open > 0; open = TextUtil.IndexOfCode(line, "[", open + 1, true))
+        {
+            string name = IdentifierParser.GetIdentifierBefore(line, open - 1);
+            string type = name.Length == 0 ? "" : locals.TryGetValue(name, out string localType) ? localType : UserMemberRegistry.Instance.FindVariableType(name);
+            if (type.Contains('*') || type.Length == 0) continue;
+            UserTypeInfo typeInfo = UserMemberRegistry.Instance.FindType(type.Replace("const ", "").Trim().TrimEnd('&', ' '), 0);
+            if (typeInfo == null || !typeInfo.HasIndexers) continue;
+            PossibleContext.TryProcessAsPointerIndexer(ref line, open, typeInfo.Indexers[0].ParameterCount, LogicReservedWords.Get, LogicReservedWords.Set);
+        }
     }
 
     // a prototype whose definition stands outside the class ("int Shape::Area() const {") is replaced by that definition
