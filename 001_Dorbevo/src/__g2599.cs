@@ -426,7 +426,7 @@ convert=true;
 else
 if (Options.Copyright_LorriVik_g791._g817 || Options.Copyright_LorriVik_g791._g819 || fileName.Length==0)
 {
-if (sourceFileNames != null && sourceFileNames.Contains(baseFile.ToUpper()))
+if (sourceFileNames != null && sourceFileNames.Contains(includeBaseName.ToUpper()))
 {
 processOnly=true;
 }

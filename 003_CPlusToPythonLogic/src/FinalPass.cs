@@ -13,6 +13,7 @@ public static class FinalPass
 
         StringBuilder output = new StringBuilder(code.Length);
         List<string> lines = TextUtil.SplitLines(code);
+        Translator.RemoveWrappedPortions(lines); // the headers' process-only blocks were read by the passes, not written
 
         int lineCount = 0;
         int currentIndex = -1;
@@ -126,6 +127,7 @@ public static class FinalPass
                                     CPlusPlusToCSharpConvert.CppToCSharpSearchAndReplace.CorrectPrimitivePointerToMemberDereferenceCasesInExpression(ref line);
                                     OperatorConverter.ConvertOperators(ref line);
                                     DeclarationConverter.ConvertLine(ref line);
+                                    Copyright_LorriVik_g1331.RemoveSuffixes(ref line);
 
                                     if (StringOps.StartsWithWord(line.TrimStart(), "throw "))
                                     {

@@ -37,6 +37,14 @@ public static partial class _g468
 			lines[i] = (code.Length > 0 ? code + " " : indent) + _g165.Copyright_LorriVik_g166 + (comment.Length > 0 ? " " + comment : "");
 			inBlock = true;
 		}
+
+		// the file's include guard (#ifndef X / #define X ... #endif around all of its code) is dropped
+		bool isIncludeGuard = false;
+		for (int i = CPlusToPythonLogic.CPlusGeneralHelperFunctions.getNextCodeLine(lines, 0); i > -1 && !isIncludeGuard && lines[i].TrimStart().StartsWith('#'); i = CPlusToPythonLogic.CPlusGeneralHelperFunctions.getNextCodeLine(lines, i + 1))
+		{
+			if (CPlusToPythonLogic.CPlusRules.RemoveIncludeGuard(lines[i].Trim(), lines, i, ref isIncludeGuard))
+				lines[i] = "ignore";
+		}
 	}
 
 	// the line ending that each file uses, for writing the converted file the same way

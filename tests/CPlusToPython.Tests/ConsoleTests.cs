@@ -90,6 +90,24 @@ public class ConsoleTests
         Assert.Contains("FACTOR = 2", File.ReadAllText(Path.Combine(target, "DefineConstants.py")));
     }
 
+    // an include guard around all of a file's code is dropped; other conditionals stay, with their note
+    [Theory]
+    [InlineData("#ifndef FOO_H\n#define FOO_H\nint x;\n#endif\n", false)]
+    [InlineData("#if !defined(FOO_H)\n#define FOO_H 1\nint x;\n#endif\n// end\n", false)]
+    [InlineData("#ifndef FOO_H\n#define FOO_H\nint x;\n#endif\nint y;\n", true)]
+    [InlineData("#ifndef FOO_H\n#define BAR_H\nint x;\n#endif\n", true)]
+    public async Task IncludeGuardOfAHeaderIsDropped(string header, bool kept)
+    {
+        string dir = NewFolder();
+        File.WriteAllText(Path.Combine(dir, "foo.h"), header);
+
+        await CPlusToPythonConsole.Program.PerformCommandLineConversion([Path.Combine(dir, "foo.h"), Path.Combine(dir, "foo.py")]);
+
+        string python = File.ReadAllText(Path.Combine(dir, "foo.py"));
+        Assert.Contains("x = 0", python);
+        Assert.Equal(kept, python.Contains("#if"));
+    }
+
     [Fact]
     public void OptionsFileIsLoadedAndAMissingOneRefused()
     {

@@ -101,6 +101,53 @@ public class DesktopConversionTests
         }
     }
 
+    private static void AssertPythonCompiles( string folder )
+    {
+        foreach (string file in Directory.GetFiles( folder, "*.py" ))
+        {
+            using var python = System.Diagnostics.Process.Start( new System.Diagnostics.ProcessStartInfo( "python3", "-m py_compile \"" + file + "\"" ) { RedirectStandardError = true } );
+            string error = python.StandardError.ReadToEnd();
+            python.WaitForExit();
+            Assert.True( python.ExitCode == 0, file + ": " + error );
+        }
+    }
+
+    // both programs' folder conversions: the header's class once, whole, in its source file's Python
+    [AvaloniaFact]
+    public async Task HeaderAndItsSourceFileConvertTheSameInBothPrograms()
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        string root = Path.Combine( Path.GetTempPath(), "desktop_headers_" + System.Guid.NewGuid().ToString( "N" ) );
+        string source = Path.Combine( root, "src" ), desktop = Path.Combine( root, "desktop" ), console = Path.Combine( root, "console" );
+        Directory.CreateDirectory( source );
+        File.WriteAllText( Path.Combine( source, "shapes.h" ), "#ifndef SHAPES_H\n#define SHAPES_H\nclass Circle\n{\npublic:\n    Circle(float r);\n    float area();\nprivate:\n    float radius;\n};\n#endif\n" );
+        File.WriteAllText( Path.Combine( source, "shapes.cpp" ), "#include \"shapes.h\"\n#define PI 3.14159\nCircle::Circle(float r) { radius = r; }\nfloat Circle::area() { return PI * radius * radius; }\n" );
+        File.WriteAllText( Path.Combine( source, "main.cpp" ), "#include <iostream>\n#include \"shapes.h\"\nint main()\n{\n    Circle c(2.0f);\n    std::cout << c.area() << std::endl;\n    return 0;\n}\n" );
+        try
+        {
+            winMain main = ShowMainWindow();
+            Assert.True( await CloseNagWhileWaiting( main, FolderConversion.ConvertFolderAsync( source, desktop, true, true ) ) );
+            await CPlusToPythonConsole.Program.PerformCommandLineConversion( [source, console] );
+
+            string[] files = Directory.GetFiles( desktop ).Select( Path.GetFileName ).Order().ToArray();
+            Assert.Equal( new[] { "DefineConstants.py", "main.py", "shapes.py" }, files );
+            Assert.All( files, file => Assert.Equal( File.ReadAllText( Path.Combine( desktop, file ) ), File.ReadAllText( Path.Combine( console, file ) ) ) );
+            string shapes = File.ReadAllText( Path.Combine( desktop, "shapes.py" ) ), mainPython = File.ReadAllText( Path.Combine( desktop, "main.py" ) );
+            Assert.Contains( "class Circle:", shapes );
+            Assert.Contains( "    def __init__(self, r):", shapes );
+            Assert.Contains( "    def area(self):", shapes );
+            Assert.DoesNotContain( "SHAPES_H", shapes );
+            Assert.DoesNotContain( "Process Only", mainPython );
+            Assert.DoesNotContain( "class Circle", mainPython );
+            Assert.Contains( "c = Circle(2.0)", mainPython );
+            AssertPythonCompiles( desktop );
+        }
+        finally
+        {
+            Directory.Delete( root, true );
+        }
+    }
+
     [AvaloniaFact]
     public async Task FolderWithoutSourceFilesIsRefusedWithItsMessage()
     {

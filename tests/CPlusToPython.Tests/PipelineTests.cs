@@ -167,6 +167,19 @@ public class EndToEndTests
         Assert.DoesNotContain("#include", python);
     }
 
+    // numeric literals lose their C++ suffixes; hexadecimal digits, names and quoted text keep their letters
+    [Theory]
+    [InlineData("float x = 2.0f * .5F + 1e3f;", "x = 2.0 * .5 + 1e3")]
+    [InlineData("unsigned long n = 10UL + 0x1Fu + 3LL;", "n = 10 + 0x1F + 3")]
+    [InlineData("log(\"2.0f\", a1f, 0xFF);", "log(\"2.0f\", a1f, 0xFF)")]
+    public void NumericLiteralsLoseTheirSuffixes(string statement, string expected)
+    {
+        _g158._g3();
+        var converter = new CppToPythonConverter("void f()\r\n{\r\n    " + statement + "\r\n}\r\n", true, "", false);
+        converter.Convert();
+        Assert.Contains("    " + expected + "\r\n", converter.ConvertedCode + "\r\n");
+    }
+
     [Theory]
     [InlineData("    ", "  ")]
     [InlineData("  ", "\t")]

@@ -122,32 +122,6 @@ public class PreprocessorTests
         Assert.Equal("", DefineConstantManager.DefineConstantsClassCode);
     }
 
-    [Theory]
-    [InlineData(new[] { "#ifndef FOO_H", "#define FOO_H", "int x;", "#endif" }, true, new[] { "#ifndef FOO_H", "ignore", "int x;", "ignore" })]
-    [InlineData(new[] { "#if !defined(FOO_H)", "#define FOO_H 1", "int x;", "#endif", "// end" }, true, new[] { "#if !defined(FOO_H)", "#define FOO_H 1", "int x;", "ignore", "// end" })]
-    [InlineData(new[] { "#ifndef FOO_H", "#define FOO_H", "int x;", "#endif", "int y;" }, false, new[] { "#ifndef FOO_H", "#define FOO_H", "int x;", "#endif", "int y;" })]
-    [InlineData(new[] { "#ifndef FOO_H", "#define BAR_H", "#endif" }, false, new[] { "#ifndef FOO_H", "#define BAR_H", "#endif" })]
-    public void IncludeGuardsAroundTheWholeFileAreRemoved(string[] file, bool removed, string[] expected)
-    {
-        var lines = new List<string>(file);
-        bool isGuard = false;
-        Assert.Equal(removed, CPlusRules.RemoveIncludeGuard(lines[0], lines, 0, ref isGuard));
-        Assert.Equal(expected, lines);
-        Assert.Equal(file[1].StartsWith("#define FOO_H"), isGuard);
-    }
-
-    [Fact]
-    public void ProcessOnlyPortionsOfIncludedHeadersAreRemoved()
-    {
-        var lines = new List<string>
-        {
-            "int a;", "// Dorbevo Process Only Start", "int fromHeader;", "// Dorbevo Process Only Suspend Start",
-            "int ownCode;", "// Dorbevo Process Only Suspend End", "int moreHeader;", "// Dorbevo Process Only End", "int b;"
-        };
-        Translator.RemoveWrappedPortions(lines);
-        Assert.Equal(new[] { "int a;", "int ownCode;", "int b;" }, lines);
-    }
-
     [Fact]
     public void ChunksKeptOnlyForDebugBuildsAreRemovedKeepingTheElsePart()
     {

@@ -681,7 +681,7 @@ internal static class PreprocessorPass
                  cppFileName.Length == 0)
         {
             if (filesRemainingToBeProcessed != null &&
-                filesRemainingToBeProcessed.Contains(cppFolderNoExt.ToUpper()))
+                filesRemainingToBeProcessed.Contains(fileNameOnlyNoExt.ToUpper()))
             {
                 keepAsIncludeOnly = true;
             }

@@ -31,6 +31,23 @@ internal static class Copyright_LorriVik_g1331
         return i;
     }
 
+    // the C++ suffixes of the numeric literals in a line dropped (2.0f gives 2.0, 10UL gives 10); quoted text stays
+    public static void RemoveSuffixes(ref string line)
+    {
+        for (int i = 0; i < line.Length; i++)
+        {
+            if (line[i] == '"' || line[i] == '\'')
+                i = TextUtil.LiteralEnd(line, i);
+            else if (i == 0 || !TextUtil.IsIdentifierChar(line[i - 1]) && line[i - 1] != '.')
+            {
+                string number = Copyright_LorriVik_g1401(line.Substring(i));
+                string digits = _g1372(number) ? number.TrimEnd('u', 'U', 'l', 'L') : number.TrimEnd(Suffixes.ToCharArray());
+                line = line.Remove(i + digits.Length, number.Length - digits.Length);
+                i += Math.Max(digits.Length - 1, 0);
+            }
+        }
+    }
+
     // the numeric literal at the start of text
     public static string Copyright_LorriVik_g1401(string text) => text.Substring(0, _g1393(text));
 
