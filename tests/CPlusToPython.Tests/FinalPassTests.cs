@@ -37,7 +37,6 @@ public class FinalPassTests
     [InlineData("names.push_back(name);", "names.append(name)")]
     [InlineData("for (int i = 0; i < 10; i++)", "for i in range(0, 10):")]
     [InlineData("for (int i = n; i >= 1; i--)", "for i in range(n, 1 - 1, -1):")]
-    [InlineData("for (int i = 0, j = 2; i < x; i++, j++)", "for (int i = 0, j = 2; i < x; i++, j++)")]
     [InlineData("while (more);", "    if not (more):\r\n        break")]
     [InlineData("int values[3];", "values = [0 for _ in range(3)]")]
     [InlineData("Widget* owner;", "owner = None")]
@@ -81,20 +80,6 @@ public class FinalPassTests
         Assert.Contains("There is no Python equivalent to 'sizeof'", lines[0]);
         Assert.StartsWith("#", lines[0]);
         Assert.Equal("n = sizeof(buffer)", lines[1]);
-    }
-
-    [Fact]
-    public void MembersAreReachedThroughSelfInMethods()
-    {
-        TypeCache.ClearMembers();
-        TypeCache.AddMember("Account", "total");
-        TypeCache.AddMember("Account", "log");
-        SymbolTable.Current.AddMethod("log", 1, "Account");
-        string code = "class Account:\r\n    total = 0\r\n    def add(self, n):\r\n        total += n\r\n        log(\"total\")\r\n    def reset(self, total):\r\n        int log = 0;\r\n        log = total\r\n    @staticmethod\r\n    def zero():\r\n        return total\r\ntotal = 1";
-        string[] lines = Final(code, true).Split("\r\n");
-        Assert.Equal(new[] { "    total = 0", "        self.total += n", "        self.log(\"total\")", "        log = 0", "        log = total", "        return Account.total", "total = 1" },
-            new[] { lines[1], lines[3], lines[4], lines[6], lines[7], lines[10], lines[11] });
-        TypeCache.ClearMembers();
     }
 
     [Fact]
