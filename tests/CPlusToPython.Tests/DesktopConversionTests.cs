@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Dorbevo;
 using Xunit;
@@ -98,6 +101,108 @@ public class DesktopConversionTests
         {
             Directory.Delete( root, true );
             if (history != null) File.WriteAllBytes( _g2733.HistoryFile, history ); else File.Delete( _g2733.HistoryFile );
+        }
+    }
+
+    private static void AssertPythonCompiles( string folder )
+    {
+        foreach (string file in Directory.GetFiles( folder, "*.py" ))
+        {
+            using var python = System.Diagnostics.Process.Start( new System.Diagnostics.ProcessStartInfo( "python3", "-m py_compile \"" + file + "\"" ) { RedirectStandardError = true } );
+            string error = python.StandardError.ReadToEnd();
+            python.WaitForExit();
+            Assert.True( python.ExitCode == 0, file + ": " + error );
+        }
+    }
+
+    // both programs' folder conversions: the header's class once, whole, in its source file's Python
+    [AvaloniaFact]
+    public async Task HeaderAndItsSourceFileConvertTheSameInBothPrograms()
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        string root = Path.Combine( Path.GetTempPath(), "desktop_headers_" + System.Guid.NewGuid().ToString( "N" ) );
+        string source = Path.Combine( root, "src" ), desktop = Path.Combine( root, "desktop" ), console = Path.Combine( root, "console" );
+        Directory.CreateDirectory( source );
+        File.WriteAllText( Path.Combine( source, "shapes.h" ), "#ifndef SHAPES_H\n#define SHAPES_H\nclass Circle\n{\npublic:\n    Circle(float r);\n    float area();\nprivate:\n    float radius;\n};\n#endif\n" );
+        File.WriteAllText( Path.Combine( source, "shapes.cpp" ), "#include \"shapes.h\"\n#define PI 3.14159\nCircle::Circle(float r) { radius = r; }\nfloat Circle::area() { return PI * radius * radius; }\n" );
+        File.WriteAllText( Path.Combine( source, "main.cpp" ), "#include <iostream>\n#include \"shapes.h\"\nint main()\n{\n    Circle c(2.0f);\n    std::cout << c.area() << std::endl;\n    return 0;\n}\n" );
+        try
+        {
+            winMain main = ShowMainWindow();
+            Assert.True( await CloseNagWhileWaiting( main, FolderConversion.ConvertFolderAsync( source, desktop, true, true ) ) );
+            await CPlusToPythonConsole.Program.PerformCommandLineConversion( [source, console] );
+
+            string[] files = Directory.GetFiles( desktop ).Select( Path.GetFileName ).Order().ToArray();
+            Assert.Equal( new[] { "DefineConstants.py", "main.py", "shapes.py" }, files );
+            Assert.All( files, file => Assert.Equal( File.ReadAllText( Path.Combine( desktop, file ) ), File.ReadAllText( Path.Combine( console, file ) ) ) );
+            string shapes = File.ReadAllText( Path.Combine( desktop, "shapes.py" ) ), mainPython = File.ReadAllText( Path.Combine( desktop, "main.py" ) );
+            Assert.Contains( "class Circle:", shapes );
+            Assert.Contains( "    def __init__(self, r):", shapes );
+            Assert.Contains( "    def area(self):", shapes );
+            Assert.DoesNotContain( "SHAPES_H", shapes );
+            Assert.DoesNotContain( "Process Only", mainPython );
+            Assert.DoesNotContain( "class Circle", mainPython );
+            Assert.Contains( "c = Circle(2.0)", mainPython );
+            AssertPythonCompiles( desktop );
+        }
+        finally
+        {
+            Directory.Delete( root, true );
+        }
+    }
+
+    [AvaloniaFact]
+    public void OptionsMenuOpensEachOptionsPage()
+    {
+        winMain main = ShowMainWindow();
+        List<MenuItem> items = main.FindControl<MenuItem>( "mnuOptions" ).ItemsSource.Cast<MenuItem>().ToList();
+        Assert.Equal( 10, items.Count );
+        Assert.All( items, item => Assert.NotNull( UserInterface.GetOptionsWindow( ((string)item.Header).TrimEnd( '.' ) ) ) );
+    }
+
+    [AvaloniaFact]
+    public void FindNextAsksForATermUntilOneIsGivenThenFindsTheNextMatch()
+    {
+        winMain main = ShowMainWindow();
+        main.OutputCode = "total = 1\r\ntotal += 2";
+        Button findNext = main.FindControl<Button>( "cmdFindNext" );
+        findNext.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        Assert.IsType<winFind>( Assert.Single( main.OwnedWindows ) ).Close(); // closed without a term: asked again
+        findNext.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        winFind find = Assert.IsType<winFind>( Assert.Single( main.OwnedWindows ) );
+        find.FindControl<TextBox>( "txtTerm" ).Text = "total";
+        find.FindControl<Button>( "cmdFindNext" ).RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        find.Close();
+
+        TextBox converted = main.FindControl<TextBox>( "txtConverted" );
+        Assert.Equal( "total = 1\r\n".Length, converted.SelectionStart );
+        findNext.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
+        Assert.Empty( main.OwnedWindows );
+        Assert.Equal( 0, converted.SelectionStart ); // from the end the search starts again at the top
+    }
+
+    [AvaloniaFact]
+    public async Task CompareShowsEachOriginalFileBesideItsConvertedFile()
+    {
+        string root = Path.Combine( Path.GetTempPath(), "desktop_compare_" + System.Guid.NewGuid().ToString( "N" ) );
+        Directory.CreateDirectory( Path.Combine( root, "src" ) );
+        Directory.CreateDirectory( Path.Combine( root, "out" ) );
+        File.WriteAllText( Path.Combine( root, "src", "count.cpp" ), "int count = 0;" );
+        File.WriteAllText( Path.Combine( root, "out", "count.py" ), "count = 0" );
+        try
+        {
+            winMain main = ShowMainWindow();
+            Task compare = UserInput.CompareFolders( Path.Combine( root, "src" ), Path.Combine( root, "out" ) );
+            winCompareNonSynced window = Assert.IsType<winCompareNonSynced>( Assert.Single( main.OwnedWindows ) );
+            Dispatcher.UIThread.RunJobs();
+            Assert.Equal( "int count = 0;", window.FindControl<TextBox>( "txtOriginal" ).Text );
+            Assert.Equal( "count = 0", window.FindControl<TextBox>( "txtConverted" ).Text );
+            window.Close();
+            await compare;
+        }
+        finally
+        {
+            Directory.Delete( root, true );
         }
     }
 
