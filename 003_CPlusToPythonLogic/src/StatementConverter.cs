@@ -280,12 +280,11 @@ internal static class MethodConverter
         int open = text.IndexOf('(');
         if (open < 1 || TextUtil.IndexOfCode(text.Substring(0, open), "=", 0, true) > -1 || text.StartsWith("return ") || text.Contains('.') && text.IndexOf('.') < open || text.Contains("->") && text.IndexOf("->") < open)
             return false;
-        string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
-        string beforeName = text.Substring(0, text.LastIndexOf(name, open, System.StringComparison.Ordinal)).Trim();
-        if (name.Length == 0 || beforeName.Length == 0 || beforeName == "new" || beforeName == "delete" || beforeName.EndsWith("::")
-            || beforeName == "throw" || beforeName == "typedef" || Keywords.IsReservedKeyword(name))
-            return false;
-        if (text.EndsWith(") = 0;"))
+        string name = Common.GetMethodName(text);
+        int nameStart = name.Length > 0 ? text.LastIndexOf(name, open, System.StringComparison.Ordinal) : -1;
+        string beforeName = nameStart > -1 ? text.Substring(0, nameStart).Trim() : "";
+        if (beforeName.Length == 0 || beforeName == "new" || beforeName == "delete" || beforeName.EndsWith("::")
+            || beforeName == "throw" || beforeName == "typedef" || Keywords.IsReservedKeyword(name) || Common.IsPureVirtualDeclaration(text))
             return false;
         // inside a method body 'Foo y(1);' declares a local object
         for (int k = currentIndex - 1, indent = line.Length - line.TrimStart().Length; k >= 0 && indent > 0; k--)

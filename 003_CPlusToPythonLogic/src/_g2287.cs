@@ -5,16 +5,15 @@ internal static class _g2287
 {
     private static string PythonName(string typeName) => ExpressionParser.StripTemplateArguments(typeName).Replace("std::", "").Replace("::", ".").Trim();
 
-    // the value a declaration without initializer gets: an empty container, or a new instance of the class
+    // the value a declaration without initializer gets (Common.TryGetDefaultValue, from the Python name of the type): an empty
+    // container, an empty string, a new instance of the class
     public static string _g2288(string typeName)
     {
-        switch (PythonName(typeName))
-        {
-            case "string" or "wstring": return "\"\"";
-            case "vector" or "list" or "deque" or "array" or "set" or "unordered_set" or "stack" or "queue": return PythonName(typeName) is "set" or "unordered_set" ? "set()" : "[]";
-            case "map" or "unordered_map" or "multimap": return "{}";
-            default: return PythonName(typeName) + "()";
-        }
+        string pythonType = typeName;
+        TypeConverter.ConvertTypeNames(ref pythonType);
+        if (!Common.TryGetDefaultValue(pythonType, "", false, false, false, false, out string defaultValue))
+            return "None";
+        return defaultValue.StartsWith("new ") ? defaultValue.Substring(4) : defaultValue;
     }
 
     // the Python type hint for a declared type ("std::vector<int>" gives "List[int]", "Widget*" gives "Optional[Widget]")
