@@ -63,6 +63,7 @@ public static class MainPass
 
             SourceScanner.MoveStaticLocals(lines);
             SourceScanner.ScanTypes(lines);
+            PointerStatements.Scan(lines);
         }
 
         bool tracing = Copyright_LorriVik_g1061._g1072;

@@ -72,6 +72,24 @@ public class ConsoleTests
     }
 
     [Fact]
+    public async Task PointersReferencesCopiesAndLambdasAreConverted()
+    {
+        string dir = NewFolder();
+        string source = Path.Combine(dir, "pointers.cpp");
+        string target = Path.Combine(dir, "pointers.py");
+        File.WriteAllText(source, "struct Node { int value; Node* next; };\nvoid inc(int& x) { x++; }\nint main()\n{\n    int* p = new int(5);\n    *p = 7;\n    int y = *p + 1;\n"
+            + "    inc(y);\n    delete p;\n    Node a;\n    Node b = a;\n    auto add = [](int u, int v) { return u + v; };\n    return add(2, 3) + y;\n}\n");
+
+        await CPlusToPythonConsole.Program.PerformCommandLineConversion([source, target]);
+
+        string python = File.ReadAllText(target).Replace("\r\n", "\n");
+        Assert.Contains("def inc(x):\n    x.arg_value += 1\n", python);
+        Assert.Contains("    p = RefObject(int(5))\n    p.arg_value = 7\n    y = p.arg_value + 1\n    temp_ref_y = RefObject(y)\n    inc(temp_ref_y)\n    y = temp_ref_y.arg_value\n    p = None\n", python);
+        Assert.Contains("copy constructor should be created:\n    b = Node(a)\n    add = lambda u, v : u + v\n", python);
+        Assert.Contains("class RefObject:", python);
+    }
+
+    [Fact]
     public async Task FolderIsConvertedWithItsTreeAndTheDefinesOnce()
     {
         string source = NewFolder();

@@ -115,6 +115,8 @@ internal sealed class ConversionContext
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
+        LambdaStatements.TryConvert(ref line, lines, lineIndex);
+        PointerStatements.Convert(ref line, lineIndex);
         _g1255._g1270(target);
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -274,6 +276,7 @@ internal sealed class ConversionContext
         }
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
         else OpenScope(scope, text);
+        if (!pureVirtual) PointerStatements.BeginMethod(text.Substring(open), lines, lineIndex);
         return true;
     }
 

@@ -9,6 +9,12 @@ internal sealed class CodeModel
     private readonly Dictionary<string, ClassDefinition> classes = new();
     private readonly Dictionary<string, string> variables = new();
 
+    public void Clear()
+    {
+        classes.Clear();
+        variables.Clear();
+    }
+
     public void AddClass(ClassDefinition definition) => classes[definition.Name] = definition;
 
     public void AddVariable(string name, string typeName) => variables[name] = typeName;

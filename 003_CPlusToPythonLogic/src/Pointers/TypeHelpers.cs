@@ -55,7 +55,7 @@ internal static class Expression
 {
     public const string CharKeyword = "char";
 
-    public static string CopyFromMethodName => TargetLanguage.IsPython ? "copy_from" : "copyFrom";
+    public static string CopyFromMethodName => Common.CopyMethodName;
 
     /// <summary>The member's name in the converted code: a static member of a known class keeps its class's spelling.</summary>
     public static string ConvertMemberName(string memberName, string typeName) => memberName;
@@ -183,10 +183,6 @@ internal static class ConversionNotes
     /// <summary>A converter comment on the line being converted.</summary>
     public static void Add(object note) => _g1255._g1277(note);
 
-    public static void AddAssumption(AssumptionKind kind) => _g1255._g1277(kind switch
-    {
-        AssumptionKind.CopyAssignment => "Warning: the assignment was converted to a copy, assuming the class defines copy_from",
-        AssumptionKind.CopyConstructor => "Warning: the copy construction was converted assuming the class has a copy constructor",
-        _ => "Warning: pointer arithmetic on an array is not converted"
-    });
+    /// <summary>The message of the catalogue named like the assumption.</summary>
+    public static void AddAssumption(AssumptionKind kind) => _g1255._g1277(kind);
 }

@@ -57,7 +57,7 @@ internal static class LanguageKeywords
 
 internal static class WarningMessages
 {
-    public const string ConstexprLambda = "Python has no equivalent to 'constexpr' lambdas: 'constexpr' was removed";
-    public const string LambdasCapturingParameterPacksCannotBeConverted = "Lambdas capturing parameter packs cannot be converted";
-    public const string OnlyLambdasHavingAllLocalsPassedByReferenceCanBeConverted = "Only lambdas having all locals passed by reference can be converted";
+    public const MessageID ConstexprLambda = MessageID.ConstexprLambda;
+    public const MessageID LambdasCapturingParameterPacksCannotBeConverted = MessageID.LambdasCapturingParameterPacksCannotBeConverted;
+    public const MessageID OnlyLambdasHavingAllLocalsPassedByReferenceCanBeConverted = MessageID.OnlyLambdasHavingAllLocalsPassedByReferenceCanBeConverted;
 }

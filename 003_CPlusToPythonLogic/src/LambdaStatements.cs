@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+
+// The main pass's caller of LambdaHeaderHelper. A lambda whose body returns an expression becomes the arrow form
+// '(int x) => x + 1' that the final pass writes as a Python lambda; a lambda whose body has statements becomes a local
+// function defined where the lambda stands ('auto f = [](int x) {...}' becomes 'def f(x):'), or just before the statement that uses it.
+internal static class LambdaStatements
+{
+    private static int count;
+
+    internal static void Reset() => count = 0;
+
+    internal static bool TryConvert(ref string line, List<string> lines, int lineIndex)
+    {
+        int bracket = LambdaHeaderHelper.FindBracketThatIsPartOfLambda(line, 0, lines, lineIndex, out bool isMemberInitializer);
+        int brace = bracket == -1 ? -1 : TextUtil.IndexOfCode(line, "{", bracket, true);
+        int braceEnd = brace == -1 ? -1 : TextUtils.FindClosing(line, brace);
+        if (braceEnd > -1 && !isMemberInitializer)
+        {
+            // a lambda written on one line: its body goes on lines of its own, as the cleanup pass writes the others
+            string indent0 = StringHelper.LeadingWhitespace(line);
+            lines.Insert(lineIndex + 1, indent0 + "{");
+            lines.Insert(lineIndex + 2, indent0 + _g2200._g2215 + line.Substring(brace + 1, braceEnd - brace - 1).Trim());
+            lines.Insert(lineIndex + 3, indent0 + line.Substring(braceEnd).Trim());
+            line = line.Substring(0, brace).TrimEnd();
+        }
+        int open = bracket == -1 || isMemberInitializer ? -1 : TextUtilities.NextNonEmptyLineIndex(lines, lineIndex + 1, true);
+        if (open == -1 || lines[open].Trim() != "{")
+            return false;
+        int close = open;
+        for (int depth = 0; close < lines.Count; close++)
+        {
+            foreach (char c in lines[close]) depth += c == '{' ? 1 : c == '}' ? -1 : 0;
+            if (depth == 0) break;
+        }
+        if (close == lines.Count || !lines[close].TrimStart().StartsWith('}'))
+            return false;
+
+        LambdaHeaderHelper.VerifyLambdaCaptureOnlyPassByChoiceOrRef(line, bracket);
+        string prefix = line.Substring(0, bracket);
+        string header = line.Substring(bracket).Replace("DorbevoBraceInitializer", "").TrimEnd(); // the cleanup pass's mark of a brace that is not a block
+        int position = 0;
+        LambdaHeaderHelper.CheckForAndRemoveConstexprLambda(ref header, ref position);
+        LambdaHeaderHelper.RemoveLambdaTemplate(ref header, 0);
+        int captureEnd = BracketMatcher.FindClosingBracket(header, 0);
+        if (!LambdaHeaderHelper.ConvertLambdaWithNoArgumentsOrReturnType(ref header, captureEnd))
+            LambdaHeaderHelper.RemoveLambdaReturnType(ref header, captureEnd);
+        string parameters = "";
+        int parameterList = header.IndexOf('(', captureEnd);
+        if (parameterList > -1)
+        {
+            parameters = BracketMatcher.GetBracketContents(header, parameterList);
+            LambdaHeaderHelper.RemoveLambdaParameterList(ref header, parameterList);
+        }
+
+        // what follows the lambda: the rest of its closing line, or the next line when it goes on with ')' or ','
+        string suffix = lines[close].Trim().Substring(1).Trim();
+        int next = TextUtilities.NextNonEmptyLineIndex(lines, close + 1, true);
+        if (suffix.Length == 0 && next > -1 && (lines[next].TrimStart().StartsWith(')') || lines[next].TrimStart().StartsWith(',')))
+        {
+            suffix = lines[next].Trim();
+            lines[next] = "ignore";
+        }
+        string indent = StringHelper.LeadingWhitespace(line);
+        string body = close == open + 2 ? lines[open + 1].Trim() : "";
+        if (body.StartsWith("return ") && body.EndsWith(';'))
+        {
+            for (int i = open; i <= close; i++)
+                lines[i] = "ignore";
+            line = prefix + "(" + parameters + ") => " + body.Substring("return ".Length).TrimEnd(';').Trim() + suffix;
+            return true;
+        }
+
+        string assigned = prefix.TrimEnd();
+        string name = assigned.EndsWith('=') && !assigned.EndsWith("==") ? IdentifierParser.GetIdentifierBefore(assigned, assigned.Length - 2) : "";
+        if (name.Length == 0)
+        {
+            name = "lambda_" + ++count;
+            lines[close] = StringHelper.LeadingWhitespace(lines[close]) + "}";
+            lines.Insert(close + 1, indent + prefix.TrimStart() + name + suffix);
+        }
+        var names = new List<string>();
+        foreach (string parameter in TextUtils.SplitOutsideBrackets(parameters, ',', true))
+        {
+            int equals = parameter.IndexOf('=');
+            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).TrimEnd();
+            if (declarator.Length > 0 && declarator != "void")
+                names.Add(IdentifierParser.GetIdentifierBefore(declarator, declarator.Length - 1) + (equals > -1 ? "=" + parameter.Substring(equals + 1).Trim() : ""));
+        }
+        line = indent + "def " + name + "(" + string.Join(", ", names) + "):";
+        return true;
+    }
+}
