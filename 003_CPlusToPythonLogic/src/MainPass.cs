@@ -58,8 +58,8 @@ public static class MainPass
             SourceScanner.ScanDeclarations(lines);
 
             TypeCache.ClearTypes();
-            TypeCache.ClearMembers();
             MemberCache.Clear();
+            Common.OverloadedOperators.Clear();
 
             SourceScanner.MoveStaticLocals(lines);
             SourceScanner.ScanTypes(lines);

@@ -37,6 +37,14 @@ public static partial class _g468
 			lines[i] = (code.Length > 0 ? code + " " : indent) + _g165.Copyright_LorriVik_g166 + (comment.Length > 0 ? " " + comment : "");
 			inBlock = true;
 		}
+
+		// the file's include guard (#ifndef X / #define X ... #endif around all of its code) is dropped
+		bool isIncludeGuard = false;
+		for (int i = CPlusToPythonLogic.CPlusGeneralHelperFunctions.getNextCodeLine(lines, 0); i > -1 && !isIncludeGuard && lines[i].TrimStart().StartsWith('#'); i = CPlusToPythonLogic.CPlusGeneralHelperFunctions.getNextCodeLine(lines, i + 1))
+		{
+			if (CPlusToPythonLogic.CPlusRules.RemoveIncludeGuard(lines[i].Trim(), lines, i, ref isIncludeGuard))
+				lines[i] = "ignore";
+		}
 	}
 
 	// the line ending that each file uses, for writing the converted file the same way
@@ -176,6 +184,19 @@ public static partial class _g468
 		}
 		return true;
 	}
+}
+
+public static partial class _g468
+{
+	// the Python name of a method that a __declspec property (found by _g523) names as its getter or setter:
+	// get_ or set_ and the property's name; null for other methods
+	internal static string DeclspecAccessorName(string method)
+	{
+		_g498 property = _items.Find(item => item.Getter == method || item.Setter == method);
+		return property == null ? null : property.Getter == method ? Common.GetGetterName(property.PropertyName) : Common.GetSetterName(property.PropertyName);
+	}
+
+	internal static void ClearDeclspecProperties() => _items.Clear();
 }
 
 // a property declared with __declspec(property(get=..., put=...))

@@ -158,13 +158,46 @@ public class EndToEndTests
         Assert.Contains("class Counter:", python);
         Assert.Contains("    def __init__(self, start):", python);
         Assert.Contains("    def increment(self):", python);
-        Assert.Contains("        self.count = start", python);
-        Assert.Contains("if self.count >= 0 and True:", python);
-        Assert.Contains("self.count += 1", python);
-        Assert.Contains("return self.count", python);
+        Assert.Contains("        self._count = start", python);
+        Assert.Contains("if self._count >= 0 and True:", python);
+        Assert.Contains("self._count += 1", python);
+        Assert.Contains("return self._count", python);
         Assert.DoesNotContain("{", python);
         Assert.DoesNotContain(";", python);
         Assert.DoesNotContain("#include", python);
+    }
+
+    // numeric literals lose their C++ suffixes; hexadecimal digits, names and quoted text keep their letters
+    [Theory]
+    [InlineData("float x = 2.0f * .5F + 1e3f;", "x = 2.0 * .5 + 1e3")]
+    [InlineData("unsigned long n = 10UL + 0x1Fu + 3LL;", "n = 10 + 0x1F + 3")]
+    [InlineData("log(\"2.0f\", a1f, 0xFF);", "log(\"2.0f\", a1f, 0xFF)")]
+    public void NumericLiteralsLoseTheirSuffixes(string statement, string expected)
+    {
+        _g158._g3();
+        var converter = new CppToPythonConverter("void f()\r\n{\r\n    " + statement + "\r\n}\r\n", true, "", false);
+        converter.Convert();
+        Assert.Contains("    " + expected + "\r\n", converter.ConvertedCode + "\r\n");
+    }
+
+    [Theory]
+    [InlineData("    ", "  ")]
+    [InlineData("  ", "\t")]
+    public void EachLevelOfTheSourceIsOneLevelOfTheIndentationOption(string sourceLevel, string level)
+    {
+        _g158._g3();
+        _g2200._g2215 = level;
+        try
+        {
+            string source = "class A\r\n{\r\npublic:\r\n#int f(int x)\r\n#{\r\n##if (x > 0)\r\n###return x;\r\n##return 0;\r\n#}\r\n};\r\n";
+            var converter = new CppToPythonConverter(source.Replace("#", sourceLevel), true, "", false);
+            converter.Convert();
+            Assert.Contains("class A:\r\n#def f(self, x):\r\n##if x > 0:\r\n###return x\r\n##return 0".Replace("#", level), converter.ConvertedCode);
+        }
+        finally
+        {
+            _g2200._g2215 = "    ";
+        }
     }
 
     [Fact]

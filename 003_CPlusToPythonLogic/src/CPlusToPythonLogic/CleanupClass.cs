@@ -12,6 +12,7 @@ namespace CPlusToPythonLogic
             int ifdefCount = 0;
             List<string> Lines = Common.ConvertStringToList(code);
             PreFunctions.JoinContinuedLines(Lines);
+            InitialCleanup.SpaceLevelsToTabs(Lines);
             UsingLines = new List<UsingLine>();
             UsingNamespaceStd = false;
             DefineConstantManager.ResetFile();

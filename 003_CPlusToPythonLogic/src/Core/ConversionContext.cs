@@ -12,6 +12,9 @@ internal sealed class ConversionContext
         public int BodyLines;
         public string EnumValue;   // the value of the last member of an enum body ("-1" before the first)
         public string OuterAccess; // the access in force in the enclosing class, back after a nested class
+        public ClassDeclaration Declaration; // a class body: its fields and constructors
+        public string Unit;        // a class body: one level of indentation as the source writes it
+        public bool IsMethod, IsStatic, IsConstructor; // a method body
     }
 
     // statements that must follow the converted code (static member definitions need their class first)
@@ -32,6 +35,9 @@ internal sealed class ConversionContext
     private Stack<Scope> scopes = new();
     private Scope pendingScope;
     private string access = "public";
+    private Dictionary<string, string> locals = []; // the parameters and local variables of the method being converted, with their types
+
+    private const string InitializeInstanceFields = "_initialize_instance_fields";
 
     public static string CurrentFileName => ConversionState.CurrentFileName ?? "";
 
@@ -42,6 +48,7 @@ internal sealed class ConversionContext
         scopes = new Stack<Scope>(scopes.Reverse()),
         pendingScope = pendingScope,
         access = access,
+        locals = new(locals),
         Deferred = Deferred
     };
 
@@ -89,6 +96,7 @@ internal sealed class ConversionContext
         {
             scopes.Push(pendingScope ?? new Scope { Indent = indent });
             pendingScope = null;
+            OpenClassBody(scopes.Peek(), target);
             return;
         }
 
@@ -109,15 +117,19 @@ internal sealed class ConversionContext
 
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
-        if (TryClassHeader(text, indent, scopeNames, target)) return;
+        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) return;
+        if (TryFunctionPointerType(text, indent, target)) return;
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
+        TryIndexer(ref text, lines, lineIndex);
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         LambdaStatements.TryConvert(ref line, lines, lineIndex);
         PointerStatements.Convert(ref line, lineIndex);
+        if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
         _g1255._g1270(target);
+        if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
     }
@@ -191,7 +203,7 @@ internal sealed class ConversionContext
     private static void Append(StringBuilder target, string line) => target.Append(target.Length == 0 ? line : "\r\n" + line);
 
     // "class Derived : public Base {" -> "class Derived(Base):"
-    private bool TryClassHeader(string text, string indent, Stack<string> scopeNames, StringBuilder target)
+    private bool TryClassHeader(string text, string indent, Stack<string> scopeNames, StringBuilder target, List<string> lines, int lineIndex)
     {
         string keyword = text.StartsWith("class ") ? "class " : text.StartsWith("struct ") ? "struct " : null;
         if (keyword == null || text.EndsWith(';')) return false;
@@ -206,11 +218,133 @@ internal sealed class ConversionContext
             : [];
         _g1255._g1270(target);
         Append(target, indent + "class " + name + (bases.Count > 0 ? "(" + string.Join(", ", bases) + ")" : "") + ":");
-        OpenScope(new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access }, text);
         scopeNames.Push(name);
-        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PushType(name, null, keyword == "struct " ? _g185.Struct : _g185.Class, false, false, null);
+        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, null, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
+        var scope = new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access, Unit = IndentUnit(indent, lines, lineIndex),
+            Declaration = UserMemberRegistry.Instance.FindDeclaration(CurrentScope.Instance.ClassFullName) };
+        OpenScope(scope, text);
+        if (text.EndsWith('{')) OpenClassBody(scope, target);
         access = keyword == "struct " ? "public" : "private";
         return true;
+    }
+
+    // a function pointer type ("typedef void (Class::*Foo1)();") becomes a class whose 'invoke' takes the pointer's parameters
+    private bool TryFunctionPointerType(string text, string indent, StringBuilder target)
+    {
+        if (!SourceScanner.IsFunctionPointerType(text, out string name, out _)) return false;
+        string owner = CurrentScope.Instance.ClassFullName;
+        ClassDeclaration pointerType = UserMemberRegistry.Instance.FindDeclaration(owner.Length > 0 ? owner + "." + name : name);
+        if (pointerType == null) return false;
+        pointerType.GetFunctionPointerSignature(out _, out _, out string parameters);
+        string unit = CurrentClassScope?.Unit ?? _g2200._g2215;
+        _g1255._g1270(target);
+        Append(target, indent + "class " + name + ":");
+        Append(target, indent + unit + "def invoke(self" + (parameters.Length > 0 ? ", " + parameters : "") + "):");
+        Append(target, indent + unit + unit + "pass");
+        Append(target, "");
+        return true;
+    }
+
+    // one level of indentation as the class body writes it (its first member's indentation after the class's), or the option's
+    private static string IndentUnit(string indent, List<string> lines, int lineIndex)
+    {
+        for (int i = lineIndex + 1; i < lines.Count; i++)
+        {
+            string text = lines[i].Trim();
+            if (text.Length == 0 || text == "{" || text == "ignore" || text.EndsWith(':') && text is "public:" or "private:" or "protected:") continue;
+            string memberIndent = StringHelper.LeadingWhitespace(lines[i]);
+            return memberIndent.Length > indent.Length && memberIndent.StartsWith(indent) && !text.StartsWith('}') ? memberIndent.Substring(indent.Length) : _g2200._g2215;
+        }
+        return _g2200._g2215;
+    }
+
+    // a class with instance fields and no constructor, or several, sets its fields in a method of their own:
+    // __init__, or _initialize_instance_fields called by each constructor
+    private void OpenClassBody(Scope scope, StringBuilder target)
+    {
+        ClassDeclaration declaration = scope.Declaration;
+        if (declaration == null || !declaration.HasInstanceFields || declaration.ConstructorCount == 1) return;
+        Append(target, "");
+        Append(target, scope.Indent + scope.Unit + "def " + (declaration.ConstructorCount == 0 ? "__init__" : InitializeInstanceFields) + "(self):");
+        AppendInstanceFields(declaration, scope.Indent + scope.Unit + scope.Unit, target);
+        scope.BodyLines++;
+    }
+
+    // "# instance fields found by C++ to Python Converter:" and the fields, as ClassDeclaration inserts them; their values
+    // reach enum members and other members as the class's statements do
+    private void AppendInstanceFields(ClassDeclaration declaration, string indent, StringBuilder target)
+    {
+        List<string> fields = [];
+        int index = -1;
+        declaration.InsertInstanceFields(fields, ref index, indent);
+        Dictionary<string, string> methodLocals = locals;
+        locals = [];
+        foreach (string field in fields)
+        {
+            int equals = field.IndexOf(" = ");
+            string value = equals > -1 ? field.Substring(equals + 3) : "";
+            PythonEnumResolver.QualifyEnumMembers(ref value, "", declaration.Name);
+            ConvertMemberReferences(ref value, new Scope { IsMethod = true, IsConstructor = true }, [], 0, target);
+            Append(target, equals > -1 ? field.Substring(0, equals + 3) + value : field);
+        }
+        locals = methodLocals;
+    }
+
+    // the method whose body is being converted, when it is a method of a class
+    private Scope CurrentMethod
+    {
+        get
+        {
+            Scope method = scopes.FirstOrDefault(scope => scope.IsMethod || scope.ClassName != null);
+            return method != null && method.IsMethod ? method : null;
+        }
+    }
+
+    private Scope CurrentClassScope => scopes.FirstOrDefault(scope => scope.ClassName != null && scope.EnumValue == null);
+
+    // a local variable or parameter of the method hides the class's member of that name; a declaration of the name
+    // in the line makes it a local variable
+    internal bool HidesMember(string line, string name)
+    {
+        if (locals.ContainsKey(name)) return true;
+        for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1; index = TextUtil.IndexOfWord(line, name, index + 1, true))
+            if (ExpressionParser.DeclaresNameAt(line, index)) return locals.TryAdd(name, "");
+        return false;
+    }
+
+    // "&Class::method" of a method of the class becomes a lambda calling it, as C# writes one ("() => method()"), which the
+    // final pass writes the Python way
+    private static void ConvertMethodAddresses(ref string line, string owner)
+    {
+        for (int index = line.IndexOf('&'); index > -1; index = line.IndexOf('&', index + 1))
+        {
+            string qualified = IdentifierReader.ReadTypeNameAt(line, index + 1);
+            int scope = qualified.LastIndexOf("::");
+            if (scope < 1 || TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, index - 1)) || TextUtil.NextNonSpaceChar(line, line.IndexOf(qualified, index) + qualified.Length) == '(')
+                continue;
+            string name = qualified.Substring(scope + 2);
+            UserMethod method = UserMemberRegistry.Instance.FindMethod(owner, name);
+            if (method == null || !owner.EndsWith(qualified.Substring(0, scope).Replace("::", "."))) continue;
+            string parameters = string.Join(", ", method.Parameters.Select(parameter => parameter.Name));
+            line = line.Substring(0, index) + "(" + parameters + ") => " + name + "(" + parameters + ")" + line.Substring(line.IndexOf(qualified, index) + qualified.Length);
+        }
+    }
+
+    // the class's fields and methods are reached through self (through the class in a static method), with their Python names
+    private void ConvertMemberReferences(ref string line, Scope method, List<string> lines, int lineIndex, StringBuilder target)
+    {
+        UserMemberRegistry registry = UserMemberRegistry.Instance;
+        string owner = CurrentScope.Instance.ClassFullName;
+        if (owner.Length == 0) return;
+        ConvertMethodAddresses(ref line, owner);
+        ConvertIndexerUses(ref line);
+        registry.ConvertFieldReferences(ref line, owner, true, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertMethodCalls(ref line, owner, true, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertOuterClassFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertOuterClassMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertQualifiedFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertQualifiedMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        registry.ConvertConstructorCalls(ref line, CurrentClassScope?.Bases.ConvertAll(name => new BaseTypeReference(name)), target, lines, ref lineIndex, method.IsStatic, this);
     }
 
     // "virtual void Method(int i = 0) const override {" -> "def Method(self, i=0):"
@@ -236,42 +370,57 @@ internal sealed class ConversionContext
         bool isStatic = false;
         foreach (string modifier in declarationModifiers)
             if (declaration.StartsWith(modifier)) { isStatic |= modifier == "static "; declaration = declaration.Substring(modifier.Length).TrimStart(); }
-        int nameStart = declaration.Length;
-        while (nameStart > 0 && (char.IsLetterOrDigit(declaration[nameStart - 1]) || declaration[nameStart - 1] is '_' or '~')) nameStart--;
-        string name = declaration.Substring(nameStart);
-        if (name.Length == 0 || statementWords.Contains(name) || declaration.Contains('=') || declaration.Contains("::")) return false;
+        string name = Common.GetMethodName(declaration + "()"); // the return type may be qualified ('std::string name()'), the name may not
+        int nameStart = declaration.LastIndexOf(name, StringComparison.Ordinal);
+        if (name.Length == 0 || nameStart == -1 || statementWords.Contains(name) || declaration.Substring(0, nameStart).Contains('=') || declaration.Substring(0, nameStart).TrimEnd().EndsWith("::")) return false;
 
         string className = CurrentClass;
-        if (name == className) name = "__init__";
+        bool isConstructor = name == className;
+        if (isConstructor) name = "__init__";
         else if (name == "~" + className) name = "close";
         else if (name.StartsWith('~')) return false;
-        else if (className != null && access == "private") name = "_" + name;
+        else if (name.StartsWith("operator") && (name = Common.GetOperatorMethodName(name, className)).Length == 0) return false;
+        else if (className != null) name = UserMemberRegistry.Instance.FindMethod(CurrentScope.Instance.ClassFullName, name)?.FinalName ?? (access == "private" ? "_" + name : name);
         if (className == null && name == "main") foundEntryPoint = true;
 
+        List<MethodParameter> methodParameters = MethodParameter.Parse(text.Substring(open + 1, close - open - 1));
         var parameters = new List<string>();
         if (className != null && !isStatic) parameters.Add("self");
-        foreach (string parameter in Conversion.GetSameLevelItemsList(text.Substring(open + 1, close - open - 1), ",", true))
-        {
-            if (parameter.Length == 0 || parameter == "void") continue;
-            int equals = parameter.IndexOf('=');
-            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Split('[')[0].TrimEnd();
-            int start = declarator.Length;
-            while (start > 0 && (char.IsLetterOrDigit(declarator[start - 1]) || declarator[start - 1] == '_')) start--;
-            string parameterName = start < declarator.Length ? declarator.Substring(start) : "args";
-            parameters.Add(parameterName + (equals > -1 ? "=" + parameter.Substring(equals + 1).Trim() : ""));
-        }
+        foreach (MethodParameter parameter in methodParameters)
+            parameters.Add(parameter.Name + (parameter.DefaultValue.Length > 0 ? "=" + parameter.DefaultValue : ""));
+        locals = methodParameters.DistinctBy(parameter => parameter.Name).ToDictionary(parameter => parameter.Name, parameter => parameter.TypeName);
 
+        Scope classScope = className != null ? scopes.Peek() : null;
+        string bodyIndent = indent + (classScope?.Unit ?? _g2200._g2215);
+        ClassDeclaration fields = isConstructor ? classScope.Declaration : null;
         _g1255._g1270(target);
+        if (fields?.ConstructorCount > 1)
+        {
+            _g1255._g1277("There is no Python equivalent to multiple constructors:");
+            _g1255._g1270(target);
+            Append(target, "// ORIGINAL LINE: " + text.TrimEnd('{').TrimEnd());
+        }
         if (isStatic && className != null) Append(target, indent + "@staticmethod");
         Append(target, indent + "def " + name + "(" + string.Join(", ", parameters) + "):");
-        var scope = new Scope { Indent = indent };
+        var scope = new Scope { Indent = indent, IsMethod = className != null, IsStatic = isStatic, IsConstructor = isConstructor };
+        if (fields != null && fields.HasInstanceFields)
+        {
+            if (fields.ConstructorCount == 1) AppendInstanceFields(fields, bodyIndent, target);
+            else
+            {
+                Append(target, bodyIndent + "self." + InitializeInstanceFields + "()");
+                Append(target, "");
+            }
+            scope.BodyLines++;
+        }
         foreach (string initializer in initializers.Length > 0 ? Conversion.GetSameLevelItemsList(initializers, ",", true) : [])
         {
             int paren = initializer.IndexOf('(');
             if (paren <= 0 || !initializer.EndsWith(')')) continue;
             string member = initializer.Substring(0, paren).Trim();
             string value = initializer.Substring(paren + 1, initializer.Length - paren - 2).Trim();
-            Append(target, indent + _g2200._g2215 + (scopes.Count > 0 && scopes.Peek().Bases.Contains(member) ? "super().__init__(" + value + ")" : "self." + member + " = " + value));
+            ConvertMemberReferences(ref value, scope, lines, lineIndex, target);
+            Append(target, bodyIndent + (classScope != null && classScope.Bases.Contains(member) ? "super().__init__(" + value + ")" : MemberInitialization(member, value)));
             scope.BodyLines++;
         }
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
@@ -280,13 +429,68 @@ internal sealed class ConversionContext
         return true;
     }
 
+    // "m_obj1(1, 2)" of a constructor: "self._m_obj1 = Foo(1, 2)" for a field of a class type, "self._m_val1 = value1" for others
+    private static string MemberInitialization(string member, string value)
+    {
+        UserField field = UserMemberRegistry.Instance.FindField(CurrentScope.Instance.ClassFullName, member);
+        if (field == null) return "self." + member + " = " + value;
+        string declaration = field.TypeName + " " + member + "(" + value + ")";
+        if (!field.IsPointer && field.TypeName.Length > 0) DeclarationConverter.ConvertLine(ref declaration);
+        int equals = declaration.IndexOf(" = ");
+        return "self." + field.FinalName + " = " + (declaration.StartsWith(member) && equals > -1 ? declaration.Substring(equals + 3) : value);
+    }
+
+    // "int& operator[](int i)" becomes the getter 'get'; where it returns a reference to an element ("return z[i];"), a setter
+    // 'set' of the same parameters and the value follows it, assigning that element
+    private void TryIndexer(ref string text, List<string> lines, int lineIndex)
+    {
+        int at = TextUtil.IndexOfWord(text, Keywords.OperatorKeyword, 0, true), open = text.IndexOf('[');
+        int close = open > -1 ? text.IndexOf(']', open) : -1;
+        if (CurrentClass == null || at < 0 || open < 0 || close < 0 || text.Substring(at + Keywords.OperatorKeyword.Length, open - at - Keywords.OperatorKeyword.Length).Trim().Length > 0
+            || text.Substring(open + 1, close - open - 1).Trim().Length > 0)
+            return;
+        string returnType = text.Substring(0, at).Trim();
+        text = text.Substring(0, at) + LogicReservedWords.Get + text.Substring(close + 1);
+        int body = text.EndsWith('{') ? lineIndex : lines.FindIndex(lineIndex + 1, line => line.Trim().Length > 0 && line != "ignore");
+        if (!returnType.EndsWith('&') || StringOps.StartsWithWord(returnType, "const") || body < 0 || lines[body].Trim() != "{" && body != lineIndex) return;
+        int end = body + 1, depth = 1;
+        List<int> statements = [];
+        for (; end < lines.Count && depth > 0; end++)
+        {
+            string line = lines[end].Trim();
+            depth += line.Count(c => c == '{') - line.Count(c => c == '}');
+            if (depth > 0 && line.Length > 0 && line != "ignore" && !line.StartsWith("//")) statements.Add(end);
+        }
+        string statement = statements.Count == 1 ? lines[statements[0]].Trim() : "";
+        if (!StringOps.StartsWithWord(statement, "return") || !statement.EndsWith(';')) return;
+        int parametersOpen = text.IndexOf('(');
+        int parametersClose = MatchingParen(text, parametersOpen);
+        string parameters = parametersClose > parametersOpen ? text.Substring(parametersOpen + 1, parametersClose - parametersOpen - 1).Trim() : "";
+        string indent = StringHelper.LeadingWhitespace(lines[lineIndex]);
+        lines.InsertRange(end, [indent + "void " + LogicReservedWords.Set + "(" + parameters + (parameters.Length > 0 ? ", " : "") + returnType.TrimEnd('&').Trim() + " " + LogicReservedWords.Value + ")",
+            indent + "{", StringHelper.LeadingWhitespace(lines[statements[0]]) + statement.Substring("return".Length).Trim().TrimEnd(';') + " = " + LogicReservedWords.Value + ";", indent + "}"]);
+    }
+
+    // "v[i]" of a variable whose class has an indexer: "v.get(i)", or "v.set(i, x)" where it is assigned
+    private void ConvertIndexerUses(ref string line)
+    {
+        for (int open = TextUtil.IndexOfCode(line, "[", 0, true); open > 0; open = TextUtil.IndexOfCode(line, "[", open + 1, true))
+        {
+            string name = IdentifierParser.GetIdentifierBefore(line, open - 1);
+            string type = name.Length == 0 ? "" : locals.TryGetValue(name, out string localType) ? localType : UserMemberRegistry.Instance.FindVariableType(name);
+            if (type.Contains('*') || type.Length == 0) continue;
+            UserTypeInfo typeInfo = UserMemberRegistry.Instance.FindType(type.Replace("const ", "").Trim().TrimEnd('&', ' '), 0);
+            if (typeInfo == null || !typeInfo.HasIndexers) continue;
+            PossibleContext.TryProcessAsPointerIndexer(ref line, open, typeInfo.Indexers[0].ParameterCount, LogicReservedWords.Get, LogicReservedWords.Set);
+        }
+    }
+
     // a prototype whose definition stands outside the class ("int Shape::Area() const {") is replaced by that definition
     private bool TryMoveDefinitionIntoClass(string text, List<string> lines, int lineIndex)
     {
         int open = text.IndexOf('(');
         if (CurrentClass == null || open <= 0 || !text.EndsWith(';')) return false;
-        string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
-        string qualified = CurrentClass + "::" + (text.Substring(0, open).TrimEnd().EndsWith("~" + name) ? "~" : "") + name;
+        string qualified = CurrentClass + "::" + Common.GetMethodName(text); // 'operator+' and '~Name' too
         for (int i = lineIndex + 1; i < lines.Count; i++)
         {
             int at = TextUtil.IndexOfWord(lines[i], qualified, 0, true);
