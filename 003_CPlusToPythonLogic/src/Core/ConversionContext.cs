@@ -125,6 +125,8 @@ internal sealed class ConversionContext
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
+        LambdaStatements.TryConvert(ref line, lines, lineIndex);
+        PointerStatements.Convert(ref line, lineIndex);
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
         _g1255._g1270(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
@@ -423,6 +425,7 @@ internal sealed class ConversionContext
         }
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
         else OpenScope(scope, text);
+        if (!pureVirtual) PointerStatements.BeginMethod(text.Substring(open), lines, lineIndex);
         return true;
     }
 
