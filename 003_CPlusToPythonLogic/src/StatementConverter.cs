@@ -9,20 +9,23 @@ internal static class StatementConverter
     {
         string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim();
+        Common.ClassifyKeywordStatement(text, false, out _, out _, out _, out _, out _, out _, out bool isOpeningBrace, out bool isClosingBrace);
         bool opensBlock = text.EndsWith('{');
         if (opensBlock)
             text = text.Substring(0, text.Length - 1).TrimEnd();
         if (text.StartsWith('}'))
             text = text.Substring(1).TrimStart();
-        if (text.Length == 0)
+        if (text.Length == 0 || isOpeningBrace || isClosingBrace)
         {
-            if (opensBlock || line.Trim() == "}" || line.Trim() == "};")
+            if (opensBlock || isOpeningBrace || isClosingBrace)
                 line = "";
             return;
         }
-        if (text == "else" || text == "try" || text == "do")
+        // 'else', 'try' and 'do' (Common.ClassifyKeywordStatement): a do-while loop is a 'while True' loop left at its end
+        Common.ClassifyKeywordStatement(text, false, out _, out bool isTry, out bool isElse, out bool isDo, out _, out _, out _, out _);
+        if (isElse || isTry || isDo)
         {
-            line = indent + (text == "do" ? "while True" : text) + ":";
+            line = indent + (isDo ? "while True" : text) + ":";
             return;
         }
         if (text.StartsWith("delete[]") || text.StartsWith("delete []"))
@@ -275,16 +278,13 @@ internal static class MethodConverter
     {
         implementationNotFound = false;
         string text = line.Trim();
-        if (!text.EndsWith(");") && !text.EndsWith(") const;") && !text.EndsWith(") override;") && !text.EndsWith(") = 0;"))
-            return false;
-        int open = text.IndexOf('(');
-        if (open < 1 || TextUtil.IndexOfCode(text.Substring(0, open), "=", 0, true) > -1 || text.StartsWith("return ") || text.Contains('.') && text.IndexOf('.') < open || text.Contains("->") && text.IndexOf("->") < open)
+        // a prototype (Common.GetStatementType); a pure virtual declaration is a method header of its own
+        PythonLogic.CodeUpgradeModule.CodeChangeClasses.StatementType type = Common.GetStatementType(text, false, PostProcessor.CurrentClass, lines, currentIndex, false, "");
+        if (type != PythonLogic.CodeUpgradeModule.CodeChangeClasses.StatementType.StandardMethodHeaderDeclaration && type != PythonLogic.CodeUpgradeModule.CodeChangeClasses.StatementType.ConstructorMethodHeaderDeclaration)
             return false;
         string name = Common.GetMethodName(text);
-        int nameStart = name.Length > 0 ? text.LastIndexOf(name, open, System.StringComparison.Ordinal) : -1;
-        string beforeName = nameStart > -1 ? text.Substring(0, nameStart).Trim() : "";
-        if (beforeName.Length == 0 || beforeName == "new" || beforeName == "delete" || beforeName.EndsWith("::")
-            || beforeName == "throw" || beforeName == "typedef" || Keywords.IsReservedKeyword(name) || Common.IsPureVirtualDeclaration(text))
+        string beforeName = name.Length > 0 ? text.Substring(0, System.Math.Max(0, text.LastIndexOf(name, text.IndexOf('('), System.StringComparison.Ordinal))).Trim() : "";
+        if (name.Length == 0 || beforeName is "new" or "delete" or "throw" or "typedef" || beforeName.EndsWith("::") || Keywords.IsReservedKeyword(name))
             return false;
         // inside a method body 'Foo y(1);' declares a local object
         for (int k = currentIndex - 1, indent = line.Length - line.TrimStart().Length; k >= 0 && indent > 0; k--)

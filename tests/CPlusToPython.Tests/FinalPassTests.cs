@@ -30,6 +30,8 @@ public class FinalPassTests
     [InlineData("if (ready):", "if ready:")]
     [InlineData("value = flag ? 1 : 2;", "value = 1 if flag else 2")]
     [InlineData("} else if (a > b) {", "elif a > b:")]
+    [InlineData("} else {", "else:")]
+    [InlineData("do {", "while True:")]
     [InlineData("while (n != 0)", "while n != 0:")]
     [InlineData("for (const auto& item : items)", "for item in items:")]
     [InlineData("catch (const std::exception& e)", "except std.exception as e:")]

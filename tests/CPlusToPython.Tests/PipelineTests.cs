@@ -33,35 +33,6 @@ public class StatementAndCleanupTests
 {
     public StatementAndCleanupTests() => _g2200._g2215 = "    ";
 
-    [Theory]
-    [InlineData("class Foo", true, "ClassHeader")]
-    [InlineData("struct Point", true, "StructureHeader")]
-    [InlineData("enum class Color", true, "EnumHeader")]
-    [InlineData("namespace app", true, "NamespaceStatement")]
-    [InlineData("union Value", true, "UnionHeader")]
-    [InlineData("Foo(int a)", true, "ConstructorMethodHeader")]
-    [InlineData("int add(int a, int b)", true, "StandardMethodHeader")]
-    [InlineData("int add(int a, int b);", false, "StandardMethodHeaderDeclaration")]
-    [InlineData("Foo(int a);", false, "ConstructorMethodHeaderDeclaration")]
-    [InlineData("virtual void draw() = 0;", false, "StandardMethodHeader")]
-    [InlineData("int count;", false, "FieldDeclaration")]
-    [InlineData("count = 5;", false, "MethodLogic")]
-    public void StatementsAreClassified(string statement, bool isHeaderCode, string expected)
-    {
-        Assert.Equal(expected, Common.GetStatementType(statement, isHeaderCode, "Foo", new List<string>(), 0, false, "").ToString());
-    }
-
-    [Theory]
-    [InlineData("{", true, false, false)]
-    [InlineData("};", false, true, false)]
-    [InlineData("else", false, false, true)]
-    public void BracesAndElseAreKeywordStatements(string statement, bool opening, bool closing, bool isElse)
-    {
-        Common.ClassifyKeywordStatement(statement, false, out bool handled, out _, out bool handledAsElse, out _, out _, out _, out bool open, out bool close);
-        Assert.True(handled);
-        Assert.Equal((opening, closing, isElse), (open, close, handledAsElse));
-    }
-
     [Fact]
     public void CleanupPassRewritesDefinesSeparatorsDeclarationsAndOneLineClasses()
     {

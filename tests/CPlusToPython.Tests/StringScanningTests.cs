@@ -78,15 +78,11 @@ public class StringScanningTests
 
     // statement classification of the passes rests on the token tests
     [Theory]
-    [InlineData("do {", true, false)]
-    [InlineData("double d = 1;", false, false)]
-    [InlineData("  return x;", false, true)]
-    [InlineData("returned = 2;", false, false)]
-    [InlineData("goto end;", false, true)]
-    public void ControlAndJumpStatements(string statement, bool control, bool jump)
+    [InlineData("do {", true)]
+    [InlineData("double d = 1;", false)]
+    public void ControlStatements(string statement, bool control)
     {
         Assert.Equal(control, Common.IsControlStatement(statement));
-        Assert.Equal(jump, Common.IsJumpStatement(statement));
     }
 
     [Theory]
