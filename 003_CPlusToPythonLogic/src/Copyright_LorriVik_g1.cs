@@ -77,11 +77,18 @@ internal static class Copyright_LorriVik_g1
                     if (className.Length == 0)
                         UserDefinitions.AddFunction(method, CurrentNamespace(scopes), count);
                 }
+                // a free function: its calls take its Python name and have their arguments converted (UserMemberRegistry)
+                int open = text.IndexOf('(');
+                if (className.Length == 0 && UserMemberRegistry.Instance.FindMethod("Globals", method) == null)
+                    UserMemberRegistry.Instance.AddMethod(method, "", text.StartsWith("static "), false, true, i, i,
+                        MethodParameter.Parse(text.Substring(open + 1, StatementConverter.MatchingParen(text, open) - open - 1)), false, text.Substring(0, open).Trim(), "public", "",
+                        text.StartsWith("inline "), false, false, false, TypeKind.ClassicUserDefinedType, "", !text.EndsWith(';'), false);
             }
             else if (kind == _g0.Variables && !HasTypeScope(scopes) && IsVariableDeclaration(text, out string variable, out string type, out string value))
             {
                 bool isPointer = type.EndsWith('*');
                 SymbolTable.Current.AddVariable(variable, type.TrimEnd('*', '&', ' '), i + 1, text.Contains('['), isPointer, TypeKind.ClassicUserDefinedType, text.StartsWith("const "), "", "", false);
+                UserMemberRegistry.Instance.AddGlobalVariable(variable, type, i + 1, text.Contains('['), isPointer, TypeKind.ClassicUserDefinedType, value.Length > 0, value, "", text.StartsWith("const "));
                 if (scopes.Count == 0 && (code.Contains("::" + variable) || code.Contains("DorbevoGlobalScope." + variable)))
                     _g752.Add(fileName, variable, value.Length > 0 ? value : PythonTypeNames.DefaultValues.TryGetValue(TypeMapper.GetTypeName(type), out string defaultValue) ? defaultValue : "None");
             }

@@ -23,6 +23,7 @@ internal sealed class CppToPythonConverter
 
         bool hasModule = false;
         bool useOptionals = _useOptionals;
+        UserMemberRegistry.Instance.Clear();
         TypedefReplacer globalVariables = new();
         Definitions.DefinitionsClass localVariables = new();
 

@@ -65,7 +65,6 @@ internal static class SourceScanner
     // and ClassDeclaration (the lines of instance fields become 'ignore': they are written in __init__)
     internal static void ScanTypes(List<string> lines)
     {
-        UserMemberRegistry.Instance.Clear();
         PostProcessor.ResetClassLevel();
         CPlusToPythonLogic._g2500 tracker = CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501;
         tracker.Initialize(false);

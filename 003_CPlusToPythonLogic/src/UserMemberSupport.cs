@@ -256,6 +256,36 @@ internal static class MemberReference
     }
 
     public static string NameOrFinal(string name, string finalName) => finalName.Length > 0 ? finalName : name;
+
+    // the first commit's converter of the calls of a method or constructor of these parameters (Copyright_LorriVik_g2511):
+    // it matches a call by its argument count and converts each argument for its parameter's type (_g2494, _g2483), so
+    // that the address of a variable passed to a pointer parameter is the variable itself
+    public static CPlusToPythonLogic.Copyright_LorriVik_g2511 CallConverter(string name, string ownerName, IReadOnlyList<MethodParameter> parameters)
+    {
+        var types = new List<CPlusToPythonLogic._g2494>();
+        int required = 0, most = 0;
+        foreach (MethodParameter parameter in parameters ?? [])
+        {
+            string type = parameter.TypeName.Replace("const ", "").Trim();
+            string marks = type.Substring(type.TrimEnd('*', '&', ' ').Length).Replace(" ", "");
+            CPlusToPythonLogic.Copyright_LorriVik_g1816._g1858(type.TrimEnd('*', '&', ' '), out string typeName, out string templateArguments, out _);
+            types.Add(new CPlusToPythonLogic._g2494(typeName, templateArguments, marks.Contains('*') ? marks : "", false, false, marks.Contains('*'), false, "", parameter.DefaultValue));
+            required = parameter.DefaultValue.Length == 0 && typeName != "..." ? types.Count : required;
+            most = typeName == "..." || most < 0 ? -1 : types.Count;
+        }
+        return new CPlusToPythonLogic.Copyright_LorriVik_g2511(name, ownerName, false, required, most, types);
+    }
+
+    // the calls of 'name' that Replace would replace have their arguments converted for the parameters
+    public static void ConvertArguments(ref string line, string name, CPlusToPythonLogic.Copyright_LorriVik_g2511 call, StringBuilder output, List<string> extraLines, ref int lineIndex)
+    {
+        for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1; index = TextUtil.IndexOfWord(line, name, index + 1, true))
+        {
+            string before = line.Substring(0, index).TrimEnd();
+            if (before.EndsWith("this->") || before.EndsWith("this.") || !(before.EndsWith('.') || before.EndsWith("->") || before.EndsWith("::")))
+                call._g2517(ref line, name, index, output, extraLines, ref lineIndex, false, new _g2353());
+        }
+    }
 }
 
 internal sealed class UserMethod
@@ -268,6 +298,7 @@ internal sealed class UserMethod
     public string AccessModifier { get; }
     public MemberNameConflict Conflict { get; }
     public string FinalName { get; }
+    private readonly CPlusToPythonLogic.Copyright_LorriVik_g2511 call;
 
     public UserMethod(string name, string ownerName, string ownerFullName, bool isStatic, bool isVirtual, bool isGlobal, int startLine, int endLine,
         IReadOnlyList<MethodParameter> parameters, bool isConst, string returnType, string accessModifier, string comment, bool isInline, bool keepOriginalName,
@@ -281,14 +312,19 @@ internal sealed class UserMethod
         AccessModifier = accessModifier;
         Conflict = conflict;
         FinalName = MemberReference.NameOrFinal(name, finalName);
+        call = MemberReference.CallConverter(name, ownerName, parameters);
     }
 
     private string Target(string ownerName, bool inStaticMethod) =>
         IsGlobal ? (ownerName == "Globals" ? FinalName : ownerName + "." + FinalName) : Declaration.IsStatic || inStaticMethod ? ownerName + "." + FinalName : "self." + FinalName;
 
     // unqualified calls inside the owner: "area()" becomes "self.area()", a static method's "Owner.area()"
-    public void ConvertMethodCalls(ref string line, string ownerName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context) =>
+    public void ConvertMethodCalls(ref string line, string ownerName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context)
+    {
+        if (context == null || !context.HidesMember(line, Declaration.Name))
+            MemberReference.ConvertArguments(ref line, Declaration.Name, call, output, extraLines, ref lineIndex);
         MemberReference.Replace(ref line, Declaration.Name, Target(ownerName, inStaticMethod), true, context);
+    }
 
     // static methods of the outer class called from a nested class
     public void ConvertOuterClassMethodCalls(ref string line, string outerClassName, string qualifier, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, bool inConstructor, ConversionContext context)
@@ -308,6 +344,7 @@ internal sealed class UserConstructor
     public string ClassFullName { get; }
     public bool IsPrivate { get; }
     public IReadOnlyList<MethodParameter> Parameters { get; }
+    private readonly CPlusToPythonLogic.Copyright_LorriVik_g2511 call;
 
     public UserConstructor(string className, string classFullName, bool isPrivate, int startLine, int endLine, IReadOnlyList<MethodParameter> parameters)
     {
@@ -315,50 +352,35 @@ internal sealed class UserConstructor
         ClassFullName = classFullName;
         IsPrivate = isPrivate;
         Parameters = parameters;
+        call = MemberReference.CallConverter(className, classFullName, parameters);
     }
 
-    // does the call's argument count fit the parameters (those with defaults may be left out)?
-    private bool Accepts(string line, int open, out int close)
-    {
-        close = open < 0 ? -1 : ParenthesisMatcher.FindClosing(line, open);
-        if (close == -1)
-            return false;
-        string arguments = ParenthesisMatcher.GetContents(line, open, close).Trim();
-        int count = arguments.Length == 0 ? 0 : CPlusTypeConversion.CPlus_Split(arguments, ',', false).Count;
-        int total = Parameters?.Count ?? 0;
-        int required = 0;
-        for (int i = 0; i < total; i++)
-            if (Parameters[i].DefaultValue.Length == 0)
-                required = i + 1;
-        return count >= required && count <= total;
-    }
-
-    // a delegating "this(...)" call becomes "self.__init__(...)"
+    // a delegating "this(...)" call of these parameters becomes "self.__init__(...)"
     public bool ConvertThisCall(ref string line, int thisIndex, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
     {
-        if (!Accepts(line, line.IndexOf('(', thisIndex), out _))
+        if (!call._g2515(ref line, thisIndex, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
             return false;
         line = StringEdit.Replace(line, thisIndex, "this".Length, "self.__init__");
         return true;
     }
 
-    // a base class constructor call "base(...)" becomes "super().__init__(...)"
+    // a base class constructor call "base(...)" of these parameters becomes "super().__init__(...)"
     public bool ConvertBaseCall(ref string line, int baseIndex, string baseFullName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
     {
-        if (!Accepts(line, line.IndexOf('(', baseIndex), out _))
+        string super = StringEdit.Replace(line, baseIndex, "base".Length, "super");
+        if (!call.Copyright_LorriVik_g2516(ref super, baseIndex, baseFullName, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
             return false;
-        line = StringEdit.Replace(line, baseIndex, "base".Length, "super().__init__");
+        line = super.Insert(baseIndex + "super".Length, "().__init__");
         return true;
     }
 
-    // "new Box(1, 2)" becomes "Box(1, 2)" ('typeNameStart' is just after "new")
+    // "new Box(1, 2)" of these parameters becomes "Box(1, 2)" ('typeNameStart' is just after "new")
     public bool ConvertNewExpression(ref string line, string typeName, int typeNameStart, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
     {
         int start = typeNameStart;
         while (start < line.Length && line[start] == ' ')
             start++;
-        int open = line.IndexOfCallOpenParen(start, typeName, out _);
-        if (open == -1 || !Accepts(line, open, out _))
+        if (!call._g2517(ref line, typeName, start, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
             return false;
         int newIndex = typeNameStart - Keywords.NewKeyword.Length;
         line = line.Remove(newIndex, start - newIndex);
@@ -422,11 +444,15 @@ internal sealed class UserField
             MemberReference.Replace(ref line, Name, IdentifierReader.LastSegment(outerClassName, -1) + "." + FinalName, false, context);
     }
 
-    // a global variable takes its new name
+    // a global variable takes its new name, where it is declared (outside any function) and where it is used
     public void ConvertGlobalVariableReferences(ref string line, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context)
     {
-        if (FinalName != Name)
-            MemberReference.Replace(ref line, Name, FinalName, false);
+        if (FinalName == Name)
+            return;
+        int declared = context != null && context.AtFileLevel ? TextUtil.IndexOfWord(line, Name, 0, true) : -1;
+        if (declared > -1 && ExpressionParser.DeclaresNameAt(line, declared))
+            line = StringEdit.Replace(line, declared, Name.Length, FinalName);
+        MemberReference.Replace(ref line, Name, FinalName, false, context);
     }
 
     public bool ConvertQualifiedReference(ref string line, ref int memberStart, string ownerName, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context) =>

@@ -42,6 +42,13 @@ public class DeclarationWiringTests
     }
 
     [Fact]
+    public void EnumMembersAreQualifiedThroughTheirNamespaceButNotCalls()
+    {
+        string python = ConvertFile("namespace gfx\r\n{\r\n    enum Tone { Blue, Red };\r\n}\r\nint Red(int v) { return v; }\r\nint F()\r\n{\r\n    int x = gfx::Blue;\r\n    return Red(1);\r\n}\r\n");
+        Assert.Contains("    x = gfx.Tone.Blue\r\n    return Red(1)", python);
+    }
+
+    [Fact]
     public void MultipleVariableDeclarationDeclaresEachName()
     {
         string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    int width, height;\r\n    int Area()\r\n    {\r\n        int a = 1, *b;\r\n        return width * height;\r\n    }\r\n};\r\n");
@@ -137,20 +144,32 @@ public class DeclarationWiringTests
     // static fields and methods are reached through their class; so are instance fields in a static method
     [InlineData("class B\n{\npublic:\n    static int n;\n    int w;\n    static int make() { return n; }\n    int get() { return make() + w; }\n};\n",
         "        return B.n", "        return B.make() + self.w")]
+    // members inherited from a class of the file are reached the same way
+    [InlineData("class Base\n{\nprotected:\n    int count;\npublic:\n    static int make() { return 1; }\n};\nclass D : public Base\n{\n    void g() { count = make(); }\n};\n",
+        "        self.count = Base.make()")]
     // the uses of a class's indexer (operator[]) call its get and set
     [InlineData("class Row\n{\npublic:\n    int c[4];\n    int& operator[](int i)\n    {\n        return c[i];\n    }\n};\nclass T\n{\n    Row first;\n    void Fill(Row& r)\n    {\n        first[1] = r[2];\n    }\n};\n",
         "    def set(self, i, value):\n        self.c[i] = value", "        self._first.set(1, r.get(2))")]
-    // a name given in Naming Conventions replaces the member's name
-    [InlineData("class C\n{\npublic:\n    int depth;\n    int get() { return depth; }\n};\n", "        self.depth_ = 0", "        return self.depth_")]
+    // a call's arguments are converted for the parameters (the address of a variable passed to a pointer is the variable)
+    [InlineData("class Box\n{\npublic:\n    Box(int* p, int n = 1) {}\n    void put(int* p, bool b) {}\n    void run(int w)\n    {\n        put(&w, 1);\n        Box* x = new Box(&w);\n    }\n};\n",
+        "        self.put(w, True)", "        x = Box(w)")]
+    // a name given in Naming Conventions replaces the name of a field, a method or function, a global variable
+    [InlineData("int total = 0;\nint add(int n) { return n; }\nclass C\n{\npublic:\n    int depth;\n    int get() { return depth + add(total); }\n};\n",
+        "grand_total = 0\ndef add_numbers(n):", "        self.depth_ = 0", "        return self.depth_ + add_numbers(grand_total)")]
     public void MembersAreReachedWithTheirPythonNames(string source, params string[] fragments)
     {
-        Options.Renamer.FieldNames["depth"] = "depth_";
+        (Options.Renamer.FieldNames["depth"], Options.Renamer.MethodNames["add"], Options.Renamer.GlobalVariableNames["total"]) = ("depth_", "add_numbers", "grand_total");
         try
         {
             string python = ConvertFile(source.Replace("\n", "\r\n")).Replace("\r\n", "\n");
             foreach (string fragment in fragments)
                 Assert.Contains(fragment, python);
         }
-        finally { Options.Renamer.FieldNames.Remove("depth"); }
+        finally
+        {
+            Options.Renamer.FieldNames.Remove("depth");
+            Options.Renamer.MethodNames.Remove("add");
+            Options.Renamer.GlobalVariableNames.Remove("total");
+        }
     }
 }

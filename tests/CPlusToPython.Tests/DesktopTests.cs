@@ -127,4 +127,29 @@ public class DesktopTests
             _g1912.Copyright_LorriVik_g1944();
         }
     }
+
+    [AvaloniaFact]
+    public void NameGivenInNamingConventionsChangesTheConversion()
+    {
+        _g1912.Copyright_LorriVik_g1944();
+        winNamingConventions window = (winNamingConventions)UserInterface.GetOptionsWindow( "Naming Conventions" );
+        window.Show();
+        window.FindControl<TabControl>( "tabNames" ).SelectedIndex = 1;
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        Click( window.FindControl<Button>( "cmdAdd" ) );
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        winNamingConventions.NamePair pair = (winNamingConventions.NamePair)window.FindControl<DataGrid>( "grdFields" ).SelectedItem;
+        (pair.Name, pair.NewName) = ("count", "total_count");
+        Click( window.FindControl<Button>( "cmdOK" ) );
+        try
+        {
+            string python = Convert( "class Counter\r\n{\r\npublic:\r\n    int count;\r\n    int get() { return count; }\r\n};\r\n" );
+            Assert.Contains( "self.total_count = 0", python );
+            Assert.Contains( "return self.total_count", python );
+        }
+        finally
+        {
+            _g1912.Copyright_LorriVik_g1944();
+        }
+    }
 }

@@ -126,6 +126,7 @@ internal sealed class ConversionContext
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
+        ConvertGlobalReferences(ref line, lines, lineIndex, target);
         _g1255._g1270(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
         Append(target, line);
@@ -304,6 +305,7 @@ internal sealed class ConversionContext
     // in the line makes it a local variable
     internal bool HidesMember(string line, string name)
     {
+        if (AtFileLevel) return false;
         if (locals.ContainsKey(name)) return true;
         for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1; index = TextUtil.IndexOfWord(line, name, index + 1, true))
             if (ExpressionParser.DeclaresNameAt(line, index)) return locals.TryAdd(name, "");
@@ -328,6 +330,25 @@ internal sealed class ConversionContext
         }
     }
 
+    // the first base class of a class that the file declares (the first commit's UserTypeInfo.BaseTypes)
+    private static UserTypeInfo BaseClass(UserTypeInfo type)
+    {
+        foreach (_g440 baseType in type.BaseTypes ?? [])
+            if (UserMemberRegistry.Instance.FindType(baseType._g442, 0) is UserTypeInfo found && found != type) return found;
+        return null;
+    }
+
+    // the file's global variables and free functions take their Python names (Naming Conventions) and their calls have their
+    // arguments converted
+    private void ConvertGlobalReferences(ref string line, List<string> lines, int lineIndex, StringBuilder target)
+    {
+        UserMemberRegistry.Instance.ConvertGlobalVariableReferences(ref line, lines, ref lineIndex, target, false, false, this);
+        UserMemberRegistry.Instance.ConvertMethodCalls(ref line, "", false, target, lines, ref lineIndex, false, false, this);
+    }
+
+    // outside any class or function: where the global variables are declared
+    internal bool AtFileLevel => scopes.Count == 0;
+
     // the class's fields and methods are reached through self (through the class in a static method), with their Python names
     private void ConvertMemberReferences(ref string line, Scope method, List<string> lines, int lineIndex, StringBuilder target)
     {
@@ -336,8 +357,12 @@ internal sealed class ConversionContext
         if (owner.Length == 0) return;
         ConvertMethodAddresses(ref line, owner);
         ConvertIndexerUses(ref line);
-        registry.ConvertFieldReferences(ref line, owner, true, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
-        registry.ConvertMethodCalls(ref line, owner, true, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        // the class's own members, then those it inherits from the classes of the file
+        for (UserTypeInfo type = registry.FindTypeByFullName(owner, 0); type != null; type = BaseClass(type))
+        {
+            registry.ConvertFieldReferences(ref line, type.QualifiedName, true, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+            registry.ConvertMethodCalls(ref line, type.QualifiedName, true, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        }
         registry.ConvertOuterClassFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
         registry.ConvertOuterClassMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
         registry.ConvertQualifiedFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
@@ -379,7 +404,8 @@ internal sealed class ConversionContext
         else if (name == "~" + className) name = "close";
         else if (name.StartsWith('~')) return false;
         else if (className != null) name = UserMemberRegistry.Instance.FindMethod(CurrentScope.Instance.ClassFullName, name)?.FinalName ?? (access == "private" ? "_" + name : name);
-        if (className == null && name == "main") foundEntryPoint = true;
+        else if (name == "main") foundEntryPoint = true;
+        else name = UserMemberRegistry.Instance.FindMethod("Globals", name)?.FinalName ?? name;
 
         List<MethodParameter> methodParameters = MethodParameter.Parse(text.Substring(open + 1, close - open - 1));
         var parameters = new List<string>();

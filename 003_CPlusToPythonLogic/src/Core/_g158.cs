@@ -11,6 +11,7 @@ internal static class _g158
         DefineConstantManager.ResetAll();
         _g752.Clear();
         _g468.ClearDeclspecProperties();
+        UserMemberRegistry.Instance.Clear();
         HelperClassRegistry.ResetAll();
         SymbolTable.Current = new SymbolTable();
         PythonEnumResolver.Clear();
