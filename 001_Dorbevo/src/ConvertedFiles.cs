@@ -114,6 +114,20 @@ sealed class ConvertedFiles
 			
 			_initaliClassNameCaseSensitiveDictionary.Clear();
 			
+			// method implementations whose class an earlier file converted stand, with their note, after that file's code
+			// (after the last file's code when no file converted the class)
+			foreach (string container in CPlusToPythonLogic.OrphanedMethodImplementations.ContainersWithMethodImplementations)
+			{
+				var index = Files.FindIndex(file => file.ConvertedText.Contains("class " + container + ":") || file.ConvertedText.Contains("class " + container + "("));
+				if (index == -1)
+					index = Files.Count - 1;
+				if (index == -1)
+					continue;
+				var text = Files[index].ConvertedText;
+				CPlusToPythonLogic.OrphanedMethodImplementations.AppendMethodImplementations(ref text, container, "");
+				Files[index] = new ConvertedCodeFile(text, Files[index].Encoding, Files[index].OutputPath);
+			}
+			
 			if (_g752.Copyright_LorriVik_g766)
 			{
 				var allConversionGlobalDeclarations = "";

@@ -40,8 +40,13 @@ internal static class _g2847
         List<string> directoryList = new();
         Copyright_LorriVik_g2693.Copyright_LorriVik_g2710(sourceFolder, targetFolder, sourceFolder, targetFolder, directoryList);
 
-        // the files left out of this folder's conversions (chosen in the desktop converter)
-        FileNameHelper.RemoveNames(files, PreferencesHandling.GetFilesToOmit(sourceFolder));
+        // the files left out of this folder's conversions (chosen in the desktop converter): headers among them are still read
+        List<string> filesToOmit = PreferencesHandling.GetFilesToOmit(sourceFolder);
+        FileNameHelper.RemoveNames(files, filesToOmit);
+        foreach (string header in filesToOmit.Where(IncludeFileHelper.IsHeaderFile))
+        {
+            PreprocessorPass.AddHeaderToTreatAsFullCppFile(Path.GetFileName(header));
+        }
 
         RecentFolders.LastConversionFolder = sourceFolder;
 

@@ -106,6 +106,11 @@ internal sealed class CppToPythonConverter
             return;
         }
 
+        // method implementations whose class this conversion only read stand, with their note, after the code
+        foreach (string container in CPlusToPythonLogic.OrphanedMethodImplementations.ContainersWithMethodImplementations)
+        {
+            CPlusToPythonLogic.OrphanedMethodImplementations.AppendMethodImplementations(ref result, container, "");
+        }
         HelperClassRegistry.AppendUsedHelpers(ref result);
         ConvertedCode = result;
 

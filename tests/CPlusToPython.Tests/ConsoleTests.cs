@@ -90,6 +90,25 @@ public class ConsoleTests
         Assert.Contains("FACTOR = 2", File.ReadAllText(Path.Combine(target, "DefineConstants.py")));
     }
 
+    // the files left out in the desktop's file selection: not converted; a header among them is still read
+    [Fact]
+    public async Task FolderLeavesOutTheFilesOmittedInTheDesktop()
+    {
+        string source = NewFolder();
+        string target = NewFolder();
+        File.WriteAllText(Path.Combine(source, "shapes.h"), SampleClass);
+        File.WriteAllText(Path.Combine(source, "main.cpp"), "#include \"shapes.h\"\nint main()\n{\n    Point p(1);\n    return 0;\n}\n");
+        File.WriteAllText(Path.Combine(source, "old.cpp"), "int old()\n{\n    return 1;\n}\n");
+        PreferencesHandling.SetFilesToOmit(source, [Path.Combine(source, "old.cpp"), Path.Combine(source, "shapes.h")]);
+
+        await CPlusToPythonConsole.Program.PerformCommandLineConversion([source, target]);
+
+        Assert.Equal(["main.py"], Directory.GetFiles(target).Select(Path.GetFileName));
+        string main = File.ReadAllText(Path.Combine(target, "main.py"));
+        Assert.DoesNotContain("class Point", main);
+        Assert.Contains("p = Point(1)", main);
+    }
+
     // an include guard around all of a file's code is dropped; other conditionals stay, with their note
     [Theory]
     [InlineData("#ifndef FOO_H\n#define FOO_H\nint x;\n#endif\n", false)]

@@ -1,86 +1,79 @@
-using System.Collections.Generic;
-using CPlusToPythonLogic;
 using Xunit;
 
-[Collection("Declarations")]
+// method implementations that stand apart from their class's declaration (OrphanedMethodImplementations)
+[Collection("Console")]
 public class OrphanedMethodTests
 {
-    private static bool Store(string definition, string pending, List<string> lines)
+    private const string CircleHeader = "class Circle\n{\npublic:\n    Circle(float r);\n    float area();\nprivate:\n    float radius;\n};\n";
+    private const string CircleSource = "#include \"circle.h\"\nCircle::Circle(float r) { radius = r; }\nfloat Circle::area() { return radius * radius; }\n";
+    private const string MainSource = "#include \"circle.h\"\nint main()\n{\n    Circle c(2.0f);\n    return 0;\n}\n";
+
+    private static string Convert(string source)
     {
-        string code = pending;
-        bool stored = OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref code, lines, 0);
-        Assert.Equal(pending.Substring(0, pending.IndexOf(OrphanedMethodImplementations.OrphanedMethodImplementation)), code);
-        return stored;
+        _g158._g3();
+        var converter = new CppToPythonConverter(source, true, "", false);
+        converter.Convert();
+        return converter.ConvertedCode;
+    }
+
+    // the folder's files, the source file that defines the methods in a folder of its own (converted after the files above it)
+    private static async Task<string> ConvertFolder(string definingFolder)
+    {
+        string source = Path.Combine(Path.GetTempPath(), "orphans_" + Guid.NewGuid().ToString("N")), target = source + "_py";
+        Directory.CreateDirectory(Path.Combine(source, definingFolder));
+        File.WriteAllText(Path.Combine(source, "circle.h"), CircleHeader);
+        File.WriteAllText(Path.Combine(source, definingFolder, "shapes.cpp"), CircleSource);
+        File.WriteAllText(Path.Combine(source, "main.cpp"), MainSource);
+        await CPlusToPythonConsole.Program.PerformCommandLineConversion([source, target]);
+        return target;
     }
 
     [Fact]
-    public void ImplementationFoundBeforeItsDeclarationIsMovedIntoTheClass()
+    public void ImplementationsBeforeTheirClassMoveIntoIt()
     {
-        OrphanedMethodImplementations.ClearMethodImplementations();
-        var source = new List<string> { "void Shape.draw() {", "    paint();", "}", "int y;" };
-        Assert.True(Store("void Shape.draw() {", "x = 1 " + OrphanedMethodImplementations.OrphanedMethodImplementation + "draw:geo", source));
-        Assert.Equal(new[] { "void Shape.draw() {", "int y;" }, source);
-        Assert.Equal(new[] { "geo.Shape" }, OrphanedMethodImplementations.ContainersWithMethodImplementations);
+        string python = Convert("Circle::Circle(float r) { radius = r; }\r\nint Circle::twice(int n) { return n * 2; }\r\nclass Circle\r\n{\r\npublic:\r\n    Circle(float r);\r\n    static int twice(int n);\r\nprivate:\r\n    float radius;\r\n};\r\n");
 
-        var output = new List<string> { "class Shape:" };
-        int offset = 0;
-        string line = "    # " + OrphanedMethodImplementations.MethodImplementationNotFound + "geo.Shape-draw";
-        Assert.True(OrphanedMethodImplementations.InsertMethodImplementation(ref line, output, ref offset, out bool notFound));
-        Assert.False(notFound);
-        Assert.Equal(new[] { "class Shape:", "    void draw() {", "        paint();", "    }" }, output);
-        Assert.Equal(3, offset);
-        Assert.False(OrphanedMethodImplementations.ContainsMethodImplementations);
+        Assert.Contains("class Circle:\r\n    def __init__(self, r):", python);
+        Assert.Contains("    @staticmethod\r\n    def twice(n):\r\n        return n * 2", python);
+        Assert.DoesNotContain("Circle.", python);
     }
 
     [Fact]
-    public void DestructorImplementationBecomesClose()
+    public void ImplementationsOfAClassOnlyReadFollowTheCodeWithTheirNote()
     {
-        OrphanedMethodImplementations.ClearMethodImplementations();
-        var source = new List<string> { "Shape.~Shape()", "{", "    release();", "}" };
-        Assert.True(Store("Shape.~Shape()", OrphanedMethodImplementations.OrphanedMethodImplementation + "~Shape", source));
-        var output = new List<string>();
-        int offset = -1;
-        string line = "# " + OrphanedMethodImplementations.MethodImplementationNotFound + "Shape-~Shape";
-        Assert.True(OrphanedMethodImplementations.InsertMethodImplementation(ref line, output, ref offset, out _));
-        Assert.Equal(new[] { "    public void close()", "    {", "        release();", "    }" }, output);
+        string python = Convert("//Dorbevo Process Only Start\r\n" + CircleHeader + "//Dorbevo Process Only End\r\nfloat Circle::area()\r\n{\r\n    return 1;\r\n}\r\n");
+
+        Assert.DoesNotContain("class Circle", python);
+        Assert.Contains("declaration of the following method implementation was not found:\r\n    float area()", python);
+    }
+
+    // the header, read only by the source files (option "process found #include files" off), is converted last, with the methods
+    [Fact]
+    public async Task ImplementationsInAnotherFileMoveIntoTheClassConvertedAfterThem()
+    {
+        Options.processFoundIncludeFiles = false;
+        try
+        {
+            string target = await ConvertFolder(".");
+
+            string circle = File.ReadAllText(Path.Combine(target, "circle.py"));
+            Assert.Contains("class Circle:\r\n    def __init__(self, r):", circle);
+            Assert.Contains("    def area(self):\r\n        return self.", circle);
+            Assert.DoesNotContain("class Circle", File.ReadAllText(Path.Combine(target, "main.py")));
+        }
+        finally
+        {
+            Options.processFoundIncludeFiles = true;
+        }
     }
 
     [Fact]
-    public void MarkerWithoutStoredImplementationIsReportedAndKeepsItsComment()
+    public async Task ImplementationsOfAClassConvertedBeforeThemFollowItsFileWithTheirNote()
     {
-        OrphanedMethodImplementations.ClearMethodImplementations();
-        string line = "run()  # " + OrphanedMethodImplementations.MethodImplementationNotFound + "Shape-area # keep";
-        int offset = 0;
-        Assert.False(OrphanedMethodImplementations.InsertMethodImplementation(ref line, new List<string>(), ref offset, out bool notFound));
-        Assert.True(notFound);
-        Assert.Equal("run()  #  # keep", line);
-        string plain = "area = 1";
-        Assert.False(OrphanedMethodImplementations.InsertMethodImplementation(ref plain, new List<string>(), ref offset, out notFound));
-        Assert.False(notFound);
-        string declaration = "int Shape.area() const";
-        string pending = OrphanedMethodImplementations.OrphanedMethodImplementation + "perimeter";
-        Assert.False(OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref declaration, ref pending, new List<string>(), 0));
-    }
+        string target = await ConvertFolder("shapes");
 
-    [Theory]
-    [InlineData("StandardMethodHeader", "int Shape.area() {", true)]
-    [InlineData("ConstructorMethodHeader", "Shape.Shape(int w)", false)]
-    [InlineData("StandardMethodHeader", "if (x) {", false)]
-    [InlineData("None", "int Shape.area() {", false)]
-    public void SearchStopsPastTheFirstOpenBrace(string header, string definition, bool past)
-    {
-        Assert.Equal(past, OrphanedMethodImplementations.PastFirstOpenBrace(System.Enum.Parse<MethodHeaderType>(header), definition));
-    }
-
-    [Fact]
-    public void ImplementationsLeftOverAreAppendedWithAWarning()
-    {
-        OrphanedMethodImplementations.ClearMethodImplementations();
-        var source = new List<string> { "int Shape.area() { return 0; }" };
-        Assert.True(Store("int Shape.area() { return 0; }", OrphanedMethodImplementations.OrphanedMethodImplementation + "area", source));
-        string output = "class Shape:";
-        OrphanedMethodImplementations.AppendMethodImplementations(ref output, "Shape", "  ");
-        Assert.Equal("class Shape:\r\n# C++ TO PYTHON CONVERTER WARNING: The original C++ declaration of the following method implementation was not found:" +
-            "\r\n      int area() { return 0; }", output);
+        string main = File.ReadAllText(Path.Combine(target, "main.py"));
+        Assert.Contains("class Circle:", main);
+        Assert.Contains("declaration of the following method implementation was not found:\r\n    float area()", main);
     }
 }

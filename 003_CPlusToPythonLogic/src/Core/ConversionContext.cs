@@ -36,6 +36,8 @@ internal sealed class ConversionContext
     private Scope pendingScope;
     private string access = "public";
     private HashSet<string> locals = []; // the parameters and local variables of the method being converted
+    private bool readOnly; // in an included header's process-only block: read here, converted with another file
+    private HashSet<string> readOnlyClasses = [];
 
     private const string InitializeInstanceFields = "_initialize_instance_fields";
 
@@ -49,6 +51,8 @@ internal sealed class ConversionContext
         pendingScope = pendingScope,
         access = access,
         locals = [.. locals],
+        readOnly = readOnly,
+        readOnlyClasses = readOnlyClasses,
         Deferred = Deferred
     };
 
@@ -71,6 +75,8 @@ internal sealed class ConversionContext
         string indent = StringHelper.LeadingWhitespace(line);
         if (isExpression || text.StartsWith("//"))
         {
+            if (text.EndsWith(_g468.ProcessOnlyStartMarker) || text.EndsWith(_g468.ProcessOnlySuspendEndMarker)) readOnly = true;
+            else if (text.EndsWith(_g468.ProcessOnlyEndMarker) || text.EndsWith(_g468.ProcessOnlySuspendStartMarker)) readOnly = false;
             Append(target, line);
             return;
         }
@@ -117,8 +123,9 @@ internal sealed class ConversionContext
 
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
-        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) return;
+        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) { if (readOnly) readOnlyClasses.Add(CurrentClass ?? pendingScope.ClassName); return; }
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
+        if (scopes.Count == 0 && TryStoreDefinitionOfLaterClass(text, lines, lineIndex)) return;
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
@@ -399,26 +406,48 @@ internal sealed class ConversionContext
     }
 
     // a prototype whose definition stands outside the class ("int Shape::Area() const {") is replaced by that definition
+    // (a class that this file only reads keeps its prototypes: its definitions are kept for the file that converts it)
     private bool TryMoveDefinitionIntoClass(string text, List<string> lines, int lineIndex)
     {
         int open = text.IndexOf('(');
-        if (CurrentClass == null || open <= 0 || !text.EndsWith(';')) return false;
+        if (CurrentClass == null || open <= 0 || !text.EndsWith(';') || readOnly) return false;
         string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
+        if (CPlusToPythonLogic.OrphanedMethodImplementations.PastFirstOpenBrace(name == CurrentClass ? CPlusToPythonLogic.MethodHeaderType.ConstructorMethodHeader : CPlusToPythonLogic.MethodHeaderType.StandardMethodHeader, text)) return false;
         string qualified = CurrentClass + "::" + (text.Substring(0, open).TrimEnd().EndsWith("~" + name) ? "~" : "") + name;
         for (int i = lineIndex + 1; i < lines.Count; i++)
         {
             int at = TextUtil.IndexOfWord(lines[i], qualified, 0, true);
-            string definition = lines[i].Trim();
-            if (at < 0 || at > 0 && lines[i][at - 1] == ':' || TextUtil.NextNonSpaceChar(lines[i], at + qualified.Length) != '(' || !definition.EndsWith('{') && NextCodeLine(lines, i) != "{") continue;
-            definition = (text.StartsWith("static ") ? "static " : "") + definition.Replace(qualified, qualified.Replace("::", "."));
-            string pending = CPlusToPythonLogic.OrphanedMethodImplementations.OrphanedMethodImplementation + qualified.Substring(CurrentClass.Length + 2);
-            if (!CPlusToPythonLogic.OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref pending, lines, i)) return false;
-            lines[i] = "ignore";
-            string marker = "# " + CPlusToPythonLogic.OrphanedMethodImplementations.MethodImplementationNotFound + CurrentClass + "-" + qualified.Substring(CurrentClass.Length + 2);
-            int offset = lineIndex;
-            return CPlusToPythonLogic.OrphanedMethodImplementations.InsertMethodImplementation(ref marker, lines, ref offset, out _);
+            if (at < 0 || at > 0 && lines[i][at - 1] == ':' || TextUtil.NextNonSpaceChar(lines[i], at + qualified.Length) != '(' || !lines[i].TrimEnd().EndsWith('{') && NextCodeLine(lines, i) != "{") continue;
+            if (!StoreDefinition(lines, i, CurrentClass, qualified)) return false;
+            break;
         }
-        return false;
+        // the definition from this file, or from a file converted before it
+        string marker = "# " + CPlusToPythonLogic.OrphanedMethodImplementations.MethodImplementationNotFound + CurrentClass + "-" + qualified.Substring(CurrentClass.Length + 2);
+        int offset = lineIndex;
+        if (!CPlusToPythonLogic.OrphanedMethodImplementations.InsertMethodImplementation(ref marker, lines, ref offset, out _)) return false;
+        if (text.StartsWith("static ")) lines[lineIndex + 1] = StringHelper.LeadingWhitespace(lines[lineIndex + 1]) + "static " + lines[lineIndex + 1].TrimStart();
+        return true;
+    }
+
+    // "float Circle::area() {" of a class declared further on, or only read in this file: kept, with its body, for the class
+    private bool TryStoreDefinitionOfLaterClass(string text, List<string> lines, int lineIndex)
+    {
+        int open = text.IndexOf('(');
+        if (open <= 0 || !text.EndsWith('{') && NextCodeLine(lines, lineIndex) != "{") return false;
+        string[] names = text.Substring(0, open).TrimEnd().Split(' ')[^1].Split("::");
+        if (names.Length < 2) return false;
+        string className = names[^2];
+        bool declaredLater = lines.Skip(lineIndex + 1).Any(l => l.TrimStart().StartsWith("class " + className) && TextUtil.IndexOfWord(l, className, 0, true) > -1);
+        return (readOnlyClasses.Contains(className) || declaredLater) && StoreDefinition(lines, lineIndex, className, className + "::" + names[^1]);
+    }
+
+    private static bool StoreDefinition(List<string> lines, int lineIndex, string className, string qualified)
+    {
+        string definition = lines[lineIndex].Trim().Replace(qualified, qualified.Replace("::", "."));
+        string pending = CPlusToPythonLogic.OrphanedMethodImplementations.OrphanedMethodImplementation + qualified.Substring(className.Length + 2);
+        if (!CPlusToPythonLogic.OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref pending, lines, lineIndex)) return false;
+        lines[lineIndex] = "ignore";
+        return true;
     }
 
     // "int Counter::count = 0;" at file level -> "Counter.count = 0" after the code

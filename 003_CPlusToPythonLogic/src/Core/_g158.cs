@@ -9,6 +9,7 @@ internal static class _g158
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();
+        CPlusToPythonLogic.OrphanedMethodImplementations.ClearMethodImplementations();
         _g752.Clear();
         _g468.ClearDeclspecProperties();
         HelperClassRegistry.ResetAll();
