@@ -87,6 +87,13 @@ public class DeclarationWiringTests
     }
 
     [Fact]
+    public void MethodWithQualifiedOrReferenceReturnTypeBecomesDef()
+    {
+        string python = ConvertFile("class A\r\n{\r\npublic:\r\n    std::string name() const { return name_; }\r\n    const std::string& ref() const { return name_; }\r\nprivate:\r\n    std::string name_;\r\n};\r\n");
+        Assert.Contains("    def name(self):\r\n        return self._name_\r\n    def ref(self):\r\n        return self._name_", python);
+    }
+
+    [Fact]
     public void StaticFieldIsReachedThroughItsClass()
     {
         string python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count;\r\n    int value;\r\n    void Add()\r\n    {\r\n        count++;\r\n        value = count + 1;\r\n        if (value > 1)\r\n            value = 0;\r\n        else if (count > 2)\r\n            value = 1;\r\n    }\r\n};\r\n");
@@ -137,6 +144,9 @@ public class DeclarationWiringTests
     // static fields and methods are reached through their class; so are instance fields in a static method
     [InlineData("class B\n{\npublic:\n    static int n;\n    int w;\n    static int make() { return n; }\n    int get() { return make() + w; }\n};\n",
         "        return B.n", "        return B.make() + self.w")]
+    // the uses of a class's indexer (operator[]) call its get and set
+    [InlineData("class Row\n{\npublic:\n    int c[4];\n    int& operator[](int i)\n    {\n        return c[i];\n    }\n};\nclass T\n{\n    Row first;\n    void Fill(Row& r)\n    {\n        first[1] = r[2];\n    }\n};\n",
+        "    def set(self, i, value):\n        self.c[i] = value", "        self._first.set(1, r.get(2))")]
     // a name given in Naming Conventions replaces the member's name
     [InlineData("class C\n{\npublic:\n    int depth;\n    int get() { return depth; }\n};\n", "        self.depth_ = 0", "        return self.depth_")]
     public void MembersAreReachedWithTheirPythonNames(string source, params string[] fragments)
