@@ -59,9 +59,11 @@ public static class MainPass
 
             TypeCache.ClearTypes();
             MemberCache.Clear();
+            Common.OverloadedOperators.Clear();
 
             SourceScanner.MoveStaticLocals(lines);
             SourceScanner.ScanTypes(lines);
+            PointerStatements.Scan(lines);
         }
 
         bool tracing = Copyright_LorriVik_g1061._g1072;

@@ -94,6 +94,13 @@ public class DeclarationWiringTests
     }
 
     [Fact]
+    public void MethodWithQualifiedOrReferenceReturnTypeBecomesDef()
+    {
+        string python = ConvertFile("class A\r\n{\r\npublic:\r\n    std::string name() const { return name_; }\r\n    const std::string& ref() const { return name_; }\r\nprivate:\r\n    std::string name_;\r\n};\r\n");
+        Assert.Contains("    def name(self):\r\n        return self._name_\r\n    def ref(self):\r\n        return self._name_", python);
+    }
+
+    [Fact]
     public void StaticFieldIsReachedThroughItsClass()
     {
         string python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count;\r\n    int value;\r\n    void Add()\r\n    {\r\n        count++;\r\n        value = count + 1;\r\n        if (value > 1)\r\n            value = 0;\r\n        else if (count > 2)\r\n            value = 1;\r\n    }\r\n};\r\n");
@@ -150,8 +157,8 @@ public class DeclarationWiringTests
     // the uses of a class's indexer (operator[]) call its get and set
     [InlineData("class Row\n{\npublic:\n    int c[4];\n    int& operator[](int i)\n    {\n        return c[i];\n    }\n};\nclass T\n{\n    Row first;\n    void Fill(Row& r)\n    {\n        first[1] = r[2];\n    }\n};\n",
         "    def set(self, i, value):\n        self.c[i] = value", "        self._first.set(1, r.get(2))")]
-    // a call's arguments are converted for the parameters (the address of a variable passed to a pointer is the variable)
-    [InlineData("class Box\n{\npublic:\n    Box(int* p, int n = 1) {}\n    void put(int* p, bool b) {}\n    void run(int w)\n    {\n        put(&w, 1);\n        Box* x = new Box(&w);\n    }\n};\n",
+    // a call's arguments are converted for the parameters (the address of an object passed to a pointer is the object)
+    [InlineData("class W\n{\n};\nclass Box\n{\npublic:\n    Box(W* p, int n = 1) {}\n    void put(W* p, bool b) {}\n    void run(W w)\n    {\n        put(&w, 1);\n        Box* x = new Box(&w);\n    }\n};\n",
         "        self.put(w, True)", "        x = Box(w)")]
     // a name given in Naming Conventions replaces the name of a field, a method or function, a global variable
     [InlineData("int total = 0;\nint add(int n) { return n; }\nclass C\n{\npublic:\n    int depth;\n    int get() { return depth + add(total); }\n};\n",

@@ -36,6 +36,8 @@ internal sealed class ConversionContext
     private Scope pendingScope;
     private string access = "public";
     private Dictionary<string, string> locals = []; // the parameters and local variables of the method being converted, with their types
+    private bool readOnly; // in an included header's process-only block: read here, converted with another file
+    private HashSet<string> readOnlyClasses = [];
 
     private const string InitializeInstanceFields = "_initialize_instance_fields";
 
@@ -49,6 +51,8 @@ internal sealed class ConversionContext
         pendingScope = pendingScope,
         access = access,
         locals = new(locals),
+        readOnly = readOnly,
+        readOnlyClasses = readOnlyClasses,
         Deferred = Deferred
     };
 
@@ -71,6 +75,8 @@ internal sealed class ConversionContext
         string indent = StringHelper.LeadingWhitespace(line);
         if (isExpression || text.StartsWith("//"))
         {
+            if (text.EndsWith(_g468.ProcessOnlyStartMarker) || text.EndsWith(_g468.ProcessOnlySuspendEndMarker)) readOnly = true;
+            else if (text.EndsWith(_g468.ProcessOnlyEndMarker) || text.EndsWith(_g468.ProcessOnlySuspendStartMarker)) readOnly = false;
             Append(target, line);
             return;
         }
@@ -117,14 +123,17 @@ internal sealed class ConversionContext
 
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
-        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) return;
+        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) { if (readOnly) readOnlyClasses.Add(CurrentClass ?? pendingScope.ClassName); return; }
         if (TryFunctionPointerType(text, indent, target)) return;
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
+        if (scopes.Count == 0 && TryStoreDefinitionOfLaterClass(text, lines, lineIndex)) return;
         TryIndexer(ref text, lines, lineIndex);
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
+        LambdaStatements.TryConvert(ref line, lines, lineIndex);
+        PointerStatements.Convert(ref line, lineIndex);
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
         ConvertGlobalReferences(ref line, lines, lineIndex, target);
         _g1255._g1270(target);
@@ -393,16 +402,16 @@ internal sealed class ConversionContext
         bool isStatic = false;
         foreach (string modifier in declarationModifiers)
             if (declaration.StartsWith(modifier)) { isStatic |= modifier == "static "; declaration = declaration.Substring(modifier.Length).TrimStart(); }
-        int nameStart = declaration.Length;
-        while (nameStart > 0 && (char.IsLetterOrDigit(declaration[nameStart - 1]) || declaration[nameStart - 1] is '_' or '~')) nameStart--;
-        string name = declaration.Substring(nameStart);
-        if (name.Length == 0 || statementWords.Contains(name) || declaration.Contains('=') || declaration.Contains("::")) return false;
+        string name = Common.GetMethodName(declaration + "()"); // the return type may be qualified ('std::string name()'), the name may not
+        int nameStart = declaration.LastIndexOf(name, StringComparison.Ordinal);
+        if (name.Length == 0 || nameStart == -1 || statementWords.Contains(name) || declaration.Substring(0, nameStart).Contains('=') || declaration.Substring(0, nameStart).TrimEnd().EndsWith("::")) return false;
 
         string className = CurrentClass;
         bool isConstructor = name == className;
         if (isConstructor) name = "__init__";
         else if (name == "~" + className) name = "close";
         else if (name.StartsWith('~')) return false;
+        else if (name.StartsWith("operator") && (name = Common.GetOperatorMethodName(name, className)).Length == 0) return false;
         else if (className != null) name = UserMemberRegistry.Instance.FindMethod(CurrentScope.Instance.ClassFullName, name)?.FinalName ?? (access == "private" ? "_" + name : name);
         else if (name == "main") foundEntryPoint = true;
         else name = UserMemberRegistry.Instance.FindMethod("Globals", name)?.FinalName ?? name;
@@ -449,6 +458,7 @@ internal sealed class ConversionContext
         }
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
         else OpenScope(scope, text);
+        if (!pureVirtual) PointerStatements.BeginMethod(text.Substring(open), lines, lineIndex);
         return true;
     }
 
@@ -509,26 +519,47 @@ internal sealed class ConversionContext
     }
 
     // a prototype whose definition stands outside the class ("int Shape::Area() const {") is replaced by that definition
+    // (a class that this file only reads keeps its prototypes: its definitions are kept for the file that converts it)
     private bool TryMoveDefinitionIntoClass(string text, List<string> lines, int lineIndex)
     {
         int open = text.IndexOf('(');
-        if (CurrentClass == null || open <= 0 || !text.EndsWith(';')) return false;
-        string name = IdentifierParser.GetIdentifierBefore(text, open - 1);
-        string qualified = CurrentClass + "::" + (text.Substring(0, open).TrimEnd().EndsWith("~" + name) ? "~" : "") + name;
+        if (CurrentClass == null || open <= 0 || !text.EndsWith(';') || readOnly) return false;
+        string qualified = CurrentClass + "::" + Common.GetMethodName(text); // 'operator+' and '~Name' too
+        if (CPlusToPythonLogic.OrphanedMethodImplementations.PastFirstOpenBrace(qualified == CurrentClass + "::" + CurrentClass ? CPlusToPythonLogic.MethodHeaderType.ConstructorMethodHeader : CPlusToPythonLogic.MethodHeaderType.StandardMethodHeader, text)) return false;
         for (int i = lineIndex + 1; i < lines.Count; i++)
         {
             int at = TextUtil.IndexOfWord(lines[i], qualified, 0, true);
-            string definition = lines[i].Trim();
-            if (at < 0 || at > 0 && lines[i][at - 1] == ':' || TextUtil.NextNonSpaceChar(lines[i], at + qualified.Length) != '(' || !definition.EndsWith('{') && NextCodeLine(lines, i) != "{") continue;
-            definition = (text.StartsWith("static ") ? "static " : "") + definition.Replace(qualified, qualified.Replace("::", "."));
-            string pending = CPlusToPythonLogic.OrphanedMethodImplementations.OrphanedMethodImplementation + qualified.Substring(CurrentClass.Length + 2);
-            if (!CPlusToPythonLogic.OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref pending, lines, i)) return false;
-            lines[i] = "ignore";
-            string marker = "# " + CPlusToPythonLogic.OrphanedMethodImplementations.MethodImplementationNotFound + CurrentClass + "-" + qualified.Substring(CurrentClass.Length + 2);
-            int offset = lineIndex;
-            return CPlusToPythonLogic.OrphanedMethodImplementations.InsertMethodImplementation(ref marker, lines, ref offset, out _);
+            if (at < 0 || at > 0 && lines[i][at - 1] == ':' || TextUtil.NextNonSpaceChar(lines[i], at + qualified.Length) != '(' || !lines[i].TrimEnd().EndsWith('{') && NextCodeLine(lines, i) != "{") continue;
+            if (!StoreDefinition(lines, i, CurrentClass, qualified)) return false;
+            break;
         }
-        return false;
+        // the definition from this file, or from a file converted before it
+        string marker = "# " + CPlusToPythonLogic.OrphanedMethodImplementations.MethodImplementationNotFound + CurrentClass + "-" + qualified.Substring(CurrentClass.Length + 2);
+        int offset = lineIndex;
+        if (!CPlusToPythonLogic.OrphanedMethodImplementations.InsertMethodImplementation(ref marker, lines, ref offset, out _)) return false;
+        if (text.StartsWith("static ")) lines[lineIndex + 1] = StringHelper.LeadingWhitespace(lines[lineIndex + 1]) + "static " + lines[lineIndex + 1].TrimStart();
+        return true;
+    }
+
+    // "float Circle::area() {" of a class declared further on, or only read in this file: kept, with its body, for the class
+    private bool TryStoreDefinitionOfLaterClass(string text, List<string> lines, int lineIndex)
+    {
+        int open = text.IndexOf('(');
+        if (open <= 0 || !text.EndsWith('{') && NextCodeLine(lines, lineIndex) != "{") return false;
+        string[] names = text.Substring(0, open).TrimEnd().Split(' ')[^1].Split("::");
+        if (names.Length < 2) return false;
+        string className = names[^2];
+        bool declaredLater = lines.Skip(lineIndex + 1).Any(l => l.TrimStart().StartsWith("class " + className) && TextUtil.IndexOfWord(l, className, 0, true) > -1);
+        return (readOnlyClasses.Contains(className) || declaredLater) && StoreDefinition(lines, lineIndex, className, className + "::" + names[^1]);
+    }
+
+    private static bool StoreDefinition(List<string> lines, int lineIndex, string className, string qualified)
+    {
+        string definition = lines[lineIndex].Trim().Replace(qualified, qualified.Replace("::", "."));
+        string pending = CPlusToPythonLogic.OrphanedMethodImplementations.OrphanedMethodImplementation + qualified.Substring(className.Length + 2);
+        if (!CPlusToPythonLogic.OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref pending, lines, lineIndex)) return false;
+        lines[lineIndex] = "ignore";
+        return true;
     }
 
     // "int Counter::count = 0;" at file level -> "Counter.count = 0" after the code
