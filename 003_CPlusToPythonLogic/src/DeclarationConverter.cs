@@ -213,7 +213,7 @@ internal static class DeclarationConverter
         return list;
     }
 
-    private static readonly HashSet<string> StatementWords = new HashSet<string> { "return", "delete", "throw", "else", "case", "goto", "co_return", "co_yield", "co_await", "using", "typedef", "namespace", "class", "struct", "enum", "union", "template", "friend", "operator", "def", "import", "from", "raise", "pass", "print", "not", "and", "or", "in", "is", "lambda", "yield", "del", "assert", "global", "with" };
+    private static readonly HashSet<string> StatementWords = new HashSet<string> { "return", "delete", "throw", "else", "case", "goto", "co_return", "co_yield", "co_await", "using", "typedef", "namespace", "class", "struct", "enum", "union", "template", "friend", "operator", "def", "import", "from", "raise", "pass", "print", "not", "and", "or", "in", "is", "lambda", "yield", "del", "assert", "global", "nonlocal", "with" };
 
     // an unknown type followed by a name ('Foo f', 'Foo* p = ...'): a declaration of a class the file does not define
     private static bool IsTypeAndName(string text, string type)

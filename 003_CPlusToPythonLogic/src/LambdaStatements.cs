@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 // The main pass's caller of LambdaHeaderHelper. A lambda whose body returns an expression becomes the arrow form
 // '(int x) => x + 1' that the final pass writes as a Python lambda; a lambda whose body has statements becomes a local
@@ -85,6 +86,21 @@ internal static class LambdaStatements
             string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).TrimEnd();
             if (declarator.Length > 0 && declarator != "void")
                 names.Add(IdentifierParser.GetIdentifierBefore(declarator, declarator.Length - 1) + (equals > -1 ? "=" + parameter.Substring(equals + 1).Trim() : ""));
+        }
+        // the enclosing method's variables that a lambda capturing by reference assigns are nonlocal in the local function
+        if (BracketMatcher.GetBracketContents(line, bracket).Contains('&'))
+        {
+            var written = new List<string>();
+            for (int i = open + 1; i < close; i++)
+            {
+                string statement = lines[i].Trim();
+                var match = System.Text.RegularExpressions.Regex.Match(statement, @"^(?:(?:\+\+|--)(\w+)|(\w+)\s*(?:\+\+|--|(?:<<|>>|[-+*/%&|^])?=(?!=)))");
+                written.AddRange(new[] { match.Groups[1].Value + match.Groups[2].Value }.Concat(PointerStatements.ReferenceArguments(statement)));
+                written.Remove(PointerStatements.DeclaredName(statement, out _, out _, out _));
+            }
+            written = written.Distinct().Where(variable => variable.Length > 0 && !names.Contains(variable) && PointerStatements.IsLocalOfMethod(variable, lines, lineIndex)).ToList();
+            if (written.Count > 0)
+                lines.Insert(open + 1, StringHelper.LeadingWhitespace(lines[open + 1]) + "nonlocal " + string.Join(", ", written));
         }
         line = indent + "def " + name + "(" + string.Join(", ", names) + "):";
         return true;

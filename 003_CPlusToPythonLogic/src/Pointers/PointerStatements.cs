@@ -16,7 +16,8 @@ internal static class PointerStatements
     private static readonly Dictionary<string, Kind[]> functions = new();
     private static readonly HashSet<string> destructorClasses = new();
     private static readonly Dictionary<string, Variable> variables = new();
-    private static int methodEnd = -1;
+    private static int methodStart = -1, methodEnd = -1;
+    private static readonly HashSet<string> parameterNames = new();
     private const string Passed = "\u0001"; // after an argument passed on as it is (a RefObject already)
 
     private static readonly HashSet<string> statementWords = ["return", "delete", "throw", "else", "case", "goto", "new", "if", "while", "for", "switch", "do", "using", "typedef", "namespace", "class", "struct", "enum", "union", "template", "friend", "operator", "sizeof"];
@@ -115,7 +116,8 @@ internal static class PointerStatements
     internal static void BeginMethod(string header, List<string> lines, int lineIndex)
     {
         variables.Clear();
-        methodEnd = lineIndex;
+        parameterNames.Clear();
+        methodStart = methodEnd = lineIndex;
         for (int depth = 0, i = lineIndex; i < lines.Count; i++)
         {
             foreach (char c in lines[i]) depth += c == '{' ? 1 : c == '}' ? -1 : 0;
@@ -125,6 +127,7 @@ internal static class PointerStatements
         string body = string.Join("\n", lines.Skip(lineIndex + 1).Take(methodEnd - lineIndex));
         foreach (var (kind, type, name) in Parameters(header, header.IndexOf('(')))
         {
+            parameterNames.Add(name);
             if (kind != Kind.None)
                 variables[name] = new Variable(kind == Kind.ValuePointer && TextUtil.IndexOfCode(body, name + "[", 0, true) > -1 ? Kind.ArrayPointer : kind, type);
         }
@@ -136,7 +139,8 @@ internal static class PointerStatements
         if (methodEnd > -1 && lineIndex > methodEnd)
         {
             variables.Clear();
-            methodEnd = -1;
+            parameterNames.Clear();
+            methodStart = methodEnd = -1;
         }
         string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim();
@@ -197,17 +201,10 @@ internal static class PointerStatements
     // a declaration of a pointer, reference or object variable: what it points to, and the allocation or copy it is made with
     private static string Declare(ref string line, string text)
     {
-        int end = text.IndexOfAny(['=', '(', '{', ';']);
-        if (end <= 0 || text[end] == '=' && end + 1 < text.Length && text[end + 1] == '=')
+        string name = DeclaredName(text, out string left, out string type, out int end);
+        if (name.Length == 0)
             return "";
-        string left = text.Substring(0, end).TrimEnd();
-        string name = IdentifierParser.GetIdentifierBefore(left, left.Length - 1);
-        string type = left.Substring(0, left.Length - name.Length).Trim();
-        foreach (string modifier in new[] { "static ", "const ", "constexpr ", "register " })
-            type = type.StartsWith(modifier) ? type.Substring(modifier.Length).TrimStart() : type;
         string baseType = type.TrimEnd('*', '&', ' ').Replace("const", "").Trim();
-        if (name.Length == 0 || baseType.Length == 0 || !(char.IsLetter(baseType[0]) || baseType[0] == '_') || statementWords.Contains(IdentifierParser.ReadIdentifier(baseType, 0)) || left.Contains('.') || left.Contains("->"))
-            return "";
         if (type.Contains('<'))
             CSharpToPythonReferenceParameters.RemoveTypeArgumentPointers(ref line); // 'std::vector<Node*>' holds Nodes
         string value = text[end] == '=' ? text.Substring(end + 1).Trim().TrimEnd(';').Trim() : "";
@@ -243,6 +240,49 @@ internal static class PointerStatements
         variables[name] = new Variable(kind, baseType);
         CodeModel.Current.AddVariable(name, baseType);
         return name;
+    }
+
+    // 'const int* p = ...': the name a statement declares, what stands before the name and the type; "" for other statements
+    internal static string DeclaredName(string text, out string left, out string type, out int end)
+    {
+        type = left = "";
+        end = text.IndexOfAny(['=', '(', '{', ';']);
+        if (end <= 0 || text[end] == '=' && end + 1 < text.Length && text[end + 1] == '=')
+            return "";
+        left = text.Substring(0, end).TrimEnd();
+        string name = IdentifierParser.GetIdentifierBefore(left, left.Length - 1);
+        type = left.Substring(0, left.Length - name.Length).Trim();
+        foreach (string modifier in new[] { "static ", "const ", "constexpr ", "register " })
+            type = type.StartsWith(modifier) ? type.Substring(modifier.Length).TrimStart() : type;
+        string baseType = type.TrimEnd('*', '&', ' ').Replace("const", "").Trim();
+        return name.Length == 0 || baseType.Length == 0 || !(char.IsLetter(baseType[0]) || baseType[0] == '_') || statementWords.Contains(IdentifierParser.ReadIdentifier(baseType, 0)) || left.Contains('.') || left.Contains("->") ? "" : name;
+    }
+
+    // a parameter or local of the method being converted that a nested function may rebind (not a RefObject, which it changes through its value)
+    internal static bool IsLocalOfMethod(string name, List<string> lines, int before)
+    {
+        if (methodStart == -1 || variables.TryGetValue(name, out Variable variable) && variable.Kind is Kind.Reference or Kind.ValuePointer)
+            return false;
+        return parameterNames.Contains(name) || lines.Skip(methodStart + 1).Take(before - methodStart - 1).Any(line => DeclaredName(line.Trim(), out _, out _, out _) == name);
+    }
+
+    // the variables a statement passes to reference parameters (or by address to pointer parameters): they get their value back
+    internal static IEnumerable<string> ReferenceArguments(string text)
+    {
+        foreach (var (function, kinds) in functions)
+        {
+            for (int at = -1; (at = TextUtil.IndexOfWord(text, function, at + 1, true)) > -1;)
+            {
+                int open = at + function.Length, close = open < text.Length && text[open] == '(' ? TextUtils.FindClosing(text, open) : -1;
+                List<string> arguments = close == -1 ? [] : TextUtils.SplitOutsideBrackets(text.Substring(open + 1, close - open - 1), ',', true);
+                for (int index = 0; index < arguments.Count && index < kinds.Length; index++)
+                {
+                    string argument = kinds[index] == Kind.ValuePointer && arguments[index].StartsWith('&') ? arguments[index].Substring(1).Trim() : kinds[index] == Kind.Reference ? arguments[index] : "";
+                    if (Identifiers.IsIdentifier(argument))
+                        yield return argument;
+                }
+            }
+        }
     }
 
     // a pointer to a value is a RefObject: 'new int(5)' makes one, '&x' makes one that holds x's value (not x itself)
