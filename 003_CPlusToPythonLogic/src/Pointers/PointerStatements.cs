@@ -28,7 +28,8 @@ internal static class PointerStatements
         functions.Clear();
         destructorClasses.Clear();
         variables.Clear();
-        methodEnd = -1;
+        parameterNames.Clear();
+        methodStart = methodEnd = -1;
         CodeModel.Current.Clear();
         LambdaStatements.Reset();
         ClassDefinition current = null;
@@ -330,7 +331,7 @@ internal static class PointerStatements
             for (int at = -1; (at = TextUtil.IndexOfWord(line, function, at + 1, true)) > -1;)
             {
                 int open = at + function.Length;
-                if (open >= line.Length || line[open] != '(' || at > 0 && (line[at - 1] == '.' || line[at - 1] == '>'))
+                if (open >= line.Length || line[open] != '(')
                     continue;
                 int close = TextUtils.FindClosing(line, open);
                 if (close == -1)
