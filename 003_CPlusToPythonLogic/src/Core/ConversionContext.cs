@@ -36,6 +36,8 @@ internal sealed class ConversionContext
     private Scope pendingScope;
     private string access = "public";
     private Dictionary<string, string> locals = []; // the parameters and local variables of the method being converted, with their types
+    private bool readOnly; // in an included header's process-only block: read here, converted with another file
+    private HashSet<string> readOnlyClasses = [];
 
     private const string InitializeInstanceFields = "_initialize_instance_fields";
 
@@ -49,6 +51,8 @@ internal sealed class ConversionContext
         pendingScope = pendingScope,
         access = access,
         locals = new(locals),
+        readOnly = readOnly,
+        readOnlyClasses = readOnlyClasses,
         Deferred = Deferred
     };
 
@@ -71,6 +75,8 @@ internal sealed class ConversionContext
         string indent = StringHelper.LeadingWhitespace(line);
         if (isExpression || text.StartsWith("//"))
         {
+            if (text.EndsWith(_g468.ProcessOnlyStartMarker) || text.EndsWith(_g468.ProcessOnlySuspendEndMarker)) readOnly = true;
+            else if (text.EndsWith(_g468.ProcessOnlyEndMarker) || text.EndsWith(_g468.ProcessOnlySuspendStartMarker)) readOnly = false;
             Append(target, line);
             return;
         }
@@ -117,9 +123,10 @@ internal sealed class ConversionContext
 
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
-        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) return;
+        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) { if (readOnly) readOnlyClasses.Add(CurrentClass ?? pendingScope.ClassName); return; }
         if (TryFunctionPointerType(text, indent, target)) return;
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
+        if (scopes.Count == 0 && TryStoreDefinitionOfLaterClass(text, lines, lineIndex)) return;
         TryIndexer(ref text, lines, lineIndex);
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
@@ -128,6 +135,7 @@ internal sealed class ConversionContext
         LambdaStatements.TryConvert(ref line, lines, lineIndex);
         PointerStatements.Convert(ref line, lineIndex);
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
+        ConvertGlobalReferences(ref line, lines, lineIndex, target);
         _g1255._g1270(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
         Append(target, line);
@@ -306,6 +314,7 @@ internal sealed class ConversionContext
     // in the line makes it a local variable
     internal bool HidesMember(string line, string name)
     {
+        if (AtFileLevel) return false;
         if (locals.ContainsKey(name)) return true;
         for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1; index = TextUtil.IndexOfWord(line, name, index + 1, true))
             if (ExpressionParser.DeclaresNameAt(line, index)) return locals.TryAdd(name, "");
@@ -330,6 +339,25 @@ internal sealed class ConversionContext
         }
     }
 
+    // the first base class of a class that the file declares (the first commit's UserTypeInfo.BaseTypes)
+    private static UserTypeInfo BaseClass(UserTypeInfo type)
+    {
+        foreach (_g440 baseType in type.BaseTypes ?? [])
+            if (UserMemberRegistry.Instance.FindType(baseType._g442, 0) is UserTypeInfo found && found != type) return found;
+        return null;
+    }
+
+    // the file's global variables and free functions take their Python names (Naming Conventions) and their calls have their
+    // arguments converted
+    private void ConvertGlobalReferences(ref string line, List<string> lines, int lineIndex, StringBuilder target)
+    {
+        UserMemberRegistry.Instance.ConvertGlobalVariableReferences(ref line, lines, ref lineIndex, target, false, false, this);
+        UserMemberRegistry.Instance.ConvertMethodCalls(ref line, "", false, target, lines, ref lineIndex, false, false, this);
+    }
+
+    // outside any class or function: where the global variables are declared
+    internal bool AtFileLevel => scopes.Count == 0;
+
     // the class's fields and methods are reached through self (through the class in a static method), with their Python names
     private void ConvertMemberReferences(ref string line, Scope method, List<string> lines, int lineIndex, StringBuilder target)
     {
@@ -338,8 +366,12 @@ internal sealed class ConversionContext
         if (owner.Length == 0) return;
         ConvertMethodAddresses(ref line, owner);
         ConvertIndexerUses(ref line);
-        registry.ConvertFieldReferences(ref line, owner, true, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
-        registry.ConvertMethodCalls(ref line, owner, true, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        // the class's own members, then those it inherits from the classes of the file
+        for (UserTypeInfo type = registry.FindTypeByFullName(owner, 0); type != null; type = BaseClass(type))
+        {
+            registry.ConvertFieldReferences(ref line, type.QualifiedName, true, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+            registry.ConvertMethodCalls(ref line, type.QualifiedName, true, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        }
         registry.ConvertOuterClassFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
         registry.ConvertOuterClassMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
         registry.ConvertQualifiedFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
@@ -381,7 +413,8 @@ internal sealed class ConversionContext
         else if (name.StartsWith('~')) return false;
         else if (name.StartsWith("operator") && (name = Common.GetOperatorMethodName(name, className)).Length == 0) return false;
         else if (className != null) name = UserMemberRegistry.Instance.FindMethod(CurrentScope.Instance.ClassFullName, name)?.FinalName ?? (access == "private" ? "_" + name : name);
-        if (className == null && name == "main") foundEntryPoint = true;
+        else if (name == "main") foundEntryPoint = true;
+        else name = UserMemberRegistry.Instance.FindMethod("Globals", name)?.FinalName ?? name;
 
         List<MethodParameter> methodParameters = MethodParameter.Parse(text.Substring(open + 1, close - open - 1));
         var parameters = new List<string>();
@@ -486,25 +519,47 @@ internal sealed class ConversionContext
     }
 
     // a prototype whose definition stands outside the class ("int Shape::Area() const {") is replaced by that definition
+    // (a class that this file only reads keeps its prototypes: its definitions are kept for the file that converts it)
     private bool TryMoveDefinitionIntoClass(string text, List<string> lines, int lineIndex)
     {
         int open = text.IndexOf('(');
-        if (CurrentClass == null || open <= 0 || !text.EndsWith(';')) return false;
+        if (CurrentClass == null || open <= 0 || !text.EndsWith(';') || readOnly) return false;
         string qualified = CurrentClass + "::" + Common.GetMethodName(text); // 'operator+' and '~Name' too
+        if (CPlusToPythonLogic.OrphanedMethodImplementations.PastFirstOpenBrace(qualified == CurrentClass + "::" + CurrentClass ? CPlusToPythonLogic.MethodHeaderType.ConstructorMethodHeader : CPlusToPythonLogic.MethodHeaderType.StandardMethodHeader, text)) return false;
         for (int i = lineIndex + 1; i < lines.Count; i++)
         {
             int at = TextUtil.IndexOfWord(lines[i], qualified, 0, true);
-            string definition = lines[i].Trim();
-            if (at < 0 || at > 0 && lines[i][at - 1] == ':' || TextUtil.NextNonSpaceChar(lines[i], at + qualified.Length) != '(' || !definition.EndsWith('{') && NextCodeLine(lines, i) != "{") continue;
-            definition = (text.StartsWith("static ") ? "static " : "") + definition.Replace(qualified, qualified.Replace("::", "."));
-            string pending = CPlusToPythonLogic.OrphanedMethodImplementations.OrphanedMethodImplementation + qualified.Substring(CurrentClass.Length + 2);
-            if (!CPlusToPythonLogic.OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref pending, lines, i)) return false;
-            lines[i] = "ignore";
-            string marker = "# " + CPlusToPythonLogic.OrphanedMethodImplementations.MethodImplementationNotFound + CurrentClass + "-" + qualified.Substring(CurrentClass.Length + 2);
-            int offset = lineIndex;
-            return CPlusToPythonLogic.OrphanedMethodImplementations.InsertMethodImplementation(ref marker, lines, ref offset, out _);
+            if (at < 0 || at > 0 && lines[i][at - 1] == ':' || TextUtil.NextNonSpaceChar(lines[i], at + qualified.Length) != '(' || !lines[i].TrimEnd().EndsWith('{') && NextCodeLine(lines, i) != "{") continue;
+            if (!StoreDefinition(lines, i, CurrentClass, qualified)) return false;
+            break;
         }
-        return false;
+        // the definition from this file, or from a file converted before it
+        string marker = "# " + CPlusToPythonLogic.OrphanedMethodImplementations.MethodImplementationNotFound + CurrentClass + "-" + qualified.Substring(CurrentClass.Length + 2);
+        int offset = lineIndex;
+        if (!CPlusToPythonLogic.OrphanedMethodImplementations.InsertMethodImplementation(ref marker, lines, ref offset, out _)) return false;
+        if (text.StartsWith("static ")) lines[lineIndex + 1] = StringHelper.LeadingWhitespace(lines[lineIndex + 1]) + "static " + lines[lineIndex + 1].TrimStart();
+        return true;
+    }
+
+    // "float Circle::area() {" of a class declared further on, or only read in this file: kept, with its body, for the class
+    private bool TryStoreDefinitionOfLaterClass(string text, List<string> lines, int lineIndex)
+    {
+        int open = text.IndexOf('(');
+        if (open <= 0 || !text.EndsWith('{') && NextCodeLine(lines, lineIndex) != "{") return false;
+        string[] names = text.Substring(0, open).TrimEnd().Split(' ')[^1].Split("::");
+        if (names.Length < 2) return false;
+        string className = names[^2];
+        bool declaredLater = lines.Skip(lineIndex + 1).Any(l => l.TrimStart().StartsWith("class " + className) && TextUtil.IndexOfWord(l, className, 0, true) > -1);
+        return (readOnlyClasses.Contains(className) || declaredLater) && StoreDefinition(lines, lineIndex, className, className + "::" + names[^1]);
+    }
+
+    private static bool StoreDefinition(List<string> lines, int lineIndex, string className, string qualified)
+    {
+        string definition = lines[lineIndex].Trim().Replace(qualified, qualified.Replace("::", "."));
+        string pending = CPlusToPythonLogic.OrphanedMethodImplementations.OrphanedMethodImplementation + qualified.Substring(className.Length + 2);
+        if (!CPlusToPythonLogic.OrphanedMethodImplementations.StoreOrphanedMethodImplementation(ref definition, ref pending, lines, lineIndex)) return false;
+        lines[lineIndex] = "ignore";
+        return true;
     }
 
     // "int Counter::count = 0;" at file level -> "Counter.count = 0" after the code

@@ -9,8 +9,10 @@ internal static class _g158
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();
+        CPlusToPythonLogic.OrphanedMethodImplementations.ClearMethodImplementations();
         _g752.Clear();
         _g468.ClearDeclspecProperties();
+        UserMemberRegistry.Instance.Clear();
         HelperClassRegistry.ResetAll();
         SymbolTable.Current = new SymbolTable();
         PythonEnumResolver.Clear();
