@@ -51,7 +51,7 @@ internal static class PostProcessor
 
     private static readonly (string Method, string Format)[] MemberCalls =
     {
-        (".size()", "len({0})"), (".length()", "len({0})"), (".empty()", "len({0}) == 0"), (".c_str()", "{0}")
+        (".empty()", "len({0}) == 0"), (".c_str()", "{0}")
     };
 
     // the class and method that the final pass is in (from the Python lines it has converted)
@@ -62,6 +62,10 @@ internal static class PostProcessor
     // members of strings and containers (variables declared in the converted lines) are converted by the standard library converter
     internal static void ConvertLibraryMembers(ref string line)
     {
+        // 'std::tie(a, b) = pair;' assigns each name in turn
+        StringBuilder tieLines = new StringBuilder();
+        if (StandardLibraryConverter.ConvertTie(ref line, tieLines) && tieLines.Length > 0)
+            line = tieLines.ToString().TrimStart('\r', '\n');
         int dot = -1;
         while ((dot = TextUtil.IndexOfCode(line, ".", dot + 1, true)) > 0)
         {
@@ -71,7 +75,9 @@ internal static class PostProcessor
             string type = start == dot || start > 0 && line[start - 1] == '.' || !DeclarationConverter.DeclaredTypes.TryGetValue(line.Substring(start, dot - start), out string declared) ? "" : declared;
             string pythonType = type == "str" ? "str" : StlTypeNames.PythonTypeOf(type);
             string before = line;
-            if (pythonType.Length > 0)
+            if (type.StartsWith("std::array") || type.StartsWith("array<"))
+                StandardLibraryConverter.ConvertArrayMember(ref line, line.Substring(start, dot - start), start, dot);
+            else if (pythonType.Length > 0)
                 MemberAccessConverter.ConvertMemberAccess(new MemberAccessConverter(pythonType, false, false, TypeKind.ClassicUserDefinedType, false, type, ""), ref line, false, null, ref lineIndex, ref start, ref end, false, false);
             if (line != before)
                 dot = start;
@@ -88,6 +94,9 @@ internal static class PostProcessor
     {
         TrackClassLevel(line);
         line = TextUtil.ReplaceAll(line, ".push_back(", ".append(", false, true);
+        // the length of a string or container whose type the converted lines do not show
+        PossibleContext.ConvertMethodCallToFunction(ref line, "size", "len");
+        PossibleContext.ConvertMethodCallToFunction(ref line, "length", "len");
         foreach (var (method, format) in MemberCalls)
         {
             int pos;
