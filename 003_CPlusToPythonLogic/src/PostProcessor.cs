@@ -97,6 +97,16 @@ internal static class PostProcessor
         // the length of a string or container whose type the converted lines do not show
         PossibleContext.ConvertMethodCallToFunction(ref line, "size", "len");
         PossibleContext.ConvertMethodCallToFunction(ref line, "length", "len");
+        // 'v.at(i)' is 'v[i]'
+        int at = 0;
+        while ((at = TextUtil.IndexOfCode(line, ".at(", at + 1, true)) > 0)
+        {
+            int start = at;
+            while (start > 0 && TextUtil.IsIdentifierChar(line[start - 1]))
+                start--;
+            if (start < at)
+                PossibleContext.ConvertMethodCallToIndexer(ref line, line.Substring(start, at - start), start, "at");
+        }
         foreach (var (method, format) in MemberCalls)
         {
             int pos;

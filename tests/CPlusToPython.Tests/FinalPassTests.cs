@@ -46,6 +46,7 @@ public class FinalPassTests
     [InlineData("vector<int> v = {1, 2};", "v = [1, 2]")]
     [InlineData("s = L\"wide\";", "s = \"wide\"")]
     [InlineData("if (names.empty())", "if len(names) == 0:")]
+    [InlineData("n = w.items.size() + v.at(2);", "n = len(w.items) + v[2]")]
     public void KeywordsAndOperatorsBecomePython(string line, string expected)
     {
         Assert.Equal(expected, Final(line, true));
