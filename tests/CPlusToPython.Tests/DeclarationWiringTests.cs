@@ -139,6 +139,10 @@ public class DeclarationWiringTests
     // several constructors: _initialize_instance_fields, called by each, and the task comment
     [InlineData("class R\n{\n    int v;\n    R() {}\n    R(int a) : v(a) {}\n};\n",
         "    def _initialize_instance_fields(self):\n        # instance fields found by C++ to Python Converter:\n        self._v = 0\n\n# C++ TO PYTHON CONVERTER TASK: There is no Python equivalent to multiple constructors:\n# ORIGINAL LINE: R()\n    def __init__(self):\n        self._initialize_instance_fields()\n\n")]
+    // member initializers on lines of their own join the constructor's header; a delegating constructor calls __init__
+    [InlineData("class T\n{\n    int a;\npublic:\n    T(int v)\n        : a(v)\n    {\n    }\n    T() : T(0) {}\n};\n",
+        "# ORIGINAL LINE: T(int v) : a(v)\n    def __init__(self, v):\n        self._initialize_instance_fields()\n\n        self._a = v\n" +
+        "# C++ TO PYTHON CONVERTER TASK: There is no Python equivalent to multiple constructors:\n# ORIGINAL LINE: T() : T(0)\n    def __init__(self):\n        self._initialize_instance_fields()\n\n        self.__init__(0)")]
     public void InstanceFieldsAreSetInInit(string source, string expected)
     {
         Assert.Contains(expected, ConvertFile(source.Replace("\n", "\r\n")).Replace("\r\n", "\n"));

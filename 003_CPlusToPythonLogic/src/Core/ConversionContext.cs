@@ -386,6 +386,7 @@ internal sealed class ConversionContext
         if (open <= 0 || (scopes.Count > 0 && scopes.Peek().ClassName == null)) return false;
         int close = MatchingParen(text, open);
         if (close < 0) return false;
+        JoinInitializerLines(ref text, close, lines, lineIndex);
         string after = text.Substring(close + 1).Trim();
         bool opensBody = after.EndsWith('{');
         bool pureVirtual = after.Replace(" ", "").EndsWith("=0;");
@@ -453,13 +454,36 @@ internal sealed class ConversionContext
             string member = initializer.Substring(0, paren).Trim();
             string value = initializer.Substring(paren + 1, initializer.Length - paren - 2).Trim();
             ConvertMemberReferences(ref value, scope, lines, lineIndex, target);
-            Append(target, bodyIndent + (classScope != null && classScope.Bases.Contains(member) ? "super().__init__(" + value + ")" : MemberInitialization(member, value)));
+            Append(target, bodyIndent + (classScope != null && classScope.Bases.Contains(member) ? "super().__init__(" + value + ")"
+                : member == className ? DelegatingCall(value, lines, lineIndex, target) : MemberInitialization(member, value)));
             scope.BodyLines++;
         }
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
         else OpenScope(scope, text);
         if (!pureVirtual) PointerStatements.BeginMethod(text.Substring(open), lines, lineIndex);
         return true;
+    }
+
+    // a constructor's member initializers on lines of their own ("T(int v)", ": a(v),", "b(2)") join its header
+    private static void JoinInitializerLines(ref string text, int close, List<string> lines, int lineIndex)
+    {
+        int next = lines.FindIndex(lineIndex + 1, line => line.Trim().Length > 0 && line != "ignore");
+        if (close != text.Length - 1 || next < 0 || !lines[next].TrimStart().StartsWith(':') || lines[next].TrimStart().StartsWith("::")) return;
+        for (int i = next; i < lines.Count && lines[i].Trim() != "{"; i++)
+        {
+            if (lines[i] == "ignore") continue;
+            text += " " + lines[i].Trim();
+            lines[i] = "ignore";
+            if (text.EndsWith('{')) break;
+        }
+    }
+
+    // "T() : T(0)" calls another constructor of the class, as a C# "this(0)" does (UserConstructor)
+    private string DelegatingCall(string arguments, List<string> lines, int lineIndex, StringBuilder target)
+    {
+        string call = "this(" + arguments + ")";
+        UserMemberRegistry.Instance.ConvertConstructorCalls(ref call, null, target, lines, ref lineIndex, false, this);
+        return call.StartsWith("self.") ? call : "self.__init__(" + arguments + ")";
     }
 
     // "m_obj1(1, 2)" of a constructor: "self._m_obj1 = Foo(1, 2)" for a field of a class type, "self._m_val1 = value1" for others
