@@ -58,11 +58,7 @@ internal static class ExpressionParser
         return name.Length == 0 || name.Length == declaration.Length ? declaration : declaration.Substring(0, declaration.Length - name.Length);
     }
 
-    public static string StripTemplateArguments(string typeName)
-    {
-        int open = typeName.IndexOf('<');
-        return open == -1 ? typeName : typeName.Substring(0, open).TrimEnd();
-    }
+    public static string StripTemplateArguments(string typeName) => Common.GetTypeWithoutArrayAndTemplate(typeName);
 
     // the declared type split into its name, its template arguments and any array suffix:
     // "const std::vector<int>&" gives "std::vector", "int" and ""

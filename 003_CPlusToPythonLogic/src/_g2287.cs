@@ -71,31 +71,15 @@ internal static class _g834
     }
 }
 
-// Array declarators: "values[2][3]" gives the name with dimensions "[2][3]" and empty brackets "[][]".
+// Array declarators: "values[2][3]" gives the name with dimensions "[2][3]" and empty brackets "[][]" (ArrayConversion.SplitArrayBrackets;
+// an array without sizes keeps its brackets for dimensions)
 internal static class Copyright_CalnoTia_Solutions_g11
 {
     public static void _g15(ref string declarator, out string dimensions, out string brackets)
     {
-        dimensions = "";
-        brackets = "";
-        int start = declarator.IndexOf('[');
-        int stop = declarator.IndexOfAny(new[] { '=', '(', '{' });
-        if (start == -1 || (stop > -1 && stop < start))
-            return;
-        int end = start;
-        while (end < declarator.Length && declarator[end] == '[')
-        {
-            int close = StringSearch.GetIndexClosingBracket(declarator, end);
-            if (close == -1)
-                break;
-            brackets += "[]";
-            end = close + 1;
-            while (end < declarator.Length && declarator[end] == ' ')
-                end++;
-        }
-        dimensions = declarator.Substring(start, end - start).Trim();
-        string rest = declarator.Substring(end).Trim();
-        declarator = declarator.Substring(0, start).TrimEnd() + (rest.Length > 0 ? " " + rest : "");
+        ArrayConversion.SplitArrayBrackets(ref declarator, out dimensions, out brackets);
+        if (dimensions.Length == 0)
+            dimensions = brackets;
     }
 }
 

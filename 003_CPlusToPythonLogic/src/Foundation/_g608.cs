@@ -12,10 +12,10 @@ internal static class _g608
         string.Join(" ", typeName.Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(word => !Modifiers.Contains(word)));
 
     // a character type whose pointers become strings
-    public static bool _g650(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && Options.CPlusPlus.ConvertCharacterPointersToStrings;
+    public static bool _g650(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && !Common.KeepsCharPointer(TypeMapper.GetTypeName(WithoutModifiers(typeName)));
 
     // a character type whose arrays become strings
-    public static bool Copyright_CalnoTia_Solutions_g651(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && Options.CPlusPlus.ConvertCharacterArraysToStrings;
+    public static bool Copyright_CalnoTia_Solutions_g651(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && !Common.KeepsCharArray(TypeMapper.GetTypeName(WithoutModifiers(typeName)));
 
     // a character type: 'new char[n]' is a string buffer, not a list of values
     public static bool Copyright_LorriVik_g666(string typeName) => CharTypes.Contains(WithoutModifiers(typeName));
