@@ -433,6 +433,8 @@ internal sealed class UserField
             // a static field is reached through its class, where no local variable hides it
             if (context == null || !context.HidesMember(line, Name))
                 new StaticMemberInfo(Name, false, IsPointer, false, 0, 0, true, IsConstant, Copyright_LorriVik_g181.UserCode, true).QualifyReferences(ref line, "", owner, false);
+            if (FinalName != Name)
+                line = TextUtil.ReplaceAll(line, owner + "." + Name, owner + "." + FinalName, true, true);
             return;
         }
         MemberReference.Replace(ref line, Name, IsGlobal ? owner + "." + FinalName : inStaticMethod ? FinalName : "self." + FinalName, false, context);

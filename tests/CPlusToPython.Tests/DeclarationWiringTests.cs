@@ -165,11 +165,12 @@ public class DeclarationWiringTests
     [InlineData("class W\n{\n};\nclass Box\n{\npublic:\n    Box(W* p, int n = 1) {}\n    void put(W* p, bool b) {}\n    void run(W w)\n    {\n        put(&w, 1);\n        Box* x = new Box(&w);\n    }\n};\n",
         "        self.put(w, True)", "        x = Box(w)")]
     // a name given in Naming Conventions replaces the name of a field, a method or function, a global variable
-    [InlineData("int total = 0;\nint add(int n) { return n; }\nclass C\n{\npublic:\n    int depth;\n    int get() { return depth + add(total); }\n};\n",
-        "grand_total = 0\ndef add_numbers(n):", "        self.depth_ = 0", "        return self.depth_ + add_numbers(grand_total)")]
+    [InlineData("int total = 0;\nint add(int n) { return n; }\nclass C\n{\npublic:\n    int depth;\n    static int made;\n    int get() { return depth + add(total) + made; }\n};\n",
+        "grand_total = 0\ndef add_numbers(n):", "        self.depth_ = 0", "    made_ = 0", "        return self.depth_ + add_numbers(grand_total) + C.made_")]
     public void MembersAreReachedWithTheirPythonNames(string source, params string[] fragments)
     {
-        (Options.Renamer.FieldNames["depth"], Options.Renamer.MethodNames["add"], Options.Renamer.GlobalVariableNames["total"]) = ("depth_", "add_numbers", "grand_total");
+        (Options.Renamer.FieldNames["depth"], Options.Renamer.FieldNames["made"], Options.Renamer.MethodNames["add"], Options.Renamer.GlobalVariableNames["total"]) =
+            ("depth_", "made_", "add_numbers", "grand_total");
         try
         {
             string python = ConvertFile(source.Replace("\n", "\r\n")).Replace("\r\n", "\n");
@@ -179,6 +180,7 @@ public class DeclarationWiringTests
         finally
         {
             Options.Renamer.FieldNames.Remove("depth");
+            Options.Renamer.FieldNames.Remove("made");
             Options.Renamer.MethodNames.Remove("add");
             Options.Renamer.GlobalVariableNames.Remove("total");
         }

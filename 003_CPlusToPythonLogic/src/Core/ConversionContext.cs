@@ -135,6 +135,7 @@ internal sealed class ConversionContext
         LambdaStatements.TryConvert(ref line, lines, lineIndex);
         PointerStatements.Convert(ref line, lineIndex);
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
+        else if (CurrentClass != null) RenameStaticFields(ref line);
         ConvertGlobalReferences(ref line, lines, lineIndex, target);
         _g1255._g1270(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
@@ -345,6 +346,17 @@ internal sealed class ConversionContext
         foreach (_g440 baseType in type.BaseTypes ?? [])
             if (UserMemberRegistry.Instance.FindType(baseType._g442, 0) is UserTypeInfo found && found != type) return found;
         return null;
+    }
+
+    // a static field declared in the class body takes the name Naming Conventions gives it
+    private static void RenameStaticFields(ref string line)
+    {
+        for (int index = line.IndexOf(' '); index > -1 && index < line.Length - 1; index = line.IndexOf(' ', index + 1))
+        {
+            string name = IdentifierParser.ReadIdentifier(line, index + 1);
+            UserField field = name.Length > 0 && ExpressionParser.DeclaresNameAt(line, index + 1) ? UserMemberRegistry.Instance.FindField(CurrentScope.Instance.ClassFullName, name) : null;
+            if (field != null && field.IsStatic && field.FinalName != name) line = StringEdit.Replace(line, index + 1, name.Length, field.FinalName);
+        }
     }
 
     // the file's global variables and free functions take their Python names (Naming Conventions) and their calls have their
