@@ -274,6 +274,16 @@ internal static class StatementConverter
 // Method prototypes: Python needs no forward declarations, so a prototype whose body is in the file is dropped.
 internal static class MethodConverter
 {
+    // the 'Include type hints' option: the hint of a method's return type (Common.GetReturnType) after its parameters, written
+    // ' -:> hint' for the final pass to make it '->' once its own '->' conversions are done; none for void and constructors
+    internal static string ReturnTypeHint(string returnType)
+    {
+        if (!Options.Style.UseTypeHints || returnType.Trim().Length == 0)
+            return "";
+        string type = Common.GetReturnType(returnType.Trim() + " f", out bool isDecltype).Replace("const ", "").TrimEnd('&', ' ');
+        return isDecltype || type.Length == 0 || type == "void" ? "" : " -:> " + _g2287._g2289(type, returnType.TrimEnd().EndsWith('*') ? "*" : "", "", null, false);
+    }
+
     internal static bool TryConvert(ref string line, List<string> lines, ref int currentIndex, out bool implementationNotFound)
     {
         implementationNotFound = false;

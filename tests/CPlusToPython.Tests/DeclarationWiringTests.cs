@@ -68,10 +68,12 @@ public class DeclarationWiringTests
             Assert.Contains("    d: float = 0.0", python);
             Assert.Contains("    w: Optional[Widget] = None\r\n    items: List[int] = []", python);
             Assert.Contains("from typing import List, Optional", python);
-            python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count, limit;\r\n    int value;\r\n    void Add()\r\n    {\r\n        static int calls = 0;\r\n    }\r\n};\r\n");
+            python = ConvertFile("class Counter\r\n{\r\npublic:\r\n    static int count, limit;\r\n    int value;\r\n    void Add()\r\n    {\r\n        static int calls = 0;\r\n    }\r\n    const std::string& Name() { return name; }\r\n};\r\n");
             Assert.Contains("        self.value: int = 0", python);
             Assert.Contains("    count: ClassVar[int] = 0\r\n    limit: ClassVar[int] = 0", python);
             Assert.Contains("    Add_calls: ClassVar[int] = 0", python);
+            Assert.Contains("    def Add(self):", python);
+            Assert.Contains("    def Name(self) -> str:", python);
             Assert.Contains("from typing import ClassVar", python);
         }
         finally { Options.Python.IncludeTypeHints = false; }

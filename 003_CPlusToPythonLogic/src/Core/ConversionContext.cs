@@ -447,7 +447,7 @@ internal sealed class ConversionContext
             Append(target, "// ORIGINAL LINE: " + text.TrimEnd('{').TrimEnd());
         }
         if (isStatic && className != null) Append(target, indent + "@staticmethod");
-        Append(target, indent + "def " + name + "(" + string.Join(", ", parameters) + "):");
+        Append(target, indent + "def " + name + "(" + string.Join(", ", parameters) + ")" + MethodConverter.ReturnTypeHint(declaration.Substring(0, nameStart)) + ":");
         var scope = new Scope { Indent = indent, IsMethod = className != null, IsStatic = isStatic, IsConstructor = isConstructor };
         if (fields != null && fields.HasInstanceFields)
         {
