@@ -180,6 +180,28 @@ internal static class StatementConverter
         return true;
     }
 
+    // 'do { ... } while (c);' becomes 'loop_condition = True' and a 'while loop_condition' loop whose body ends with
+    // 'loop_condition = c' (put there by the first commit's _g1899, as for the increments of a for loop)
+    internal static bool TryConvertDoLoop(string line, List<string> lines, int lineIndex, System.Text.StringBuilder output)
+    {
+        string text = line.Trim();
+        if (CPlusToPythonLogic.Copyright_LorriVik_g1816._g1898(line) != _g1815.DoWhileBlock || text.TrimEnd('{').Trim() != "do")
+            return false;
+        _g989._g1004(lines, lineIndex);
+        int close = _g958._g965(lines, lineIndex, out _), conditionIndex = close;
+        string closing = close > -1 ? lines[close].Trim().TrimStart('}').Trim() : "";
+        while (close > -1 && closing.Length == 0 && ++conditionIndex < lines.Count)
+            closing = lines[conditionIndex].Trim();
+        int open = closing.IndexOf('('), end = open > -1 ? MatchingParen(closing, open) : -1;
+        if (close == -1 || !StringOps.StartsWithWord(closing, "while") || end == -1 || closing.Substring(end + 1).Trim() != ";")
+            return false;
+        lines[conditionIndex] = conditionIndex == close ? StringHelper.LeadingWhitespace(lines[close]) + "}" : "ignore";
+        output.Append((output.Length == 0 ? "" : "\r\n") + StringHelper.LeadingWhitespace(line) + "loop_condition = true;");
+        CPlusToPythonLogic.Copyright_LorriVik_g1816._g1899(ref line, _g1815.WhileBlock, output, "while (loop_condition)" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+            "loop_condition = " + closing.Substring(open + 1, end - open - 1).Trim() + ";");
+        return true;
+    }
+
     // a match block: 'break' ends a case by itself in Python, and cases without a body share the next case's body
     internal static void CleanUpMatch(List<string> lines, int matchIndex)
     {

@@ -35,7 +35,7 @@ public class SampleConversionTests
     [InlineData(Sample.FunctionPointers, "class FunctionPointers:", "    class Foo1:\n        def invoke(self):\n            pass", "Ptr2 = lambda : self._matchedMethod()", "def _method(self):", "def _matchedMethod(self):", "        Ptr1.invoke()\n", "        Ptr2.invoke()\n")]
     [InlineData(Sample.Indexers, "class indexers:", "    def get(self, i):\n        return self.z[i]\n    def set(self, i, value):\n        self.z[i] = value")]
     [InlineData(Sample.Inheritance, "class DerivedClass(BaseClass):", "def MethodOverrideOne(self):", "def MethodOverrideTwo(self):")]
-    [InlineData(Sample.Loops, "while while_condition:\n        foo()", "for i in range(0, 10):", "    i = 0\n    j = 2\n    while i < x:\n        i += 1\n        j += 1", "for f in FooList:\n        foo()")]
+    [InlineData(Sample.Loops, "while while_condition:\n        foo()", "    loop_condition = True\n    while loop_condition:\n        foo()\n        loop_condition = do_condition", "for i in range(0, 10):", "    i = 0\n    j = 2\n    while i < x:\n        i += 1\n        j += 1", "for f in FooList:\n        foo()")]
     [InlineData(Sample.OperatorOverloading, "    def add(self, other):\n        pass", "    def not(self):", "x = o.add(o)", "x = o.not()", "x = o.increment()", "x = o\n        o.increment()", "x = o.greater_than_or_equal_to(u)")]
     [InlineData(Sample.PureVirtualMethods, "class PureVirtualMethods:\n    def A(self):\n        pass\n    def B(self):")]
     [InlineData(Sample.Switch, "    elif pivot == 4:\n        foo()\n\n    if pivot != 1 and pivot != 2:\n        ack()", "    if pivot == 1:\n        foo()\n    if (pivot == 1) or (pivot == 2) or (pivot == 3):\n        bar()")]

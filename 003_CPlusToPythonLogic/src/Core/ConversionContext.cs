@@ -138,7 +138,7 @@ internal sealed class ConversionContext
         else if (CurrentClass != null) RenameStaticFields(ref line);
         ConvertGlobalReferences(ref line, lines, lineIndex, target);
         _g1255._g1270(target);
-        if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
+        if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target) || StatementConverter.TryConvertDoLoop(line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
     }
