@@ -17,9 +17,23 @@ public class ExpressionCastTests
     [InlineData("grid = new Cell[4];", "grid = [None for _ in range(4)]")]
     public void CastsAndAllocatedArraysBecomePython(string statement, string expected)
     {
+        Assert.Contains("    " + expected + "\r\n", Convert(statement));
+    }
+
+    [Fact]
+    public void CharArraysAreStringsUnlessTheOptionKeepsThem()
+    {
+        Assert.Contains("    c = \"ab\"\r\n", Convert("char c[] = {'a', 'b', '\\0'};"));
+        Options.CPlusPlus.ConvertCharacterArraysToStrings = false;
+        try { Assert.Contains("    c = ['a', 'b', '\\0']\r\n", Convert("char c[] = {'a', 'b', '\\0'};")); }
+        finally { Options.CPlusPlus.ConvertCharacterArraysToStrings = true; }
+    }
+
+    private static string Convert(string statement)
+    {
         _g158._g3();
         var converter = new CppToPythonConverter("void f()\r\n{\r\n    " + statement + "\r\n        g();\r\n}\r\n", true, "", false);
         converter.Convert();
-        Assert.Contains("    " + expected + "\r\n", converter.ConvertedCode);
+        return converter.ConvertedCode;
     }
 }
