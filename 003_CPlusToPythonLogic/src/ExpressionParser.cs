@@ -180,7 +180,7 @@ internal static class ExpressionParser
                 return false;
             before = marks;
         }
-        if (before.EndsWith('>'))
+        if (before.EndsWith('>') && !before.EndsWith("->"))
         {
             int open = CSharpTypeConversion.MatchBracket(before, before.Length - 1, '>', '<', -1);
             if (open <= 0)

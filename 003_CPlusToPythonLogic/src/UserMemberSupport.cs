@@ -198,7 +198,8 @@ internal static class ScopeResolver
 
 internal static class ExpressionTypeResolver
 {
-    // the user type an expression stands for: a type name itself, 'this', or a variable or field of a user type
+    // the user type an expression stands for: a type name itself, 'this', or a parameter, local, field ('this->f' too) or
+    // global variable of a user type
     public static ResolvedType Resolve(string expression, out bool isTypeName)
     {
         string name = expression.Trim().Replace("::", ".").Replace("->", ".");
@@ -207,7 +208,10 @@ internal static class ExpressionTypeResolver
             return new ResolvedType(name);
         if (name is "this" or "self")
             return CurrentScope.Instance.ClassFullName.Length > 0 ? new ResolvedType(CurrentScope.Instance.ClassFullName) : null;
-        string typeName = UserMemberRegistry.Instance.FindVariableType(name);
+        string field = name.StartsWith("this.") || name.StartsWith("self.") ? name.Substring(5) : "";
+        string typeName = field.Length > 0 ? "" : PointerStatements.ObjectType(name);
+        if (typeName.Length == 0)
+            typeName = UserMemberRegistry.Instance.FindVariableType(field.Length > 0 ? field : name);
         string bare = ExpressionParser.StripTemplateArguments(typeName.Replace("const ", "").Trim().TrimEnd('*', '&', ' ')).Replace("::", ".");
         return bare.Length > 0 && UserMemberRegistry.Instance.TypeExists(bare) ? new ResolvedType(bare) : null;
     }
@@ -243,6 +247,21 @@ internal static class MemberReference
             changed = true;
         }
         return changed;
+    }
+
+    // renames 'name' where it is reached through an object of the class being converted ("other.m_x" gives "other._m_x"), or
+    // through the class itself when it is static ("Point::make()"): the registry's conversion of qualified members leaves that
+    // class's members to the class's own conversion
+    public static void RenameOnObjectsOfClass(ref string line, string name, string finalName, bool call, bool isStatic)
+    {
+        for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1 && finalName != name; index = TextUtil.IndexOfWord(line, name, index + 1, true))
+        {
+            bool isTypeName = true;
+            int qualifier = index > 0 && line[index - 1] == '.' ? index - 1 : index > 1 && line.Substring(index - 2, 2) == "::" ? index - 2 : -1;
+            ResolvedType type = qualifier > 0 ? ExpressionTypeResolver.Resolve(ExpressionParser.GetExpressionBefore(line, qualifier, ExpressionOptions.None), out isTypeName) : null;
+            if ((!isTypeName || isStatic) && type?.FullName == CurrentScope.Instance.ClassFullName)
+                Rename(ref line, ref index, name, finalName, call);
+        }
     }
 
     // renames the member that starts at 'start' ("obj.name"); 'start' moves past it
@@ -324,6 +343,7 @@ internal sealed class UserMethod
         if (context == null || !context.HidesMember(line, Declaration.Name))
             MemberReference.ConvertArguments(ref line, Declaration.Name, call, output, extraLines, ref lineIndex);
         MemberReference.Replace(ref line, Declaration.Name, Target(ownerName, inStaticMethod), true, context);
+        MemberReference.RenameOnObjectsOfClass(ref line, Declaration.Name, FinalName, true, Declaration.IsStatic);
     }
 
     // static methods of the outer class called from a nested class
@@ -438,6 +458,7 @@ internal sealed class UserField
             return;
         }
         MemberReference.Replace(ref line, Name, IsGlobal ? owner + "." + FinalName : inStaticMethod ? FinalName : "self." + FinalName, false, context);
+        MemberReference.RenameOnObjectsOfClass(ref line, Name, FinalName, false, false);
     }
 
     public void ConvertOuterClassFieldReferences(ref string line, string outerClassName, string qualifier, List<string> extraLines, ref int lineIndex, StringBuilder output, bool inStaticMethod, bool inConstructor, ConversionContext context)
@@ -524,13 +545,13 @@ internal abstract class CodeModelRegistry
 
     public bool GlobalVariableExists(string name) => GlobalVariables.Exists(variable => variable.Name == name);
 
-    // the declared type of a global variable or field of that name
+    // the declared type of a global variable or field of that name (a field's Python name too: "self._next")
     public string FindVariableType(string name)
     {
         UserField found = GlobalVariables.Find(variable => variable.Name == name);
         if (found == null)
             foreach (List<UserField> fields in FieldsByClass.Values)
-                if ((found = fields.Find(field => field.Name == name)) != null)
+                if ((found = fields.Find(field => field.Name == name || field.FinalName == name)) != null)
                     break;
         return found?.TypeName ?? "";
     }

@@ -169,6 +169,16 @@ public class DeclarationWiringTests
     // a name given in Naming Conventions replaces the name of a field, a method or function, a global variable
     [InlineData("int total = 0;\nint add(int n) { return n; }\nclass C\n{\npublic:\n    int depth;\n    static int made;\n    int get() { return depth + add(total) + made; }\n};\n",
         "grand_total = 0\ndef add_numbers(n):", "        self.depth_ = 0", "    made_ = 0", "        return self.depth_ + add_numbers(grand_total) + C.made_")]
+    // members reached through another object of the class (a parameter, a pointer, a local, in a member initializer) take their
+    // Python names; the member written alone on such a line keeps its self
+    [InlineData("class P\n{\n    int x;\n    int twice() { return x; }\npublic:\n    P(const P& o) : x(o.x) {}\n    bool same(const P& o) { return x == o.twice(); }\n    void copy(P* p)\n    {\n        x = p->x;\n        P q;\n        q.x = 1;\n    }\n};\n",
+        "        self._x = o._x", "        return self._x == o._twice()", "        self._x = p._x\n        q = P()\n        q._x = 1")]
+    // a static member through its class or a pointer, a member through a field that points to the class
+    [InlineData("class S\n{\n    static int make() { return 1; }\n    S* next;\n    int v;\npublic:\n    int get(S* p) { return S::make() + p->make() + this->next->v; }\n};\n",
+        "        return S._make() + S._make() + self._next._v")]
+    // members of another class of the file, or inherited, reached through objects and pointers, in a function too
+    [InlineData("class C\n{\npublic:\n    int depth;\n};\nclass E : public C\n{\npublic:\n    int sum(C& c, C* p, E& e) { return c.depth + p->depth + e.depth; }\n};\nint f(C& c) { return c.depth; }\n",
+        "        return c.depth_ + p.depth_ + e.depth_", "    return c.depth_")]
     public void MembersAreReachedWithTheirPythonNames(string source, params string[] fragments)
     {
         (Options.Renamer.FieldNames["depth"], Options.Renamer.FieldNames["made"], Options.Renamer.MethodNames["add"], Options.Renamer.GlobalVariableNames["total"]) =

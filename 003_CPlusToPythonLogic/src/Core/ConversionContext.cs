@@ -133,9 +133,11 @@ internal sealed class ConversionContext
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         LambdaStatements.TryConvert(ref line, lines, lineIndex);
+        ConvertMemberArrows(ref line);
         PointerStatements.Convert(ref line, lineIndex);
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
         else if (CurrentClass != null) RenameStaticFields(ref line);
+        else if (!AtFileLevel) ConvertObjectMembers(ref line, "", new Scope(), lines, lineIndex, target); // a function outside the classes
         ConvertGlobalReferences(ref line, lines, lineIndex, target);
         _g1255._g1270(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target) || StatementConverter.TryConvertDoLoop(line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
@@ -386,9 +388,25 @@ internal sealed class ConversionContext
         }
         registry.ConvertOuterClassFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
         registry.ConvertOuterClassMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
-        registry.ConvertQualifiedFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
-        registry.ConvertQualifiedMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+        ConvertObjectMembers(ref line, owner, method, lines, lineIndex, target);
         registry.ConvertConstructorCalls(ref line, CurrentClassScope?.Bases.ConvertAll(name => new BaseTypeReference(name)), target, lines, ref lineIndex, method.IsStatic, this);
+    }
+
+    // the members reached through objects of the file's classes ("o.m_x") take their Python names; those of the class being
+    // converted are its own members' work (UserField, UserMethod)
+    private void ConvertObjectMembers(ref string line, string owner, Scope method, List<string> lines, int lineIndex, StringBuilder target)
+    {
+        UserMemberRegistry.Instance.ConvertQualifiedFieldReferences(ref line, owner, lines, ref lineIndex, target, method.IsStatic, method.IsConstructor, this);
+        UserMemberRegistry.Instance.ConvertQualifiedMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
+    }
+
+    // "p->member" of an object of a class of the file is "p.member", as the final pass writes it, so that the member is reached
+    // as "o.member" is (its Python name, a static member through its class)
+    private static void ConvertMemberArrows(ref string line)
+    {
+        for (int arrow = TextUtil.IndexOfCode(line, "->", 0, true); arrow > 0; arrow = TextUtil.IndexOfCode(line, "->", arrow + 1, true))
+            if (ExpressionTypeResolver.Resolve(ExpressionParser.GetExpressionBefore(line, arrow, ExpressionOptions.None), out bool isTypeName) != null && !isTypeName)
+                line = StringEdit.Replace(line, arrow, 2, ".");
     }
 
     // "virtual void Method(int i = 0) const override {" -> "def Method(self, i=0):"
@@ -459,12 +477,14 @@ internal sealed class ConversionContext
             }
             scope.BodyLines++;
         }
+        if (!pureVirtual) PointerStatements.BeginMethod(text.Substring(open), lines, lineIndex); // the parameters of the member initializers too
         foreach (string initializer in initializers.Length > 0 ? Conversion.GetSameLevelItemsList(initializers, ",", true) : [])
         {
             int paren = initializer.IndexOf('(');
             if (paren <= 0 || !initializer.EndsWith(')')) continue;
             string member = initializer.Substring(0, paren).Trim();
             string value = initializer.Substring(paren + 1, initializer.Length - paren - 2).Trim();
+            ConvertMemberArrows(ref value);
             ConvertMemberReferences(ref value, scope, lines, lineIndex, target);
             Append(target, bodyIndent + (classScope != null && classScope.Bases.Contains(member) ? "super().__init__(" + value + ")"
                 : member == className ? DelegatingCall(value, lines, lineIndex, target) : MemberInitialization(member, value)));
@@ -472,7 +492,6 @@ internal sealed class ConversionContext
         }
         if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
         else OpenScope(scope, text);
-        if (!pureVirtual) PointerStatements.BeginMethod(text.Substring(open), lines, lineIndex);
         return true;
     }
 

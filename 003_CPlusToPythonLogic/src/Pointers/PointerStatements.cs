@@ -166,7 +166,7 @@ internal static class PointerStatements
             }
             else if (variable.Kind == Kind.Reference)
                 line = ReferenceValues(line, name);
-            else if (variable.Kind == Kind.Object)
+            else if (variable.Kind is Kind.Object or Kind.ObjectPointer)
             {
                 for (int start = -1; (start = TextUtil.IndexOfWord(line, name, start + 1, true)) > -1;)
                 {
@@ -258,6 +258,9 @@ internal static class PointerStatements
         string baseType = type.TrimEnd('*', '&', ' ').Replace("const", "").Trim();
         return name.Length == 0 || baseType.Length == 0 || !(char.IsLetter(baseType[0]) || baseType[0] == '_') || statementWords.Contains(IdentifierParser.ReadIdentifier(baseType, 0)) || left.Contains('.') || left.Contains("->") ? "" : name;
     }
+
+    // the class of an object or object pointer that is a parameter or local of the method being converted ("" for other names)
+    internal static string ObjectType(string name) => variables.TryGetValue(name, out Variable variable) && variable.Kind is Kind.Object or Kind.ObjectPointer ? variable.Type : "";
 
     // a parameter or local of the method being converted that a nested function may rebind (not a RefObject, which it changes through its value)
     internal static bool IsLocalOfMethod(string name, List<string> lines, int before)
