@@ -20,6 +20,7 @@ public class PointerTests
     [InlineData("", "    int y = 2;\n    int* q = &y;\n    *q = *q + 1;", "# C++ TO PYTHON CONVERTER TASK: Python does not have an equivalent to pointers to value types:\n    q = RefObject(y)\n    q.arg_value = q.arg_value + 1\n")]
     [InlineData("", "    int* m = (int*)malloc(n * sizeof(int));\n    *m = 3;\n    int k = *(m + 1);\n    m++;", "    m = [0 for _ in range(n)]\n    m[0] = 3\n    k = m[1]\n# C++ TO PYTHON CONVERTER TASK: Pointer arithmetic on arrays is not converted:\n")]
     [InlineData("void fill(int* a, int n)\n{\n    *a = n;\n    a[1] = n;\n}", "    fill(arr, 2);", "def fill(a, n):\n    a[0] = n\n    a[1] = n\n")]
+    [InlineData("void walk(int* a, int* b)\n{\n    int s = *(a + 1);\n    b[1] = s;\n    b++;\n    *b = s;\n}", "    int* d;\n    d = new int[3];\n    *d = 4;", "    s = a[1]\n", "    b[0] = s\n", "    d[0] = 4\n")]
     // a variable passed to a pointer or reference to a value goes in a RefObject and gets its value back; a reference is passed on
     [InlineData("void set(int* out)\n{\n    *out = 5;\n}", "    int y = 0;\n    set(&y);", "    out.arg_value = 5\n", "    temp_ref_y = RefObject(y)\n    set(temp_ref_y)\n    y = temp_ref_y.arg_value\n")]
     [InlineData("void inc(int& x)\n{\n    x++;\n}\nvoid twice(int& x, int* p)\n{\n    inc(x);\n    inc(*p);\n    int* q = &x;\n}", "", "def twice(x, p):\n    inc(x)\n    inc(p)\n    q = x\n")]

@@ -133,7 +133,7 @@ internal sealed class ConversionContext
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         LambdaStatements.TryConvert(ref line, lines, lineIndex);
-        PointerStatements.Convert(ref line, lineIndex);
+        PointerStatements.Convert(ref line, lines, lineIndex);
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
         else if (CurrentClass != null) RenameStaticFields(ref line);
         ConvertGlobalReferences(ref line, lines, lineIndex, target);

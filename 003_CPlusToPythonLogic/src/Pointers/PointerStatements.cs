@@ -126,16 +126,17 @@ internal static class PointerStatements
             if (depth <= 0 && i > lineIndex && lines[i].Contains('}')) break;
         }
         string body = string.Join("\n", lines.Skip(lineIndex + 1).Take(methodEnd - lineIndex));
+        int bodyOpen = lines.FindIndex(lineIndex, line => line.Contains('{'));
         foreach (var (kind, type, name) in Parameters(header, header.IndexOf('(')))
         {
             parameterNames.Add(name);
             if (kind != Kind.None)
-                variables[name] = new Variable(kind == Kind.ValuePointer && TextUtil.IndexOfCode(body, name + "[", 0, true) > -1 ? Kind.ArrayPointer : kind, type);
+                variables[name] = new Variable(kind == Kind.ValuePointer && IsArray(name, lines, bodyOpen, type, "", TextUtil.IndexOfCode(body, name + "[", 0, true) > -1) ? Kind.ArrayPointer : kind, type);
         }
     }
 
     // a statement of the main pass
-    internal static void Convert(ref string line, int lineIndex)
+    internal static void Convert(ref string line, List<string> lines, int lineIndex)
     {
         if (methodEnd > -1 && lineIndex > methodEnd)
         {
@@ -149,7 +150,7 @@ internal static class PointerStatements
             return;
         if (TryDelete(ref line, indent, text))
             return;
-        string declared = Declare(ref line, text);
+        string declared = Declare(ref line, text, lines, lineIndex);
         Assign(ref line, text);
         var before = new List<string>();
         var after = new List<string>();
@@ -199,8 +200,13 @@ internal static class PointerStatements
         return true;
     }
 
+    // a pointer used as an array (ArrayConversion.IsArrayVariable); one that is also moved by pointer arithmetic, which that
+    // counts as no array, is one still when it is indexed or allocated as an array, as a Python list is all it can be
+    private static bool IsArray(string name, List<string> lines, int lineIndex, string type, string declaration, bool indexedOrAllocated) =>
+        ArrayConversion.IsArrayVariable(name, lines, lineIndex, type, declaration, false, out _) || indexedOrAllocated;
+
     // a declaration of a pointer, reference or object variable: what it points to, and the allocation or copy it is made with
-    private static string Declare(ref string line, string text)
+    private static string Declare(ref string line, string text, List<string> lines, int lineIndex)
     {
         string name = DeclaredName(text, out string left, out string type, out int end);
         if (name.Length == 0)
@@ -213,7 +219,7 @@ internal static class PointerStatements
         if (kind == Kind.ValuePointer)
         {
             int nameIndex = TextUtil.IndexOfWord(line, name, 0, true);
-            if (value.StartsWith("new ") && value.Contains('[') || PointerConversion.ConvertAllocation(ref line, name, baseType, nameIndex))
+            if (PointerConversion.ConvertAllocation(ref line, name, baseType, nameIndex) || IsArray(name, lines, lineIndex, baseType, text, value.StartsWith("new ") && value.Contains('[')))
                 kind = Kind.ArrayPointer;
             else if (variables.TryGetValue(value, out Variable source) && source.Kind == Kind.ArrayPointer)
                 kind = Kind.ArrayPointer;
