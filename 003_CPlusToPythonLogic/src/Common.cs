@@ -1000,7 +1000,7 @@ internal static partial class Common
 				{
 					var element = listOfVariablesAndTypes[i].Trim();
 
-					if (element.EndsWith(']'))
+					if (element.Split('=')[0].TrimEnd().EndsWith(']'))
 					{
 						var posOfOpenBracket = element.IndexOf('[');
 

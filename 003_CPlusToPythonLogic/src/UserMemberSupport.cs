@@ -29,20 +29,22 @@ internal sealed class MethodParameter
         DefaultValue = defaultValue;
     }
 
-    // the parameters of a C++ parameter list ("int a, const char* b = nullptr")
+    // the parameters of a C++ parameter list ("int a, const char* b = nullptr"), named by Common.GetParameterNames
+    // ("args" for '...' and a function pointer, which it gives no name)
     public static List<MethodParameter> Parse(string parameterList)
     {
         var parameters = new List<MethodParameter>();
-        foreach (string parameter in Conversion.GetSameLevelItemsList(parameterList, ",", true))
+        List<string> items = Conversion.GetSameLevelItemsList(parameterList, ",", true);
+        IReadOnlyList<string> names = Common.GetParameterNames("(" + parameterList + ")");
+        for (int i = 0; i < items.Count; i++)
         {
+            string parameter = items[i];
             if (parameter.Length == 0 || parameter == "void")
                 continue;
             int equals = parameter.IndexOf('=');
             string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Split('[')[0].TrimEnd();
-            int start = declarator.Length;
-            while (start > 0 && (char.IsLetterOrDigit(declarator[start - 1]) || declarator[start - 1] == '_'))
-                start--;
-            parameters.Add(new MethodParameter(start < declarator.Length ? declarator.Substring(start) : "args", declarator.Substring(0, start).Trim(),
+            string name = i < names.Count && names[i].Length > 0 ? names[i] : "args";
+            parameters.Add(new MethodParameter(name, declarator.EndsWith(name) ? declarator.Substring(0, declarator.Length - name.Length).Trim() : declarator,
                 equals > -1 ? parameter.Substring(equals + 1).Trim() : ""));
         }
         return parameters;
