@@ -6,13 +6,7 @@ public class DeclarationWiringTests
 {
     public DeclarationWiringTests() => _g2200._g2215 = "    ";
 
-    private static string ConvertFile(string code)
-    {
-        _g158._g3();
-        var converter = new CppToPythonConverter(code, false, "main.cpp", false);
-        converter.Convert();
-        return converter.ConvertedCode;
-    }
+    private static string ConvertFile(string code) => Converted.Python(code, "main.cpp");
 
     [Fact]
     public void UserFunctionHidesLibraryFunctionOfSameName()

@@ -28,14 +28,6 @@ public class DesktopTestApp
 [Collection( "Passes" )]
 public class DesktopTests
 {
-    private static string Convert( string source )
-    {
-        _g158._g3();
-        CppToPythonConverter converter = new CppToPythonConverter( source, true, "", false );
-        converter.Convert();
-        return converter.ConvertedCode;
-    }
-
     private static void Click( Button button ) => button.RaiseEvent( new RoutedEventArgs( Button.ClickEvent ) );
 
     [Fact]
@@ -86,7 +78,7 @@ public class DesktopTests
     {
         _g1912.Copyright_LorriVik_g1944();
         string source = "typedef int BOOL;\r\nBOOL same(BOOL b)\r\n{\r\n    return b;\r\n}\r\n";
-        Assert.DoesNotContain( "BOOL", Convert( source ) );
+        Assert.DoesNotContain( "BOOL", Converted.Python( source ) );
 
         winMiscOptions window = (winMiscOptions)UserInterface.GetOptionsWindow( "Miscellaneous Options" );
         window.Show();
@@ -96,7 +88,7 @@ public class DesktopTests
         {
             Assert.Equal( DialogOutcome.OK, window.DialogOutcome );
             Assert.False( Options.CPlusPlus.ConvertBOOLTypedefToBool );
-            Assert.Contains( "BOOL", Convert( source ) );
+            Assert.Contains( "BOOL", Converted.Python( source ) );
         }
         finally
         {
@@ -118,7 +110,7 @@ public class DesktopTests
         Click( window.FindControl<Button>( "cmdOK" ) );
         try
         {
-            string python = Convert( "int total = 0;\r\nint totals = total + 1;\r\n" );
+            string python = Converted.Python( "int total = 0;\r\nint totals = total + 1;\r\n" );
             Assert.Contains( "grand_total = 0", python );
             Assert.Contains( "totals = grand_total + 1", python );
         }
@@ -143,7 +135,7 @@ public class DesktopTests
         Click( window.FindControl<Button>( "cmdOK" ) );
         try
         {
-            string python = Convert( "class Counter\r\n{\r\npublic:\r\n    int count;\r\n    int get() { return count; }\r\n};\r\n" );
+            string python = Converted.Python( "class Counter\r\n{\r\npublic:\r\n    int count;\r\n    int get() { return count; }\r\n};\r\n" );
             Assert.Contains( "self.total_count = 0", python );
             Assert.Contains( "return self.total_count", python );
         }

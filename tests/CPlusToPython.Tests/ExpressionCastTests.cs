@@ -29,11 +29,5 @@ public class ExpressionCastTests
         finally { Options.CPlusPlus.ConvertCharacterArraysToStrings = true; }
     }
 
-    private static string Convert(string statement)
-    {
-        _g158._g3();
-        var converter = new CppToPythonConverter("void f()\r\n{\r\n    " + statement + "\r\n        g();\r\n}\r\n", true, "", false);
-        converter.Convert();
-        return converter.ConvertedCode;
-    }
+    private static string Convert(string statement) => Converted.Python("void f()\r\n{\r\n    " + statement + "\r\n        g();\r\n}\r\n");
 }

@@ -63,10 +63,8 @@ public class ExpressionTests
         Options.Python.SwitchToMatchCase = true;
         try
         {
-            _g158._g3();
-            var converter = new CppToPythonConverter("int name(int c)\r\n{\r\n    switch (c)\r\n    {\r\n    case 1: return 10;\r\n    default: return 0;\r\n    }\r\n}", true, "", false);
-            converter.Convert();
-            Assert.Contains("    match c:\r\n        case 1:\r\n            return 10\r\n        case other:\r\n            return 0", converter.ConvertedCode);
+            Assert.Contains("    match c:\r\n        case 1:\r\n            return 10\r\n        case other:\r\n            return 0",
+                Converted.Python("int name(int c)\r\n{\r\n    switch (c)\r\n    {\r\n    case 1: return 10;\r\n    default: return 0;\r\n    }\r\n}"));
         }
         finally
         {

@@ -8,14 +8,6 @@ public class OrphanedMethodTests
     private const string CircleSource = "#include \"circle.h\"\nCircle::Circle(float r) { radius = r; }\nfloat Circle::area() { return radius * radius; }\n";
     private const string MainSource = "#include \"circle.h\"\nint main()\n{\n    Circle c(2.0f);\n    return 0;\n}\n";
 
-    private static string Convert(string source)
-    {
-        _g158._g3();
-        var converter = new CppToPythonConverter(source, true, "", false);
-        converter.Convert();
-        return converter.ConvertedCode;
-    }
-
     // the folder's files, the source file that defines the methods in a folder of its own (converted after the files above it)
     private static async Task<string> ConvertFolder(string definingFolder)
     {
@@ -31,7 +23,7 @@ public class OrphanedMethodTests
     [Fact]
     public void ImplementationsBeforeTheirClassMoveIntoIt()
     {
-        string python = Convert("Circle::Circle(float r) { radius = r; }\r\nint Circle::twice(int n) { return n * 2; }\r\nclass Circle\r\n{\r\npublic:\r\n    Circle(float r);\r\n    static int twice(int n);\r\nprivate:\r\n    float radius;\r\n};\r\n");
+        string python = Converted.Python("Circle::Circle(float r) { radius = r; }\r\nint Circle::twice(int n) { return n * 2; }\r\nclass Circle\r\n{\r\npublic:\r\n    Circle(float r);\r\n    static int twice(int n);\r\nprivate:\r\n    float radius;\r\n};\r\n");
 
         Assert.Contains("class Circle:\r\n    def __init__(self, r):", python);
         Assert.Contains("    @staticmethod\r\n    def twice(n):\r\n        return n * 2", python);
@@ -41,7 +33,7 @@ public class OrphanedMethodTests
     [Fact]
     public void ImplementationsOfAClassOnlyReadFollowTheCodeWithTheirNote()
     {
-        string python = Convert("//Dorbevo Process Only Start\r\n" + CircleHeader + "//Dorbevo Process Only End\r\nfloat Circle::area()\r\n{\r\n    return 1;\r\n}\r\n");
+        string python = Converted.Python("//Dorbevo Process Only Start\r\n" + CircleHeader + "//Dorbevo Process Only End\r\nfloat Circle::area()\r\n{\r\n    return 1;\r\n}\r\n");
 
         Assert.DoesNotContain("class Circle", python);
         Assert.Contains("declaration of the following method implementation was not found:\r\n    float area()", python);

@@ -121,11 +121,8 @@ public class EndToEndTests
     [Fact]
     public void SmallClassBecomesAPythonClass()
     {
-        _g158._g3();
         string source = "#include <iostream>\r\n\r\nclass Counter\r\n{\r\nprivate:\r\n    int count;\r\npublic:\r\n    Counter(int start)\r\n    {\r\n        count = start;\r\n    }\r\n    void increment()\r\n    {\r\n        if (count >= 0 && true)\r\n            count++;\r\n    }\r\n    int get() const { return count; }\r\n};\r\n";
-        var converter = new CppToPythonConverter(source, true, "", false);
-        converter.Convert();
-        string python = converter.ConvertedCode;
+        string python = Converted.Python(source);
         Assert.Contains("class Counter:", python);
         Assert.Contains("    def __init__(self, start):", python);
         Assert.Contains("    def increment(self):", python);
@@ -145,10 +142,7 @@ public class EndToEndTests
     [InlineData("log(\"2.0f\", a1f, 0xFF);", "log(\"2.0f\", a1f, 0xFF)")]
     public void NumericLiteralsLoseTheirSuffixes(string statement, string expected)
     {
-        _g158._g3();
-        var converter = new CppToPythonConverter("void f()\r\n{\r\n    " + statement + "\r\n}\r\n", true, "", false);
-        converter.Convert();
-        Assert.Contains("    " + expected + "\r\n", converter.ConvertedCode + "\r\n");
+        Assert.Contains("    " + expected + "\r\n", Converted.Python("void f()\r\n{\r\n    " + statement + "\r\n}\r\n") + "\r\n");
     }
 
     [Theory]
@@ -156,14 +150,11 @@ public class EndToEndTests
     [InlineData("  ", "\t")]
     public void EachLevelOfTheSourceIsOneLevelOfTheIndentationOption(string sourceLevel, string level)
     {
-        _g158._g3();
         _g2200._g2215 = level;
         try
         {
             string source = "class A\r\n{\r\npublic:\r\n#int f(int x)\r\n#{\r\n##if (x > 0)\r\n###return x;\r\n##return 0;\r\n#}\r\n};\r\n";
-            var converter = new CppToPythonConverter(source.Replace("#", sourceLevel), true, "", false);
-            converter.Convert();
-            Assert.Contains("class A:\r\n#def f(self, x):\r\n##if x > 0:\r\n###return x\r\n##return 0".Replace("#", level), converter.ConvertedCode);
+            Assert.Contains("class A:\r\n#def f(self, x):\r\n##if x > 0:\r\n###return x\r\n##return 0".Replace("#", level), Converted.Python(source.Replace("#", sourceLevel)));
         }
         finally
         {
@@ -174,11 +165,7 @@ public class EndToEndTests
     [Fact]
     public void DeletedArraysUseTheArrayHelperWhichIsAppendedOnce()
     {
-        _g158._g3();
-        HelperClassRegistry.ResetAll();
-        var converter = new CppToPythonConverter("void release(Item** items, Item** more)\r\n{\r\n    delete[] items;\r\n    delete [] more;\r\n}", true, "", false);
-        converter.Convert();
-        string python = converter.ConvertedCode;
+        string python = Converted.Python("void release(Item** items, Item** more)\r\n{\r\n    delete[] items;\r\n    delete [] more;\r\n}");
         Assert.Contains("    Arrays.delete_array(items)", python);
         Assert.Contains("    Arrays.delete_array(more)", python);
         Assert.Single(System.Text.RegularExpressions.Regex.Matches(python, "class Arrays:"));
@@ -191,11 +178,9 @@ public class EndToEndTests
         string source = "void fill()\r\n{\r\n" + string.Join("\r\n", System.Linq.Enumerable.Range(1, AppCore.FreeEditionLineLimit + 10).Select(i => "    total += " + i + ";")) + "\r\n}";
         foreach (bool snippet in new[] { false, true })
         {
-            _g158._g3();
-            var converter = new CppToPythonConverter(source, snippet, snippet ? "" : "fill.cpp", false);
-            converter.Convert();
-            Assert.Equal(!snippet, converter.ConvertedCode.StartsWith(AppCore.LimitedEditionNotice));
-            Assert.Equal(snippet, converter.ConvertedCode.Contains("total += " + (AppCore.FreeEditionLineLimit + 10)));
+            string python = Converted.Python(source, snippet ? "" : "fill.cpp");
+            Assert.Equal(!snippet, python.StartsWith(AppCore.LimitedEditionNotice));
+            Assert.Equal(snippet, python.Contains("total += " + (AppCore.FreeEditionLineLimit + 10)));
         }
     }
 
@@ -209,11 +194,9 @@ public class EndToEndTests
     public void SamplesConvertToPython(Sample sample, string expected)
     {
         Samples.GetSourceAndTarget(sample, out string source, out _);
-        _g158._g3();
-        var converter = new CppToPythonConverter(source, true, "", false);
-        converter.Convert();
-        Assert.Contains(expected, converter.ConvertedCode);
-        foreach (string line in converter.ConvertedCode.Split("\r\n"))
+        string python = Converted.Python(source);
+        Assert.Contains(expected, python);
+        foreach (string line in python.Split("\r\n"))
             Assert.False(line.TrimEnd().EndsWith(';') || line.TrimEnd().EndsWith('{'), line);
     }
 }

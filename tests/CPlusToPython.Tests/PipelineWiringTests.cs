@@ -8,11 +8,8 @@ public class PipelineWiringTests
 
     private static string ConvertFile(string body, string declarations = "")
     {
-        _g158._g3();
-        var converter = new CppToPythonConverter("#include <iostream>\r\nusing namespace std;\r\n" + declarations + "\r\nint main()\r\n{\r\n" + body + "\r\n    return 0;\r\n}\r\n", false, "main.cpp", false);
-        try { converter.Convert(); }
+        try { return Converted.Python("#include <iostream>\r\nusing namespace std;\r\n" + declarations + "\r\nint main()\r\n{\r\n" + body + "\r\n    return 0;\r\n}\r\n", "main.cpp"); }
         finally { FileContext.UsesStdNamespace = false; }
-        return converter.ConvertedCode;
     }
 
     [Fact]

@@ -7,13 +7,8 @@ public class PointerTests
 {
     public PointerTests() => _g2200._g2215 = "    ";
 
-    private static string Convert(string declarations, string body)
-    {
-        _g158._g3();
-        var converter = new CppToPythonConverter(declarations + "\r\nint main()\r\n{\r\n" + body.Replace("\n", "\r\n") + "\r\n    return 0;\r\n}\r\n", true, "", false);
-        converter.Convert();
-        return converter.ConvertedCode.Replace("\r\n", "\n");
-    }
+    private static string Convert(string declarations, string body) =>
+        Converted.Python(declarations + "\r\nint main()\r\n{\r\n" + body.Replace("\n", "\r\n") + "\r\n    return 0;\r\n}\r\n").Replace("\r\n", "\n");
 
     [Theory]
     // a pointer to a value is a RefObject; one that is indexed or allocated as an array is a list

@@ -8,14 +8,6 @@ using LogicOptions = dorbevoConversionLogic.Options;
 [Collection("Passes")]
 public class PreprocessorTests
 {
-    private static string ConvertSnippet(string source)
-    {
-        _g158._g3();
-        var converter = new CppToPythonConverter(source, true, "", false);
-        converter.Convert();
-        return converter.ConvertedCode;
-    }
-
     // the #define macros are kept and replaced by the define store (MacroReplacer) in the cleanup pass
     [Theory]
     [InlineData("#define LIMIT COUNT + 1", "n = f(\"LIMIT\", LIMIT, LIMITX);", "n = f(\"LIMIT\", COUNT + 1, LIMITX)", true)]
@@ -27,7 +19,7 @@ public class PreprocessorTests
     [InlineData("#define F(x) 42", "n = F(1);", "n = 42", false)]
     public void MacrosAreReplacedInLine(string defines, string statement, string expected, bool originalLineKept)
     {
-        string python = ConvertSnippet(defines + "\r\nvoid f()\r\n{\r\n    " + statement + "\r\n}");
+        string python = Converted.Python(defines + "\r\nvoid f()\r\n{\r\n    " + statement + "\r\n}");
         Assert.Contains("    " + expected + "\r\n", python + "\r\n");
         Assert.Equal(originalLineKept, python.Contains("# C++ TO PYTHON CONVERTER NOTE: The following #define macro was replaced in-line:\r\n# ORIGINAL LINE: #define "));
     }
@@ -38,7 +30,7 @@ public class PreprocessorTests
     [InlineData("void f()\r\n{\r\n    s = \"ab\\\r\ncd\";\r\n}", "    s = \"abcd\"\r\n")]
     [InlineData("void f()\r\n{\r\n    std::string::size_type k = 0;\r\n    throw std::runtime_error(\"bad\");\r\n}", "    k = 0\r\n    raise RuntimeError(\"bad\")\r\n")]
     [InlineData("void f()\r\n{\r\n    g(std::vector<int>{1, 2});\r\n}", "    g(list([1, 2]))\r\n")]
-    public void StatementsArePreConverted(string source, string expected) => Assert.Contains(expected, ConvertSnippet(source) + "\r\n");
+    public void StatementsArePreConverted(string source, string expected) => Assert.Contains(expected, Converted.Python(source) + "\r\n");
 
     [Fact]
     public void FunctionMacrosStayWhenNotExpandedInline()
@@ -47,7 +39,7 @@ public class PreprocessorTests
         LogicOptions.expandMacrosInline = false;
         try
         {
-            string python = ConvertSnippet("#define SQUARE(x) ((x)*(x))\r\nint a = SQUARE(b);");
+            string python = Converted.Python("#define SQUARE(x) ((x)*(x))\r\nint a = SQUARE(b);");
             Assert.Contains("a = SQUARE(b)", python);
             Assert.Contains("There is no preprocessor in Python:\r\n##define SQUARE(x) ((x)*(x))", python);
         }

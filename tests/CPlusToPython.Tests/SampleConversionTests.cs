@@ -58,9 +58,6 @@ public class SampleConversionTests
         "def f(c):\n    if c == 'a':\n        return 1\n    elif c == 'c':\n        foo()\n    return 0")]
     public void SwitchesWithLabelsAtTheSwitchIndentBecomeIfChains(string source, string expected)
     {
-        _g158._g3();
-        var converter = new CppToPythonConverter(source.Replace("\n", "\r\n"), true, "", false);
-        converter.Convert();
-        Assert.Equal(expected, converter.ConvertedCode.Trim().Replace("\r\n", "\n"));
+        Assert.Equal(expected, Converted.Python(source.Replace("\n", "\r\n")).Trim().Replace("\r\n", "\n"));
     }
 }

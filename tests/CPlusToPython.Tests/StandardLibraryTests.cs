@@ -56,11 +56,9 @@ public class StandardLibraryOptionTests
         _g1912._g1962.Add(new FunctionReplacementData("sqrt", "", 1, 1, false, true, "sq_root", "MyMath", 0));
         try
         {
-            _g158._g3();
-            var converter = new CppToPythonConverter("double root(double x)\r\n{\r\n    return sqrt(x);\r\n}", false, "root.cpp", false);
-            converter.Convert();
-            Assert.Contains("    return MyMath.sq_root(x)", converter.ConvertedCode);
-            Assert.DoesNotContain("math.", converter.ConvertedCode);
+            string python = Converted.Python("double root(double x)\r\n{\r\n    return sqrt(x);\r\n}", "root.cpp");
+            Assert.Contains("    return MyMath.sq_root(x)", python);
+            Assert.DoesNotContain("math.", python);
         }
         finally
         {

@@ -1,0 +1,12 @@
+// C++ converted as the programs convert it (CppToPythonConverter), after the state of earlier conversions is reset:
+// a snippet, as the desktop's snippet window converts it, or a file of the given name, behind the Free Edition's line limit.
+internal static class Converted
+{
+    internal static string Python(string source, string fileName = "")
+    {
+        _g158._g3();
+        var converter = new CppToPythonConverter(source, fileName.Length == 0, fileName, false);
+        converter.Convert();
+        return converter.ConvertedCode;
+    }
+}
