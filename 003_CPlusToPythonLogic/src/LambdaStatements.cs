@@ -79,14 +79,7 @@ internal static class LambdaStatements
             lines[close] = StringHelper.LeadingWhitespace(lines[close]) + "}";
             lines.Insert(close + 1, indent + prefix.TrimStart() + name + suffix);
         }
-        var names = new List<string>();
-        foreach (string parameter in TextUtils.SplitOutsideBrackets(parameters, ',', true))
-        {
-            int equals = parameter.IndexOf('=');
-            string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).TrimEnd();
-            if (declarator.Length > 0 && declarator != "void")
-                names.Add(IdentifierParser.GetIdentifierBefore(declarator, declarator.Length - 1) + (equals > -1 ? "=" + parameter.Substring(equals + 1).Trim() : ""));
-        }
+        List<string> names = MethodParameter.Parse(parameters).Select(parameter => parameter.PythonText).ToList();
         // the enclosing method's variables that a lambda capturing by reference assigns are nonlocal in the local function
         if (BracketMatcher.GetBracketContents(line, bracket).Contains('&'))
         {

@@ -22,6 +22,9 @@ internal sealed class MethodParameter
     public string TypeName { get; }
     public string DefaultValue { get; }
 
+    // the parameter as a Python method header writes it: its name, and its default value
+    public string PythonText => Name + (DefaultValue.Length > 0 ? "=" + DefaultValue : "");
+
     public MethodParameter(string name, string typeName, string defaultValue)
     {
         Name = name;

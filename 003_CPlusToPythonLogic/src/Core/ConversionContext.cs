@@ -433,7 +433,7 @@ internal sealed class ConversionContext
         var parameters = new List<string>();
         if (className != null && !isStatic) parameters.Add("self");
         foreach (MethodParameter parameter in methodParameters)
-            parameters.Add(parameter.Name + (parameter.DefaultValue.Length > 0 ? "=" + parameter.DefaultValue : ""));
+            parameters.Add(parameter.PythonText);
         locals = methodParameters.DistinctBy(parameter => parameter.Name).ToDictionary(parameter => parameter.Name, parameter => parameter.TypeName);
 
         Scope classScope = className != null ? scopes.Peek() : null;
