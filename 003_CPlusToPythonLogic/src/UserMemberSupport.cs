@@ -21,15 +21,17 @@ internal sealed class MethodParameter
     public string Name { get; }
     public string TypeName { get; }
     public string DefaultValue { get; }
+    public bool IsArray { get; }
 
     // the parameter as a Python method header writes it: its name, and its default value
     public string PythonText => Name + (DefaultValue.Length > 0 ? "=" + DefaultValue : "");
 
-    public MethodParameter(string name, string typeName, string defaultValue)
+    public MethodParameter(string name, string typeName, string defaultValue, bool isArray = false)
     {
         Name = name;
         TypeName = typeName;
         DefaultValue = defaultValue;
+        IsArray = isArray;
     }
 
     // the parameters of a C++ parameter list ("int a, const char* b = nullptr"), named by Common.GetParameterNames
@@ -48,7 +50,7 @@ internal sealed class MethodParameter
             string declarator = (equals > -1 ? parameter.Substring(0, equals) : parameter).Split('[')[0].TrimEnd();
             string name = i < names.Count && names[i].Length > 0 ? names[i] : "args";
             parameters.Add(new MethodParameter(name, declarator.EndsWith(name) ? declarator.Substring(0, declarator.Length - name.Length).Trim() : declarator,
-                equals > -1 ? parameter.Substring(equals + 1).Trim() : ""));
+                equals > -1 ? parameter.Substring(equals + 1).Trim() : "", parameter.Contains('[')));
         }
         return parameters;
     }

@@ -84,21 +84,17 @@ internal static class PointerStatements
         var parameters = new List<(Kind, string, string)>();
         int close = TextUtils.FindClosing(header, open);
         if (close == -1) return parameters;
-        foreach (string parameter in TextUtils.SplitOutsideBrackets(header.Substring(open + 1, close - open - 1), ',', true))
+        foreach (MethodParameter parameter in MethodParameter.Parse(header.Substring(open + 1, close - open - 1)))
         {
-            if (parameter.Length == 0 || parameter == "void")
-                continue;
-            string declarator = parameter.Split('=')[0].Split('[')[0].Trim();
-            string name = IdentifierParser.GetIdentifierBefore(declarator, declarator.Length - 1);
-            string type = declarator.Substring(0, declarator.Length - name.Length).Trim();
-            if (name.Length == 0 || type.Length == 0 || type.EndsWith("&&"))
+            string type = parameter.TypeName;
+            if (type.Length == 0 || type.EndsWith("&&"))
             {
-                parameters.Add((Kind.None, "", name));
+                parameters.Add((Kind.None, "", parameter.Name));
                 continue;
             }
             bool isConst = type.StartsWith("const ") || type.Contains(" const");
             string baseType = string.Join(" ", type.TrimEnd('*', '&', ' ').Split(' ').Where(word => word is not ("const" or "struct" or "class")));
-            parameters.Add((KindOf(type, baseType, isConst, parameter.Contains('[')), baseType, name));
+            parameters.Add((KindOf(type, baseType, isConst, parameter.IsArray), baseType, parameter.Name));
         }
         return parameters;
     }
