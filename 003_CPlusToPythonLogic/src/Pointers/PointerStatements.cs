@@ -310,7 +310,7 @@ internal static class PointerStatements
     private static void Assign(ref string line, string text)
     {
         int equals = text.IndexOf('=');
-        if (equals <= 0 || equals + 1 >= text.Length || text[equals + 1] == '=' || "!<>+-*/%&|^".Contains(text[equals - 1]))
+        if (equals == -1 || equals + 1 >= text.Length || text[equals + 1] == '=' || Common.IsPrecededByOperator(text, equals))
             return;
         string target = text.Substring(0, equals).Trim();
         string source = text.Substring(equals + 1).Trim().TrimEnd(';').Trim();
