@@ -134,7 +134,7 @@ internal sealed class ConversionContext
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
         LambdaStatements.TryConvert(ref line, lines, lineIndex);
         ConvertMemberArrows(ref line);
-        PointerStatements.Convert(ref line, lineIndex);
+        PointerStatements.Convert(ref line, lines, lineIndex);
         if (CurrentMethod is Scope method) ConvertMemberReferences(ref line, method, lines, lineIndex, target);
         else if (CurrentClass != null) RenameStaticFields(ref line);
         else if (!AtFileLevel) ConvertObjectMembers(ref line, "", new Scope(), lines, lineIndex, target); // a function outside the classes
@@ -451,7 +451,7 @@ internal sealed class ConversionContext
         var parameters = new List<string>();
         if (className != null && !isStatic) parameters.Add("self");
         foreach (MethodParameter parameter in methodParameters)
-            parameters.Add(parameter.Name + (parameter.DefaultValue.Length > 0 ? "=" + parameter.DefaultValue : ""));
+            parameters.Add(parameter.PythonText);
         locals = methodParameters.DistinctBy(parameter => parameter.Name).ToDictionary(parameter => parameter.Name, parameter => parameter.TypeName);
 
         Scope classScope = className != null ? scopes.Peek() : null;
