@@ -154,6 +154,9 @@ public class DeclarationWiringTests
     // members inherited from a class of the file are reached the same way
     [InlineData("class Base\n{\nprotected:\n    int count;\npublic:\n    static int make() { return 1; }\n};\nclass D : public Base\n{\n    void g() { count = make(); }\n};\n",
         "        self.count = Base.make()")]
+    // a base class's instance member named through its class is reached through super() (a field through self)
+    [InlineData("class B\n{\nprotected:\n    int count;\npublic:\n    static int make() { return 1; }\n    virtual int draw() { return 1; }\n};\nclass D : public B\n{\n    int draw() override { return B::draw() + B::count + B::make(); }\n};\n",
+        "        return super().draw() + self.count + B.make()")]
     // the uses of a class's indexer (operator[]) call its get and set
     [InlineData("class Row\n{\npublic:\n    int c[4];\n    int& operator[](int i)\n    {\n        return c[i];\n    }\n};\nclass T\n{\n    Row first;\n    void Fill(Row& r)\n    {\n        first[1] = r[2];\n    }\n};\n",
         "    def set(self, i, value):\n        self.c[i] = value", "        self._first.set(1, r.get(2))")]

@@ -380,6 +380,7 @@ internal sealed class ConversionContext
         if (owner.Length == 0) return;
         ConvertMethodAddresses(ref line, owner);
         ConvertIndexerUses(ref line);
+        ConvertBaseQualifiers(ref line);
         // the class's own members, then those it inherits from the classes of the file
         for (UserTypeInfo type = registry.FindTypeByFullName(owner, 0); type != null; type = BaseClass(type))
         {
@@ -390,6 +391,24 @@ internal sealed class ConversionContext
         registry.ConvertOuterClassMethodCalls(ref line, owner, target, lines, ref lineIndex, method.IsStatic, method.IsConstructor, this);
         ConvertObjectMembers(ref line, owner, method, lines, lineIndex, target);
         registry.ConvertConstructorCalls(ref line, CurrentClassScope?.Bases.ConvertAll(name => new BaseTypeReference(name)), target, lines, ref lineIndex, method.IsStatic, this);
+    }
+
+    // "Base::draw()" of an instance member of a base class is "base.draw()" (with the member's Python name), which the final
+    // pass writes "super().draw()" ("self.count" for a field)
+    private void ConvertBaseQualifiers(ref string line)
+    {
+        foreach (string baseName in CurrentClassScope?.Bases ?? [])
+        {
+            string owner = UserMemberRegistry.Instance.FindType(baseName, 0)?.QualifiedName ?? "";
+            for (int at = TextUtil.IndexOfWord(line, baseName, 0, true); at > -1 && owner.Length > 0; at = TextUtil.IndexOfWord(line, baseName, at + 1, true))
+            {
+                string name = StringHelper.StartsAt(line, at + baseName.Length, "::", false, true) ? IdentifierParser.ReadIdentifier(line, at + baseName.Length + 2) : "";
+                UserMethod method = name.Length > 0 ? UserMemberRegistry.Instance.FindMethod(owner, name) : null;
+                UserField field = method == null && name.Length > 0 ? UserMemberRegistry.Instance.FindField(owner, name) : null;
+                string finalName = method != null && !method.Declaration.IsStatic ? method.FinalName : field != null && !field.IsStatic ? field.FinalName : "";
+                if (finalName.Length > 0) line = StringEdit.Replace(line, at, baseName.Length + 2 + name.Length, Keywords.BaseKeyword + "." + finalName);
+            }
+        }
     }
 
     // the members reached through objects of the file's classes ("o.m_x") take their Python names; those of the class being
