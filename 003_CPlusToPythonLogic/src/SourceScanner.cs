@@ -28,8 +28,8 @@ internal static class SourceScanner
             string name = text.EndsWith(';') ? "" : TypeNameDeclared(text);
             if (name.Length > 0 && !text.StartsWith("enum"))
                 classes.Push((name, depth, text.StartsWith("struct") ? "public" : "private"));
-            else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && text is "public:" or "private:" or "protected:")
-                classes.Push((classes.Pop() with { Access = text.TrimEnd(':') }));
+            else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && Common.IsAccessSpecifier(text, out string specifier))
+                classes.Push((classes.Pop() with { Access = specifier }));
             else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && text.IndexOf('(') > 0 && (text.EndsWith('{') || i + 1 < lines.Count && lines[i + 1].Trim().StartsWith('{')))
             {
                 string method = IdentifierParser.GetIdentifierBefore(text, text.IndexOf('(') - 1);
@@ -93,8 +93,8 @@ internal static class SourceScanner
             }
             else if (currentClass != null && depth == typeDepth + 1)
             {
-                if (text is "public:" or "private:" or "protected:")
-                    access = text.TrimEnd(':');
+                if (Common.IsAccessSpecifier(text, out string specifier))
+                    access = specifier;
                 else
                 {
                     CurrentScope.Instance.Access = access;

@@ -92,9 +92,9 @@ internal sealed class ConversionContext
 
         if (Common.IsUsingStatement(text) && !text.Contains('=')) return; // 'using namespace std;': Python names need no using directive
 
-        if (text is "public:" or "private:" or "protected:")
+        if (Common.IsAccessSpecifier(text, out string specifier))
         {
-            access = text.TrimEnd(':');
+            access = specifier;
             return;
         }
 
@@ -260,7 +260,7 @@ internal sealed class ConversionContext
         for (int i = lineIndex + 1; i < lines.Count; i++)
         {
             string text = lines[i].Trim();
-            if (text.Length == 0 || text == "{" || text == "ignore" || text.EndsWith(':') && text is "public:" or "private:" or "protected:") continue;
+            if (text.Length == 0 || text == "{" || text == "ignore" || Common.IsAccessSpecifier(text, out _)) continue;
             string memberIndent = StringHelper.LeadingWhitespace(lines[i]);
             return memberIndent.Length > indent.Length && memberIndent.StartsWith(indent) && !text.StartsWith('}') ? memberIndent.Substring(indent.Length) : _g2200._g2215;
         }
