@@ -200,15 +200,10 @@ internal static class Copyright_LorriVik_g1
         string after = text.Substring(close + 1).Trim();
         if (name.Length == 0 || before.Length == 0 && !name.Contains("::") || StatementWords.Contains(before) || !(after.Length == 0 || after.StartsWith('{') || after.EndsWith(';') && !after.Contains('(') || after.StartsWith("const") || after.StartsWith(':') || after.StartsWith("override") || after.StartsWith("noexcept")))
             return false;
-        string parameters = text.Substring(open + 1, close - open - 1).Trim();
-        if (parameters.Length > 0 && parameters != "void")
+        if (text.Substring(open + 1, close - open - 1).Trim() != "void")
         {
-            foreach (string parameter in TextUtil.SplitTopLevel(parameters, ',', true))
-            {
-                parameterCount++;
-                if (TextUtil.IndexOfCode(parameter, "=", 0, true) > -1)
-                    optionalCount++;
-            }
+            Common.GetParameterCounts(text, out parameterCount, out int requiredCount);
+            optionalCount = parameterCount - requiredCount;
         }
         return true;
     }
