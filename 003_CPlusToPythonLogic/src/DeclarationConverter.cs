@@ -9,16 +9,17 @@ internal static class TypeConverter
     {
         ("unsigned long long", "int"), ("unsigned short", "int"), ("unsigned long", "int"), ("unsigned char", "int"),
         ("unsigned int", "int"), ("long long", "int"), ("long double", "float"), ("std::wstring", "str"),
-        ("std::string", "str"), ("std::vector", "list"), ("std::list", "list"), ("std::deque", "list"),
-        ("std::map", "dict"), ("std::unordered_map", "dict"), ("std::set", "set"), ("std::unordered_set", "set"), ("std::pair", "tuple"), ("std::tuple", "tuple"),
+        ("std::string", "str"), ("std::list", "list"), ("std::deque", "list"),
+        ("std::set", "set"), ("std::unordered_set", "set"), ("std::pair", "tuple"), ("std::tuple", "tuple"),
         ("wstring", "str"), ("string", "str"), ("wchar_t", "str"), ("double", "float"), ("size_t", "int"),
         ("unsigned", "int"), ("short", "int"), ("long", "int"), ("char", "str"),
     };
 
     // without 'std::' (using namespace std) the containers are only taken when their template arguments follow
+    // (ContainerTypes takes vector, map and unordered_map)
     private static readonly (string CppType, string PythonType)[] Containers =
     {
-        ("unordered_map", "dict"), ("unordered_set", "set"), ("vector", "list"), ("deque", "list"), ("map", "dict"),
+        ("unordered_set", "set"), ("deque", "list"),
     };
 
     internal static void ConvertTypes(ref string line)
@@ -30,6 +31,8 @@ internal static class TypeConverter
 
     internal static void ConvertTypeNames(ref string line)
     {
+        // the first commit's Python containers: std::vector<int> -> list<int>, std::map<K, V>::iterator -> dict_iterator<K, V>
+        ContainerTypes.ConvertContainerTypes(ref line, true);
         foreach (var (cppType, pythonType) in PythonTypes)
         {
             if (TextUtil.IndexOfWord(line, cppType, 0, true) > -1)
@@ -54,20 +57,14 @@ internal static class TypeConverter
                     line = line.Remove(pos, prefix.Length - 1);
             }
         }
-        // template arguments of the Python containers are dropped: list<int> -> list
-        foreach (string container in new[] { "list", "dict", "set", "tuple" })
+        // template arguments of the Python containers and of the file's class and function templates are dropped: list<int> -> list,
+        // Box<int>(3) -> Box(3), maxOf<int>(1, 2) -> maxOf(1, 2)
+        for (int open = TextUtil.IndexOfCode(line, "<", 0, true); open > 0; open = TextUtil.IndexOfCode(line, "<", open + 1, true))
         {
-            int pos = -1;
-            while ((pos = TextUtil.IndexOfWord(line, container, pos + 1, true)) > -1)
-            {
-                int open = pos + container.Length;
-                if (open < line.Length && line[open] == '<')
-                {
-                    int close = PythonTypeNames.ClosingAngle(line, open);
-                    if (close > -1)
-                        line = line.Remove(open, close - open + 1);
-                }
-            }
+            string name = IdentifierParser.GetIdentifierBefore(line, open - 1);
+            int close = name.Length > 0 && line[open - 1] != ' ' ? PythonTypeNames.ClosingAngle(line, open) : -1;
+            if (close > -1 && (ContainerTypes.IsTargetType(name) || name is "set" or "tuple" || TypeCache.IsType(name) || Templates.FunctionNames.Contains(name) && TextUtil.NextNonSpaceChar(line, close + 1) == '('))
+                line = line.Remove(open, close - open + 1);
         }
     }
 }
@@ -160,6 +157,11 @@ internal static class DeclarationConverter
         if (after.StartsWith('(') && (!after.EndsWith(')') || after.Substring(1, after.Length - 2).Trim().Length == 0
             || TextUtil.SplitTopLevel(after.Substring(1, after.Length - 2), ',', true).Exists(argument => ExpressionParser.IsDeclaration(argument, out _, out _))))
             return; // 'Type name()' and 'Type name(int a)' declare functions
+        if (SymbolTable.Current.GetTypeKind(type) == TypeKind.TemplateTypeParameter && TypeParameterValue(type, after, out string made))
+        {
+            line = indent + type + " " + name + made;
+            after = made.TrimStart();
+        }
         string declaration = line.Trim().TrimEnd(';').TrimEnd();
         if (after.StartsWith('{') && after.EndsWith('}'))
         {
@@ -184,12 +186,44 @@ internal static class DeclarationConverter
         string value = ArrayValue(declaration.Substring(equals + 3).Trim().TrimEnd(';').TrimEnd());
         if (value.StartsWith("new "))
             value = value.Substring(4).TrimStart();
+        if (ContainerTypes.IsIteratorType(type))
+            value = IteratorValue(type, value);
         string pythonType = type + templateArguments;
         TypeConverter.ConvertTypeNames(ref pythonType);
         if (value.StartsWith('{'))
             StandardLibraryConverter.ConvertContainerInitializer(ref value, pythonType, StlTypeNames.PythonTypeOf(pythonType));
         DeclaredTypes[name] = pythonType;
         line = indent + name + typeHint + " = " + value;
+    }
+
+    // a value of a type parameter's type made from one value is that value ('T r(v)', 'T r = T(v)' give ' = v'); made from
+    // none, it is declared without one and takes the type parameter's default value, None (Common.TryGetDefaultValue)
+    private static bool TypeParameterValue(string type, string after, out string made)
+    {
+        made = after.StartsWith('=') ? after.Substring(1).Trim() : after;
+        if (made.StartsWith(type + "(") || made.StartsWith(type + "{"))
+            made = made.Substring(type.Length);
+        if (!(made.StartsWith('(') && made.EndsWith(')') || made.StartsWith('{') && made.EndsWith('}')) || TextUtil.SplitTopLevel(made.Substring(1, made.Length - 2), ',', true).Count > 1)
+            return false;
+        made = made.Substring(1, made.Length - 2).Trim();
+        made = made.Length > 0 ? " = " + made : "";
+        return true;
+    }
+
+    // an iterator has no Python form outside a loop (the first commit's note); one at the start of a container iterates it:
+    // iter(v), iter(m.items()) for a map
+    private static string IteratorValue(string type, string value)
+    {
+        _g1255._g1277(MessageID.IteratorContext);
+        foreach (string begin in new[] { ".begin()", ".cbegin()" })
+        {
+            if (value.EndsWith(begin) && value.Length > begin.Length)
+            {
+                string container = value.Substring(0, value.Length - begin.Length);
+                return "iter(" + container + (ContainerTypes.GetKindFromIterator(type) == _g1599.STLVector ? "" : ".items()") + ")";
+            }
+        }
+        return value;
     }
 
     // 'new int[2][3]': ArrayConversion writes the list of the last dimension, the dimensions before it repeat that list

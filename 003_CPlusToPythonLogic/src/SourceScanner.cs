@@ -72,10 +72,25 @@ internal static class SourceScanner
         string access = "public";
         int depth = 0, typeDepth = -1;
         Stack<(ClassDeclaration Class, int Depth, string Access)> outerTypes = new Stack<(ClassDeclaration, int, string)>();
+        List<string> typeParameters = null; // those of the template header just read
+        int header = -1;
+        Templates.FunctionNames.Clear();
         for (int i = 0; i < lines.Count; i++)
         {
             string text = lines[i].Trim();
             string name = TypeNameDeclared(text);
+            List<string> templateParameters = typeParameters;
+            if (text.Length > 0 && text != "ignore" && !text.StartsWith("//"))
+                typeParameters = _g1255.Unnoted(() => Templates.GetTypeParameters(text));
+            if (templateParameters != null && name.Length == 0 && text.IndexOf('(') > 0)
+                Templates.FunctionNames.Add(Common.GetMethodName(text));
+            if (templateParameters != null && IsClassTemplateMember(ref text))
+            {
+                lines[i] = StringHelper.LeadingWhitespace(lines[i]) + text;
+                lines[header] = "ignore";
+            }
+            if (typeParameters != null)
+                header = i;
             if (IsFunctionPointerType(text, out string pointerType, out string declaration))
                 RegisterFunctionPointerType(pointerType, declaration);
             else if (name.Length > 0)
@@ -87,7 +102,7 @@ internal static class SourceScanner
                     if (typeDepth > -1)
                         outerTypes.Push((currentClass, typeDepth, access));
                     typeDepth = depth;
-                    currentClass = DefinitionChecks.IsEnumDefinition(text) ? null : RegisterClass(text, name);
+                    currentClass = DefinitionChecks.IsEnumDefinition(text) ? null : RegisterClass(text, name, templateParameters);
                     access = text.StartsWith("class ") ? "private" : "public";
                 }
             }
@@ -116,8 +131,20 @@ internal static class SourceScanner
         CurrentScope.Instance.Access = "public";
     }
 
+    // 'void Stack<T>::push(T x)' after its template header: a member of a class template defined outside it, which names the
+    // class as its prototype does ('void Stack::push(T x)'), so that it is moved into the class, whose type parameters it has
+    private static bool IsClassTemplateMember(ref string text)
+    {
+        int close = text.IndexOf(">::");
+        int open = close > 0 ? _g132.Copyright_LorriVik_g156(text, close) : -1;
+        if (open < 1 || !TypeCache.IsType(IdentifierParser.GetIdentifierBefore(text, open - 1)))
+            return false;
+        text = text.Remove(open, close - open + 1);
+        return true;
+    }
+
     // "class Derived : public Base" becomes a known user type of the registry with its ClassDeclaration
-    private static ClassDeclaration RegisterClass(string text, string name)
+    private static ClassDeclaration RegisterClass(string text, string name, List<string> typeParameters)
     {
         bool isStruct = text.StartsWith("struct "), isUnion = text.StartsWith("union ");
         int colon = TextUtil.IndexOfCode(text, ":", 0, true);
@@ -125,12 +152,12 @@ internal static class SourceScanner
         if (colon > -1 && !text.Substring(colon).StartsWith("::"))
             foreach (string baseClass in TextUtil.SplitTopLevel(text.Substring(colon + 1).TrimEnd('{').Trim(), ',', true))
                 bases.Add(string.Join(" ", baseClass.Trim().Split(' ').Where(w => w is not ("public" or "protected" or "private" or "virtual"))));
-        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, null, isStruct ? _g185.Struct : isUnion ? _g185.Union : _g185.Class,
+        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, typeParameters, isStruct ? _g185.Struct : isUnion ? _g185.Union : _g185.Class,
             bases.ConvertAll(baseClass => new _g440(baseClass)), false, false);
         string fullName = CurrentScope.Instance.ClassFullName;
         UserMemberRegistry.Instance.AddType(name, fullName, 0, TypeKind.ClassicUserDefinedType, bases.ConvertAll(baseClass => new BaseTypeReference(baseClass.Replace("::", "."))));
         var declaration = new ClassDeclaration(name, fullName, isStruct ? DeclarationKind.Struct : isUnion ? DeclarationKind.Union : DeclarationKind.Class, TypeCategory.Object,
-            bases.ConvertAll(baseClass => new BaseClassInfo(baseClass, "public", new List<string>())), new List<string>());
+            bases.ConvertAll(baseClass => new BaseClassInfo(baseClass, "public", new List<string>())), typeParameters ?? new List<string>());
         UserMemberRegistry.Instance.AddDeclaration(declaration);
         return declaration;
     }

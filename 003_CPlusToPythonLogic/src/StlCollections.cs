@@ -13,37 +13,24 @@ internal enum StlCollectionKind
 // The C++ standard library collections and the Python types they become.
 internal static class StlCollections
 {
-    private static readonly Dictionary<StlCollectionKind, (string Cpp, string Python)> names = new Dictionary<StlCollectionKind, (string, string)>
+    private static readonly Dictionary<StlCollectionKind, string> names = new Dictionary<StlCollectionKind, string>
     {
-        { StlCollectionKind.STLVector, ("std::vector", "list") },
-        { StlCollectionKind.STLList, ("std::list", "list") },
-        { StlCollectionKind.STLMap, ("std::map", "dict") },
-        { StlCollectionKind.STLUnorderedMap, ("std::unordered_map", "dict") },
-        { StlCollectionKind.STLSet, ("std::set", "set") },
-        { StlCollectionKind.STLUnorderedSet, ("std::unordered_set", "set") },
+        { StlCollectionKind.STLVector, "std::vector" },
+        { StlCollectionKind.STLList, "std::list" },
+        { StlCollectionKind.STLMap, "std::map" },
+        { StlCollectionKind.STLUnorderedMap, "std::unordered_map" },
+        { StlCollectionKind.STLSet, "std::set" },
+        { StlCollectionKind.STLUnorderedSet, "std::unordered_set" },
     };
 
     // the type that an expression of this collection is inferred to have
-    internal static string GetInferredName(StlCollectionKind kind) => names[kind].Cpp;
+    internal static string GetInferredName(StlCollectionKind kind) => names[kind];
 
     // the type written in a declaration of this collection
-    internal static string GetDeclaredName(StlCollectionKind kind) => names[kind].Cpp;
+    internal static string GetDeclaredName(StlCollectionKind kind) => names[kind];
 
-    // the C++ collection behind a converted (Python) collection name, or the name itself when it is a C++ one
-    internal static string GetStlName(string typeName)
-    {
-        foreach (var entry in names.Values)
-        {
-            if (entry.Cpp == typeName || entry.Cpp == "std::" + typeName)
-                return entry.Cpp;
-        }
-        foreach (var entry in names.Values)
-        {
-            if (entry.Python == typeName)
-                return entry.Cpp;
-        }
-        return "";
-    }
+    // the C++ collection behind a converted (Python) collection name (ContainerTypes)
+    internal static string GetStlName(string typeName) => ContainerTypes.GetSourceName(typeName);
 
     internal static bool IsFunctionalType(string typeName)
     {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 // Template syntax helpers of the statement classification.
 internal static class Templates
 {
@@ -20,6 +22,19 @@ internal static class Templates
         string inner = statement.Substring(open + 1, close - open - 1).Trim();
         statement = statement.Substring(0, open + 1) + inner + statement.Substring(close);
     }
+
+    // the type parameters of a template header ('template <typename T, class U>') for the class or function after it, as
+    // Common.ExtractTemplateParameters takes them (with its notes on those Python has no equivalent of); null for other lines
+    internal static List<string> GetTypeParameters(string line)
+    {
+        if (!Common.IsTemplateHeader(line))
+            return null;
+        Common.ExtractTemplateParameters(line.Trim(), out _, out List<string> parameters, out _);
+        return parameters ?? new List<string>();
+    }
+
+    // the file's function templates, whose calls may name their template arguments ('maxOf<int>(1, 2)')
+    internal static readonly HashSet<string> FunctionNames = new HashSet<string>();
 
     // the template argument at index of '<A, B>'
     internal static string GetArgument(string arguments, int index)

@@ -26,17 +26,8 @@ internal sealed class TypeName
     }
 
     // "std::vector<int>[4]" gives "std::vector", "<int>" and "[4]"
-    public static void Split(string type, out string typeName, out string typeArguments, out string arraySuffix)
-    {
-        type = type.Trim();
-        int open = type.IndexOf('<');
-        int close = open == -1 ? -1 : CSharpTypeConversion.CPlusIndexOfMatchingRightAngleBracket(type, open);
-        int bracket = type.IndexOf('[', close + 1);
-        arraySuffix = bracket > -1 ? type.Substring(bracket) : "";
-        string rest = bracket > -1 ? type.Substring(0, bracket).TrimEnd() : type;
-        typeArguments = close > -1 ? rest.Substring(open, close - open + 1) : "";
-        typeName = open > -1 ? rest.Substring(0, open).TrimEnd() : rest;
-    }
+    public static void Split(string type, out string typeName, out string typeArguments, out string arraySuffix) =>
+        CPlusToPythonLogic.Copyright_LorriVik_g1816._g1858(type, out typeName, out typeArguments, out arraySuffix);
 }
 
 internal static class TypeInference

@@ -194,4 +194,31 @@ public class DeclarationWiringTests
             Options.Renamer.GlobalVariableNames.Remove("total");
         }
     }
+
+    // a class template, a function template and their uses become a plain class and function
+    [Fact]
+    public void TemplatesBecomePlainClassesAndFunctions()
+    {
+        string python = Converted.Python("template <typename T>\nclass Box\n{\npublic:\n    Box(T v) : value(v) {}\n    T get() const { return value; }\nprivate:\n    T value;\n};\ntemplate <typename T>\nT maxOf(T a, T b) { return a > b ? a : b; }\nint main()\n{\n    Box<int> b(maxOf<int>(1, 2));\n    return b.get();\n}\n".Replace("\n", "\r\n")).Replace("\r\n", "\n");
+        Assert.DoesNotContain("template", python);
+        Assert.Contains("class Box:\n    def __init__(self, v):\n        # instance fields found by C++ to Python Converter:\n        self._value = None\n\n        self._value = v", python);
+        Assert.Contains("def maxOf(a, b):", python);
+        Assert.Contains("    b = Box(maxOf(1, 2))", python);
+    }
+
+    // the type parameters of a function or method template are known in its body only; a value of a type parameter's type
+    // made from none is None, from one value that value; a template parameter Python has no equivalent of gets a note
+    [Theory]
+    [InlineData("template <typename T>\nT f(T a)\n{\n    T r;\n    T s(a);\n    T t = T();\n    return r;\n}\n", "    r = None\n    s = a\n    t = None")]
+    [InlineData("class C\n{\n    template <typename U>\n    U f(U u) { U r; return r; }\n    void g() { U x; }\n};\n", "        r = None", "        x = U()")]
+    [InlineData("template <typename T = int>\nT f() { return 1; }\n", "# C++ TO PYTHON CONVERTER TASK: C++ template specifiers containing defaults cannot be converted:\ndef f():")]
+    [InlineData("template <typename T>\nclass M : public T\n{\n};\n", "# C++ TO PYTHON CONVERTER TASK: A Python class cannot inherit from a type parameter:\nclass M:")]
+    // a member of a class template defined outside it is moved into the class, whose type parameters it has
+    [InlineData("template <typename T>\nclass S\n{\npublic:\n    T get();\n};\ntemplate <typename T>\nT S<T>::get()\n{\n    T r;\n    return r;\n}\n", "    def get(self):\n        r = None")]
+    public void TypeParametersAreKnownInTheirTemplate(string source, params string[] fragments)
+    {
+        string python = Converted.Python(source.Replace("\n", "\r\n")).Replace("\r\n", "\n");
+        foreach (string fragment in fragments)
+            Assert.Contains(fragment, python);
+    }
 }

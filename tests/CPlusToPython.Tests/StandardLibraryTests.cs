@@ -15,17 +15,15 @@ public class StandardLibraryTests
         Assert.Equal("s = \"hi\";", line);
     }
 
-    // container declarations and iterator types
+    // the containers take their Python types (ContainerTypes); an iterator outside a loop iterates its container, with a note
     [Theory]
-    [InlineData("std::vector<int> v;", true, "list<int> v;")]
-    [InlineData("std::map<std::string, int> m;", true, "dict<std::string, int> m;")]
-    [InlineData("vector<int> v;", false, "vector<int> v;")]
-    [InlineData("unordered_map<int, int> m;", true, "dict<int, int> m;")]
-    [InlineData("std::vector<int>::iterator it;", true, "list_iterator<int> it;")]
-    public void ContainerDeclarationsBecomePythonCollections(string code, bool includeUnqualified, string expected)
+    [InlineData("std::map<std::string, int> m;", "    m = {}")]
+    [InlineData("unordered_map<int, int> m;", "    m = {}")]
+    [InlineData("std::vector<int>::iterator it = v.begin();", "# C++ TO PYTHON CONVERTER TASK: Iterators are only converted within the context of 'while' and 'for' loops:\r\n    it = iter(v)")]
+    [InlineData("std::map<int, int>::const_iterator it = m.cbegin();", "    it = iter(m.items())")]
+    public void ContainerDeclarationsBecomePythonCollections(string declaration, string expected)
     {
-        ContainerTypes.ConvertContainerTypes(ref code, includeUnqualified);
-        Assert.Equal(expected, code);
+        Assert.Contains(expected, Converted.Python("void f()\r\n{\r\n    " + declaration + "\r\n}\r\n"));
     }
 }
 

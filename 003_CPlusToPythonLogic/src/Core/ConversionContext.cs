@@ -15,6 +15,7 @@ internal sealed class ConversionContext
         public ClassDeclaration Declaration; // a class body: its fields and constructors
         public string Unit;        // a class body: one level of indentation as the source writes it
         public bool IsMethod, IsStatic, IsConstructor; // a method body
+        public bool IsTemplate;    // a function or method template's body: the scope tracker knows its type parameters
     }
 
     // statements that must follow the converted code (static member definitions need their class first)
@@ -37,6 +38,7 @@ internal sealed class ConversionContext
     private string access = "public";
     private Dictionary<string, string> locals = []; // the parameters and local variables of the method being converted, with their types
     private bool readOnly; // in an included header's process-only block: read here, converted with another file
+    private List<string> typeParameters; // those of the template header just read, for the class or function that follows it
     private HashSet<string> readOnlyClasses = [];
 
     private const string InitializeInstanceFields = "_initialize_instance_fields";
@@ -98,6 +100,10 @@ internal sealed class ConversionContext
             return;
         }
 
+        // 'template <typename T>' has no Python form: its type parameters go to the class or function header that follows
+        List<string> templateParameters = typeParameters;
+        if ((typeParameters = Templates.GetTypeParameters(text)) != null) return;
+
         if (text == "{")
         {
             scopes.Push(pendingScope ?? new Scope { Indent = indent });
@@ -113,6 +119,7 @@ internal sealed class ConversionContext
                 Scope closed = scopes.Pop();
                 if (closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass"); // an empty Python block needs 'pass'
                 if (closed.ClassName != null && closed.EnumValue == null) { scopeNames.TryPop(out _); CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PopType(); access = closed.OuterAccess ?? access; }
+                if (closed.IsTemplate) CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.ClearMethodTypeParameters();
             }
             if (text != "};" && text.Length > 1) Append(target, indent + text); // "} while (x);", "} else {"
             if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -123,12 +130,12 @@ internal sealed class ConversionContext
 
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
         if (TryEnumHeader(text, indent, target)) return;
-        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex)) { if (readOnly) readOnlyClasses.Add(CurrentClass ?? pendingScope.ClassName); return; }
+        if (TryClassHeader(text, indent, scopeNames, target, lines, lineIndex, templateParameters)) { if (readOnly) readOnlyClasses.Add(CurrentClass ?? pendingScope.ClassName); return; }
         if (TryFunctionPointerType(text, indent, target)) return;
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
         if (scopes.Count == 0 && TryStoreDefinitionOfLaterClass(text, lines, lineIndex)) return;
         TryIndexer(ref text, lines, lineIndex);
-        if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
+        if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint, templateParameters)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
 
         if (!DeclaresEnumMemberName(text)) PythonEnumResolver.QualifyEnumMembers(ref line, "", CurrentClass ?? "");
@@ -139,6 +146,9 @@ internal sealed class ConversionContext
         else if (CurrentClass != null) RenameStaticFields(ref line);
         else if (!AtFileLevel) ConvertObjectMembers(ref line, "", new Scope(), lines, lineIndex, target); // a function outside the classes
         ConvertGlobalReferences(ref line, lines, lineIndex, target);
+        // a local of a type parameter's type is converted while the scope tracker knows the type parameters (its default value is None)
+        if (CurrentClass == null && !AtFileLevel && SymbolTable.Current.GetTypeKind(_g608.Copyright_CalnoTia_Solutions_g636(line, out _)) == TypeKind.TemplateTypeParameter)
+            DeclarationConverter.ConvertLine(ref line);
         _g1255._g1270(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target) || StatementConverter.TryConvertDoLoop(line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
         Append(target, line);
@@ -214,7 +224,7 @@ internal sealed class ConversionContext
     private static void Append(StringBuilder target, string line) => target.Append(target.Length == 0 ? line : "\r\n" + line);
 
     // "class Derived : public Base {" -> "class Derived(Base):"
-    private bool TryClassHeader(string text, string indent, Stack<string> scopeNames, StringBuilder target, List<string> lines, int lineIndex)
+    private bool TryClassHeader(string text, string indent, Stack<string> scopeNames, StringBuilder target, List<string> lines, int lineIndex, List<string> templateParameters)
     {
         string keyword = text.StartsWith("class ") ? "class " : text.StartsWith("struct ") ? "struct " : null;
         if (keyword == null || text.EndsWith(';')) return false;
@@ -227,10 +237,13 @@ internal sealed class ConversionContext
                 .Select(b => string.Join(" ", b.Split(' ').Where(w => w is not ("public" or "protected" or "private" or "virtual"))).Replace("::", "."))
                 .Where(b => b.Length > 0).ToList()
             : [];
+        // a Python class cannot inherit from a type parameter (the first commit's note): the class header leaves it out
+        Common.CheckInheritanceFromTypeParameter(templateParameters?.ConvertAll(parameter => new GenericParameter(parameter)), bases);
+        List<string> written = bases.Where(baseName => templateParameters?.Contains(baseName) != true).ToList();
         _g1255._g1270(target);
-        Append(target, indent + "class " + name + (bases.Count > 0 ? "(" + string.Join(", ", bases) + ")" : "") + ":");
+        Append(target, indent + "class " + name + (written.Count > 0 ? "(" + string.Join(", ", written) + ")" : "") + ":");
         scopeNames.Push(name);
-        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, null, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
+        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, templateParameters, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
         var scope = new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access, Unit = IndentUnit(indent, lines, lineIndex),
             Declaration = UserMemberRegistry.Instance.FindDeclaration(CurrentScope.Instance.ClassFullName) };
         OpenScope(scope, text);
@@ -429,7 +442,7 @@ internal sealed class ConversionContext
     }
 
     // "virtual void Method(int i = 0) const override {" -> "def Method(self, i=0):"
-    private bool TryMethodHeader(string text, string indent, List<string> lines, int lineIndex, StringBuilder target, ref bool foundEntryPoint)
+    private bool TryMethodHeader(string text, string indent, List<string> lines, int lineIndex, StringBuilder target, ref bool foundEntryPoint, List<string> templateParameters)
     {
         int open = text.IndexOf('(');
         if (open <= 0 || (scopes.Count > 0 && scopes.Peek().ClassName == null)) return false;
@@ -466,6 +479,8 @@ internal sealed class ConversionContext
         else if (name == "main") foundEntryPoint = true;
         else name = UserMemberRegistry.Instance.FindMethod("Globals", name)?.FinalName ?? name;
 
+        foreach (string typeParameter in templateParameters ?? [])
+            CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.AddMethodTypeParameter(typeParameter);
         List<MethodParameter> methodParameters = MethodParameter.Parse(text.Substring(open + 1, close - open - 1));
         var parameters = new List<string>();
         if (className != null && !isStatic) parameters.Add("self");
@@ -485,7 +500,7 @@ internal sealed class ConversionContext
         }
         if (isStatic && className != null) Append(target, indent + "@staticmethod");
         Append(target, indent + "def " + name + "(" + string.Join(", ", parameters) + ")" + MethodConverter.ReturnTypeHint(declaration.Substring(0, nameStart)) + ":");
-        var scope = new Scope { Indent = indent, IsMethod = className != null, IsStatic = isStatic, IsConstructor = isConstructor };
+        var scope = new Scope { Indent = indent, IsMethod = className != null, IsStatic = isStatic, IsConstructor = isConstructor, IsTemplate = templateParameters != null };
         if (fields != null && fields.HasInstanceFields)
         {
             if (fields.ConstructorCount == 1) AppendInstanceFields(fields, bodyIndent, target);

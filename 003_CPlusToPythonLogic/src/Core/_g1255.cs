@@ -85,6 +85,15 @@ internal static class _g1255
 
     internal static void ClearPending() => pending.Clear();
 
+    // a scan that reads lines ahead of their conversion leaves their comments to the pass that converts them
+    internal static T Unnoted<T>(Func<T> read)
+    {
+        int count = pending.Count;
+        T result = read();
+        pending.RemoveRange(count, pending.Count - count);
+        return result;
+    }
+
     // a line that could not be converted: the comment goes out now, the caller appends the original line
     public static void _g1278(StringBuilder output, object issue) => AppendFailedLine(output, issue, "//");
 

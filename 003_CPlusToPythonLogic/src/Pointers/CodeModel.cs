@@ -118,7 +118,7 @@ internal sealed class Identifier
     /// <summary>The element: one array rank less, or the container's element type.</summary>
     public Identifier InnerIdentifier => new(Name, ArraySuffix.Length > 0 ? TypeName + TypeArguments + ArraySuffix.Substring(ArraySuffix.IndexOf(']') + 1) : TypeHelper.StripAngleBrackets(TypeArguments), DeclaredType);
 
-    public bool IsContainer => StlTypeNames.PythonTypeOf(TypeName) is "list" or "dict";
+    public bool IsContainer => ContainerTypes.IsTargetType(StlTypeNames.PythonTypeOf(TypeName));
 
     public bool IsObjectType => ArraySuffix.Length == 0 && CodeModel.Current.FindClass(TypeName) != null;
 }

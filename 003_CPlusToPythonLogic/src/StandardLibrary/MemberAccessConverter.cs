@@ -68,7 +68,7 @@ internal sealed class InitializerConverter
         if (!text.StartsWith('{') || TextUtils.FindClosing(text, 0) != text.Length - 1)
             return false;
         string pythonType = StlTypeNames.PythonTypeOf(_typeName);
-        if (pythonType == "list" || pythonType == "dict")
+        if (ContainerTypes.IsTargetType(pythonType))
             return StandardLibraryConverter.ConvertContainerInitializer(ref initializer, _typeName, pythonType);
         string inner = text.Substring(1, text.Length - 2).Trim();
         if (pythonType == "tuple")

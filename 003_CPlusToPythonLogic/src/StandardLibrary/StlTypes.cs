@@ -12,7 +12,8 @@ internal static class StlTypeNames
 
     public static bool IsConvertible(string pythonType) => ContainerTypes.IsTargetType(pythonType);
 
-    /// <summary>The Python container for a C++ container type name (std::vector&lt;int&gt;, list&lt;int&gt;, std::map&lt;K, V&gt;, …); "" for others.</summary>
+    /// <summary>The Python container for a C++ container type name (std::vector&lt;int&gt;, list&lt;int&gt;, std::map&lt;K, V&gt;, …): the first
+    /// commit's (ContainerTypes), then those it has none for; "" for others.</summary>
     internal static string PythonTypeOf(string typeName)
     {
         string name = typeName.Trim();
@@ -21,10 +22,13 @@ internal static class StlTypeNames
             name = name.Substring(0, angle).Trim();
         if (name.StartsWith("std::"))
             name = name.Substring(5);
+        string target = ContainerTypes.GetTargetNameFromSource("std::" + name);
+        if (target.Length > 0)
+            return target;
         return name switch
         {
-            "vector" or "list" or "deque" or "array" => "list",
-            "map" or "unordered_map" or "dict" => "dict",
+            "list" or "deque" or "array" => "list",
+            "dict" => "dict",
             "pair" or "tuple" => "tuple",
             _ => ""
         };
