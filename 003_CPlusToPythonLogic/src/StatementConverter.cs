@@ -310,6 +310,9 @@ internal static class MethodConverter
     {
         implementationNotFound = false;
         string text = line.Trim();
+        if (text.StartsWith(CommentHelper.LineComment) || text.StartsWith(PythonCode.CommentStart))
+            return false;
+        CommentHelper.RemoveOriginalCommentFromLine(ref text, out _);
         // a prototype (Common.GetStatementType); a pure virtual declaration is a method header of its own
         PythonLogic.CodeUpgradeModule.CodeChangeClasses.StatementType type = Common.GetStatementType(text, false, PostProcessor.CurrentClass, lines, currentIndex, false, "");
         if (type != PythonLogic.CodeUpgradeModule.CodeChangeClasses.StatementType.StandardMethodHeaderDeclaration && type != PythonLogic.CodeUpgradeModule.CodeChangeClasses.StatementType.ConstructorMethodHeaderDeclaration)
@@ -331,7 +334,7 @@ internal static class MethodConverter
         if (MemberCache.TryGet(name, out bool hasImplementation))
         {
             implementationNotFound = !hasImplementation;
-            return hasImplementation;
+            return hasImplementation || CommentOut(ref line);
         }
         for (int i = 0; i < lines.Count; i++)
         {
@@ -348,6 +351,14 @@ internal static class MethodConverter
         }
         MemberCache.Set(name, false);
         implementationNotFound = true;
+        return CommentOut(ref line);
+    }
+
+    // where the code has no definition, the prototype stays as a comment under the note that says so (as the first commit's
+    // OrphanedMethodImplementations.InsertMethodImplementation leaves the line of a method whose implementation it has not stored)
+    private static bool CommentOut(ref string line)
+    {
+        line = StringHelper.LeadingWhitespace(line) + PythonCode.CommentStart + line.TrimStart();
         return false;
     }
 }

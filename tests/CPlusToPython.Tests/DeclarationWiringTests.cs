@@ -123,6 +123,20 @@ public class DeclarationWiringTests
         Assert.DoesNotContain("could not be found", python);
     }
 
+    // declarations that Python does without: a prototype of a function that the code defines is dropped (an unnamed reference
+    // parameter too); friends and methods declared '= default' or '= delete' stay as comments under their note
+    [Theory]
+    [InlineData("int add(int a, int b);\nvoid swap2(int&, int&);\nint main() { int x = 1, y = 2; swap2(x, y); return add(x, y); }\nint add(int a, int b) { return a + b; }\nvoid swap2(int& a, int& b) { int t = a; a = b; b = t; }\n",
+        "def main():\n")]
+    [InlineData("class A\n{\n    friend class B;\n};\n", "class A:\n# C++ TO PYTHON CONVERTER TASK: Python has no concept of a 'friend' class:\n    #friend class B\n    pass")]
+    [InlineData("class A\n{\n    friend void show(const A&);\n};\n", "class A:\n# C++ TO PYTHON CONVERTER TASK: Python has no concept of a 'friend' function:\n    #friend void show(const A&)\n    pass")]
+    [InlineData("class A\n{\npublic:\n    A() = default;\n    A(const A&) = delete;\n};\n",
+        "class A:\n# C++ TO PYTHON CONVERTER TASK: There is no Python equivalent to '= default':\n    #A() = default\n# C++ TO PYTHON CONVERTER TASK: There is no Python equivalent to '= delete':\n    #A(const A&) = delete\n    pass")]
+    public void DeclarationsThatPythonDoesWithout(string source, string expected)
+    {
+        Assert.StartsWith(expected, Converted.Python(source.Replace("\n", "\r\n")).Replace("\r\n", "\n"));
+    }
+
     // classes: the scan registers them and their members (UserMemberRegistry, ClassDeclaration); the main pass writes the
     // instance fields and reaches the members with their Python names
     [Theory]

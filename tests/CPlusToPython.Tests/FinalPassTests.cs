@@ -93,13 +93,13 @@ public class FinalPassTests
     }
 
     [Fact]
-    public void PrototypesAreDroppedWhenTheBodyIsInTheFileAndNotedWhenItIsNot()
+    public void PrototypesAreDroppedWhenTheBodyIsInTheFileAndCommentedUnderTheNoteWhenItIsNot()
     {
         MemberCache.Clear();
         string result = Final("int add(int a, int b);\r\nvoid log(int level);\r\ndef add(a, b):\r\n    return a + b", false);
         Assert.DoesNotContain("int add(int a, int b)", result);
         Assert.Contains("The implementation of the following method could not be found:", result);
-        Assert.Contains("void log(int level)", result);
+        Assert.Contains("#void log(int level)", result);
         Assert.Contains("def add(a, b):", result);
     }
 

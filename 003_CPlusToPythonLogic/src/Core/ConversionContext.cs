@@ -119,6 +119,8 @@ internal sealed class ConversionContext
             return;
         }
 
+        if (TryCommentOutDeclaration(text, line, target)) return;
+
         if (scopes.Count > 0 && text.Length > 0) scopes.Peek().BodyLines++;
 
         if (scopes.Count > 0 && scopes.Peek().EnumValue != null) { AppendEnumMembers(scopes.Peek(), text, indent, target); return; }
@@ -127,6 +129,8 @@ internal sealed class ConversionContext
         if (TryFunctionPointerType(text, indent, target)) return;
         if (TryMoveDefinitionIntoClass(text, lines, lineIndex)) return;
         if (scopes.Count == 0 && TryStoreDefinitionOfLaterClass(text, lines, lineIndex)) return;
+        string prototype = line;
+        if (AtFileLevel && MethodConverter.TryConvert(ref prototype, lines, ref lineIndex, out _)) return; // a prototype of a function that the code defines
         TryIndexer(ref text, lines, lineIndex);
         if (TryMethodHeader(text, indent, lines, lineIndex, target, ref foundEntryPoint)) return;
         if (CurrentClass == null && scopes.Count == 0 && TryStaticMemberDefinition(text)) return;
@@ -159,6 +163,20 @@ internal sealed class ConversionContext
         _g1255._g1277(MessageID.MacroReplacedInLine);
         _g1255._g1270(target);
         Append(target, indent + "// ORIGINAL LINE: " + text);
+        return true;
+    }
+
+    // a declaration that Python has no equivalent to stays as a comment under the note that says so: a friend class
+    // (Common.IsFriendDeclaration), a friend function, a method declared '= default' or '= delete' (Common.IsDefaultedOrDeleted
+    // adds its note)
+    private static bool TryCommentOutDeclaration(string text, string line, StringBuilder target)
+    {
+        CommentHelper.RemoveOriginalCommentFromLine(ref text, out _);
+        if (Common.IsFriendDeclaration(text)) _g1255._g1277(MessageID.FriendClassesNotSupported);
+        else if (StringOps.StartsWithWord(text, "friend") && text.EndsWith(';') && Common.IsMethodSignature(text, "", false, out _)) _g1255._g1277(MessageID.TargetLanguageHasNoConceptOfFriendFunction);
+        else if (!Common.IsDefaultedOrDeleted(text)) return false;
+        _g1255._g1270(target);
+        Append(target, CommentHelper.CommentOut(line));
         return true;
     }
 
