@@ -107,13 +107,18 @@ internal sealed class CppToPythonConverter
             return;
         }
 
+        // what follows the code (below) stands before the entry point's call, which needs it defined
+        int entryPoint = hasMainMethod ? result.LastIndexOf("if __name__ == \"__main__\":") : -1;
+        string entryPointCall = entryPoint > -1 ? "\r\n\r\n" + result.Substring(entryPoint) : "";
+        result = entryPoint > -1 ? result.Substring(0, entryPoint).TrimEnd() : result;
+
         // method implementations whose class this conversion only read stand, with their note, after the code
         foreach (string container in CPlusToPythonLogic.OrphanedMethodImplementations.ContainersWithMethodImplementations)
         {
             CPlusToPythonLogic.OrphanedMethodImplementations.AppendMethodImplementations(ref result, container, "");
         }
         HelperClassRegistry.AppendUsedHelpers(ref result);
-        ConvertedCode = result;
+        ConvertedCode = result + entryPointCall;
 
         } finally { Copyright_LorriVik_g31._g39 = false; }
     }

@@ -7,24 +7,13 @@ public class PipelineTests
     public PipelineTests() => _g2200._g2215 = "    ";
 
     [Fact]
-    public void HelperClassesAreAppendedOnlyWhenUsedAndOnlyOnce()
+    public void HelperClassesAreAppendedOnceWhenUsedAndBeforeTheEntryPointCall()
     {
-        HelperClassRegistry.ResetAll();
-        string code = "x = 1";
-        HelperClassRegistry.AppendUsedHelpers(ref code);
-        Assert.Equal("x = 1", code);
-
-        HelperClassRegistry.MarkUsed(HelperClassKind.RefObject);
-        Assert.True(HelperClassRegistry.AnyUsed);
-        HelperClassRegistry.AppendUsedHelpers(ref code);
-        Assert.Contains("# Helper class added by " + AppCore.CurrentProductName, code);
-        Assert.Contains("class RefObject:", code);
-        Assert.DoesNotContain("class Arrays:", code);
-        Assert.False(HelperClassRegistry.AnyUsed);
-
-        HelperClassRegistry.MarkUsed(HelperClassKind.ArrayHelper);
-        Assert.Equal("converter_arrays.py", Assert.Single(HelperClassRegistry.UsedHelpers).FileName);
-        HelperClassRegistry.ResetAll();
+        string python = Converted.Python("void inc(int& x) { x++; }\nint main()\n{\n    int a = 1;\n    inc(a);\n    inc(a);\n    return a;\n}\n");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(python, "class RefObject:"));
+        Assert.DoesNotContain("class Arrays:", python);
+        Assert.True(python.IndexOf("class RefObject:") < python.IndexOf("if __name__ == \"__main__\":"));
+        Assert.DoesNotContain("# Helper class added by", Converted.Python("int main()\n{\n    return 0;\n}\n"));
     }
 }
 
