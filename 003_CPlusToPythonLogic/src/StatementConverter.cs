@@ -303,7 +303,9 @@ internal static class MethodConverter
         if (!Options.Style.UseTypeHints || returnType.Trim().Length == 0)
             return "";
         string type = Common.GetReturnType(returnType.Trim() + " f", out bool isDecltype).Replace("const ", "").TrimEnd('&', ' ');
-        return isDecltype || type.Length == 0 || type == "void" ? "" : " -:> " + _g2287._g2289(type, returnType.TrimEnd().EndsWith('*') ? "*" : "", "", null, false);
+        // Python evaluates a method's hints where it is defined: a template's type parameter is no name there
+        bool namesTypeParameter = CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.ContainsTypeParameterReference(type);
+        return isDecltype || type.Length == 0 || type == "void" || namesTypeParameter ? "" : " -:> " + _g2287._g2289(type, returnType.TrimEnd().EndsWith('*') ? "*" : "", "", null, false);
     }
 
     internal static bool TryConvert(ref string line, List<string> lines, ref int currentIndex, out bool implementationNotFound)

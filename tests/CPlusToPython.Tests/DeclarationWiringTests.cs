@@ -69,6 +69,8 @@ public class DeclarationWiringTests
             Assert.Contains("    def Add(self):", python);
             Assert.Contains("    def Name(self) -> str:", python);
             Assert.Contains("from typing import ClassVar", python);
+            // a template's type parameter is no name where Python evaluates a method's hints
+            Assert.Contains("def first(a):", ConvertFile("template <typename T>\r\nT first(T a)\r\n{\r\n    return a;\r\n}\r\n"));
         }
         finally { Options.Python.IncludeTypeHints = false; }
     }
