@@ -203,7 +203,7 @@ internal static class DeclarationConverter
         made = after.StartsWith('=') ? after.Substring(1).Trim() : after;
         if (made.StartsWith(type + "(") || made.StartsWith(type + "{"))
             made = made.Substring(type.Length);
-        if (!(made.StartsWith('(') && made.EndsWith(')') || made.StartsWith('{') && made.EndsWith('}')) || TextUtil.SplitTopLevel(made.Substring(1, made.Length - 2), ',', true).Count > 1)
+        if (!made.StartsWith('(') && !made.StartsWith('{') || _g132._g137(made, 0) != made.Length - 1 || TextUtil.SplitTopLevel(made.Substring(1, made.Length - 2), ',', true).Count > 1)
             return false;
         made = made.Substring(1, made.Length - 2).Trim();
         made = made.Length > 0 ? " = " + made : "";
