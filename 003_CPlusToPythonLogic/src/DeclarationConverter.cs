@@ -165,8 +165,10 @@ internal static class DeclarationConverter
         string declaration = line.Trim().TrimEnd(';').TrimEnd();
         if (after.StartsWith('{') && after.EndsWith('}'))
         {
-            // 'Foo f{1}' constructs as 'Foo f(1)' does; a container's braces are its elements
-            string initializer = StlTypeNames.PythonTypeOf(type).Length > 0 || !TypeCache.IsType(type) && known ? " = " + after : "(" + after.Substring(1, after.Length - 2) + ")";
+            // 'Foo f{1}' constructs as 'Foo f(1)' does and 'int n{}' takes the type's default value as 'int n' does; a container's
+            // braces are its elements
+            string inner = after.Substring(1, after.Length - 2).Trim();
+            string initializer = StlTypeNames.PythonTypeOf(type).Length > 0 ? " = " + after : inner.Length > 0 ? "(" + inner + ")" : "";
             declaration = declaration.Substring(0, declaration.Length - after.Length).TrimEnd() + initializer;
         }
         else if (after.Length == 0 && rest.TrimStart().StartsWith('*'))

@@ -38,7 +38,7 @@ internal static class LambdaStatements
 
         LambdaHeaderHelper.VerifyLambdaCaptureOnlyPassByChoiceOrRef(line, bracket);
         string prefix = line.Substring(0, bracket);
-        string header = line.Substring(bracket).Replace("DorbevoBraceInitializer", "").TrimEnd(); // the cleanup pass's mark of a brace that is not a block
+        string header = line.Substring(bracket).TrimEnd();
         int position = 0;
         LambdaHeaderHelper.CheckForAndRemoveConstexprLambda(ref header, ref position);
         LambdaHeaderHelper.RemoveLambdaTemplate(ref header, 0);

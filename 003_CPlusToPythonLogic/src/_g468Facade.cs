@@ -80,7 +80,27 @@ public static partial class _g468
 		Copyright_LorriVik_g31._g35 = fileName;
 		List<string> lines = _g1654._g1669(code);
 		ApplyReplacements(lines);
+		ConvertBraceInitializers(lines);
 		return string.Join("\r\n", lines);
+	}
+
+	// the brace initializers that _g525 marks: a declaration's ('Foo f{1, 2}', 'int n{}') is left to the declaration conversion,
+	// a value's ('return Foo{1, 2}', 'new Foo{1, 2}', the member initializer 'x{a}') is made as 'Foo(1, 2)' makes it
+	private static void ConvertBraceInitializers(List<string> lines)
+	{
+		for (int i = 0; i < lines.Count; i++)
+		{
+			string line = lines[i];
+			for (int at = line.IndexOf(BraceInitializerMarker); at > -1; at = line.IndexOf(BraceInitializerMarker, at))
+			{
+				line = line.Remove(at, BraceInitializerMarker.Length);
+				int nameStart = at - IdentifierParser.GetIdentifierBefore(line, at - 1).Length;
+				int close = _g1654._g1709(line, at) == '{' ? _g132._g137(line, at) : -1;
+				if (close > -1 && !ExpressionParser.DeclaresNameAt(line, nameStart) && _g1654.Copyright_LorriVik_g1711(line, nameStart - 1) is not (')' or ']'))
+					line = line.Substring(0, at) + "(" + line.Substring(at + 1, close - at - 1) + ")" + line.Substring(close + 1);
+			}
+			lines[i] = line;
+		}
 	}
 
 	// alternative operator tokens, arrays allocated with new[], smart pointers, __declspec

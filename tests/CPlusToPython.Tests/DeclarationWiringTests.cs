@@ -155,6 +155,9 @@ public class DeclarationWiringTests
     [InlineData("class T\n{\n    int a;\npublic:\n    T(int v)\n        : a(v)\n    {\n    }\n    T() : T(0) {}\n};\n",
         "# ORIGINAL LINE: T(int v) : a(v)\n    def __init__(self, v):\n        self._initialize_instance_fields()\n\n        self._a = v\n" +
         "# C++ TO PYTHON CONVERTER TASK: There is no Python equivalent to multiple constructors:\n# ORIGINAL LINE: T() : T(0)\n    def __init__(self):\n        self._initialize_instance_fields()\n\n        self.__init__(0)")]
+    // brace initializers of a field and of a member initializer
+    [InlineData("struct F\n{\n    int n{3};\n    int x;\n    F(int a) : x{a}\n    {\n    }\n};\n",
+        "        self.n = 3\n        self.x = 0\n\n        self.x = a")]
     public void InstanceFieldsAreSetInInit(string source, string expected)
     {
         Assert.Contains(expected, ConvertFile(source.Replace("\n", "\r\n")).Replace("\r\n", "\n"));
