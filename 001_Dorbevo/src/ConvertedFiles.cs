@@ -60,7 +60,7 @@ sealed class ConvertedFiles
 #endif
 				
 				var needsException = false;
-				var methodLocations = new TypedefReplacer();
+				var methodLocations = SymbolTable.Current.Typedefs = new TypedefReplacer();
 				var errorSettings = new Definitions.DefinitionsClass();
 				
 				snippet = CPlusToPythonLogic.CleanupClass.CleanupPassOne(snippet, true, false, currentSnippetOnlyFileName, ref needsException, methodLocations, errorSettings);

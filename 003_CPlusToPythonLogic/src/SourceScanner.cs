@@ -24,8 +24,8 @@ internal static class SourceScanner
         int depth = 0;
         for (int i = 0; i < lines.Count; i++)
         {
-            string text = lines[i].Trim();
-            string name = text.EndsWith(';') ? "" : TypeNameDeclared(text);
+            string text = lines[i].Trim(), code = Code(text);
+            string name = code.EndsWith(';') ? "" : TypeNameDeclared(code);
             if (name.Length > 0 && !text.StartsWith("enum"))
                 classes.Push((name, depth, text.StartsWith("struct") ? "public" : "private"));
             else if (classes.Count > 0 && depth == classes.Peek().Depth + 1 && Common.IsAccessSpecifier(text, out string specifier))
@@ -77,8 +77,8 @@ internal static class SourceScanner
         Templates.FunctionNames.Clear();
         for (int i = 0; i < lines.Count; i++)
         {
-            string text = lines[i].Trim();
-            string name = TypeNameDeclared(text);
+            string text = lines[i].Trim(), code = Code(text);
+            string name = TypeNameDeclared(code);
             List<string> templateParameters = typeParameters;
             if (text.Length > 0 && text != "ignore" && !text.StartsWith("//"))
                 typeParameters = _g1255.Unnoted(() => Templates.GetTypeParameters(text));
@@ -96,7 +96,7 @@ internal static class SourceScanner
             else if (name.Length > 0)
             {
                 TypeCache.AddType(name);
-                if (!text.EndsWith(';'))
+                if (!code.EndsWith(';'))
                 {
                     // after a nested type its class's members follow
                     if (typeDepth > -1)
@@ -129,6 +129,13 @@ internal static class SourceScanner
             }
         }
         CurrentScope.Instance.Access = "public";
+    }
+
+    // a line without the comment that may follow its code ('using Name = std::string; // a name')
+    private static string Code(string text)
+    {
+        CommentHelper.RemoveOriginalCommentFromLine(ref text, out _);
+        return text;
     }
 
     // 'void Stack<T>::push(T x)' after its template header: a member of a class template defined outside it, which names the

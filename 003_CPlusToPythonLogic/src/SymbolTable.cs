@@ -10,6 +10,9 @@ public sealed class SymbolTable
     private readonly HashSet<string> typeAliases = new HashSet<string>();
     private readonly List<(string Name, int ParameterCount, string ClassName)> methods = new List<(string, int, string)>();
 
+    // the file's typedefs and type aliases, as the cleanup pass registers and replaces them (the main pass drops their lines)
+    internal TypedefReplacer Typedefs { get; set; } = new TypedefReplacer();
+
     internal sealed class Symbol
     {
         internal string Name;

@@ -77,8 +77,8 @@ public class DesktopTests
     public void MiscellaneousOptionsOkPathChangesTheConversion()
     {
         _g1912.Copyright_LorriVik_g1944();
-        string source = "typedef int BOOL;\r\nBOOL same(BOOL b)\r\n{\r\n    return b;\r\n}\r\n";
-        Assert.DoesNotContain( "BOOL", Converted.Python( source ) );
+        string source = "typedef int BOOL;\r\nBOOL same(BOOL b)\r\n{\r\n    BOOL c;\r\n    return b;\r\n}\r\n";
+        Assert.DoesNotContain( "c = 0", Converted.Python( source ) );
 
         winMiscOptions window = (winMiscOptions)UserInterface.GetOptionsWindow( "Miscellaneous Options" );
         window.Show();
@@ -88,7 +88,7 @@ public class DesktopTests
         {
             Assert.Equal( DialogOutcome.OK, window.DialogOutcome );
             Assert.False( Options.CPlusPlus.ConvertBOOLTypedefToBool );
-            Assert.Contains( "BOOL", Converted.Python( source ) );
+            Assert.Contains( "c = 0", Converted.Python( source ) ); // the typedef, kept, is replaced in-line
         }
         finally
         {

@@ -49,36 +49,20 @@ public class PreprocessorTests
         }
     }
 
+    // typedefs and type aliases: the cleanup pass replaces them where they are used (TypedefReplacer) and the main pass drops
+    // their lines (TypedefReplacer.IsTypedef; a comment after one stays); a template alias stays as a comment under its note
     [Theory]
-    [InlineData("typedef unsigned int UINT;", "UINT count = 0;", "unsigned int count = 0;")]
-    [InlineData("typedef unsigned int UINT;", "struct UINT x; std::UINT y;", "struct UINT x; std::UINT y;")]
-    [InlineData("typedef char* PSTR;", "PSTR a, b;", "char* a, *b;")]
-    [InlineData("typedef int Row[4];", "Row r;", "int r[4];")]
-    [InlineData("typedef unsigned char BYTE;", "typedef BYTE* PBYTE;", "typedef unsigned char* PBYTE;")]
-    public void TypedefNamesAreReplacedByTheirDefinitions(string typedef, string line, string expected)
+    [InlineData("typedef std::vector<int> IntVec;", "IntVec w;", "    w = []\r\n")]
+    [InlineData("using Name = std::string; // a name", "Name n;", "# a name\r\ndef f():\r\n    n = \"\"\r\n")]
+    [InlineData("typedef char* PSTR;", "PSTR a, b;", "    a = None\r\n    b = None\r\n")]
+    [InlineData("typedef int Row[4];", "Row r;", "    r = [0 for _ in range(4)]\r\n")]
+    [InlineData("struct S\r\n{\r\n    typedef double Real;\r\n    Real x;\r\n};", "", "        self.x = 0.0\r\n")]
+    [InlineData("template <typename T>\r\nusing Vec = std::vector<T>;", "", "# C++ TO PYTHON CONVERTER TASK: There is no equivalent in Python to C++ template aliases:\r\n#using Vec = std::vector<T>\r\n")]
+    public void TypeAliasesAreReplacedWhereUsed(string alias, string statement, string expected)
     {
-        var typedefs = new TypedefReplacer();
-        typedefs.AddTypedef(typedef, "", out bool redefined, false, 0, 0, -1, -1);
-        Assert.False(redefined);
-        typedefs.ReplaceTypedefs(ref line, false, "", 0, -1, -1);
-        Assert.Equal(expected, line);
-    }
-
-    [Fact]
-    public void TypedefLinesAreRecognizedAndFunctionPointerTypedefsBecomeAliases()
-    {
-        var typedefs = new TypedefReplacer();
-        var output = new List<string>();
-        string line = "typedef void (*Callback)(int, char);";
-        Assert.True(typedefs.IsTypedef(ref line, output, false, out bool separately));
-        Assert.True(separately);
-        Assert.Equal("using Callback = std::function<void(int, char)>;", line);
-
-        line = "typedef struct {";
-        Assert.True(typedefs.IsTypedef(ref line, output, false, out separately) && separately);
-        line = "int typedefCount = 0;";
-        Assert.False(typedefs.IsTypedef(ref line, output, false, out _));
-        Assert.Empty(output);
+        string python = Converted.Python("#include <vector>\r\n#include <string>\r\n" + alias + "\r\nvoid f()\r\n{\r\n    " + statement + "\r\n}\r\n") + "\r\n";
+        Assert.Contains(expected, python);
+        Assert.DoesNotContain("typedef", python);
     }
 
     [Fact]

@@ -112,7 +112,10 @@ internal sealed class ConversionContext
             return;
         }
 
-        if (text.StartsWith('}') && (text.Length == 1 || text.EndsWith(';') || text.EndsWith('{')))
+        string code = text; // a closing brace may carry a comment ('} // end if'), which stays with it
+        CommentHelper.RemoveOriginalCommentFromLine(ref code, out _);
+        code = code.TrimEnd();
+        if (code.StartsWith('}') && (code.Length == 1 || code.EndsWith(';') || code.EndsWith('{')))
         {
             if (scopes.Count > 0)
             {
@@ -122,11 +125,12 @@ internal sealed class ConversionContext
                 if (closed.IsTemplate) CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.ClearMethodTypeParameters();
             }
             if (text != "};" && text.Length > 1) Append(target, indent + text); // "} while (x);", "} else {"
-            if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
+            if (code.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
             return;
         }
 
         if (TryCommentOutDeclaration(text, line, target)) return;
+        if (TryTypeAlias(text, line, symbols?.Typedefs, inConditionalBlock, templateParameters, target)) return;
 
         if (scopes.Count > 0 && text.Length > 0) scopes.Peek().BodyLines++;
 
@@ -187,6 +191,29 @@ internal sealed class ConversionContext
         else if (!Common.IsDefaultedOrDeleted(text)) return false;
         _g1255._g1270(target);
         Append(target, CommentHelper.CommentOut(line));
+        return true;
+    }
+
+    // a typedef or type alias ('using Name = std::string;' is the typedef it stands for) has no Python form: the cleanup pass's
+    // TypedefReplacer has put the type where the alias is used, and its IsTypedef drops the line (or keeps it under its note
+    // where it cannot be replaced); a template alias, which the replacer leaves, stays as a comment under the first commit's note
+    private static bool TryTypeAlias(string text, string line, TypedefReplacer typedefs, bool inConditionalBlock, List<string> templateParameters, StringBuilder target)
+    {
+        CommentHelper.RemoveOriginalCommentFromLine(ref text, out string comment);
+        int equals = text.IndexOf('=');
+        bool isUsing = StringOps.StartsWithWord(text, "using") && equals > -1;
+        string alias = isUsing ? "typedef " + text.Substring(equals + 1).Trim().TrimEnd(';').TrimEnd() + " " + text.Substring("using".Length, equals - "using".Length).Trim() + ";" : text;
+        if (typedefs == null || SourceScanner.IsFunctionPointerType(text, out _, out _)) return false;
+        List<string> kept = [];
+        if (isUsing && templateParameters != null)
+        {
+            _g1255._g1277(MessageID.NoEquivalentToCPlusTemplatesAliases);
+            kept.Add(CommentHelper.CommentOut(line));
+        }
+        else if (!typedefs.IsTypedef(ref alias, kept, inConditionalBlock, out bool handledSeparately) || handledSeparately) return false;
+        if (comment.Length > 0 && kept.Count == 0) kept.Add(StringHelper.LeadingWhitespace(line) + "//" + comment);
+        _g1255._g1270(target);
+        foreach (string keptLine in kept) Append(target, keptLine);
         return true;
     }
 
