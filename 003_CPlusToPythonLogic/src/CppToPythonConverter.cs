@@ -24,7 +24,7 @@ internal sealed class CppToPythonConverter
         bool hasModule = false;
         bool useOptionals = _useOptionals;
         UserMemberRegistry.Instance.Clear();
-        TypedefReplacer globalVariables = new();
+        TypedefReplacer globalVariables = SymbolTable.Current.Typedefs = new();
         Definitions.DefinitionsClass localVariables = new();
 
         string code = _sourceCode;

@@ -50,7 +50,8 @@ public class PreprocessorTests
     }
 
     // typedefs and type aliases: the cleanup pass replaces them where they are used (TypedefReplacer) and the main pass drops
-    // their lines (TypedefReplacer.IsTypedef; a comment after one stays); a template alias stays as a comment under its note
+    // their lines (TypedefReplacer.IsTypedef; a comment after one stays), or keeps them under its note where a conditional block
+    // makes them irreplaceable; a template alias stays as a comment under its note
     [Theory]
     [InlineData("typedef std::vector<int> IntVec;", "IntVec w;", "    w = []\r\n")]
     [InlineData("using Name = std::string; // a name", "Name n;", "# a name\r\ndef f():\r\n    n = \"\"\r\n")]
@@ -58,11 +59,12 @@ public class PreprocessorTests
     [InlineData("typedef int Row[4];", "Row r;", "    r = [0 for _ in range(4)]\r\n")]
     [InlineData("struct S\r\n{\r\n    typedef double Real;\r\n    Real x;\r\n};", "", "        self.x = 0.0\r\n")]
     [InlineData("template <typename T>\r\nusing Vec = std::vector<T>;", "", "# C++ TO PYTHON CONVERTER TASK: There is no equivalent in Python to C++ template aliases:\r\n#using Vec = std::vector<T>\r\n")]
+    [InlineData("#ifdef WIDE\r\ntypedef wchar_t Char;\r\n#else\r\ntypedef char Char;\r\n#endif", "", "can only be replaced within the scope of the preprocessor conditional\r\n#typedef char Char\r\n")]
     public void TypeAliasesAreReplacedWhereUsed(string alias, string statement, string expected)
     {
         string python = Converted.Python("#include <vector>\r\n#include <string>\r\n" + alias + "\r\nvoid f()\r\n{\r\n    " + statement + "\r\n}\r\n") + "\r\n";
         Assert.Contains(expected, python);
-        Assert.DoesNotContain("typedef", python);
+        Assert.DoesNotContain("\ntypedef", "\n" + python);
     }
 
     [Fact]
