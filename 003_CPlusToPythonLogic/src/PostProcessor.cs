@@ -25,14 +25,16 @@ internal static class PostProcessor
         }
         if (colon == -1)
             return;
-        int start = ExpressionStart(line, question);
-        int end = line.Length;
+        // a conditional expression in parentheses ('a + (c ? 1 : 0)') is theirs
+        int open = Brackets.FindEnclosingOpen(line, question, BracketType.Round);
+        int start = System.Math.Max(ExpressionStart(line, question), open + 1);
+        int end = open > -1 && Brackets.FindClosingBracket(line, open) > colon ? Brackets.FindClosingBracket(line, open) : line.Length;
         string condition = line.Substring(start, question - start).Trim();
         string whenTrue = line.Substring(question + 1, colon - question - 1).Trim();
         string whenFalse = line.Substring(colon + 1, end - colon - 1).Trim();
         if (condition.StartsWith('(') && StatementConverter.MatchingParen(condition, 0) == condition.Length - 1)
             condition = condition.Substring(1, condition.Length - 2).Trim();
-        line = line.Substring(0, start) + whenTrue + " if " + condition + " else " + whenFalse;
+        line = line.Substring(0, start) + whenTrue + " if " + condition + " else " + whenFalse + line.Substring(end);
     }
 
     private static int ExpressionStart(string line, int before)
@@ -72,7 +74,12 @@ internal static class PostProcessor
             int start = dot, end = dot, lineIndex = 0;
             while (start > 0 && TextUtil.IsIdentifierChar(line[start - 1]))
                 start--;
-            string type = start == dot || start > 0 && line[start - 1] == '.' || !DeclarationConverter.DeclaredTypes.TryGetValue(line.Substring(start, dot - start), out string declared) ? "" : declared;
+            // a field of the class ('self._items.back()') is of the type that the member registry knows for it
+            bool isField = start > 5 && line.Substring(start - 5, 5) == "self." && !TextUtil.IsIdentifierChar(line[start - 6]) && line[start - 6] != '.';
+            string type = isField ? UserMemberRegistry.Instance.FindVariableType(line.Substring(start, dot - start))
+                : start == dot || start > 0 && line[start - 1] == '.' || !DeclarationConverter.DeclaredTypes.TryGetValue(line.Substring(start, dot - start), out string declared) ? "" : declared;
+            if (isField)
+                start -= 5;
             string pythonType = type == "str" ? "str" : StlTypeNames.PythonTypeOf(type);
             string before = line;
             if (type.StartsWith("std::array") || type.StartsWith("array<"))
@@ -109,14 +116,15 @@ internal static class PostProcessor
         }
         foreach (var (method, format) in MemberCalls)
         {
-            int pos;
-            while ((pos = TextUtil.IndexOfCode(line, method, 0, true)) > 0)
+            int pos = 0;
+            while ((pos = TextUtil.IndexOfCode(line, method, pos + 1, true)) > 0)
             {
                 int start = pos;
                 while (start > 0 && (TextUtil.IsIdentifierChar(line[start - 1]) || line[start - 1] == '.'))
                     start--;
-                if (start == pos)
-                    break;
+                // an object of a class of the file ('s.empty()' of a Stack) calls its own method
+                if (start == pos || TypeCache.IsType(DeclarationConverter.DeclaredTypes.GetValueOrDefault(line.Substring(start, pos - start), "")))
+                    continue;
                 line = line.Substring(0, start) + string.Format(format, line.Substring(start, pos - start)) + line.Substring(pos + method.Length);
             }
         }

@@ -8,6 +8,14 @@ public class DeclarationWiringTests
 
     private static string ConvertFile(string code) => Converted.Python(code, "main.cpp");
 
+    // the Python of a snippet written with '\n' line ends contains each fragment
+    private static void SnippetContains(string source, string[] fragments)
+    {
+        string python = Converted.Python(source.Replace("\n", "\r\n")).Replace("\r\n", "\n");
+        foreach (string fragment in fragments)
+            Assert.Contains(fragment, python);
+    }
+
     [Fact]
     public void UserFunctionHidesLibraryFunctionOfSameName()
     {
@@ -214,6 +222,29 @@ public class DeclarationWiringTests
         }
     }
 
+    // the brace initializers that the cleanup pass marks: a declaration's makes the value as the type makes it (a container's
+    // braces are its elements, empty braces give the type's default value), a value's constructs as 'Foo(1, 2)' does
+    [Theory]
+    [InlineData("int t{};", "    t = 0")]
+    [InlineData("int u{5};", "    u = 5")]
+    [InlineData("std::vector<int> v{1, 2, 3};", "    v = [1, 2, 3]")]
+    [InlineData("Foo f{1, 2};", "    f = Foo(1, 2)")]
+    [InlineData("Foo h = Foo{1, 2};", "    h = Foo(1, 2)")]
+    public void BraceInitializersMakeTheirValues(string statement, string expected)
+    {
+        string python = Converted.Python("struct Foo\r\n{\r\n    Foo(int a, int b) {}\r\n};\r\nvoid g()\r\n{\r\n    " + statement + "\r\n}\r\n");
+        Assert.Contains(expected + "\r\n", python + "\r\n");
+    }
+
+    // the members of a field of a string or container convert as those of a local of its type (the member registry knows the
+    // field's type); an object of a class of the file calls its own methods; a method whose one-line body a comment follows ends there
+    [Theory]
+    [InlineData("class S\n{\n    std::vector<int> items;\npublic:\n    int top() { return items.back(); } // the last\n    bool none() { return items.empty(); }\n};\n",
+        "        return self._items[len(self._items) - 1]\n", "    def none(self):\n        return len(self._items) == 0")]
+    [InlineData("class N\n{\n    std::string name;\npublic:\n    std::string rest() { return name.substr(1); }\n};\n", "        return self._name[1:]")]
+    [InlineData("class B\n{\npublic:\n    bool empty() { return true; }\n};\nint f()\n{\n    B b;\n    return b.empty() ? 1 : 0;\n}\n", "    return 1 if b.empty() else 0")]
+    public void MembersOfFieldsConvertAsTheirTypesDo(string source, params string[] fragments) => SnippetContains(source, fragments);
+
     // a class template, a function template and their uses become a plain class and function
     [Fact]
     public void TemplatesBecomePlainClassesAndFunctions()
@@ -234,10 +265,5 @@ public class DeclarationWiringTests
     [InlineData("template <typename T>\nclass M : public T\n{\n};\n", "# C++ TO PYTHON CONVERTER TASK: A Python class cannot inherit from a type parameter:\nclass M:")]
     // a member of a class template defined outside it is moved into the class, whose type parameters it has
     [InlineData("template <typename T>\nclass S\n{\npublic:\n    T get();\n};\ntemplate <typename T>\nT S<T>::get()\n{\n    T r;\n    return r;\n}\n", "    def get(self):\n        r = None")]
-    public void TypeParametersAreKnownInTheirTemplate(string source, params string[] fragments)
-    {
-        string python = Converted.Python(source.Replace("\n", "\r\n")).Replace("\r\n", "\n");
-        foreach (string fragment in fragments)
-            Assert.Contains(fragment, python);
-    }
+    public void TypeParametersAreKnownInTheirTemplate(string source, params string[] fragments) => SnippetContains(source, fragments);
 }

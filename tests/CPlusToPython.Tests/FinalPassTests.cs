@@ -29,6 +29,7 @@ public class FinalPassTests
     [InlineData("i++;", "i += 1")]
     [InlineData("if (ready):", "if ready:")]
     [InlineData("value = flag ? 1 : 2;", "value = 1 if flag else 2")]
+    [InlineData("value = n + (flag ? 1 : 2);", "value = n + (1 if flag else 2)")]
     [InlineData("} else if (a > b) {", "elif a > b:")]
     [InlineData("} else {", "else:")]
     [InlineData("do {", "while True:")]
