@@ -309,9 +309,10 @@ internal static class CastConverter
     // (int(x)), other casts are dropped
     internal static void RemoveCasts(ref string line)
     {
-        CastConversion.ConvertStaticCasts(ref line);
+        // the pointer casts (with the static casts) then clear what the other keyword casts leave ('(const str)')
         CastConversion.ConvertKeywordCasts(ref line, "reinterpret_cast");
         CastConversion.ConvertKeywordCasts(ref line, "const_cast");
+        CastConversion.ConvertStaticCasts(ref line);
         CastConversion.ConvertFunctionStyleCasts(ref line);
         CastConversion.ConvertQualifiedNames(ref line);
         int paren = -1;
@@ -324,7 +325,9 @@ internal static class CastConverter
             int start = close + 1;
             while (start < line.Length && line[start] == ' ')
                 start++;
-            if (type.Length == 0 || paren > 0 && TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, paren - 1)) || start >= line.Length)
+            // after a name the parentheses are a call's, after a keyword ('return (int)d', 'and (bool)y') a cast's
+            if (type.Length == 0 || paren > 0 && TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, paren - 1))
+                && !_g253.Copyright_LorriVik_g301(IdentifierParser.GetIdentifierBefore(line, paren - 1), false, out _) || start >= line.Length)
                 continue;
             // a type in parentheses before a name is a cast; before a parenthesis, a type the file or Python knows
             bool isType = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);
@@ -332,6 +335,14 @@ internal static class CastConverter
                 || line[start] == '(' && isType && _g132._g137(line, start) > -1))
                 continue;
             string operand = line[start] == '(' ? line.Substring(start, _g132._g137(line, start) + 1 - start) : IdentifierParser.ReadIdentifier(line, start);
+            // after a name, the cast takes its calls, indexes and members too ('(int)v.size()', '(float)a[i]', '(int)f(x)')
+            for (int end = start + operand.Length; !operand.StartsWith('(') && end < line.Length; end = start + operand.Length)
+            {
+                int last = line[end] is '(' or '[' ? _g132._g137(line, end) : line[end] == '.' ? end + IdentifierParser.ReadIdentifier(line, end + 1).Length : -1;
+                if (last <= end)
+                    break;
+                operand = line.Substring(start, last + 1 - start);
+            }
             string target = CastTarget(type);
             line = line.Substring(0, paren) + (target.Length > 0 ? target + (operand.StartsWith('(') ? operand : "(" + operand + ")") : operand) + line.Substring(start + operand.Length);
         }

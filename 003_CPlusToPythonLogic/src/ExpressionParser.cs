@@ -15,6 +15,8 @@ internal static class ExpressionParser
         while (start >= 0)
         {
             char c = text[start];
+            if (c == ')' && start < end && CPlusTypeConversion.IsIdentifierChar(text[start + 1]))
+                break; // a cast before the operand ('(int)v' before ".size()") is not part of it
             if (c == ')' || c == ']')
             {
                 int open = CSharpTypeConversion.MatchBracket(text, start, c, c == ')' ? '(' : '[', -1);

@@ -731,6 +731,8 @@ internal static class CastConversion
             else if (_g78.Copyright_LorriVik_g86)
             {
                 string conditional = "(" + targetType + ")" + argument + " if isinstance(" + argument + ", " + targetType + ") else " + _g1005._g1033;
+                if (_g1654._g1709(line, argClose + 1) == '.')
+                    conditional = "(" + conditional + ")"; // a member of the cast's result is the member of the whole conditional
                 line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
                 line = _g1654._g1687(line, conditional + " is not " + _g1005._g1033, "isinstance(" + argument + ", " + targetType + ")", false, true);
                 line = _g1654._g1687(line, conditional + " != 0", "isinstance(" + argument + ", " + targetType + ")", false, true);

@@ -12,7 +12,12 @@ public class ExpressionCastTests
     [InlineData("q = (Foo*) bar;", "q = bar")]
     [InlineData("s = (char*) buffer;", "s = str(buffer)")]
     [InlineData("s = String(\"abc\");", "s = \"abc\"")]
+    [InlineData("p = reinterpret_cast<const char*>(buf);", "p = str(buf)")]
+    [InlineData("n = (int)v.size();", "n = int(len(v))")]
+    [InlineData("n = (int)obj.get();", "n = int(obj.get())")]
+    [InlineData("return (int)d;", "return int(d)")]
     [InlineData("if (dynamic_cast<Derived*>(b) == nullptr)", "if not isinstance(b, Derived):")]
+    [InlineData("r = dynamic_cast<Derived*>(b)->run();", "r = (b if isinstance(b, Derived) else None).run()")]
     [InlineData("values = new int[10];", "values = [0 for _ in range(10)]")]
     [InlineData("grid = new Cell[4];", "grid = [None for _ in range(4)]")]
     public void CastsAndAllocatedArraysBecomePython(string statement, string expected)

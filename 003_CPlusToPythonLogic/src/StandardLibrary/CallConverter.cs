@@ -82,40 +82,7 @@ internal static class CallConverter
     }
 
     /// <summary>Every x.size() becomes len(x); x is the operand (names, calls and indexes) before the dot.</summary>
-    public static bool ReplaceSizeMethod(ref string line, string method, string function)
-    {
-        bool replaced = false;
-        string call = "." + method + "()";
-        int position = -1;
-        while ((position = TextUtils.IndexOfOutsideStrings(line, call, position + 1, true)) > -1)
-        {
-            int operandStart = position;
-            while (operandStart > 0)
-            {
-                char c = line[operandStart - 1];
-                if (TextUtils.IsWordChar(c) || c == '.' || c == ':')
-                    operandStart--;
-                else if (c == ')' || c == ']')
-                {
-                    int open = TextUtils.FindOpening(line, operandStart - 1);
-                    if (open == -1)
-                        break;
-                    operandStart = open;
-                }
-                else if (c == '>' && operandStart > 1 && line[operandStart - 2] == '-')
-                    operandStart -= 2;
-                else
-                    break;
-            }
-            if (operandStart == position)
-                continue;
-            string operand = line.Substring(operandStart, position - operandStart);
-            line = StringUtils.ReplaceRange(line, operandStart, position + call.Length - operandStart, function + "(" + operand + ")");
-            position = operandStart;
-            replaced = true;
-        }
-        return replaced;
-    }
+    public static bool ReplaceSizeMethod(ref string line, string method, string function) => PossibleContext.ConvertMethodCallToFunction(ref line, method, function);
 
     /// <summary>function(x) becomes x.method(); a literal of another kind is first converted with typeName, a compound argument is parenthesized.</summary>
     public static void ReplaceFunctionWithMethod(ref string line, string name, string method, LiteralType literalType, string typeName)
