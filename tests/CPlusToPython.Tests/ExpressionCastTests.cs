@@ -16,6 +16,7 @@ public class ExpressionCastTests
     [InlineData("n = (int)v.size();", "n = int(len(v))")]
     [InlineData("n = (int)obj.get();", "n = int(obj.get())")]
     [InlineData("return (int)d;", "return int(d)")]
+    [InlineData("c = (a) && (b);", "c = (a) and (b)")]
     [InlineData("if (dynamic_cast<Derived*>(b) == nullptr)", "if not isinstance(b, Derived):")]
     [InlineData("r = dynamic_cast<Derived*>(b)->run();", "r = (b if isinstance(b, Derived) else None).run()")]
     [InlineData("values = new int[10];", "values = [0 for _ in range(10)]")]
