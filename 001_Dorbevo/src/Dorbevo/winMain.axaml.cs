@@ -227,50 +227,39 @@ partial class winMain : Window
         Close();
     }
 
-    private async void mnuSnippetSourceFont_Click( object sender, RoutedEventArgs e )
+    // the font dialog of one of the code boxes: opens on the saved font, and saves and applies the chosen one
+    private async Task ChooseFont( string title, string fontName, float fontSize, Action<string, float> apply )
     {
-        SourceFontChange.GetSnippetSourceFont( out string fontName, out float fontSize );
-        winFontSelection window = new winFontSelection( "Snippet Source Code Font", fontName, fontSize );
+        winFontSelection window = new winFontSelection( title, fontName, fontSize );
         await window.ShowDialog( this );
         if (window.DialogOutcome == DialogOutcome.OK)
         {
-            SourceFontChange.SetSnippetSourceFont( window.SelectedFontName, window.SelectedFontSize );
-            SetFont( txtSource, window.SelectedFontName, window.SelectedFontSize );
+            apply( window.SelectedFontName, window.SelectedFontSize );
         }
+    }
+
+    private async void mnuSnippetSourceFont_Click( object sender, RoutedEventArgs e )
+    {
+        SourceFontChange.GetSnippetSourceFont( out string fontName, out float fontSize );
+        await ChooseFont( "Snippet Source Code Font", fontName, fontSize, ( name, size ) => { SourceFontChange.SetSnippetSourceFont( name, size ); SetFont( txtSource, name, size ); } );
     }
 
     private async void mnuSnippetTargetFont_Click( object sender, RoutedEventArgs e )
     {
         SourceFontChange.GetSnippetTargetFont( out string fontName, out float fontSize );
-        winFontSelection window = new winFontSelection( "Snippet Converted Code Font", fontName, fontSize );
-        await window.ShowDialog( this );
-        if (window.DialogOutcome == DialogOutcome.OK)
-        {
-            SourceFontChange.SetSnippetTargetFont( window.SelectedFontName, window.SelectedFontSize );
-            SetFont( txtConverted, window.SelectedFontName, window.SelectedFontSize );
-        }
+        await ChooseFont( "Snippet Converted Code Font", fontName, fontSize, ( name, size ) => { SourceFontChange.SetSnippetTargetFont( name, size ); SetFont( txtConverted, name, size ); } );
     }
 
     private async void mnuOriginalCodeFont_Click( object sender, RoutedEventArgs e )
     {
         SourceFontChange.GetOriginalCodeFont( out string fontName, out float fontSize );
-        winFontSelection window = new winFontSelection( "Compared Original Code Font", fontName, fontSize );
-        await window.ShowDialog( this );
-        if (window.DialogOutcome == DialogOutcome.OK)
-        {
-            SourceFontChange.SetOriginalCodeFont( window.SelectedFontName, window.SelectedFontSize );
-        }
+        await ChooseFont( "Compared Original Code Font", fontName, fontSize, SourceFontChange.SetOriginalCodeFont );
     }
 
     private async void mnuConvertedCodeFont_Click( object sender, RoutedEventArgs e )
     {
         SourceFontChange.GetConvertedCodeFont( out string fontName, out float fontSize );
-        winFontSelection window = new winFontSelection( "Compared Converted Code Font", fontName, fontSize );
-        await window.ShowDialog( this );
-        if (window.DialogOutcome == DialogOutcome.OK)
-        {
-            SourceFontChange.SetConvertedCodeFont( window.SelectedFontName, window.SelectedFontSize );
-        }
+        await ChooseFont( "Compared Converted Code Font", fontName, fontSize, SourceFontChange.SetConvertedCodeFont );
     }
 
     private async void mnuLicense_Click( object sender, RoutedEventArgs e )
