@@ -412,7 +412,7 @@ internal static class PossibleContext
 		return bReplaced;
 	}
 
-	public static bool ConvertMethodCallToFunction(ref string pUnknownConvertedText, string sMethod, string sFunction)
+	public static bool ConvertMethodCallToFunction(ref string pUnknownConvertedText, string sMethod, string sFunction, Predicate<string> keepsMethod = null)
 	{
 		if (pUnknownConvertedText.IndexOf('.') == -1)
 			return false;
@@ -425,7 +425,7 @@ internal static class PossibleContext
 
 			string sObject = pUnknownConvertedText.GetExpressionBefore(nMethodPosition, ExpressionOptions.None).Trim();
 
-			if (sObject.Length > 0)
+			if (sObject.Length > 0 && keepsMethod?.Invoke(sObject) != true)
 			{
 				int nStartPosition = pUnknownConvertedText.LastIndexOfBefore(sObject, nMethodPosition);
 				int nEndPosition = pUnknownConvertedText.IndexOfFrom("()", nMethodPosition) + 1;

@@ -102,8 +102,8 @@ internal static class PostProcessor
         TrackClassLevel(line);
         line = TextUtil.ReplaceAll(line, ".push_back(", ".append(", false, true);
         // the length of a string or container whose type the converted lines do not show
-        PossibleContext.ConvertMethodCallToFunction(ref line, "size", "len");
-        PossibleContext.ConvertMethodCallToFunction(ref line, "length", "len");
+        PossibleContext.ConvertMethodCallToFunction(ref line, "size", "len", IsObjectOfFileClass);
+        PossibleContext.ConvertMethodCallToFunction(ref line, "length", "len", IsObjectOfFileClass);
         // 'v.at(i)' is 'v[i]'
         int at = 0;
         while ((at = TextUtil.IndexOfCode(line, ".at(", at + 1, true)) > 0)
@@ -122,13 +122,15 @@ internal static class PostProcessor
                 int start = pos;
                 while (start > 0 && (TextUtil.IsIdentifierChar(line[start - 1]) || line[start - 1] == '.'))
                     start--;
-                // an object of a class of the file ('s.empty()' of a Stack) calls its own method
-                if (start == pos || TypeCache.IsType(DeclarationConverter.DeclaredTypes.GetValueOrDefault(line.Substring(start, pos - start), "")))
+                if (start == pos || IsObjectOfFileClass(line.Substring(start, pos - start)))
                     continue;
                 line = line.Substring(0, start) + string.Format(format, line.Substring(start, pos - start)) + line.Substring(pos + method.Length);
             }
         }
     }
+
+    // an object of a class of the file ('s.empty()' of a Stack, 'inv.size()' of an Inventory) calls its own method
+    private static bool IsObjectOfFileClass(string name) => TypeCache.IsType(DeclarationConverter.DeclaredTypes.GetValueOrDefault(name, ""));
 
     // a new file: no class is open (the declaration scan converts its fields as declarations outside a class)
     internal static void ResetClassLevel()
@@ -172,8 +174,10 @@ internal static class PostProcessor
             char before = TextUtil.PreviousNonSpaceChar(line, open - 1);
             if (before != '=' && before != '(' && before != ',' && before != '[' && !line.Substring(0, open).TrimEnd().EndsWith("return"))
                 continue;
-            if (before == '=' && DeclarationConverter.DeclaredTypes.TryGetValue(line.Substring(0, open).Trim().TrimEnd('=').Trim(), out string declared) && declared.StartsWith("dict"))
-                continue; // a dict's braces stay
+            string target = line.Substring(0, open).Trim().TrimEnd('=').Trim();
+            // a dict's braces stay (a field's type is the one the member registry knows for it)
+            if (before == '=' && (target.StartsWith("self.") ? UserMemberRegistry.Instance.FindVariableType(target.Substring(5)) : DeclarationConverter.DeclaredTypes.GetValueOrDefault(target, "")).StartsWith("dict"))
+                continue;
             int depth = 0, close = -1;
             for (int i = open; i < line.Length && close == -1; i++)
             {

@@ -135,6 +135,8 @@ internal static class StatementConverter
         if (op.Length == 0 || (op[0] == '<') != (stepValue > 0))
             return "";
         string end = comparison.Substring(op.Length).Trim();
+        if (System.Array.Exists(new[] { "&&", "||", "and", "or" }, logical => TextUtil.IndexOfWord(end, logical, 0, true) > -1))
+            return ""; // more than one comparison ('i < 5 && i < n') is no counting loop
         if (op == "<=")
             end += " + 1";
         else if (op == ">=")

@@ -237,12 +237,14 @@ public class DeclarationWiringTests
     }
 
     // the members of a field of a string or container convert as those of a local of its type (the member registry knows the
-    // field's type); an object of a class of the file calls its own methods; a method whose one-line body a comment follows ends there
+    // field's type, a map field is a dict); an object of a class of the file calls its own methods; a method whose one-line body a comment follows ends there
     [Theory]
     [InlineData("class S\n{\n    std::vector<int> items;\npublic:\n    int top() { return items.back(); } // the last\n    bool none() { return items.empty(); }\n};\n",
         "        return self._items[len(self._items) - 1]\n", "    def none(self):\n        return len(self._items) == 0")]
     [InlineData("class N\n{\n    std::string name;\npublic:\n    std::string rest() { return name.substr(1); }\n};\n", "        return self._name[1:]")]
-    [InlineData("class B\n{\npublic:\n    bool empty() { return true; }\n};\nint f()\n{\n    B b;\n    return b.empty() ? 1 : 0;\n}\n", "    return 1 if b.empty() else 0")]
+    [InlineData("class B\n{\npublic:\n    bool empty() { return true; }\n    int size() { return 1; }\n    int length() { return 2; }\n};\nint f()\n{\n    B b;\n    return b.empty() ? b.size() : b.length();\n}\n",
+        "    return b.size() if b.empty() else b.length()")]
+    [InlineData("class M\n{\n    std::map<std::string, int> counts;\n};\n", "        self._counts = {}")]
     public void MembersOfFieldsConvertAsTheirTypesDo(string source, params string[] fragments) => SnippetContains(source, fragments);
 
     // a class template, a function template and their uses become a plain class and function

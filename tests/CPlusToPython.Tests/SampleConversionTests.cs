@@ -60,4 +60,12 @@ public class SampleConversionTests
     {
         Assert.Equal(expected, Converted.Python(source.Replace("\n", "\r\n")).Trim().Replace("\r\n", "\n"));
     }
+
+    // a loop whose condition is more than one comparison of its variable is no counting loop: a while loop
+    [Fact]
+    public void ForLoopWithSeveralComparisonsBecomesAWhileLoop()
+    {
+        string python = Converted.Python("void f(int n)\r\n{\r\n    for (int i = 0; i < 5 && i < n; i++)\r\n        g(i);\r\n}\r\n");
+        Assert.Equal("def f(n):\n    i = 0\n    while i < 5 and i < n:\n        g(i)\n        i += 1", python.Trim().Replace("\r\n", "\n"));
+    }
 }
