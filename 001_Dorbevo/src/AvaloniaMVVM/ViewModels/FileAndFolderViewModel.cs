@@ -15,7 +15,9 @@ namespace AvaloniaMVVM.ViewModels
         private System.Collections.ObjectModel.ObservableCollection<Node> GetSubfoldersAndFiles(string folder, System.Collections.Generic.List<string> excludedPaths)
         {
             System.Collections.ObjectModel.ObservableCollection<Node> newNodes = new System.Collections.ObjectModel.ObservableCollection<Node>();
-            bool flag = !excludedPaths.Contains(folder);
+            bool flag = true;
+            for (string p = folder; !string.IsNullOrEmpty(p); p = global::System.IO.Path.GetDirectoryName(p))
+                if (excludedPaths.Contains(p)) flag = false;
             foreach (string text in global::System.IO.Directory.GetDirectories(folder, "*", global::System.IO.SearchOption.TopDirectoryOnly))
             {
                 Node node = new Node(text, excludedPaths, flag);
