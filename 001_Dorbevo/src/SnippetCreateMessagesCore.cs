@@ -455,7 +455,8 @@ static class SnippetCreateMessages
 			}
 		};
 		
-		process.Start();
+		if (!process.Start())
+			return;
 		
 		process.WaitForExit();
 	}
