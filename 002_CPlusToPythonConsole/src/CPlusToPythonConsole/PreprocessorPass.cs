@@ -640,6 +640,12 @@ internal static class PreprocessorPass
             return result;
         }
 
+        if (!fileWasFound)
+        {
+            result.UpdatedLine = line;
+            return result;
+        }
+
         if (fileWasFound && IncludeFileHelper.IsWellKnownIncludeFolder(directoryOfFoundHeaderFile))
         {
             result.UpdatedLine = "ignore";
