@@ -84,7 +84,7 @@ internal static class CPlusStatementTypeBase
             ClassAccessType = CSharpClassAccessType.NotApplicable;
 
             int ColonIndex = CPlusTypeConversion.CSharpIndexOf(Line, ':', 0);
-            if (ColonIndex > -1 && Line[ColonIndex + 1] != ':')
+            if (ColonIndex > -1 && (ColonIndex + 1 >= Line.Length || Line[ColonIndex + 1] != ':'))
             {
                 string InheritanceList = Line[(ColonIndex + 1)..];
 
@@ -262,7 +262,7 @@ internal static class CPlusStatementTypeBase
                         MovedLine = Lines[MoveIndex];
                         CPlusStatementTypeConversion.CPlusExtractEndOfLineComment(ref MovedLine, out MovedComment);
 
-                        if (MoveIndex == i)
+                        if (MoveIndex == i && QualifierToRemove.Length > 0)
                             MovedLine = CPlusTypeConversion.CPlus_Replace(MovedLine, QualifierToRemove + "::", "", false, true);
 
                         MovedLine = CPlusTypeConversion.CPlusReplaceLeadingText(MovedLine, OldIndentation, Indentation);
