@@ -137,8 +137,8 @@ namespace CPlusToPythonLogic
 		// comments out an 'asm' line and the braced block after it
 		public static void convertAsmBlock(ref string line, List<string> fileLines, int lineIndex)
 		{
+			int depth = line.Count(c => c == '{') - line.Count(c => c == '}');
 			line = CPlusPreProcessors.commentOut(line);
-			int depth = 0;
 			for (int i = lineIndex + 1; i < fileLines.Count; i++)
 			{
 				string trimmed = fileLines[i].Trim();

@@ -1100,7 +1100,7 @@ namespace CPlusToPythonLogic
 
 		private static bool ConvertInlineAssembly(ref string line, List<string> fileLines, int lineIndex)
 		{
-			if (line.Trim() == "asm")
+			if (line.Trim() == "asm" || StringHelperFunctions.removeWhitespace(line) == "asm{")
 			{
 				Errors.Write(ErrorType.TargetLanguageDoesNotAllowEmbeddedAssemblyInstructions);
 				CPlusAssemblyCode.convertAsmBlock(ref line, fileLines, lineIndex);
