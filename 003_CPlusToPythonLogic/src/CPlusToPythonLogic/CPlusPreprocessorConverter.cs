@@ -621,7 +621,7 @@ public static partial class CPlusPreprocessorConverter
                                                     }
                                                     else
                                                     {
-                                                        typeDefinitionType = "union";
+                                                        typeDefinitionType = "class";
                                                     }
 
                                                     TypeDefinitionHelper.ConvertTypeDefinition(ref statement, Lines, lineCtr, typeDefinitionType);
