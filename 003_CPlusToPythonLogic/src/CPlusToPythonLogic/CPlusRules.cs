@@ -420,7 +420,7 @@ namespace CPlusToPythonLogic
 					}
 					else
 					{
-						if (line[0] == ' ')
+						if (line.Length > 0 && line[0] == ' ')
 						{
 							line = line.Remove(0, 1);
 						}
@@ -934,7 +934,7 @@ namespace CPlusToPythonLogic
 		{
 			if (Settings.UseAssertKeyword || Settings.UseSimplifiedConversion)
 			{
-				if ((StringParsingFunctions.startsWithStringAtIndex(line, 0, "@assert", true, true) || StringParsingFunctions.startsWithStringAtIndex(line, 0, "assert".ToUpper(), true, true)) && StringParsingFunctions.getCharAtIndex(line.TrimStart(), "@assert".Length) == '(')
+				if ((StringParsingFunctions.startsWithStringAtIndex(line, 0, "assert", true, true) || StringParsingFunctions.startsWithStringAtIndex(line, 0, "assert".ToUpper(), true, true)) && StringParsingFunctions.getCharAtIndex(line.TrimStart(), "assert".Length) == '(')
 				{
 					var openingParenIndex = line.IndexOf('(');
 					var closingParenIndex = BracketHelperFunctions.indexOfClosingBracket(line, openingParenIndex);
