@@ -227,7 +227,7 @@ namespace CPlusToPythonLogic
 
 					if (IsAsteriskNotDereference(phrase, asteriskIndex))
 					{
-						return false;
+						continue;
 					}
 
 					phrase = phrase.Remove(asteriskIndex, 1);
