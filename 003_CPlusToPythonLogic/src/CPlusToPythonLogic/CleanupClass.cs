@@ -55,7 +55,7 @@ namespace CPlusToPythonLogic
                     if (line == "ignore")
                         continue;
 
-                    if (StringHelper.Contains(line, ";;") && !Common.IsInQuotes(line, line.Length - 1))
+                    if (line.EndsWith(";;") && !Common.IsInQuotes(line, line.Length - 1))
                         line = line.Substring(0, line.Length - 1); // Multiple semicolons after curly brace can mean the last semicolon belonged to a type declaration in VariableSearch which has been removed.
 
                     if (debug)
