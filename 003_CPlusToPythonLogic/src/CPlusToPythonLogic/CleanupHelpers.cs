@@ -316,6 +316,7 @@ internal static class TypeNameMappings
 // A class defined with its whole body on one line gets one member to a line.
 internal static class ClassDefinitionHandler
 {
+    private static bool IsAccessLabel(string text) => text == LanguagePatterns.Public || text == LanguagePatterns.Private || text == LanguagePatterns.Protected;
     internal static void HandleClassDefinitions(ref string line, int classLine, List<string> lines, int index, ref int ignoreLines, ref string originalComment, Stack<string> elifDirectiveStack)
     {
         int open = TextUtil.IndexOfCode(line, "{", 0, true);
@@ -342,7 +343,7 @@ internal static class ClassDefinitionHandler
                     start = i + 1;
                 }
             }
-            else if (depth == 0 && (c == ';' || c == ':' && (i + 1 >= line.Length || line[i + 1] != ':') && (line[i - 1] != ':')))
+            else if (depth == 0 && (c == ';' || c == ':' && (i + 1 >= line.Length || line[i + 1] != ':') && (line[i - 1] != ':') && IsAccessLabel(line.Substring(start, i - start).Trim())))
             {
                 members.Add(line.Substring(start, i + 1 - start).Trim());
                 start = i + 1;
