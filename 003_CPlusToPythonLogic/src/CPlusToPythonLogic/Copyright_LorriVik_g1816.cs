@@ -219,7 +219,7 @@ namespace CPlusToPythonLogic
             {
                 return true;
             }
-            if (!_g1654._g1679(expression, ".0123456789 +-*/()|&"))
+            if (_g1654._g1679(expression, ".0123456789 +-*/()|&"))
             {
                 return true;
             }
