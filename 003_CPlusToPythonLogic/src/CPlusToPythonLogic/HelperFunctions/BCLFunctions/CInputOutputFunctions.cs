@@ -732,8 +732,10 @@ namespace CPlusToPythonLogic.HelperFunctions.BCLFunctions
                         // Format item...
                         if (!skipItem)
                         {
-                            // Create format tag...
-                            if (insertion)
+                            // Create format tag... (text takes only the width of setw; a newline none)
+                            bool isText = item.TrimStart('*', ' ').StartsWith("\"") || item.TrimStart('*', ' ').StartsWith("'");
+                            bool isNewline = item.TrimStart('*', ' ') == "\"\\n\"" || item.TrimStart('*', ' ') == "'\\n'";
+                            if (insertion && !isNewline && (!isText || width > 0))
                             {
                                 // formats = "d"  // _decimal flag
                                 // formats = "f"  // _float flag
@@ -783,8 +785,8 @@ namespace CPlusToPythonLogic.HelperFunctions.BCLFunctions
 
                                 string fullFormatString = OutputFunctions.GetFormatString(0,
                                     width > 0 ? width.ToString() : FutureStrings.EmptyString,
-                                    formatChar,
-                                    precision > 0 ? precision.ToString() : FutureStrings.EmptyString,
+                                    isText ? FutureChars.NullChar : formatChar,
+                                    precision > 0 && !isText ? precision.ToString() : FutureStrings.EmptyString,
                                     false, left, false);
 
                                 fullFormatString = "\"" + fullFormatString + "\"";
@@ -792,6 +794,7 @@ namespace CPlusToPythonLogic.HelperFunctions.BCLFunctions
                                 argFixList.Insert(fixListStart + counter, code
                                     + "python_print(" + fullFormatString
                                     + ".format(" + item.TrimStart('*', ' ') + "), end = \"\");");
+                                width = 0;
                             }
                             else
                             {
