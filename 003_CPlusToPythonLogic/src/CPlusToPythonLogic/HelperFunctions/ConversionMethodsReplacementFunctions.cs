@@ -65,6 +65,7 @@ namespace CPlusToPythonLogic.HelperFunctions
                     }
 
                     int currentPos = index;
+                    int namespaceStart = -1;
                     if (ClassesStructsAndEnums.GetNamespaceOfMethodAtIndex(output, index,
                         out int end) == true)
                     {
@@ -84,9 +85,7 @@ namespace CPlusToPythonLogic.HelperFunctions
                             namespaceAtLocation, index);
                         if (startOfNamespace > -1)
                         {
-                            output = output.Remove(startOfNamespace, index - startOfNamespace);
-                            index = startOfNamespace;
-                            currentPos = index;
+                            namespaceStart = startOfNamespace;
                         }
                     }
                     else if (method._functionNamespace.Length > 0
@@ -116,6 +115,16 @@ namespace CPlusToPythonLogic.HelperFunctions
                         {
                             continue;
                         }
+                    }
+
+                    if (namespaceStart > -1)
+                    {
+                        int removedLength = index - namespaceStart;
+                        output = output.Remove(namespaceStart, removedLength);
+                        startParen -= removedLength;
+                        endParen -= removedLength;
+                        index = namespaceStart;
+                        currentPos = index;
                     }
 
                     if (method.convertToInstanceMethod)
