@@ -600,7 +600,8 @@ public static partial class PreFunctions
             if (fileLines[lineIndex].IsCharAt(fileLines[lineIndex].Length - 1, '\\', true))
             {
                 var futureIndex = lineIndex;
-                while (fileLines[lineIndex].IsCharAt(fileLines[lineIndex].Length - 1, '\\', true))
+                while (futureIndex + 1 < fileLines.Count &&
+                       fileLines[lineIndex].IsCharAt(fileLines[lineIndex].Length - 1, '\\', true))
                 {
                     var backSlashIndex = fileLines[lineIndex].LastIndexOf('\\');
                     futureIndex += 1;
