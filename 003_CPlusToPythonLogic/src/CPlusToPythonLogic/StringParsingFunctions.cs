@@ -52,7 +52,32 @@ namespace CPlusToPythonLogic
 		public static void removeExcessWhitespace(ref string text)
 		{
 			string indent = getLeadingWhitespace(text);
-			text = indent + string.Join(" ", text.Trim().Split(new[] { ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries));
+			string body = text.Trim();
+			var sb = new System.Text.StringBuilder(indent);
+			for (int i = 0; i < body.Length; i++)
+			{
+				char c = body[i];
+				if (c == '"' || c == '\'')
+				{
+					int j = i + 1;
+					for (; j < body.Length && body[j] != c; j++)
+						if (body[j] == '\\')
+							j++;
+					int end = System.Math.Min(j, body.Length - 1);
+					sb.Append(body, i, end - i + 1);
+					i = end;
+					continue;
+				}
+				if (c == ' ' || c == '\t')
+				{
+					while (i + 1 < body.Length && (body[i + 1] == ' ' || body[i + 1] == '\t'))
+						i++;
+					sb.Append(' ');
+					continue;
+				}
+				sb.Append(c);
+			}
+			text = sb.ToString();
 		}
 	}
 
