@@ -2441,7 +2441,7 @@ internal static partial class Common
 				continue;
 			}
 
-			if (i > 0)
+			if (genericParameters.Length > 0)
 				genericParameters = genericParameters + ", ";
 
 			genericParameters = genericParameters + genericParam;
