@@ -189,7 +189,7 @@ public static class ConditionalCompilation
                     }
                     else
                     {
-                        endIndex = endIfIndex;
+                        endIndex = conditionIsTrue ? endIfIndex : endIfIndex - 1;
                     }
 
                     for (int i = nextStatementEndIndex; i <= endIndex; i++)
@@ -212,7 +212,7 @@ public static class ConditionalCompilation
                     }
                     else
                     {
-                        endIndex = endIfIndex;
+                        endIndex = conditionIsTrue ? endIfIndex : endIfIndex - 1;
                     }
                     for (int i = nextStatementStartIndex; i <= endIndex; i++)
                     {
