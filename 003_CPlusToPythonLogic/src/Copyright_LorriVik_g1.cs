@@ -233,7 +233,7 @@ internal static class Copyright_LorriVik_g1
             declaration = declaration.Substring(0, bracket).TrimEnd();
         name = IdentifierParser.GetIdentifierBefore(declaration, declaration.Length - 1);
         type = declaration.Substring(0, declaration.Length - name.Length).Trim();
-        if (name.Length == 0 || type.Length == 0 || IdentifierParser.ReadIdentifier(type, 0).Length == 0 || type.Contains("<<") || type.EndsWith("::"))
+        if (name.Length == 0 || type.Length == 0 || IdentifierParser.ReadIdentifier(type, 0).Length == 0 || type.Contains("<<") || type.EndsWith("::") || type == "class" || type == "struct")
             return false;
         foreach (char c in type)
         {
