@@ -215,10 +215,14 @@ internal static class Copyright_LorriVik_g1
         if (!text.EndsWith(';') || StatementWords.Contains(IdentifierParser.ReadIdentifier(text, 0)) || text.StartsWith("using ") || text.StartsWith("typedef ") || text.StartsWith("friend "))
             return false;
         string declaration = text.TrimEnd(';').Trim();
-        foreach (string modifier in new[] { "static ", "const ", "constexpr ", "extern ", "inline ", "volatile " })
+        string[] modifiers = { "static ", "const ", "constexpr ", "extern ", "inline ", "volatile " };
+        for (int m = 0; m < modifiers.Length; m++)
         {
-            while (declaration.StartsWith(modifier))
-                declaration = declaration.Substring(modifier.Length).TrimStart();
+            if (declaration.StartsWith(modifiers[m]))
+            {
+                declaration = declaration.Substring(modifiers[m].Length).TrimStart();
+                m = -1;
+            }
         }
         int equals = TextUtil.IndexOfCode(declaration, "=", 0, true);
         if (equals > -1)

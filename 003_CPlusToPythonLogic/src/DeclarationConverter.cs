@@ -103,12 +103,14 @@ internal static class DeclarationConverter
         string indent = StringHelper.LeadingWhitespace(line);
         string text = line.Trim().TrimEnd(';').TrimEnd();
         bool isStatic = false;
-        foreach (string modifier in Modifiers)
+        for (int m = 0; m < Modifiers.Length; m++)
         {
+            string modifier = Modifiers[m];
             while (text.StartsWith(modifier, System.StringComparison.Ordinal))
             {
                 isStatic |= modifier == "static ";
                 text = text.Substring(modifier.Length).TrimStart();
+                m = -1;
             }
         }
         string type = IdentifierParser.ReadIdentifier(text, 0);

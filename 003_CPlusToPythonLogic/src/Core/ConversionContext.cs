@@ -508,8 +508,8 @@ internal sealed class ConversionContext
 
         string declaration = text.Substring(0, open).Trim();
         bool isStatic = false;
-        foreach (string modifier in declarationModifiers)
-            if (declaration.StartsWith(modifier)) { isStatic |= modifier == "static "; declaration = declaration.Substring(modifier.Length).TrimStart(); }
+        for (int m = 0; m < declarationModifiers.Length; m++)
+            if (declaration.StartsWith(declarationModifiers[m])) { isStatic |= declarationModifiers[m] == "static "; declaration = declaration.Substring(declarationModifiers[m].Length).TrimStart(); m = -1; }
         string name = Common.GetMethodName(declaration + "()"); // the return type may be qualified ('std::string name()'), the name may not
         int nameStart = declaration.LastIndexOf(name, StringComparison.Ordinal);
         if (name.Length == 0 || nameStart == -1 || statementWords.Contains(name) || declaration.Substring(0, nameStart).Contains('=') || declaration.Substring(0, nameStart).TrimEnd().EndsWith("::")) return false;

@@ -255,8 +255,9 @@ internal static class PointerStatements
         left = text.Substring(0, end).TrimEnd();
         string name = IdentifierParser.GetIdentifierBefore(left, left.Length - 1);
         type = left.Substring(0, left.Length - name.Length).Trim();
-        foreach (string modifier in new[] { "static ", "const ", "constexpr ", "register " })
-            type = type.StartsWith(modifier) ? type.Substring(modifier.Length).TrimStart() : type;
+        string[] modifiers = { "static ", "const ", "constexpr ", "register " };
+        for (int m = 0; m < modifiers.Length; m++)
+            if (type.StartsWith(modifiers[m])) { type = type.Substring(modifiers[m].Length).TrimStart(); m = -1; }
         string baseType = type.TrimEnd('*', '&', ' ').Replace("const", "").Trim();
         return name.Length == 0 || baseType.Length == 0 || !(char.IsLetter(baseType[0]) || baseType[0] == '_') || statementWords.Contains(IdentifierParser.ReadIdentifier(baseType, 0)) || left.Contains('.') || left.Contains("->") ? "" : name;
     }
