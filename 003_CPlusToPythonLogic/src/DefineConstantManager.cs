@@ -92,6 +92,7 @@ public static class DefineConstantManager
                     string value = def.Substring(equalIndex + 1).TrimStart().TrimEnd(new char[]{ ';', ' ' });
 
                     line = _g1622._g1627(line, index, item.Length, value);
+                    index += value.Length - 1;
                 }
             }
         }
