@@ -71,7 +71,7 @@ namespace CPlusPlusToCSharpConvert
             bool opened = false;
             for (int i = start; i < lines.Count; i++)
             {
-                foreach (char c in lines[i])
+                foreach (char c in i == start ? lines[i].TrimStart().TrimStart('}') : lines[i])
                 {
                     if (c == '{')
                     {

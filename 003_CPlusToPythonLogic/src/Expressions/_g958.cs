@@ -18,6 +18,8 @@ internal static class _g958
         for (int i = startIndex; i < lines.Count; i++)
         {
             string code = Code(lines[i]);
+            if (i == startIndex)
+                code = code.TrimStart('}').TrimStart();
             if (code.StartsWith('#'))
                 continue;
             for (int c = 0; c < code.Length; c++)
