@@ -4,6 +4,7 @@ using System.Text;
 internal static class _g989
 {
     // the code of a line for searching: comments removed unless wanted, blanks outside strings removed
+    // except for one blank that keeps two words apart
     private static string Searchable(string line, bool withComments)
     {
         string code = line;
@@ -29,6 +30,14 @@ internal static class _g989
             }
             else if (!char.IsWhiteSpace(c))
                 compact.Append(c);
+            else if (compact.Length > 0 && _g1159.Copyright_LorriVik_g1161(compact[^1]))
+            {
+                int j = i + 1;
+                while (j < code.Length && char.IsWhiteSpace(code[j]))
+                    j++;
+                if (j < code.Length && _g1159.Copyright_LorriVik_g1161(code[j]))
+                    compact.Append(' ');
+            }
         }
         return compact.ToString();
     }
