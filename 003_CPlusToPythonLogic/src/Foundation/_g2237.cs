@@ -24,7 +24,9 @@ internal static partial class _g2237
             if (close == -1)
                 break;
             line = line.Remove(open, close + 2 - open).Insert(open, open > 0 && line[open - 1] != ' ' ? " " : "");
-            line = line.Replace("  ", " ");
+            int at = open > 0 && line[open - 1] == ' ' ? open - 1 : open;
+            if (at + 1 < line.Length && line[at] == ' ' && line[at + 1] == ' ')
+                line = line.Remove(at + 1, 1);
         }
         foreach (string attribute in new[] { "alignas", "__declspec", "__attribute__" })
         {
