@@ -318,7 +318,7 @@ internal sealed class GlobalMember
 
                 if (lineChanged)
                 {
-                    nameStart = WordSearch.IndexOfWord(line, name, 0, true);
+                    nameStart = WordSearch.IndexOfWord(line, name, qualifierStart, true);
 
                     if (nameStart == -1)
                     {
@@ -330,7 +330,17 @@ internal sealed class GlobalMember
                     argumentsStart = CallParser.FindArgumentList(line, nameStart, name,
                         out templateArguments);
 
+                    if (argumentsStart == -1)
+                    {
+                        return false;
+                    }
+
                     argumentsEnd = ParenthesisMatcher.FindClosing(line, argumentsStart);
+
+                    if (argumentsEnd == -1)
+                    {
+                        return false;
+                    }
 
                     referenceEnd = argumentsEnd + 1;
                 }
@@ -436,7 +446,7 @@ internal sealed class GlobalMember
         {
             for (int index = 0; index < oldNames.Count; index++)
             {
-                if (MemberType.TypeName == oldNames[index])
+                if (MemberType is not null && MemberType.TypeName == oldNames[index])
                 {
                     CallParser.SplitType(newNames[index], out string typeName, out string elementTypeName, out string modifiers);
                     MemberType = new TypeDescriptor(typeName, false, false, TypeCatalog.Current.GetCategory(typeName), 
