@@ -359,6 +359,11 @@ public sealed class MacroReplacer
                         line = StringHelper.ReplaceAt(line, startingIndex, 1 + rightParentheses - startingIndex, newContent);
 
                         replaced = true;
+
+                        if (CodeAnalysisHelper.NextIndexOfIdentifier(macro.Body, macroName + "(", 0, true) > -1)
+                        {
+                            startingIndex += newContent.Length - 1; // the body calls the macro itself: not expanded again
+                        }
                     }
                     else
                     {
@@ -402,6 +407,7 @@ public sealed class MacroReplacer
                                 {
                                     newContent = CodeAnalysisHelper.ReplaceTextInCode(newContent, "# " + macro.Parameters[i], "#" + macro.Parameters[i], true, true);
                                     newContent = CodeAnalysisHelper.ReplaceTextInCode(newContent, "#@ " + macro.Parameters[i], "#@" + macro.Parameters[i], true, true);
+                                    string argument = "\u0001" + i + "\u0001"; // no parameter name can be found in it
                                     int parameterIndex = -1;
 
                                     while ((parameterIndex = CodeAnalysisHelper.NextIndexOfCode(newContent, macro.Parameters[i], parameterIndex + 1, true)) > -1)
@@ -415,14 +421,14 @@ public sealed class MacroReplacer
                                         {
                                             if (parameterIndex < 2 || newContent[parameterIndex - 2] != '#')
                                             {
-                                                newContent = StringHelper.ReplaceAt(newContent, parameterIndex - 1, 1 + macro.Parameters[i].Length, "\"" + inputParameters[i].Trim() + "\"");
+                                                newContent = StringHelper.ReplaceAt(newContent, parameterIndex - 1, 1 + macro.Parameters[i].Length, "\"" + argument + "\"");
                                                 continue;
                                             }
                                         }
 
                                         if (parameterIndex > 1 && newContent[parameterIndex - 1] == '@' && newContent[parameterIndex - 2] == '#')
                                         {
-                                            newContent = StringHelper.ReplaceAt(newContent, parameterIndex - 2, 2 + macro.Parameters[i].Length, "'" + inputParameters[i].Trim() + "'");
+                                            newContent = StringHelper.ReplaceAt(newContent, parameterIndex - 2, 2 + macro.Parameters[i].Length, "'" + argument + "'");
                                         }
                                         else
                                         {
@@ -430,22 +436,27 @@ public sealed class MacroReplacer
                                             {
                                                 if ((parameterIndex + macro.Parameters[i].Length < newContent.Length && newContent[parameterIndex + macro.Parameters[i].Length] == '#') || (parameterIndex > 0 && newContent[parameterIndex - 1] == '#'))
                                                 {
-                                                    newContent = StringHelper.ReplaceAt(newContent, parameterIndex, macro.Parameters[i].Length, inputParameters[i].Trim());
-                                                    parameterIndex += inputParameters[i].AsSpan().Trim().Length;
+                                                    newContent = StringHelper.ReplaceAt(newContent, parameterIndex, macro.Parameters[i].Length, argument);
+                                                    parameterIndex += argument.Length;
                                                     continue; // don't search further down within the text that was just inserted
                                                 }
                                             }
 
                                             if (CodeAnalysisHelper.IsStandaloneIdentifier(newContent, macro.Parameters[i], parameterIndex, macro.Parameters[i].Length))
                                             {
-                                                newContent = StringHelper.ReplaceAt(newContent, parameterIndex, macro.Parameters[i].Length, inputParameters[i].Trim());
-                                                parameterIndex += inputParameters[i].AsSpan().Trim().Length;
+                                                newContent = StringHelper.ReplaceAt(newContent, parameterIndex, macro.Parameters[i].Length, argument);
+                                                parameterIndex += argument.Length;
                                                 // skip forward in search based on new length
                                                 // don't search further down within the text that was just inserted
                                             }
                                         }
                                     }
                                 }
+                            }
+
+                            for (int i = 0; i < inputParameters.Count; i++)
+                            {
+                                newContent = newContent.Replace("\u0001" + i + "\u0001", inputParameters[i].Trim());
                             }
 
                             if (newContent.Length > 0)
@@ -458,6 +469,11 @@ public sealed class MacroReplacer
                             }
 
                             replaced = true;
+
+                            if (CodeAnalysisHelper.NextIndexOfIdentifier(macro.Body, macroName + "(", 0, true) > -1)
+                            {
+                                startingIndex += newContent.Length - 1; // the body calls the macro itself: not expanded again
+                            }
                         }
                     }
                 }
