@@ -49,7 +49,7 @@ internal static class PointerStatements
             }
             if (current != null && depth <= classDepth && text.Contains('}'))
                 current = null;
-            if (current != null && depth == classDepth + 1 && text.StartsWith("static "))
+            if (current != null && depthBefore == classDepth + 1 && text.StartsWith("static "))
                 AddStaticMember(current, text);
             int open = text.IndexOf('(');
             if (open <= 0 || text.Substring(0, open).Contains('=') && !text.Contains("operator")) continue;
