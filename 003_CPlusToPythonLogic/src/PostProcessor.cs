@@ -29,12 +29,37 @@ internal static class PostProcessor
         int open = Brackets.FindEnclosingOpen(line, question, BracketType.Round);
         int start = System.Math.Max(ExpressionStart(line, question), open + 1);
         int end = open > -1 && Brackets.FindClosingBracket(line, open) > colon ? Brackets.FindClosingBracket(line, open) : line.Length;
+        // one argument of several ('f(a, c ? 1 : 0, b)') ends at the commas around it
+        int comma = TopLevelComma(line, start, question, true);
+        if (comma > -1)
+            start = comma + 1 + (line[comma + 1] == ' ' ? 1 : 0);
+        comma = TopLevelComma(line, colon + 1, end, false);
+        if (comma > -1)
+            end = comma;
         string condition = line.Substring(start, question - start).Trim();
         string whenTrue = line.Substring(question + 1, colon - question - 1).Trim();
         string whenFalse = line.Substring(colon + 1, end - colon - 1).Trim();
         if (condition.StartsWith('(') && StatementConverter.MatchingParen(condition, 0) == condition.Length - 1)
             condition = condition.Substring(1, condition.Length - 2).Trim();
         line = line.Substring(0, start) + whenTrue + " if " + condition + " else " + whenFalse + line.Substring(end);
+    }
+
+    private static int TopLevelComma(string line, int from, int to, bool last)
+    {
+        int found = -1, depth = 0;
+        for (int i = from; i < to && (last || found == -1); i++)
+        {
+            char c = line[i];
+            if (c == '"' || c == '\'')
+                i = TextUtil.LiteralEnd(line, i);
+            else if (c == '(' || c == '[' || c == '{')
+                depth++;
+            else if (c == ')' || c == ']' || c == '}')
+                depth--;
+            else if (c == ',' && depth == 0)
+                found = i;
+        }
+        return found;
     }
 
     private static int ExpressionStart(string line, int before)
