@@ -52,7 +52,7 @@ internal static class TypedefHelper
         if (name.Length == 0 || nameEnd + 1 >= text.Length || !text.Substring(nameEnd + 1).TrimStart().StartsWith('('))
             return false;
         string returnType = text.Substring("typedef".Length, nameStart - "typedef".Length).Trim();
-        string parameters = text.Substring(text.IndexOf('(', nameEnd) + 1).TrimEnd(')', ' ');
+        string parameters = text.Substring(text.IndexOf('(', nameEnd) + 1, text.Length - 2 - text.IndexOf('(', nameEnd)).TrimEnd();
         line = CodeAnalysisHelper.GetIndentation(line) + "using " + name + " = std::function<" + returnType + "(" + parameters + ")>;";
         return true;
     }
