@@ -103,7 +103,7 @@ internal static class SourceScanner
                         outerTypes.Push((currentClass, typeDepth, access));
                     typeDepth = depth;
                     currentClass = DefinitionChecks.IsEnumDefinition(text) ? null : RegisterClass(text, name, templateParameters);
-                    access = text.StartsWith("class ") ? "private" : "public";
+                    access = WithoutTemplateHeader(text).StartsWith("class ") ? "private" : "public";
                 }
             }
             else if (currentClass != null && depth == typeDepth + 1)
@@ -317,7 +317,7 @@ internal static class SourceScanner
     private static string TypeNameDeclared(string text)
     {
         if (text.StartsWith("template") && text.Contains('>'))
-            text = text.Substring(text.LastIndexOf('>') + 1).Trim();
+            text = WithoutTemplateHeader(text);
         foreach (string keyword in new[] { "enum class ", "enum struct ", "class ", "struct ", "enum ", "union " })
         {
             if (text.StartsWith(keyword))
@@ -328,6 +328,20 @@ internal static class SourceScanner
         if (text.StartsWith("using ") && text.Contains('=') && !text.StartsWith("using namespace"))
             return IdentifierParser.ReadIdentifier(text, "using ".Length);
         return "";
+    }
+
+    // 'template <typename T> class Derived : public Base<T>' gives 'class Derived : public Base<T>'
+    private static string WithoutTemplateHeader(string text)
+    {
+        int depth = 0;
+        for (int i = text.StartsWith("template") ? text.IndexOf('<') : -1; i > -1 && i < text.Length; i++)
+        {
+            if (text[i] == '<')
+                depth++;
+            else if (text[i] == '>' && --depth == 0)
+                return text.Substring(i + 1).Trim();
+        }
+        return text;
     }
 }
 
