@@ -188,13 +188,13 @@ internal static class StandardLibraryConverter
             CallConverter.ReplaceFunction(ref line, "floor", pythonName, 1);
             CallConverter.ReplaceFunction(ref line, "std::floor", pythonName, 1);
         }
-        if (!UserDefinitions.IsUserDefinedFunction("fmod", 1))
+        if (!UserDefinitions.IsUserDefinedFunction("fmod", 2))
         {
             string pythonName = "math.fmod";
-            CallConverter.ReplaceFunction(ref line, "fmod", pythonName, 1);
-            CallConverter.ReplaceFunction(ref line, "std::fmod", pythonName, 1);
+            CallConverter.ReplaceFunction(ref line, "fmod", pythonName, 2);
+            CallConverter.ReplaceFunction(ref line, "std::fmod", pythonName, 2);
         }
-        if (!UserDefinitions.IsUserDefinedFunction("hypot", 1))
+        if (!UserDefinitions.IsUserDefinedFunction("hypot", 2))
         {
             string pythonName = "math.hypot";
             CallConverter.ReplaceFunction(ref line, "hypot", pythonName, 2);
@@ -418,13 +418,13 @@ internal static class StandardLibraryConverter
             CallConverter.ReplaceFunction(ref line, "floorf", pythonName, 1);
             CallConverter.ReplaceFunction(ref line, "std::floorf", pythonName, 1);
         }
-        if (!UserDefinitions.IsUserDefinedFunction("fmodf", 1))
+        if (!UserDefinitions.IsUserDefinedFunction("fmodf", 2))
         {
             string pythonName = "math.fmod";
-            CallConverter.ReplaceFunction(ref line, "fmodf", pythonName, 1);
-            CallConverter.ReplaceFunction(ref line, "std::fmodf", pythonName, 1);
+            CallConverter.ReplaceFunction(ref line, "fmodf", pythonName, 2);
+            CallConverter.ReplaceFunction(ref line, "std::fmodf", pythonName, 2);
         }
-        if (!UserDefinitions.IsUserDefinedFunction("hypotf", 1))
+        if (!UserDefinitions.IsUserDefinedFunction("hypotf", 2))
         {
             string pythonName = "math.hypot";
             CallConverter.ReplaceFunction(ref line, "hypotf", pythonName, 2);
@@ -1898,7 +1898,7 @@ internal static class StandardLibraryConverter
         }
         if (end < line.Length && TextUtils.StartsWithAt(line, end, ".back()", false, true))
         {
-            line = StringUtils.ReplaceRange(line, start, end + ".back()".Length - start, "[len(" + name + ") - 1]");
+            line = StringUtils.ReplaceRange(line, end, ".back()".Length, "[len(" + name + ") - 1]");
             return true;
         }
         if (end < line.Length && TextUtils.StartsWithAt(line, end, ".at(", false, true))
