@@ -83,9 +83,10 @@ internal static class StatementConverter
                     header = "except:";
                 else
                 {
-                    string name = IdentifierParser.GetWord(condition.Replace("&", " ").Replace("*", " "), -1);
-                    string type = condition.Substring(0, condition.LastIndexOf(name, System.StringComparison.Ordinal)).Replace("const ", "").Trim().TrimEnd('&', '*').Trim();
-                    header = type.Length > 0 ? "except " + type.Replace("::", ".") + " as " + name + ":" : "except " + name + ":";
+                    string declaration = TextUtil.ReplaceAll(condition.Replace("&", " ").Replace("*", " "), "const", " ", true, true).Trim();
+                    string name = IdentifierParser.GetWord(declaration, -1);
+                    string type = declaration.Substring(0, declaration.Length - name.Length).Trim();
+                    header = type.Length > 0 && !type.EndsWith('.') && !type.EndsWith("::") ? "except " + type.Replace("::", ".") + " as " + name + ":" : "except " + (type + name).Replace("::", ".") + ":";
                 }
                 break;
             default:
@@ -209,6 +210,7 @@ internal static class StatementConverter
     {
         string matchIndent = StringHelper.LeadingWhitespace(lines[matchIndex]);
         int caseIndent = -1;
+        int bodyIndent = -1;
         bool caseHasBody = false;
         for (int i = matchIndex + 1; i < lines.Count; i++)
         {
@@ -221,10 +223,14 @@ internal static class StatementConverter
             bool isCase = text.StartsWith("case ") || text == "default:";
             if (isCase && caseIndent == -1)
                 caseIndent = indent;
-            if (!isCase && (text == "break;" || text == "break") && indent > caseIndent)
+            if (!isCase && (text == "break;" || text == "break") && indent > caseIndent && (!caseHasBody || indent == bodyIndent))
                 lines[i] = caseHasBody ? "ignore" : lines[i].Substring(0, indent) + "pass";
             if (!isCase)
+            {
+                if (!caseHasBody)
+                    bodyIndent = indent;
                 caseHasBody = true;
+            }
             else if (indent == caseIndent)
             {
                 caseHasBody = false;
