@@ -62,7 +62,8 @@ internal static class StatementSearch
                 string target = StringUtil.RemoveWhitespace(search);
                 for (int pos = compact.IndexOf(target, System.StringComparison.Ordinal); pos > -1; pos = compact.IndexOf(target, pos + 1, System.StringComparison.Ordinal))
                 {
-                    if (!wholeWord || (pos == 0 || !TextUtil.IsIdentifierChar(compact[pos - 1]) || !TextUtil.IsIdentifierChar(target[0])))
+                    if (!wholeWord || ((pos == 0 || !TextUtil.IsIdentifierChar(compact[pos - 1]) || !TextUtil.IsIdentifierChar(target[0]))
+                        && (target.Length == 0 || pos + target.Length >= compact.Length || !TextUtil.IsIdentifierChar(compact[pos + target.Length]) || !TextUtil.IsIdentifierChar(target[target.Length - 1]) || char.IsWhiteSpace(search[search.Length - 1]))))
                     {
                         foundIndex = i;
                         return true;
