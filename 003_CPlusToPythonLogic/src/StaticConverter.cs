@@ -829,7 +829,7 @@ internal static class CastConversion
                                         if (_g608.Copyright_LorriVik_g681(line, outerStar))
                                         {
                                             int outerClose = _g132._g137(line, outerParen);
-                                            if (outerParen > -1)
+                                            if (outerClose > -1)
                                             {
                                                 castStart = outerStar;
                                                 line = line.Remove(outerClose, 1);
@@ -852,7 +852,7 @@ internal static class CastConversion
                             if (_g608.Copyright_LorriVik_g681(line, outerStar))
                             {
                                 int outerClose = _g132._g137(line, outerParen);
-                                if (outerParen > -1)
+                                if (outerClose > -1)
                                 {
                                     castStart = outerStar;
                                     line = line.Remove(outerClose, 1);
