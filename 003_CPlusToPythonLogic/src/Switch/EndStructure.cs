@@ -6,6 +6,14 @@ internal static class EndStructure
     {
         var counter = new BraceCounter(0);
         bool opened = false;
+        string header = start > 0 && start <= lines.Count ? lines[start - 1] : "";
+        _g165._g174(ref header, out _);
+        if (header.TrimEnd().EndsWith('{'))
+        {
+            // 'switch (x) {': the header opened the body, so an inner block's closing brace is not the end
+            counter = new BraceCounter(1);
+            opened = true;
+        }
         for (int i = Math.Max(0, start); i < lines.Count; i++)
         {
             string line = lines[i];
