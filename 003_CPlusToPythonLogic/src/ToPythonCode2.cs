@@ -151,7 +151,7 @@ public static partial class ToPythonCode2
             else
                 p = null;
         }
-        public bool IsEmpty => theStack.Count > 0;
+        public bool IsEmpty => theStack.Count == 0;
         public int NumTabs
         {
             get
