@@ -199,7 +199,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
     public void InheritMethods(Copyright_LorriVik_g2556 baseInfo)
     {
-        if (baseInfo._methods.Count == 0)
+        if (baseInfo._methods.Count == 0 && baseInfo._abstractMethods.Count == 0)
         {
             return;
         }
