@@ -5,6 +5,22 @@ internal static class _g2287
 {
     private static string PythonName(string typeName) => ExpressionParser.StripTemplateArguments(typeName).Replace("std::", "").Replace("::", ".").Trim();
 
+    private static string StripOptional(string text)
+    {
+        int start;
+        while ((start = text.IndexOf("Optional[")) > -1)
+        {
+            int depth = 0;
+            for (int i = start + 9; i < text.Length; i++)
+            {
+                if (text[i] == '[') depth++;
+                else if (text[i] == ']' && depth-- == 0) { text = text.Remove(i, 1); break; }
+            }
+            text = text.Remove(start, 9);
+        }
+        return text;
+    }
+
     // the value a declaration without initializer gets (Common.TryGetDefaultValue, from the Python name of the type): an empty
     // container, an empty string, a new instance of the class
     public static string _g2288(string typeName)
@@ -42,7 +58,8 @@ internal static class _g2287
             foreach (string argument in StringExtensions.SplitSimpleTypes(CSharpTypeConversion.CPlusSubstring(typeName, open, close)))
                 arguments += (arguments.Length > 0 ? ", " : "") + _g2289(argument, "", "", context, true);
             if (python is "list" or "dict" or "optional")
-                arguments = arguments.Replace("Optional[", "").Replace("]", "");
+                arguments = StripOptional(arguments);
+            arguments = arguments.Replace('[', '<').Replace(']', '>'); // RandomPythonType reads type arguments written with angle brackets
         }
         if (typeSuffix.Trim().StartsWith('*') && python is "int" or "float" or "bool" or "str")
             python = "Optional[" + python + "]";
@@ -86,13 +103,33 @@ internal static class Copyright_CalnoTia_Solutions_g11
 // Initializer lists and call arguments: element initializers left in braces become tuples; arguments are converted for their parameters.
 internal static class Copyright_CalnoTia_Solutions_g2416
 {
+    private static string BracesToParentheses(string text)
+    {
+        var result = new System.Text.StringBuilder(text.Length);
+        char quote = '\0';
+        for (int i = 0; i < text.Length; i++)
+        {
+            char c = text[i];
+            if (quote != '\0')
+            {
+                if (c == '\\' && i + 1 < text.Length) { result.Append(c).Append(text[++i]); continue; }
+                if (c == quote) quote = '\0';
+            }
+            else if (c == '"' || c == '\'') quote = c;
+            else if (c == '{') c = '(';
+            else if (c == '}') c = ')';
+            result.Append(c);
+        }
+        return result.ToString();
+    }
+
     public static void Copyright_CalnoTia_Solutions_g2421(ref string line, int openIndex)
     {
         int close = StringSearch.GetIndexClosingBracket(line, openIndex);
         if (close == -1)
             return;
         string list = line.Substring(openIndex, close - openIndex + 1);
-        string converted = list.Replace('{', '(').Replace('}', ')');
+        string converted = BracesToParentheses(list);
         line = line.Substring(0, openIndex) + converted + line.Substring(close + 1);
     }
 
