@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 internal static class _g2579
@@ -471,7 +472,10 @@ internal static class _g2579
 							{
 								if (chars[charIndex].Trim() == "'\\0'" || chars[charIndex].Trim() == "0")
 									break;
-								stringLiteral += chars[charIndex].Trim().Substring(1, chars[charIndex].Trim().Length - 2);
+								if (int.TryParse(chars[charIndex].Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out int charCode))
+									stringLiteral += "\\u" + charCode.ToString("x4");
+								else
+									stringLiteral += chars[charIndex].Trim().Substring(1, chars[charIndex].Trim().Length - 2);
 							}
 							stringLiteral += "\"";
 
