@@ -53,9 +53,10 @@ public class DeclarationWiringTests
     [Fact]
     public void MultipleVariableDeclarationDeclaresEachName()
     {
-        string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    int width, height;\r\n    int Area()\r\n    {\r\n        int a = 1, *b;\r\n        return width * height;\r\n    }\r\n};\r\n");
+        string python = ConvertFile("class Shape\r\n{\r\npublic:\r\n    int width, height;\r\n    int Area()\r\n    {\r\n        int a = 1, *b;\r\n        volatile const int c = a;\r\n        return width * height;\r\n    }\r\n};\r\n");
         Assert.Contains("        self.width = 0\r\n        self.height = 0", python);
         Assert.Contains("        a = 1\r\n        b = None", python);
+        Assert.Contains("\r\n        c = a\r\n", python);
         Assert.Contains("return self.width * self.height", python);
     }
 

@@ -15,10 +15,10 @@ public class PipelineWiringTests
     [Fact]
     public void LibraryCallsBecomePythonCalls()
     {
-        string python = ConvertFile("    int x = 2;\r\n    printf(\"%d items\\n\", x);\r\n    string s = to_string(x);\r\n    double r = std::pow(2.0, 3);");
+        string python = ConvertFile("    int x = 2;\r\n    printf(\"%d items\\n\", x);\r\n    string s = to_string(x);\r\n    double r = std::pow(2.0, 3);\r\n    double m = std::fmod(r, 2.0);");
         Assert.Contains("    print(\"{0:d} items\\n\".format(x), end = \"\")", python);
         Assert.Contains("    s = str(x)", python);
-        Assert.Contains("    r = math.pow(2.0, 3)", python);
+        Assert.Contains("    r = math.pow(2.0, 3)\r\n    m = math.fmod(r, 2.0)", python);
         Assert.Contains("import math", python);
     }
 
@@ -72,6 +72,14 @@ public class PipelineWiringTests
     {
         Assert.Contains("print(\"{0:x}\".format(x), end = \"\")", ConvertFile("    cout << hex << x;"));
         Assert.Contains("    print(y, end = \"\")", ConvertFile("    cout << y;"));
+    }
+
+    // text and endl after a manipulator are printed as text (the width of setw only), and setw holds for one item
+    [Fact]
+    public void TextAfterAManipulatorIsPrintedAsText()
+    {
+        string python = ConvertFile("    int x = 255;\r\n    cout << hex << x << \" is hex\" << endl;\r\n    cout << setw(8) << \"ab\";\r\n    cout << x << endl;", "#include <iomanip>\r\n");
+        Assert.Contains("    print(\" is hex\", end = \"\")\r\n    print()\r\n    print(\"{0:>8}\".format(\"ab\"), end = \"\")\r\n    print(\"{0:x}\".format(x), end = \"\")\r\n", python);
     }
 
     [Fact]

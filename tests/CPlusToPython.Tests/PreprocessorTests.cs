@@ -17,6 +17,9 @@ public class PreprocessorTests
     [InlineData("#define CALL(f, ...) f(__VA_ARGS__)", "CALL(g, 1, h(2, 3));", "g(1, h(2, 3))", true)]
     [InlineData("#ifdef A\r\n#define MODE x1\r\n#else\r\n#define MODE x2\r\n#endif", "m = MODE;", "m = MODE", true)]
     [InlineData("#define F(x) 42", "n = F(1);", "n = 42", false)]
+    // a macro whose body calls itself is expanded once; an argument that names a later parameter is not replaced again
+    [InlineData("#define check(v) (check(v) + 1)", "n = check(x);", "n = (check(x) + 1)", true)]
+    [InlineData("#define ADD(a, b) (a + b)", "n = ADD(b, 1);", "n = (b + 1)", true)]
     public void MacrosAreReplacedInLine(string defines, string statement, string expected, bool originalLineKept)
     {
         string python = Converted.Python(defines + "\r\nvoid f()\r\n{\r\n    " + statement + "\r\n}");
@@ -24,12 +27,16 @@ public class PreprocessorTests
         Assert.Equal(originalLineKept, python.Contains("# C++ TO PYTHON CONVERTER NOTE: The following #define macro was replaced in-line:\r\n# ORIGINAL LINE: #define "));
     }
 
-    // the cleanup pass's pre-conversion (PreFunctions): continued lines, library types and exceptions, braced initializers
+    // the cleanup pass's pre-conversion (PreFunctions): continued lines (the last line too), library types and exceptions,
+    // braced initializers; an endless for loop and a class body on one line keep their braces and members
     [Theory]
     [InlineData("#define SUM(a, b) \\\r\n    a + b\r\nvoid f()\r\n{\r\n    x = SUM(1, 2);\r\n}", "    x = 1 + 2\r\n")]
     [InlineData("void f()\r\n{\r\n    s = \"ab\\\r\ncd\";\r\n}", "    s = \"abcd\"\r\n")]
     [InlineData("void f()\r\n{\r\n    std::string::size_type k = 0;\r\n    throw std::runtime_error(\"bad\");\r\n}", "    k = 0\r\n    raise RuntimeError(\"bad\")\r\n")]
     [InlineData("void f()\r\n{\r\n    g(std::vector<int>{1, 2});\r\n}", "    g(list([1, 2]))\r\n")]
+    [InlineData("int one()\r\n{\r\n    return 1;\r\n}\r\n// end \\", "    return 1\r\n# end \\\r\n")]
+    [InlineData("void f()\r\n{\r\n    for (;;) {\r\n        g();\r\n    }\r\n}", "    while True:\r\n        g()\r\n")]
+    [InlineData("struct Point { Point() : x(0), y(0) {} int x; int y; };", "    def __init__(self):\r\n")]
     public void StatementsArePreConverted(string source, string expected) => Assert.Contains(expected, Converted.Python(source) + "\r\n");
 
     [Fact]
