@@ -346,7 +346,7 @@ title = "Find the File: " + headerName;
 List<FilePickerFileType> fileTypes=new List<FilePickerFileType>();
 var patterns=new[] { "*.h" };
 fileTypes.Add(new FilePickerFileType("C++ Header Files") { Patterns=patterns });
-string selectedPath = await _g2720._g2722(title,fileTypes,Dorbevo.FolderPersistence.LastHeaderFileDir, Dorbevo.UserInterface.MainWindow);
+string selectedPath = await IncludeFilePicker.PickFileAsync(title,fileTypes,Dorbevo.FolderPersistence.LastHeaderFileDir, Dorbevo.UserInterface.MainWindow);
 path=selectedPath;
 if (path.Length > 0)
 {

@@ -5,9 +5,9 @@ using Avalonia.Controls;
 using Avalonia.Platform.Storage;
 
 // File picker of the include lookup: the path chosen, or "" when cancelled.
-internal static class _g2720
+internal static class IncludeFilePicker
 {
-    public static async Task<string> _g2722( string title, List<FilePickerFileType> fileTypes, string startFolder, Window owner )
+    public static async Task<string> PickFileAsync( string title, List<FilePickerFileType> fileTypes, string startFolder, Window owner )
     {
         FilePickerOpenOptions options = new FilePickerOpenOptions { Title = title, AllowMultiple = false, FileTypeFilter = fileTypes };
         if (!string.IsNullOrEmpty( startFolder ) && Directory.Exists( startFolder ))
