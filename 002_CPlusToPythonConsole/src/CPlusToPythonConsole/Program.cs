@@ -51,7 +51,7 @@ internal class Program
                     var sourceDir = Path.GetFullPath(args[0].Trim());
                     var targetDir = Path.GetFullPath(args[1].Trim());
 
-                    await _g2847._g2850(
+                    await ConsoleFolderConversion.RunFolderConversion(
                         sourceDir, targetDir, true, false);
                 }
                 else if (File.Exists(args[0].Trim()))

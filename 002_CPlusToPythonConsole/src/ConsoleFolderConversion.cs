@@ -3,9 +3,9 @@ using CPlusToPythonConsole;
 
 /// <summary> The console's folder converter: the steps of the desktop's FolderConversion.ConvertFolderAsync, with the
 /// files converted by the same ConvertedFiles (the defines once in DefineConstants.py, the globals in ConversionGlobals.py). </summary>
-internal static class _g2847
+internal static class ConsoleFolderConversion
 {
-    public static async Task<bool> _g2850(string sourceFolder, string targetFolder, bool silent, bool runWithoutWaitDialog)
+    public static async Task<bool> RunFolderConversion(string sourceFolder, string targetFolder, bool silent, bool runWithoutWaitDialog)
     {
         if (sourceFolder.Length == 0 || !Directory.Exists(sourceFolder))
         {
