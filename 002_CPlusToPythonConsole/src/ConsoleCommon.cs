@@ -13,7 +13,7 @@ internal static class ConsoleCommon
     public static async Task<bool> InitializeConsoleApp(string[] args)
     {
         Copyright_LorriVik_g1061._g1073("+ InitializeConsoleApp");
-        AppCore.Copyright_LorriVik_g51(_g42.InitializePageIndex);
+        AppCore.Copyright_LorriVik_g51(ProgramPages.InitializePageIndex);
 
         await _g2253._g2269();
         await _g2253.Copyright_LorriVik_g2271();

@@ -1,5 +1,5 @@
 /// <summary> Pages of the program; the console starts on the first. </summary>
-internal static class _g42
+internal static class ProgramPages
 {
     public const int InitializePageIndex = 0;
 }
