@@ -11,7 +11,7 @@ public static partial class CPlusPreprocessorConverter
     {
         for (int j = endifIndex + 1; j < Lines.Count; j++)
         {
-            if (TextHelper.EndsWith(Lines[j].TrimEnd(Conversion.ZeroWidthSpace), _g470))
+            if (TextHelper.EndsWith(Lines[j].TrimEnd(Conversion.ZeroWidthSpace), ProcessOnlyEndText))
             {
                 ConversionState.AddWarning(Lines, j + 1, WarningDefinitions.StatementInterruptedByPreprocessor);
 
@@ -170,7 +170,7 @@ public static partial class CPlusPreprocessorConverter
                                     if (nameSpaceName == "std")
                                     {
                                         // This one isn't needed inside methods.
-                                        _g480 = true;
+                                        UsingNamespaceStdFound = true;
                                     }
 
                                     if (nameSpaceName == "Platform")
@@ -631,7 +631,7 @@ public static partial class CPlusPreprocessorConverter
 
                                         if (TextHelper.IndexOf(statement, CSharpSyntax.Operator) > -1)
                                         {
-                                            foreach (char operatorChar in _g483)
+                                            foreach (char operatorChar in OperatorSymbolChars)
                                             {
                                                 statement = Conversion.ReplaceAll(statement,
                                                     CSharpSyntax.Operator + operatorChar, CSharpSyntax.Operator + " " + operatorChar, true, true);

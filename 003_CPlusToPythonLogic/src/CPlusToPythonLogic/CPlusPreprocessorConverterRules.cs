@@ -7,9 +7,9 @@ using System.Text.RegularExpressions;
 // The statement rules called by ConvertPreprocessorStatements: each rewrites one C++ form into the plainer form later passes read.
 public static partial class CPlusPreprocessorConverter
 {
-    private const string _g470 = "Dorbevo Process Only End"; // the end of an included header's lines
-    private static bool _g480; // 'using namespace std' was met
-    private static readonly char[] _g483 = { '&', '|', '!', '~', '(', '[', ',', '%', '^', '+', '-', '*', '/', '=', '<', '>' };
+    private const string ProcessOnlyEndText = "Dorbevo Process Only End"; // the end of an included header's lines
+    private static bool UsingNamespaceStdFound; // 'using namespace std' was met
+    private static readonly char[] OperatorSymbolChars = { '&', '|', '!', '~', '(', '[', ',', '%', '^', '+', '-', '*', '/', '=', '<', '>' };
 
     private static readonly string[] CallingConventions = { "__cdecl", "__stdcall", "__fastcall", "__thiscall", "__vectorcall", "__clrcall", "WINAPI", "CALLBACK", "APIENTRY" };
 
