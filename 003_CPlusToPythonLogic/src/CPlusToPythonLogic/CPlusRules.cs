@@ -766,9 +766,9 @@ namespace CPlusToPythonLogic
 						lineTrimmed = lineTrimmed.Remove(endingCharIndex, 2);
 						lineTrimmed = "//" + lineTrimmed;
 					}
-					else if (StringHelperFunctions.startsWithIgnoreCase(lineTrimmed, _g555))
+					else if (StringHelperFunctions.startsWithIgnoreCase(lineTrimmed, MultilineCommentIndent))
 					{
-						lineTrimmed = _g555 + "//Dorbevo multiline preserve" + lineTrimmed.Substring(_g555.Length);
+						lineTrimmed = MultilineCommentIndent + "//Dorbevo multiline preserve" + lineTrimmed.Substring(MultilineCommentIndent.Length);
 					}
 					else
 					{
@@ -789,9 +789,9 @@ namespace CPlusToPythonLogic
 				{
 					lineTrimmed = "//" + lineTrimmed;
 				}
-				else if (StringHelperFunctions.startsWithIgnoreCase(lineTrimmed, _g555))
+				else if (StringHelperFunctions.startsWithIgnoreCase(lineTrimmed, MultilineCommentIndent))
 				{
-					lineTrimmed = _g555 + "//Dorbevo multiline preserve" + lineTrimmed.Substring(_g555.Length);
+					lineTrimmed = MultilineCommentIndent + "//Dorbevo multiline preserve" + lineTrimmed.Substring(MultilineCommentIndent.Length);
 				}
 				else
 				{
@@ -804,7 +804,7 @@ namespace CPlusToPythonLogic
 
 			if (StringParsingFunctions.indexOfNotInParenthesesOrQuotes(lineTrimmed, "/*", 0, true) > -1)
 			{
-				_g555 = "";
+				MultilineCommentIndent = "";
 				var firstNonWhitespaceCharIndex = CPlusPreProcessors.indexOfFirstCodeChar(lineTrimmed);
 				var startingCharIndex = -1;
 				while ((startingCharIndex = StringParsingFunctions.indexOfNotInParenthesesOrQuotes(lineTrimmed, "/*", startingCharIndex + 1, true)) > -1)
@@ -857,7 +857,7 @@ namespace CPlusToPythonLogic
 								}
 								else
 								{
-									_g555 = StringParsingFunctions.getLeadingWhitespace(lineTrimmed);
+									MultilineCommentIndent = StringParsingFunctions.getLeadingWhitespace(lineTrimmed);
 									lineTrimmed = StringParsingFunctions.getLeadingWhitespace(lineTrimmed) + "//Dorbevo multiline preserve" + lineTrimmed.TrimStart();
 									startingCharIndex += "//Dorbevo multiline preserve".Length;
 								}
@@ -1009,7 +1009,7 @@ namespace CPlusToPythonLogic
 				var closingRepresentation = @")" + representation + "\"";
 
 				//replace opening with placeholder
-				line = line.Insert(rawStringSearchIndex + 1, _g474);
+				line = line.Insert(rawStringSearchIndex + 1, RawStringOpenTag);
 
 				//finding the closing delimeter
 				int delimiterIndex;
@@ -1027,9 +1027,9 @@ namespace CPlusToPythonLogic
 					for (var i = nextIndex; i < fileLines.Count; i++)
 					{
 						var previousLength = line.Length - 1;
-						line = line + _g478 + fileLines[i];
+						line = line + RawStringLineJoin + fileLines[i];
 						fileLines[i] = "ignore";
-						delimiterIndex = StringHelperFunctions.indexOfSubstring(line, closingRepresentation, (1 + previousLength) + _g478.Length);
+						delimiterIndex = StringHelperFunctions.indexOfSubstring(line, closingRepresentation, (1 + previousLength) + RawStringLineJoin.Length);
 						if (delimiterIndex > -1)
 						{
 							nextIndex = i + 1;
@@ -1042,8 +1042,8 @@ namespace CPlusToPythonLogic
 				if (delimiterIndex > -1)
 				{
 					line = line.Remove(delimiterIndex, closingRepresentation.Length - 1);
-					line = line.Insert(delimiterIndex, _g475);
-					delimiterIndex += _g475.Length;
+					line = line.Insert(delimiterIndex, RawStringCloseTag);
+					delimiterIndex += RawStringCloseTag.Length;
 
 					//replace "" + placeholder joins
 					var stringPlusEmptyStringSearchIndex = -1;
@@ -1073,8 +1073,8 @@ namespace CPlusToPythonLogic
 							break;
 						}
 
-						line = StringHelperFunctions.replaceStringPortionAtIndex(line, contentStartIndex, 1, _g477);
-						delimiterIndex += _g477.Length - 1; //is replacing 1 character
+						line = StringHelperFunctions.replaceStringPortionAtIndex(line, contentStartIndex, 1, RawStringBackslash);
+						delimiterIndex += RawStringBackslash.Length - 1; //is replacing 1 character
 					}
 
 					//escape quotes
@@ -1091,8 +1091,8 @@ namespace CPlusToPythonLogic
 							break;
 						}
 
-						line = StringHelperFunctions.replaceStringPortionAtIndex(line, quoteIndex, 1, Copyright_LorriVik_g476);
-						delimiterIndex += Copyright_LorriVik_g476.Length - 1;
+						line = StringHelperFunctions.replaceStringPortionAtIndex(line, quoteIndex, 1, RawStringDoubleQuote);
+						delimiterIndex += RawStringDoubleQuote.Length - 1;
 					}
 				}
 			}

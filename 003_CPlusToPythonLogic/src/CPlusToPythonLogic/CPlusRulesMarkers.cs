@@ -4,11 +4,11 @@ namespace CPlusToPythonLogic
 	// indentation of the multi-line comment being preserved.
 	public static partial class CPlusRules
 	{
-		private const string _g474 = "DorbevoTempRawStringOpenTag";
-		private const string _g475 = "DorbevoTempRawStringCloseTag";
-		private const string Copyright_LorriVik_g476 = "DorbevoTempRawStringDoubleQuote";
-		private const string _g477 = "DorbevoTempRawStringBackslash";
-		private const string _g478 = "DorbevoTempRawStringStringLiteralLineJoin";
-		private static string _g555 = "";
+		private const string RawStringOpenTag = "DorbevoTempRawStringOpenTag";
+		private const string RawStringCloseTag = "DorbevoTempRawStringCloseTag";
+		private const string RawStringDoubleQuote = "DorbevoTempRawStringDoubleQuote";
+		private const string RawStringBackslash = "DorbevoTempRawStringBackslash";
+		private const string RawStringLineJoin = "DorbevoTempRawStringStringLiteralLineJoin";
+		private static string MultilineCommentIndent = "";
 	}
 }
