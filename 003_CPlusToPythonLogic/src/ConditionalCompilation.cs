@@ -52,7 +52,7 @@ public static class ConditionalCompilation
 
         if (anyMatched)
         {
-            int endIfIndex = Copyright_LorriVik_g1816._g1868(lines, index);
+            int endIfIndex = ExpressionHelper.FindMatchingEndif(lines, index);
 
             if (endIfIndex == -1)
             {
@@ -61,7 +61,7 @@ public static class ConditionalCompilation
 
             int nextStatementStartIndex;
             int nextStatementEndIndex;
-            if (Copyright_LorriVik_g1816._g1867(lines, index + 1, out nextStatementStartIndex, out nextStatementEndIndex)) 
+            if (ExpressionHelper.HasElseOrElif(lines, index + 1, out nextStatementStartIndex, out nextStatementEndIndex)) 
             {
                 if (nextStatementEndIndex > -1) //is #ElseIf
                 {
@@ -169,7 +169,7 @@ public static class ConditionalCompilation
 
         if (anyMatched)
         {
-            int endIfIndex = Copyright_LorriVik_g1816._g1868(lines, index);
+            int endIfIndex = ExpressionHelper.FindMatchingEndif(lines, index);
 
             if (endIfIndex == -1)
             {
@@ -178,7 +178,7 @@ public static class ConditionalCompilation
              
             int nextStatementStartIndex;
             int nextStatementEndIndex;
-            if (Copyright_LorriVik_g1816._g1867(lines, index + 1, out nextStatementStartIndex, out nextStatementEndIndex))
+            if (ExpressionHelper.HasElseOrElif(lines, index + 1, out nextStatementStartIndex, out nextStatementEndIndex))
             {
                 if (nextStatementEndIndex > -1) //is #ElseIf
                 {

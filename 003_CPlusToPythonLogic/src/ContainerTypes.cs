@@ -313,7 +313,7 @@ internal static class ContainerTypes
             Kind = kind;
             IteratorName = iteratorName;
 
-            ContainerTypes.TargetTypeNames.Add(Copyright_LorriVik_g1816._g1865(targetName));
+            ContainerTypes.TargetTypeNames.Add(ExpressionHelper.GetUnqualifiedTypeName(targetName));
         }
     }
 }

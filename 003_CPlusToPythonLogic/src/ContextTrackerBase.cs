@@ -453,7 +453,7 @@ internal abstract class ContextTrackerBase
             return;
         }
 
-        this.containerFullName = Copyright_LorriVik_g1816.Copyright_LorriVik_g1901(this.containerStack);
+        this.containerFullName = ExpressionHelper.JoinWithPeriods(this.containerStack);
     }
 
     public System.Collections.Generic.IReadOnlyList<string> ContainingTypeCandidates

@@ -37,8 +37,8 @@ internal static class OperatorConverter
                 int end = position + symbol.Length;
                 if (position > 0 && "+-*/%^&|<>=!".Contains(line[position - 1]) || end < line.Length && "+-*/%^&|<>=".Contains(line[end]) && !(symbol == "!" && line[end] == '!'))
                     continue;
-                string left = CPlusToPythonLogic.Copyright_LorriVik_g1816._g1879(line, position).Trim();
-                string right = end < line.Length ? CPlusToPythonLogic.Copyright_LorriVik_g1816._g1880(line, end - 1).Trim() : "";
+                string left = CPlusToPythonLogic.ExpressionHelper.GetLeftOperand(line, position).Trim();
+                string right = end < line.Length ? CPlusToPythonLogic.ExpressionHelper.GetRightOperand(line, end - 1).Trim() : "";
                 bool isUnary = System.Array.IndexOf(UnaryOperators, symbol) > -1, binary = left.Length > 0 && right.Length > 0;
                 bool fits = binary ? !isUnary : left.Length == 0 ? right.Length > 0 && isUnary : symbol is "++" or "--";
                 string operand = left.Length > 0 ? left : right;

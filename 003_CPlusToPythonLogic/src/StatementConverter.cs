@@ -147,7 +147,7 @@ internal static class StatementConverter
     }
 
     // a three-part 'for' loop that is not a counting loop ('for (int i = 0, j = 2; i < x; i++, j++)') becomes its
-    // initialisations and a 'while' loop whose body ends with the increments (the first commit's _g1899 puts them there);
+    // initialisations and a 'while' loop whose body ends with the increments (the first commit's WriteBlockStart puts them there);
     // an iterator loop becomes 'for x in v' (Common.ConvertIteratorForLoop). The main pass calls this while the loop
     // body still has its braces.
     internal static bool TryConvertForLoop(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output)
@@ -155,7 +155,7 @@ internal static class StatementConverter
         string text = line.Trim();
         int open = text.IndexOf('(');
         int close = open > -1 ? MatchingParen(text, open) : -1;
-        if (CPlusToPythonLogic.Copyright_LorriVik_g1816._g1898(line) != _g1815.ForBlock || close == -1 || text.Substring(close + 1).Trim() is not ("" or "{"))
+        if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != _g1815.ForBlock || close == -1 || text.Substring(close + 1).Trim() is not ("" or "{"))
             return false;
         string condition = text.Substring(open + 1, close - open - 1);
         List<string> parts = StringHelper.SplitTopLevel(condition, ';', false);
@@ -176,7 +176,7 @@ internal static class StatementConverter
         }
         List<string> increments = StringHelper.SplitTopLevel(parts[2], ',', false).FindAll(increment => increment.Trim().Length > 0).ConvertAll(increment => increment.Trim() + ";");
         string test = parts[1].Trim().Length > 0 ? parts[1].Trim() : "true";
-        CPlusToPythonLogic.Copyright_LorriVik_g1816._g1899(ref line, _g1815.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, _g1815.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
             string.Join("\r\n" + indent + _g2200._g2215, increments));
         if (output.Length > 0 && output[0] == '\r')
             output.Remove(0, 2);
@@ -184,11 +184,11 @@ internal static class StatementConverter
     }
 
     // 'do { ... } while (c);' becomes 'loop_condition = True' and a 'while loop_condition' loop whose body ends with
-    // 'loop_condition = c' (put there by the first commit's _g1899, as for the increments of a for loop)
+    // 'loop_condition = c' (put there by the first commit's WriteBlockStart, as for the increments of a for loop)
     internal static bool TryConvertDoLoop(string line, List<string> lines, int lineIndex, System.Text.StringBuilder output)
     {
         string text = line.Trim();
-        if (CPlusToPythonLogic.Copyright_LorriVik_g1816._g1898(line) != _g1815.DoWhileBlock || text.TrimEnd('{').Trim() != "do")
+        if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != _g1815.DoWhileBlock || text.TrimEnd('{').Trim() != "do")
             return false;
         _g989._g1004(lines, lineIndex);
         int close = _g958._g965(lines, lineIndex, out _), conditionIndex = close;
@@ -200,7 +200,7 @@ internal static class StatementConverter
             return false;
         lines[conditionIndex] = conditionIndex == close ? StringHelper.LeadingWhitespace(lines[close]) + "}" : "ignore";
         output.Append((output.Length == 0 ? "" : "\r\n") + StringHelper.LeadingWhitespace(line) + "loop_condition = true;");
-        CPlusToPythonLogic.Copyright_LorriVik_g1816._g1899(ref line, _g1815.WhileBlock, output, "while (loop_condition)" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, _g1815.WhileBlock, output, "while (loop_condition)" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
             "loop_condition = " + closing.Substring(open + 1, end - open - 1).Trim() + ";");
         return true;
     }

@@ -264,7 +264,7 @@ internal static class ArrayConversion
                     }
                     else
                     {
-                        string initializerText = Copyright_LorriVik_g1816._g1880(declaration, equalsPos, _g1814.None).Trim();
+                        string initializerText = ExpressionHelper.GetRightOperand(declaration, equalsPos, _g1814.None).Trim();
                         if (_g2520.Copyright_LorriVik_g2501._g952(initializerText))
                         {
                             rank = 1;
@@ -280,7 +280,7 @@ internal static class ArrayConversion
             return true;
         }
 
-        if (_g2059._g2122(typeName) != _g184.String && !(_g78._g85 && Copyright_LorriVik_g1816._g1842(typeName)) && !(_g78.Copyright_LorriVik_g86 && Copyright_LorriVik_g1816._g1843(typeName)) && !(_g78._g84 && Copyright_LorriVik_g1816.Copyright_LorriVik_g1841(typeName)) && !HasClassFlag(typeName))
+        if (_g2059._g2122(typeName) != _g184.String && !(_g78._g85 && ExpressionHelper.IsJavaCollectionType(typeName)) && !(_g78.Copyright_LorriVik_g86 && ExpressionHelper.IsPythonCollectionType(typeName)) && !(_g78._g84 && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
         {
             List<string> indexedLines = [];
             _g989._g997(lines, name + "[", lineIndex + 1, false, false, indexedLines);
@@ -452,7 +452,7 @@ internal static class AttributeConversion
         }
         else
         {
-            int nextIndex = Copyright_LorriVik_g1816._g1869(lines, lineIndex + 1);
+            int nextIndex = ExpressionHelper.FindNextNonCommentLine(lines, lineIndex + 1);
             if (nextIndex > -1)
             {
                 if (_g1654._g1670(lines[nextIndex], 0, '#', true) && !_g1654._g1670(lines[nextIndex], 0, "#pragma region", true, true))
@@ -612,7 +612,7 @@ internal static class CastConversion
                     }
                     else if (!afterNew)
                     {
-                        if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(argument))
+                        if (!ExpressionHelper.IsCompoundExpression(argument))
                         {
                             line = line.Remove(argClose, 1);
                             line = line.Remove(argOpen, 1);
@@ -918,7 +918,7 @@ internal static class CastConversion
                 continue;
             }
             string argument = _g132._g133(line, argOpen, argClose);
-            if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(argument.TrimStart(['*', ' '])))
+            if (!ExpressionHelper.IsCompoundExpression(argument.TrimStart(['*', ' '])))
             {
                 line = _g1622._g1627(line, argOpen, 1 + argClose - argOpen, argument);
             }

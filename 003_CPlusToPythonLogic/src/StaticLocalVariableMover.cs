@@ -30,7 +30,7 @@ internal static class StaticLocalVariableMover
                 _g2237._g2249(ref nextLine);
 
                 bool isStatic, isVolatile;
-                if (Copyright_LorriVik_g1816._g1887(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, _g1005._g429 + " ", true, true))
+                if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, _g1005._g429 + " ", true, true))
                 {
                     convertedFile[j] = _g165.Copyright_LorriVik_g176(convertedFile[j]);
                     _g1255._g1279(convertedFile, j, _g447.StaticLocalVariableMoved);
@@ -40,7 +40,7 @@ internal static class StaticLocalVariableMover
                     // Remove "static"
                     nextLine = _g1654._g1687(nextLine, _g1005._g429 + " ", "", false, true);
 
-                    string declType = Copyright_LorriVik_g1816._g1880(nextLine, -1, _g1814.None).Trim();
+                    string declType = ExpressionHelper.GetRightOperand(nextLine, -1, _g1814.None).Trim();
                     string arrayType = declType.TrimEnd('*', ' ');
 
                     System.Collections.Generic.List<string> splitVars = _g1654._g1690(nextLine, ',', false);

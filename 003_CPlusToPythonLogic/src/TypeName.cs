@@ -27,7 +27,7 @@ internal sealed class TypeName
 
     // "std::vector<int>[4]" gives "std::vector", "<int>" and "[4]"
     public static void Split(string type, out string typeName, out string typeArguments, out string arraySuffix) =>
-        CPlusToPythonLogic.Copyright_LorriVik_g1816._g1858(type, out typeName, out typeArguments, out arraySuffix);
+        CPlusToPythonLogic.ExpressionHelper.SplitTypeName(type, out typeName, out typeArguments, out arraySuffix);
 }
 
 internal static class TypeInference

@@ -294,7 +294,7 @@ internal static class MemberReference
         {
             string type = parameter.TypeName.Replace("const ", "").Trim();
             string marks = type.Substring(type.TrimEnd('*', '&', ' ').Length).Replace(" ", "");
-            CPlusToPythonLogic.Copyright_LorriVik_g1816._g1858(type.TrimEnd('*', '&', ' '), out string typeName, out string templateArguments, out _);
+            CPlusToPythonLogic.ExpressionHelper.SplitTypeName(type.TrimEnd('*', '&', ' '), out string typeName, out string templateArguments, out _);
             types.Add(new CPlusToPythonLogic._g2494(typeName, templateArguments, marks.Contains('*') ? marks : "", false, false, marks.Contains('*'), false, "", parameter.DefaultValue));
             required = parameter.DefaultValue.Length == 0 && typeName != "..." ? types.Count : required;
             most = typeName == "..." || most < 0 ? -1 : types.Count;

@@ -111,8 +111,8 @@ public class ExpressionTests
     {
         int operatorIndex = code.IndexOf(operatorText) + 1;
         int operatorEnd = operatorIndex + operatorText.Trim().Length - 1;
-        Assert.Equal(left, Copyright_LorriVik_g1816._g1879(code, operatorIndex).Trim());
-        Assert.Equal(right, Copyright_LorriVik_g1816._g1880(code, operatorEnd, _g1814.None).Trim());
+        Assert.Equal(left, ExpressionHelper.GetLeftOperand(code, operatorIndex).Trim());
+        Assert.Equal(right, ExpressionHelper.GetRightOperand(code, operatorEnd, _g1814.None).Trim());
     }
 
     [Theory]
@@ -124,17 +124,17 @@ public class ExpressionTests
     [InlineData("arr[i]", false, "arr[i]", false)]
     public void ParenthesesAroundAnExpression(string code, bool enclosed, string withoutParentheses, bool needsParentheses)
     {
-        Assert.Equal(enclosed, Copyright_LorriVik_g1816._g1889(code));
-        Assert.Equal(withoutParentheses, Copyright_LorriVik_g1816._g1890(code));
-        Assert.Equal(needsParentheses, Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(code));
+        Assert.Equal(enclosed, ExpressionHelper.IsEnclosedInParentheses(code));
+        Assert.Equal(withoutParentheses, ExpressionHelper.RemoveEnclosingParentheses(code));
+        Assert.Equal(needsParentheses, ExpressionHelper.IsCompoundExpression(code));
     }
 
     [Fact]
     public void TernaryOperandsAreFound()
     {
-        Assert.True(Copyright_LorriVik_g1816._g1853("a > b ? a : b", out int trueIndex, out string trueBranch, out int falseIndex, out string falseBranch));
+        Assert.True(ExpressionHelper.TryGetConditionalOperands("a > b ? a : b", out int trueIndex, out string trueBranch, out int falseIndex, out string falseBranch));
         Assert.Equal((8, "a", 12, "b"), (trueIndex, trueBranch, falseIndex, falseBranch));
-        Assert.False(Copyright_LorriVik_g1816._g1853("a > b", out _, out _, out _, out _));
+        Assert.False(ExpressionHelper.TryGetConditionalOperands("a > b", out _, out _, out _, out _));
     }
 
     [Theory]

@@ -58,7 +58,7 @@ internal sealed class Copyright_LorriVik_g2511
         System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
         ref int qualifierStart, ref int nameStart, ref int end, _g2353 context)
     {
-        int openIndex = Copyright_LorriVik_g1816.Copyright_LorriVik_g1856(line, nameStart,
+        int openIndex = ExpressionHelper.IndexOfCallOpenParenthesis(line, nameStart,
             name, out string genericArguments);
         if (openIndex == -1)
         {
@@ -94,7 +94,7 @@ internal sealed class Copyright_LorriVik_g2511
                     qualifierStart = nameStart;
                 }
 
-                openIndex = Copyright_LorriVik_g1816.Copyright_LorriVik_g1856(line, nameStart,
+                openIndex = ExpressionHelper.IndexOfCallOpenParenthesis(line, nameStart,
                     name, out genericArguments);
                 closeIndex = _g132._g137(line, openIndex);
                 end = closeIndex + 1;

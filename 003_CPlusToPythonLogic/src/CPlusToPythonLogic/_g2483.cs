@@ -187,7 +187,7 @@ internal sealed class _g2483
                 if (closeIndex > -1)
                 {
                     string argument = _g132._g134(value, openIndex, closeIndex);
-                    if (Copyright_LorriVik_g1816.Copyright_LorriVik_g1891(argument))
+                    if (ExpressionHelper.IsCompoundExpression(argument))
                     {
                         value = "(" + argument + ")";
                     }
@@ -250,12 +250,12 @@ internal sealed class _g2483
 
     private bool ConvertTernaryBranches(ref string value)
     {
-        if (Copyright_LorriVik_g1816._g1853(value,
+        if (ExpressionHelper.TryGetConditionalOperands(value,
             out int firstPosition, out string firstBranch, out int secondPosition, out string secondBranch))
         {
             bool secondChanged = false;
 
-            if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1866(secondBranch))
+            if (!ExpressionHelper.StartsWithAssignment(secondBranch))
             {
                 int secondLength = secondBranch.Length;
                 if (_g2489(ref secondBranch, false))
@@ -267,7 +267,7 @@ internal sealed class _g2483
 
             bool firstChanged = false;
 
-            if (!Copyright_LorriVik_g1816.Copyright_LorriVik_g1866(firstBranch))
+            if (!ExpressionHelper.StartsWithAssignment(firstBranch))
             {
                 int firstLength = firstBranch.Length;
                 if (_g2489(ref firstBranch, false))
@@ -298,11 +298,11 @@ internal sealed class _g2483
         {
             string followingToken;
             bool inExpression;
-            followingToken = Copyright_LorriVik_g1816._g1877(line, end, out inExpression);
+            followingToken = ExpressionHelper.GetOperatorAfter(line, end, out inExpression);
             if (followingToken.Length > 0)
             {
                 int expressionStart = _g1622._g1633(line, followingToken, end) + followingToken.Length;
-                string expression = Copyright_LorriVik_g1816._g1880(line, expressionStart - 1, _g1814.None).Trim();
+                string expression = ExpressionHelper.GetRightOperand(line, expressionStart - 1, _g1814.None).Trim();
                 int originalLength = expression.Length;
                 if (originalLength == 0)
                 {
@@ -326,11 +326,11 @@ internal sealed class _g2483
                 return;
             }
 
-            string precedingToken = Copyright_LorriVik_g1816.Copyright_LorriVik_g1876(line, start);
+            string precedingToken = ExpressionHelper.GetComparisonOperatorBefore(line, start);
             if (precedingToken.Length > 0)
             {
                 int tokenIndex = _g1622._g1638(line, precedingToken, start - 1);
-                string expression = Copyright_LorriVik_g1816._g1879(line, tokenIndex, _g1814.None).Trim();
+                string expression = ExpressionHelper.GetLeftOperand(line, tokenIndex, _g1814.None).Trim();
                 int originalLength = expression.Length;
                 if (originalLength == 0)
                 {

@@ -64,7 +64,7 @@ internal sealed class _g2494
             if (_g417 == parameterNames[index])
             {
                 _g2459._g1155();
-                Copyright_LorriVik_g1816._g1858(argumentTypes[index], out string typeName, out string templateArguments, out string pointerSuffix);
+                ExpressionHelper.SplitTypeName(argumentTypes[index], out string typeName, out string templateArguments, out string pointerSuffix);
                 _g417 = typeName;
                 Copyright_LorriVik_g2461 = templateArguments;
                 _g439 = pointerSuffix;

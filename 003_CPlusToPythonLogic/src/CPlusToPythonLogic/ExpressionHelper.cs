@@ -4,7 +4,7 @@ using System.Text;
 
 namespace CPlusToPythonLogic
 {
-    internal static class Copyright_LorriVik_g1816
+    internal static class ExpressionHelper
     {
         private static readonly List<string> UnaryOperators = new List<string>();
         private static readonly List<string> MultiplicativeOperators = new List<string>();
@@ -25,7 +25,7 @@ namespace CPlusToPythonLogic
             public CollectionType(string fullName, bool fullNameOnly)
             {
                 FullName = fullName;
-                ShortName = _g1865(FullName);
+                ShortName = GetUnqualifiedTypeName(FullName);
                 FullNameOnly = fullNameOnly;
             }
             public bool Matches(string typeName)
@@ -78,7 +78,7 @@ namespace CPlusToPythonLogic
             new CollectionType("std::vector", false)
         };
         private static readonly char[] OperatorChars = new char[] { '=', '/', '<', '>', '+', '*', '-', '^', '~', '&', '|', '?', '!' };
-        static Copyright_LorriVik_g1816()
+        static ExpressionHelper()
         {
             InitializeOperatorLists();
         }
@@ -135,7 +135,7 @@ namespace CPlusToPythonLogic
             LogicalOrOperators.AddRange(LogicalAndOperators);
             LogicalOrOperators.Add("||");
         }
-        public static void _g1840(ref string code)
+        public static void RemoveParenthesesAroundStringLiterals(ref string code)
         {
             // Remove redundant parentheses around a string literal, unless they belong to a call or a cast.
             int quoteIndex = -1;
@@ -164,7 +164,7 @@ namespace CPlusToPythonLogic
                 quoteIndex = closeIndex;
             }
         }
-        public static bool Copyright_LorriVik_g1841(string typeName)
+        public static bool IsDotNetCollectionType(string typeName)
         {
             foreach (CollectionType collectionType in DotNetCollectionTypes)
             {
@@ -175,7 +175,7 @@ namespace CPlusToPythonLogic
             }
             return false;
         }
-        public static bool _g1842(string typeName)
+        public static bool IsJavaCollectionType(string typeName)
         {
             foreach (CollectionType collectionType in JavaCollectionTypes)
             {
@@ -186,7 +186,7 @@ namespace CPlusToPythonLogic
             }
             return false;
         }
-        public static bool _g1843(string typeName)
+        public static bool IsPythonCollectionType(string typeName)
         {
             foreach (CollectionType collectionType in PythonCollectionTypes)
             {
@@ -197,7 +197,7 @@ namespace CPlusToPythonLogic
             }
             return false;
         }
-        public static bool _g1844(string typeName)
+        public static bool IsStdCollectionType(string typeName)
         {
             foreach (CollectionType collectionType in StdCollectionTypes)
             {
@@ -208,7 +208,7 @@ namespace CPlusToPythonLogic
             }
             return false;
         }
-        public static bool _g1845(string expression)
+        public static bool IsConstantExpression(string expression)
         {
             expression = expression.Trim();
             if (_g1654._g1675(expression))
@@ -280,7 +280,7 @@ namespace CPlusToPythonLogic
             return false;
         }
         // Finds the start of the expression that ends at the given index.
-        public static void _g1847(string code, int index, bool stopAtAssignment, out int startIndex)
+        public static void FindExpressionStart(string code, int index, bool stopAtAssignment, out int startIndex)
         {
             startIndex = -1;
             int found = index;
@@ -381,7 +381,7 @@ namespace CPlusToPythonLogic
             }
         }
         // Returns the index of the next single colon, skipping "::" scope operators.
-        public static int _g1848(string code, int index)
+        public static int IndexOfSingleColon(string code, int index)
         {
             int colonIndex = index;
             while ((colonIndex = _g1654._g1693(code, ':', colonIndex + 1)) > -1)
@@ -394,7 +394,7 @@ namespace CPlusToPythonLogic
             }
             return colonIndex;
         }
-        public static void _g1849(string code, int index, out int endIndex)
+        public static void FindExpressionEnd(string code, int index, out int endIndex)
         {
             endIndex = -1;
             int found = index;
@@ -436,7 +436,7 @@ namespace CPlusToPythonLogic
             endIndex = code.Length - 1;
         }
         // Simplifies null comparisons that are compared again with true or false.
-        public static void _g1850(ref string code)
+        public static void SimplifyNullComparisons(ref string code)
         {
             if (code.IndexOf('=') > -1 && _g1622._g1633(code, "null") > -1)
             {
@@ -472,9 +472,9 @@ namespace CPlusToPythonLogic
         /// </summary>
         /// <param name="code">The text to look in</param>
         /// <param name="questionIndex">The index of the question mark.</param>
-        public static bool _g1852(string code, int questionIndex)
+        public static bool IsConditionalQuestionMark(string code, int questionIndex)
         {
-            string trueOperand = _g1880(code,
+            string trueOperand = GetRightOperand(code,
                 questionIndex, _g1814.LogicalOr);
             if (trueOperand.Length > 0)
             {
@@ -495,16 +495,16 @@ namespace CPlusToPythonLogic
         /// <param name="trueOperand">The operand used when the condition is true.</param>
         /// <param name="falseIndex">The index of the operand used when the condition is false.</param>
         /// <param name="falseOperand">The operand used when the condition is false.</param>
-        public static bool _g1853(string code, out int trueIndex,
+        public static bool TryGetConditionalOperands(string code, out int trueIndex,
             out string trueOperand, out int falseIndex, out string falseOperand)
         {
             int questionIndex = _g1654._g1693(code, '?', 0);
-            string condition = _g1879(code,
+            string condition = GetLeftOperand(code,
                 questionIndex, _g1814.LogicalOr).Trim();
             if (condition.Length > 0 &&
                 _g1654._g1670(code, 0, condition, true, true))
             {
-                string whenTrue = _g1880(code,
+                string whenTrue = GetRightOperand(code,
                     questionIndex, _g1814.LogicalOr).Trim();
                 if (whenTrue.Length > 0)
                 {
@@ -515,7 +515,7 @@ namespace CPlusToPythonLogic
                     if (afterTrue < code.Length && _g1654._g1709(code, afterTrue) == ':')
                     {
                         int colonIndex = code.IndexOf(':', afterTrue);
-                        string whenFalse = _g1880(code, colonIndex, _g1814.LogicalOr).Trim();
+                        string whenFalse = GetRightOperand(code, colonIndex, _g1814.LogicalOr).Trim();
                         if (whenFalse.Length > 0)
                         {
                             trueIndex = whenTrueIndex;
@@ -533,7 +533,7 @@ namespace CPlusToPythonLogic
             falseOperand = "";
             return false;
         }
-        public static bool _g1854(string code, int startIndex, int endIndex)
+        public static bool IsInRedundantParentheses(string code, int startIndex, int endIndex)
         {
             if (startIndex - 1 > 0 && code[startIndex - 1] == '(' &&
                 endIndex < code.Length && code[endIndex] == ')')
@@ -555,7 +555,7 @@ namespace CPlusToPythonLogic
             return false;
         }
         // Determines if the operand after the index runs to the end of the statement.
-        public static bool _g1855(string code, int index)
+        public static bool OperandRunsToEnd(string code, int index)
         {
             if (index == -1)
             {
@@ -565,7 +565,7 @@ namespace CPlusToPythonLogic
             {
                 return true;
             }
-            ReadOnlySpan<char> operand = _g1880(code, index,
+            ReadOnlySpan<char> operand = GetRightOperand(code, index,
                 _g1814.None).Trim();
             int operandLength = operand.Length;
             operand = code.AsSpan().Slice(index + 1).TrimStart().TrimEnd(';').TrimEnd(' ');
@@ -582,10 +582,10 @@ namespace CPlusToPythonLogic
         /// <param name="index">Index to the method name</param>
         /// <param name="methodName">Method name</param>
         /// <returns>Index of the open parenthesis</returns>
-        public static int Copyright_LorriVik_g1856(string code, int index, string methodName)
+        public static int IndexOfCallOpenParenthesis(string code, int index, string methodName)
         {
             string genericArguments;
-            return Copyright_LorriVik_g1856(code, index, methodName, out genericArguments);
+            return IndexOfCallOpenParenthesis(code, index, methodName, out genericArguments);
         }
         /// <summary>
         /// Returns the index of the open parenthesis to the method called.
@@ -595,7 +595,7 @@ namespace CPlusToPythonLogic
         /// <param name="methodName">Method name</param>
         /// <param name="genericArguments">The generic parameters</param>
         /// <returns>Index of the open parenthesis</returns>
-        public static int Copyright_LorriVik_g1856(string code, int index, string methodName, out string genericArguments)
+        public static int IndexOfCallOpenParenthesis(string code, int index, string methodName, out string genericArguments)
         {
             genericArguments = "";
             int afterName = index + methodName.Length;
@@ -628,7 +628,7 @@ namespace CPlusToPythonLogic
             }
             return -1;
         }
-        public static void _g1857(string typeName,
+        public static void SplitGenericType(string typeName,
             out string baseName, out string genericPart)
         {
             typeName = typeName.TrimEnd('*', ' ');
@@ -649,7 +649,7 @@ namespace CPlusToPythonLogic
             genericPart = "";
             return;
         }
-        public static void _g1858(string typeName,
+        public static void SplitTypeName(string typeName,
             out string baseName, out string genericPart, out string arrayPart)
         {
             genericPart = "";
@@ -702,7 +702,7 @@ namespace CPlusToPythonLogic
             }
             baseName = name;
         }
-        public static void _g1859(ref string code)
+        public static void RemoveSpaceBeforeCallParentheses(ref string code)
         {
             int parenIndex = -1;
             while ((parenIndex = _g1654._g1693(code, '(', parenIndex + 1)) > 1)
@@ -986,7 +986,7 @@ namespace CPlusToPythonLogic
         /// <param name="lines">The lines into which the split lines are inserted</param>
         /// <param name="lineIndex">The index after which the lines are inserted</param>
         /// <param name="trailingComment">The comment to append to the last line</param>
-        public static bool _g1862(string line, List<string> lines, ref int lineIndex, string trailingComment)
+        public static bool SplitInitializerLines(string line, List<string> lines, ref int lineIndex, string trailingComment)
         {
             int openIndex = _g1654._g1693(line, '{', 0);
             if (openIndex > -1)
@@ -1040,7 +1040,7 @@ namespace CPlusToPythonLogic
         /// <param name="lines">The lines to search</param>
         /// <param name="token">The token to search for</param>
         /// <returns>True if the token was found</returns>
-        public static bool _g1863(IReadOnlyList<string> lines, string token, int startIndex, int maxLines,
+        public static bool FindTokenInLines(IReadOnlyList<string> lines, string token, int startIndex, int maxLines,
             bool exactMatch, bool matchAtStart, out int foundIndex)
         {
             int lineCount = 0;
@@ -1106,7 +1106,7 @@ namespace CPlusToPythonLogic
             foundIndex = -1;
             return false;
         }
-        public static void _g1864(ref string code, string name)
+        public static void NormalizeSpacingAfterName(ref string code, string name)
         {
             if (code.IndexOf('=') > -1 && _g1622._g1633(code, name) > -1)
             {
@@ -1135,7 +1135,7 @@ namespace CPlusToPythonLogic
             }
         }
         // Remove the templating or generic part of the type and any qualifier.
-        public static string _g1865(string typeName)
+        public static string GetUnqualifiedTypeName(string typeName)
         {
             typeName = typeName.Replace("::", ".");
             if (typeName.EndsWith('>'))
@@ -1158,7 +1158,7 @@ namespace CPlusToPythonLogic
         /// </summary>
         /// <param name="code">The fragment to examine</param>
         /// <returns>True if the fragment is an assignment</returns>
-        public static bool Copyright_LorriVik_g1866(string code)
+        public static bool StartsWithAssignment(string code)
         {
             if (code.Length > 0 && code[0] == '(')
             {
@@ -1184,10 +1184,10 @@ namespace CPlusToPythonLogic
         /// </summary>
         /// <param name="lines">The lines to examine</param>
         /// <param name="startIndex">The index at which to start</param>
-        public static bool _g1867(IReadOnlyList<string> lines, int startIndex)
+        public static bool HasElseOrElif(IReadOnlyList<string> lines, int startIndex)
         {
             int elseIndex, elifIndex;
-            return _g1867(lines, startIndex, out elseIndex, out elifIndex);
+            return HasElseOrElif(lines, startIndex, out elseIndex, out elifIndex);
         }
         /// <summary>
         /// Determines if the preprocessor block starting at the index has an #else or #elif at the same level.
@@ -1196,7 +1196,7 @@ namespace CPlusToPythonLogic
         /// <param name="startIndex">The index at which to start</param>
         /// <param name="elseIndex">The index of the #else line</param>
         /// <param name="elifIndex">The index of the #elif line</param>
-        public static bool _g1867(IReadOnlyList<string> lines, int startIndex, out int elseIndex, out int elifIndex)
+        public static bool HasElseOrElif(IReadOnlyList<string> lines, int startIndex, out int elseIndex, out int elifIndex)
         {
             elseIndex = -1;
             elifIndex = -1;
@@ -1241,7 +1241,7 @@ namespace CPlusToPythonLogic
         /// <param name="lines">The lines to examine</param>
         /// <param name="ifIndex">The index of the #if line</param>
         /// <returns>The index of the matching #endif, or -1</returns>
-        public static int _g1868(IReadOnlyList<string> lines, int ifIndex)
+        public static int FindMatchingEndif(IReadOnlyList<string> lines, int ifIndex)
         {
             int level = 1;
             for (int count = lines.Count, i = ifIndex + 1; i < count; i++)
@@ -1263,7 +1263,7 @@ namespace CPlusToPythonLogic
             return -1;
         }
         // Finds the next line that is not empty and not a comment.
-        public static int _g1869(IReadOnlyList<string> lines, int startIndex)
+        public static int FindNextNonCommentLine(IReadOnlyList<string> lines, int startIndex)
         {
             for (int i = startIndex; i < lines.Count; i++)
             {
@@ -1276,7 +1276,7 @@ namespace CPlusToPythonLogic
             return -1;
         }
         // Finds the next line that is not empty.
-        public static int _g1870(IReadOnlyList<string> lines, int startIndex)
+        public static int FindNextNonEmptyLine(IReadOnlyList<string> lines, int startIndex)
         {
             for (int i = startIndex; i < lines.Count; i++)
             {
@@ -1294,7 +1294,7 @@ namespace CPlusToPythonLogic
         /// <param name="startIndex">The index at which to start</param>
         /// <param name="skipElseBlocks">Skips the code in "#else" and "#elif" blocks</param>
         /// <returns>The index of the next line of code</returns>
-        public static int Copyright_LorriVik_g1871(IReadOnlyList<string> lines, int startIndex,
+        public static int FindNextCodeLine(IReadOnlyList<string> lines, int startIndex,
             bool skipElseBlocks = true)
         {
             for (int i = startIndex; i < lines.Count; i++)
@@ -1342,7 +1342,7 @@ namespace CPlusToPythonLogic
         /// <param name="lines">The lines to examine</param>
         /// <param name="startIndex">The index at which to start</param>
         /// <returns>The index of the previous line, or -1</returns>
-        public static int _g1872(IReadOnlyList<string> lines, int startIndex)
+        public static int FindPreviousNonCommentLine(IReadOnlyList<string> lines, int startIndex)
         {
             for (int i = startIndex; i > -1; i--)
             {
@@ -1365,7 +1365,7 @@ namespace CPlusToPythonLogic
         /// <param name="lines">The lines to examine</param>
         /// <param name="startIndex">The index at which to start</param>
         /// <returns>The index of the previous line of code, or -1</returns>
-        public static int _g1873(IReadOnlyList<string> lines, int startIndex)
+        public static int FindPreviousCodeLine(IReadOnlyList<string> lines, int startIndex)
         {
             for (int i = startIndex; i > -1; i--)
             {
@@ -1421,7 +1421,7 @@ namespace CPlusToPythonLogic
             return false;
         }
         // Determines if an expression contains any operators.
-        public static bool _g1875(string expression)
+        public static bool HasOperatorChars(string expression)
         {
             _g1132._g1143(ref expression);
             if (expression.Trim().IndexOfAny(OperatorChars) > -1)
@@ -1430,7 +1430,7 @@ namespace CPlusToPythonLogic
             }
             return false;
         }
-        public static string Copyright_LorriVik_g1876(string code,
+        public static string GetComparisonOperatorBefore(string code,
             int index)
         {
             ReadOnlySpan<char> before = code.AsSpan(0,
@@ -1468,7 +1468,7 @@ namespace CPlusToPythonLogic
             }
             return "";
         }
-        public static string _g1877(string code,
+        public static string GetOperatorAfter(string code,
             int index, out bool isComparison)
         {
             isComparison = false;
@@ -1572,7 +1572,7 @@ namespace CPlusToPythonLogic
         /// </summary>
         /// <param name="line">Code line to modify</param>
         /// <returns>Modified code line</returns>
-        public static string _g1878(string line)
+        public static string RemoveSpaceAfterHash(string line)
         {
             while (_g1654._g1670(line, 0, "# ", true, true))
             {
@@ -1588,7 +1588,7 @@ namespace CPlusToPythonLogic
         /// <param name="index">Index of the token to the right of the subject name or subname</param>
         /// <param name="category">Specifies which operators that follow the subname to find</param>
         /// <returns>A whole name, e.g. Class1::id[i], or a subname, e.g. id[i]</returns>
-        public static string _g1879(string code, int index, _g1814 category = _g1814.None)
+        public static string GetLeftOperand(string code, int index, _g1814 category = _g1814.None)
         {
             if (index <= 0)
             {
@@ -1990,7 +1990,7 @@ namespace CPlusToPythonLogic
         /// <param name="index">Index of the token to the left of the subject name or subname</param>
         /// <param name="category">Specifies which operators that follow the subname to find</param>
         /// <returns>A whole name, e.g. Class1::id[i], or a subname, e.g. id[i]</returns>
-        public static string _g1880(string code,
+        public static string GetRightOperand(string code,
             int index, _g1814 category = _g1814.None)
         {
             if (index == code.Length - 1)
@@ -2351,7 +2351,7 @@ namespace CPlusToPythonLogic
                             (previousToken == 0 || previousToken == '=' || previousToken == '<' || previousToken == '>')))
                         {
                             // A numeric literal.
-                            if (next == '.' && !Copyright_LorriVik_g1331._g1334(_g1880(code, position, _g1814.None)))
+                            if (next == '.' && !Copyright_LorriVik_g1331._g1334(GetRightOperand(code, position, _g1814.None)))
                             {
                                 end = position - 1;
                                 break;
@@ -2789,7 +2789,7 @@ namespace CPlusToPythonLogic
         /// </summary>
         /// <param name="line">The line to examine</param>
         /// <returns>True if the line is a variable definition</returns>
-        public static bool Copyright_LorriVik_g1886(string line)
+        public static bool DefinesVariable(string line)
         {
             line = line.Trim().TrimEnd(';', ' ');
             if (_g1654._g1670(line, 0, "return", false, true) ||
@@ -2908,7 +2908,7 @@ namespace CPlusToPythonLogic
             return false;
         }
         // Determines if the line is a variable definition.
-        public static bool _g1887(string line, out bool isMemberPointer, out bool isRvalueReference)
+        public static bool IsVariableDefinition(string line, out bool isMemberPointer, out bool isRvalueReference)
         {
             isMemberPointer = false;
             isRvalueReference = false;
@@ -2966,7 +2966,7 @@ namespace CPlusToPythonLogic
                 return true;
             }
             // A line that is a single operand is not a definition.
-            if (line.TrimEnd(';') == _g1880(line, -1, _g1814.None))
+            if (line.TrimEnd(';') == GetRightOperand(line, -1, _g1814.None))
             {
                 return false;
             }
@@ -3078,7 +3078,7 @@ namespace CPlusToPythonLogic
             return false;
         }
         // Determines if the line is a declaration without a statement prefix.
-        public static bool _g1888(string line, out bool isConstructorCall)
+        public static bool IsDeclarationStatement(string line, out bool isConstructorCall)
         {
             isConstructorCall = false;
             line = line.Trim();
@@ -3218,7 +3218,7 @@ namespace CPlusToPythonLogic
         /// 
         /// @param code                    Code to examine
         /// @return                        True if the code is enclosed in parentheses
-        public static bool _g1889(string code)
+        public static bool IsEnclosedInParentheses(string code)
         {
             if (code.Length > 1 && code[0] == '(' && _g132._g137(code, 0) == code.Length - 1)
             {
@@ -3230,16 +3230,16 @@ namespace CPlusToPythonLogic
         /// 
         /// @param code                    Code to examine
         /// @return                        The code without the enclosing parentheses
-        public static string _g1890(string code)
+        public static string RemoveEnclosingParentheses(string code)
         {
-            if (_g1889(code))
+            if (IsEnclosedInParentheses(code))
             {
                 return code.Substring(1, code.Length - 2);
             }
             return code;
         }
         // Returns false for names, literals, calls and indexed names, and true for other expressions.
-        public static bool Copyright_LorriVik_g1891(string expression)
+        public static bool IsCompoundExpression(string expression)
         {
             expression = expression.Trim();
             if (_g1159._g1164(expression) || Copyright_LorriVik_g1331._g1334(expression) || _g1654._g1672(expression) || _g1654.Copyright_CalnoTia_Solutions_g1676(expression))
@@ -3247,7 +3247,7 @@ namespace CPlusToPythonLogic
                 return false;
             }
             // Check for surrounding parentheses.
-            if (_g1889(expression.Trim()))
+            if (IsEnclosedInParentheses(expression.Trim()))
             {
                 return false;
             }
@@ -3284,7 +3284,7 @@ namespace CPlusToPythonLogic
             }
             return true;
         }
-        public static string _g1892(string code)
+        public static string BracketsToParentheses(string code)
         {
             // Change square brackets to parentheses.
             if (code.Length > 0)
@@ -3293,7 +3293,7 @@ namespace CPlusToPythonLogic
             }
             return code;
         }
-        public static string _g1893(string code)
+        public static string ParenthesesToBrackets(string code)
         {
             // Change parentheses to square brackets.
             if (code.Length > 0)
@@ -3310,7 +3310,7 @@ namespace CPlusToPythonLogic
         /// b.Account (pdp);
         /// </summary>
         /// <param name="code">The string to convert</param>
-        public static void _g1894(ref string code)
+        public static void RemoveSpacesAroundMemberAccess(ref string code)
         {
             int index = -1;
             while ((index = _g1654._g1693(code, " .", index + 1, true)) > 0)
@@ -3363,7 +3363,7 @@ namespace CPlusToPythonLogic
         /// <param name="lines">Lines of code.</param>
         /// <param name="index">Index of the block to move under the else</param>
         /// <param name="indent">The indentation of the block</param>
-        public static void Copyright_LorriVik_g1896(StringBuilder output, List<string> lines, int index, string indent)
+        public static void NestElseIfInElse(StringBuilder output, List<string> lines, int index, string indent)
         {
             _g989._g1004(lines, index);
             // Get the ending curly brace.
@@ -3390,7 +3390,7 @@ namespace CPlusToPythonLogic
         /// <param name="lines">Lines of code.</param>
         /// <param name="index">Index of the else if line</param>
         /// <param name="indent">The indentation of the block</param>
-        public static void Copyright_LorriVik_g1896(List<string> lines, int index, string indent)
+        public static void NestElseIfInElse(List<string> lines, int index, string indent)
         {
             _g989._g1004(lines, index);
 
@@ -3424,7 +3424,7 @@ namespace CPlusToPythonLogic
         /// <param name="index">The index after the operator</param>
         /// <param name="leftOperand">The left operand</param>
         /// <returns>True if this is an assignment</returns>
-        public static bool _g1897(string code, int index,
+        public static bool TryGetAssignmentTarget(string code, int index,
             out string leftOperand)
         {
             leftOperand = "";
@@ -3438,7 +3438,7 @@ namespace CPlusToPythonLogic
                 int equalsIndex = code.LastIndexOf('=', index - 1);
                 if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
                 {
-                    string operand = _g1879(code, equalsIndex, _g1814.None).Trim();
+                    string operand = GetLeftOperand(code, equalsIndex, _g1814.None).Trim();
                     if (operand.Length > 0)
                     {
                         leftOperand = operand;
@@ -3449,7 +3449,7 @@ namespace CPlusToPythonLogic
             else if (c == '?')
             {
                 int questionIndex = code.LastIndexOf('?', index - 1);
-                string condition = _g1879(code, questionIndex, _g1814.None);
+                string condition = GetLeftOperand(code, questionIndex, _g1814.None);
                 if (condition.Length > 0)
                 {
                     int conditionIndex = _g1622._g1638(code, condition, questionIndex - 1);
@@ -3458,7 +3458,7 @@ namespace CPlusToPythonLogic
                         int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
                         if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
                         {
-                            string operand = _g1879(code, equalsIndex, _g1814.None).Trim();
+                            string operand = GetLeftOperand(code, equalsIndex, _g1814.None).Trim();
                             if (operand.Length > 0)
                             {
                                 leftOperand = operand;
@@ -3471,14 +3471,14 @@ namespace CPlusToPythonLogic
             else if (c == ':')
             {
                 int colonIndex = code.LastIndexOf(':', index - 1);
-                string whenTrue = _g1879(code, colonIndex, _g1814.None);
+                string whenTrue = GetLeftOperand(code, colonIndex, _g1814.None);
                 if (whenTrue.Length > 0)
                 {
                     int whenTrueIndex = _g1622._g1638(code, whenTrue, colonIndex - 1);
                     if (_g1654.Copyright_LorriVik_g1711(code, whenTrueIndex - 1) == '?')
                     {
                         int questionIndex = code.LastIndexOf('?', whenTrueIndex - 1);
-                        string condition = _g1879(code, questionIndex, _g1814.None);
+                        string condition = GetLeftOperand(code, questionIndex, _g1814.None);
                         if (condition.Length > 0)
                         {
                             int conditionIndex = _g1622._g1638(code, condition, questionIndex - 1);
@@ -3487,7 +3487,7 @@ namespace CPlusToPythonLogic
                                 int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
                                 if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
                                 {
-                                    string operand = _g1879(code, equalsIndex, _g1814.None).Trim();
+                                    string operand = GetLeftOperand(code, equalsIndex, _g1814.None).Trim();
                                     if (operand.Length > 0)
                                     {
                                         leftOperand = operand;
@@ -3505,7 +3505,7 @@ namespace CPlusToPythonLogic
         /// Determines what type of block a line of code starts
         /// </summary>
         /// <param name="line">The line of code to analyze</param>
-        public static _g1815 _g1898(string line)
+        public static _g1815 GetBlockType(string line)
         {
             ReadOnlySpan<char> trimmed = line.AsSpan().TrimStart();
             if (_g1654._g1670(trimmed, 0, "if", false, true))
@@ -3567,7 +3567,7 @@ namespace CPlusToPythonLogic
         /// <param name="state">The state of the enclosing blocks.</param>
         /// <param name="extraCode">Code to insert at the end of a loop body.</param>
         /// <param name="prefix">Text to write before the block text.</param>
-        public static void _g1899(ref string line, _g1815 blockType, StringBuilder output, string text,
+        public static void WriteBlockStart(ref string line, _g1815 blockType, StringBuilder output, string text,
             List<string> lines, int lineIndex, out bool elseAdded, _g2353 state, string extraCode = "", string prefix = "")
         {
             elseAdded = false;
@@ -3575,7 +3575,7 @@ namespace CPlusToPythonLogic
             string indent = _g1654._g1665(line);
             if (blockType == _g1815.ElseIfBlock && lines != null)
             {
-                Copyright_LorriVik_g1896(output, lines, lineIndex, indent);
+                NestElseIfInElse(output, lines, lineIndex, indent);
                 if (_g1622._g1629(line.AsSpan().TrimStart(), "else if"))
                 {
                     line = indent + _g2200._g2215 + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
@@ -3626,7 +3626,7 @@ namespace CPlusToPythonLogic
         /// <param name="extraCode">The code to insert</param>
         /// <param name="returnHandled">Set to true when a return statement was split.</param>
         /// <param name="addElse">True if the code should also be added to an else block.</param>
-        public static void _g1900(ref string line, _g1815 blockType, List<string> lines, int lineIndex, string extraCode, ref bool returnHandled,
+        public static void InsertCodeAfterBlock(ref string line, _g1815 blockType, List<string> lines, int lineIndex, string extraCode, ref bool returnHandled,
             bool addElse = true)
         {
             string trimmed = line.TrimStart();
@@ -3643,7 +3643,7 @@ namespace CPlusToPythonLogic
             string indent = _g1654._g1665(line);
             extraCode = indent + (blockType == _g1815.IfBlock || blockType == _g1815.ElseIfBlock || blockType == _g1815.WhileBlock || blockType == _g1815.ForBlock ? _g2200._g2215 : "") + extraCode;
             int insertIndex = lineIndex + 1;
-            int nextIndex = Copyright_LorriVik_g1871(lines, insertIndex, true);
+            int nextIndex = FindNextCodeLine(lines, insertIndex, true);
             if (nextIndex > -1 && _g1654._g1670(lines[nextIndex], 0, '{', true))
             {
                 insertIndex = nextIndex + 1;
@@ -3728,7 +3728,7 @@ namespace CPlusToPythonLogic
                         else if (addElse && _g958._g974(current))
                         {
                             // Change the else if into an if inside an else, and add the code there.
-                            Copyright_LorriVik_g1896(lines, i, _g1654._g1665(lines[i]));
+                            NestElseIfInElse(lines, i, _g1654._g1665(lines[i]));
                             lines.Insert(i + 2, extraCode);
                             inserted = true;
                             break;
@@ -3736,7 +3736,7 @@ namespace CPlusToPythonLogic
                         else if (addElse && current == "else")
                         {
                             _g989._g1004(lines, i);
-                            int openIndex = Copyright_LorriVik_g1871(lines, i + 1, true);
+                            int openIndex = FindNextCodeLine(lines, i + 1, true);
                             if (openIndex > -1)
                             {
                                 // Check that the else block has an open curly brace.
@@ -3766,7 +3766,7 @@ namespace CPlusToPythonLogic
         /// </summary>
         /// <param name="symbols">The token stack to analyze</param>
         /// <returns>A string of strings joined by a period character </returns>
-        public static string Copyright_LorriVik_g1901(Stack<string> symbols)
+        public static string JoinWithPeriods(Stack<string> symbols)
         {
             if (symbols != null && symbols.Count > 0)
             {
@@ -3797,7 +3797,7 @@ namespace CPlusToPythonLogic
         /// 
         /// @param code				                Code to handle
         /// @return 	Prefix
-        public static string _g1902(string code)
+        public static string GetPrefixBeforeLastMemberAccess(string code)
         {
             int dotIndex = code.Length;
 
@@ -3837,7 +3837,7 @@ namespace CPlusToPythonLogic
         /// <param name="code">The source string.</param>
         /// <param name="separator">The separator character to look for.</param>
         /// <param name="replacement">The character to replace the separator with, or 0 to delete it.</param>
-        public static void _g1903(ref string code, char separator, char replacement)
+        public static void ReplaceDigitSeparators(ref string code, char separator, char replacement)
         {
             int index = -1;
             while ((index = _g1654._g1693(code, separator, index + 1)) > -1)
@@ -4021,7 +4021,7 @@ namespace CPlusToPythonLogic
                 }
             }
         }
-        public static bool _g1904(char c)
+        public static bool IsOperatorStartChar(char c)
         {
             // Determines if the character is the first character of an operator.
             switch (c)
