@@ -283,10 +283,10 @@ internal static class MemberReference
 
     public static string NameOrFinal(string name, string finalName) => finalName.Length > 0 ? finalName : name;
 
-    // the first commit's converter of the calls of a method or constructor of these parameters (Copyright_LorriVik_g2511):
+    // the first commit's converter of the calls of a method or constructor of these parameters (CallArgumentConverter):
     // it matches a call by its argument count and converts each argument for its parameter's type (_g2494, _g2483), so
     // that the address of a variable passed to a pointer parameter is the variable itself
-    public static CPlusToPythonLogic.Copyright_LorriVik_g2511 CallConverter(string name, string ownerName, IReadOnlyList<MethodParameter> parameters)
+    public static CPlusToPythonLogic.CallArgumentConverter CallConverter(string name, string ownerName, IReadOnlyList<MethodParameter> parameters)
     {
         var types = new List<CPlusToPythonLogic._g2494>();
         int required = 0, most = 0;
@@ -299,17 +299,17 @@ internal static class MemberReference
             required = parameter.DefaultValue.Length == 0 && typeName != "..." ? types.Count : required;
             most = typeName == "..." || most < 0 ? -1 : types.Count;
         }
-        return new CPlusToPythonLogic.Copyright_LorriVik_g2511(name, ownerName, false, required, most, types);
+        return new CPlusToPythonLogic.CallArgumentConverter(name, ownerName, false, required, most, types);
     }
 
     // the calls of 'name' that Replace would replace have their arguments converted for the parameters
-    public static void ConvertArguments(ref string line, string name, CPlusToPythonLogic.Copyright_LorriVik_g2511 call, StringBuilder output, List<string> extraLines, ref int lineIndex)
+    public static void ConvertArguments(ref string line, string name, CPlusToPythonLogic.CallArgumentConverter call, StringBuilder output, List<string> extraLines, ref int lineIndex)
     {
         for (int index = TextUtil.IndexOfWord(line, name, 0, true); index > -1; index = TextUtil.IndexOfWord(line, name, index + 1, true))
         {
             string before = line.Substring(0, index).TrimEnd();
             if (before.EndsWith("this->") || before.EndsWith("this.") || !(before.EndsWith('.') || before.EndsWith("->") || before.EndsWith("::")))
-                call._g2517(ref line, name, index, output, extraLines, ref lineIndex, false, new _g2353());
+                call.ConvertCallArguments(ref line, name, index, output, extraLines, ref lineIndex, false, new _g2353());
         }
     }
 }
@@ -324,7 +324,7 @@ internal sealed class UserMethod
     public string AccessModifier { get; }
     public MemberNameConflict Conflict { get; }
     public string FinalName { get; }
-    private readonly CPlusToPythonLogic.Copyright_LorriVik_g2511 call;
+    private readonly CPlusToPythonLogic.CallArgumentConverter call;
 
     public UserMethod(string name, string ownerName, string ownerFullName, bool isStatic, bool isVirtual, bool isGlobal, int startLine, int endLine,
         IReadOnlyList<MethodParameter> parameters, bool isConst, string returnType, string accessModifier, string comment, bool isInline, bool keepOriginalName,
@@ -371,7 +371,7 @@ internal sealed class UserConstructor
     public string ClassFullName { get; }
     public bool IsPrivate { get; }
     public IReadOnlyList<MethodParameter> Parameters { get; }
-    private readonly CPlusToPythonLogic.Copyright_LorriVik_g2511 call;
+    private readonly CPlusToPythonLogic.CallArgumentConverter call;
 
     public UserConstructor(string className, string classFullName, bool isPrivate, int startLine, int endLine, IReadOnlyList<MethodParameter> parameters)
     {
@@ -385,7 +385,7 @@ internal sealed class UserConstructor
     // a delegating "this(...)" call of these parameters becomes "self.__init__(...)"
     public bool ConvertThisCall(ref string line, int thisIndex, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
     {
-        if (!call._g2515(ref line, thisIndex, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
+        if (!call.ConvertThisCallArguments(ref line, thisIndex, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
             return false;
         line = StringEdit.Replace(line, thisIndex, "this".Length, "self.__init__");
         return true;
@@ -395,7 +395,7 @@ internal sealed class UserConstructor
     public bool ConvertBaseCall(ref string line, int baseIndex, string baseFullName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
     {
         string super = StringEdit.Replace(line, baseIndex, "base".Length, "super");
-        if (!call.Copyright_LorriVik_g2516(ref super, baseIndex, baseFullName, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
+        if (!call.ConvertBaseCallArguments(ref super, baseIndex, baseFullName, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
             return false;
         line = super.Insert(baseIndex + "super".Length, "().__init__");
         return true;
@@ -407,7 +407,7 @@ internal sealed class UserConstructor
         int start = typeNameStart;
         while (start < line.Length && line[start] == ' ')
             start++;
-        if (!call._g2517(ref line, typeName, start, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
+        if (!call.ConvertCallArguments(ref line, typeName, start, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
             return false;
         int newIndex = typeNameStart - Keywords.NewKeyword.Length;
         line = line.Remove(newIndex, start - newIndex);

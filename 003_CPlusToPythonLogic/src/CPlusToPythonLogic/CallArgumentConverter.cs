@@ -1,19 +1,19 @@
 namespace CPlusToPythonLogic;
 
-internal sealed class Copyright_LorriVik_g2511
+internal sealed class CallArgumentConverter
 {
     private readonly string _ownerName;
     private bool _isMarked;
 
-    public System.Collections.Generic.IReadOnlyList<_g2494> _g1518 { get; }
+    public System.Collections.Generic.IReadOnlyList<_g2494> ParameterTypes { get; }
     public bool _g1039 { get; }
-    public _g424 _g188 { get; }
+    public _g424 CallSignature { get; }
 
-    public Copyright_LorriVik_g2511(string name, string ownerName,
+    public CallArgumentConverter(string name, string ownerName,
         bool flag, int minArgumentCount, int maxArgumentCount, System.Collections.Generic.IReadOnlyList<_g2494> parameters)
     {
-        _g1518 = parameters;
-        _g188 = new _g424(name, false, true, false, minArgumentCount, maxArgumentCount, false, false, false);
+        ParameterTypes = parameters;
+        CallSignature = new _g424(name, false, true, false, minArgumentCount, maxArgumentCount, false, false, false);
         _g1039 = flag;
         _ownerName = ownerName;
     }
@@ -23,33 +23,33 @@ internal sealed class Copyright_LorriVik_g2511
         _isMarked = true;
     }
 
-    public bool _g2515(ref string line, int position, System.Text.StringBuilder output,
+    public bool ConvertThisCallArguments(ref string line, int position, System.Text.StringBuilder output,
         System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag, _g2353 context)
     {
         return _g1223._g1230(line, _g1005._g1050, position, out string qualifier, out int qualifierStart, out int end,
-            flag, _g188, _g1518, _isMarked, false) &&
+            flag, CallSignature, ParameterTypes, _isMarked, false) &&
             ConvertArguments(ref line, _g1005._g1050, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref position, ref end, context);
     }
 
-    public bool Copyright_LorriVik_g2516(ref string line, int position, string ownerName,
+    public bool ConvertBaseCallArguments(ref string line, int position, string ownerName,
         System.Text.StringBuilder output, System.Collections.Generic.List<string> lines,
         ref int lineIndex, bool flag, _g2353 context)
     {
         return _ownerName == ownerName &&
             _g1223._g1230(line, _g1005._g1008, position, out string qualifier, out int qualifierStart, out int end,
-            flag, _g188, _g1518, _isMarked, false) &&
+            flag, CallSignature, ParameterTypes, _isMarked, false) &&
             ConvertArguments(ref line, _g1005._g1008, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref position, ref end, context);
     }
 
-    public bool _g2517(ref string line, string name, int startIndex, System.Text.StringBuilder output,
+    public bool ConvertCallArguments(ref string line, string name, int startIndex, System.Text.StringBuilder output,
         System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag,
         _g2353 context)
     {
         int nameIndex = _g1622._g1633(line, name, startIndex);
         return _g1223._g1230(line, name, nameIndex, out string qualifier, out int qualifierStart, out int end,
-            flag, _g188, _g1518, _isMarked, false) &&
+            flag, CallSignature, ParameterTypes, _isMarked, false) &&
             ConvertArguments(ref line, name, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref nameIndex, ref end, context);
     }
@@ -73,9 +73,9 @@ internal sealed class Copyright_LorriVik_g2511
 
         string arguments = _g132._g134(line, openIndex, closeIndex);
 
-        if (arguments.Length > 0 && _g1518 != null)
+        if (arguments.Length > 0 && ParameterTypes != null)
         {
-            string converted = Copyright_CalnoTia_Solutions_g2416._g2418(ref line, arguments, _g1518, qualifier, genericArguments, context, lines, ref lineIndex,
+            string converted = Copyright_CalnoTia_Solutions_g2416._g2418(ref line, arguments, ParameterTypes, qualifier, genericArguments, context, lines, ref lineIndex,
                 output, out bool lineChanged, "");
             if (lineChanged)
             {
