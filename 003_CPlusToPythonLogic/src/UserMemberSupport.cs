@@ -284,7 +284,7 @@ internal static class MemberReference
     public static string NameOrFinal(string name, string finalName) => finalName.Length > 0 ? finalName : name;
 
     // the first commit's converter of the calls of a method or constructor of these parameters (CallArgumentConverter):
-    // it matches a call by its argument count and converts each argument for its parameter's type (_g2494, _g2483), so
+    // it matches a call by its argument count and converts each argument for its parameter's type (_g2494, ArgumentValueConverter), so
     // that the address of a variable passed to a pointer parameter is the variable itself
     public static CPlusToPythonLogic.CallArgumentConverter CallConverter(string name, string ownerName, IReadOnlyList<MethodParameter> parameters)
     {

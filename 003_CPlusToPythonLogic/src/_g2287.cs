@@ -149,7 +149,7 @@ internal static class Copyright_CalnoTia_Solutions_g2416
             {
                 if (parameters[index]._g2452 && argument.StartsWith('&') && !argument.StartsWith("&&"))
                     argument = argument.Substring(1).TrimStart();
-                parameters[index]._g2425?._g2489(ref argument, false);
+                parameters[index]._g2425?.ConvertValue(ref argument, false);
             }
             converted.Add(argument);
         }

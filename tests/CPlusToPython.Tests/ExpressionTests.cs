@@ -148,8 +148,8 @@ public class ExpressionTests
     [InlineData("std::optional", "<int>", "std::nullopt", false, true, "null")]
     public void ValuesAndTernaryBranchesGetTheDeclaredType(string typeName, string templateArguments, string value, bool inExpression, bool changed, string expected)
     {
-        var valueType = new _g2483(typeName, templateArguments, "", false);
-        Assert.Equal(changed, valueType._g2489(ref value, inExpression));
+        var valueType = new ArgumentValueConverter(typeName, templateArguments, "", false);
+        Assert.Equal(changed, valueType.ConvertValue(ref value, inExpression));
         Assert.Equal(expected, value);
     }
 }

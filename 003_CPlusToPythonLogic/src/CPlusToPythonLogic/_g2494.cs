@@ -12,7 +12,7 @@ internal sealed class _g2494
     public string _g417 { get; private set; }
     public string Copyright_LorriVik_g2461 { get; private set; }
     public string _g439 { get; private set; }
-    public _g2483 _g2425 { get; private set; }
+    public ArgumentValueConverter _g2425 { get; private set; }
     public System.Collections.Generic.HashSet<_g184> _g2497 { get; private set; } = new();
 
     public _g2494(string typeName, string templateArguments, string pointerSuffix,
@@ -76,6 +76,6 @@ internal sealed class _g2494
 
     private void RefreshConverter()
     {
-        _g2425 = new _g2483(_g417, Copyright_LorriVik_g2461, _g439, _g2452);
+        _g2425 = new ArgumentValueConverter(_g417, Copyright_LorriVik_g2461, _g439, _g2452);
     }
 }

@@ -1,6 +1,6 @@
 namespace CPlusToPythonLogic;
 
-internal sealed class _g2483
+internal sealed class ArgumentValueConverter
 {
     private readonly string _typeName;
     private readonly string _pointerSuffix;
@@ -11,9 +11,9 @@ internal sealed class _g2483
     private readonly bool _isNumeric;
     private readonly bool _isOptional;
 
-    public _g184 _g2488 { get; }
+    public _g184 ValueCategory { get; }
 
-    public _g2483(string typeName, string templateArguments, string pointerSuffix, bool isPointer)
+    public ArgumentValueConverter(string typeName, string templateArguments, string pointerSuffix, bool isPointer)
     {
         _typeName = typeName;
         _templateArguments = templateArguments;
@@ -21,13 +21,13 @@ internal sealed class _g2483
         if (_pointerSuffix.Length > 0 || _templateArguments.Length > 0 ||
             _typeName.EndsWith('>') || _typeName.EndsWith(']'))
         {
-            _g2488 = _g184.None;
+            ValueCategory = _g184.None;
         }
         else
         {
-            _g2488 = _g2059._g2122(_typeName);
+            ValueCategory = _g2059._g2122(_typeName);
         }
-        if (_pointerSuffix.Length == 0 && _g2488 == _g184.None &&
+        if (_pointerSuffix.Length == 0 && ValueCategory == _g184.None &&
             _templateArguments.Length > 0)
         {
             _isOptional = Common.IsOptionalType(_typeName);
@@ -35,8 +35,8 @@ internal sealed class _g2483
         if (_isOptional)
         {
             string innerType = _g1132._g1147(_templateArguments);
-            _g2488 = _g2059._g2122(innerType);
-            if (_g2488 != _g184.None)
+            ValueCategory = _g2059._g2122(innerType);
+            if (ValueCategory != _g184.None)
             {
                 _typeName = innerType;
                 _templateArguments = "";
@@ -47,7 +47,7 @@ internal sealed class _g2483
 
         if (_pointerSuffix.Length == 0)
         {
-            if (_g2488 == _g184.None)
+            if (ValueCategory == _g184.None)
             {
                 if (_templateArguments.Length > 0)
                 {
@@ -63,14 +63,14 @@ internal sealed class _g2483
                     }
                 }
             }
-            else if (_g2059._g2113(_g2488))
+            else if (_g2059._g2113(ValueCategory))
             {
                 _isNumeric = true;
             }
         }
     }
 
-    public bool _g2489(ref string value, bool inExpression)
+    public bool ConvertValue(ref string value, bool inExpression)
     {
         if (ConvertTernaryBranches(ref value))
         {
@@ -91,7 +91,7 @@ internal sealed class _g2483
             return true;
         }
 
-        if (_isPointer || _g2488 == _g184.String)
+        if (_isPointer || ValueCategory == _g184.String)
         {
             if (value == "0")
             {
@@ -119,12 +119,12 @@ internal sealed class _g2483
 
         if (_isNumeric)
         {
-            if (CastNumeric(ref value, _typeName, _g2488, inExpression))
+            if (CastNumeric(ref value, _typeName, ValueCategory, inExpression))
             {
                 return true;
             }
         }
-        else if (_g2488 == _g184.Float)
+        else if (ValueCategory == _g184.Float)
         {
             if (Copyright_LorriVik_g1331._g1333(value))
             {
@@ -132,7 +132,7 @@ internal sealed class _g2483
                 return true;
             }
         }
-        else if (_g2488 == _g184.Boolean)
+        else if (ValueCategory == _g184.Boolean)
         {
             if (Copyright_LorriVik_g311._g313(ref value, inExpression))
             {
@@ -258,7 +258,7 @@ internal sealed class _g2483
             if (!ExpressionHelper.StartsWithAssignment(secondBranch))
             {
                 int secondLength = secondBranch.Length;
-                if (_g2489(ref secondBranch, false))
+                if (ConvertValue(ref secondBranch, false))
                 {
                     secondChanged = true;
                     value = _g1622._g1627(value, secondPosition, secondLength, secondBranch);
@@ -270,7 +270,7 @@ internal sealed class _g2483
             if (!ExpressionHelper.StartsWithAssignment(firstBranch))
             {
                 int firstLength = firstBranch.Length;
-                if (_g2489(ref firstBranch, false))
+                if (ConvertValue(ref firstBranch, false))
                 {
                     firstChanged = true;
                     value = _g1622._g1627(value, firstPosition, firstLength, firstBranch);
@@ -286,7 +286,7 @@ internal sealed class _g2483
         return false;
     }
 
-    public void Copyright_LorriVik_g2491(ref string line, ref int start,
+    public void ConvertAdjacentExpression(ref string line, ref int start,
         ref int end)
     {
         if (start > 0 && _g1654.Copyright_LorriVik_g1711(line, start - 1) == ')')
@@ -310,7 +310,7 @@ internal sealed class _g2483
                 }
                 int expressionIndex = _g1622._g1633(line, expression, expressionStart);
 
-                if (_g2489(ref expression, inExpression))
+                if (ConvertValue(ref expression, inExpression))
                 {
                     line = _g1622._g1627(line, expressionIndex, originalLength, expression);
                 }
@@ -338,7 +338,7 @@ internal sealed class _g2483
                 }
                 int expressionIndex = _g1622._g1638(line, expression, tokenIndex);
 
-                if (_g2489(ref expression, true))
+                if (ConvertValue(ref expression, true))
                 {
                     line = _g1622._g1627(line, expressionIndex, originalLength, expression);
                     start = start + (expression.Length - originalLength);
