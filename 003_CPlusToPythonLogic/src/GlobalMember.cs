@@ -8,7 +8,7 @@ internal sealed class GlobalMember
     public string SourceFile {get;}
     public MemberSignature Signature {get;}
 
-    public GlobalMember(string name, string declarationScope, string ownerName, bool isStatic, bool isExtern, bool isConst, int firstLine, int lastLine, IReadOnlyList<CPlusToPythonLogic._g2494> parameters, bool isConstType, string typeName, string elementTypeName, string modifiers, bool hasReturnType, bool isTemplate, bool isPointer, bool isReference, TypeCategory typeCategory, DeclarationOrigin origin, string newName, bool isInline, bool isExternC)
+    public GlobalMember(string name, string declarationScope, string ownerName, bool isStatic, bool isExtern, bool isConst, int firstLine, int lastLine, IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters, bool isConstType, string typeName, string elementTypeName, string modifiers, bool hasReturnType, bool isTemplate, bool isPointer, bool isReference, TypeCategory typeCategory, DeclarationOrigin origin, string newName, bool isInline, bool isExternC)
     {
         Parameters = parameters;
 
@@ -43,14 +43,14 @@ internal sealed class GlobalMember
         get
         {
             GlobalMember copy = (GlobalMember)MemberwiseClone();
-            copy.Parameters = _g163._g164<CPlusToPythonLogic._g2494>(Parameters, p => p._g164);
+            copy.Parameters = _g163._g164<CPlusToPythonLogic.ParameterTypeInfo>(Parameters, p => p._g164);
             copy.UsingNamespaces = _g163._g164<string>(UsingNamespaces, null);
             return copy;
         }
     }
 
     public List<string> UsingNamespaces {get;private set;} = new List<string>();
-    public IReadOnlyList<CPlusToPythonLogic._g2494> Parameters {get;private set;}
+    public IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> Parameters {get;private set;}
     public bool IsDefined {get; private set;}
     public bool IsForwardDeclared {get; private set;}
     public bool IsStatic {get; private set;}
@@ -435,7 +435,7 @@ internal sealed class GlobalMember
         {
             for (int index = 0; index < Parameters.Count; index++)
             {
-                Parameters[index]._g2498(oldNames, newNames);
+                Parameters[index].ReplaceTypeName(oldNames, newNames);
             }
         }
     }

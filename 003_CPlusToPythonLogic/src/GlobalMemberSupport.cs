@@ -155,7 +155,7 @@ internal static class ReferenceMatcher
     // qualifier, where the reference starts and ends, and its template arguments
     public static bool IsMatch(string line, string name, int position, ReferenceScope scope, string ownerName, int blockDepth, List<string> usingNamespaces,
         out string qualifier, out int qualifierStart, out int referenceEnd, out string templateArguments, bool isGlobalLookup, string scopeName,
-        MemberSignature signature, bool isDeclaration, Copyright_LorriVik_g181 origin, IReadOnlyList<CPlusToPythonLogic._g2494> parameters,
+        MemberSignature signature, bool isDeclaration, Copyright_LorriVik_g181 origin, IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters,
         bool isDefined, bool isForwardDeclared, bool isMember, bool isStatic)
     {
         qualifier = "";
@@ -211,7 +211,7 @@ internal static class StaticMemberQualifier
 internal static class TemplateArgumentHelper
 {
     // explicit template arguments written after the name ("max<int>(a, b)")
-    public static string GetTemplateArguments(string line, int nameStart, int referenceEnd, IReadOnlyList<CPlusToPythonLogic._g2494> parameters)
+    public static string GetTemplateArguments(string line, int nameStart, int referenceEnd, IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters)
     {
         int open = line.IndexOf('<', nameStart);
         int paren = line.IndexOf('(', nameStart);
@@ -282,7 +282,7 @@ internal static class CallParser
 
 internal static class ArgumentConverter
 {
-    public static string Convert(ref string line, string arguments, IReadOnlyList<CPlusToPythonLogic._g2494> parameters, string qualifier, string templateArguments,
+    public static string Convert(ref string line, string arguments, IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters, string qualifier, string templateArguments,
         ConversionSettings settings, List<string> addedLines, ref int lineIndex, StringBuilder output, out bool lineChanged, string name) =>
         Copyright_CalnoTia_Solutions_g2416._g2418(ref line, arguments, parameters, qualifier, templateArguments, new _g2353(), addedLines, ref lineIndex, output, out lineChanged, name);
 }

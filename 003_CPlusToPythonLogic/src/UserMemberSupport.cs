@@ -284,18 +284,18 @@ internal static class MemberReference
     public static string NameOrFinal(string name, string finalName) => finalName.Length > 0 ? finalName : name;
 
     // the first commit's converter of the calls of a method or constructor of these parameters (CallArgumentConverter):
-    // it matches a call by its argument count and converts each argument for its parameter's type (_g2494, ArgumentValueConverter), so
+    // it matches a call by its argument count and converts each argument for its parameter's type (ParameterTypeInfo, ArgumentValueConverter), so
     // that the address of a variable passed to a pointer parameter is the variable itself
     public static CPlusToPythonLogic.CallArgumentConverter CallConverter(string name, string ownerName, IReadOnlyList<MethodParameter> parameters)
     {
-        var types = new List<CPlusToPythonLogic._g2494>();
+        var types = new List<CPlusToPythonLogic.ParameterTypeInfo>();
         int required = 0, most = 0;
         foreach (MethodParameter parameter in parameters ?? [])
         {
             string type = parameter.TypeName.Replace("const ", "").Trim();
             string marks = type.Substring(type.TrimEnd('*', '&', ' ').Length).Replace(" ", "");
             CPlusToPythonLogic.ExpressionHelper.SplitTypeName(type.TrimEnd('*', '&', ' '), out string typeName, out string templateArguments, out _);
-            types.Add(new CPlusToPythonLogic._g2494(typeName, templateArguments, marks.Contains('*') ? marks : "", false, false, marks.Contains('*'), false, "", parameter.DefaultValue));
+            types.Add(new CPlusToPythonLogic.ParameterTypeInfo(typeName, templateArguments, marks.Contains('*') ? marks : "", false, false, marks.Contains('*'), false, "", parameter.DefaultValue));
             required = parameter.DefaultValue.Length == 0 && typeName != "..." ? types.Count : required;
             most = typeName == "..." || most < 0 ? -1 : types.Count;
         }

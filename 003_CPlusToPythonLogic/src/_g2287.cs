@@ -135,7 +135,7 @@ internal static class Copyright_CalnoTia_Solutions_g2416
 
     // the arguments of a call converted for their parameters: each by its parameter type's converter, and the
     // address-of operator dropped where the parameter is a pointer
-    public static string _g2418(ref string line, string arguments, System.Collections.Generic.IReadOnlyList<_g2494> parameters, string qualifier,
+    public static string _g2418(ref string line, string arguments, System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> parameters, string qualifier,
         string genericArguments, _g2353 context, System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
         out bool lineChanged, string name)
     {
@@ -147,9 +147,9 @@ internal static class Copyright_CalnoTia_Solutions_g2416
             string argument = parts[index].Trim();
             if (index < parameters.Count)
             {
-                if (parameters[index]._g2452 && argument.StartsWith('&') && !argument.StartsWith("&&"))
+                if (parameters[index].IsPointerParameter && argument.StartsWith('&') && !argument.StartsWith("&&"))
                     argument = argument.Substring(1).TrimStart();
-                parameters[index]._g2425?.ConvertValue(ref argument, false);
+                parameters[index].ValueConverter?.ConvertValue(ref argument, false);
             }
             converted.Add(argument);
         }

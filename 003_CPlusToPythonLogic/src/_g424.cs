@@ -66,7 +66,7 @@ internal static class _g1223
     // is the name at 'position' a call of the function whose signature is given (argument count from First to Last;
     // Last below zero: no upper bound)? gives its qualifier ("ns::" or "obj." before the name) and the end of the call
     public static bool _g1230(string line, string name, int position, out string qualifier, out int qualifierStart, out int end,
-        bool skipDeclarations, _g424 signature, System.Collections.Generic.IReadOnlyList<CPlusToPythonLogic._g2494> parameters, bool isMarked, bool isMember)
+        bool skipDeclarations, _g424 signature, System.Collections.Generic.IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters, bool isMarked, bool isMember)
     {
         qualifier = "";
         qualifierStart = position;

@@ -5,12 +5,12 @@ internal sealed class CallArgumentConverter
     private readonly string _ownerName;
     private bool _isMarked;
 
-    public System.Collections.Generic.IReadOnlyList<_g2494> ParameterTypes { get; }
+    public System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> ParameterTypes { get; }
     public bool _g1039 { get; }
     public _g424 CallSignature { get; }
 
     public CallArgumentConverter(string name, string ownerName,
-        bool flag, int minArgumentCount, int maxArgumentCount, System.Collections.Generic.IReadOnlyList<_g2494> parameters)
+        bool flag, int minArgumentCount, int maxArgumentCount, System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> parameters)
     {
         ParameterTypes = parameters;
         CallSignature = new _g424(name, false, true, false, minArgumentCount, maxArgumentCount, false, false, false);
