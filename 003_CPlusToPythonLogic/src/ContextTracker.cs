@@ -65,7 +65,7 @@ internal abstract class ContextTracker : ContextTrackerBase
             {
                 this.TypeStack.Peek().BaseTypeNames.Add(item._g443);
 
-                var baseTypeInfo = _g2520.Copyright_LorriVik_g2501._g1743(item._g443, item._g445);
+                var baseTypeInfo = _g2520.CurrentInstance._g1743(item._g443, item._g445);
                 if (baseTypeInfo != null)
                 {
                     this.AddBaseTypeNames(baseTypeInfo._g1487);
@@ -108,7 +108,7 @@ internal abstract class ContextTracker : ContextTrackerBase
             get
             {
                 ContextTracker.ClassTypeEntry c = (ContextTracker.ClassTypeEntry)base.DeepCopy;
-                c.BaseTypes = _g163._g164(this.BaseTypes);
+                c.BaseTypes = _g163.DeepCopy(this.BaseTypes);
                 return c;
             }
         }

@@ -17,11 +17,11 @@ internal abstract class ContextTrackerBase
         get
         {
             ContextTrackerBase c = (ContextTrackerBase)this.MemberwiseClone();
-            c.containerStack = _g163._g164(this.containerStack);
-            c.TypeStack = _g163._g164(this.TypeStack, entry => entry.DeepCopy);
-            c.ContainingTypeParameters = _g163._g164(this.ContainingTypeParameters);
-            c.methodTypeParameters = _g163._g164(this.methodTypeParameters);
-            c.methodTypeParameterMap = _g163._g164(this.methodTypeParameterMap);
+            c.containerStack = _g163.DeepCopy(this.containerStack);
+            c.TypeStack = _g163.DeepCopy(this.TypeStack, entry => entry.DeepCopy);
+            c.ContainingTypeParameters = _g163.DeepCopy(this.ContainingTypeParameters);
+            c.methodTypeParameters = _g163.DeepCopy(this.methodTypeParameters);
+            c.methodTypeParameterMap = _g163.DeepCopy(this.methodTypeParameterMap);
             return c;
         }
     }
@@ -588,8 +588,8 @@ internal abstract class ContextTrackerBase
             get
             {
                 ContextTrackerBase.TypeEntry c = (ContextTrackerBase.TypeEntry)this.MemberwiseClone();
-                c.TypeParameters = _g163._g164(this.TypeParameters);
-                c.BaseTypeNames = _g163._g164(this.BaseTypeNames);
+                c.TypeParameters = _g163.DeepCopy(this.TypeParameters);
+                c.BaseTypeNames = _g163.DeepCopy(this.BaseTypeNames);
                 c.TypeParameterConstraints = this.TypeParameterConstraints;
                 return c;
             }

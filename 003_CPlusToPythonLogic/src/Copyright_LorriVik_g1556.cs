@@ -45,7 +45,7 @@ internal sealed class Copyright_LorriVik_g826
     }
 }
 
-// A name declared inside a type scope (kept per scope by _g2500).
+// A name declared inside a type scope (kept per scope by TypeScopeTracker).
 internal sealed class _g187
 {
     public string Name { get; }

@@ -43,8 +43,8 @@ internal sealed class GlobalMember
         get
         {
             GlobalMember copy = (GlobalMember)MemberwiseClone();
-            copy.Parameters = _g163._g164<CPlusToPythonLogic.ParameterTypeInfo>(Parameters, p => p._g164);
-            copy.UsingNamespaces = _g163._g164<string>(UsingNamespaces, null);
+            copy.Parameters = _g163.DeepCopy<CPlusToPythonLogic.ParameterTypeInfo>(Parameters, p => p.DeepCopy);
+            copy.UsingNamespaces = _g163.DeepCopy<string>(UsingNamespaces, null);
             return copy;
         }
     }

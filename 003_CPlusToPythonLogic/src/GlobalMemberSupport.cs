@@ -66,8 +66,8 @@ internal sealed class ScopeTracker
     public static ScopeTracker Current { get; } = new ScopeTracker();
 
     public int BlockDepth { get; set; }
-    public int ClassDepth => CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.TypeDepth;
-    public int NamespaceDepth => CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.ContainerDepth;
+    public int ClassDepth => CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.TypeDepth;
+    public int NamespaceDepth => CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.ContainerDepth;
 }
 
 internal static class OutputState
@@ -96,7 +96,7 @@ internal sealed class TypeCatalog
             return TypeCategory.String;
         if (CPlusToPythonLogic.ClassNameExtensions.GetArchetype(name, 0) is CPlusToPythonLogic.Archetype archetype)
             return archetype.Kind == CPlusToPythonLogic.Archetype.FunctionPointerType ? TypeCategory.FunctionPointerType : TypeCategory.Object;
-        return _g2520.Copyright_LorriVik_g2501._g1743(name) != null ? TypeCategory.Object : TypeCategory.Undetermined;
+        return _g2520.CurrentInstance._g1743(name) != null ? TypeCategory.Object : TypeCategory.Undetermined;
     }
 }
 

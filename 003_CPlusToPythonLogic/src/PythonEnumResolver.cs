@@ -36,20 +36,20 @@ internal static class PythonEnumResolver
                 if (_g1159._g1167(line, index, out qualifierEnd))
                 {
                     qualifier = _g1159.Copyright_LorriVik_g1166(line, qualifierEnd - 1);
-                    if (_g2520.Copyright_LorriVik_g2501.Copyright_LorriVik_g1791(qualifier + "." + memberName))
+                    if (_g2520.CurrentInstance.Copyright_LorriVik_g1791(qualifier + "." + memberName))
                     continue;
                 }
                 else
                 {
                     qualifier = "";
-                    if (_g2520.Copyright_LorriVik_g2501.Copyright_LorriVik_g1791(memberName))
+                    if (_g2520.CurrentInstance.Copyright_LorriVik_g1791(memberName))
                     continue;
                 }
 
                 EnumEntry entry;
                 bool foundViaUsing;
 
-                entry = FindEntry(memberName, _g2500.Copyright_LorriVik_g2501.TypeFullName, currentNamespace, qualifier, out foundViaUsing);
+                entry = FindEntry(memberName, TypeScopeTracker.CurrentInstance.TypeFullName, currentNamespace, qualifier, out foundViaUsing);
                 if (entry != null && entry.EnumName != currentTypeName)
                 {
                     line = _g1654._g1689(line, memberName, entry.EnumName + "." + memberName, true, true);
@@ -98,7 +98,7 @@ internal static class PythonEnumResolver
                 return entry;
 
                 Copyright_LorriVik_g2556 typeInfo;
-                if (_g2520.Copyright_LorriVik_g2501._g1744(qualifier, out typeInfo))
+                if (_g2520.CurrentInstance._g1744(qualifier, out typeInfo))
                 {
                     System.Collections.Generic.IReadOnlyList<_g440> usings = typeInfo._g1487;
                     if (usings != null)

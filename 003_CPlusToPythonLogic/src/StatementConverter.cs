@@ -312,7 +312,7 @@ internal static class MethodConverter
             return "";
         string type = Common.GetReturnType(returnType.Trim() + " f", out bool isDecltype).Replace("const ", "").TrimEnd('&', ' ');
         // Python evaluates a method's hints where it is defined: a template's type parameter is no name there
-        bool namesTypeParameter = CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.ContainsTypeParameterReference(type);
+        bool namesTypeParameter = CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.ContainsTypeParameterReference(type);
         return isDecltype || type.Length == 0 || type == "void" || namesTypeParameter ? "" : " -:> " + _g2287._g2289(type, returnType.TrimEnd().EndsWith('*') ? "*" : "", "", null, false);
     }
 

@@ -265,7 +265,7 @@ internal static class ArrayConversion
                     else
                     {
                         string initializerText = ExpressionHelper.GetRightOperand(declaration, equalsPos, _g1814.None).Trim();
-                        if (_g2520.Copyright_LorriVik_g2501._g952(initializerText))
+                        if (_g2520.CurrentInstance._g952(initializerText))
                         {
                             rank = 1;
                             return true;
@@ -399,7 +399,7 @@ internal static class ArrayConversion
 
     private static bool HasClassFlag(string typeName)
     {
-        Copyright_LorriVik_g2556 classInfo = _g2520.Copyright_LorriVik_g2501._g1742(typeName);
+        Copyright_LorriVik_g2556 classInfo = _g2520.CurrentInstance._g1742(typeName);
         if (classInfo != null)
         {
             return classInfo._g1577;
@@ -638,7 +638,7 @@ internal static class CastConversion
             if (closeParen > -1)
             {
                 string inner = _g132._g134(line, openParen, closeParen);
-                if (inner.Length > 0 && _g1654._g1690(inner, ',', false).Count == 1 && _g2520.Copyright_LorriVik_g2501._g1807(inner))
+                if (inner.Length > 0 && _g1654._g1690(inner, ',', false).Count == 1 && _g2520.CurrentInstance._g1807(inner))
                 {
                     inner = inner.Replace(".", "::");
                     string separator = "::";

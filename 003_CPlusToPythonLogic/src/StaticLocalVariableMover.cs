@@ -79,7 +79,7 @@ internal static class StaticLocalVariableMover
             int numInserted = 0;
             for (int k = 0; k < newLines.Count; k++)
             {
-                if (!_g2500.Copyright_LorriVik_g2501.ResetFlag)
+                if (!TypeScopeTracker.CurrentInstance.ResetFlag)
                 {
                     _g1255._g1279(convertedFile, i + numInserted, _g447.StaticLocalVariable);
                     numInserted++;

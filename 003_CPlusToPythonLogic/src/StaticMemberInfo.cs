@@ -45,7 +45,7 @@ internal sealed class StaticMemberInfo
 
             if (!isShadowed)
             {
-                if (_g2520.Copyright_LorriVik_g2501._g1780(Name) || _g2520.Copyright_LorriVik_g2501.Copyright_LorriVik_g1791(Name))
+                if (_g2520.CurrentInstance._g1780(Name) || _g2520.CurrentInstance.Copyright_LorriVik_g1791(Name))
                 {
                     break;
                 }

@@ -59,7 +59,7 @@ public sealed class SymbolTable
     internal TypeKind GetTypeKind(string typeName)
     {
         // a type parameter of the template (class, method or function) being converted, as the scope tracker knows them
-        CPlusToPythonLogic._g2500 tracker = CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501;
+        CPlusToPythonLogic.TypeScopeTracker tracker = CPlusToPythonLogic.TypeScopeTracker.CurrentInstance;
         if (tracker.IsTypeParameter(typeName) || tracker.IsTypeParameterOfAnyType(typeName))
             return TypeKind.TemplateTypeParameter;
         if (types.TryGetValue(typeName, out TypeKind kind))

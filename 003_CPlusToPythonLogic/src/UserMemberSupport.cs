@@ -81,7 +81,7 @@ internal sealed class CurrentScope
 {
     public static CurrentScope Instance { get; } = new CurrentScope();
 
-    private static CPlusToPythonLogic._g2500 Tracker => CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501;
+    private static CPlusToPythonLogic.TypeScopeTracker Tracker => CPlusToPythonLogic.TypeScopeTracker.CurrentInstance;
 
     public string Namespace => Tracker.ContainerFullName.Replace(".", "::");
     public string ClassName => Tracker.TypeFullName;

@@ -66,7 +66,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
     public bool HasIndexers => _indexers.Count > 0;
     public IReadOnlyList<Copyright_LorriVik_g826> Indexers => _indexers;
-    public bool CanBeInterface => !_isExcludedFromInterfaces && _abstractMethods.Count > 0 && !HasConstructor && _methods.Count == 0 && (BaseTypes == null || BaseTypes.Count == 0 || _g2520.Copyright_LorriVik_g2501._g940(BaseTypes));
+    public bool CanBeInterface => !_isExcludedFromInterfaces && _abstractMethods.Count > 0 && !HasConstructor && _methods.Count == 0 && (BaseTypes == null || BaseTypes.Count == 0 || _g2520.CurrentInstance._g940(BaseTypes));
     public bool HasAbstractMethods => _abstractMethods.Count > 0;
     public bool HasOnlyAbstractMethods => _abstractMethods.Count > 0 && !HasConstructor && !(_methods.Count > 0);
 
@@ -85,7 +85,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
                 return;
             }
 
-            Copyright_LorriVik_g2556 baseInfo = _g2520.Copyright_LorriVik_g2501._g1742(baseType._g443, baseType._g445);
+            Copyright_LorriVik_g2556 baseInfo = _g2520.CurrentInstance._g1742(baseType._g443, baseType._g445);
 
             if (baseInfo != null)
             {
@@ -109,7 +109,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
                         return false;
                     }
 
-                    Copyright_LorriVik_g2556 baseInfo = _g2520.Copyright_LorriVik_g2501._g1743(baseType._g443, baseType._g445);
+                    Copyright_LorriVik_g2556 baseInfo = _g2520.CurrentInstance._g1743(baseType._g443, baseType._g445);
 
                     if (baseInfo != null)
                     {
@@ -279,10 +279,10 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
     {
         if (kind == TypeKind.EnumType)
         {
-            if (_g2500.Copyright_LorriVik_g2501.TypeDepth > 0)
+            if (TypeScopeTracker.CurrentInstance.TypeDepth > 0)
             {
-                string typeName = _g2500.Copyright_LorriVik_g2501.TypeFullName;
-                Copyright_LorriVik_g2556 typeInfo = _g2520.Copyright_LorriVik_g2501._g1743(typeName);
+                string typeName = TypeScopeTracker.CurrentInstance.TypeFullName;
+                Copyright_LorriVik_g2556 typeInfo = _g2520.CurrentInstance._g1743(typeName);
 
                 if (typeInfo != null)
                 {
@@ -292,10 +292,10 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
         }
         else if (kind == TypeKind.ClassicUserDefinedType)
         {
-            if (_g2500.Copyright_LorriVik_g2501.TypeDepth > 1)
+            if (TypeScopeTracker.CurrentInstance.TypeDepth > 1)
             {
-                string typeName = _g2500.Copyright_LorriVik_g2501.ContainingTypeFullName;
-                Copyright_LorriVik_g2556 typeInfo = _g2520.Copyright_LorriVik_g2501._g1743(typeName);
+                string typeName = TypeScopeTracker.CurrentInstance.ContainingTypeFullName;
+                Copyright_LorriVik_g2556 typeInfo = _g2520.CurrentInstance._g1743(typeName);
 
                 if (typeInfo != null)
                 {

@@ -12,7 +12,7 @@ internal sealed class _g1150
         TemplateArguments = templateArguments;
     }
 
-    public _g1150 _g164 => (_g1150)MemberwiseClone();
+    public _g1150 DeepCopy => (_g1150)MemberwiseClone();
 
     public void _g1155() => IsSubstituted = true;
 }

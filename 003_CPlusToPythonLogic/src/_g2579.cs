@@ -30,13 +30,13 @@ internal static class _g2579
 		else
 			typeName = _g608._g637(declaredType);
 
-		TypeKind typeCategory = _g2520.Copyright_LorriVik_g2501._g944(typeName);
+		TypeKind typeCategory = _g2520.CurrentInstance._g944(typeName);
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant, false, isVolatile, out string arrayBrackets, out int arraySize, false, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
 
 		if (variableName.Length > 0 && typeName.Length > 0)
 		{
 			if (typeWasInferred)
-				typeCategory = _g2520.Copyright_LorriVik_g2501._g944(inferredTypeName);
+				typeCategory = _g2520.CurrentInstance._g944(inferredTypeName);
 
 			int equalsIndex = line.IndexOf('=');
 			string initializer;
@@ -77,11 +77,11 @@ internal static class _g2579
 
 			if (typeWasInferred)
 			{
-				typeCategory = _g2520.Copyright_LorriVik_g2501._g944(inferredTypeName);
-				_g2520.Copyright_LorriVik_g2501._g2528(variableName, inferredTypeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, inferredTypeSuffix, inferredArrayBrackets, isConstant);
+				typeCategory = _g2520.CurrentInstance._g944(inferredTypeName);
+				_g2520.CurrentInstance._g2528(variableName, inferredTypeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, inferredTypeSuffix, inferredArrayBrackets, isConstant);
 			}
 			else
-				_g2520.Copyright_LorriVik_g2501._g2528(variableName, typeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isConstant);
+				_g2520.CurrentInstance._g2528(variableName, typeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isConstant);
 
 			if (arrayBrackets.Length > 0 || inferredArrayBrackets.Length > 0)
 			{
@@ -118,7 +118,7 @@ internal static class _g2579
 
 		isStaticMember = isStatic || isConstant;
 
-		TypeKind typeCategory = _g2520.Copyright_LorriVik_g2501._g944(typeName);
+		TypeKind typeCategory = _g2520.CurrentInstance._g944(typeName);
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant || isConstExpr, isStatic, isVolatile, out string arrayBrackets, out int arraySize, true, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
 
 		if (isVolatile)
@@ -172,9 +172,9 @@ internal static class _g2579
 				bool isPrimaryAccess = accessKeyword == _g1005._g1039;
 				bool isSecondaryAccess = accessKeyword == _g1005._g1040;
 
-				_g2520.Copyright_LorriVik_g2501._g2529(variableName, isPrimaryAccess, isSecondaryAccess, className, typeName, isStatic, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isString ? 0 : arraySize, isConstant);
+				_g2520.CurrentInstance._g2529(variableName, isPrimaryAccess, isSecondaryAccess, className, typeName, isStatic, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isString ? 0 : arraySize, isConstant);
 
-				Copyright_LorriVik_g2556 constructorBody = _g2520.Copyright_LorriVik_g2501.Copyright_CalnoTia_Solutions_g1741;
+				Copyright_LorriVik_g2556 constructorBody = _g2520.CurrentInstance.Copyright_CalnoTia_Solutions_g1741;
 				if (constructorBody != null)
 				{
 					if (isStaticMember)
@@ -198,8 +198,8 @@ internal static class _g2579
 			}
 			else
 			{
-				if (_g2520.Copyright_LorriVik_g2501.Copyright_CalnoTia_Solutions_g1776(variableName, out _, out _g2519 memberKind) && memberKind != _g2519.Backing)
-					_g2520.Copyright_LorriVik_g2501._g2537(variableName, memberKind);
+				if (_g2520.CurrentInstance.Copyright_CalnoTia_Solutions_g1776(variableName, out _, out _g2519 memberKind) && memberKind != _g2519.Backing)
+					_g2520.CurrentInstance._g2537(variableName, memberKind);
 
 				if (arrayBrackets.Length > 0 && equalsIndex > -1)
 				{
@@ -326,7 +326,7 @@ internal static class _g2579
 						arguments = null;
 
 					bool isConverted = false;
-					if (dimensions.Length == 0 && (_g2059._g2120(typeName) || _g2520.Copyright_LorriVik_g2501._g1755(typeName)))
+					if (dimensions.Length == 0 && (_g2059._g2120(typeName) || _g2520.CurrentInstance._g1755(typeName)))
 					{
 						if (arguments == null || arguments.Count == 1)
 						{

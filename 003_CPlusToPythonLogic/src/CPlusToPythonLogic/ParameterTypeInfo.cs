@@ -20,7 +20,7 @@ internal sealed class ParameterTypeInfo
         string extraText, string defaultValue)
     {
         int templateArgumentCount = templateArguments.Length > 0 ? _g1132.Copyright_LorriVik_g1141(templateArguments) : 0;
-        if (_g2520.Copyright_LorriVik_g2501._g1744(typeName, templateArgumentCount, out Copyright_LorriVik_g2556 typeAlias))
+        if (_g2520.CurrentInstance._g1744(typeName, templateArgumentCount, out Copyright_LorriVik_g2556 typeAlias))
         {
             ResolvedTypeName = typeAlias.Copyright_LorriVik_g781;
         }
@@ -40,18 +40,18 @@ internal sealed class ParameterTypeInfo
         HasDefaultValue = defaultValue.Length > 0;
     }
 
-    public ParameterTypeInfo _g164
+    public ParameterTypeInfo DeepCopy
     {
         get
         {
             ParameterTypeInfo copy = (ParameterTypeInfo)MemberwiseClone();
             if (_g2497 != null)
             {
-                copy._g2497 = _g163._g164<_g184>(_g2497, null);
+                copy._g2497 = _g163.DeepCopy<_g184>(_g2497, null);
             }
             if (_g2459 != null)
             {
-                copy._g2459 = _g2459._g164;
+                copy._g2459 = _g2459.DeepCopy;
             }
             return copy;
         }

@@ -121,8 +121,8 @@ internal sealed class ConversionContext
             {
                 Scope closed = scopes.Pop();
                 if (closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass"); // an empty Python block needs 'pass'
-                if (closed.ClassName != null && closed.EnumValue == null) { scopeNames.TryPop(out _); CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.PopType(); access = closed.OuterAccess ?? access; }
-                if (closed.IsTemplate) CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.ClearMethodTypeParameters();
+                if (closed.ClassName != null && closed.EnumValue == null) { scopeNames.TryPop(out _); CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PopType(); access = closed.OuterAccess ?? access; }
+                if (closed.IsTemplate) CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.ClearMethodTypeParameters();
             }
             if (text != "};" && text.Length > 1) Append(target, indent + text); // "} while (x);", "} else {"
             if (code.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -288,7 +288,7 @@ internal sealed class ConversionContext
         _g1255._g1270(target);
         Append(target, indent + "class " + name + (written.Count > 0 ? "(" + string.Join(", ", written) + ")" : "") + ":");
         scopeNames.Push(name);
-        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501._g2507(name, templateParameters, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
+        CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PushTypeScope(name, templateParameters, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
         var scope = new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access, Unit = IndentUnit(indent, lines, lineIndex),
             Declaration = UserMemberRegistry.Instance.FindDeclaration(CurrentScope.Instance.ClassFullName) };
         OpenScope(scope, text);
@@ -525,7 +525,7 @@ internal sealed class ConversionContext
         else name = UserMemberRegistry.Instance.FindMethod("Globals", name)?.FinalName ?? name;
 
         foreach (string typeParameter in templateParameters ?? [])
-            CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.AddMethodTypeParameter(typeParameter);
+            CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.AddMethodTypeParameter(typeParameter);
         List<MethodParameter> methodParameters = MethodParameter.Parse(text.Substring(open + 1, close - open - 1));
         var parameters = new List<string>();
         if (className != null && !isStatic) parameters.Add("self");

@@ -16,7 +16,7 @@ internal static class _g158
         HelperClassRegistry.ResetAll();
         SymbolTable.Current = new SymbolTable();
         PythonEnumResolver.Clear();
-        CPlusToPythonLogic._g2500.Copyright_LorriVik_g2501.Initialize(true);
+        CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.Initialize(true);
         UserDefinitions.Clear();
         DictionariesAndSets.AllClassNames.Clear();
         _g2520.Reset();

@@ -1,10 +1,10 @@
 // The registry of the code being converted: its variables, members, constants and user types.
 internal sealed partial class _g2520
 {
-    public static _g2520 Copyright_LorriVik_g2501 { get; private set; } = new();
+    public static _g2520 CurrentInstance { get; private set; } = new();
 
     // a new conversion registers its own code
-    internal static void Reset() => Copyright_LorriVik_g2501 = new();
+    internal static void Reset() => CurrentInstance = new();
 
     private sealed class Variable
     {

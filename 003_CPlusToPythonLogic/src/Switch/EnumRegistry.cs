@@ -3,5 +3,5 @@ internal sealed class EnumRegistry
 {
     public static EnumRegistry Instance { get; } = new();
 
-    public bool IsEnum(string typeName) => _g2520.Copyright_LorriVik_g2501._g1755(typeName);
+    public bool IsEnum(string typeName) => _g2520.CurrentInstance._g1755(typeName);
 }

@@ -1,12 +1,12 @@
 namespace CPlusToPythonLogic;
 
-internal sealed class _g2500 : ContextTracker
+internal sealed class TypeScopeTracker : ContextTracker
 {
-    private _g2500()
+    private TypeScopeTracker()
     {
     }
 
-    public System.Collections.Generic.IReadOnlyList<_g187> _g2504
+    public System.Collections.Generic.IReadOnlyList<_g187> CurrentScopeItems
     {
         get
         {
@@ -18,25 +18,25 @@ internal sealed class _g2500 : ContextTracker
         }
     }
 
-    public void _g2505(System.Collections.Generic.IReadOnlyList<_g187> items)
+    public void AddScopeItems(System.Collections.Generic.IReadOnlyList<_g187> items)
     {
         ((ScopeEntry)TypeStack.Peek()).Items.AddRange(items);
     }
 
-    public static void Copyright_LorriVik_g2506(System.Collections.Generic.Stack<_g2500> scopes)
+    public static void RestoreFromStack(System.Collections.Generic.Stack<TypeScopeTracker> scopes)
     {
-        Copyright_LorriVik_g2501 = scopes.Peek()._g164;
+        CurrentInstance = scopes.Peek().DeepCopy;
     }
 
-    public new _g2500 _g164
+    public new TypeScopeTracker DeepCopy
     {
         get
         {
-            return (_g2500)base.DeepCopy;
+            return (TypeScopeTracker)base.DeepCopy;
         }
     }
 
-    public void _g2507(string name, System.Collections.Generic.IReadOnlyList<string> templateParameters,
+    public void PushTypeScope(string name, System.Collections.Generic.IReadOnlyList<string> templateParameters,
         _g185 kind, System.Collections.Generic.IReadOnlyList<_g440> baseTypes, bool firstFlag, bool secondFlag)
     {
         if (TypeStack.Count > 0 && TypeStack.Peek().Name == name)
@@ -48,7 +48,7 @@ internal sealed class _g2500 : ContextTracker
         UpdateTypeNames();
         UpdateQualifiedNames();
     }
-    public System.Collections.Generic.IReadOnlyList<Copyright_LorriVik_g826> _g2508
+    public System.Collections.Generic.IReadOnlyList<Copyright_LorriVik_g826> CurrentTypeMembers
     {
         get
         {
@@ -60,12 +60,12 @@ internal sealed class _g2500 : ContextTracker
         }
     }
 
-    public bool _g2509(string name)
+    public bool CurrentTypeHasName(string name)
     {
         return TypeStack.Count > 0 && ((ScopeEntry)TypeStack.Peek()).Names.Contains(name);
     }
 
-    public void _g2510(string name)
+    public void AddNameToCurrentType(string name)
     {
         if (TypeStack.Count > 0)
         {
@@ -73,7 +73,7 @@ internal sealed class _g2500 : ContextTracker
         }
     }
 
-    public static _g2500 Copyright_LorriVik_g2501 { get; private set; } = new _g2500();
+    public static TypeScopeTracker CurrentInstance { get; private set; } = new TypeScopeTracker();
 
     private sealed class ScopeEntry : ContextTracker.ClassTypeEntry
     {
@@ -85,7 +85,7 @@ internal sealed class _g2500 : ContextTracker
             _g185 kind, System.Collections.Generic.IReadOnlyList<_g440> baseTypes, bool firstFlag, bool secondFlag) :
             base(name, templateParameters, kind, firstFlag, secondFlag, baseTypes)
         {
-            Copyright_LorriVik_g2556 typeInfo = _g2520.Copyright_LorriVik_g2501._g1742(name,
+            Copyright_LorriVik_g2556 typeInfo = _g2520.CurrentInstance._g1742(name,
                 templateParameters?.Count ?? 0);
             if (typeInfo != null)
             {
@@ -93,13 +93,13 @@ internal sealed class _g2500 : ContextTracker
             }
         }
 
-        public new ScopeEntry _g164
+        public new ScopeEntry DeepCopy
         {
             get
             {
                 ScopeEntry copy = (ScopeEntry)base.DeepCopy;
-                copy.Members = _g163._g164<Copyright_LorriVik_g826>(Members, null);
-                copy.Names = _g163._g164<string>(Names, null);
+                copy.Members = _g163.DeepCopy<Copyright_LorriVik_g826>(Members, null);
+                copy.Names = _g163.DeepCopy<string>(Names, null);
                 return copy;
             }
         }
