@@ -73,22 +73,22 @@ sealed class ConvertedFiles
 				if (AppCore.CancelRequested)
 					return;
 				
-				Copyright_LorriVik_g1._g4(snippet, _g0.Types, false, false, currentSnippetOnlyFileName);
+				DeclarationScanner.RegisterDeclarations(snippet, DeclarationScanKind.Types, false, false, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;
 							
-				Copyright_LorriVik_g1._g4(snippet, _g0.Enums,  false, false, currentSnippetOnlyFileName);
+				DeclarationScanner.RegisterDeclarations(snippet, DeclarationScanKind.Enums,  false, false, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;
 							
-				Copyright_LorriVik_g1._g4(snippet, _g0.Methods, false, needsException, currentSnippetOnlyFileName);
+				DeclarationScanner.RegisterDeclarations(snippet, DeclarationScanKind.Methods, false, needsException, currentSnippetOnlyFileName);
 
 				if (AppCore.CancelRequested)
 					return;
 							
-				Copyright_LorriVik_g1._g4(snippet, _g0.Variables, false, false, currentSnippetOnlyFileName);
+				DeclarationScanner.RegisterDeclarations(snippet, DeclarationScanKind.Variables, false, false, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;
@@ -128,13 +128,13 @@ sealed class ConvertedFiles
 				Files[index] = new ConvertedCodeFile(text, Files[index].Encoding, Files[index].OutputPath);
 			}
 			
-			if (_g752.Copyright_LorriVik_g766)
+			if (GlobalScopeVariables.HasGlobalVariables)
 			{
 				var allConversionGlobalDeclarations = "";
 				
-				foreach (string fileNameWithPath in _g752._g762)
+				foreach (string fileNameWithPath in GlobalScopeVariables.GlobalVariableFiles)
 				{
-					var snippet = _g752._g768(fileNameWithPath);
+					var snippet = GlobalScopeVariables.GlobalsClassCode(fileNameWithPath);
 				
 					// remove any unwanted blank lines at the beginning
 					snippet = FinalPass.Execute(snippet, "ConversionGlobals", false).TrimStart(new char[] {'\n', '\r'});

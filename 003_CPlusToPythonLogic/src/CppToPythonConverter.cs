@@ -38,23 +38,23 @@ internal sealed class CppToPythonConverter
             {
                 return;
             }
-            hasModule = Copyright_LorriVik_g1._g9(code);
-            Copyright_LorriVik_g1._g4(code, _g0.Types, hasModule, false, _fileName);
+            hasModule = DeclarationScanner.HasModuleStatement(code);
+            DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Types, hasModule, false, _fileName);
             if (AppCore._g68)
             {
                 return;
             }
-            Copyright_LorriVik_g1._g4(code, _g0.Enums, hasModule, false, _fileName);
+            DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Enums, hasModule, false, _fileName);
             if (AppCore._g68)
             {
                 return;
             }
-            Copyright_LorriVik_g1._g4(code, _g0.Methods, hasModule, useOptionals, _fileName);
+            DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Methods, hasModule, useOptionals, _fileName);
             if (AppCore._g68)
             {
                 return;
             }
-            Copyright_LorriVik_g1._g4(code, _g0.Variables, hasModule, false, _fileName);
+            DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Variables, hasModule, false, _fileName);
             if (AppCore._g68)
             {
                 return;
@@ -69,16 +69,16 @@ internal sealed class CppToPythonConverter
             return;
         }
 
-        if (_g752.Copyright_LorriVik_g766)
+        if (GlobalScopeVariables.HasGlobalVariables)
         {
             string asmCode = "";
-            foreach (string assembly in _g752._g762)
+            foreach (string assembly in GlobalScopeVariables.GlobalVariableFiles)
             {
                 if (asmCode.Length > 0)
                 {
                     asmCode += "\r\n\r\n";
                 }
-                asmCode += _g752._g768(assembly);
+                asmCode += GlobalScopeVariables.GlobalsClassCode(assembly);
             }
             code += "\r\n\r\n" + asmCode;
         }

@@ -87,17 +87,17 @@ public class StatementAndCleanupTests
     {
         SymbolTable.Current = new SymbolTable();
         string code = "enum Color { Red, Green };\r\nclass Shape\r\n{\r\npublic:\r\n    int area(int scale = 1);\r\n};\r\nint counter = 0;\r\nvoid bump() { ::counter++; }";
-        foreach (_g0 kind in new[] { _g0.Types, _g0.Enums, _g0.Methods, _g0.Variables })
-            Copyright_LorriVik_g1._g4(code, kind, false, true, "a.cpp");
+        foreach (DeclarationScanKind kind in new[] { DeclarationScanKind.Types, DeclarationScanKind.Enums, DeclarationScanKind.Methods, DeclarationScanKind.Variables })
+            DeclarationScanner.RegisterDeclarations(code, kind, false, true, "a.cpp");
         Assert.True(SymbolTable.Current.IsUserDefinedType("Shape"));
         Assert.Equal(TypeKind.EnumType, SymbolTable.Current.GetTypeKind("Color"));
         Assert.Equal("Color", SymbolTable.Current.GetVariableType("Green"));
         Assert.True(SymbolTable.Current.HasMethod("area", 0, "Shape") && SymbolTable.Current.HasMethod("area", 1, "Shape"));
-        Assert.True(_g752.Copyright_LorriVik_g766);
-        Assert.Equal("class Globals:\r\n" + _g2200._g2215 + "counter = 0", _g752._g768("a.cpp"));
-        Assert.False(Copyright_LorriVik_g1._g9(code));
-        Assert.True(Copyright_LorriVik_g1._g9("module shapes;"));
-        _g752.Clear();
+        Assert.True(GlobalScopeVariables.HasGlobalVariables);
+        Assert.Equal("class Globals:\r\n" + _g2200._g2215 + "counter = 0", GlobalScopeVariables.GlobalsClassCode("a.cpp"));
+        Assert.False(DeclarationScanner.HasModuleStatement(code));
+        Assert.True(DeclarationScanner.HasModuleStatement("module shapes;"));
+        GlobalScopeVariables.Clear();
         SymbolTable.Current = new SymbolTable();
     }
 }

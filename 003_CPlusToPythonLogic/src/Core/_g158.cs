@@ -10,7 +10,7 @@ internal static class _g158
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();
         CPlusToPythonLogic.OrphanedMethodImplementations.ClearMethodImplementations();
-        _g752.Clear();
+        GlobalScopeVariables.Clear();
         _g468.ClearDeclspecProperties();
         UserMemberRegistry.Instance.Clear();
         HelperClassRegistry.ResetAll();

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using CPlusToPythonLogic;
 
 // The kinds of declarations that the declaration scans look for.
-internal enum _g0
+internal enum DeclarationScanKind
 {
     Types,
     Enums,
@@ -11,11 +11,11 @@ internal enum _g0
 }
 
 // The declaration scans that run before the main pass: they make the file's types, enums, methods and
-// variables known to the symbol table (and the global variables referenced as ::name to _g752).
-internal static class Copyright_LorriVik_g1
+// variables known to the symbol table (and the global variables referenced as ::name to GlobalScopeVariables).
+internal static class DeclarationScanner
 {
     // C++20 module, import or export-import statements in the code
-    internal static bool _g9(string code)
+    internal static bool HasModuleStatement(string code)
     {
         foreach (string line in _g1654._g1669(code))
         {
@@ -25,7 +25,7 @@ internal static class Copyright_LorriVik_g1
         return false;
     }
 
-    internal static void _g4(string code, _g0 kind, bool hasModule, bool useOptionals, string fileName)
+    internal static void RegisterDeclarations(string code, DeclarationScanKind kind, bool hasModule, bool useOptionals, string fileName)
     {
         List<string> lines = _g1654._g1669(code);
         Stack<(string Name, bool IsType)> scopes = new Stack<(string, bool)>();
@@ -44,12 +44,12 @@ internal static class Copyright_LorriVik_g1
             if (isType && !text.EndsWith(';') || isType && text.Contains('{'))
             {
                 string name = DefinitionChecks.GetTypeName(text);
-                if (kind == _g0.Types && !isEnum && name.Length > 0)
+                if (kind == DeclarationScanKind.Types && !isEnum && name.Length > 0)
                 {
                     SymbolTable.Current.AddType(name, TypeKind.ClassicUserDefinedType);
                     DictionariesAndSets.AllClassNames[name] = name;
                 }
-                else if (kind == _g0.Enums && isEnum && (name = ConversionContext.EnumName(text)).Length > 0)
+                else if (kind == DeclarationScanKind.Enums && isEnum && (name = ConversionContext.EnumName(text)).Length > 0)
                 {
                     SymbolTable.Current.AddType(name, TypeKind.EnumType);
                     RegisterEnumMembers(lines, i, name, ScopePath(scopes));
@@ -62,7 +62,7 @@ internal static class Copyright_LorriVik_g1
                 pendingScope = DefinitionChecks.GetNameSpaceName(text);
                 pendingIsType = false;
             }
-            else if (kind == _g0.Methods && IsMethodHeader(text, out string method, out int parameterCount, out int optionalCount))
+            else if (kind == DeclarationScanKind.Methods && IsMethodHeader(text, out string method, out int parameterCount, out int optionalCount))
             {
                 string className = CurrentType(scopes);
                 int qualifier = method.LastIndexOf("::");
@@ -84,13 +84,13 @@ internal static class Copyright_LorriVik_g1
                         MethodParameter.Parse(text.Substring(open + 1, StatementConverter.MatchingParen(text, open) - open - 1)), false, text.Substring(0, open).Trim(), "public", "",
                         text.StartsWith("inline "), false, false, false, TypeKind.ClassicUserDefinedType, "", !text.EndsWith(';'), false);
             }
-            else if (kind == _g0.Variables && !HasTypeScope(scopes) && IsVariableDeclaration(text, out string variable, out string type, out string value))
+            else if (kind == DeclarationScanKind.Variables && !HasTypeScope(scopes) && IsVariableDeclaration(text, out string variable, out string type, out string value))
             {
                 bool isPointer = type.EndsWith('*');
                 SymbolTable.Current.AddVariable(variable, type.TrimEnd('*', '&', ' '), i + 1, text.Contains('['), isPointer, TypeKind.ClassicUserDefinedType, text.StartsWith("const "), "", "", false);
                 UserMemberRegistry.Instance.AddGlobalVariable(variable, type, i + 1, text.Contains('['), isPointer, TypeKind.ClassicUserDefinedType, value.Length > 0, value, "", text.StartsWith("const "));
                 if (scopes.Count == 0 && (code.Contains("::" + variable) || code.Contains("DorbevoGlobalScope." + variable)))
-                    _g752.Add(fileName, variable, value.Length > 0 ? value : PythonTypeNames.DefaultValues.TryGetValue(TypeMapper.GetTypeName(type), out string defaultValue) ? defaultValue : "None");
+                    GlobalScopeVariables.Add(fileName, variable, value.Length > 0 ? value : PythonTypeNames.DefaultValues.TryGetValue(TypeMapper.GetTypeName(type), out string defaultValue) ? defaultValue : "None");
             }
             foreach (char c in text)
             {
@@ -250,13 +250,13 @@ internal static class Copyright_LorriVik_g1
 
 // The global variables referenced with the global scope qualifier (::name), by file: the converted code reaches
 // them as Globals.name, so a Globals class is written after the code.
-internal static class _g752
+internal static class GlobalScopeVariables
 {
     private static readonly Dictionary<string, List<(string Name, string Value)>> globals = new Dictionary<string, List<(string, string)>>();
 
-    internal static bool Copyright_LorriVik_g766 => globals.Count > 0;
+    internal static bool HasGlobalVariables => globals.Count > 0;
 
-    internal static IEnumerable<string> _g762 => new List<string>(globals.Keys);
+    internal static IEnumerable<string> GlobalVariableFiles => new List<string>(globals.Keys);
 
     internal static void Add(string fileName, string name, string value)
     {
@@ -266,7 +266,7 @@ internal static class _g752
             declarations.Add((name, value));
     }
 
-    internal static string _g768(string fileName)
+    internal static string GlobalsClassCode(string fileName)
     {
         if (!globals.TryGetValue(fileName ?? "", out var declarations))
             return "";
