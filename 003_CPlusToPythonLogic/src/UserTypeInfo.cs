@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
+internal abstract partial class UserTypeInfo : NamedUserType
 {
     public TypeKind Kind { get; }
     public bool HasConstructor { get; private set; }
@@ -11,9 +11,9 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
     public bool HasCopyConstructor { get; private set; }
     public List<_g440> BaseTypes { get; private set; }
 
-    private readonly Dictionary<string, List<_g828>> _methods = new();
-    private readonly Dictionary<string, List<_g828>> _abstractMethods = new();
-    private readonly List<Copyright_LorriVik_g826> _indexers = new();
+    private readonly Dictionary<string, List<MethodOverloadInfo>> _methods = new();
+    private readonly Dictionary<string, List<MethodOverloadInfo>> _abstractMethods = new();
+    private readonly List<IndexerInfo> _indexers = new();
     private bool _isExcludedFromInterfaces;
 
     protected UserTypeInfo(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters, TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters)
@@ -57,7 +57,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
                     if (parameterCount > 0)
                     {
                         string indexerType = _g608.Copyright_LorriVik_g621(code, position);
-                        _indexers.Add(new Copyright_LorriVik_g826(parameterCount, indexerType));
+                        _indexers.Add(new IndexerInfo(parameterCount, indexerType));
                     }
                 }
             }
@@ -65,7 +65,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
     }
 
     public bool HasIndexers => _indexers.Count > 0;
-    public IReadOnlyList<Copyright_LorriVik_g826> Indexers => _indexers;
+    public IReadOnlyList<IndexerInfo> Indexers => _indexers;
     public bool CanBeInterface => !_isExcludedFromInterfaces && _abstractMethods.Count > 0 && !HasConstructor && _methods.Count == 0 && (BaseTypes == null || BaseTypes.Count == 0 || _g2520.CurrentInstance._g940(BaseTypes));
     public bool HasAbstractMethods => _abstractMethods.Count > 0;
     public bool HasOnlyAbstractMethods => _abstractMethods.Count > 0 && !HasConstructor && !(_methods.Count > 0);
@@ -141,7 +141,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
             foreach (var method in _abstractMethods[name])
             {
-                if (Common.ParameterTypesMatch(parameterTypes, method._g829))
+                if (Common.ParameterTypesMatch(parameterTypes, method.OverloadParameterTypes))
                 {
                     isAbstract = true;
                     isPrivate = false;
@@ -156,10 +156,10 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
             foreach (var method in _methods[name])
             {
-                if (Common.ParameterTypesMatch(methodParameterTypes, method._g829))
+                if (Common.ParameterTypesMatch(methodParameterTypes, method.OverloadParameterTypes))
                 {
                     isAbstract = false;
-                    isPrivate = method._g830;
+                    isPrivate = method.IsPrivateOverload;
                     return true;
                 }
             }
@@ -173,27 +173,27 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
         string methodName = Common.GetMethodName(declaration);
         Common.ExtractParameters(declaration, out var parameterTypes);
 
-        _abstractMethods.TryAdd(methodName, new List<_g828>());
-        _abstractMethods[methodName].Add(new _g828(parameterTypes, false));
+        _abstractMethods.TryAdd(methodName, new List<MethodOverloadInfo>());
+        _abstractMethods[methodName].Add(new MethodOverloadInfo(parameterTypes, false));
     }
 
     public void AddMethod(string name, string signature, string access)
     {
         Common.ExtractParameters(signature, out var parameterTypes);
 
-        if (name == Copyright_LorriVik_g1441)
+        if (name == DeclaredTypeName)
         {
             HasConstructor = true;
 
-            if (parameterTypes.Count == 1 && (parameterTypes[0] == Copyright_LorriVik_g1441 || parameterTypes[0] == _g1005._g1013 + " " + Copyright_LorriVik_g1441))
+            if (parameterTypes.Count == 1 && (parameterTypes[0] == DeclaredTypeName || parameterTypes[0] == _g1005._g1013 + " " + DeclaredTypeName))
             {
                 HasCopyConstructor = true;
             }
         }
         else
         {
-            _methods.TryAdd(name, new List<_g828>());
-            _methods[name].Add(new _g828(parameterTypes, access == "private"));
+            _methods.TryAdd(name, new List<MethodOverloadInfo>());
+            _methods[name].Add(new MethodOverloadInfo(parameterTypes, access == "private"));
         }
     }
 
@@ -214,7 +214,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
                     foreach (var existing in _methods[methodName])
                     {
-                        if (Common.ParameterTypesMatch(inherited._g829, existing._g829))
+                        if (Common.ParameterTypesMatch(inherited.OverloadParameterTypes, existing.OverloadParameterTypes))
                         {
                             isOverridden = true;
                             break;
@@ -223,18 +223,18 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
                     if (!isOverridden)
                     {
-                        _abstractMethods.TryAdd(methodName, new List<_g828>());
-                        _abstractMethods[methodName].Add(new _g828(inherited._g829, false));
+                        _abstractMethods.TryAdd(methodName, new List<MethodOverloadInfo>());
+                        _abstractMethods[methodName].Add(new MethodOverloadInfo(inherited.OverloadParameterTypes, false));
                     }
                 }
             }
             else
             {
-                _abstractMethods.TryAdd(methodName, new List<_g828>());
+                _abstractMethods.TryAdd(methodName, new List<MethodOverloadInfo>());
 
                 foreach (var inherited in baseInfo._abstractMethods[methodName])
                 {
-                    _abstractMethods[methodName].Add(new _g828(inherited._g829, false));
+                    _abstractMethods[methodName].Add(new MethodOverloadInfo(inherited.OverloadParameterTypes, false));
                 }
             }
         }
@@ -249,7 +249,7 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
                     foreach (var existing in _methods[methodName])
                     {
-                        if (Common.ParameterTypesMatch(inherited._g829, existing._g829))
+                        if (Common.ParameterTypesMatch(inherited.OverloadParameterTypes, existing.OverloadParameterTypes))
                         {
                             isOverridden = true;
                             break;
@@ -258,18 +258,18 @@ internal abstract partial class UserTypeInfo : Copyright_LorriVik_g1556
 
                     if (!isOverridden)
                     {
-                        _methods.TryAdd(methodName, new List<_g828>());
-                        _methods[methodName].Add(new _g828(inherited._g829, false));
+                        _methods.TryAdd(methodName, new List<MethodOverloadInfo>());
+                        _methods[methodName].Add(new MethodOverloadInfo(inherited.OverloadParameterTypes, false));
                     }
                 }
             }
             else
             {
-                _methods.TryAdd(methodName, new List<_g828>());
+                _methods.TryAdd(methodName, new List<MethodOverloadInfo>());
 
                 foreach (var inherited in baseInfo._methods[methodName])
                 {
-                    _methods[methodName].Add(new _g828(inherited._g829, false));
+                    _methods[methodName].Add(new MethodOverloadInfo(inherited.OverloadParameterTypes, false));
                 }
             }
         }

@@ -6,7 +6,7 @@ internal sealed class TypeScopeTracker : ContextTracker
     {
     }
 
-    public System.Collections.Generic.IReadOnlyList<_g187> CurrentScopeItems
+    public System.Collections.Generic.IReadOnlyList<ScopeMemberName> CurrentScopeItems
     {
         get
         {
@@ -18,7 +18,7 @@ internal sealed class TypeScopeTracker : ContextTracker
         }
     }
 
-    public void AddScopeItems(System.Collections.Generic.IReadOnlyList<_g187> items)
+    public void AddScopeItems(System.Collections.Generic.IReadOnlyList<ScopeMemberName> items)
     {
         ((ScopeEntry)TypeStack.Peek()).Items.AddRange(items);
     }
@@ -48,7 +48,7 @@ internal sealed class TypeScopeTracker : ContextTracker
         UpdateTypeNames();
         UpdateQualifiedNames();
     }
-    public System.Collections.Generic.IReadOnlyList<Copyright_LorriVik_g826> CurrentTypeMembers
+    public System.Collections.Generic.IReadOnlyList<IndexerInfo> CurrentTypeMembers
     {
         get
         {
@@ -77,9 +77,9 @@ internal sealed class TypeScopeTracker : ContextTracker
 
     private sealed class ScopeEntry : ContextTracker.ClassTypeEntry
     {
-        public System.Collections.Generic.IReadOnlyList<Copyright_LorriVik_g826> Members { get; private set; }
+        public System.Collections.Generic.IReadOnlyList<IndexerInfo> Members { get; private set; }
         public System.Collections.Generic.HashSet<string> Names { get; private set; } = new();
-        public System.Collections.Generic.List<_g187> Items { get; private set; } = [];
+        public System.Collections.Generic.List<ScopeMemberName> Items { get; private set; } = [];
 
         public ScopeEntry(string name, System.Collections.Generic.IReadOnlyList<string> templateParameters,
             _g185 kind, System.Collections.Generic.IReadOnlyList<_g440> baseTypes, bool firstFlag, bool secondFlag) :
@@ -98,7 +98,7 @@ internal sealed class TypeScopeTracker : ContextTracker
             get
             {
                 ScopeEntry copy = (ScopeEntry)base.DeepCopy;
-                copy.Members = _g163.DeepCopy<Copyright_LorriVik_g826>(Members, null);
+                copy.Members = _g163.DeepCopy<IndexerInfo>(Members, null);
                 copy.Names = _g163.DeepCopy<string>(Names, null);
                 return copy;
             }

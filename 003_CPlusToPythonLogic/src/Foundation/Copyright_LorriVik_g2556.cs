@@ -17,11 +17,11 @@ internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
     // the type has an indexer (operator[]), so 'name[i]' does not make name an array
     public bool _g1577 => HasIndexers;
 
-    public IReadOnlyList<Copyright_LorriVik_g826> _g1578 => Indexers;
+    public IReadOnlyList<IndexerInfo> _g1578 => Indexers;
 
     // the type an alias (typedef, using) stands for
     // (the type's own name when it is not an alias)
-    public string Copyright_LorriVik_g781 { get => aliasOf.Length > 0 ? aliasOf : Copyright_LorriVik_g1441; init => aliasOf = value; }
+    public string Copyright_LorriVik_g781 { get => aliasOf.Length > 0 ? aliasOf : DeclaredTypeName; init => aliasOf = value; }
     private readonly string aliasOf = "";
 
     // a line for the constructor body (member initializations)
