@@ -116,7 +116,7 @@ internal sealed class GlobalMember
 
             if (ReferenceMatcher.IsMatch(line, Signature.Name, position, ReferenceScope.Global, OwnerName, BlockDepth,
                 UsingNamespaces, out qualifier, out qualifierStart, out referenceEnd, out templateArguments, true,
-                scopeName, Signature, isDeclaration, Copyright_LorriVik_g181.UserCode,
+                scopeName, Signature, isDeclaration, DeclarationSource.UserCode,
                 Parameters, IsDefined, IsForwardDeclared, false, false))
             {
                 if (Signature.IsStaticClassMember)
@@ -201,7 +201,7 @@ internal sealed class GlobalMember
             string templateArguments;
 
             if (ReferenceMatcher.IsMatch(line, name, position, scope, OwnerName, BlockDepth, UsingNamespaces, out qualifier, out qualifierStart, out referenceEnd,
-                out templateArguments, false, scopeName, Signature, isDeclaration, Copyright_LorriVik_g181.UserCode,
+                out templateArguments, false, scopeName, Signature, isDeclaration, DeclarationSource.UserCode,
                 Parameters, IsDefined, IsForwardDeclared, false, false))
             {
                 ConvertReference(ref line, name, ref qualifier, typeConversionOnly, templateArguments, addedLines, ref lineIndex, output, ref qualifierStart, ref position,

@@ -155,7 +155,7 @@ internal static class ReferenceMatcher
     // qualifier, where the reference starts and ends, and its template arguments
     public static bool IsMatch(string line, string name, int position, ReferenceScope scope, string ownerName, int blockDepth, List<string> usingNamespaces,
         out string qualifier, out int qualifierStart, out int referenceEnd, out string templateArguments, bool isGlobalLookup, string scopeName,
-        MemberSignature signature, bool isDeclaration, Copyright_LorriVik_g181 origin, IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters,
+        MemberSignature signature, bool isDeclaration, DeclarationSource origin, IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters,
         bool isDefined, bool isForwardDeclared, bool isMember, bool isStatic)
     {
         qualifier = "";

@@ -7,10 +7,10 @@ internal sealed class StaticMemberInfo
 
     private readonly bool _isConstant;
     private readonly bool _isMethod;
-    private readonly Copyright_LorriVik_g181 _scope;
+    private readonly DeclarationSource _scope;
     private readonly _g424 _variable;
 
-    public StaticMemberInfo(string name, bool isMethod, bool isPointer, bool isArray, int declarationStart, int declarationEnd, bool isPublic, bool isConstant, Copyright_LorriVik_g181 scope, bool isStatic)
+    public StaticMemberInfo(string name, bool isMethod, bool isPointer, bool isArray, int declarationStart, int declarationEnd, bool isPublic, bool isConstant, DeclarationSource scope, bool isStatic)
     {
         Name = name;
         _isMethod = isMethod;

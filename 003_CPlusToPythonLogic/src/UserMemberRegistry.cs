@@ -379,7 +379,7 @@ internal sealed class UserMemberRegistry : CodeModelRegistry
 		UserTypeInfo enumType = FindTypeByFullName(enumFullName, 0);
 		if (enumType != null)
 		{
-			enumType.AddMember(name, false, Copyright_LorriVik_g181.UserCode, false);
+			enumType.AddMember(name, false, DeclarationSource.UserCode, false);
 		}
 		UserField member = new UserField(name, true, enumName, enumFullName, false, false, enumFullName, true, false, false, TypeKind.EnumType, 0, false, "", "", -1, true, MemberNameConflict.None, convertedName);
 		FieldsByClass.TryAdd(enumFullName, new System.Collections.Generic.List<UserField>());

@@ -330,7 +330,7 @@ internal sealed class UserMethod
         IReadOnlyList<MethodParameter> parameters, bool isConst, string returnType, string accessModifier, string comment, bool isInline, bool keepOriginalName,
         bool isOverride, bool isTemplate, TypeKind ownerKind, MemberNameConflict conflict, string finalName, bool hasBody, bool isDeleted)
     {
-        Declaration = new MemberDescriptor(name, isStatic, Copyright_LorriVik_g181.UserCode, accessModifier != "private");
+        Declaration = new MemberDescriptor(name, isStatic, DeclarationSource.UserCode, accessModifier != "private");
         OwnerName = ownerName;
         OwnerFullName = ownerFullName;
         IsGlobal = isGlobal;
@@ -375,7 +375,7 @@ internal sealed class UserConstructor
 
     public UserConstructor(string className, string classFullName, bool isPrivate, int startLine, int endLine, IReadOnlyList<MethodParameter> parameters)
     {
-        Declaration = new MemberDescriptor(className, false, Copyright_LorriVik_g181.UserCode, !isPrivate);
+        Declaration = new MemberDescriptor(className, false, DeclarationSource.UserCode, !isPrivate);
         ClassFullName = classFullName;
         IsPrivate = isPrivate;
         Parameters = parameters;
@@ -459,7 +459,7 @@ internal sealed class UserField
         {
             // a static field is reached through its class, where no local variable hides it
             if (context == null || !context.HidesMember(line, Name))
-                new StaticMemberInfo(Name, false, IsPointer, false, 0, 0, true, IsConstant, Copyright_LorriVik_g181.UserCode, true).QualifyReferences(ref line, "", owner, false);
+                new StaticMemberInfo(Name, false, IsPointer, false, 0, 0, true, IsConstant, DeclarationSource.UserCode, true).QualifyReferences(ref line, "", owner, false);
             if (FinalName != Name)
                 line = TextUtil.ReplaceAll(line, owner + "." + Name, owner + "." + FinalName, true, true);
             return;

@@ -7,17 +7,17 @@ internal abstract partial class UserTypeInfo
 
     public IReadOnlyList<MemberDescriptor> Members => members;
 
-    public void AddMember(string name, bool isStatic, Copyright_LorriVik_g181 origin, bool isPublic) => members.Add(new MemberDescriptor(name, isStatic, origin, isPublic));
+    public void AddMember(string name, bool isStatic, DeclarationSource origin, bool isPublic) => members.Add(new MemberDescriptor(name, isStatic, origin, isPublic));
 }
 
 internal sealed class MemberDescriptor
 {
     public string Name { get; }
     public bool IsStatic { get; }
-    public Copyright_LorriVik_g181 Origin { get; }
+    public DeclarationSource Origin { get; }
     public bool IsPublic { get; }
 
-    public MemberDescriptor(string name, bool isStatic, Copyright_LorriVik_g181 origin, bool isPublic)
+    public MemberDescriptor(string name, bool isStatic, DeclarationSource origin, bool isPublic)
     {
         Name = name;
         IsStatic = isStatic;

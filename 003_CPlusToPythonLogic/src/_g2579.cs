@@ -179,7 +179,7 @@ internal static class _g2579
 				{
 					if (isStaticMember)
 					{
-						constructorBody._g1562(variableName, false, Copyright_LorriVik_g181.UserCode, isPrimaryAccess);
+						constructorBody._g1562(variableName, false, DeclarationSource.UserCode, isPrimaryAccess);
 						return;
 					}
 					if (arrayBrackets.Length > 0 && initializer.StartsWith('{') && _g132._g137(initializer, 0) == initializer.Length - 1)
@@ -198,7 +198,7 @@ internal static class _g2579
 			}
 			else
 			{
-				if (_g2520.CurrentInstance.Copyright_CalnoTia_Solutions_g1776(variableName, out _, out _g2519 memberKind) && memberKind != _g2519.Backing)
+				if (_g2520.CurrentInstance.Copyright_CalnoTia_Solutions_g1776(variableName, out _, out ClassMemberKind memberKind) && memberKind != ClassMemberKind.Backing)
 					_g2520.CurrentInstance._g2537(variableName, memberKind);
 
 				if (arrayBrackets.Length > 0 && equalsIndex > -1)

@@ -42,7 +42,7 @@ internal static class _g1223
     // true when the name at 'position' is not a reference to the member: it is reached through an object or a
     // qualifier, it is used as the other kind (call or variable), it is declared there, or (when locals are
     // checked) a local declaration of the same name comes before it
-    public static bool _g1244(string code, int position, string name, string qualifier, bool isMethod, bool checkLocals, Copyright_LorriVik_g181 origin,
+    public static bool _g1244(string code, int position, string name, string qualifier, bool isMethod, bool checkLocals, DeclarationSource origin,
         _g183 scope, _g424 variable, object parameters, bool isDeclaration, bool inClassBody, bool isStatic, bool isConstructor)
     {
         string before = code.Substring(0, position).TrimEnd();

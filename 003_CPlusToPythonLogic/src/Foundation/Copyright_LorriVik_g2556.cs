@@ -4,7 +4,7 @@ internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
 {
     private readonly List<_g440> usings = new();
     private readonly List<string> constructorLines = new();
-    private readonly List<(string Name, bool IsInstance, Copyright_LorriVik_g181 Origin, bool IsPublic)> staticMembers = new();
+    private readonly List<(string Name, bool IsInstance, DeclarationSource Origin, bool IsPublic)> staticMembers = new();
 
     public Copyright_LorriVik_g2556(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters,
         TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
@@ -28,5 +28,5 @@ internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
     public void _g2564(string line) => constructorLines.Add(line);
 
     // a static member that the class keeps
-    public void _g1562(string name, bool isInstance, Copyright_LorriVik_g181 origin, bool isPublic) => staticMembers.Add((name, isInstance, origin, isPublic));
+    public void _g1562(string name, bool isInstance, DeclarationSource origin, bool isPublic) => staticMembers.Add((name, isInstance, origin, isPublic));
 }

@@ -3,7 +3,7 @@ internal sealed partial class _g2520
 {
     // declared types by name, with their number of template parameters (-1: not known)
     private readonly Dictionary<string, List<(int TemplateCount, Copyright_LorriVik_g2556 Type)>> types = new();
-    private readonly Dictionary<string, _g2519> memberKinds = new();
+    private readonly Dictionary<string, ClassMemberKind> memberKinds = new();
 
     // the class whose member declarations are being converted
     public Copyright_LorriVik_g2556 Copyright_CalnoTia_Solutions_g1741 { get; private set; }
@@ -62,11 +62,11 @@ internal sealed partial class _g2520
     }
 
     // the kind of a registered member
-    public bool Copyright_CalnoTia_Solutions_g1776(string name, out string className, out _g2519 kind)
+    public bool Copyright_CalnoTia_Solutions_g1776(string name, out string className, out ClassMemberKind kind)
     {
         className = members.TryGetValue(name, out Variable member) ? member.ClassName : "";
         return memberKinds.TryGetValue(name, out kind) || member != null;
     }
 
-    public void _g2537(string name, _g2519 kind) => memberKinds[name] = kind;
+    public void _g2537(string name, ClassMemberKind kind) => memberKinds[name] = kind;
 }

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 
 // Where a declaration was found.
-internal enum Copyright_LorriVik_g181
+internal enum DeclarationSource
 {
     UserCode,
     LibraryCode
 }
 
 // How a registered class member is used: a plain field, or the backing field of a property.
-internal enum _g2519
+internal enum ClassMemberKind
 {
     Field,
     Backing
