@@ -80,7 +80,7 @@ internal static class FolderConversion
 
 			var itr_mappedListToConvert = HeaderCreationUtilities.GetMatchingHeaderBaseNames(itr_fileSearchPatterns);
 
-			if (AppCore._g68)
+			if (AppCore.CancelFlag)
 				return false;
 
 			var itr_fileEncodingDictionary = new Dictionary<string, System.Text.Encoding>();
@@ -102,7 +102,7 @@ internal static class FolderConversion
 				await new Dorbevo.winWait("Converting...", "", true,
 					async () => await System.Threading.Tasks.Task.Run(new System.Func<System.Threading.Tasks.Task>(convLogic_.Convert))).ShowDialog(Dorbevo.UserInterface.MainWindow);
 
-			if (AppCore._g68)
+			if (AppCore.CancelFlag)
 			{
 				await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.ConversionCancelled);
 				return false;
@@ -118,7 +118,7 @@ internal static class FolderConversion
 			if (Options._g318.Copyright_LorriVik_g333)
 				Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, itr_fileSearchPatterns);
 
-			if (AppCore.Copyright_LorriVik_g69)
+			if (AppCore.HasInterruptedStatements)
 				await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.InterruptedStatementsMessage);
 
 			if (!silent)

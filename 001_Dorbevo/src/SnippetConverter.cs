@@ -56,7 +56,7 @@ internal static class SnippetConverter {
             HeaderPreprocessor.Reset();
             HeaderPreprocessor.PreprocessResult preprocessed = await HeaderPreprocessor.PreprocessCode(sourceCode, sourceFileName, targetFileName);
 
-            if (AppCore._g68) {
+            if (AppCore.CancelFlag) {
                 return null;
             }
 
@@ -88,7 +88,7 @@ internal static class SnippetConverter {
                     if (!silent && sourceCode.Length >= 1000) {
                         await new Dorbevo.winWait("Converting...", "", true, () => Task.Run(conversionLogic.Convert)).ShowDialog(Dorbevo.UserInterface.MainWindow);
 
-                        if (AppCore._g68) {
+                        if (AppCore.CancelFlag) {
                             result.Message = Dorbevo.ConversionMessages.ConversionCancelled;
                             return result;
                         }

@@ -94,7 +94,7 @@ _g468.Copyright_LorriVik_g511(lines);
 
 PassResult passResult = await PreprocessLines(lines, fileName, baseFolder, sourceFileNames);
 string preprocessedCode = passResult.Code;
-if (AppCore._g68) {
+if (AppCore.CancelFlag) {
 return false;
 }
 if (! string.IsNullOrWhiteSpace  (preprocessedCode) )
@@ -538,7 +538,7 @@ int index = -1;
 
 while (index < lines.Count - 1)
 {
-if (AppCore._g68) {
+if (AppCore.CancelFlag) {
 result.Code = "";
 return result;
 }

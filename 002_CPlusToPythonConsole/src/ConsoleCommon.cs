@@ -13,7 +13,7 @@ internal static class ConsoleCommon
     public static async Task<bool> InitializeConsoleApp(string[] args)
     {
         Copyright_LorriVik_g1061._g1073("+ InitializeConsoleApp");
-        AppCore.Copyright_LorriVik_g51(ProgramPages.InitializePageIndex);
+        AppCore.SetCurrentPageIndex(ProgramPages.InitializePageIndex);
 
         await _g2253._g2269();
         await _g2253.Copyright_LorriVik_g2271();
@@ -88,14 +88,14 @@ internal static class ConsoleCommon
             if (searchArgs == "v" || searchArgs == "version")
             {
                 string fetchVer = _g2253._g2279;
-                string curVer = AppCore._g74;
+                string curVer = AppCore.CurrentVersion;
                 if (fetchVer.Length > 0 && fetchVer != curVer && fetchVer != _g2253._g2278)
                 {
                     Console.WriteLine(curVer + " (latest version: " + fetchVer + ")");
                 }
                 else
                 {
-                    Console.WriteLine(AppCore._g74);
+                    Console.WriteLine(AppCore.CurrentVersion);
                 }
                 continue;
             }

@@ -52,7 +52,7 @@ internal static class ConsoleFolderConversion
 
         List<string> matchingIncludes = FileNameHelper.GetMatchingIncludes(files);
 
-        if (AppCore._g68)
+        if (AppCore.CancelFlag)
         {
             return false;
         }
@@ -73,7 +73,7 @@ internal static class ConsoleFolderConversion
         ConvertedFiles convertedFiles = new(sourceFolder, targetFolder, preprocessed, encodings, directoryMapper);
         await Task.Run(convertedFiles.Convert);
 
-        if (AppCore._g68)
+        if (AppCore.CancelFlag)
         {
             return false;
         }

@@ -31,7 +31,7 @@ internal static class ConversionRunner
             PreprocessorPass.Clear();
             PreprocessorPass.PostPreprocessResult convertedCppRes =
                 PreprocessorPass.ProcessCppTextForPreprocessing(sourceCode, fileName, directory);
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return null;
             }
@@ -58,7 +58,7 @@ internal static class ConversionRunner
                 CppToPythonConverter converter =
                     new(sourceCode, false, fileName, convertedCppRes.FullCoverage);
                 await Task.Run(converter.Convert);
-                if (AppCore._g68)
+                if (AppCore.CancelFlag)
                 {
                     return res;
                 }

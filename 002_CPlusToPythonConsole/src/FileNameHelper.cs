@@ -42,7 +42,7 @@ internal static class FileNameHelper
                                fileCode, "#include", includeIndex + 1,
                                true)) > -1)
                     {
-                        if (AppCore._g68)
+                        if (AppCore.CancelFlag)
                         {
                             return null;
                         }

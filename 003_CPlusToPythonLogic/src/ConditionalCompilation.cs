@@ -360,7 +360,7 @@ public static class ConditionalCompilation
             int index = -1;
             while ((index = _g1654.Copyright_LorriVik_g1696(statement, "defined", index + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelFlag)
                 {
                     return;
                 }

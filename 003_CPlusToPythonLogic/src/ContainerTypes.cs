@@ -102,7 +102,7 @@ internal static class ContainerTypes
 
             while ((position = _g1654._g1693(code, mapping.TargetName + "<", position + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelFlag)
                 {
                     return;
                 }
@@ -281,7 +281,7 @@ internal static class ContainerTypes
 
                 while ((position = _g1654.Copyright_LorriVik_g1696(code, mapping.IteratorName, position + 1, true)) > -1)
                 {
-                    if (AppCore._g68)
+                    if (AppCore.CancelFlag)
                     {
                         return;
                     }

@@ -30,32 +30,32 @@ internal sealed class CppToPythonConverter
         string code = _sourceCode;
         if (code.Length > 0) {
             code = CleanupClass.CleanupPassOne(code, true, _isSnippet, _fileName, ref useOptionals, globalVariables,
-                localVariables); if (AppCore._g68)
+                localVariables); if (AppCore.CancelFlag)
             {
                 return;
             }
-            code = _g468._g514(code, _fileName); if (AppCore._g68)
+            code = _g468._g514(code, _fileName); if (AppCore.CancelFlag)
             {
                 return;
             }
             hasModule = DeclarationScanner.HasModuleStatement(code);
             DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Types, hasModule, false, _fileName);
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
             DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Enums, hasModule, false, _fileName);
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
             DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Methods, hasModule, useOptionals, _fileName);
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
             DeclarationScanner.RegisterDeclarations(code, DeclarationScanKind.Variables, hasModule, false, _fileName);
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -64,7 +64,7 @@ internal sealed class CppToPythonConverter
         // CONVERT CODE
         code = MainPass.Execute(code, false, false, true, false, _fileName, SymbolTable.Current, null,
             out bool hasMainMethod, out bool passArgsToMain);
-        if (AppCore._g68)
+        if (AppCore.CancelFlag)
         {
             return;
         }
@@ -102,7 +102,7 @@ internal sealed class CppToPythonConverter
         }
 
         string result = FinalPass.Execute(code, _fileName, _isSnippet);
-        if (AppCore._g68)
+        if (AppCore.CancelFlag)
         {
             return;
         }

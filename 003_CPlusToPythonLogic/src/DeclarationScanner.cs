@@ -33,7 +33,7 @@ internal static class DeclarationScanner
         bool pendingIsType = false;
         for (int i = 0; i < lines.Count; i++)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
                 return;
             string text = lines[i].Trim();
             CommentHelper.RemoveOriginalCommentFromLine(ref text, out _);

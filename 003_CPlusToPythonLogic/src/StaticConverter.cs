@@ -77,7 +77,7 @@ internal static class ArrayConversion
         int bracketStart = -1;
         while ((bracketStart = _g1654._g1693(line, '[', bracketStart + 1)) > 0)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -424,7 +424,7 @@ internal static class AttributeConversion
         int bracketOpen;
         while ((bracketOpen = line.IndexOf('[', 0)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -582,7 +582,7 @@ internal static class CastConversion
             int castPos = -1;
             while ((castPos = _g1654.Copyright_LorriVik_g1696(line, castType + "(", castPos + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelFlag)
                 {
                     return;
                 }
@@ -630,7 +630,7 @@ internal static class CastConversion
         int openParen = -1;
         while ((openParen = _g1654._g1693(line, '(', openParen + 1)) > 0)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -663,7 +663,7 @@ internal static class CastConversion
         int castPos = -1;
         while ((castPos = _g1654._g1693(line, "dynamic_cast", castPos + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -748,7 +748,7 @@ internal static class CastConversion
         int openParen = -1;
         while ((openParen = _g1654._g1693(line, '(', openParen + 1)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -886,7 +886,7 @@ internal static class CastConversion
         int keywordPos = -1;
         while ((keywordPos = _g1654._g1693(line, castKeyword, keywordPos + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }

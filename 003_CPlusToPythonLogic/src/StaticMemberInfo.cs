@@ -36,7 +36,7 @@ internal sealed class StaticMemberInfo
 
         while ((position = _g1654.Copyright_LorriVik_g1696(code, Name, position + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -68,7 +68,7 @@ internal sealed class StaticMemberInfo
 
         while ((position = _g1654.Copyright_LorriVik_g1696(code, qualifierPrefix + className + "." + Name, position + 1, true)) > -1)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }

@@ -80,7 +80,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
 
         foreach (var baseType in BaseTypes)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
             {
                 return;
             }
@@ -104,7 +104,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
             {
                 foreach (var baseType in BaseTypes)
                 {
-                    if (AppCore._g68)
+                    if (AppCore.CancelFlag)
                     {
                         return false;
                     }

@@ -457,7 +457,7 @@ internal static class _g2579
 							int lastSeparatorIndex = 0;
 							while ((separatorIndex = _g1622._g1633(charListText, "','", separatorIndex + 1)) > -1)
 							{
-								if (AppCore._g68)
+								if (AppCore.CancelFlag)
 									return;
 
 								quoteCount += _g1654._g1707(charListText.Substring(lastSeparatorIndex, separatorIndex - lastSeparatorIndex), '\'');

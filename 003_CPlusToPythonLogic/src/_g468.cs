@@ -48,7 +48,7 @@ public static partial class _g468
 			int pos = -1;
 			while ((pos = line.Copyright_LorriVik_g1696(allocator, pos + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.CancelFlag)
 					return;
 
 				int afterName = pos + allocator.Length;
@@ -117,7 +117,7 @@ public static partial class _g468
 										{
 											while (true)
 											{
-												if (AppCore._g68)
+												if (AppCore.CancelFlag)
 													return;
 
 												int commaPos = line.IndexOf(',', identifierEnd);
@@ -160,7 +160,7 @@ public static partial class _g468
 			int callPos = -1;
 			while ((callPos = line.Copyright_LorriVik_g1696(allocateCall, callPos + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.CancelFlag)
 					return;
 
 				int afterCall = callPos + allocateCall.Length;
@@ -180,7 +180,7 @@ public static partial class _g468
 		int castPos = -1;
 		while ((castPos = line._g1693("(string)\"", castPos + 1, false)) > -1)
 		{
-			if (AppCore._g68)
+			if (AppCore.CancelFlag)
 				return;
 
 			line = line.Remove(castPos, "(string)".Length);
@@ -228,7 +228,7 @@ public static partial class _g468
 			int keywordPos = -1;
 			while ((keywordPos = line._g1693(parenthesizedKeyword, keywordPos + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.CancelFlag)
 					return;
 				if (keywordPos > 0)
 				{
@@ -250,7 +250,7 @@ public static partial class _g468
 			int nullPos = -1;
 			while ((nullPos = line.Copyright_LorriVik_g1696(_g1179._g1222, nullPos + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.CancelFlag)
 					return;
 				int afterNull = nullPos + _g1179._g1222.Length;
 				if (afterNull < line.Length && line._g1670(afterNull, "==", true, true))
@@ -281,7 +281,7 @@ public static partial class _g468
 			int keywordIndex = -1;
 			while ((keywordIndex = line.Copyright_LorriVik_g1696(_g1005._g1059, keywordIndex + 1, true)) > -1)
 			{
-				if (AppCore._g68)
+				if (AppCore.CancelFlag)
 					return;
 
 				if (_g132._g144(line, keywordIndex, _g130.Angle))
@@ -669,7 +669,7 @@ public static partial class _g468
 		int scanPos = -1;
 		while (scanPos < line.Length - 1 && (scanPos = line.IndexOfAny(DelimiterChars, scanPos + 1)) > -1)
 		{
-			if (AppCore._g68)
+			if (AppCore.CancelFlag)
 				return;
 
 			if (line[scanPos] == '"')
@@ -757,7 +757,7 @@ public static partial class _g468
 
 					for (int sectionPos = parenStart; sectionPos < parenEnd; )   // loop through each parenthesis section to look for braces
 					{
-						if (AppCore._g68)
+						if (AppCore.CancelFlag)
 							return;
 
 						int next = _g694._g695(line, sectionPos + 1, lines, lineIndex, out _);

@@ -109,7 +109,7 @@ public static partial class _g468
 		StringBuilder output = new StringBuilder();
 		for (int i = 0; i < lines.Count; i++)
 		{
-			if (AppCore._g68)
+			if (AppCore.CancelFlag)
 				return;
 			string line = lines[i];
 			if (line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
@@ -145,7 +145,7 @@ public static partial class _g468
 		bool inInitializer = false;
 		for (int i = 0; i < lines.Count; i++)
 		{
-			if (AppCore._g68)
+			if (AppCore.CancelFlag)
 				return;
 			string line = lines[i];
 			if (line.Trim().Length == 0 || line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))

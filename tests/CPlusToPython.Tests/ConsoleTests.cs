@@ -208,6 +208,6 @@ public class ConsoleTests
 
         string output = await RunLoop("version\n");
 
-        Assert.Contains(AppCore._g74 + " (latest version: 99.0.0)", output);
+        Assert.Contains(AppCore.CurrentVersion + " (latest version: 99.0.0)", output);
     }
 }

@@ -93,7 +93,7 @@ partial class winMain : Window
 
     public Task CancelConversion()
     {
-        AppCore._g68 = true;
+        AppCore.CancelFlag = true;
         return Task.CompletedTask;
     }
 
@@ -269,7 +269,7 @@ partial class winMain : Window
 
     private async void mnuAbout_Click( object sender, RoutedEventArgs e )
     {
-        await UserInterface.ShowInformation( this, AppCore.CurrentProductName + "\r\n\r\nVersion: " + AppCore._g74 + "\r\nBuild date: " + AppCore.BuildDate.ToString() );
+        await UserInterface.ShowInformation( this, AppCore.CurrentProductName + "\r\n\r\nVersion: " + AppCore.CurrentVersion + "\r\nBuild date: " + AppCore.BuildDate.ToString() );
     }
 
     #endregion

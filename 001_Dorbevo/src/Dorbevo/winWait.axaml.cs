@@ -40,7 +40,7 @@ partial class winWait : Window
 
     void cmdCancel_Click( object sender, RoutedEventArgs e )
     {
-        AppCore._g68 = true;
+        AppCore.CancelFlag = true;
         cmdCancel.IsEnabled = false;
         lblMessage.Text = "Cancelling...";
         lblMessage.IsVisible = true;

@@ -142,7 +142,7 @@ namespace CPlusToPythonLogic
             int closeIndex;
             while ((quoteIndex = _g1654._g1693(code, "\"", quoteIndex + 1, true)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelFlag)
                 {
                     return;
                 }
@@ -300,7 +300,7 @@ namespace CPlusToPythonLogic
             int searchFrom = found;
             while (searchFrom > 0 && (found = code.LastIndexOfAny(stopChars, searchFrom - 1)) > -1)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelFlag)
                 {
                     return;
                 }
@@ -402,7 +402,7 @@ namespace CPlusToPythonLogic
             int searchFrom = found;
             while (code.Length > searchFrom + 1 && (found = code.IndexOfAny(stopChars, searchFrom + 1)) > searchFrom)
             {
-                if (AppCore._g68)
+                if (AppCore.CancelFlag)
                 {
                     return;
                 }

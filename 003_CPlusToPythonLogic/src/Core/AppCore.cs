@@ -23,7 +23,7 @@ internal static class AppCore
     public static string CurrentProductName => "C++ to Python Converter";
 
     // current version
-    public static string _g74 => Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
+    public static string CurrentVersion => Assembly.GetExecutingAssembly().GetName().Version.ToString(3);
     public static DateTime BuildDate => File.GetLastWriteTime(typeof(AppCore).Assembly.Location);
 
     public static OperatingSystemKind CurrentOperatingSystem =>
@@ -32,19 +32,19 @@ internal static class AppCore
 
     // the page (start-up stage) reached, used for error reports
     public static int CurrentPageIndex { get; private set; }
-    public static void Copyright_LorriVik_g51(int pageIndex) => CurrentPageIndex = pageIndex;
+    public static void SetCurrentPageIndex(int pageIndex) => CurrentPageIndex = pageIndex;
 
     // the cancel flag and its readable spellings
-    public static volatile bool _g68;
-    public static bool CancelRequested => _g68;
-    public static bool ConversionAborted => _g68;
-    public static bool IsCancelled => _g68;
-    public static bool EscapePressed => _g68;
-    public static bool StopConverting => _g68;
-    public static bool BreakAllActivity => _g68;
-    public static bool AbortingProject => _g68;
-    public static bool bCancelled => _g68;
-    public static bool CancelConversion => _g68;
+    public static volatile bool CancelFlag;
+    public static bool CancelRequested => CancelFlag;
+    public static bool ConversionAborted => CancelFlag;
+    public static bool IsCancelled => CancelFlag;
+    public static bool EscapePressed => CancelFlag;
+    public static bool StopConverting => CancelFlag;
+    public static bool BreakAllActivity => CancelFlag;
+    public static bool AbortingProject => CancelFlag;
+    public static bool bCancelled => CancelFlag;
+    public static bool CancelConversion => CancelFlag;
     public static bool CompareAllCodePaused;
 
     // statements interrupted by a preprocessor directive, with the file of each
@@ -52,7 +52,7 @@ internal static class AppCore
     private static readonly List<string> interruptedStatementFiles = [];
     public static IReadOnlyList<string> InterruptedStatements => interruptedStatements;
     public static IReadOnlyList<string> InterruptedStatementFiles => interruptedStatementFiles;
-    public static bool Copyright_LorriVik_g69 => interruptedStatements.Count > 0;
+    public static bool HasInterruptedStatements => interruptedStatements.Count > 0;
 
     public static void RecordInterruptedStatement(string statement, string file)
     {
@@ -71,7 +71,7 @@ internal static class AppCore
 
     public static void Reset()
     {
-        _g68 = false;
+        CancelFlag = false;
         interruptedStatements.Clear();
         interruptedStatementFiles.Clear();
     }

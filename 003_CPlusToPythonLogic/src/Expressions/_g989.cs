@@ -67,7 +67,7 @@ internal static class _g989
         int depth = 0;
         for (int i = Math.Max(0, startIndex); i < lines.Count; i++)
         {
-            if (AppCore._g68)
+            if (AppCore.CancelFlag)
                 yield break;
             string line = lines[i];
             if (stopText.Length > 0 && line.Contains(stopText, StringComparison.Ordinal))
