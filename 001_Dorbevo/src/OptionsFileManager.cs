@@ -13,7 +13,7 @@ internal static class OptionsFileManager
 	#region InitializeOptions
 	public static void InitializeOptions()
 	{
-		Copyright_LorriVik_g1061._g1073("+ InitializeOptions");
+		TraceLog.LogMessage("+ InitializeOptions");
 
 		string optionsFileName = AppCore.CurrentProductName.Replace('/', ' ') + OptionsFileExtension;
 		_optionsFilePath = Copyright_LorriVik_g2693.Copyright_LorriVik_g2698 + System.IO.Path.DirectorySeparatorChar + optionsFileName;
@@ -29,7 +29,7 @@ internal static class OptionsFileManager
 			_g1912.Copyright_LorriVik_g1944();
 		}
 
-		Copyright_LorriVik_g1061._g1073("- InitializeOptions");
+		TraceLog.LogMessage("- InitializeOptions");
 	}
 	#endregion
 
@@ -94,7 +94,7 @@ internal static class OptionsFileManager
 	#region MakeOptionsFileBackup
 	private static void MakeOptionsFileBackup()
 	{
-		Copyright_LorriVik_g1061._g1073("+ MakeOptionsFileBackup");
+		TraceLog.LogMessage("+ MakeOptionsFileBackup");
 
 		if (System.IO.File.Exists(_optionsFilePath))
 		{
@@ -102,7 +102,7 @@ internal static class OptionsFileManager
 			System.IO.File.Copy(_optionsFilePath, backupFilePath, true);
 		}
 
-		Copyright_LorriVik_g1061._g1073("- MakeOptionsFileBackup");
+		TraceLog.LogMessage("- MakeOptionsFileBackup");
 	}
 	#endregion
 }

@@ -533,7 +533,7 @@ bool processOnlyEnding = false;
 int processOnlyLines = 0;
 Stack<FileInfo> includeStack = new Stack<FileInfo>();
 bool pendingFlag = false;
-bool logging = Copyright_LorriVik_g1061._g1072;
+bool logging = TraceLog.LogPasses;
 int index = -1;
 
 while (index < lines.Count - 1)
@@ -554,7 +554,7 @@ continue;
 
 if (logging)
 {
-Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "PreprocessorPass", fileName, false);
+TraceLog.LogConvertedLine(line, "PreprocessorPass", fileName, false);
 }
 processOnlyEnding = false;
 
@@ -779,7 +779,7 @@ result.LineCount = lines.Count - (blankLines + processOnlyLines + markerLines); 
 Copyright_LorriVik_g31._g34 = "";
 if (logging)
 {
-Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "PP");
+TraceLog.LogPassTime(fileName, Environment.TickCount - startTime, "PP");
 }
 
 result.Code = output.ToString();

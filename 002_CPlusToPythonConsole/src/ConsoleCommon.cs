@@ -12,7 +12,7 @@ internal static class ConsoleCommon
 
     public static async Task<bool> InitializeConsoleApp(string[] args)
     {
-        Copyright_LorriVik_g1061._g1073("+ InitializeConsoleApp");
+        TraceLog.LogMessage("+ InitializeConsoleApp");
         AppCore.SetCurrentPageIndex(ProgramPages.InitializePageIndex);
 
         await _g2253._g2269();
@@ -58,7 +58,7 @@ internal static class ConsoleCommon
             }
         }
 
-        Copyright_LorriVik_g1061._g1073("- InitializeConsoleApp");
+        TraceLog.LogMessage("- InitializeConsoleApp");
         return true;
     }
 

@@ -17,7 +17,7 @@ public static class FinalPass
 
         int lineCount = 0;
         int currentIndex = -1;
-        bool tracing = Copyright_LorriVik_g1061._g1072;
+        bool tracing = TraceLog.LogPasses;
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -36,7 +36,7 @@ public static class FinalPass
             {
                 if (tracing)
                 {
-                    Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "FinalPass.Execute", fileName, false);
+                    TraceLog.LogConvertedLine(line, "FinalPass.Execute", fileName, false);
                 }
 
                 ConversionMessages.ClearLine();
@@ -313,7 +313,7 @@ public static class FinalPass
         ConversionState.CurrentLine = "";
         if (tracing)
         {
-            Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "FP");
+            TraceLog.LogPassTime(fileName, Environment.TickCount - startTime, "FP");
         }
 
         string result = output.ToString();

@@ -66,7 +66,7 @@ public static class MainPass
             PointerStatements.Scan(lines);
         }
 
-        bool tracing = Copyright_LorriVik_g1061._g1072;
+        bool tracing = TraceLog.LogPasses;
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -81,7 +81,7 @@ public static class MainPass
             {
                 if (tracing)
                 {
-                    Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "MainPass.Execute", fileName, isNested);
+                    TraceLog.LogConvertedLine(line, "MainPass.Execute", fileName, isNested);
                 }
 
                 if (TextUtil.HasCharAt(line, 0, '#', true))
@@ -118,7 +118,7 @@ public static class MainPass
         }
         if (tracing)
         {
-            Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "MP");
+            TraceLog.LogPassTime(fileName, Environment.TickCount - startTime, "MP");
         }
 
         if (isNested)

@@ -180,7 +180,7 @@ internal static class PreprocessorPass
         Stack<FileInfo> headerPathAndFileStack = new Stack<FileInfo>();
         bool higherLevelAddedDorbevoProcessLines = false;
 
-        bool logPasses = Copyright_LorriVik_g1061._g1072;
+        bool logPasses = TraceLog.LogPasses;
         int lineNumber = -1;
           
         while (lineNumber < fileInLines.Count - 1)
@@ -205,7 +205,7 @@ internal static class PreprocessorPass
 
                 if (logPasses)
                 {
-                    Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "PreprocessorPass",
+                    TraceLog.LogConvertedLine(line, "PreprocessorPass",
                         cppFileName, false);
                 }
 
@@ -449,7 +449,7 @@ internal static class PreprocessorPass
 
         if (logPasses)
         {
-            Copyright_LorriVik_g1061._g1075(cppFileName, System.Environment.TickCount - startTime,
+            TraceLog.LogPassTime(cppFileName, System.Environment.TickCount - startTime,
                 "PP");
         }
 

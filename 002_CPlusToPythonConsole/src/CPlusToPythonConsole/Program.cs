@@ -4,7 +4,7 @@ internal class Program
 {
     private static async Task Main(string[] args)
     {
-        Copyright_LorriVik_g1061._g1073("+ Main method");
+        TraceLog.LogMessage("+ Main method");
 
         if (!await ConsoleCommon.InitializeConsoleApp(args))
         {
@@ -20,7 +20,7 @@ internal class Program
             Console.WriteLine("Called without arguments");
         }
 
-        Copyright_LorriVik_g1061._g1073("- Main method");
+        TraceLog.LogMessage("- Main method");
 
         if (Options._g318._g329 ||
             args.Length == 0)

@@ -37,7 +37,7 @@ namespace CPlusToPythonLogic
                 Lines.Add(CommentHelper.CommentMark + "Dorbevo Original File Option End:" + fileName);
             }
 
-            bool debug = Copyright_LorriVik_g1061._g1072;
+            bool debug = TraceLog.LogPasses;
 
             int index = -1;
             while (index < Lines.Count - 1)
@@ -59,7 +59,7 @@ namespace CPlusToPythonLogic
                         line = line.Substring(0, line.Length - 1); // Multiple semicolons after curly brace can mean the last semicolon belonged to a type declaration in VariableSearch which has been removed.
 
                     if (debug)
-                        Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(line, "CleanupPassOne", fileName, false);
+                        TraceLog.LogConvertedLine(line, "CleanupPassOne", fileName, false);
 
                     InitialCleanup.Clean(ref line);
 
@@ -894,7 +894,7 @@ namespace CPlusToPythonLogic
             }
             VariableSearch.originalLine = "";
             if (debug)
-                Copyright_LorriVik_g1061._g1075(fileName, Environment.TickCount - startTime, "CP1");
+                TraceLog.LogPassTime(fileName, Environment.TickCount - startTime, "CP1");
             return SBCode.ToString();
         }
     }

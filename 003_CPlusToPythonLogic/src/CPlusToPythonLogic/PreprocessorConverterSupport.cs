@@ -68,11 +68,11 @@ namespace CPlusToPythonLogic
 	// statement and pass times go to the converter's trace log
 	internal static class StopWatchCPlusToCSharp
 	{
-		public static bool TimingEnabled => Copyright_LorriVik_g1061._g1072;
+		public static bool TimingEnabled => TraceLog.LogPasses;
 
-		public static void NoteStatementToProcess(string statement, string pass, string processId, bool converted) => Copyright_LorriVik_g1061.Copyright_LorriVik_g1076(statement, pass, processId, converted);
+		public static void NoteStatementToProcess(string statement, string pass, string processId, bool converted) => TraceLog.LogConvertedLine(statement, pass, processId, converted);
 
-		public static void RecordConversionTime(string processId, int milliseconds, string pass) => Copyright_LorriVik_g1061._g1075(processId, milliseconds, pass);
+		public static void RecordConversionTime(string processId, int milliseconds, string pass) => TraceLog.LogPassTime(processId, milliseconds, pass);
 	}
 
 	internal static class CPlusConstantExpressionConverter
