@@ -7,7 +7,7 @@ internal static class FolderConversion
 	{
 		foreach (ConvertedCodeFile itr_text in conversionLogic.Files)
 		{
-			Copyright_LorriVik_g2693._g2703(itr_text.OutputPath, itr_text.ConvertedText, itr_text.Encoding);
+			FileOperations.WriteTextFile(itr_text.OutputPath, itr_text.ConvertedText, itr_text.Encoding);
 		}
 	}
 	#endregion
@@ -40,7 +40,7 @@ internal static class FolderConversion
 		}
 
 		string targetErrorMessage;
-		if (!Copyright_LorriVik_g2693.Copyright_LorriVik_g2699(targetFolder, sourceFolder, out targetErrorMessage))
+		if (!FileOperations.IsValidTargetFolder(targetFolder, sourceFolder, out targetErrorMessage))
 		{
 			await Dorbevo.UserInterface.ShowInformation(targetErrorMessage);
 			Dorbevo.UserInterface.MainWindow.FocusOnTarget();
@@ -61,7 +61,7 @@ internal static class FolderConversion
 			List<string> itr_fileSearchPatterns = new List<string>();
 			string[] itr_patternsArray = Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823;
 			foreach (string itr_pattern in itr_patternsArray)
-				Copyright_LorriVik_g2693.Copyright_LorriVik_g2707(sourceFolder, "*" + itr_pattern, itr_fileSearchPatterns);
+				FileOperations.AddMatchingFiles(sourceFolder, "*" + itr_pattern, itr_fileSearchPatterns);
 
 			if (itr_fileSearchPatterns.Count == 0)
 			{
@@ -71,7 +71,7 @@ internal static class FolderConversion
 			}
 
 			List<string> itr_directoryList = new List<string>();
-			Copyright_LorriVik_g2693.Copyright_LorriVik_g2710(sourceFolder, targetFolder, sourceFolder, targetFolder, itr_directoryList);
+			FileOperations.CollectTargetFolders(sourceFolder, targetFolder, sourceFolder, targetFolder, itr_directoryList);
 
 			if (!await HeaderCreationUtilities.ListOfFilesToOmitFromSourceFileList(sourceFolder, itr_fileSearchPatterns, silent))
 				return false;
@@ -113,10 +113,10 @@ internal static class FolderConversion
 
 			FolderConversion.SaveConvertedCode(convLogic_);
 
-			Copyright_LorriVik_g2693.Copyright_LorriVik_g2711(targetFolder, itr_directoryList);
+			FileOperations.CreateTargetFolders(targetFolder, itr_directoryList);
 
 			if (Options._g318.Copyright_LorriVik_g333)
-				Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, itr_fileSearchPatterns);
+				FileOperations.CopyUnconvertedFiles(sourceFolder, targetFolder, itr_fileSearchPatterns);
 
 			if (AppCore.HasInterruptedStatements)
 				await Dorbevo.UserInterface.ShowInformation(Dorbevo.ConversionMessages.InterruptedStatementsMessage);

@@ -16,8 +16,8 @@ internal static class OptionsFileManager
 		TraceLog.LogMessage("+ InitializeOptions");
 
 		string optionsFileName = AppCore.CurrentProductName.Replace('/', ' ') + OptionsFileExtension;
-		_optionsFilePath = Copyright_LorriVik_g2693.Copyright_LorriVik_g2698 + System.IO.Path.DirectorySeparatorChar + optionsFileName;
-		_tempOptionsFilePath = Copyright_LorriVik_g2693.Copyright_LorriVik_g2698 + System.IO.Path.DirectorySeparatorChar + "temp.opt";
+		_optionsFilePath = FileOperations.SettingsFolder + System.IO.Path.DirectorySeparatorChar + optionsFileName;
+		_tempOptionsFilePath = FileOperations.SettingsFolder + System.IO.Path.DirectorySeparatorChar + "temp.opt";
 
 		if (System.IO.File.Exists(_optionsFilePath))
 		{
@@ -63,14 +63,14 @@ internal static class OptionsFileManager
 	#region SaveOptions
 	public static void SaveOptions()
 	{
-		Copyright_LorriVik_g2693._g2703(_optionsFilePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+		FileOperations.WriteTextFile(_optionsFilePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
 	}
 	#endregion
 
 	#region SaveOptions
 	public static void SaveOptions(string filePath)
 	{
-		Copyright_LorriVik_g2693._g2703(filePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+		FileOperations.WriteTextFile(filePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
 	}
 	#endregion
 
@@ -83,7 +83,7 @@ internal static class OptionsFileManager
 		{
 			MakeOptionsFileBackup();
 			string optionsText;
-			Copyright_LorriVik_g2693.Copyright_LorriVik_g2701(filePath, out optionsText);
+			FileOperations.ReadOptionsFile(filePath, out optionsText);
 			return _g1912.Copyright_LorriVik_g1945(optionsText, ref optionsChanged);
 		}
 

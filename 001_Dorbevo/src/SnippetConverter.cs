@@ -11,9 +11,9 @@ internal static class SnippetConverter {
 
         var fileContents = contents;
         if (fileContents.Contains("\r\n"))
-            Copyright_LorriVik_g2693._g2703(filePath, fileContents.Trim(), new UTF8Encoding(_g2733._g2805));
+            FileOperations.WriteTextFile(filePath, fileContents.Trim(), new UTF8Encoding(_g2733._g2805));
         else
-            Copyright_LorriVik_g2693._g2703(filePath, fileContents.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(_g2733._g2805));
+            FileOperations.WriteTextFile(filePath, fileContents.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(_g2733._g2805));
     }
 
     public static async Task ConvertSample(Sample sample, bool silent = false) {

@@ -336,7 +336,7 @@ static class HeaderCreationUtilities
 					continue;
 				
 				string sourceProjectFile;
-				Copyright_LorriVik_g2693._g2702(file, out sourceProjectFile);
+				FileOperations.ReadTextFile(file, out sourceProjectFile);
 				
 				int charLocation = -1;
 				while ((charLocation = StringFunctions.IndexOfIgnoringComments(sourceProjectFile, "#include", charLocation + 1, true)) > -1)

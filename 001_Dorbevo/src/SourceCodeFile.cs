@@ -34,12 +34,12 @@ internal sealed class SourceCodeFile
 			if (!_fileHasBeenConverted)
 			{	// pulling original text from input file
 				System.Text.Encoding itr_encoding;
-				Copyright_LorriVik_g2693._g2702(this.InputPath, out itr_str, out itr_encoding);
+				FileOperations.ReadTextFile(this.InputPath, out itr_str, out itr_encoding);
 				this.Encoding = itr_encoding; // setting encoding of the original text
 			}
 			else if (System.IO.File.Exists(_tempFilePath))
 			{	// pulling converted text from temp file
-				Copyright_LorriVik_g2693._g2702(_tempFilePath, out itr_str);
+				FileOperations.ReadTextFile(_tempFilePath, out itr_str);
 			}
 			else
 			{	// temp file no longer exists
@@ -71,7 +71,7 @@ internal sealed class SourceCodeFile
 	public void SetConvertedText(string convertedText)
 	{
 		_fileHasBeenConverted = true;
-		Copyright_LorriVik_g2693._g2703(_tempFilePath, convertedText, Encoding);
+		FileOperations.WriteTextFile(_tempFilePath, convertedText, Encoding);
 	}
 	#endregion
 

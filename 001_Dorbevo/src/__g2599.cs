@@ -73,7 +73,7 @@ if (isHeader ? (headerPass && ! convertedHeaders.Contains(fileName.ToUpper())) :
 string code;
 Encoding encoding;
 //read the cpp file
-Copyright_LorriVik_g2693._g2702(file,out code,out encoding);
+FileOperations.ReadTextFile(file,out code,out encoding);
 //save the file encoding in the dictionary
 encodings.Add(file,encoding);
 
@@ -450,7 +450,7 @@ convertedHeaders.Add(headerName.ToUpper());
 FileInfo includeFile = new FileInfo(path);
 includeStack.Push(includeFile);
 string includeCode;
-Copyright_LorriVik_g2693._g2702(path,out includeCode);
+FileOperations.ReadTextFile(path,out includeCode);
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref includeCode);
 List<string> includeLines=_g1654._g1669(includeCode);
 _g468.Copyright_LorriVik_g511(includeLines);

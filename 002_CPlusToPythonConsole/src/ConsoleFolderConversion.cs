@@ -13,7 +13,7 @@ internal static class ConsoleFolderConversion
             return false;
         }
 
-        if (!Copyright_LorriVik_g2693.Copyright_LorriVik_g2699(targetFolder, sourceFolder, out string targetErrorMessage))
+        if (!FileOperations.IsValidTargetFolder(targetFolder, sourceFolder, out string targetErrorMessage))
         {
             Console.WriteLine(targetErrorMessage);
             return false;
@@ -28,7 +28,7 @@ internal static class ConsoleFolderConversion
         List<string> files = new();
         foreach (string pattern in Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823)
         {
-            Copyright_LorriVik_g2693.Copyright_LorriVik_g2707(sourceFolder, "*" + pattern, files);
+            FileOperations.AddMatchingFiles(sourceFolder, "*" + pattern, files);
         }
 
         if (files.Count == 0)
@@ -38,7 +38,7 @@ internal static class ConsoleFolderConversion
         }
 
         List<string> directoryList = new();
-        Copyright_LorriVik_g2693.Copyright_LorriVik_g2710(sourceFolder, targetFolder, sourceFolder, targetFolder, directoryList);
+        FileOperations.CollectTargetFolders(sourceFolder, targetFolder, sourceFolder, targetFolder, directoryList);
 
         // the files left out of this folder's conversions (chosen in the desktop converter): headers among them are still read
         List<string> filesToOmit = PreferencesHandling.GetFilesToOmit(sourceFolder);
@@ -85,13 +85,13 @@ internal static class ConsoleFolderConversion
 
         foreach (ConvertedCodeFile file in convertedFiles.Files)
         {
-            Copyright_LorriVik_g2693._g2703(file.OutputPath, file.ConvertedText, file.Encoding);
+            FileOperations.WriteTextFile(file.OutputPath, file.ConvertedText, file.Encoding);
         }
 
-        Copyright_LorriVik_g2693.Copyright_LorriVik_g2711(targetFolder, directoryList);
+        FileOperations.CreateTargetFolders(targetFolder, directoryList);
         if (Options._g318.Copyright_LorriVik_g333)
         {
-            Copyright_LorriVik_g2693.Copyright_LorriVik_g2700(sourceFolder, targetFolder, files);
+            FileOperations.CopyUnconvertedFiles(sourceFolder, targetFolder, files);
         }
 
         if (!silent)

@@ -10,12 +10,12 @@ internal static class ConversionRunner
         //Write the file to disk
         if (code.Contains("\r\n"))
         {
-            Copyright_LorriVik_g2693._g2703(filePath, code.Trim(),
+            FileOperations.WriteTextFile(filePath, code.Trim(),
                 new UTF8Encoding(_g2733._g2805));
         }
         else
         {
-            Copyright_LorriVik_g2693._g2703(filePath, code.Trim().Replace('\n'.ToString(), "\r\n"),
+            FileOperations.WriteTextFile(filePath, code.Trim().Replace('\n'.ToString(), "\r\n"),
                 new UTF8Encoding(_g2733._g2805));
         }
     }

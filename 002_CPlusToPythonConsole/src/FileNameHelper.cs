@@ -35,7 +35,7 @@ internal static class FileNameHelper
                 string file = files[i];
                 if (!IncludeFileHelper.IsHeaderFile(file))
                 {
-                    Copyright_LorriVik_g2693._g2702(file, out string fileCode);
+                    FileOperations.ReadTextFile(file, out string fileCode);
 
                     int includeIndex = -1;
                     while ((includeIndex = _g1654.Copyright_LorriVik_g1696(

@@ -1,7 +1,7 @@
 /// <summary> The program's own settings: a small key/value file in the user's application-data folder. </summary>
 internal static class AvailableProjects
 {
-    public static SettingsFile Settings { get; } = new(Path.Combine(Copyright_LorriVik_g2693.Copyright_LorriVik_g2698, "settings.txt"));
+    public static SettingsFile Settings { get; } = new(Path.Combine(FileOperations.SettingsFolder, "settings.txt"));
 
     internal sealed class SettingsFile
     {

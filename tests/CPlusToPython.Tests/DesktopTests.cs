@@ -39,7 +39,7 @@ public class DesktopTests
         Assert.Equal( 42, RegistryAccess.GetInt( key, 0 ) );
         Assert.True( RegistryAccess.GetBool( key + "_flag", false ) );
         Assert.Equal( 7, RegistryAccess.GetInt( key + "_missing", 7 ) );
-        Assert.Contains( key + "=42", System.IO.File.ReadAllText( System.IO.Path.Combine( Copyright_LorriVik_g2693.Copyright_LorriVik_g2698, "settings.txt" ) ) );
+        Assert.Contains( key + "=42", System.IO.File.ReadAllText( System.IO.Path.Combine( FileOperations.SettingsFolder, "settings.txt" ) ) );
     }
 
     [Fact]

@@ -133,7 +133,7 @@ public class FoundationTests
         try
         {
             File.WriteAllBytes(path, bytes);
-            Copyright_LorriVik_g2693._g2702(path, out string text, out Encoding detected);
+            FileOperations.ReadTextFile(path, out string text, out Encoding detected);
             Assert.Equal(expected, text);
             Assert.Equal(encoding, detected.WebName);
         }
@@ -148,7 +148,7 @@ public class FoundationTests
     public void TargetFolderMustLieOutsideTheSource(string target, bool valid)
     {
         string root = Path.Combine(Path.GetTempPath(), "fa_target_check");
-        Assert.Equal(valid, Copyright_LorriVik_g2693.Copyright_LorriVik_g2699(target.Length == 0 ? "" : Path.Combine(root, target), Path.Combine(root, "src"), out string message));
+        Assert.Equal(valid, FileOperations.IsValidTargetFolder(target.Length == 0 ? "" : Path.Combine(root, target), Path.Combine(root, "src"), out string message));
         Assert.Equal(valid, message.Length == 0);
     }
 

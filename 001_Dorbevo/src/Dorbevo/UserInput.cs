@@ -32,7 +32,7 @@ namespace Dorbevo
                 {
                     foreach (string extension in Options.Current.SourceFileExtensions )
                     {
-                        Copyright_LorriVik_g2693.Copyright_LorriVik_g2707( originalFolder, "*" + extension, originalFiles );
+                        FileOperations.AddMatchingFiles( originalFolder, "*" + extension, originalFiles );
                     }
 
                     IReadOnlyList<string> projectFiles = RegistryAccess.GetProjectFiles( originalFolder );
@@ -41,7 +41,7 @@ namespace Dorbevo
 
                     if (originalFiles.Count > 0)
                     {
-                        Copyright_LorriVik_g2693.Copyright_LorriVik_g2707( convertedFolder, "*" + LanguageInfo.TargetExtension, convertedFiles );
+                        FileOperations.AddMatchingFiles( convertedFolder, "*" + LanguageInfo.TargetExtension, convertedFiles );
                     }
                     else
                     {

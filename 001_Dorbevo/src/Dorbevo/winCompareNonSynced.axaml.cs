@@ -66,7 +66,7 @@ partial class winCompareNonSynced : Window
 
         if (file.OutputPath.Length > 0)
         {
-            Copyright_LorriVik_g2693._g2702( file.OutputPath, out string text );
+            FileOperations.ReadTextFile( file.OutputPath, out string text );
             lblConverted.Content = file.OutputPath;
             txtConverted.Text = text;
         }

@@ -135,7 +135,7 @@ partial class winMain : Window
         }
 
         FolderPersistence.LastCppFileDir = Path.GetDirectoryName( path );
-        Copyright_LorriVik_g2693._g2702( path, out string text );
+        FileOperations.ReadTextFile( path, out string text );
         _insertedFilePath = path;
         SourceCode = text;
         OutputCode = "";

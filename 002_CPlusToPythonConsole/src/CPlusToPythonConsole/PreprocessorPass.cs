@@ -92,7 +92,7 @@ internal static class PreprocessorPass
                 }
 
                 Encoding encodingOfFile;
-                Copyright_LorriVik_g2693._g2702(cppFilePath, out string fileText, out encodingOfFile);
+                FileOperations.ReadTextFile(cppFilePath, out string fileText, out encodingOfFile);
                 fileToEncodingDict.Add(cppFilePath, encodingOfFile);
 
                 var fileInfo = new FileInfo(cppFilePath);
@@ -714,7 +714,7 @@ internal static class PreprocessorPass
         headerPathAndFileStack.Push(fileInfo);
 
         string headerFileText;
-        Copyright_LorriVik_g2693._g2702(directoryOfFoundHeaderFile, out headerFileText);
+        FileOperations.ReadTextFile(directoryOfFoundHeaderFile, out headerFileText);
         StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref headerFileText);
 
         List<string> headerFileLines = StringHelper.SmartSplit(headerFileText);

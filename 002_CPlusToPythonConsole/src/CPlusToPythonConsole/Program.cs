@@ -63,7 +63,7 @@ internal class Program
 
                     RecentFolders.LastCppFileFolder = dir;
 
-                    Copyright_LorriVik_g2693._g2702(sourceFile, out string fileContents);
+                    FileOperations.ReadTextFile(sourceFile, out string fileContents);
 
                     ConversionRunner.ConversionResult res =
                         await ConversionRunner.ConvertCode(fileContents,

@@ -3,7 +3,7 @@ internal static class _g2733
 {
     public static bool _g2805; // emit a UTF-8 byte order mark in converted files
 
-    public static string HistoryFile => Path.Combine(Copyright_LorriVik_g2693.Copyright_LorriVik_g2698, "history.txt");
+    public static string HistoryFile => Path.Combine(FileOperations.SettingsFolder, "history.txt");
 
     // source, target, date converted, messages: newest first
     public static List<string[]> HistoryEntries

@@ -9,7 +9,7 @@ namespace AvaloniaMVVM.ViewModels
             for (int i = 0; i < files.Count; ++i)
             {
                 string text;
-                Copyright_LorriVik_g2693._g2702(files[i], out text);
+                FileOperations.ReadTextFile(files[i], out text);
                 System.Collections.Generic.List<string> list = _g1654._g1669(text);
                 for (int j = 0; j < list.Count; ++j)
                 {
