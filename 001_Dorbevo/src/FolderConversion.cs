@@ -59,7 +59,7 @@ internal static class FolderConversion
 			HeaderPreprocessor.Reset();
 
 			List<string> itr_fileSearchPatterns = new List<string>();
-			string[] itr_patternsArray = Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823;
+			string[] itr_patternsArray = Options.IncludeSettings.CodeFileExtensions;
 			foreach (string itr_pattern in itr_patternsArray)
 				FileOperations.AddMatchingFiles(sourceFolder, "*" + itr_pattern, itr_fileSearchPatterns);
 
@@ -115,7 +115,7 @@ internal static class FolderConversion
 
 			FileOperations.CreateTargetFolders(targetFolder, itr_directoryList);
 
-			if (Options._g318.Copyright_LorriVik_g333)
+			if (Options.GeneralSettings.CopyNonCodeFilesToTarget)
 				FileOperations.CopyUnconvertedFiles(sourceFolder, targetFolder, itr_fileSearchPatterns);
 
 			if (AppCore.HasInterruptedStatements)

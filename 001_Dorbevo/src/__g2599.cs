@@ -301,7 +301,7 @@ if (path.Length > 0)
 found=true;
 }
 
-if (! (found) && ! (Options.Copyright_LorriVik_g791._g815))
+if (! (found) && ! (Options.IncludeSettings.AskForIncludeFilesNotFound))
 {
 _g1255._g1277(_g447.IncludeFileNotFound);
 result.Line = _g165.Copyright_LorriVik_g176 (line);
@@ -424,7 +424,7 @@ if (ownHeader || forceConvert)
 convert=true;
 }
 else
-if (Options.Copyright_LorriVik_g791._g817 || Options.Copyright_LorriVik_g791._g819 || fileName.Length==0)
+if (Options.IncludeSettings.ProcessFoundIncludeFiles || Options.IncludeSettings.ProcessIncludesByName || fileName.Length==0)
 {
 if (sourceFileNames != null && sourceFileNames.Contains(includeBaseName.ToUpper()))
 {
@@ -472,7 +472,7 @@ offset++;
 lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only Suspend Start");
 }
 
-if (Options.Copyright_LorriVik_g791._g807 && ! (processOnly))
+if (Options.IncludeSettings.MarkIncludedFileNames && ! (processOnly))
 {
 offset++;
 lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option Start:" + include);
@@ -499,7 +499,7 @@ lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process O
 offset++;
 lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Header File End");
 
-if (Options.Copyright_LorriVik_g791._g807 && ! (processOnly))
+if (Options.IncludeSettings.MarkIncludedFileNames && ! (processOnly))
 {
 offset++;
 lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option End:" + include);

@@ -26,7 +26,7 @@ internal static class ConsoleFolderConversion
         PreprocessorPass.Clear();
 
         List<string> files = new();
-        foreach (string pattern in Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823)
+        foreach (string pattern in Options.IncludeSettings.CodeFileExtensions)
         {
             FileOperations.AddMatchingFiles(sourceFolder, "*" + pattern, files);
         }
@@ -89,7 +89,7 @@ internal static class ConsoleFolderConversion
         }
 
         FileOperations.CreateTargetFolders(targetFolder, directoryList);
-        if (Options._g318.Copyright_LorriVik_g333)
+        if (Options.GeneralSettings.CopyNonCodeFilesToTarget)
         {
             FileOperations.CopyUnconvertedFiles(sourceFolder, targetFolder, files);
         }

@@ -27,8 +27,8 @@ internal static class FileNameHelper
     {
         List<string> res = new();
 
-        if (Options.Copyright_LorriVik_g791._g817 ||
-            Options.Copyright_LorriVik_g791._g819)
+        if (Options.IncludeSettings.ProcessFoundIncludeFiles ||
+            Options.IncludeSettings.ProcessIncludesByName)
         {
             for (int i = 0; i < files.Count; i++)
             {
@@ -52,7 +52,7 @@ internal static class FileNameHelper
                         char quote = _g1654._g1709(fileCode, openingQuoteIndex);
                         if (quote == '<')
                         {
-                            if (Options.Copyright_LorriVik_g791._g819)
+                            if (Options.IncludeSettings.ProcessIncludesByName)
                             {
                                 continue;
                             }

@@ -6,7 +6,7 @@ public static class ConditionalCompilation
     {
         conditionIsTrue = false;
 
-        if (Options._g318.Copyright_LorriVik_g341.Length == 0)
+        if (Options.GeneralSettings.PreprocessorSymbols.Length == 0)
         {
             return;
         }
@@ -45,7 +45,7 @@ public static class ConditionalCompilation
             }
         }
 
-        string[] arrSymbols = Options._g318.Copyright_LorriVik_g341.Split(';');
+        string[] arrSymbols = Options.GeneralSettings.PreprocessorSymbols.Split(';');
 
         EvaluateCondition(trimmedText, arrSymbols, out bool anyMatched, out bool allMatched);
         conditionIsTrue = anyMatched && allMatched;
@@ -123,7 +123,7 @@ public static class ConditionalCompilation
     {
         conditionIsTrue = false;
 
-        if (Options._g318._g343.Length == 0)
+        if (Options.GeneralSettings.CopyWithoutConversionSymbols.Length == 0)
         {
             return;
         }
@@ -162,7 +162,7 @@ public static class ConditionalCompilation
             }
         }
 
-        string[] arrSymbols = Options._g318._g343.Split(';');
+        string[] arrSymbols = Options.GeneralSettings.CopyWithoutConversionSymbols.Split(';');
 
         EvaluateCondition(trimmedText, arrSymbols, out bool anyMatched, out bool allMatched);
         conditionIsTrue = !isElseIf && anyMatched && allMatched;
@@ -420,7 +420,7 @@ public static class ConditionalCompilation
 
     public static void RestoreCopyWithoutConversionLine(ref string line, ref string comment)
     {
-        if (Options._g318._g343.Length == 0)
+        if (Options.GeneralSettings.CopyWithoutConversionSymbols.Length == 0)
         {
             return;
         }

@@ -69,7 +69,7 @@ internal static class _g2579
 			}
 
 			line = _g1654._g1665(line) + variableName;
-			if (Options._g912.Copyright_CalnoTia_Solutions_g921)
+			if (Options.TypeHintSettings.WriteTypeHints)
 				typeHint = ": " + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false);
 			else
 				typeHint = "";
@@ -157,7 +157,7 @@ internal static class _g2579
 			line = _g1654._g1665(line) + variableName;
 			line = line + " = " + initializer;
 
-			if (Options._g912.Copyright_CalnoTia_Solutions_g921)
+			if (Options.TypeHintSettings.WriteTypeHints)
 			{
 				if (isStatic)
 					typeHint = ": ClassVar[" + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false) + "]";

@@ -150,20 +150,20 @@ public class ConsoleTests
     {
         string dir = NewFolder();
         string file = Path.Combine(dir, "saved.opt");
-        bool original = Options._g318._g329;
+        bool original = Options.GeneralSettings.KeepConsoleOpen;
         try
         {
-            Options._g318._g329 = !original;
+            Options.GeneralSettings.KeepConsoleOpen = !original;
             OptionsFileManager.SaveOptions(file);
-            Options._g318._g329 = original;
+            Options.GeneralSettings.KeepConsoleOpen = original;
 
             Assert.True(OptionsFileManager.ImportOptions(file));
-            Assert.Equal(!original, Options._g318._g329);
+            Assert.Equal(!original, Options.GeneralSettings.KeepConsoleOpen);
             Assert.False(OptionsFileManager.ImportOptions(Path.Combine(dir, "missing.opt")));
         }
         finally
         {
-            Options._g318._g329 = original;
+            Options.GeneralSettings.KeepConsoleOpen = original;
         }
     }
 

@@ -15,14 +15,14 @@ public class OptionsTests : IDisposable
     {
         Assert.False(Options.Style.UseTypeHints);
         Assert.True(Options.AlwaysOptionalInArgumentLists);
-        Assert.False(Options._g318.Copyright_LorriVik_g333);
+        Assert.False(Options.GeneralSettings.CopyNonCodeFilesToTarget);
         Assert.True(Options.Current.ExpandFunctionMacros);
         Assert.True(Options.Current.ConvertCopyConstruction);
         Assert.True(Options.Current.ConvertBooleanMacros && Options.Current.RemoveBoolTypedef);
         Assert.False(Options.Current.KeepCharPointers || Options.Current.KeepCharArrays);
         Assert.True(Options.Current.AssumeStdNamespace);
         Assert.False(Options.Current.UseSwitchStatements);
-        Assert.Contains(".cpp", Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823);
+        Assert.Contains(".cpp", Options.IncludeSettings.CodeFileExtensions);
         Assert.Contains(".h", Options.Current.SourceFileExtensions);
     }
 
@@ -33,10 +33,10 @@ public class OptionsTests : IDisposable
         Options.Python.SwitchToMatchCase = true;
         Options.CPlusPlus.ConvertCharacterPointersToStrings = false;
         Options.CPlusPlus.FileExtensions = "cpp; .inl";
-        Assert.True(Options._g912.Copyright_CalnoTia_Solutions_g921 && Options.Style.UseTypeHints);
+        Assert.True(Options.TypeHintSettings.WriteTypeHints && Options.Style.UseTypeHints);
         Assert.True(Options.Current.UseSwitchStatements);
         Assert.True(Options.Current.KeepCharPointers);
-        Assert.Equal([".cpp", ".inl"], Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823);
+        Assert.Equal([".cpp", ".inl"], Options.IncludeSettings.CodeFileExtensions);
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class OptionsTests : IDisposable
         Assert.True(_g1912.Copyright_LorriVik_g1945(text, ref changed));
 
         Assert.True(changed);
-        Assert.True(Options._g318._g329);
+        Assert.True(Options.GeneralSettings.KeepConsoleOpen);
         Assert.False(Options.Current.ExpandFunctionMacros);
         Assert.Equal(".cpp;.h\t;x", Options.CPlusPlus.FileExtensions);
         Assert.Equal("  ", _g2200._g2215);

@@ -8,8 +8,8 @@ partial class winAdditionsAndOmissions : OptionsWindow
     public winAdditionsAndOmissions()
     {
         InitializeComponent();
-        txtPreprocessorSymbols.Text = Options._g318.Copyright_LorriVik_g341;
-        txtCopyWithoutConversionSymbols.Text = Options._g318._g343;
+        txtPreprocessorSymbols.Text = Options.GeneralSettings.PreprocessorSymbols;
+        txtCopyWithoutConversionSymbols.Text = Options.GeneralSettings.CopyWithoutConversionSymbols;
     }
 
     void cmdOK_Click( object sender, RoutedEventArgs e )

@@ -13,10 +13,10 @@ partial class winCPlusSourceHeaders : OptionsWindow
     public winCPlusSourceHeaders()
     {
         InitializeComponent();
-        chkProcessFoundIncludeFiles.IsChecked = Options.Copyright_LorriVik_g791._g817;
-        chkProcessIncludeFilesByName.IsChecked = Options.Copyright_LorriVik_g791._g819;
-        chkAskForIncludeFilesNotFound.IsChecked = Options.Copyright_LorriVik_g791._g815;
-        chkFlagIncludedFileName.IsChecked = Options.Copyright_LorriVik_g791._g807;
+        chkProcessFoundIncludeFiles.IsChecked = Options.IncludeSettings.ProcessFoundIncludeFiles;
+        chkProcessIncludeFilesByName.IsChecked = Options.IncludeSettings.ProcessIncludesByName;
+        chkAskForIncludeFilesNotFound.IsChecked = Options.IncludeSettings.AskForIncludeFilesNotFound;
+        chkFlagIncludedFileName.IsChecked = Options.IncludeSettings.MarkIncludedFileNames;
         lstFolders.ItemsSource = _folders;
     }
 

@@ -115,7 +115,7 @@ partial class winMain : Window
     private async void cmdInsertFile_Click( object sender, RoutedEventArgs e )
     {
         List<string> patterns = new List<string>();
-        foreach (string extension in Options.Copyright_LorriVik_g791.Copyright_LorriVik_g823)
+        foreach (string extension in Options.IncludeSettings.CodeFileExtensions)
         {
             patterns.Add( "*" + extension );
         }

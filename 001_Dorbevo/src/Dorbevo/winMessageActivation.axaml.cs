@@ -8,9 +8,9 @@ partial class winMessageActivation : OptionsWindow
     public winMessageActivation()
     {
         InitializeComponent();
-        txtNotePrefix.Text = Options._g318._g335;
-        txtWarningPrefix.Text = Options._g318._g337;
-        txtTaskPrefix.Text = Options._g318._g339;
+        txtNotePrefix.Text = Options.GeneralSettings.NoteCommentPrefix;
+        txtWarningPrefix.Text = Options.GeneralSettings.WarningCommentPrefix;
+        txtTaskPrefix.Text = Options.GeneralSettings.TaskCommentPrefix;
     }
 
     void cmdOK_Click( object sender, RoutedEventArgs e )

@@ -22,7 +22,7 @@ internal class Program
 
         TraceLog.LogMessage("- Main method");
 
-        if (Options._g318._g329 ||
+        if (Options.GeneralSettings.KeepConsoleOpen ||
             args.Length == 0)
         {
             await ConsoleCommon.ConsoleLoop();

@@ -86,7 +86,7 @@ internal static class AppCore
 
     public static void AppendLineLimitNotice(StringBuilder output)
     {
-        output.Append("\r\n\r\n# " + Options._g318._g337 + " The Free Edition of " + CurrentProductName +
+        output.Append("\r\n\r\n# " + Options.GeneralSettings.WarningCommentPrefix + " The Free Edition of " + CurrentProductName +
                       " stops converting after " + FreeEditionLineLimit + " lines of code.");
     }
 }

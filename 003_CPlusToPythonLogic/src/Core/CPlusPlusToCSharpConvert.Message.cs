@@ -11,6 +11,6 @@ internal static class Message
         string text = line.TrimStart();
         if (!text.StartsWith("//") && !text.StartsWith('#')) return false;
         text = text.TrimStart('/', '#').TrimStart();
-        return text.StartsWith(Options._g318._g335) || text.StartsWith(Options._g318._g337) || text.StartsWith(Options._g318._g339);
+        return text.StartsWith(Options.GeneralSettings.NoteCommentPrefix) || text.StartsWith(Options.GeneralSettings.WarningCommentPrefix) || text.StartsWith(Options.GeneralSettings.TaskCommentPrefix);
     }
 }

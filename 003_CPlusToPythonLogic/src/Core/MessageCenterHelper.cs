@@ -22,9 +22,9 @@ internal static class MessageCenterHelper
 
         public string Prefix => Category switch
         {
-            MessageCategory.Note => Options._g318._g335,
-            MessageCategory.Warning => Options._g318._g337,
-            _ => Options._g318._g339
+            MessageCategory.Note => Options.GeneralSettings.NoteCommentPrefix,
+            MessageCategory.Warning => Options.GeneralSettings.WarningCommentPrefix,
+            _ => Options.GeneralSettings.TaskCommentPrefix
         };
 
         public override string ToString() => Text;

@@ -98,27 +98,27 @@ internal static class Options
 
     public sealed class Group318
     {
-        public bool _g329 { get => keepConsoleOpen; set => keepConsoleOpen = value; }
-        public bool Copyright_LorriVik_g333 { get => copyNonCodeFiles; set => copyNonCodeFiles = value; }
-        public string _g335 => notePrefix;
-        public string _g337 => warningPrefix;
-        public string _g339 => taskPrefix;
-        public string Copyright_LorriVik_g341 => preprocessorSymbols;
-        public string _g343 => copyWithoutConversionSymbols;
+        public bool KeepConsoleOpen { get => keepConsoleOpen; set => keepConsoleOpen = value; }
+        public bool CopyNonCodeFilesToTarget { get => copyNonCodeFiles; set => copyNonCodeFiles = value; }
+        public string NoteCommentPrefix => notePrefix;
+        public string WarningCommentPrefix => warningPrefix;
+        public string TaskCommentPrefix => taskPrefix;
+        public string PreprocessorSymbols => preprocessorSymbols;
+        public string CopyWithoutConversionSymbols => copyWithoutConversionSymbols;
     }
 
     public sealed class Group791
     {
-        public bool _g807 => flagIncludedFileName;
-        public bool _g815 => askForIncludeFilesNotFound;
-        public bool _g817 => processFoundIncludeFiles;
-        public bool _g819 => processIncludeFilesByName;
-        public string[] Copyright_LorriVik_g823 => ExtensionList;
+        public bool MarkIncludedFileNames => flagIncludedFileName;
+        public bool AskForIncludeFilesNotFound => askForIncludeFilesNotFound;
+        public bool ProcessFoundIncludeFiles => processFoundIncludeFiles;
+        public bool ProcessIncludesByName => processIncludeFilesByName;
+        public string[] CodeFileExtensions => ExtensionList;
     }
 
     public sealed class Group912
     {
-        public bool Copyright_CalnoTia_Solutions_g921 => includeTypeHints;
+        public bool WriteTypeHints => includeTypeHints;
     }
 
     public sealed class PatternGroup
@@ -144,9 +144,9 @@ internal static class Options
     public static readonly GeneralGroup General = new();
     public static readonly CPlusPlusGroup CPlusPlus = new();
     public static readonly CurrentGroup Current = new();
-    public static readonly Group318 _g318 = new();
-    public static readonly Group791 Copyright_LorriVik_g791 = new();
-    public static readonly Group912 _g912 = new();
+    public static readonly Group318 GeneralSettings = new();
+    public static readonly Group791 IncludeSettings = new();
+    public static readonly Group912 TypeHintSettings = new();
     public static readonly PatternGroup PatternConversionOptions = new();
     public static readonly HeaderGroup HeaderFileSettings = new();
     public static readonly CPlusToCSharpGroup CPlusToCSharp = new();

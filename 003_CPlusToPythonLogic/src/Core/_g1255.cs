@@ -49,8 +49,8 @@ internal static class _g1255
         string t = text.ToLowerInvariant();
         string[] taskWords = ["no equivalent", "there is no", "there are no", "has no", "not available", "not converted", "cannot", "could not", "not found", "not handled", "manually"];
         if (taskWords.Any(t.Contains))
-            return Options._g318._g339;
-        return t.StartsWith("warning") || t.Contains("moved") ? Options._g318._g337 : Options._g318._g335;
+            return Options.GeneralSettings.TaskCommentPrefix;
+        return t.StartsWith("warning") || t.Contains("moved") ? Options.GeneralSettings.WarningCommentPrefix : Options.GeneralSettings.NoteCommentPrefix;
     }
 
     public static string CommentLine(object issue, string commentMarker = "//")

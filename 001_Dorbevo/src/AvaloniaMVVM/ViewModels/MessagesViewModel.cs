@@ -16,21 +16,21 @@ namespace AvaloniaMVVM.ViewModels
                     string text2 = _g78._g98 ? "#" : _g165._g167;
                     if (_g1654._g1670(list[j], 0, text2, true, true))
                     {
-                        if (_g1622._g1633(list[j], Options._g318._g337) > -1 || _g1622._g1633(list[j], Options._g318._g335) > -1 || _g1622._g1633(list[j], Options._g318._g339) > -1)
+                        if (_g1622._g1633(list[j], Options.GeneralSettings.WarningCommentPrefix) > -1 || _g1622._g1633(list[j], Options.GeneralSettings.NoteCommentPrefix) > -1 || _g1622._g1633(list[j], Options.GeneralSettings.TaskCommentPrefix) > -1)
                         {
                             int lineNumber = j + 1;
                             string text3 = list[j].Trim().Substring(text2.Length).TrimStart().TrimEnd(':');
-                            if (_g1622._g1629(text3, Options._g318._g335))
+                            if (_g1622._g1629(text3, Options.GeneralSettings.NoteCommentPrefix))
                             {
-                                text3 = "Note: " + text3.Substring(Options._g318._g335.Length);
+                                text3 = "Note: " + text3.Substring(Options.GeneralSettings.NoteCommentPrefix.Length);
                             }
-                            else if (_g1622._g1629(text3, Options._g318._g337))
+                            else if (_g1622._g1629(text3, Options.GeneralSettings.WarningCommentPrefix))
                             {
-                                text3 = "Warning: " + text3.Substring(Options._g318._g337.Length);
+                                text3 = "Warning: " + text3.Substring(Options.GeneralSettings.WarningCommentPrefix.Length);
                             }
-                            else if (_g1622._g1629(text3, Options._g318._g339))
+                            else if (_g1622._g1629(text3, Options.GeneralSettings.TaskCommentPrefix))
                             {
-                                text3 = "Task: " + text3.Substring(Options._g318._g339.Length);
+                                text3 = "Task: " + text3.Substring(Options.GeneralSettings.TaskCommentPrefix.Length);
                             }
                             _messageList.Add(new Message(files[i], lineNumber, text3));
                         }
