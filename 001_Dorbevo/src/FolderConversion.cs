@@ -54,7 +54,7 @@ internal static class FolderConversion
 			_g2670.Copyright_LorriVik_g2680 = targetFolder;
 			_g2670.Copyright_LorriVik_g2678 = sourceFolder;
 
-			_g1255.Copyright_LorriVik_g1268();
+			ConversionProgress.ResetCounters();
 			_g158._g3();
 			HeaderPreprocessor.Reset();
 
@@ -125,7 +125,7 @@ internal static class FolderConversion
 				await Dorbevo.UserInterface.ShowInformation("The converted source code files have been saved.");
 
 			int itr_successCount = 0, itr_commentCount = 0, itr_conversionErrorCount = 0;
-			_g1255.Copyright_LorriVik_g1265(ref itr_successCount, ref itr_commentCount, ref itr_conversionErrorCount);
+			ConversionProgress.GetCounts(ref itr_successCount, ref itr_commentCount, ref itr_conversionErrorCount);
 			_g2733.Copyright_LorriVik_g2793(sourceFolder, targetFolder, itr_successCount, itr_commentCount, itr_conversionErrorCount);
 
 			if (Copyright_LorriVik_g31.Copyright_LorriVik_g36 && Copyright_LorriVik_g31.Copyright_LorriVik_g41)

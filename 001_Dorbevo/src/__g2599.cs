@@ -188,7 +188,7 @@ return result;
 if (skippedIncludes.Contains(include))
 {
 //the user already chose to skip this include file
-_g1255._g1277(_g447.IncludeFileNotFound);
+ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
 result.Line = _g165.Copyright_LorriVik_g176 (line);
 return result;
 }
@@ -303,7 +303,7 @@ found=true;
 
 if (! (found) && ! (Options.IncludeSettings.AskForIncludeFilesNotFound))
 {
-_g1255._g1277(_g447.IncludeFileNotFound);
+ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
 result.Line = _g165.Copyright_LorriVik_g176 (line);
 return result;
 }
@@ -386,7 +386,7 @@ return result;
 else
 {
 skippedIncludes.Add(include);
-_g1255._g1277(_g447.IncludeFileNotFound);
+ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
 result.Line = _g165.Copyright_LorriVik_g176 (line);
 return result;
 }
@@ -543,7 +543,7 @@ result.Code = "";
 return result;
 }
 
-_g1255._g1269( );
+ConversionProgress.CountProcessedLine( );
 string comment = ""; //comment portion of the line
 
 try {
@@ -754,7 +754,7 @@ processOnly = false;
 }
 
 //append the new file contents
-_g1255._g1270 (output);
+ConversionProgress.FlushComments (output);
 if (output.Length == 0)
 output.Append (line);
 else
@@ -769,7 +769,7 @@ comment = "";
 } catch {
 if (! (processOnly) )
 {
-_g1255._g1278 (output, _g447.None);
+ConversionProgress.RecordFailedLine (output, _g447.None);
 output.Append ("\r\n" + Copyright_LorriVik_g31._g34);
 }
 }

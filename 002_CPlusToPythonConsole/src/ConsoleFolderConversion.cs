@@ -21,7 +21,7 @@ internal static class ConsoleFolderConversion
 
         _g2670.Copyright_LorriVik_g2680 = targetFolder;
         _g2670.Copyright_LorriVik_g2678 = sourceFolder;
-        _g1255.Copyright_LorriVik_g1268();
+        ConversionProgress.ResetCounters();
         _g158._g3();
         PreprocessorPass.Clear();
 
@@ -99,7 +99,7 @@ internal static class ConsoleFolderConversion
             Console.WriteLine("The converted source code files have been saved.");
         }
 
-        Console.WriteLine(_g1255._g1285);
+        Console.WriteLine(ConversionProgress.SummaryText);
         return true;
     }
 }

@@ -91,7 +91,7 @@ internal static class ConversionRunner
         }
         else
         {
-            Console.WriteLine(_g1255._g1285);
+            Console.WriteLine(ConversionProgress.SummaryText);
         }
     }
 

@@ -12,7 +12,7 @@ internal static class ConverterText
         MessageCenter.AddMessages(messages);
     }
 
-    internal static string Text(MessageID id) => messages.TryGetValue(id, out MessageCenterHelper.Message message) ? message.Text : _g1255.MessageText(id);
+    internal static string Text(MessageID id) => messages.TryGetValue(id, out MessageCenterHelper.Message message) ? message.Text : ConversionProgress.MessageText(id);
 
     internal static string MethodImplementationNotFound => Text(MessageID.MethodImplementationNotFound);
 

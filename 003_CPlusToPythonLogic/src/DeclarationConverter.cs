@@ -218,7 +218,7 @@ internal static class DeclarationConverter
     // iter(v), iter(m.items()) for a map
     private static string IteratorValue(string type, string value)
     {
-        _g1255._g1277(MessageID.IteratorContext);
+        ConversionProgress.AddConverterComment(MessageID.IteratorContext);
         foreach (string begin in new[] { ".begin()", ".cbegin()" })
         {
             if (value.EndsWith(begin) && value.Length > begin.Length)

@@ -110,7 +110,7 @@ public static class DefineConstantManager
                 {
                     if (allDefines[key].Count > 1)
                     {
-                        _g1255._g1278(sb, _g447.DefineConstantDefinedInDifferentWays);
+                        ConversionProgress.RecordFailedLine(sb, _g447.DefineConstantDefinedInDifferentWays);
                     }
                     foreach (DefineConstantManager.DefineItem item in allDefines[key])
                     {

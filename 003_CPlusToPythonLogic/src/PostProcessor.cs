@@ -256,7 +256,7 @@ internal static class PostProcessor
     // converter comments still waiting at the end of the pass are written before the deferred lines
     internal static void WriteDeferred(ConversionContext context, StringBuilder output)
     {
-        _g1255._g1270(output);
+        ConversionProgress.FlushComments(output);
     }
 
 }

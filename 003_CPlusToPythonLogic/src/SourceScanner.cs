@@ -81,7 +81,7 @@ internal static class SourceScanner
             string name = TypeNameDeclared(code);
             List<string> templateParameters = typeParameters;
             if (text.Length > 0 && text != "ignore" && !text.StartsWith("//"))
-                typeParameters = _g1255.Unnoted(() => Templates.GetTypeParameters(text));
+                typeParameters = ConversionProgress.Unnoted(() => Templates.GetTypeParameters(text));
             if (templateParameters != null && name.Length == 0 && text.IndexOf('(') > 0)
                 Templates.FunctionNames.Add(Common.GetMethodName(text));
             if (templateParameters != null && IsClassTemplateMember(ref text))

@@ -33,7 +33,7 @@ internal static class StaticLocalVariableMover
                 if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, _g1005._g429 + " ", true, true))
                 {
                     convertedFile[j] = _g165.Copyright_LorriVik_g176(convertedFile[j]);
-                    _g1255._g1279(convertedFile, j, _g447.StaticLocalVariableMoved);
+                    ConversionProgress.InsertCommentAbove(convertedFile, j, _g447.StaticLocalVariableMoved);
                     j++;
                     inAnonymousType = true;
 
@@ -81,7 +81,7 @@ internal static class StaticLocalVariableMover
             {
                 if (!TypeScopeTracker.CurrentInstance.ResetFlag)
                 {
-                    _g1255._g1279(convertedFile, i + numInserted, _g447.StaticLocalVariable);
+                    ConversionProgress.InsertCommentAbove(convertedFile, i + numInserted, _g447.StaticLocalVariable);
                     numInserted++;
                 }
 

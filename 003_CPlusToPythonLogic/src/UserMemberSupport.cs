@@ -153,7 +153,7 @@ internal static class CodeSearch
 
 internal static class ConversionWarnings
 {
-    public static void Add(object warning) => _g1255._g1277(warning);
+    public static void Add(object warning) => ConversionProgress.AddConverterComment(warning);
 }
 
 // Python has no overloads: the main pass writes the task comment at each of a class's constructors where there are

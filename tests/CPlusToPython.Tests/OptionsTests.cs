@@ -157,15 +157,15 @@ public class FoundationTests
     {
         _g158._g3();
         var output = new StringBuilder("a = 1");
-        _g1255._g1277("There is no preprocessor in Python:");
-        _g1255._g1277("There is no preprocessor in Python:");
+        ConversionProgress.AddConverterComment("There is no preprocessor in Python:");
+        ConversionProgress.AddConverterComment("There is no preprocessor in Python:");
         ConversionMessages.FlushTo(output);
         ConversionState.CurrentLine = "goto x;";
         ConversionMessages.AppendError(output);
         Assert.Equal("a = 1\r\n# C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:\r\n" +
                      "# C++ TO PYTHON CONVERTER TASK: The following line could not be converted:\r\ngoto x;", output.ToString());
         var lines = new List<string> { "    static int n;" };
-        _g1255._g1279(lines, 0, new CPlusToPythonLogic.MessageCenterHelper.Message("Moved:", CPlusToPythonLogic.MessageCenterHelper.MessageCategory.Note));
+        ConversionProgress.InsertCommentAbove(lines, 0, new CPlusToPythonLogic.MessageCenterHelper.Message("Moved:", CPlusToPythonLogic.MessageCenterHelper.MessageCategory.Note));
         Assert.Equal("    // C++ TO PYTHON CONVERTER NOTE: Moved:", lines[0]);
         Assert.True(CPlusPlusToCSharpConvert.Message.IsConversionMessage(lines[0]));
     }
@@ -243,7 +243,7 @@ public class ConverterCommentTests
     public void IssuesBecomeCommentsWithTheCataloguedTextAndKind(object issue, string expected)
     {
         var lines = new List<string> { "x = 1;" };
-        _g1255._g1279(lines, 0, issue);
+        ConversionProgress.InsertCommentAbove(lines, 0, issue);
         Assert.Equal(expected, lines[0]);
     }
 }

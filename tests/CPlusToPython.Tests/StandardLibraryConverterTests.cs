@@ -135,12 +135,12 @@ public class StandardLibraryConverterTests
     public void CoutManipulatorWithoutPrintEquivalentIsReported()
     {
         CInputOutputFunctions.ResetClassData();
-        _g1255.ClearPending();
+        ConversionProgress.ClearPending();
         string output = "cout<<std::boolalpha<<b;";
         var lines = new List<string> { output };
         CInputOutputFunctions.TraceAndDebugConversion(ref output, new System.Text.StringBuilder(), lines, 0, false, out _);
         var notes = new System.Text.StringBuilder();
-        _g1255.Flush(notes, "#");
+        ConversionProgress.Flush(notes, "#");
         Assert.Contains("No equivalent to the stream's 'boolalpha'", notes.ToString());
         Assert.Equal("python_print(b, end = \"\");", lines[^1]);
     }

@@ -191,7 +191,7 @@ internal static class PreprocessorPass
                 return result;
             }
 
-            _g1255._g1269();
+            ConversionProgress.CountProcessedLine();
 
             string commentToCarryDown = "";
 
@@ -422,7 +422,7 @@ internal static class PreprocessorPass
                     processingDorbevoProcLines = false;
                 }
 
-                _g1255._g1270(fileSB);
+                ConversionProgress.FlushComments(fileSB);
                 if (fileSB.Length == 0)
                     fileSB.Append(line);
                 else
@@ -438,7 +438,7 @@ internal static class PreprocessorPass
             {
                 if (!processingDorbevoProcLines)
                 {
-                    _g1255._g1278(fileSB, _g447.None);
+                    ConversionProgress.RecordFailedLine(fileSB, _g447.None);
                     fileSB.Append("\r\n" + Globals.CurrentLine);
                 }
             }
@@ -499,7 +499,7 @@ internal static class PreprocessorPass
 
         if (_headersForIncludeHeaderPasses.Contains(fileNameFromInclude))
         {
-            _g1255._g1277(_g447.IncludeFileNotFound);
+            ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
             result.UpdatedLine = _g165.Copyright_LorriVik_g176(line);
             return result;
         }
@@ -634,7 +634,7 @@ internal static class PreprocessorPass
 
         if (!fileWasFound && !Options.PatternConversionOptions.IncludeFileByNameIfStandardFileUnavailable)
         {
-            _g1255._g1277(_g447.IncludeFileNotFound);
+            ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
             result.UpdatedLine =
                 _g165.Copyright_LorriVik_g176(line);
             return result;

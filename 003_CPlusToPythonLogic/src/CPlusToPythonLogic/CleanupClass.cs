@@ -44,7 +44,7 @@ namespace CPlusToPythonLogic
             {
                 if (AppCore.CancelRequested)
                     return "";
-                _g1255._g1269();
+                ConversionProgress.CountProcessedLine();
                 string originalComment = "";
                 try
                 {
@@ -266,7 +266,7 @@ namespace CPlusToPythonLogic
                                     {
                                         if (upperClassStringLineIndex > -1 && StringHelper.StartsWith(upperClassName, "concept "))
                                         {
-                                            _g1255._g1277(ConversionWarning.ConceptsNotConverted);
+                                            ConversionProgress.AddConverterComment(ConversionWarning.ConceptsNotConverted);
                                             line = CommentHelper.CommentOut(line);
                                             string tempLine = CommentHelper.CommentMark;
                                             for (int li = upperClassStringLineIndex; li < Lines.Count; li++)
@@ -295,7 +295,7 @@ namespace CPlusToPythonLogic
 
                                     if (classDefinition && index == Lines.Count - 1)
                                     {
-                                        _g1255._g1277(ConversionWarning.InvalidSyntax);
+                                        ConversionProgress.AddConverterComment(ConversionWarning.InvalidSyntax);
                                         line = CommentHelper.CommentOut(line);
                                         classDefinition = false;
                                     }
@@ -346,7 +346,7 @@ namespace CPlusToPythonLogic
                                             multiLineCommentTempString = line;
                                             if (originalComment.Length > 0)
                                                 originalComment = "";
-                                            _g1255._g1270(SBCode);
+                                            ConversionProgress.FlushComments(SBCode);
                                             continue;
                                         }
                                         else
@@ -726,7 +726,7 @@ namespace CPlusToPythonLogic
                                     if (bFoundAConditionalTypedef)
                                     {
                                         bCombined = true;
-                                        _g1255._g1277(ConversionWarning.ConditionalTypeDef);
+                                        ConversionProgress.AddConverterComment(ConversionWarning.ConditionalTypeDef);
                                         line = CommentHelper.LineComment + line;
                                     }
                                     else
@@ -844,7 +844,7 @@ namespace CPlusToPythonLogic
                                 if (!insideProtectedBlock)
                                 {
                                     if (StringHelper.IndexOf(line, "\\?") > -1)
-                                        _g1255._g1277(ConversionWarning.NoEscapingQuestionMark);
+                                        ConversionProgress.AddConverterComment(ConversionWarning.NoEscapingQuestionMark);
                                 }
 
                                 if (fileName.Length > 0)
@@ -871,7 +871,7 @@ namespace CPlusToPythonLogic
                             if (protectedBlockEnds)
                                 insideProtectedBlock = false;
                         }
-                        _g1255._g1270(SBCode);
+                        ConversionProgress.FlushComments(SBCode);
                         if (SBCode.Length == 0)
                             SBCode.Append(line);
                         else
@@ -887,7 +887,7 @@ namespace CPlusToPythonLogic
                 {
                     if (!insideProtectedBlock)
                     {
-                        _g1255._g1278(SBCode, ConversionWarning.LineCouldNotBeConverted);
+                        ConversionProgress.RecordFailedLine(SBCode, ConversionWarning.LineCouldNotBeConverted);
                         SBCode.Append("\r\n" + VariableSearch.convertLine);
                     }
                 }

@@ -64,7 +64,7 @@ internal static class InitialCleanup
     internal static string ConvertString(string line, string fileName)
     {
         AppCore.RecordInterruptedStatement(line, fileName);
-        return _g1255.CommentLine(MessageID.StatementInterruptedByPreprocessor) + "\r\n" + CommentHelper.CommentOut(line.Trim());
+        return ConversionProgress.CommentLine(MessageID.StatementInterruptedByPreprocessor) + "\r\n" + CommentHelper.CommentOut(line.Trim());
     }
 }
 
@@ -146,7 +146,7 @@ internal static class LineTools
         {
             if (text.StartsWith(keyword) && text.EndsWith(';') && IdentifierParser.ReadIdentifier(text, keyword.Length).Length == text.Length - keyword.Length - 1)
             {
-                _g1255._g1277(MessageID.NoNeedOfForwardClassDeclarations);
+                ConversionProgress.AddConverterComment(MessageID.NoNeedOfForwardClassDeclarations);
                 line = CommentHelper.CommentOut(line);
                 return true;
             }

@@ -18,7 +18,7 @@ namespace CPlusToPythonLogic
 
 		public static void Write(ErrorType errorType)
 		{
-			string comment = _g1255.CommentLine(errorType);
+			string comment = ConversionProgress.CommentLine(errorType);
 			if (!lineErrors.Contains(comment))
 				lineErrors.Add(comment);
 		}

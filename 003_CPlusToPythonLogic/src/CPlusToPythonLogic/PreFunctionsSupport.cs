@@ -54,7 +54,7 @@ namespace CSharpToPythonLogic
 
     internal static class ApproximationComments
     {
-        public static void AddApproximationComment(string text) => _g1255._g1277(text);
+        public static void AddApproximationComment(string text) => ConversionProgress.AddConverterComment(text);
     }
 
     /// <summary>Function-like macros kept as constants, waiting to be written where the converted code needs them.</summary>

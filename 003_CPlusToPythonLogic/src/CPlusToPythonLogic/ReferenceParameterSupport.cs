@@ -13,7 +13,7 @@ namespace Copyright_LorriVik.Exceptions
     /// <summary>Reports a conversion problem as a converter comment on the line being converted.</summary>
     internal static class ErrorLogger
     {
-        public static void ReportError(Copyright_LorriVik.Enums.ProgressStatus status) => _g1255._g1277(status);
+        public static void ReportError(Copyright_LorriVik.Enums.ProgressStatus status) => ConversionProgress.AddConverterComment(status);
     }
 }
 

@@ -67,7 +67,7 @@ internal static class AppCore
         Copyright_LorriVik_g31._g35 = fileName;
     }
 
-    public static void ShowConversionProblemWarning(ConversionProblemType problem) => _g1255._g1277(problem);
+    public static void ShowConversionProblemWarning(ConversionProblemType problem) => ConversionProgress.AddConverterComment(problem);
 
     public static void Reset()
     {

@@ -3,7 +3,7 @@ namespace CPlusPlusToCSharpConvert;
 // Converter comments of the C++ search-and-replace stage.
 internal static class Message
 {
-    public static void WriteConversionError(object error) => _g1255._g1277(error);
+    public static void WriteConversionError(object error) => ConversionProgress.AddConverterComment(error);
 
     // a line that is one of the converter's own comments
     public static bool IsConversionMessage(string line)

@@ -86,8 +86,8 @@ internal sealed class ConversionContext
         if (text.StartsWith('#'))
         {
             if (text.StartsWith("#include") || text.StartsWith("#define ") && TryReplacedMacro(text, indent, target)) return;
-            if (!(text.StartsWith("#elif") || text.StartsWith("#else") || text.StartsWith("#endif"))) _g1255._g1277(MessageID.NoPreprocessor); // one note for a whole #if block
-            _g1255._g1270(target);
+            if (!(text.StartsWith("#elif") || text.StartsWith("#else") || text.StartsWith("#endif"))) ConversionProgress.AddConverterComment(MessageID.NoPreprocessor); // one note for a whole #if block
+            ConversionProgress.FlushComments(target);
             Append(target, indent + "//" + text);
             return;
         }
@@ -157,7 +157,7 @@ internal sealed class ConversionContext
         // a local of a type parameter's type is converted while the scope tracker knows the type parameters (its default value is None)
         if (CurrentClass == null && !AtFileLevel && SymbolTable.Current.GetTypeKind(_g608.Copyright_CalnoTia_Solutions_g636(line, out _)) == TypeKind.TemplateTypeParameter)
             DeclarationConverter.ConvertLine(ref line);
-        _g1255._g1270(target);
+        ConversionProgress.FlushComments(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target) || StatementConverter.TryConvertDoLoop(line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }
         Append(target, line);
         if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent });
@@ -174,8 +174,8 @@ internal sealed class ConversionContext
         if (definition == name) Append(target, indent + "//" + text);
         if (definition == name) return true;
         if (!Options.Current.ConvertMacroConstants || isFunction && !CPlusToPythonLogic.PreFunctions.AddIfConstant(definition, name, null, true, -1, true)) return true;
-        _g1255._g1277(MessageID.MacroReplacedInLine);
-        _g1255._g1270(target);
+        ConversionProgress.AddConverterComment(MessageID.MacroReplacedInLine);
+        ConversionProgress.FlushComments(target);
         Append(target, indent + "// ORIGINAL LINE: " + text);
         return true;
     }
@@ -186,10 +186,10 @@ internal sealed class ConversionContext
     private static bool TryCommentOutDeclaration(string text, string line, StringBuilder target)
     {
         CommentHelper.RemoveOriginalCommentFromLine(ref text, out _);
-        if (Common.IsFriendDeclaration(text)) _g1255._g1277(MessageID.FriendClassesNotSupported);
-        else if (StringOps.StartsWithWord(text, "friend") && text.EndsWith(';') && Common.IsMethodSignature(text, "", false, out _)) _g1255._g1277(MessageID.TargetLanguageHasNoConceptOfFriendFunction);
+        if (Common.IsFriendDeclaration(text)) ConversionProgress.AddConverterComment(MessageID.FriendClassesNotSupported);
+        else if (StringOps.StartsWithWord(text, "friend") && text.EndsWith(';') && Common.IsMethodSignature(text, "", false, out _)) ConversionProgress.AddConverterComment(MessageID.TargetLanguageHasNoConceptOfFriendFunction);
         else if (!Common.IsDefaultedOrDeleted(text)) return false;
-        _g1255._g1270(target);
+        ConversionProgress.FlushComments(target);
         Append(target, CommentHelper.CommentOut(line));
         return true;
     }
@@ -207,12 +207,12 @@ internal sealed class ConversionContext
         List<string> kept = [];
         if (isUsing && templateParameters != null)
         {
-            _g1255._g1277(MessageID.NoEquivalentToCPlusTemplatesAliases);
+            ConversionProgress.AddConverterComment(MessageID.NoEquivalentToCPlusTemplatesAliases);
             kept.Add(CommentHelper.CommentOut(line));
         }
         else if (!typedefs.IsTypedef(ref alias, kept, inConditionalBlock, out bool handledSeparately) || handledSeparately) return false;
         if (comment.Length > 0 && kept.Count == 0) kept.Add(StringHelper.LeadingWhitespace(line) + "//" + comment);
-        _g1255._g1270(target);
+        ConversionProgress.FlushComments(target);
         foreach (string keptLine in kept) Append(target, keptLine);
         return true;
     }
@@ -223,7 +223,7 @@ internal sealed class ConversionContext
         if (!DefinitionChecks.IsEnumDefinition(text) || text.EndsWith(';') && !text.Contains('{')) return false;
         string name = EnumName(text);
         if (name.Length == 0) return false;
-        _g1255._g1270(target);
+        ConversionProgress.FlushComments(target);
         Append(target, indent + "class " + name + "(Enum):");
         var scope = new Scope { ClassName = name, Indent = indent, EnumValue = "-1" };
         int open = text.IndexOf('{'), close = text.LastIndexOf('}');
@@ -285,7 +285,7 @@ internal sealed class ConversionContext
         // a Python class cannot inherit from a type parameter (the first commit's note): the class header leaves it out
         Common.CheckInheritanceFromTypeParameter(templateParameters?.ConvertAll(parameter => new GenericParameter(parameter)), bases);
         List<string> written = bases.Where(baseName => templateParameters?.Contains(baseName) != true).ToList();
-        _g1255._g1270(target);
+        ConversionProgress.FlushComments(target);
         Append(target, indent + "class " + name + (written.Count > 0 ? "(" + string.Join(", ", written) + ")" : "") + ":");
         scopeNames.Push(name);
         CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PushTypeScope(name, templateParameters, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
@@ -306,7 +306,7 @@ internal sealed class ConversionContext
         if (pointerType == null) return false;
         pointerType.GetFunctionPointerSignature(out _, out _, out string parameters);
         string unit = CurrentClassScope?.Unit ?? _g2200._g2215;
-        _g1255._g1270(target);
+        ConversionProgress.FlushComments(target);
         Append(target, indent + "class " + name + ":");
         Append(target, indent + unit + "def invoke(self" + (parameters.Length > 0 ? ", " + parameters : "") + "):");
         Append(target, indent + unit + unit + "pass");
@@ -536,11 +536,11 @@ internal sealed class ConversionContext
         Scope classScope = className != null ? scopes.Peek() : null;
         string bodyIndent = indent + (classScope?.Unit ?? _g2200._g2215);
         ClassDeclaration fields = isConstructor ? classScope.Declaration : null;
-        _g1255._g1270(target);
+        ConversionProgress.FlushComments(target);
         if (fields?.ConstructorCount > 1)
         {
-            _g1255._g1277("There is no Python equivalent to multiple constructors:");
-            _g1255._g1270(target);
+            ConversionProgress.AddConverterComment("There is no Python equivalent to multiple constructors:");
+            ConversionProgress.FlushComments(target);
             Append(target, "// ORIGINAL LINE: " + text.TrimEnd('{').TrimEnd());
         }
         if (isStatic && className != null) Append(target, indent + "@staticmethod");

@@ -18,9 +18,9 @@ internal static class ConversionState
     public static bool IsSnippet { get; set; }
     public static string CurrentCode { get; set; } = "";
 
-    public static void StopCancelPoint() => _g1255._g1269();
-    public static void RecordNotIdiomatic(object warning) => _g1255._g1277(warning);
-    public static void ClearNotIdiomaticWarnings(StringBuilder codeLine) => _g1255._g1270(codeLine);
-    public static void RecordParseError(StringBuilder codeLine, object warning) => _g1255._g1278(codeLine, warning);
-    public static void AddWarning(List<string> lines, int index, object warning) => _g1255._g1279(lines, index, warning);
+    public static void StopCancelPoint() => ConversionProgress.CountProcessedLine();
+    public static void RecordNotIdiomatic(object warning) => ConversionProgress.AddConverterComment(warning);
+    public static void ClearNotIdiomaticWarnings(StringBuilder codeLine) => ConversionProgress.FlushComments(codeLine);
+    public static void RecordParseError(StringBuilder codeLine, object warning) => ConversionProgress.RecordFailedLine(codeLine, warning);
+    public static void AddWarning(List<string> lines, int index, object warning) => ConversionProgress.InsertCommentAbove(lines, index, warning);
 }

@@ -5,7 +5,7 @@ internal static class _g158
     {
         AppCore.Reset();
         ConversionState.IsSnippet = false;
-        _g1255.ClearPending();
+        ConversionProgress.ClearPending();
         Options.Imports.Clear();
         ConversionState.Current = new ConversionState.FileState();
         DefineConstantManager.ResetAll();

@@ -1,4 +1,4 @@
-// The kinds of conversion issue that the progress log (_g1255) writes as converter comments;
+// The kinds of conversion issue that the progress log (ConversionProgress) writes as converter comments;
 // the comment text is the name split into words.
 internal enum _g447
 {

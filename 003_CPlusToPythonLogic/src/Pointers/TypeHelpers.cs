@@ -181,8 +181,8 @@ internal enum AssumptionKind { CopyAssignment, CopyConstructor, PointerArithmeti
 internal static class ConversionNotes
 {
     /// <summary>A converter comment on the line being converted.</summary>
-    public static void Add(object note) => _g1255._g1277(note);
+    public static void Add(object note) => ConversionProgress.AddConverterComment(note);
 
     /// <summary>The message of the catalogue named like the assumption.</summary>
-    public static void AddAssumption(AssumptionKind kind) => _g1255._g1277(kind);
+    public static void AddAssumption(AssumptionKind kind) => ConversionProgress.AddConverterComment(kind);
 }

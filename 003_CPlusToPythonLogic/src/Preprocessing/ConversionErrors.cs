@@ -14,7 +14,7 @@ internal static class ConversionErrors
 
     public static void AddError(ConversionErrorType errorType, string name = "")
     {
-        string text = _g1255.MessageText(errorType).TrimEnd(':') + (name.Length > 0 ? ": " + name : "");
+        string text = ConversionProgress.MessageText(errorType).TrimEnd(':') + (name.Length > 0 ? ": " + name : "");
         if (!pending.Contains(text))
             pending.Add(text);
     }
@@ -23,7 +23,7 @@ internal static class ConversionErrors
     public static void AppendErrors(List<string> outputLines)
     {
         foreach (string text in pending)
-            outputLines.Add(_g1255.CommentLine(text));
+            outputLines.Add(ConversionProgress.CommentLine(text));
         pending.Clear();
     }
 }

@@ -17,7 +17,7 @@ namespace CPlusToPythonLogic.CodeLibraries
 
         /// <summary>Records a converter comment on the stream feature for the line being converted.</summary>
         public static void AppendToCodeBlock(CodeBlockType type) =>
-            _g1255._g1277("No equivalent to the stream's '" + featureNames[(int)type] + "' in Python's print: it was not converted");
+            ConversionProgress.AddConverterComment("No equivalent to the stream's '" + featureNames[(int)type] + "' in Python's print: it was not converted");
 
         /// <summary>A Python format field such as {0:>5.2f}; the same field printf's format specifiers become.</summary>
         public static string GetFormatString(int argumentIndex, string width, char conversion, string precision, bool isString, bool leftAlign, bool zeroPad) =>

@@ -1,7 +1,7 @@
 using System.Text;
 
 // Progress and counters of a conversion, and the converter comments waiting to be written before the next line.
-internal static class _g1255
+internal static class ConversionProgress
 {
     private static readonly List<string> pending = [];
     private static int linesProcessed, commentCount, errorCount;
@@ -63,14 +63,14 @@ internal static class _g1255
     }
 
     // record a converter comment for the line being converted
-    public static void _g1277(object issue)
+    public static void AddConverterComment(object issue)
     {
         string line = CommentLine(issue);
         if (MessageText(issue).Length > 0 && !pending.Contains(line)) pending.Add(line);
     }
 
     // write the recorded comments before the next output line
-    public static void _g1270(StringBuilder output) => Flush(output, "//");
+    public static void FlushComments(StringBuilder output) => Flush(output, "//");
 
     internal static void Flush(StringBuilder output, string commentMarker)
     {
@@ -95,7 +95,7 @@ internal static class _g1255
     }
 
     // a line that could not be converted: the comment goes out now, the caller appends the original line
-    public static void _g1278(StringBuilder output, object issue) => AppendFailedLine(output, issue, "//");
+    public static void RecordFailedLine(StringBuilder output, object issue) => AppendFailedLine(output, issue, "//");
 
     internal static void AppendFailedLine(StringBuilder output, object issue, string commentMarker)
     {
@@ -106,7 +106,7 @@ internal static class _g1255
     }
 
     // insert a converter comment above the line at index, with that line's indentation
-    public static void _g1279(List<string> lines, int index, object issue)
+    public static void InsertCommentAbove(List<string> lines, int index, object issue)
     {
         if (MessageText(issue).Length == 0) return;
         string indent = index < lines.Count ? StringHelper.LeadingWhitespace(lines[index]) : "";
@@ -115,24 +115,24 @@ internal static class _g1255
     }
 
     // progress: one more line processed
-    public static void _g1269() => linesProcessed++;
+    public static void CountProcessedLine() => linesProcessed++;
 
     // new folder conversion: counters back to zero
-    public static void Copyright_LorriVik_g1268()
+    public static void ResetCounters()
     {
         linesProcessed = commentCount = errorCount = 0;
         pending.Clear();
     }
 
-    public static void Copyright_LorriVik_g1265(ref int successCount, ref int commentCount, ref int conversionErrorCount)
+    public static void GetCounts(ref int successCount, ref int commentCount, ref int conversionErrorCount)
     {
         successCount = Math.Max(0, linesProcessed - errorCount);
-        commentCount = _g1255.commentCount;
+        commentCount = ConversionProgress.commentCount;
         conversionErrorCount = errorCount;
     }
 
     // summary shown after a conversion
-    public static string _g1285 =>
+    public static string SummaryText =>
         "Conversion complete: " + commentCount + " converter comment" + (commentCount == 1 ? "" : "s") +
         (errorCount > 0 ? ", " + errorCount + " line" + (errorCount == 1 ? "" : "s") + " could not be converted" : "") + ".";
 }
