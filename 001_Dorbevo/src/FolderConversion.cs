@@ -55,7 +55,7 @@ internal static class FolderConversion
 			_g2670.Copyright_LorriVik_g2678 = sourceFolder;
 
 			ConversionProgress.ResetCounters();
-			_g158._g3();
+			ConversionReset.ClearPreviousConversion();
 			HeaderPreprocessor.Reset();
 
 			List<string> itr_fileSearchPatterns = new List<string>();

@@ -52,7 +52,7 @@ internal static class SnippetConverter {
         result = new ConversionResult();
 
         try {
-            _g158._g3();
+            ConversionReset.ClearPreviousConversion();
             HeaderPreprocessor.Reset();
             HeaderPreprocessor.PreprocessResult preprocessed = await HeaderPreprocessor.PreprocessCode(sourceCode, sourceFileName, targetFileName);
 
@@ -70,7 +70,7 @@ internal static class SnippetConverter {
             try {
                 Copyright_LorriVik_g31._g40 = true;
 
-                _g158._g3();
+                ConversionReset.ClearPreviousConversion();
                 HeaderPreprocessor.Reset();
 
                 if (sourceCode == _g1288._g1298() || sourceCode == _g1288._g1297()) {

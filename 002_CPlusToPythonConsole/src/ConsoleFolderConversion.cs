@@ -22,7 +22,7 @@ internal static class ConsoleFolderConversion
         _g2670.Copyright_LorriVik_g2680 = targetFolder;
         _g2670.Copyright_LorriVik_g2678 = sourceFolder;
         ConversionProgress.ResetCounters();
-        _g158._g3();
+        ConversionReset.ClearPreviousConversion();
         PreprocessorPass.Clear();
 
         List<string> files = new();

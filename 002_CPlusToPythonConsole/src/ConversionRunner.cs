@@ -27,7 +27,7 @@ internal static class ConversionRunner
 
         try
         {
-            _g158._g3();
+            ConversionReset.ClearPreviousConversion();
             PreprocessorPass.Clear();
             PreprocessorPass.PostPreprocessResult convertedCppRes =
                 PreprocessorPass.ProcessCppTextForPreprocessing(sourceCode, fileName, directory);

@@ -4,7 +4,7 @@ internal static class Converted
 {
     internal static string Python(string source, string fileName = "")
     {
-        _g158._g3();
+        ConversionReset.ClearPreviousConversion();
         var converter = new CppToPythonConverter(source, fileName.Length == 0, fileName, false);
         converter.Convert();
         return converter.ConvertedCode;

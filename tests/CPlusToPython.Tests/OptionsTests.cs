@@ -155,7 +155,7 @@ public class FoundationTests
     [Fact]
     public void PendingCommentsAreWrittenBeforeTheLineAndFailedLinesAreFlagged()
     {
-        _g158._g3();
+        ConversionReset.ClearPreviousConversion();
         var output = new StringBuilder("a = 1");
         ConversionProgress.AddConverterComment("There is no preprocessor in Python:");
         ConversionProgress.AddConverterComment("There is no preprocessor in Python:");
@@ -187,7 +187,7 @@ public class MainPassStructureTests
     // a snippet conversion: main pass, then final pass without the line limit
     private static string Convert(string source, out bool foundEntryPoint)
     {
-        _g158._g3();
+        ConversionReset.ClearPreviousConversion();
         ConversionState.IsSnippet = true;
         try
         {
@@ -221,7 +221,7 @@ public class MainPassStructureTests
     [Fact]
     public void FileOutputStopsAtTheFreeEditionLineLimit()
     {
-        _g158._g3();
+        ConversionReset.ClearPreviousConversion();
         string code = string.Join("\r\n", Enumerable.Range(1, AppCore.FreeEditionLineLimit + 20).Select(i => "x" + i + " = " + i));
         string result = FinalPass.Execute(code, "file.cpp");
         Assert.StartsWith(AppCore.LimitedEditionNotice, result);

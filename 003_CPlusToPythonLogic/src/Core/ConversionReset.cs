@@ -1,7 +1,7 @@
 // Start of a new conversion: clears what the previous conversion left behind.
-internal static class _g158
+internal static class ConversionReset
 {
-    public static void _g3()
+    public static void ClearPreviousConversion()
     {
         AppCore.Reset();
         ConversionState.IsSnippet = false;
