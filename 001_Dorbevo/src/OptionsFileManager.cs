@@ -26,7 +26,7 @@ internal static class OptionsFileManager
 		}
 		else
 		{
-			_g1912.Copyright_LorriVik_g1944();
+			OptionsStore.ResetToDefaults();
 		}
 
 		TraceLog.LogMessage("- InitializeOptions");
@@ -63,14 +63,14 @@ internal static class OptionsFileManager
 	#region SaveOptions
 	public static void SaveOptions()
 	{
-		FileOperations.WriteTextFile(_optionsFilePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+		FileOperations.WriteTextFile(_optionsFilePath, OptionsStore.OptionsText, System.Text.Encoding.UTF8);
 	}
 	#endregion
 
 	#region SaveOptions
 	public static void SaveOptions(string filePath)
 	{
-		FileOperations.WriteTextFile(filePath, _g1912.Copyright_LorriVik_g1946, System.Text.Encoding.UTF8);
+		FileOperations.WriteTextFile(filePath, OptionsStore.OptionsText, System.Text.Encoding.UTF8);
 	}
 	#endregion
 
@@ -84,7 +84,7 @@ internal static class OptionsFileManager
 			MakeOptionsFileBackup();
 			string optionsText;
 			FileOperations.ReadOptionsFile(filePath, out optionsText);
-			return _g1912.Copyright_LorriVik_g1945(optionsText, ref optionsChanged);
+			return OptionsStore.LoadOptionsText(optionsText, ref optionsChanged);
 		}
 
 		return false;

@@ -253,7 +253,7 @@ path = relativePath;
 }
 if (! (found))
 {
-foreach (string libraryFolder in _g1912.Copyright_LorriVik_g2021)
+foreach (string libraryFolder in OptionsStore.IncludeFolders)
 {
 string folder=libraryFolder.TrimEnd('\\').TrimEnd('/');
 if (_g1622._g1629(folder,@".."))

@@ -131,14 +131,14 @@ public static partial class _g468
     }
     public static void ApplyReplacements(System.Collections.Generic.List<string> lines)
     {
-        if (_g1912.Copyright_LorriVik_g1641.Count > 0)
+        if (OptionsStore.StringReplacements.Count > 0)
         {
             for (var i = 0; i < lines.Count; i++)
             {
                 if (lines[i].Length > 0)
                 {
                     var line = lines[i];
-                    if (_g1912.Copyright_LorriVik_g1641._g1642(ref line))
+                    if (OptionsStore.StringReplacements._g1642(ref line))
                     {
                         lines[i] = line;
                     }

@@ -42,7 +42,7 @@ public class DesktopConversionTests
     [InlineData( Sample.DefinesSample, "# ORIGINAL LINE: #define MAX_TEST(y, z)y>z?y:z" )]
     public async Task SampleConvertsIntoTheConvertedBox( Sample sample, string expected )
     {
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         winMain main = ShowMainWindow();
         Task conversion = SnippetConverter.ConvertSample( sample, true );
         while (!conversion.IsCompleted)
@@ -79,7 +79,7 @@ public class DesktopConversionTests
     [AvaloniaFact]
     public async Task FolderWithAHeaderAndTwoSourcesConvertsIntoItsTree()
     {
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         string root = Path.Combine( Path.GetTempPath(), "desktop_folder_" + System.Guid.NewGuid().ToString( "N" ) );
         string source = Path.Combine( root, "src" ), target = Path.Combine( root, "out" );
         Directory.CreateDirectory( Path.Combine( source, "sub" ) );
@@ -119,7 +119,7 @@ public class DesktopConversionTests
     [AvaloniaFact]
     public async Task HeaderAndItsSourceFileConvertTheSameInBothPrograms()
     {
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         string root = Path.Combine( Path.GetTempPath(), "desktop_headers_" + System.Guid.NewGuid().ToString( "N" ) );
         string source = Path.Combine( root, "src" ), desktop = Path.Combine( root, "desktop" ), console = Path.Combine( root, "console" );
         Directory.CreateDirectory( source );

@@ -45,38 +45,38 @@ public class DesktopTests
     [Fact]
     public void OptionsExportedAndImportedBackAreEqual()
     {
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         Options.Python.SwitchToMatchCase = true;
         Options.CPlusPlus.FileExtensions = ".cpp;.h;.ipp";
-        _g1912.Copyright_LorriVik_g1641.Add( new _g420( "printf", "print", true ) );
-        _g1912._g1962.Add( new CPlusToPythonLogic.FunctionReplacementData( "strlen", "", 1, 1, false, true, "len", "", 0 ) );
-        _g1912.Copyright_LorriVik_g2021.Add( "/usr/include/extra" );
+        OptionsStore.StringReplacements.Add( new _g420( "printf", "print", true ) );
+        OptionsStore.FunctionReplacements.Add( new CPlusToPythonLogic.FunctionReplacementData( "strlen", "", 1, 1, false, true, "len", "", 0 ) );
+        OptionsStore.IncludeFolders.Add( "/usr/include/extra" );
         Options.Renamer.MethodNames["GetCount"] = "get_count";
         _g2200._g2215 = "\t";
         ProjConsoleHandling.IncludeFilesToProcess.Add( "vector" );
-        string exported = _g1912.Copyright_LorriVik_g1946;
+        string exported = OptionsStore.OptionsText;
         string path = System.IO.Path.Combine( System.IO.Path.GetTempPath(), "desktop_test_" + System.Guid.NewGuid().ToString( "N" ) + OptionsFileManager.OptionsFileExtension );
         try
         {
             OptionsFileManager.SaveOptions( path );
-            _g1912.Copyright_LorriVik_g1944();
-            Assert.NotEqual( exported, _g1912.Copyright_LorriVik_g1946 );
+            OptionsStore.ResetToDefaults();
+            Assert.NotEqual( exported, OptionsStore.OptionsText );
 
             Assert.True( OptionsFileManager.ImportOptions( path ) );
-            Assert.Equal( exported, _g1912.Copyright_LorriVik_g1946 );
+            Assert.Equal( exported, OptionsStore.OptionsText );
             Assert.False( OptionsFileManager.ImportOptions( System.IO.Path.ChangeExtension( path, ".dat" ) ) );
         }
         finally
         {
             System.IO.File.Delete( path );
-            _g1912.Copyright_LorriVik_g1944();
+            OptionsStore.ResetToDefaults();
         }
     }
 
     [AvaloniaFact]
     public void MiscellaneousOptionsOkPathChangesTheConversion()
     {
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         string source = "typedef int BOOL;\r\nBOOL same(BOOL b)\r\n{\r\n    BOOL c;\r\n    return b;\r\n}\r\n";
         Assert.DoesNotContain( "c = 0", Converted.Python( source ) );
 
@@ -92,14 +92,14 @@ public class DesktopTests
         }
         finally
         {
-            _g1912.Copyright_LorriVik_g1944();
+            OptionsStore.ResetToDefaults();
         }
     }
 
     [AvaloniaFact]
     public void CustomStringReplacementAddedInItsDialogChangesTheConversion()
     {
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         winCustomStringReplacements window = (winCustomStringReplacements)UserInterface.GetOptionsWindow( "Custom String Replacements" );
         window.Show();
         Click( window.FindControl<Button>( "cmdAdd" ) );
@@ -116,14 +116,14 @@ public class DesktopTests
         }
         finally
         {
-            _g1912.Copyright_LorriVik_g1944();
+            OptionsStore.ResetToDefaults();
         }
     }
 
     [AvaloniaFact]
     public void NameGivenInNamingConventionsChangesTheConversion()
     {
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         winNamingConventions window = (winNamingConventions)UserInterface.GetOptionsWindow( "Naming Conventions" );
         window.Show();
         window.FindControl<TabControl>( "tabNames" ).SelectedIndex = 1;
@@ -141,7 +141,7 @@ public class DesktopTests
         }
         finally
         {
-            _g1912.Copyright_LorriVik_g1944();
+            OptionsStore.ResetToDefaults();
         }
     }
 }

@@ -7,8 +7,8 @@ using Xunit;
 [Collection("Options")]
 public class OptionsTests : IDisposable
 {
-    public OptionsTests() => _g1912.Copyright_LorriVik_g1944();
-    public void Dispose() => _g1912.Copyright_LorriVik_g1944();
+    public OptionsTests() => OptionsStore.ResetToDefaults();
+    public void Dispose() => OptionsStore.ResetToDefaults();
 
     [Fact]
     public void DefaultsFollowTheOptionsDialogHelp()
@@ -46,14 +46,14 @@ public class OptionsTests : IDisposable
         Options.CPlusPlus.ExpandMacrosInline = false;
         Options.CPlusPlus.FileExtensions = ".cpp;.h\t;x";
         _g2200._g2215 = "  ";
-        _g1912.Copyright_LorriVik_g1641.Add(new _g420("NULL", "None", true));
-        _g1912._g1962.Add(new CPlusToPythonLogic.FunctionReplacementData("strlen", "std", 1, 1, false, true, "len", "", 0));
-        _g1912.Copyright_LorriVik_g2021.Add(@"C:\include\path");
-        string text = _g1912.Copyright_LorriVik_g1946;
+        OptionsStore.StringReplacements.Add(new _g420("NULL", "None", true));
+        OptionsStore.FunctionReplacements.Add(new CPlusToPythonLogic.FunctionReplacementData("strlen", "std", 1, 1, false, true, "len", "", 0));
+        OptionsStore.IncludeFolders.Add(@"C:\include\path");
+        string text = OptionsStore.OptionsText;
 
-        _g1912.Copyright_LorriVik_g1944();
+        OptionsStore.ResetToDefaults();
         bool changed = false;
-        Assert.True(_g1912.Copyright_LorriVik_g1945(text, ref changed));
+        Assert.True(OptionsStore.LoadOptionsText(text, ref changed));
 
         Assert.True(changed);
         Assert.True(Options.GeneralSettings.KeepConsoleOpen);
@@ -61,13 +61,13 @@ public class OptionsTests : IDisposable
         Assert.Equal(".cpp;.h\t;x", Options.CPlusPlus.FileExtensions);
         Assert.Equal("  ", _g2200._g2215);
         string line = "if (p == NULL || NULLABLE)";
-        Assert.True(_g1912.Copyright_LorriVik_g1641._g1642(ref line));
+        Assert.True(OptionsStore.StringReplacements._g1642(ref line));
         Assert.Equal("if (p == None || NULLABLE)", line);
-        Assert.Equal("len", _g1912._g1962.Single()._replacementMember);
-        Assert.Equal(@"C:\include\path", _g1912.Copyright_LorriVik_g2021.Single());
+        Assert.Equal("len", OptionsStore.FunctionReplacements.Single()._replacementMember);
+        Assert.Equal(@"C:\include\path", OptionsStore.IncludeFolders.Single());
 
         changed = true;
-        Assert.True(_g1912.Copyright_LorriVik_g1945(text, ref changed));
+        Assert.True(OptionsStore.LoadOptionsText(text, ref changed));
         Assert.False(changed);
     }
 
@@ -76,7 +76,7 @@ public class OptionsTests : IDisposable
     {
         Options.Python.IncludeTypeHints = true;
         bool changed = false;
-        Assert.False(_g1912.Copyright_LorriVik_g1945("IncludeTypeHints=False", ref changed));
+        Assert.False(OptionsStore.LoadOptionsText("IncludeTypeHints=False", ref changed));
         Assert.True(Options.Python.IncludeTypeHints);
     }
 

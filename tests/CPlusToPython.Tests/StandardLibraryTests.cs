@@ -40,18 +40,18 @@ public class StandardLibraryOptionTests
     [InlineData(false, true, "", "n = std::strlen(s);", "n = std::strlen(s);")]
     public void FreeFunctionReplacementIsApplied(bool instance, bool method, string namespaceName, string line, string expected)
     {
-        _g1912._g1962.Clear();
-        _g1912._g1962.Add(new FunctionReplacementData("strlen", namespaceName, 1, 1, instance, method, "Length", "Text", 1));
+        OptionsStore.FunctionReplacements.Clear();
+        OptionsStore.FunctionReplacements.Add(new FunctionReplacementData("strlen", namespaceName, 1, 1, instance, method, "Length", "Text", 1));
         CallConverter.ConvertCalls(ref line);
-        _g1912._g1962.Clear();
+        OptionsStore.FunctionReplacements.Clear();
         Assert.Equal(expected, line);
     }
 
     [Fact]
     public void ReplacementOfAFunctionTheConverterMapsReplacesTheWholeCall()
     {
-        _g1912._g1962.Clear();
-        _g1912._g1962.Add(new FunctionReplacementData("sqrt", "", 1, 1, false, true, "sq_root", "MyMath", 0));
+        OptionsStore.FunctionReplacements.Clear();
+        OptionsStore.FunctionReplacements.Add(new FunctionReplacementData("sqrt", "", 1, 1, false, true, "sq_root", "MyMath", 0));
         try
         {
             string python = Converted.Python("double root(double x)\r\n{\r\n    return sqrt(x);\r\n}", "root.cpp");
@@ -60,20 +60,20 @@ public class StandardLibraryOptionTests
         }
         finally
         {
-            _g1912._g1962.Clear();
+            OptionsStore.FunctionReplacements.Clear();
         }
     }
 
     [Fact]
     public void FreeFunctionReplacementNeedsTheExpectedArgumentCount()
     {
-        _g1912._g1962.Clear();
-        _g1912._g1962.Add(new FunctionReplacementData("strlen", "", 1, 1, true, false, "Length", "", 1));
+        OptionsStore.FunctionReplacements.Clear();
+        OptionsStore.FunctionReplacements.Add(new FunctionReplacementData("strlen", "", 1, 1, true, false, "Length", "", 1));
         Assert.True(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 1));
         Assert.False(ConversionMethodsReplacementFunctions.FunctionShouldBeReplaced("strlen", 2));
         string line = "n = strlen(s, 4);";
         CallConverter.ConvertCalls(ref line);
-        _g1912._g1962.Clear();
+        OptionsStore.FunctionReplacements.Clear();
         Assert.Equal("n = strlen(s, 4);", line);
     }
 }

@@ -8,8 +8,8 @@ namespace Dorbevo
         // the free function replacements kept in the options (saved with them)
         public static void SaveFreeFunctionReplacementList( List<FunctionReplacementData> replacements )
         {
-            _g1912._g1962.Clear();
-            _g1912._g1962.AddRange( replacements );
+            OptionsStore.FunctionReplacements.Clear();
+            OptionsStore.FunctionReplacements.AddRange( replacements );
         }
     }
 

@@ -8,7 +8,7 @@ namespace Dorbevo;
 // Edits how #include files are found and processed, and the additional folders searched for them.
 partial class winCPlusSourceHeaders : OptionsWindow
 {
-    private readonly ObservableCollection<string> _folders = new ObservableCollection<string>( _g1912.Copyright_LorriVik_g2021 );
+    private readonly ObservableCollection<string> _folders = new ObservableCollection<string>( OptionsStore.IncludeFolders );
 
     public winCPlusSourceHeaders()
     {
@@ -46,8 +46,8 @@ partial class winCPlusSourceHeaders : OptionsWindow
         Options.processIncludeFilesByName = chkProcessIncludeFilesByName.IsChecked == true;
         Options.askForIncludeFilesNotFound = chkAskForIncludeFilesNotFound.IsChecked == true;
         Options.flagIncludedFileName = chkFlagIncludedFileName.IsChecked == true;
-        _g1912.Copyright_LorriVik_g2021.Clear();
-        _g1912.Copyright_LorriVik_g2021.AddRange( _folders );
+        OptionsStore.IncludeFolders.Clear();
+        OptionsStore.IncludeFolders.AddRange( _folders );
         CloseWithOK();
     }
 

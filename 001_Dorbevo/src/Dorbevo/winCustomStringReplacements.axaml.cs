@@ -40,12 +40,12 @@ partial class winCustomStringReplacements : OptionsWindow
     void cmdOK_Click( object sender, RoutedEventArgs e )
     {
         grdReplacements.CommitEdit();
-        _g1912.Copyright_LorriVik_g1641.Clear();
+        OptionsStore.StringReplacements.Clear();
         foreach (_g420 replacement in _viewModel._stringReplacementList)
         {
             if (replacement._textToReplace.Length > 0)
             {
-                _g1912.Copyright_LorriVik_g1641.Add( replacement );
+                OptionsStore.StringReplacements.Add( replacement );
             }
         }
         CloseWithOK();

@@ -6,7 +6,7 @@ namespace AvaloniaMVVM.ViewModels
 
         public CustomStringReplacementsViewModel()
         {
-            _stringReplacementList = new System.Collections.ObjectModel.ObservableCollection<_g420>(_g1912.Copyright_LorriVik_g1641);
+            _stringReplacementList = new System.Collections.ObjectModel.ObservableCollection<_g420>(OptionsStore.StringReplacements);
         }
     }
 }

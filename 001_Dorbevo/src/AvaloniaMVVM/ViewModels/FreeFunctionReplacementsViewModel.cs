@@ -6,7 +6,7 @@ namespace AvaloniaMVVM.ViewModels
 
         public FreeFunctionReplacementsViewModel()
         {
-            _freeFunctionReplacementList = new System.Collections.ObjectModel.ObservableCollection<CPlusToPythonLogic.FunctionReplacementData>(_g1912._g1962);
+            _freeFunctionReplacementList = new System.Collections.ObjectModel.ObservableCollection<CPlusToPythonLogic.FunctionReplacementData>(OptionsStore.FunctionReplacements);
         }
 
         public void SortList()

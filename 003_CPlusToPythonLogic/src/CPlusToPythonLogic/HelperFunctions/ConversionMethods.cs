@@ -4,7 +4,7 @@ using System.Linq;
 /// <summary>The user's replacements for library free functions, as the options store holds them (free function replacements dialog, options file).</summary>
 internal static class ConversionMethods
 {
-    public static IEnumerable<CSharpFunctionConversion> conversions => _g1912._g1962.Select(f => new CSharpFunctionConversion(f._functionToReplace, f._functionNamespace,
+    public static IEnumerable<CSharpFunctionConversion> conversions => OptionsStore.FunctionReplacements.Select(f => new CSharpFunctionConversion(f._functionToReplace, f._functionNamespace,
         f._minExpectedArguments, f._maxExpectedArguments, f._isInstanceMember, f._isMethod, f._replacementMember, f._staticMemberClassName, f._positionOfArgumentBecomingInstance));
 }
 

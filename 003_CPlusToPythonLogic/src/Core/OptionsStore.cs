@@ -2,11 +2,11 @@ using System.Reflection;
 using System.Text;
 
 // The options store: defaults, the options file text (save and load), the replacement lists and the include folders.
-internal static class _g1912
+internal static class OptionsStore
 {
-    public static readonly CustomStringReplacementList Copyright_LorriVik_g1641 = [];
-    public static readonly List<CPlusToPythonLogic.FunctionReplacementData> _g1962 = [];
-    public static readonly List<string> Copyright_LorriVik_g2021 = [];
+    public static readonly CustomStringReplacementList StringReplacements = [];
+    public static readonly List<CPlusToPythonLogic.FunctionReplacementData> FunctionReplacements = [];
+    public static readonly List<string> IncludeFolders = [];
 
     private const string OptionsSection = "[Options]", StringSection = "[CustomStringReplacements]",
         FunctionSection = "[FreeFunctionReplacements]", FolderSection = "[AdditionalIncludeFolders]",
@@ -20,32 +20,32 @@ internal static class _g1912
         typeof(Options).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
             .Where(f => !f.IsLiteral && !f.IsInitOnly && (f.FieldType == typeof(bool) || f.FieldType == typeof(string)));
 
-    public static void Copyright_LorriVik_g1944()
+    public static void ResetToDefaults()
     {
         Options.SetDefaults();
-        Copyright_LorriVik_g1641.Clear();
-        _g1962.Clear();
-        Copyright_LorriVik_g2021.Clear();
+        StringReplacements.Clear();
+        FunctionReplacements.Clear();
+        IncludeFolders.Clear();
         foreach (var names in NameLists) names.Clear();
         ProjConsoleHandling.IncludeFilesToProcess.Clear();
     }
 
-    public static string Copyright_LorriVik_g1946
+    public static string OptionsText
     {
         get
         {
             var sb = new StringBuilder(OptionsSection + "\r\n");
             foreach (FieldInfo f in Settings) sb.Append(f.Name + "=" + Escape(Convert.ToString(f.GetValue(null))) + "\r\n");
             sb.Append(StringSection + "\r\n");
-            foreach (_g420 r in Copyright_LorriVik_g1641)
+            foreach (_g420 r in StringReplacements)
                 sb.Append(Join(r._textToReplace, r._replacementText, r._matchWholeWord.ToString()) + "\r\n");
             sb.Append(FunctionSection + "\r\n");
-            foreach (CPlusToPythonLogic.FunctionReplacementData f in _g1962)
+            foreach (CPlusToPythonLogic.FunctionReplacementData f in FunctionReplacements)
                 sb.Append(Join(f._functionToReplace, f._functionNamespace, f._minExpectedArguments.ToString(), f._maxExpectedArguments.ToString(),
                     f._isInstanceMember.ToString(), f._isMethod.ToString(), f._replacementMember, f._staticMemberClassName,
                     f._positionOfArgumentBecomingInstance.ToString()) + "\r\n");
             sb.Append(FolderSection + "\r\n");
-            foreach (string folder in Copyright_LorriVik_g2021) sb.Append(Escape(folder) + "\r\n");
+            foreach (string folder in IncludeFolders) sb.Append(Escape(folder) + "\r\n");
             sb.Append(NameSection + "\r\n");
             for (int kind = 0; kind < 3; kind++)
                 foreach (var pair in NameLists[kind]) sb.Append(Join(kind.ToString(), pair.Key, pair.Value) + "\r\n");
@@ -56,12 +56,12 @@ internal static class _g1912
     }
 
     // load the options text; settings it does not name keep their defaults. False when the text is no options text.
-    public static bool Copyright_LorriVik_g1945(string text, ref bool optionsChanged)
+    public static bool LoadOptionsText(string text, ref bool optionsChanged)
     {
         string[] lines = (text ?? "").Replace("\r\n", "\n").Split('\n');
         if (lines.Length == 0 || lines[0].Trim() != OptionsSection) return false;
-        string before = Copyright_LorriVik_g1946;
-        Copyright_LorriVik_g1944();
+        string before = OptionsText;
+        ResetToDefaults();
         var settings = Settings.ToDictionary(f => f.Name);
         string section = OptionsSection;
         foreach (string raw in lines.Skip(1))
@@ -82,14 +82,14 @@ internal static class _g1912
                     }
                     break;
                 case StringSection when parts.Length >= 3:
-                    Copyright_LorriVik_g1641.Add(new _g420(parts[0], parts[1], bool.Parse(parts[2])));
+                    StringReplacements.Add(new _g420(parts[0], parts[1], bool.Parse(parts[2])));
                     break;
                 case FunctionSection when parts.Length >= 9:
-                    _g1962.Add(new CPlusToPythonLogic.FunctionReplacementData(parts[0], parts[1], int.Parse(parts[2]), int.Parse(parts[3]), bool.Parse(parts[4]),
+                    FunctionReplacements.Add(new CPlusToPythonLogic.FunctionReplacementData(parts[0], parts[1], int.Parse(parts[2]), int.Parse(parts[3]), bool.Parse(parts[4]),
                         bool.Parse(parts[5]), parts[6], parts[7], int.Parse(parts[8])));
                     break;
                 case FolderSection:
-                    Copyright_LorriVik_g2021.Add(parts[0]);
+                    IncludeFolders.Add(parts[0]);
                     break;
                 case NameSection when parts.Length >= 3 && int.TryParse(parts[0], out int kind) && kind is >= 0 and < 3:
                     NameLists[kind][parts[1]] = parts[2];
@@ -99,7 +99,7 @@ internal static class _g1912
                     break;
             }
         }
-        optionsChanged = Copyright_LorriVik_g1946 != before;
+        optionsChanged = OptionsText != before;
         return true;
     }
 
