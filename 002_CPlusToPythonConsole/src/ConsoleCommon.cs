@@ -77,7 +77,7 @@ internal static class ConsoleCommon
                 Console.WriteLine();
 
                 foreach (string s in _g1654._g1690(
-                             _g2200._g2235.Replace("\n\n", "\n"), '\n', false))
+                             OutputFormatting.ConsoleExamplesText.Replace("\n\n", "\n"), '\n', false))
                 {
                     Console.WriteLine(s);
                 }

@@ -93,11 +93,11 @@ internal sealed class CppToPythonConverter
             code += "\r\nif __name__ == \"__main__\":";
             if (passArgsToMain)
             {
-                code += "\r\n" + _g2200._g2215 + "main([])";
+                code += "\r\n" + OutputFormatting.IndentText + "main([])";
             }
             else
             {
-                code += "\r\n" + _g2200._g2215 + "main()";
+                code += "\r\n" + OutputFormatting.IndentText + "main()";
             }
         }
 

@@ -272,7 +272,7 @@ internal static class GlobalScopeVariables
             return "";
         string text = "class Globals:";
         foreach (var (name, value) in declarations)
-            text += "\r\n" + _g2200._g2215 + name + " = " + value;
+            text += "\r\n" + OutputFormatting.IndentText + name + " = " + value;
         return text;
     }
 

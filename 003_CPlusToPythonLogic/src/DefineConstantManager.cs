@@ -114,7 +114,7 @@ public static class DefineConstantManager
                     }
                     foreach (DefineConstantManager.DefineItem item in allDefines[key])
                     {
-                        sb.Append("\r\n" + _g2200._g2215 + item.Definition);
+                        sb.Append("\r\n" + OutputFormatting.IndentText + item.Definition);
                     }
                 }
                 return sb.ToString();

@@ -20,7 +20,7 @@ internal static class LambdaStatements
             // a lambda written on one line: its body goes on lines of its own, as the cleanup pass writes the others
             string indent0 = StringHelper.LeadingWhitespace(line);
             lines.Insert(lineIndex + 1, indent0 + "{");
-            lines.Insert(lineIndex + 2, indent0 + _g2200._g2215 + line.Substring(brace + 1, braceEnd - brace - 1).Trim());
+            lines.Insert(lineIndex + 2, indent0 + OutputFormatting.IndentText + line.Substring(brace + 1, braceEnd - brace - 1).Trim());
             lines.Insert(lineIndex + 3, indent0 + line.Substring(braceEnd).Trim());
             line = line.Substring(0, brace).TrimEnd();
         }

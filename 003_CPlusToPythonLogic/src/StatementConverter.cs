@@ -63,7 +63,7 @@ internal static class StatementConverter
         // the end of a do-while loop: 'while (c);' leaves the 'while True:' loop when c is false
         if (keyword == "while" && body.Length == 0 && text.EndsWith(';'))
         {
-            line = indent + _g2200._g2215 + "if not (" + condition + "):\r\n" + indent + _g2200._g2215 + _g2200._g2215 + "break";
+            line = indent + OutputFormatting.IndentText + "if not (" + condition + "):\r\n" + indent + OutputFormatting.IndentText + OutputFormatting.IndentText + "break";
             return;
         }
         string header;
@@ -177,7 +177,7 @@ internal static class StatementConverter
         List<string> increments = StringHelper.SplitTopLevel(parts[2], ',', false).FindAll(increment => increment.Trim().Length > 0).ConvertAll(increment => increment.Trim() + ";");
         string test = parts[1].Trim().Length > 0 ? parts[1].Trim() : "true";
         CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, _g1815.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
-            string.Join("\r\n" + indent + _g2200._g2215, increments));
+            string.Join("\r\n" + indent + OutputFormatting.IndentText, increments));
         if (output.Length > 0 && output[0] == '\r')
             output.Remove(0, 2);
         return true;

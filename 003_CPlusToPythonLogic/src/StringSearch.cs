@@ -127,7 +127,7 @@ internal static class StringUtility
 
 internal static class PythonIndentation
 {
-    public static string IndentUnit => _g2200._g2215;
+    public static string IndentUnit => OutputFormatting.IndentText;
 
     public static string GetIndent(string line) => CPlusTypeConversion.CPlusLeadingWhitespace(line);
 

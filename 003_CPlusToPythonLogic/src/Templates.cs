@@ -56,7 +56,7 @@ internal static class PointerText
 internal static class Indent
 {
     // one level of indentation in the statement list
-    internal static string Single => _g2200._g2215;
+    internal static string Single => OutputFormatting.IndentText;
 }
 
 internal static class CppExpressions

@@ -69,7 +69,7 @@ internal static class _g1654
     public static string _g1715(int count, string text) => StringHelper.Repeat(count, text);
 
     // indentation of the given depth
-    public static string _g1717(int depth) => StringHelper.Repeat(depth, _g2200._g2215);
+    public static string _g1717(int depth) => StringHelper.Repeat(depth, OutputFormatting.IndentText);
 
     /// <summary>Indents every non-empty line of the text by the given number of spaces.</summary>
     public static string Copyright_LorriVik_g1721(string text, int spaces)

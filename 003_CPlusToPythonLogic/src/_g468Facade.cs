@@ -168,9 +168,9 @@ public static partial class _g468
 					string indent = StringHelper.LeadingWhitespace(line);
 					string firstWord = IdentifierParser.ReadIdentifier(first.TrimStart(), 0);
 					if (first.Trim() == "{" || firstWord is "if" or "else" or "while" or "for" or "do" && !first.TrimEnd().EndsWith(';') && !rest.StartsWith('{'))
-						indent += _g2200._g2215;
-					else if ((rest.StartsWith('}') || IdentifierParser.ReadIdentifier(rest, 0) == "else") && indent.EndsWith(_g2200._g2215))
-						indent = indent.Substring(0, indent.Length - _g2200._g2215.Length);
+						indent += OutputFormatting.IndentText;
+					else if ((rest.StartsWith('}') || IdentifierParser.ReadIdentifier(rest, 0) == "else") && indent.EndsWith(OutputFormatting.IndentText))
+						indent = indent.Substring(0, indent.Length - OutputFormatting.IndentText.Length);
 					lines[i] = first;
 					lines.Insert(i + 1, indent + rest);
 					continue;

@@ -4,7 +4,7 @@ using Xunit;
 [Collection("Passes")]
 public class DeclarationWiringTests
 {
-    public DeclarationWiringTests() => _g2200._g2215 = "    ";
+    public DeclarationWiringTests() => OutputFormatting.IndentText = "    ";
 
     private static string ConvertFile(string code) => Converted.Python(code, "main.cpp");
 

@@ -52,7 +52,7 @@ public class DesktopTests
         OptionsStore.FunctionReplacements.Add( new CPlusToPythonLogic.FunctionReplacementData( "strlen", "", 1, 1, false, true, "len", "", 0 ) );
         OptionsStore.IncludeFolders.Add( "/usr/include/extra" );
         Options.Renamer.MethodNames["GetCount"] = "get_count";
-        _g2200._g2215 = "\t";
+        OutputFormatting.IndentText = "\t";
         ProjConsoleHandling.IncludeFilesToProcess.Add( "vector" );
         string exported = OptionsStore.OptionsText;
         string path = System.IO.Path.Combine( System.IO.Path.GetTempPath(), "desktop_test_" + System.Guid.NewGuid().ToString( "N" ) + OptionsFileManager.OptionsFileExtension );

@@ -4,7 +4,7 @@ using Xunit;
 [Collection("Passes")]
 public class ExpressionCastTests
 {
-    public ExpressionCastTests() => _g2200._g2215 = "    ";
+    public ExpressionCastTests() => OutputFormatting.IndentText = "    ";
 
     [Theory]
     [InlineData("x = static_cast<int>(a + b);", "x = int(a + b)")]

@@ -10,7 +10,7 @@ public class PassesCollection { }
 public class FinalPassTests
 {
     // other tests change the indentation option
-    public FinalPassTests() => _g2200._g2215 = "    ";
+    public FinalPassTests() => OutputFormatting.IndentText = "    ";
 
     private static string Final(string code, bool snippet)
     {

@@ -45,7 +45,7 @@ public class OptionsTests : IDisposable
         Options.General.KeepConsoleOpenForCommandLineConversions = true;
         Options.CPlusPlus.ExpandMacrosInline = false;
         Options.CPlusPlus.FileExtensions = ".cpp;.h\t;x";
-        _g2200._g2215 = "  ";
+        OutputFormatting.IndentText = "  ";
         OptionsStore.StringReplacements.Add(new _g420("NULL", "None", true));
         OptionsStore.FunctionReplacements.Add(new CPlusToPythonLogic.FunctionReplacementData("strlen", "std", 1, 1, false, true, "len", "", 0));
         OptionsStore.IncludeFolders.Add(@"C:\include\path");
@@ -59,7 +59,7 @@ public class OptionsTests : IDisposable
         Assert.True(Options.GeneralSettings.KeepConsoleOpen);
         Assert.False(Options.Current.ExpandFunctionMacros);
         Assert.Equal(".cpp;.h\t;x", Options.CPlusPlus.FileExtensions);
-        Assert.Equal("  ", _g2200._g2215);
+        Assert.Equal("  ", OutputFormatting.IndentText);
         string line = "if (p == NULL || NULLABLE)";
         Assert.True(OptionsStore.StringReplacements._g1642(ref line));
         Assert.Equal("if (p == None || NULLABLE)", line);

@@ -4,7 +4,7 @@ using Xunit;
 [Collection("Passes")]
 public class PipelineTests
 {
-    public PipelineTests() => _g2200._g2215 = "    ";
+    public PipelineTests() => OutputFormatting.IndentText = "    ";
 
     [Fact]
     public void HelperClassesAreAppendedOnceWhenUsedAndBeforeTheEntryPointCall()
@@ -20,7 +20,7 @@ public class PipelineTests
 [Collection("Passes")]
 public class StatementAndCleanupTests
 {
-    public StatementAndCleanupTests() => _g2200._g2215 = "    ";
+    public StatementAndCleanupTests() => OutputFormatting.IndentText = "    ";
 
     [Fact]
     public void CleanupPassRewritesDefinesSeparatorsDeclarationsAndOneLineClasses()
@@ -94,7 +94,7 @@ public class StatementAndCleanupTests
         Assert.Equal("Color", SymbolTable.Current.GetVariableType("Green"));
         Assert.True(SymbolTable.Current.HasMethod("area", 0, "Shape") && SymbolTable.Current.HasMethod("area", 1, "Shape"));
         Assert.True(GlobalScopeVariables.HasGlobalVariables);
-        Assert.Equal("class Globals:\r\n" + _g2200._g2215 + "counter = 0", GlobalScopeVariables.GlobalsClassCode("a.cpp"));
+        Assert.Equal("class Globals:\r\n" + OutputFormatting.IndentText + "counter = 0", GlobalScopeVariables.GlobalsClassCode("a.cpp"));
         Assert.False(DeclarationScanner.HasModuleStatement(code));
         Assert.True(DeclarationScanner.HasModuleStatement("module shapes;"));
         GlobalScopeVariables.Clear();
@@ -105,7 +105,7 @@ public class StatementAndCleanupTests
 [Collection("Passes")]
 public class EndToEndTests
 {
-    public EndToEndTests() => _g2200._g2215 = "    ";
+    public EndToEndTests() => OutputFormatting.IndentText = "    ";
 
     [Fact]
     public void SmallClassBecomesAPythonClass()
@@ -139,7 +139,7 @@ public class EndToEndTests
     [InlineData("  ", "\t")]
     public void EachLevelOfTheSourceIsOneLevelOfTheIndentationOption(string sourceLevel, string level)
     {
-        _g2200._g2215 = level;
+        OutputFormatting.IndentText = level;
         try
         {
             string source = "class A\r\n{\r\npublic:\r\n#int f(int x)\r\n#{\r\n##if (x > 0)\r\n###return x;\r\n##return 0;\r\n#}\r\n};\r\n";
@@ -147,7 +147,7 @@ public class EndToEndTests
         }
         finally
         {
-            _g2200._g2215 = "    ";
+            OutputFormatting.IndentText = "    ";
         }
     }
 

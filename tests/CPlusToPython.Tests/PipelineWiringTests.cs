@@ -4,7 +4,7 @@ using Xunit;
 [Collection("Passes")]
 public class PipelineWiringTests
 {
-    public PipelineWiringTests() => _g2200._g2215 = "    ";
+    public PipelineWiringTests() => OutputFormatting.IndentText = "    ";
 
     private static string ConvertFile(string body, string declarations = "")
     {

@@ -5,7 +5,7 @@ using Xunit;
 [Collection("Passes")]
 public class PointerTests
 {
-    public PointerTests() => _g2200._g2215 = "    ";
+    public PointerTests() => OutputFormatting.IndentText = "    ";
 
     private static string Convert(string declarations, string body) =>
         Converted.Python(declarations + "\r\nint main()\r\n{\r\n" + body.Replace("\n", "\r\n") + "\r\n    return 0;\r\n}\r\n").Replace("\r\n", "\n");

@@ -5,7 +5,7 @@ using Xunit;
 [Collection("Passes")]
 public class SampleConversionTests
 {
-    public SampleConversionTests() => _g2200._g2215 = "    ";
+    public SampleConversionTests() => OutputFormatting.IndentText = "    ";
 
     internal static string Convert(Sample sample, out string expected)
     {

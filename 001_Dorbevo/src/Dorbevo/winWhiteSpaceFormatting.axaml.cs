@@ -12,10 +12,10 @@ partial class winWhiteSpaceFormatting : OptionsWindow
     public winWhiteSpaceFormatting( int tabIndex )
     {
         InitializeComponent();
-        bool tabs = _g2200._g2215 == "\t";
+        bool tabs = OutputFormatting.IndentText == "\t";
         optTabs.IsChecked = tabs;
         optSpaces.IsChecked = !tabs;
-        numSpaces.Value = tabs ? 4 : _g2200._g2215.Length;
+        numSpaces.Value = tabs ? 4 : OutputFormatting.IndentText.Length;
         if (tabIndex >= 0 && tabIndex < tabFormatting.ItemCount)
         {
             tabFormatting.SelectedIndex = tabIndex;
@@ -24,7 +24,7 @@ partial class winWhiteSpaceFormatting : OptionsWindow
 
     void cmdOK_Click( object sender, RoutedEventArgs e )
     {
-        _g2200._g2215 = optTabs.IsChecked == true ? "\t" : new string( ' ', (int)(numSpaces.Value ?? 4) );
+        OutputFormatting.IndentText = optTabs.IsChecked == true ? "\t" : new string( ' ', (int)(numSpaces.Value ?? 4) );
         CloseWithOK();
     }
 

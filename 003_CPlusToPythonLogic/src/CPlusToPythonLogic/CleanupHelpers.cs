@@ -24,7 +24,7 @@ internal static class VariableSearch
 
 internal static class InitialCleanup
 {
-    internal static string IndentString => _g2200._g2215;
+    internal static string IndentString => OutputFormatting.IndentText;
 
     // source indented with spaces: each level (the indent step the source uses most) becomes a tab, which the
     // cleanup pass writes as one level of the converted code (IndentString); what is left over stays spaces
@@ -357,7 +357,7 @@ internal static class ClassDefinitionHandler
         foreach (string member in members)
         {
             if (member.Length > 0)
-                lines.Insert(insertAt++, indent + _g2200._g2215 + member);
+                lines.Insert(insertAt++, indent + OutputFormatting.IndentText + member);
         }
         lines.Insert(insertAt, indent + ending);
     }

@@ -1016,11 +1016,11 @@ namespace CPlusToPythonLogic
                                     lineIndex++;
                                     if (i < values.Count - 1)
                                     {
-                                        lines.Insert(lineIndex, indent + _g2200._g2215 + values[i].Trim() + ",");
+                                        lines.Insert(lineIndex, indent + OutputFormatting.IndentText + values[i].Trim() + ",");
                                     }
                                     else
                                     {
-                                        lines.Insert(lineIndex, indent + _g2200._g2215 + values[i].Trim());
+                                        lines.Insert(lineIndex, indent + OutputFormatting.IndentText + values[i].Trim());
                                     }
                                 }
                                 lineIndex++;
@@ -3377,7 +3377,7 @@ namespace CPlusToPythonLogic
             {
                 if (!lines[i].StartsWith('#'))
                 {
-                    lines[i] = _g2200._g2215 +
+                    lines[i] = OutputFormatting.IndentText +
                         lines[i];
                 }
             }
@@ -3410,7 +3410,7 @@ namespace CPlusToPythonLogic
             {
                 if (!lines[i].StartsWith('#'))
                 {
-                    lines[i] = _g2200._g2215 + lines[i];
+                    lines[i] = OutputFormatting.IndentText + lines[i];
                 }
             }
             // Append the close brace.
@@ -3578,11 +3578,11 @@ namespace CPlusToPythonLogic
                 NestElseIfInElse(output, lines, lineIndex, indent);
                 if (_g1622._g1629(line.AsSpan().TrimStart(), "else if"))
                 {
-                    line = indent + _g2200._g2215 + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
+                    line = indent + OutputFormatting.IndentText + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
                 }
                 else if (_g1622._g1629(line.AsSpan().TrimStart(), "elif"))
                 {
-                    line = indent + _g2200._g2215 + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
+                    line = indent + OutputFormatting.IndentText + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
                 }
                 elseAdded = true;
                 // The else if is now an if block inside the else.
@@ -3600,7 +3600,7 @@ namespace CPlusToPythonLogic
                 int endIndex = _g958._g965(lines, lineIndex, out bool found);
                 if (endIndex > -1)
                 {
-                    lines.Insert(endIndex, indent + _g2200._g2215 + extraCode);
+                    lines.Insert(endIndex, indent + OutputFormatting.IndentText + extraCode);
                 }
             }
             else if (blockType == _g1815.ForBlock && extraCode.Length > 0 && lines != null)
@@ -3610,11 +3610,11 @@ namespace CPlusToPythonLogic
                 int endIndex = _g958.Copyright_LorriVik_g966(lines, lineIndex);
                 if (endIndex > -1)
                 {
-                    lines.Insert(endIndex, indent + _g2200._g2215 + extraCode);
+                    lines.Insert(endIndex, indent + OutputFormatting.IndentText + extraCode);
                 }
             }
             output.Append("\r\n" + indent + prefix + (blockType == _g1815.ElseIfBlock ||
-                    blockType == _g1815.DoWhileBlock ? _g2200._g2215 : "") + text);
+                    blockType == _g1815.DoWhileBlock ? OutputFormatting.IndentText : "") + text);
         }
         /// <summary>
         /// Inserts code after the block that the line starts.
@@ -3641,7 +3641,7 @@ namespace CPlusToPythonLogic
             }
             // Set the indentation.
             string indent = _g1654._g1665(line);
-            extraCode = indent + (blockType == _g1815.IfBlock || blockType == _g1815.ElseIfBlock || blockType == _g1815.WhileBlock || blockType == _g1815.ForBlock ? _g2200._g2215 : "") + extraCode;
+            extraCode = indent + (blockType == _g1815.IfBlock || blockType == _g1815.ElseIfBlock || blockType == _g1815.WhileBlock || blockType == _g1815.ForBlock ? OutputFormatting.IndentText : "") + extraCode;
             int insertIndex = lineIndex + 1;
             int nextIndex = FindNextCodeLine(lines, insertIndex, true);
             if (nextIndex > -1 && _g1654._g1670(lines[nextIndex], 0, '{', true))
@@ -3652,7 +3652,7 @@ namespace CPlusToPythonLogic
             if (isReturn)
             {
                 // Store the returned value in a variable and return it after the inserted code.
-                string variableName = _g2200._g2228;
+                string variableName = OutputFormatting.SwitchValueVariable;
                 if (_g78._g97)
                 {
                     line = _g1654._g1665(line) + "var " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
@@ -3686,7 +3686,7 @@ namespace CPlusToPythonLogic
                 int endIndex = _g958._g965(lines, lineIndex, out bool found);
                 if (endIndex > -1)
                 {
-                    extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, _g2200._g2215.Length);
+                    extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, OutputFormatting.IndentText.Length);
                     lines.Insert(endIndex + 1, extraCode);
                     return;
                 }
@@ -3698,7 +3698,7 @@ namespace CPlusToPythonLogic
                 int endIndex = _g958.Copyright_LorriVik_g966(lines, lineIndex);
                 if (endIndex > -1)
                 {
-                    extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, _g2200._g2215.Length);
+                    extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, OutputFormatting.IndentText.Length);
                     lines.Insert(endIndex + 1, extraCode);
                     return;
                 }

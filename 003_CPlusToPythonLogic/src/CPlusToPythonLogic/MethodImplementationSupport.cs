@@ -26,7 +26,7 @@ namespace CPlusToPythonLogic
 
     internal static class CodeFormatting
     {
-        public static string Tab => _g2200._g2215;
+        public static string Tab => OutputFormatting.IndentText;
     }
 
     internal static class PythonCode

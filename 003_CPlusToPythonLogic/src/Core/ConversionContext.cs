@@ -120,7 +120,7 @@ internal sealed class ConversionContext
             if (scopes.Count > 0)
             {
                 Scope closed = scopes.Pop();
-                if (closed.BodyLines == 0) Append(target, closed.Indent + _g2200._g2215 + "pass"); // an empty Python block needs 'pass'
+                if (closed.BodyLines == 0) Append(target, closed.Indent + OutputFormatting.IndentText + "pass"); // an empty Python block needs 'pass'
                 if (closed.ClassName != null && closed.EnumValue == null) { scopeNames.TryPop(out _); CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PopType(); access = closed.OuterAccess ?? access; }
                 if (closed.IsTemplate) CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.ClearMethodTypeParameters();
             }
@@ -227,7 +227,7 @@ internal sealed class ConversionContext
         Append(target, indent + "class " + name + "(Enum):");
         var scope = new Scope { ClassName = name, Indent = indent, EnumValue = "-1" };
         int open = text.IndexOf('{'), close = text.LastIndexOf('}');
-        if (open > -1 && close > open) AppendEnumMembers(scope, text.Substring(open + 1, close - open - 1), indent + _g2200._g2215, target);
+        if (open > -1 && close > open) AppendEnumMembers(scope, text.Substring(open + 1, close - open - 1), indent + OutputFormatting.IndentText, target);
         else OpenScope(scope, text);
         return true;
     }
@@ -305,7 +305,7 @@ internal sealed class ConversionContext
         ClassDeclaration pointerType = UserMemberRegistry.Instance.FindDeclaration(owner.Length > 0 ? owner + "." + name : name);
         if (pointerType == null) return false;
         pointerType.GetFunctionPointerSignature(out _, out _, out string parameters);
-        string unit = CurrentClassScope?.Unit ?? _g2200._g2215;
+        string unit = CurrentClassScope?.Unit ?? OutputFormatting.IndentText;
         ConversionProgress.FlushComments(target);
         Append(target, indent + "class " + name + ":");
         Append(target, indent + unit + "def invoke(self" + (parameters.Length > 0 ? ", " + parameters : "") + "):");
@@ -322,9 +322,9 @@ internal sealed class ConversionContext
             string text = lines[i].Trim();
             if (text.Length == 0 || text == "{" || text == "ignore" || Common.IsAccessSpecifier(text, out _)) continue;
             string memberIndent = StringHelper.LeadingWhitespace(lines[i]);
-            return memberIndent.Length > indent.Length && memberIndent.StartsWith(indent) && !text.StartsWith('}') ? memberIndent.Substring(indent.Length) : _g2200._g2215;
+            return memberIndent.Length > indent.Length && memberIndent.StartsWith(indent) && !text.StartsWith('}') ? memberIndent.Substring(indent.Length) : OutputFormatting.IndentText;
         }
-        return _g2200._g2215;
+        return OutputFormatting.IndentText;
     }
 
     // a class with instance fields and no constructor, or several, sets its fields in a method of their own:
@@ -534,7 +534,7 @@ internal sealed class ConversionContext
         locals = methodParameters.DistinctBy(parameter => parameter.Name).ToDictionary(parameter => parameter.Name, parameter => parameter.TypeName);
 
         Scope classScope = className != null ? scopes.Peek() : null;
-        string bodyIndent = indent + (classScope?.Unit ?? _g2200._g2215);
+        string bodyIndent = indent + (classScope?.Unit ?? OutputFormatting.IndentText);
         ClassDeclaration fields = isConstructor ? classScope.Declaration : null;
         ConversionProgress.FlushComments(target);
         if (fields?.ConstructorCount > 1)
@@ -569,7 +569,7 @@ internal sealed class ConversionContext
                 : member == className ? DelegatingCall(value, lines, lineIndex, target) : MemberInitialization(member, value)));
             scope.BodyLines++;
         }
-        if (pureVirtual) Append(target, indent + _g2200._g2215 + "pass");
+        if (pureVirtual) Append(target, indent + OutputFormatting.IndentText + "pass");
         else OpenScope(scope, text);
         return true;
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>The code text scanning of the standard library conversions, on top of StringHelper and Brackets.</summary>
 internal static class TextUtils
 {
-    public static string IndentUnit => _g2200._g2215;
+    public static string IndentUnit => OutputFormatting.IndentText;
 
     internal static bool IsWordChar(char c) => StringHelper.IsWordChar(c);
 

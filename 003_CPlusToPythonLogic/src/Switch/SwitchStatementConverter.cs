@@ -34,7 +34,7 @@ internal static class SwitchStatementConverter
             // a statement written on its label's line (split off by the clean-up pass) or the 'pass' of an empty case goes into the case body
             if (!isLabel && labelIndent > -1 && indent <= labelIndent && text != "{" && text != "}")
             {
-                code = (bodyIndent < 0 ? new string(' ', labelIndent) + _g2200._g2215 : new string(' ', bodyIndent)) + text;
+                code = (bodyIndent < 0 ? new string(' ', labelIndent) + OutputFormatting.IndentText : new string(' ', bodyIndent)) + text;
                 indent = StringHelper.LeadingWhitespace(code).Length;
             }
             if (!isLabel && bodyIndent < 0 && labelIndent > -1 && indent > labelIndent)
@@ -81,7 +81,7 @@ internal static class SwitchStatementConverter
         for (int i = switchIndex + 1; i < end; i++)
         {
             if (lines[i].Trim() is not ("" or "ignore" or "{" or "}"))
-                lines[i] = _g2200._g2215 + lines[i];
+                lines[i] = OutputFormatting.IndentText + lines[i];
         }
     }
 }
