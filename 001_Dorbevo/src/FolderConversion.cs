@@ -51,8 +51,8 @@ internal static class FolderConversion
 		{
 			Dorbevo.UserInterface.MainWindow.FolderConversionEnabled = false;
 
-			_g2670.Copyright_LorriVik_g2680 = targetFolder;
-			_g2670.Copyright_LorriVik_g2678 = sourceFolder;
+			LastFolders.LastFolderConversionTarget = targetFolder;
+			LastFolders.LastFolderConversionSource = sourceFolder;
 
 			ConversionProgress.ResetCounters();
 			ConversionReset.ClearPreviousConversion();

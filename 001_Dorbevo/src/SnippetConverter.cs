@@ -7,7 +7,7 @@ internal static class SnippetConverter {
     public static string HelpText => "The Snippet Converter tab allows you to convert code snippets or files. From the left side textbox, you can type or paste code snippets, insert files, or view converter sample snippets. Once a file or snippet is converted, you can select and copy the results, save the results to a file, or search the results.";
 
     public static void SaveConvertedFile(string filePath, string contents) {
-        _g2670._g2672 = Path.GetDirectoryName(filePath);
+        LastFolders.LastSaveFolder = Path.GetDirectoryName(filePath);
 
         var fileContents = contents;
         if (fileContents.Contains("\r\n"))

@@ -19,8 +19,8 @@ internal static class ConsoleFolderConversion
             return false;
         }
 
-        _g2670.Copyright_LorriVik_g2680 = targetFolder;
-        _g2670.Copyright_LorriVik_g2678 = sourceFolder;
+        LastFolders.LastFolderConversionTarget = targetFolder;
+        LastFolders.LastFolderConversionSource = sourceFolder;
         ConversionProgress.ResetCounters();
         ConversionReset.ClearPreviousConversion();
         PreprocessorPass.Clear();

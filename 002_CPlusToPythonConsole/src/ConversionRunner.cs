@@ -5,7 +5,7 @@ internal static class ConversionRunner
 {
     public static void SaveResult(string filePath, string code)
     {
-        _g2670._g2672 = Path.GetDirectoryName(filePath);
+        LastFolders.LastSaveFolder = Path.GetDirectoryName(filePath);
 
         //Write the file to disk
         if (code.Contains("\r\n"))
