@@ -109,7 +109,7 @@ internal static class FolderConversion
 			}
 
 			foreach (var itr_sourceCodeItem in HelperClassRegistry.UsedHelpers)
-				convLogic_.Files.Add(new ConvertedCodeFile(itr_sourceCodeItem.OutputText, new System.Text.UTF8Encoding(_g2733._g2805), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.FileName)));
+				convLogic_.Files.Add(new ConvertedCodeFile(itr_sourceCodeItem.OutputText, new System.Text.UTF8Encoding(OutputPreferences.WriteUtf8Bom), System.IO.Path.Combine(targetFolder, itr_sourceCodeItem.FileName)));
 
 			FolderConversion.SaveConvertedCode(convLogic_);
 
@@ -126,7 +126,7 @@ internal static class FolderConversion
 
 			int itr_successCount = 0, itr_commentCount = 0, itr_conversionErrorCount = 0;
 			ConversionProgress.GetCounts(ref itr_successCount, ref itr_commentCount, ref itr_conversionErrorCount);
-			_g2733.Copyright_LorriVik_g2793(sourceFolder, targetFolder, itr_successCount, itr_commentCount, itr_conversionErrorCount);
+			OutputPreferences.AddHistoryEntry(sourceFolder, targetFolder, itr_successCount, itr_commentCount, itr_conversionErrorCount);
 
 			if (Copyright_LorriVik_g31.Copyright_LorriVik_g36 && Copyright_LorriVik_g31.Copyright_LorriVik_g41)
 			{

@@ -11,9 +11,9 @@ internal static class SnippetConverter {
 
         var fileContents = contents;
         if (fileContents.Contains("\r\n"))
-            FileOperations.WriteTextFile(filePath, fileContents.Trim(), new UTF8Encoding(_g2733._g2805));
+            FileOperations.WriteTextFile(filePath, fileContents.Trim(), new UTF8Encoding(OutputPreferences.WriteUtf8Bom));
         else
-            FileOperations.WriteTextFile(filePath, fileContents.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(_g2733._g2805));
+            FileOperations.WriteTextFile(filePath, fileContents.Trim().Replace('\n'.ToString(), "\r\n"), new UTF8Encoding(OutputPreferences.WriteUtf8Bom));
     }
 
     public static async Task ConvertSample(Sample sample, bool silent = false) {

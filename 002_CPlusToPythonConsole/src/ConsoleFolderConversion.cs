@@ -80,7 +80,7 @@ internal static class ConsoleFolderConversion
 
         foreach (var helper in HelperClassRegistry.UsedHelpers)
         {
-            convertedFiles.Files.Add(new ConvertedCodeFile(helper.OutputText, new UTF8Encoding(_g2733._g2805), Path.Combine(targetFolder, helper.FileName)));
+            convertedFiles.Files.Add(new ConvertedCodeFile(helper.OutputText, new UTF8Encoding(OutputPreferences.WriteUtf8Bom), Path.Combine(targetFolder, helper.FileName)));
         }
 
         foreach (ConvertedCodeFile file in convertedFiles.Files)

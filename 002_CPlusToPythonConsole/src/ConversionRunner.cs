@@ -11,12 +11,12 @@ internal static class ConversionRunner
         if (code.Contains("\r\n"))
         {
             FileOperations.WriteTextFile(filePath, code.Trim(),
-                new UTF8Encoding(_g2733._g2805));
+                new UTF8Encoding(OutputPreferences.WriteUtf8Bom));
         }
         else
         {
             FileOperations.WriteTextFile(filePath, code.Trim().Replace('\n'.ToString(), "\r\n"),
-                new UTF8Encoding(_g2733._g2805));
+                new UTF8Encoding(OutputPreferences.WriteUtf8Bom));
         }
     }
 

@@ -5,7 +5,7 @@ using Dorbevo;
 // The user's preferences (fonts, byte order mark, files omitted from folder conversions), kept in the settings store.
 internal static class PreferencesHandling
 {
-    public static bool EmitUtf8Bom => _g2733._g2805;
+    public static bool EmitUtf8Bom => OutputPreferences.WriteUtf8Bom;
 
     public static string GetString( string key, string defaultValue ) => RegistryAccess.GetString( key, defaultValue );
 

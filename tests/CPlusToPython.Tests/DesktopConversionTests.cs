@@ -86,7 +86,7 @@ public class DesktopConversionTests
         File.WriteAllText( Path.Combine( source, "shape.h" ), "class Shape\r\n{\r\npublic:\r\n    int sides;\r\n    Shape(int s) { sides = s; }\r\n};\r\n" );
         File.WriteAllText( Path.Combine( source, "main.cpp" ), "#include \"shape.h\"\r\n\r\nint main()\r\n{\r\n    Shape square(4);\r\n    return 0;\r\n}\r\n" );
         File.WriteAllText( Path.Combine( source, "sub", "util.cpp" ), "int twice(int x)\r\n{\r\n    return x * 2;\r\n}\r\n" );
-        byte[] history = File.Exists( _g2733.HistoryFile ) ? File.ReadAllBytes( _g2733.HistoryFile ) : null; // the user's history stays as it was
+        byte[] history = File.Exists( OutputPreferences.HistoryFile ) ? File.ReadAllBytes( OutputPreferences.HistoryFile ) : null; // the user's history stays as it was
         try
         {
             winMain main = ShowMainWindow();
@@ -94,13 +94,13 @@ public class DesktopConversionTests
 
             Assert.Contains( "def main(", File.ReadAllText( Path.Combine( target, "main.py" ) ) );
             Assert.Contains( "def twice(x", File.ReadAllText( Path.Combine( target, "sub", "util.py" ) ) );
-            Assert.Contains( _g2733.HistoryEntries, entry => entry[0] == source && entry[1] == target );
+            Assert.Contains( OutputPreferences.HistoryEntries, entry => entry[0] == source && entry[1] == target );
             Assert.True( main.FolderConversionEnabled );
         }
         finally
         {
             Directory.Delete( root, true );
-            if (history != null) File.WriteAllBytes( _g2733.HistoryFile, history ); else File.Delete( _g2733.HistoryFile );
+            if (history != null) File.WriteAllBytes( OutputPreferences.HistoryFile, history ); else File.Delete( OutputPreferences.HistoryFile );
         }
     }
 

@@ -15,7 +15,7 @@ public class MainWindowHistoryViewModel : ViewModelBase
     {
         _historyItemList = new ObservableCollection<HistoryItem>();
 
-        List<string[]> listOfHistoryStrings = _g2733.HistoryEntries;
+        List<string[]> listOfHistoryStrings = OutputPreferences.HistoryEntries;
         foreach (string[] currentHistoryItem in listOfHistoryStrings)
         {
             HistoryItem item = new HistoryItem(currentHistoryItem[0], currentHistoryItem[1], currentHistoryItem[2], currentHistoryItem[3]);

@@ -1,7 +1,7 @@
 // Output preferences and the folder conversion history (kept in the settings folder).
-internal static class _g2733
+internal static class OutputPreferences
 {
-    public static bool _g2805; // emit a UTF-8 byte order mark in converted files
+    public static bool WriteUtf8Bom; // emit a UTF-8 byte order mark in converted files
 
     public static string HistoryFile => Path.Combine(FileOperations.SettingsFolder, "history.txt");
 
@@ -15,7 +15,7 @@ internal static class _g2733
         }
     }
 
-    public static void Copyright_LorriVik_g2793(string sourceFolder, string targetFolder, int successCount, int commentCount, int conversionErrorCount)
+    public static void AddHistoryEntry(string sourceFolder, string targetFolder, int successCount, int commentCount, int conversionErrorCount)
     {
         string messages = commentCount + " converter comment" + (commentCount == 1 ? "" : "s") +
                           (conversionErrorCount > 0 ? ", " + conversionErrorCount + " lines not converted" : "");
