@@ -138,7 +138,7 @@ public static partial class _g468
                 if (lines[i].Length > 0)
                 {
                     var line = lines[i];
-                    if (OptionsStore.StringReplacements._g1642(ref line))
+                    if (OptionsStore.StringReplacements.ApplyToLine(ref line))
                     {
                         lines[i] = line;
                     }

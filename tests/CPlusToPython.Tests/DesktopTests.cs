@@ -48,7 +48,7 @@ public class DesktopTests
         OptionsStore.ResetToDefaults();
         Options.Python.SwitchToMatchCase = true;
         Options.CPlusPlus.FileExtensions = ".cpp;.h;.ipp";
-        OptionsStore.StringReplacements.Add( new _g420( "printf", "print", true ) );
+        OptionsStore.StringReplacements.Add( new CustomStringReplacement( "printf", "print", true ) );
         OptionsStore.FunctionReplacements.Add( new CPlusToPythonLogic.FunctionReplacementData( "strlen", "", 1, 1, false, true, "len", "", 0 ) );
         OptionsStore.IncludeFolders.Add( "/usr/include/extra" );
         Options.Renamer.MethodNames["GetCount"] = "get_count";
@@ -103,7 +103,7 @@ public class DesktopTests
         winCustomStringReplacements window = (winCustomStringReplacements)UserInterface.GetOptionsWindow( "Custom String Replacements" );
         window.Show();
         Click( window.FindControl<Button>( "cmdAdd" ) );
-        _g420 replacement = (_g420)window.FindControl<DataGrid>( "grdReplacements" ).SelectedItem;
+        CustomStringReplacement replacement = (CustomStringReplacement)window.FindControl<DataGrid>( "grdReplacements" ).SelectedItem;
         replacement._textToReplace = "total";
         replacement._replacementText = "grand_total";
         replacement._matchWholeWord = true;

@@ -46,7 +46,7 @@ public class OptionsTests : IDisposable
         Options.CPlusPlus.ExpandMacrosInline = false;
         Options.CPlusPlus.FileExtensions = ".cpp;.h\t;x";
         OutputFormatting.IndentText = "  ";
-        OptionsStore.StringReplacements.Add(new _g420("NULL", "None", true));
+        OptionsStore.StringReplacements.Add(new CustomStringReplacement("NULL", "None", true));
         OptionsStore.FunctionReplacements.Add(new CPlusToPythonLogic.FunctionReplacementData("strlen", "std", 1, 1, false, true, "len", "", 0));
         OptionsStore.IncludeFolders.Add(@"C:\include\path");
         string text = OptionsStore.OptionsText;
@@ -61,7 +61,7 @@ public class OptionsTests : IDisposable
         Assert.Equal(".cpp;.h\t;x", Options.CPlusPlus.FileExtensions);
         Assert.Equal("  ", OutputFormatting.IndentText);
         string line = "if (p == NULL || NULLABLE)";
-        Assert.True(OptionsStore.StringReplacements._g1642(ref line));
+        Assert.True(OptionsStore.StringReplacements.ApplyToLine(ref line));
         Assert.Equal("if (p == None || NULLABLE)", line);
         Assert.Equal("len", OptionsStore.FunctionReplacements.Single()._replacementMember);
         Assert.Equal(@"C:\include\path", OptionsStore.IncludeFolders.Single());

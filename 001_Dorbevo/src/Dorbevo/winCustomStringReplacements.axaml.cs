@@ -14,15 +14,15 @@ partial class winCustomStringReplacements : OptionsWindow
         _viewModel = new CustomStringReplacementsViewModel();
         for (int i = 0; i < _viewModel._stringReplacementList.Count; i++)
         {
-            _g420 r = _viewModel._stringReplacementList[i];
-            _viewModel._stringReplacementList[i] = new _g420( r._textToReplace, r._replacementText, r._matchWholeWord ); // edits stay here until OK
+            CustomStringReplacement r = _viewModel._stringReplacementList[i];
+            _viewModel._stringReplacementList[i] = new CustomStringReplacement( r._textToReplace, r._replacementText, r._matchWholeWord ); // edits stay here until OK
         }
         grdReplacements.DataContext = _viewModel;
     }
 
     void cmdAdd_Click( object sender, RoutedEventArgs e )
     {
-        _g420 replacement = new _g420();
+        CustomStringReplacement replacement = new CustomStringReplacement();
         _viewModel._stringReplacementList.Add( replacement );
         grdReplacements.SelectedItem = replacement;
         grdReplacements.ScrollIntoView( replacement, null );
@@ -31,7 +31,7 @@ partial class winCustomStringReplacements : OptionsWindow
 
     void cmdDelete_Click( object sender, RoutedEventArgs e )
     {
-        if (grdReplacements.SelectedItem is _g420 replacement)
+        if (grdReplacements.SelectedItem is CustomStringReplacement replacement)
         {
             _viewModel._stringReplacementList.Remove( replacement );
         }
@@ -41,7 +41,7 @@ partial class winCustomStringReplacements : OptionsWindow
     {
         grdReplacements.CommitEdit();
         OptionsStore.StringReplacements.Clear();
-        foreach (_g420 replacement in _viewModel._stringReplacementList)
+        foreach (CustomStringReplacement replacement in _viewModel._stringReplacementList)
         {
             if (replacement._textToReplace.Length > 0)
             {

@@ -37,7 +37,7 @@ internal static class OptionsStore
             var sb = new StringBuilder(OptionsSection + "\r\n");
             foreach (FieldInfo f in Settings) sb.Append(f.Name + "=" + Escape(Convert.ToString(f.GetValue(null))) + "\r\n");
             sb.Append(StringSection + "\r\n");
-            foreach (_g420 r in StringReplacements)
+            foreach (CustomStringReplacement r in StringReplacements)
                 sb.Append(Join(r._textToReplace, r._replacementText, r._matchWholeWord.ToString()) + "\r\n");
             sb.Append(FunctionSection + "\r\n");
             foreach (CPlusToPythonLogic.FunctionReplacementData f in FunctionReplacements)
@@ -82,7 +82,7 @@ internal static class OptionsStore
                     }
                     break;
                 case StringSection when parts.Length >= 3:
-                    StringReplacements.Add(new _g420(parts[0], parts[1], bool.Parse(parts[2])));
+                    StringReplacements.Add(new CustomStringReplacement(parts[0], parts[1], bool.Parse(parts[2])));
                     break;
                 case FunctionSection when parts.Length >= 9:
                     FunctionReplacements.Add(new CPlusToPythonLogic.FunctionReplacementData(parts[0], parts[1], int.Parse(parts[2]), int.Parse(parts[3]), bool.Parse(parts[4]),

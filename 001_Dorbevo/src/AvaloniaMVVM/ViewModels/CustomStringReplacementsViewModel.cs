@@ -2,11 +2,11 @@ namespace AvaloniaMVVM.ViewModels
 {
     public class CustomStringReplacementsViewModel : ViewModelBase
     {
-        public System.Collections.ObjectModel.ObservableCollection<_g420> _stringReplacementList { get; }
+        public System.Collections.ObjectModel.ObservableCollection<CustomStringReplacement> _stringReplacementList { get; }
 
         public CustomStringReplacementsViewModel()
         {
-            _stringReplacementList = new System.Collections.ObjectModel.ObservableCollection<_g420>(OptionsStore.StringReplacements);
+            _stringReplacementList = new System.Collections.ObjectModel.ObservableCollection<CustomStringReplacement>(OptionsStore.StringReplacements);
         }
     }
 }

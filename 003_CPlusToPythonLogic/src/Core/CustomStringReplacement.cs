@@ -1,12 +1,12 @@
 // One custom string replacement, applied to each line of the converted code.
-public class _g420
+public class CustomStringReplacement
 {
     public string _textToReplace { get; set; } = "";
     public string _replacementText { get; set; } = "";
     public bool _matchWholeWord { get; set; }
 
-    public _g420() { }
-    public _g420(string textToReplace, string replacementText, bool matchWholeWord)
+    public CustomStringReplacement() { }
+    public CustomStringReplacement(string textToReplace, string replacementText, bool matchWholeWord)
     {
         _textToReplace = textToReplace;
         _replacementText = replacementText;
@@ -36,12 +36,12 @@ public class _g420
 }
 
 // The custom string replacements of the options.
-public class CustomStringReplacementList : List<_g420>
+public class CustomStringReplacementList : List<CustomStringReplacement>
 {
-    public bool _g1642(ref string line)
+    public bool ApplyToLine(ref string line)
     {
         bool changed = false;
-        foreach (_g420 replacement in this) changed |= replacement.Apply(ref line);
+        foreach (CustomStringReplacement replacement in this) changed |= replacement.Apply(ref line);
         return changed;
     }
 }
