@@ -134,7 +134,7 @@ internal sealed class ArgumentValueConverter
         }
         else if (ValueCategory == _g184.Boolean)
         {
-            if (Copyright_LorriVik_g311._g313(ref value, inExpression))
+            if (InitialValueConverter.ConvertNumberToBool(ref value, inExpression))
             {
                 return true;
             }
@@ -212,18 +212,18 @@ internal sealed class ArgumentValueConverter
                 {
                     if (_g2059._g2162(shortTypeName, _typeName))
                     {
-                        Copyright_LorriVik_g311._g314(ref assignment, 0, shortTypeName,
+                        InitialValueConverter.ConvertBraceInitializer(ref assignment, 0, shortTypeName,
                             _templateArguments, _pointerSuffix);
                     }
                     else
                     {
-                        Copyright_LorriVik_g311._g314(ref assignment, 0, _typeName,
+                        InitialValueConverter.ConvertBraceInitializer(ref assignment, 0, _typeName,
                             _templateArguments, _pointerSuffix);
                     }
                 }
                 else
                 {
-                    Copyright_LorriVik_g311._g314(ref assignment, 0, _typeName,
+                    InitialValueConverter.ConvertBraceInitializer(ref assignment, 0, _typeName,
                         _templateArguments, _pointerSuffix);
                 }
                 string initializer = assignment.Substring(assignment.IndexOf('=') + 1).TrimStart();

@@ -1,8 +1,8 @@
 // Initial values: a number given to a bool, and a brace initializer given to a user type.
-internal static class Copyright_LorriVik_g311
+internal static class InitialValueConverter
 {
     // a numeric value assigned to a bool becomes true/false, or a comparison with zero
-    public static bool _g313(ref string value, bool inExpression)
+    public static bool ConvertNumberToBool(ref string value, bool inExpression)
     {
         string text = value.Trim();
         if (text == "0")
@@ -18,7 +18,7 @@ internal static class Copyright_LorriVik_g311
 
     // the brace initializer after the '=' at or after position ('= {1, 2}', '= (Type){1, 2}') becomes a
     // constructor call of the type, or a list for an array
-    public static void _g314(ref string assignment, int position, string typeName, string templateArguments, string pointerSuffix)
+    public static void ConvertBraceInitializer(ref string assignment, int position, string typeName, string templateArguments, string pointerSuffix)
     {
         int equalsIndex = assignment.IndexOf('=', position);
         if (equalsIndex == -1)
