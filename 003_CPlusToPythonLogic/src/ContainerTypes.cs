@@ -14,39 +14,39 @@ internal static class ContainerTypes
         {
             Mappings = new()
             {
-                new ContainerMapping("std::vector", "java.util.ArrayList", _g1599.STLVector, "java.util.ArrayListIterator"),
-                new ContainerMapping("std::map", "java.util.TreeMap", _g1599.STLMap, "java.util.TreeMapIterator"),
-                new ContainerMapping("std::unordered_map", "java.util.HashMap", _g1599.STLUnorderedMap, "java.util.HashMapIterator"),
-                new ContainerMapping("std::list", "java.util.LinkedList", _g1599.STLLinkedList, "java.util.LinkedListIterator"),
-                new ContainerMapping("std::stack", "java.util.Stack", _g1599.STLStack, "java.util.StackIterator"),
-                new ContainerMapping("std::queue", "java.util.Queue", _g1599.STLQueue, "java.util.QueueIterator"),
-                new ContainerMapping("std::deque", "java.util.LinkedList", _g1599.STLDeque, "java.util.LinkedListIterator"),
-                new ContainerMapping("std::set", "java.util.TreeSet", _g1599.STLSet, "java.util.TreeSetIterator"),
-                new ContainerMapping("std::unordered_set", "java.util.HashSet", _g1599.STLUnorderedSet, "java.util.HashSetIterator")
+                new ContainerMapping("std::vector", "java.util.ArrayList", StlContainerType.STLVector, "java.util.ArrayListIterator"),
+                new ContainerMapping("std::map", "java.util.TreeMap", StlContainerType.STLMap, "java.util.TreeMapIterator"),
+                new ContainerMapping("std::unordered_map", "java.util.HashMap", StlContainerType.STLUnorderedMap, "java.util.HashMapIterator"),
+                new ContainerMapping("std::list", "java.util.LinkedList", StlContainerType.STLLinkedList, "java.util.LinkedListIterator"),
+                new ContainerMapping("std::stack", "java.util.Stack", StlContainerType.STLStack, "java.util.StackIterator"),
+                new ContainerMapping("std::queue", "java.util.Queue", StlContainerType.STLQueue, "java.util.QueueIterator"),
+                new ContainerMapping("std::deque", "java.util.LinkedList", StlContainerType.STLDeque, "java.util.LinkedListIterator"),
+                new ContainerMapping("std::set", "java.util.TreeSet", StlContainerType.STLSet, "java.util.TreeSetIterator"),
+                new ContainerMapping("std::unordered_set", "java.util.HashSet", StlContainerType.STLUnorderedSet, "java.util.HashSetIterator")
             };
         }
         else if (_g78.Copyright_LorriVik_g86)
         {
             Mappings = new()
             {
-                new ContainerMapping("std::vector", "list", _g1599.STLVector, "list_iterator"),
-                new ContainerMapping("std::map", "dict", _g1599.STLMap, "dict_iterator"),
-                new ContainerMapping("std::unordered_map", "dict", _g1599.STLUnorderedMap, "dict_iterator")
+                new ContainerMapping("std::vector", "list", StlContainerType.STLVector, "list_iterator"),
+                new ContainerMapping("std::map", "dict", StlContainerType.STLMap, "dict_iterator"),
+                new ContainerMapping("std::unordered_map", "dict", StlContainerType.STLUnorderedMap, "dict_iterator")
             };
         }
         else if (_g78._g84)
         {
             Mappings = new()
             {
-                new ContainerMapping("std::vector", "System.Collections.Generic.List", _g1599.STLVector, "System.Collections.Generic.ListIterator"),
-                new ContainerMapping("std::map", "System.Collections.Generic.SortedDictionary", _g1599.STLMap, "System.Collections.Generic.SortedDictionaryIterator"),
-                new ContainerMapping("std::unordered_map", "System.Collections.Generic.Dictionary", _g1599.STLUnorderedMap, "System.Collections.Generic.DictionaryIterator"),
-                new ContainerMapping("std::list", "System.Collections.Generic.LinkedList", _g1599.STLLinkedList, "System.Collections.Generic.LinkedListIterator"),
-                new ContainerMapping("std::stack", "System.Collections.Generic.Stack", _g1599.STLStack, "System.Collections.Generic.StackIterator"),
-                new ContainerMapping("std::queue", "System.Collections.Generic.Queue", _g1599.STLQueue, "System.Collections.Generic.QueueIterator"),
-                new ContainerMapping("std::deque", "System.Collections.Generic.LinkedList", _g1599.STLDeque, "System.Collections.Generic.LinkedListIterator"),
-                new ContainerMapping("std::set", "System.Collections.Generic.SortedSet", _g1599.STLSet, "System.Collections.Generic.SortedSetIterator"),
-                new ContainerMapping("std::unordered_set", "System.Collections.Generic.HashSet", _g1599.STLUnorderedSet, "System.Collections.Generic.HashSetIterator")
+                new ContainerMapping("std::vector", "System.Collections.Generic.List", StlContainerType.STLVector, "System.Collections.Generic.ListIterator"),
+                new ContainerMapping("std::map", "System.Collections.Generic.SortedDictionary", StlContainerType.STLMap, "System.Collections.Generic.SortedDictionaryIterator"),
+                new ContainerMapping("std::unordered_map", "System.Collections.Generic.Dictionary", StlContainerType.STLUnorderedMap, "System.Collections.Generic.DictionaryIterator"),
+                new ContainerMapping("std::list", "System.Collections.Generic.LinkedList", StlContainerType.STLLinkedList, "System.Collections.Generic.LinkedListIterator"),
+                new ContainerMapping("std::stack", "System.Collections.Generic.Stack", StlContainerType.STLStack, "System.Collections.Generic.StackIterator"),
+                new ContainerMapping("std::queue", "System.Collections.Generic.Queue", StlContainerType.STLQueue, "System.Collections.Generic.QueueIterator"),
+                new ContainerMapping("std::deque", "System.Collections.Generic.LinkedList", StlContainerType.STLDeque, "System.Collections.Generic.LinkedListIterator"),
+                new ContainerMapping("std::set", "System.Collections.Generic.SortedSet", StlContainerType.STLSet, "System.Collections.Generic.SortedSetIterator"),
+                new ContainerMapping("std::unordered_set", "System.Collections.Generic.HashSet", StlContainerType.STLUnorderedSet, "System.Collections.Generic.HashSetIterator")
             };
         }
     }
@@ -152,7 +152,7 @@ internal static class ContainerTypes
     {
         foreach (var mapping in Mappings)
         {
-            if (mapping.Kind == _g1599.STLVector)
+            if (mapping.Kind == StlContainerType.STLVector)
             {
                 return mapping.TargetName == typeName;
             }
@@ -174,7 +174,7 @@ internal static class ContainerTypes
         return "";
     }
 
-    public static _g1599 GetKind(string targetName)
+    public static StlContainerType GetKind(string targetName)
     {
         foreach (var mapping in Mappings)
         {
@@ -184,10 +184,10 @@ internal static class ContainerTypes
             }
         }
 
-        return _g1599.None;
+        return StlContainerType.None;
     }
 
-    public static string GetTargetName(_g1599 kind)
+    public static string GetTargetName(StlContainerType kind)
     {
         foreach (var mapping in Mappings)
         {
@@ -200,7 +200,7 @@ internal static class ContainerTypes
         return "";
     }
 
-    public static string GetIteratorName(_g1599 kind)
+    public static string GetIteratorName(StlContainerType kind)
     {
         foreach (var mapping in Mappings)
         {
@@ -226,7 +226,7 @@ internal static class ContainerTypes
         return false;
     }
 
-    public static _g1599 GetKindFromIterator(string iteratorName)
+    public static StlContainerType GetKindFromIterator(string iteratorName)
     {
         foreach (var mapping in Mappings)
         {
@@ -236,7 +236,7 @@ internal static class ContainerTypes
             }
         }
 
-        return _g1599.None;
+        return StlContainerType.None;
     }
 
     public static string GetTargetNameFromSource(string sourceName)
@@ -256,7 +256,7 @@ internal static class ContainerTypes
     {
         foreach (var mapping in Mappings)
         {
-            if (mapping.Kind == _g1599.STLVector)
+            if (mapping.Kind == StlContainerType.STLVector)
             {
                 return code.Contains(mapping.TargetName + "<");
             }
@@ -303,10 +303,10 @@ internal static class ContainerTypes
     {
         public string SourceName { get; }
         public string TargetName { get; }
-        public _g1599 Kind { get; }
+        public StlContainerType Kind { get; }
         public string IteratorName { get; }
         
-        public ContainerMapping(string sourceName, string targetName, _g1599 kind, string iteratorName)
+        public ContainerMapping(string sourceName, string targetName, StlContainerType kind, string iteratorName)
         {
             SourceName = sourceName;
             TargetName = targetName;

@@ -224,7 +224,7 @@ internal static class DeclarationConverter
             if (value.EndsWith(begin) && value.Length > begin.Length)
             {
                 string container = value.Substring(0, value.Length - begin.Length);
-                return "iter(" + container + (ContainerTypes.GetKindFromIterator(type) == _g1599.STLVector ? "" : ".items()") + ")";
+                return "iter(" + container + (ContainerTypes.GetKindFromIterator(type) == StlContainerType.STLVector ? "" : ".items()") + ")";
             }
         }
         return value;

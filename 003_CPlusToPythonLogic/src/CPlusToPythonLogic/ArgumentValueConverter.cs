@@ -55,9 +55,9 @@ internal sealed class ArgumentValueConverter
                     {
                         _isPair = true;
                     }
-                    else if (_typeName == ContainerTypes.GetTargetName(_g1599.STLVector) ||
-                        _typeName == ContainerTypes.GetTargetName(_g1599.STLMap) ||
-                        _typeName == ContainerTypes.GetTargetName(_g1599.STLUnorderedMap))
+                    else if (_typeName == ContainerTypes.GetTargetName(StlContainerType.STLVector) ||
+                        _typeName == ContainerTypes.GetTargetName(StlContainerType.STLMap) ||
+                        _typeName == ContainerTypes.GetTargetName(StlContainerType.STLUnorderedMap))
                     {
                         _isCollection = true;
                     }

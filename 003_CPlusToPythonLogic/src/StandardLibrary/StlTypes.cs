@@ -1,4 +1,4 @@
-global using StlType = _g1599;
+global using StlType = StlContainerType;
 
 internal enum ContainerKind { ListType, DictionaryType, TupleType }
 

@@ -1,5 +1,5 @@
 // The standard library containers that have a collection of the target language.
-internal enum _g1599
+internal enum StlContainerType
 {
     None,
     STLVector,
