@@ -155,7 +155,7 @@ internal static class StatementConverter
         string text = line.Trim();
         int open = text.IndexOf('(');
         int close = open > -1 ? MatchingParen(text, open) : -1;
-        if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != _g1815.ForBlock || close == -1 || text.Substring(close + 1).Trim() is not ("" or "{"))
+        if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != BlockStartKind.ForBlock || close == -1 || text.Substring(close + 1).Trim() is not ("" or "{"))
             return false;
         string condition = text.Substring(open + 1, close - open - 1);
         List<string> parts = StringHelper.SplitTopLevel(condition, ';', false);
@@ -176,7 +176,7 @@ internal static class StatementConverter
         }
         List<string> increments = StringHelper.SplitTopLevel(parts[2], ',', false).FindAll(increment => increment.Trim().Length > 0).ConvertAll(increment => increment.Trim() + ";");
         string test = parts[1].Trim().Length > 0 ? parts[1].Trim() : "true";
-        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, _g1815.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, BlockStartKind.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
             string.Join("\r\n" + indent + OutputFormatting.IndentText, increments));
         if (output.Length > 0 && output[0] == '\r')
             output.Remove(0, 2);
@@ -188,7 +188,7 @@ internal static class StatementConverter
     internal static bool TryConvertDoLoop(string line, List<string> lines, int lineIndex, System.Text.StringBuilder output)
     {
         string text = line.Trim();
-        if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != _g1815.DoWhileBlock || text.TrimEnd('{').Trim() != "do")
+        if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != BlockStartKind.DoWhileBlock || text.TrimEnd('{').Trim() != "do")
             return false;
         _g989._g1004(lines, lineIndex);
         int close = _g958._g965(lines, lineIndex, out _), conditionIndex = close;
@@ -200,7 +200,7 @@ internal static class StatementConverter
             return false;
         lines[conditionIndex] = conditionIndex == close ? StringHelper.LeadingWhitespace(lines[close]) + "}" : "ignore";
         output.Append((output.Length == 0 ? "" : "\r\n") + StringHelper.LeadingWhitespace(line) + "loop_condition = true;");
-        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, _g1815.WhileBlock, output, "while (loop_condition)" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, BlockStartKind.WhileBlock, output, "while (loop_condition)" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
             "loop_condition = " + closing.Substring(open + 1, end - open - 1).Trim() + ";");
         return true;
     }

@@ -3505,54 +3505,54 @@ namespace CPlusToPythonLogic
         /// Determines what type of block a line of code starts
         /// </summary>
         /// <param name="line">The line of code to analyze</param>
-        public static _g1815 GetBlockType(string line)
+        public static BlockStartKind GetBlockType(string line)
         {
             ReadOnlySpan<char> trimmed = line.AsSpan().TrimStart();
             if (_g1654._g1670(trimmed, 0, "if", false, true))
             {
-                return _g1815.IfBlock;
+                return BlockStartKind.IfBlock;
             }
             if (_g1654._g1670(trimmed, 0, "else if", false, true))
             {
-                return _g1815.ElseIfBlock;
+                return BlockStartKind.ElseIfBlock;
             }
             if (_g1654._g1670(trimmed, 0, "elif", false, true))
             {
-                return _g1815.ElseIfBlock;
+                return BlockStartKind.ElseIfBlock;
             }
             if (_g1654._g1670(trimmed, 0, "while", false, true))
             {
-                return _g1815.WhileBlock;
+                return BlockStartKind.WhileBlock;
             }
             if (_g1654._g1670(trimmed, 0, "for", false, true))
             {
-                return _g1815.ForBlock;
+                return BlockStartKind.ForBlock;
             }
             bool isWhile, other;
             if (_g958.Copyright_LorriVik_g976(line, out isWhile, out other))
             {
                 if (isWhile)
                 {
-                    return _g1815.WhileBlock;
+                    return BlockStartKind.WhileBlock;
                 }
                 else
                 {
-                    return _g1815.DoWhileBlock;
+                    return BlockStartKind.DoWhileBlock;
                 }
             }
             if (_g1654._g1670(trimmed, 0, _g1005._g1049, false, true))
             {
-                return _g1815.SwitchBlock;
+                return BlockStartKind.SwitchBlock;
             }
             if (line.EndsWith(';'))
             {
-                return _g1815.NoBlock;
+                return BlockStartKind.NoBlock;
             }
             if (!line.EndsWith(':'))
             {
-                return _g1815.NoBlock;
+                return BlockStartKind.NoBlock;
             }
-            return _g1815.OtherBlock;
+            return BlockStartKind.OtherBlock;
         }
         /// <summary>
         /// Writes the start of a block, changing an else if block into an if block nested in an else.
@@ -3567,13 +3567,13 @@ namespace CPlusToPythonLogic
         /// <param name="state">The state of the enclosing blocks.</param>
         /// <param name="extraCode">Code to insert at the end of a loop body.</param>
         /// <param name="prefix">Text to write before the block text.</param>
-        public static void WriteBlockStart(ref string line, _g1815 blockType, StringBuilder output, string text,
+        public static void WriteBlockStart(ref string line, BlockStartKind blockType, StringBuilder output, string text,
             List<string> lines, int lineIndex, out bool elseAdded, _g2353 state, string extraCode = "", string prefix = "")
         {
             elseAdded = false;
             // Set the indentation.
             string indent = _g1654._g1665(line);
-            if (blockType == _g1815.ElseIfBlock && lines != null)
+            if (blockType == BlockStartKind.ElseIfBlock && lines != null)
             {
                 NestElseIfInElse(output, lines, lineIndex, indent);
                 if (_g1622._g1629(line.AsSpan().TrimStart(), "else if"))
@@ -3593,7 +3593,7 @@ namespace CPlusToPythonLogic
                     state._g2372.Push(new Copyright_LorriVik_g2291(_g2290.IfBlock));
                 }
             }
-            else if (blockType == _g1815.WhileBlock && extraCode.Length > 0 && lines != null)
+            else if (blockType == BlockStartKind.WhileBlock && extraCode.Length > 0 && lines != null)
             {
                 // Insert the extra code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
@@ -3603,7 +3603,7 @@ namespace CPlusToPythonLogic
                     lines.Insert(endIndex, indent + OutputFormatting.IndentText + extraCode);
                 }
             }
-            else if (blockType == _g1815.ForBlock && extraCode.Length > 0 && lines != null)
+            else if (blockType == BlockStartKind.ForBlock && extraCode.Length > 0 && lines != null)
             {
                 // Insert the extra code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
@@ -3613,8 +3613,8 @@ namespace CPlusToPythonLogic
                     lines.Insert(endIndex, indent + OutputFormatting.IndentText + extraCode);
                 }
             }
-            output.Append("\r\n" + indent + prefix + (blockType == _g1815.ElseIfBlock ||
-                    blockType == _g1815.DoWhileBlock ? OutputFormatting.IndentText : "") + text);
+            output.Append("\r\n" + indent + prefix + (blockType == BlockStartKind.ElseIfBlock ||
+                    blockType == BlockStartKind.DoWhileBlock ? OutputFormatting.IndentText : "") + text);
         }
         /// <summary>
         /// Inserts code after the block that the line starts.
@@ -3626,14 +3626,14 @@ namespace CPlusToPythonLogic
         /// <param name="extraCode">The code to insert</param>
         /// <param name="returnHandled">Set to true when a return statement was split.</param>
         /// <param name="addElse">True if the code should also be added to an else block.</param>
-        public static void InsertCodeAfterBlock(ref string line, _g1815 blockType, List<string> lines, int lineIndex, string extraCode, ref bool returnHandled,
+        public static void InsertCodeAfterBlock(ref string line, BlockStartKind blockType, List<string> lines, int lineIndex, string extraCode, ref bool returnHandled,
             bool addElse = true)
         {
             string trimmed = line.TrimStart();
             bool isReturn = false;
             switch (blockType)
             {
-                case _g1815.ReturnBlock:
+                case BlockStartKind.ReturnBlock:
                     {
                         isReturn = _g1654._g1670(trimmed, 0, _g1179._g1217, false, true);
                         break;
@@ -3641,7 +3641,7 @@ namespace CPlusToPythonLogic
             }
             // Set the indentation.
             string indent = _g1654._g1665(line);
-            extraCode = indent + (blockType == _g1815.IfBlock || blockType == _g1815.ElseIfBlock || blockType == _g1815.WhileBlock || blockType == _g1815.ForBlock ? OutputFormatting.IndentText : "") + extraCode;
+            extraCode = indent + (blockType == BlockStartKind.IfBlock || blockType == BlockStartKind.ElseIfBlock || blockType == BlockStartKind.WhileBlock || blockType == BlockStartKind.ForBlock ? OutputFormatting.IndentText : "") + extraCode;
             int insertIndex = lineIndex + 1;
             int nextIndex = FindNextCodeLine(lines, insertIndex, true);
             if (nextIndex > -1 && _g1654._g1670(lines[nextIndex], 0, '{', true))
@@ -3679,7 +3679,7 @@ namespace CPlusToPythonLogic
                 returnHandled = true;
                 return;
             }
-            if (blockType == _g1815.WhileBlock)
+            if (blockType == BlockStartKind.WhileBlock)
             {
                 // Insert the code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
@@ -3691,7 +3691,7 @@ namespace CPlusToPythonLogic
                     return;
                 }
             }
-            else if (blockType == _g1815.ForBlock)
+            else if (blockType == BlockStartKind.ForBlock)
             {
                 // Insert the code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
@@ -3703,7 +3703,7 @@ namespace CPlusToPythonLogic
                     return;
                 }
             }
-            else if (blockType == _g1815.IfBlock || blockType == _g1815.ElseIfBlock)
+            else if (blockType == BlockStartKind.IfBlock || blockType == BlockStartKind.ElseIfBlock)
             {
                 _g989._g1004(lines, lineIndex);
                 int endIndex = _g958._g964(lines, lineIndex);

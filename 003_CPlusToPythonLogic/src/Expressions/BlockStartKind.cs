@@ -1,5 +1,5 @@
 // The kind of block that a line of code starts.
-internal enum _g1815
+internal enum BlockStartKind
 {
     NoBlock,
     IfBlock,
