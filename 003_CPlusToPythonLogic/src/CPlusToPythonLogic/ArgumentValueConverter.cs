@@ -141,7 +141,7 @@ internal sealed class ArgumentValueConverter
         }
         else if (_isCollection)
         {
-            if (_g2300.Copyright_LorriVik_g2331(ref value, _templateArguments, _typeName))
+            if (CollectionInitializer.ConvertCollectionInitializer(ref value, _templateArguments, _typeName))
             {
                 return true;
             }

@@ -1,7 +1,7 @@
 // Initializers of collections: a brace list becomes a list literal, pairs become a dictionary literal.
-internal static class _g2300
+internal static class CollectionInitializer
 {
-    public static bool Copyright_LorriVik_g2331(ref string value, string templateArguments, string typeName)
+    public static bool ConvertCollectionInitializer(ref string value, string templateArguments, string typeName)
     {
         string text = value.Trim();
         bool isDictionary = _g1132.Copyright_LorriVik_g1141(templateArguments) == 2 || typeName == "dict";
