@@ -191,7 +191,7 @@ internal static class StatementConverter
         if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != BlockStartKind.DoWhileBlock || text.TrimEnd('{').Trim() != "do")
             return false;
         _g989._g1004(lines, lineIndex);
-        int close = _g958._g965(lines, lineIndex, out _), conditionIndex = close;
+        int close = StatementBlocks.FindWhileBlockEnd(lines, lineIndex, out _), conditionIndex = close;
         string closing = close > -1 ? lines[close].Trim().TrimStart('}').Trim() : "";
         while (close > -1 && closing.Length == 0 && ++conditionIndex < lines.Count)
             closing = lines[conditionIndex].Trim();

@@ -116,11 +116,11 @@ public class DeclarationScanningTests
     public void BlockEndIncludesTheElseParts()
     {
         var lines = new List<string> { "if (a)", "{", "  f(\"}\");", "}", "else if (b)", "{", "  g();", "}", "else", "{", "}", "h();" };
-        Assert.Equal(10, _g958._g964(lines, 0));
-        Assert.Equal(3, _g958.Copyright_LorriVik_g966(lines, 0));
-        Assert.True(_g958._g974("} else if (x)"));
-        Assert.True(_g958.Copyright_LorriVik_g976("} while (x);", out bool isWhile, out _) && isWhile);
-        Assert.True(_g958.Copyright_LorriVik_g976("do { f();", out isWhile, out bool statementFollows) && !isWhile && statementFollows);
+        Assert.Equal(10, StatementBlocks.FindIfStatementEnd(lines, 0));
+        Assert.Equal(3, StatementBlocks.FindForBlockEnd(lines, 0));
+        Assert.True(StatementBlocks.IsElseIfLine("} else if (x)"));
+        Assert.True(StatementBlocks.IsDoWhileLine("} while (x);", out bool isWhile, out _) && isWhile);
+        Assert.True(StatementBlocks.IsDoWhileLine("do { f();", out isWhile, out bool statementFollows) && !isWhile && statementFollows);
     }
 
     [Fact]

@@ -103,7 +103,7 @@ internal sealed class ArgumentValueConverter
             {
                 string statement = "x = " + value + ";";
                 int parenIndex = statement.IndexOf('(');
-                if (_g958._g985(ref statement, parenIndex, out int closeIndex, out _, out _) &&
+                if (StatementBlocks.IsCStyleCast(ref statement, parenIndex, out int closeIndex, out _, out _) &&
                     closeIndex + 1 < statement.Length && _g1654._g1709(statement, closeIndex + 1) == '&')
                 {
                     closeIndex = _g132._g137(value, 0);

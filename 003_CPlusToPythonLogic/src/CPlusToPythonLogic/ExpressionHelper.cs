@@ -3367,7 +3367,7 @@ namespace CPlusToPythonLogic
         {
             _g989._g1004(lines, index);
             // Get the ending curly brace.
-            int endIndex = _g958._g964(lines, index);
+            int endIndex = StatementBlocks.FindIfStatementEnd(lines, index);
             if (endIndex == -1)
             {
                 return;
@@ -3395,7 +3395,7 @@ namespace CPlusToPythonLogic
             _g989._g1004(lines, index);
 
             // Get the ending curly brace.
-            int endIndex = _g958._g964(lines, index);
+            int endIndex = StatementBlocks.FindIfStatementEnd(lines, index);
             if (endIndex == -1)
             {
                 return;
@@ -3529,7 +3529,7 @@ namespace CPlusToPythonLogic
                 return BlockStartKind.ForBlock;
             }
             bool isWhile, other;
-            if (_g958.Copyright_LorriVik_g976(line, out isWhile, out other))
+            if (StatementBlocks.IsDoWhileLine(line, out isWhile, out other))
             {
                 if (isWhile)
                 {
@@ -3597,7 +3597,7 @@ namespace CPlusToPythonLogic
             {
                 // Insert the extra code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
-                int endIndex = _g958._g965(lines, lineIndex, out bool found);
+                int endIndex = StatementBlocks.FindWhileBlockEnd(lines, lineIndex, out bool found);
                 if (endIndex > -1)
                 {
                     lines.Insert(endIndex, indent + OutputFormatting.IndentText + extraCode);
@@ -3607,7 +3607,7 @@ namespace CPlusToPythonLogic
             {
                 // Insert the extra code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
-                int endIndex = _g958.Copyright_LorriVik_g966(lines, lineIndex);
+                int endIndex = StatementBlocks.FindForBlockEnd(lines, lineIndex);
                 if (endIndex > -1)
                 {
                     lines.Insert(endIndex, indent + OutputFormatting.IndentText + extraCode);
@@ -3683,7 +3683,7 @@ namespace CPlusToPythonLogic
             {
                 // Insert the code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
-                int endIndex = _g958._g965(lines, lineIndex, out bool found);
+                int endIndex = StatementBlocks.FindWhileBlockEnd(lines, lineIndex, out bool found);
                 if (endIndex > -1)
                 {
                     extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, OutputFormatting.IndentText.Length);
@@ -3695,7 +3695,7 @@ namespace CPlusToPythonLogic
             {
                 // Insert the code at the end of the loop body.
                 _g989._g1004(lines, lineIndex);
-                int endIndex = _g958.Copyright_LorriVik_g966(lines, lineIndex);
+                int endIndex = StatementBlocks.FindForBlockEnd(lines, lineIndex);
                 if (endIndex > -1)
                 {
                     extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, OutputFormatting.IndentText.Length);
@@ -3706,7 +3706,7 @@ namespace CPlusToPythonLogic
             else if (blockType == BlockStartKind.IfBlock || blockType == BlockStartKind.ElseIfBlock)
             {
                 _g989._g1004(lines, lineIndex);
-                int endIndex = _g958._g964(lines, lineIndex);
+                int endIndex = StatementBlocks.FindIfStatementEnd(lines, lineIndex);
                 if (endIndex > -1)
                 {
                     bool inserted = false;
@@ -3715,9 +3715,9 @@ namespace CPlusToPythonLogic
                     {
                         string current = lines[i].Trim();
                         _g165._g174(ref current, out _);
-                        if (_g958._g973(current))
+                        if (StatementBlocks.IsIfLine(current))
                         {
-                            int blockEnd = _g958._g964(lines, i);
+                            int blockEnd = StatementBlocks.FindIfStatementEnd(lines, i);
                             if (blockEnd <= -1)
                             {
                                 break;
@@ -3725,7 +3725,7 @@ namespace CPlusToPythonLogic
                             i = blockEnd;
                             continue;
                         }
-                        else if (addElse && _g958._g974(current))
+                        else if (addElse && StatementBlocks.IsElseIfLine(current))
                         {
                             // Change the else if into an if inside an else, and add the code there.
                             NestElseIfInElse(lines, i, _g1654._g1665(lines[i]));

@@ -144,7 +144,7 @@ internal static class _g989
         if (!nested.EndsWith(';') && new[] { "if", "for", "while", "do", "switch" }.Any(word => _g1654._g1670(nested, 0, word, false, true)))
         {
             _g1004(lines, next);
-            int end = _g958._g964(lines, next);
+            int end = StatementBlocks.FindIfStatementEnd(lines, next);
             if (end > -1)
                 last = end;
         }

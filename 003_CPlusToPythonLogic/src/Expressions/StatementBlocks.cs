@@ -1,6 +1,6 @@
 // Block ends in a list of code lines: the closing brace of a statement's block (with its else parts),
 // the kinds of block line, and C-style casts.
-internal static class _g958
+internal static class StatementBlocks
 {
     // the text of a line without comments and blanks
     private static string Code(string line)
@@ -47,17 +47,17 @@ internal static class _g958
     }
 
     // a line that starts an if statement
-    public static bool _g973(string line) => _g1654._g1670(line.Trim(), 0, "if", false, true);
+    public static bool IsIfLine(string line) => _g1654._g1670(line.Trim(), 0, "if", false, true);
 
     // a line that starts an else-if part ('else if', '} else if')
-    public static bool _g974(string line)
+    public static bool IsElseIfLine(string line)
     {
         string code = line.Trim().TrimStart('}').TrimStart();
         return _g1654._g1670(code, 0, "else if", false, true);
     }
 
     // the closing brace of the statement that starts at startIndex, with the else parts that follow it
-    public static int _g964(IReadOnlyList<string> lines, int startIndex)
+    public static int FindIfStatementEnd(IReadOnlyList<string> lines, int startIndex)
     {
         int endIndex = CloseOfBlock(lines, startIndex);
         while (endIndex > -1)
@@ -84,7 +84,7 @@ internal static class _g958
     }
 
     // the closing brace of a while loop's body; found: the body has braces
-    public static int _g965(IReadOnlyList<string> lines, int startIndex, out bool found)
+    public static int FindWhileBlockEnd(IReadOnlyList<string> lines, int startIndex, out bool found)
     {
         int endIndex = CloseOfBlock(lines, startIndex);
         found = endIndex > -1;
@@ -92,11 +92,11 @@ internal static class _g958
     }
 
     // the closing brace of a for loop's body
-    public static int Copyright_LorriVik_g966(IReadOnlyList<string> lines, int startIndex) => CloseOfBlock(lines, startIndex);
+    public static int FindForBlockEnd(IReadOnlyList<string> lines, int startIndex) => CloseOfBlock(lines, startIndex);
 
     // a line of a do-while loop: 'do', 'do {' (isWhile false) or '} while (...);' (isWhile true);
     // other: a statement follows 'do' on the same line
-    public static bool Copyright_LorriVik_g976(string line, out bool isWhile, out bool other)
+    public static bool IsDoWhileLine(string line, out bool isWhile, out bool other)
     {
         isWhile = other = false;
         string code = Code(line);
@@ -112,7 +112,7 @@ internal static class _g958
     }
 
     // a C-style cast '(type)operand' at the parenthesis at parenIndex: its end, the type and the operand start
-    public static bool _g985(ref string statement, int parenIndex, out int closeIndex, out string typeName, out int operandIndex)
+    public static bool IsCStyleCast(ref string statement, int parenIndex, out int closeIndex, out string typeName, out int operandIndex)
     {
         typeName = "";
         operandIndex = -1;
