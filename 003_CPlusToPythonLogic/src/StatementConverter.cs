@@ -190,7 +190,7 @@ internal static class StatementConverter
         string text = line.Trim();
         if (CPlusToPythonLogic.ExpressionHelper.GetBlockType(line) != BlockStartKind.DoWhileBlock || text.TrimEnd('{').Trim() != "do")
             return false;
-        _g989._g1004(lines, lineIndex);
+        FollowingLineSearch.AddBracesToSingleStatementBlock(lines, lineIndex);
         int close = StatementBlocks.FindWhileBlockEnd(lines, lineIndex, out _), conditionIndex = close;
         string closing = close > -1 ? lines[close].Trim().TrimStart('}').Trim() : "";
         while (close > -1 && closing.Length == 0 && ++conditionIndex < lines.Count)

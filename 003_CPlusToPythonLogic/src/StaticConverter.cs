@@ -204,7 +204,7 @@ internal static class ArrayConversion
         patternSpan[patternIndex] = name + "=" + name + "+";
         patternIndex++;
         patternSpan[patternIndex] = name + "=" + name + "-";
-        if (_g989._g999(lines, patterns, lineIndex + 1, false, false, out int foundIndex, extendedCheck))
+        if (FollowingLineSearch.FindInFollowingLines(lines, patterns, lineIndex + 1, false, false, out int foundIndex, extendedCheck))
         {
             return false;
         }
@@ -275,7 +275,7 @@ internal static class ArrayConversion
             }
         }
 
-        if (_g989._g999(lines, "*(" + name + "+", lineIndex + 1, false, false, out foundIndex, "", extendedCheck))
+        if (FollowingLineSearch.FindInFollowingLines(lines, "*(" + name + "+", lineIndex + 1, false, false, out foundIndex, "", extendedCheck))
         {
             return true;
         }
@@ -283,8 +283,8 @@ internal static class ArrayConversion
         if (_g2059._g2122(typeName) != _g184.String && !(_g78._g85 && ExpressionHelper.IsJavaCollectionType(typeName)) && !(_g78.Copyright_LorriVik_g86 && ExpressionHelper.IsPythonCollectionType(typeName)) && !(_g78._g84 && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
         {
             List<string> indexedLines = [];
-            _g989._g997(lines, name + "[", lineIndex + 1, false, false, indexedLines);
-            _g989._g997(lines, name + " [", lineIndex + 1, false, false, indexedLines);
+            FollowingLineSearch.CollectFollowingLinesContaining(lines, name + "[", lineIndex + 1, false, false, indexedLines);
+            FollowingLineSearch.CollectFollowingLinesContaining(lines, name + " [", lineIndex + 1, false, false, indexedLines);
             foreach (string indexedLine in indexedLines)
             {
                 int namePos = _g1654._g1693(indexedLine, name + "[", 0, true);
@@ -329,7 +329,7 @@ internal static class ArrayConversion
         }
 
         string newAssignment = name + "=" + _g1179.Copyright_LorriVik_g1216;
-        if (_g989._g999(lines, newAssignment, lineIndex, false, false, out foundIndex, "", extendedCheck))
+        if (FollowingLineSearch.FindInFollowingLines(lines, newAssignment, lineIndex, false, false, out foundIndex, "", extendedCheck))
         {
             string assignmentLine = lines[foundIndex].Trim();
             int assignPos = assignmentLine.IndexOf('=');
@@ -371,7 +371,7 @@ internal static class ArrayConversion
             }
         }
 
-        if (_g989._g999(lines, "delete[]" + name, lineIndex + 1, false, true, out foundIndex, "", extendedCheck))
+        if (FollowingLineSearch.FindInFollowingLines(lines, "delete[]" + name, lineIndex + 1, false, true, out foundIndex, "", extendedCheck))
         {
             rank = 1;
             return true;
@@ -386,7 +386,7 @@ internal static class ArrayConversion
 
     public static bool HasLaterArrayDeclaration(List<string> lines, int lineIndex)
     {
-        if (_g989.Copyright_LorriVik_g996(lines, _g1179._g1217 + " ", lineIndex + 1, false, true, out int foundIndex, "", false))
+        if (FollowingLineSearch.FindFollowingLineStartingWith(lines, _g1179._g1217 + " ", lineIndex + 1, false, true, out int foundIndex, "", false))
         {
             string variableName = lines[foundIndex].Trim().Substring(_g1179._g1217.Length + 1).TrimEnd(';');
             if (_g1159._g1164(variableName) && IsArrayVariable(variableName, lines, lineIndex, "", "", false, out _))

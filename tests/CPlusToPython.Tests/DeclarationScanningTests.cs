@@ -127,7 +127,7 @@ public class DeclarationScanningTests
     public void SingleStatementBodyGetsBraces()
     {
         var lines = new List<string> { "  while (x)", "    if (y)", "      f();", "  g();" };
-        _g989._g1004(lines, 0);
+        FollowingLineSearch.AddBracesToSingleStatementBlock(lines, 0);
         Assert.Equal(new[] { "  while (x)", "  {", "    if (y)", "    {", "      f();", "    }", "  }", "  g();" }, lines);
     }
 
@@ -135,11 +135,11 @@ public class DeclarationScanningTests
     public void SearchesStopAtTheEndOfTheFunction()
     {
         var lines = new List<string> { "int* p = values;", "p ++;", "}", "void other()", "{", "q [0] = 1; // p [1]", "}" };
-        Assert.True(_g989._g999(lines, new List<string> { "p++", "p+=" }, 1, false, false, out int found, false) && found == 1);
-        Assert.False(_g989._g999(lines, "q[", 1, false, false, out _));
-        Assert.True(_g989._g999(lines, "q[", 1, false, false, out found, "", true) && found == 5);
-        Assert.False(_g989._g999(lines, "p[", 3, false, false, out _, "", true));
-        Assert.True(_g989.Copyright_LorriVik_g996(lines, "void ", 0, false, true, out found, "", true) && found == 3);
+        Assert.True(FollowingLineSearch.FindInFollowingLines(lines, new List<string> { "p++", "p+=" }, 1, false, false, out int found, false) && found == 1);
+        Assert.False(FollowingLineSearch.FindInFollowingLines(lines, "q[", 1, false, false, out _));
+        Assert.True(FollowingLineSearch.FindInFollowingLines(lines, "q[", 1, false, false, out found, "", true) && found == 5);
+        Assert.False(FollowingLineSearch.FindInFollowingLines(lines, "p[", 3, false, false, out _, "", true));
+        Assert.True(FollowingLineSearch.FindFollowingLineStartingWith(lines, "void ", 0, false, true, out found, "", true) && found == 3);
     }
 
     [Theory]

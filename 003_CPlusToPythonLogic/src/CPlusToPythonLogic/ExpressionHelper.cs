@@ -3365,7 +3365,7 @@ namespace CPlusToPythonLogic
         /// <param name="indent">The indentation of the block</param>
         public static void NestElseIfInElse(StringBuilder output, List<string> lines, int index, string indent)
         {
-            _g989._g1004(lines, index);
+            FollowingLineSearch.AddBracesToSingleStatementBlock(lines, index);
             // Get the ending curly brace.
             int endIndex = StatementBlocks.FindIfStatementEnd(lines, index);
             if (endIndex == -1)
@@ -3392,7 +3392,7 @@ namespace CPlusToPythonLogic
         /// <param name="indent">The indentation of the block</param>
         public static void NestElseIfInElse(List<string> lines, int index, string indent)
         {
-            _g989._g1004(lines, index);
+            FollowingLineSearch.AddBracesToSingleStatementBlock(lines, index);
 
             // Get the ending curly brace.
             int endIndex = StatementBlocks.FindIfStatementEnd(lines, index);
@@ -3596,7 +3596,7 @@ namespace CPlusToPythonLogic
             else if (blockType == BlockStartKind.WhileBlock && extraCode.Length > 0 && lines != null)
             {
                 // Insert the extra code at the end of the loop body.
-                _g989._g1004(lines, lineIndex);
+                FollowingLineSearch.AddBracesToSingleStatementBlock(lines, lineIndex);
                 int endIndex = StatementBlocks.FindWhileBlockEnd(lines, lineIndex, out bool found);
                 if (endIndex > -1)
                 {
@@ -3606,7 +3606,7 @@ namespace CPlusToPythonLogic
             else if (blockType == BlockStartKind.ForBlock && extraCode.Length > 0 && lines != null)
             {
                 // Insert the extra code at the end of the loop body.
-                _g989._g1004(lines, lineIndex);
+                FollowingLineSearch.AddBracesToSingleStatementBlock(lines, lineIndex);
                 int endIndex = StatementBlocks.FindForBlockEnd(lines, lineIndex);
                 if (endIndex > -1)
                 {
@@ -3682,7 +3682,7 @@ namespace CPlusToPythonLogic
             if (blockType == BlockStartKind.WhileBlock)
             {
                 // Insert the code at the end of the loop body.
-                _g989._g1004(lines, lineIndex);
+                FollowingLineSearch.AddBracesToSingleStatementBlock(lines, lineIndex);
                 int endIndex = StatementBlocks.FindWhileBlockEnd(lines, lineIndex, out bool found);
                 if (endIndex > -1)
                 {
@@ -3694,7 +3694,7 @@ namespace CPlusToPythonLogic
             else if (blockType == BlockStartKind.ForBlock)
             {
                 // Insert the code at the end of the loop body.
-                _g989._g1004(lines, lineIndex);
+                FollowingLineSearch.AddBracesToSingleStatementBlock(lines, lineIndex);
                 int endIndex = StatementBlocks.FindForBlockEnd(lines, lineIndex);
                 if (endIndex > -1)
                 {
@@ -3705,7 +3705,7 @@ namespace CPlusToPythonLogic
             }
             else if (blockType == BlockStartKind.IfBlock || blockType == BlockStartKind.ElseIfBlock)
             {
-                _g989._g1004(lines, lineIndex);
+                FollowingLineSearch.AddBracesToSingleStatementBlock(lines, lineIndex);
                 int endIndex = StatementBlocks.FindIfStatementEnd(lines, lineIndex);
                 if (endIndex > -1)
                 {
@@ -3735,7 +3735,7 @@ namespace CPlusToPythonLogic
                         }
                         else if (addElse && current == "else")
                         {
-                            _g989._g1004(lines, i);
+                            FollowingLineSearch.AddBracesToSingleStatementBlock(lines, i);
                             int openIndex = FindNextCodeLine(lines, i + 1, true);
                             if (openIndex > -1)
                             {

@@ -1,7 +1,7 @@
 using System.Text;
 
 // Searches of the lines that follow in the same function, and braces for single-statement blocks.
-internal static class _g989
+internal static class FollowingLineSearch
 {
     // the code of a line for searching: comments removed unless wanted, blanks outside strings removed
     // except for one blank that keeps two words apart
@@ -102,18 +102,18 @@ internal static class _g989
     }
 
     // a following line that contains one of the patterns (blanks are ignored)
-    public static bool _g999(List<string> lines, List<string> patterns, int startIndex, bool withComments, bool wholeWord, out int foundIndex, bool extendedCheck) =>
+    public static bool FindInFollowingLines(List<string> lines, List<string> patterns, int startIndex, bool withComments, bool wholeWord, out int foundIndex, bool extendedCheck) =>
         Find(lines, patterns, startIndex, withComments, wholeWord, false, out foundIndex, "", extendedCheck);
 
-    public static bool _g999(List<string> lines, string pattern, int startIndex, bool withComments, bool wholeWord, out int foundIndex, string stopText = "", bool extendedCheck = false) =>
+    public static bool FindInFollowingLines(List<string> lines, string pattern, int startIndex, bool withComments, bool wholeWord, out int foundIndex, string stopText = "", bool extendedCheck = false) =>
         Find(lines, [pattern], startIndex, withComments, wholeWord, false, out foundIndex, stopText, extendedCheck);
 
     // a following line that starts with the pattern
-    public static bool Copyright_LorriVik_g996(List<string> lines, string pattern, int startIndex, bool withComments, bool wholeWord, out int foundIndex, string stopText = "", bool extendedCheck = false) =>
+    public static bool FindFollowingLineStartingWith(List<string> lines, string pattern, int startIndex, bool withComments, bool wholeWord, out int foundIndex, string stopText = "", bool extendedCheck = false) =>
         Find(lines, [pattern], startIndex, withComments, wholeWord, true, out foundIndex, stopText, extendedCheck);
 
     // all following lines that contain the pattern
-    public static void _g997(List<string> lines, string pattern, int startIndex, bool withComments, bool wholeWord, List<string> foundLines)
+    public static void CollectFollowingLinesContaining(List<string> lines, string pattern, int startIndex, bool withComments, bool wholeWord, List<string> foundLines)
     {
         string compactPattern = Searchable(pattern, true);
         foreach (int i in Following(lines, startIndex, "", false))
@@ -124,7 +124,7 @@ internal static class _g989
     }
 
     // gives the block that the line at index starts braces when its body is a single statement without them
-    public static void _g1004(List<string> lines, int index)
+    public static void AddBracesToSingleStatementBlock(List<string> lines, int index)
     {
         if (index < 0 || index >= lines.Count)
             return;
@@ -143,7 +143,7 @@ internal static class _g989
         string nested = lines[next].Trim();
         if (!nested.EndsWith(';') && new[] { "if", "for", "while", "do", "switch" }.Any(word => _g1654._g1670(nested, 0, word, false, true)))
         {
-            _g1004(lines, next);
+            AddBracesToSingleStatementBlock(lines, next);
             int end = StatementBlocks.FindIfStatementEnd(lines, next);
             if (end > -1)
                 last = end;
