@@ -127,7 +127,7 @@ public static class FinalPass
                                     CPlusPlusToCSharpConvert.CppToCSharpSearchAndReplace.CorrectPrimitivePointerToMemberDereferenceCasesInExpression(ref line);
                                     OperatorConverter.ConvertOperators(ref line);
                                     DeclarationConverter.ConvertLine(ref line);
-                                    Copyright_LorriVik_g1331.RemoveSuffixes(ref line);
+                                    NumericLiterals.RemoveSuffixes(ref line);
 
                                     if (StringOps.StartsWithWord(line.TrimStart(), "throw "))
                                     {

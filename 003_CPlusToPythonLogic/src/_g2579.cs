@@ -409,7 +409,7 @@ internal static class _g2579
 		{
 			Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
 			if (dimensions.Length > 0 && !dimensions.Contains("]["))
-				arraySize = Copyright_LorriVik_g1331._g1358(_g132._g134(dimensions, 0, dimensions.Length - 1));
+				arraySize = NumericLiterals.ParseArraySize(_g132._g134(dimensions, 0, dimensions.Length - 1));
 
 			if (isPointer && dimensions.Length == 0 && brackets.Length > 0)
 			{

@@ -52,15 +52,15 @@ public class DeclarationScanningTests
     [InlineData("x1", "")]
     public void NumericLiteralAtTheStart(string text, string literal)
     {
-        Assert.Equal(literal, Copyright_LorriVik_g1331.Copyright_LorriVik_g1401(text));
-        Assert.Equal(literal.Length > 0, Copyright_LorriVik_g1331._g1334(literal.Length > 0 ? literal : text));
+        Assert.Equal(literal, NumericLiterals.LeadingNumericLiteral(text));
+        Assert.Equal(literal.Length > 0, NumericLiterals.IsNumericLiteral(literal.Length > 0 ? literal : text));
     }
 
     [Theory]
     [InlineData("x = a + 42", "42")]
     [InlineData("y = 3.25f", "3.25f")]
     [InlineData("value", "")]
-    public void NumericLiteralAtTheEnd(string text, string literal) => Assert.Equal(literal, Copyright_LorriVik_g1331._g1403(text));
+    public void NumericLiteralAtTheEnd(string text, string literal) => Assert.Equal(literal, NumericLiterals.TrailingNumericLiteral(text));
 
     [Theory]
     [InlineData("true", "Boolean", "bool")]

@@ -126,7 +126,7 @@ internal sealed class ArgumentValueConverter
         }
         else if (ValueCategory == _g184.Float)
         {
-            if (Copyright_LorriVik_g1331._g1333(value))
+            if (NumericLiterals.IsPlainDecimalLiteral(value))
             {
                 value = value + "F";
                 return true;
@@ -350,7 +350,7 @@ internal sealed class ArgumentValueConverter
 
     private static bool CastNumeric(ref string value, string typeName, _g184 targetType, bool inExpression)
     {
-        if (Copyright_LorriVik_g1331.Copyright_LorriVik_g1336(value,
+        if (NumericLiterals.IsFunctionStyleCast(value,
             out _, out _))
         {
             return false;

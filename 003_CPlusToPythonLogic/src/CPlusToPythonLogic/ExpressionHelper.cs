@@ -231,19 +231,19 @@ namespace CPlusToPythonLogic
             {
                 return true;
             }
-            if (Copyright_LorriVik_g1331._g1334(expression))
+            if (NumericLiterals.IsNumericLiteral(expression))
             {
                 return true;
             }
-            if (Copyright_LorriVik_g1331.Copyright_LorriVik_g1371(expression))
+            if (NumericLiterals.IsSignedNumericLiteral(expression))
             {
                 return true;
             }
-            if (Copyright_LorriVik_g1331._g1372(expression))
+            if (NumericLiterals.IsHexOrBinaryLiteral(expression))
             {
                 return true;
             }
-            if (Copyright_LorriVik_g1331._g1373(expression))
+            if (NumericLiterals.IsParenthesizedNumericLiteral(expression))
             {
                 return true;
             }
@@ -1816,7 +1816,7 @@ namespace CPlusToPythonLogic
                         if (char.IsDigit(previous) && word.Length > 0 &&
                             char.IsDigit(word[0]))
                         {
-                            word = Copyright_LorriVik_g1331._g1403(code.Substring(0,
+                            word = NumericLiterals.TrailingNumericLiteral(code.Substring(0,
                                 position + 1));
                         }
                         else if (previousToken != '.' && previousToken != 0 && previousToken != '[' && previousToken != ':' && previousToken != '-')
@@ -2291,7 +2291,7 @@ namespace CPlusToPythonLogic
                         else if (next == '0' && position < code.Length - 1 && char.ToUpper(code[position + 1]) == 'X')
                         {
                             // A hexadecimal literal.
-                            position += Copyright_LorriVik_g1331._g1393(code.Substring(position)) - 1;
+                            position += NumericLiterals.NumericLiteralLength(code.Substring(position)) - 1;
                             if (position + 1 < code.Length && code[position + 1] == '.')
                             {
                                 previousToken = code[position];
@@ -2351,12 +2351,12 @@ namespace CPlusToPythonLogic
                             (previousToken == 0 || previousToken == '=' || previousToken == '<' || previousToken == '>')))
                         {
                             // A numeric literal.
-                            if (next == '.' && !Copyright_LorriVik_g1331._g1334(GetRightOperand(code, position, _g1814.None)))
+                            if (next == '.' && !NumericLiterals.IsNumericLiteral(GetRightOperand(code, position, _g1814.None)))
                             {
                                 end = position - 1;
                                 break;
                             }
-                            position += Copyright_LorriVik_g1331.Copyright_LorriVik_g1401(code.Substring(position)).Length - 1;
+                            position += NumericLiterals.LeadingNumericLiteral(code.Substring(position)).Length - 1;
                             if (position + 1 < code.Length && code[position + 1] == '.')
                             {
                                 next = '.';
@@ -3242,7 +3242,7 @@ namespace CPlusToPythonLogic
         public static bool IsCompoundExpression(string expression)
         {
             expression = expression.Trim();
-            if (_g1159._g1164(expression) || Copyright_LorriVik_g1331._g1334(expression) || _g1654._g1672(expression) || _g1654.Copyright_CalnoTia_Solutions_g1676(expression))
+            if (_g1159._g1164(expression) || NumericLiterals.IsNumericLiteral(expression) || _g1654._g1672(expression) || _g1654.Copyright_CalnoTia_Solutions_g1676(expression))
             {
                 return false;
             }
@@ -3869,7 +3869,7 @@ namespace CPlusToPythonLogic
                             {
                                 // Process the character just before the separator.
                                 if (i == index - 1 && !char.IsDigit(c) && c != replacement &&
-                                    Copyright_LorriVik_g1331._g1375.IndexOf(c) == -1)
+                                    NumericLiterals.HexLetters.IndexOf(c) == -1)
                                 {
                                     if (c != 'x' && c != 'X' || (i <= 0 || code[i - 1] != '0'))
                                     {
@@ -3882,7 +3882,7 @@ namespace CPlusToPythonLogic
                                     break;
                                 }
                                 char before;
-                                if (Copyright_LorriVik_g1331._g1375.IndexOf(c) == -1)
+                                if (NumericLiterals.HexLetters.IndexOf(c) == -1)
                                 {
                                     if (c == 'X' || c == 'x')
                                     {
@@ -3970,7 +3970,7 @@ namespace CPlusToPythonLogic
                                     }
                                     if (isHex)
                                     {
-                                        if (Copyright_LorriVik_g1331._g1375.IndexOf(c) > -1)
+                                        if (NumericLiterals.HexLetters.IndexOf(c) > -1)
                                         {
                                             continue;
                                         }

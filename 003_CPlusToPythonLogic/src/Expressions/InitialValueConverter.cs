@@ -7,9 +7,9 @@ internal static class InitialValueConverter
         string text = value.Trim();
         if (text == "0")
             value = "false";
-        else if (Copyright_LorriVik_g1331._g1334(text))
+        else if (NumericLiterals.IsNumericLiteral(text))
             value = "true";
-        else if (_g2059._g2113(_g2059._g2130(text)) || Copyright_LorriVik_g1331.Copyright_LorriVik_g1371(text))
+        else if (_g2059._g2113(_g2059._g2130(text)) || NumericLiterals.IsSignedNumericLiteral(text))
             value = inExpression ? "(" + text + " != 0)" : text + " != 0";
         else
             return false;

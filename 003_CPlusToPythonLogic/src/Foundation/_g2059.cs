@@ -51,7 +51,7 @@ internal static class _g2059
         if (value.Length > 2 && (value[0] == '\'' || value.StartsWith("L'")))
             return _g184.Char;
         string number = value.TrimStart('-', '+');
-        if (!Copyright_LorriVik_g1331._g1334(number))
+        if (!NumericLiterals.IsNumericLiteral(number))
             return _g184.None;
         bool hex = number.StartsWith("0x", StringComparison.OrdinalIgnoreCase);
         string suffix = new string(number.Reverse().TakeWhile(c => "uUlLfF".IndexOf(c) > -1 && !(hex && "fF".IndexOf(c) > -1)).Reverse().ToArray()).ToLowerInvariant();

@@ -108,7 +108,7 @@ internal static class _g608
             typeName = literalType;
             return;
         }
-        if (Copyright_LorriVik_g1331.Copyright_LorriVik_g1336(text, out string castType, out _))
+        if (NumericLiterals.IsFunctionStyleCast(text, out string castType, out _))
             typeName = castType;
     }
 

@@ -15,7 +15,7 @@ internal static class CaseCondition
             if (!StringHelper.StartsWithWord(label, 0, LogicReservedWords.Case, false, true) || colon == -1)
                 return true;
             string value = label.Substring(LogicReservedWords.Case.Length, colon - LogicReservedWords.Case.Length).Trim();
-            if (value.Contains("...") || !(Copyright_LorriVik_g1331._g1334(value) || Copyright_LorriVik_g1331.Copyright_LorriVik_g1371(value) ||
+            if (value.Contains("...") || !(NumericLiterals.IsNumericLiteral(value) || NumericLiterals.IsSignedNumericLiteral(value) ||
                 _g2059._g2130(value) != _g184.None || _g1159._g1164(value.Replace(".", "::"))))
                 return true;
         }

@@ -1,13 +1,13 @@
 // Numeric literals: recognising them, measuring them at the start or end of some text, and reading array sizes.
-internal static class Copyright_LorriVik_g1331
+internal static class NumericLiterals
 {
     // the letters that are hexadecimal digits
-    public const string _g1375 = "abcdefABCDEF";
+    public const string HexLetters = "abcdefABCDEF";
 
     private const string Suffixes = "uUlLfF";
 
     // the length of the numeric literal at the start of text (0 if there is none)
-    public static int _g1393(string text)
+    public static int NumericLiteralLength(string text)
     {
         if (string.IsNullOrEmpty(text) || !(char.IsDigit(text[0]) || text[0] == '.' && text.Length > 1 && char.IsDigit(text[1])))
             return 0;
@@ -19,14 +19,14 @@ internal static class Copyright_LorriVik_g1331
         while (i < text.Length)
         {
             char c = text[i];
-            if (char.IsDigit(c) || c == '.' && !hex || c == '\'' && i + 1 < text.Length && char.IsLetterOrDigit(text[i + 1]) || hex && _g1375.IndexOf(c) > -1)
+            if (char.IsDigit(c) || c == '.' && !hex || c == '\'' && i + 1 < text.Length && char.IsLetterOrDigit(text[i + 1]) || hex && HexLetters.IndexOf(c) > -1)
                 i++;
             else if (!hex && (c == 'e' || c == 'E') && i + 1 < text.Length && (char.IsDigit(text[i + 1]) || (text[i + 1] == '-' || text[i + 1] == '+') && i + 2 < text.Length && char.IsDigit(text[i + 2])))
                 i += 2;
             else
                 break;
         }
-        while (i < text.Length && Suffixes.IndexOf(text[i]) > -1 && !(hex && _g1375.IndexOf(text[i]) > -1))
+        while (i < text.Length && Suffixes.IndexOf(text[i]) > -1 && !(hex && HexLetters.IndexOf(text[i]) > -1))
             i++;
         return i;
     }
@@ -40,8 +40,8 @@ internal static class Copyright_LorriVik_g1331
                 i = TextUtil.LiteralEnd(line, i);
             else if (i == 0 || !TextUtil.IsIdentifierChar(line[i - 1]) && line[i - 1] != '.')
             {
-                string number = Copyright_LorriVik_g1401(line.Substring(i));
-                string digits = _g1372(number) ? number.TrimEnd('u', 'U', 'l', 'L') : number.TrimEnd(Suffixes.ToCharArray());
+                string number = LeadingNumericLiteral(line.Substring(i));
+                string digits = IsHexOrBinaryLiteral(number) ? number.TrimEnd('u', 'U', 'l', 'L') : number.TrimEnd(Suffixes.ToCharArray());
                 line = line.Remove(i + digits.Length, number.Length - digits.Length);
                 i += Math.Max(digits.Length - 1, 0);
             }
@@ -49,10 +49,10 @@ internal static class Copyright_LorriVik_g1331
     }
 
     // the numeric literal at the start of text
-    public static string Copyright_LorriVik_g1401(string text) => text.Substring(0, _g1393(text));
+    public static string LeadingNumericLiteral(string text) => text.Substring(0, NumericLiteralLength(text));
 
     // the numeric literal at the end of text
-    public static string _g1403(string text)
+    public static string TrailingNumericLiteral(string text)
     {
         int start = text.Length;
         while (start > 0 && (char.IsLetterOrDigit(text[start - 1]) || text[start - 1] == '.' || text[start - 1] == '\'' ||
@@ -61,49 +61,49 @@ internal static class Copyright_LorriVik_g1331
         while (start < text.Length && !char.IsDigit(text[start]) && text[start] != '.')
             start++;
         string candidate = text.Substring(start);
-        return _g1393(candidate) == candidate.Length ? candidate : "";
+        return NumericLiteralLength(candidate) == candidate.Length ? candidate : "";
     }
 
     // a numeric literal: 12, 1.5e3f, 0x1F, 0b101, 10'000UL
-    public static bool _g1334(string text)
+    public static bool IsNumericLiteral(string text)
     {
         text = text?.Trim() ?? "";
-        return text.Length > 0 && _g1393(text) == text.Length;
+        return text.Length > 0 && NumericLiteralLength(text) == text.Length;
     }
 
     // a numeric literal with a sign: -1, +2.5
-    public static bool Copyright_LorriVik_g1371(string text)
+    public static bool IsSignedNumericLiteral(string text)
     {
         text = text?.Trim() ?? "";
-        return text.Length > 1 && (text[0] == '-' || text[0] == '+') && _g1334(text.Substring(1));
+        return text.Length > 1 && (text[0] == '-' || text[0] == '+') && IsNumericLiteral(text.Substring(1));
     }
 
     // a hexadecimal or binary literal
-    public static bool _g1372(string text)
+    public static bool IsHexOrBinaryLiteral(string text)
     {
         text = text?.Trim() ?? "";
-        return _g1334(text) && text.Length > 2 && text[0] == '0' && "xXbB".IndexOf(text[1]) > -1;
+        return IsNumericLiteral(text) && text.Length > 2 && text[0] == '0' && "xXbB".IndexOf(text[1]) > -1;
     }
 
     // a numeric literal in parentheses: (5), (-1)
-    public static bool _g1373(string text)
+    public static bool IsParenthesizedNumericLiteral(string text)
     {
         text = text?.Trim() ?? "";
         if (text.Length < 3 || text[0] != '(' || text[^1] != ')')
             return false;
         string inner = text.Substring(1, text.Length - 2);
-        return _g1334(inner) || Copyright_LorriVik_g1371(inner);
+        return IsNumericLiteral(inner) || IsSignedNumericLiteral(inner);
     }
 
     // a decimal literal without a suffix: 3, 2.5
-    public static bool _g1333(string text)
+    public static bool IsPlainDecimalLiteral(string text)
     {
         text = text?.Trim() ?? "";
-        return text.Length > 0 && _g1334(text) && text.All(c => char.IsDigit(c) || c == '.');
+        return text.Length > 0 && IsNumericLiteral(text) && text.All(c => char.IsDigit(c) || c == '.');
     }
 
     // a function-style cast 'type(expression)': the type and the expression
-    public static bool Copyright_LorriVik_g1336(string text, out string typeName, out string argument)
+    public static bool IsFunctionStyleCast(string text, out string typeName, out string argument)
     {
         typeName = argument = "";
         text = text.Trim();
@@ -119,7 +119,7 @@ internal static class Copyright_LorriVik_g1331
     }
 
     // the size of a one-dimensional array from the text between its brackets (0 if it is not a number)
-    public static int _g1358(string size)
+    public static int ParseArraySize(string size)
     {
         string text = size.Trim().TrimEnd(Suffixes.ToCharArray()).Replace("'", "");
         if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
