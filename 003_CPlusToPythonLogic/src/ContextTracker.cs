@@ -68,7 +68,7 @@ internal abstract class ContextTracker : ContextTrackerBase
                 var baseTypeInfo = _g2520.CurrentInstance._g1743(item._g443, item._g445);
                 if (baseTypeInfo != null)
                 {
-                    this.AddBaseTypeNames(baseTypeInfo._g1487);
+                    this.AddBaseTypeNames(baseTypeInfo.ScopeUsingDirectives);
                 }
             }
         }

@@ -97,10 +97,10 @@ internal static class PythonEnumResolver
                 if (entry.NamespaceName == qualifier)
                 return entry;
 
-                Copyright_LorriVik_g2556 typeInfo;
+                RegisteredTypeInfo typeInfo;
                 if (_g2520.CurrentInstance._g1744(qualifier, out typeInfo))
                 {
-                    System.Collections.Generic.IReadOnlyList<_g440> usings = typeInfo._g1487;
+                    System.Collections.Generic.IReadOnlyList<_g440> usings = typeInfo.ScopeUsingDirectives;
                     if (usings != null)
                     {
                         foreach (_g440 usingDirective in usings)

@@ -399,10 +399,10 @@ internal static class ArrayConversion
 
     private static bool HasClassFlag(string typeName)
     {
-        Copyright_LorriVik_g2556 classInfo = _g2520.CurrentInstance._g1742(typeName);
+        RegisteredTypeInfo classInfo = _g2520.CurrentInstance._g1742(typeName);
         if (classInfo != null)
         {
-            return classInfo._g1577;
+            return classInfo.HasIndexer;
         }
         return false;
     }

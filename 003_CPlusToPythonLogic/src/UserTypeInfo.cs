@@ -85,7 +85,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
                 return;
             }
 
-            Copyright_LorriVik_g2556 baseInfo = _g2520.CurrentInstance._g1742(baseType._g443, baseType._g445);
+            RegisteredTypeInfo baseInfo = _g2520.CurrentInstance._g1742(baseType._g443, baseType._g445);
 
             if (baseInfo != null)
             {
@@ -109,7 +109,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
                         return false;
                     }
 
-                    Copyright_LorriVik_g2556 baseInfo = _g2520.CurrentInstance._g1743(baseType._g443, baseType._g445);
+                    RegisteredTypeInfo baseInfo = _g2520.CurrentInstance._g1743(baseType._g443, baseType._g445);
 
                     if (baseInfo != null)
                     {
@@ -197,7 +197,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
         }
     }
 
-    public void InheritMethods(Copyright_LorriVik_g2556 baseInfo)
+    public void InheritMethods(RegisteredTypeInfo baseInfo)
     {
         if (baseInfo._methods.Count == 0 && baseInfo._abstractMethods.Count == 0)
         {
@@ -282,7 +282,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
             if (TypeScopeTracker.CurrentInstance.TypeDepth > 0)
             {
                 string typeName = TypeScopeTracker.CurrentInstance.TypeFullName;
-                Copyright_LorriVik_g2556 typeInfo = _g2520.CurrentInstance._g1743(typeName);
+                RegisteredTypeInfo typeInfo = _g2520.CurrentInstance._g1743(typeName);
 
                 if (typeInfo != null)
                 {
@@ -295,7 +295,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
             if (TypeScopeTracker.CurrentInstance.TypeDepth > 1)
             {
                 string typeName = TypeScopeTracker.CurrentInstance.ContainingTypeFullName;
-                Copyright_LorriVik_g2556 typeInfo = _g2520.CurrentInstance._g1743(typeName);
+                RegisteredTypeInfo typeInfo = _g2520.CurrentInstance._g1743(typeName);
 
                 if (typeInfo != null)
                 {

@@ -174,12 +174,12 @@ internal static class _g2579
 
 				_g2520.CurrentInstance._g2529(variableName, isPrimaryAccess, isSecondaryAccess, className, typeName, isStatic, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isString ? 0 : arraySize, isConstant);
 
-				Copyright_LorriVik_g2556 constructorBody = _g2520.CurrentInstance.Copyright_CalnoTia_Solutions_g1741;
+				RegisteredTypeInfo constructorBody = _g2520.CurrentInstance.Copyright_CalnoTia_Solutions_g1741;
 				if (constructorBody != null)
 				{
 					if (isStaticMember)
 					{
-						constructorBody._g1562(variableName, false, DeclarationSource.UserCode, isPrimaryAccess);
+						constructorBody.RecordStaticMember(variableName, false, DeclarationSource.UserCode, isPrimaryAccess);
 						return;
 					}
 					if (arrayBrackets.Length > 0 && initializer.StartsWith('{') && _g132._g137(initializer, 0) == initializer.Length - 1)
@@ -191,9 +191,9 @@ internal static class _g2579
 					}
 
 					if (typeHint.Length > 0)
-						constructorBody._g2564("this." + variableName + " = " + initializer + "; //Corvane type hint: " + typeHint);
+						constructorBody.AddConstructorLine("this." + variableName + " = " + initializer + "; //Corvane type hint: " + typeHint);
 					else
-						constructorBody._g2564("this." + variableName + " = " + initializer + ";");
+						constructorBody.AddConstructorLine("this." + variableName + " = " + initializer + ";");
 				}
 			}
 			else

@@ -20,9 +20,9 @@ internal sealed class ParameterTypeInfo
         string extraText, string defaultValue)
     {
         int templateArgumentCount = templateArguments.Length > 0 ? _g1132.Copyright_LorriVik_g1141(templateArguments) : 0;
-        if (_g2520.CurrentInstance._g1744(typeName, templateArgumentCount, out Copyright_LorriVik_g2556 typeAlias))
+        if (_g2520.CurrentInstance._g1744(typeName, templateArgumentCount, out RegisteredTypeInfo typeAlias))
         {
-            ResolvedTypeName = typeAlias.Copyright_LorriVik_g781;
+            ResolvedTypeName = typeAlias.AliasTarget;
         }
         else
         {

@@ -2,26 +2,26 @@
 internal sealed partial class _g2520
 {
     // declared types by name, with their number of template parameters (-1: not known)
-    private readonly Dictionary<string, List<(int TemplateCount, Copyright_LorriVik_g2556 Type)>> types = new();
+    private readonly Dictionary<string, List<(int TemplateCount, RegisteredTypeInfo Type)>> types = new();
     private readonly Dictionary<string, ClassMemberKind> memberKinds = new();
 
     // the class whose member declarations are being converted
-    public Copyright_LorriVik_g2556 Copyright_CalnoTia_Solutions_g1741 { get; private set; }
+    public RegisteredTypeInfo Copyright_CalnoTia_Solutions_g1741 { get; private set; }
 
-    private static Copyright_LorriVik_g2556 Find(List<(int TemplateCount, Copyright_LorriVik_g2556 Type)> found, int templateParameterCount) =>
+    private static RegisteredTypeInfo Find(List<(int TemplateCount, RegisteredTypeInfo Type)> found, int templateParameterCount) =>
         found?.FirstOrDefault(entry => templateParameterCount == -1 || entry.TemplateCount == -1 || entry.TemplateCount == templateParameterCount).Type;
 
     // the type of that name (and number of template parameters, -1 for any) declared in the code
-    public Copyright_LorriVik_g2556 _g1742(string name, int templateParameterCount = -1) =>
+    public RegisteredTypeInfo _g1742(string name, int templateParameterCount = -1) =>
         Find(types.GetValueOrDefault(name), templateParameterCount);
 
     // the type of that name, also found by its last name when qualified
-    public Copyright_LorriVik_g2556 _g1743(string name, int templateParameterCount = -1) =>
+    public RegisteredTypeInfo _g1743(string name, int templateParameterCount = -1) =>
         _g1742(name, templateParameterCount) ?? Find(types.GetValueOrDefault(_g1159._g1165(name.Replace(".", "::"), -1)), templateParameterCount);
 
-    public bool _g1744(string name, out Copyright_LorriVik_g2556 typeInfo) => (typeInfo = _g1743(name)) != null;
+    public bool _g1744(string name, out RegisteredTypeInfo typeInfo) => (typeInfo = _g1743(name)) != null;
 
-    public bool _g1744(string name, int templateParameterCount, out Copyright_LorriVik_g2556 typeInfo) => (typeInfo = _g1743(name, templateParameterCount)) != null;
+    public bool _g1744(string name, int templateParameterCount, out RegisteredTypeInfo typeInfo) => (typeInfo = _g1743(name, templateParameterCount)) != null;
 
     // a type name, qualified with '::' or '.', that the code declares
     public bool _g1807(string name) => (name.Contains("::") || name.Contains('.')) && _g1743(name) != null;
@@ -50,10 +50,10 @@ internal sealed partial class _g2520
             IsString = isString, TypeSuffix = typeSuffix, ArrayBrackets = arrayBrackets, ArraySize = arraySize, IsConstant = isConstant };
         if (category == TypeKind.EnumType)
             enumNames.Add(typeName);
-        Copyright_LorriVik_g2556 owner = _g1742(className);
+        RegisteredTypeInfo owner = _g1742(className);
         if (owner == null)
         {
-            owner = new Copyright_LorriVik_g2556(className, className, _g185.Class, null, TypeKind.ClassicUserDefinedType, null);
+            owner = new RegisteredTypeInfo(className, className, _g185.Class, null, TypeKind.ClassicUserDefinedType, null);
             if (!types.TryGetValue(className, out var list))
                 types[className] = list = new();
             list.Add((-1, owner));

@@ -1,32 +1,32 @@
 // A user type of the code being converted (class, struct, enum): its methods, indexers and base types from
 // UserTypeInfo, with the using directives of its scope, its alias target and the lines of its constructor body.
-internal sealed class Copyright_LorriVik_g2556 : UserTypeInfo
+internal sealed class RegisteredTypeInfo : UserTypeInfo
 {
     private readonly List<_g440> usings = new();
     private readonly List<string> constructorLines = new();
     private readonly List<(string Name, bool IsInstance, DeclarationSource Origin, bool IsPublic)> staticMembers = new();
 
-    public Copyright_LorriVik_g2556(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters,
+    public RegisteredTypeInfo(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters,
         TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
     {
     }
 
     // the using directives in the scope of the type
-    public IReadOnlyList<_g440> _g1487 => usings;
+    public IReadOnlyList<_g440> ScopeUsingDirectives => usings;
 
     // the type has an indexer (operator[]), so 'name[i]' does not make name an array
-    public bool _g1577 => HasIndexers;
+    public bool HasIndexer => HasIndexers;
 
     public IReadOnlyList<IndexerInfo> _g1578 => Indexers;
 
     // the type an alias (typedef, using) stands for
     // (the type's own name when it is not an alias)
-    public string Copyright_LorriVik_g781 { get => aliasOf.Length > 0 ? aliasOf : DeclaredTypeName; init => aliasOf = value; }
+    public string AliasTarget { get => aliasOf.Length > 0 ? aliasOf : DeclaredTypeName; init => aliasOf = value; }
     private readonly string aliasOf = "";
 
     // a line for the constructor body (member initializations)
-    public void _g2564(string line) => constructorLines.Add(line);
+    public void AddConstructorLine(string line) => constructorLines.Add(line);
 
     // a static member that the class keeps
-    public void _g1562(string name, bool isInstance, DeclarationSource origin, bool isPublic) => staticMembers.Add((name, isInstance, origin, isPublic));
+    public void RecordStaticMember(string name, bool isInstance, DeclarationSource origin, bool isPublic) => staticMembers.Add((name, isInstance, origin, isPublic));
 }
