@@ -706,37 +706,37 @@ internal static class CastConversion
             if (_g78._g84)
             {
                 line = _g1622._g1627(line, castPos, argClose - castPos + 1, argument + " as " + targetType);
-                line = _g1654._g1687(line, " !=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, "!=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, argument + " as " + targetType + " != " + _g1005._g1033, argument + " is " + targetType, false, true);
+                line = _g1654._g1687(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, argument + " as " + targetType + " != " + CppKeywordNames.TargetNullLiteral, argument + " is " + targetType, false, true);
                 line = _g1654._g1687(line, argument + " as " + targetType + " != 0", argument + " is " + targetType, false, true);
-                line = _g1654._g1687(line, " ==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, "==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, argument + " as " + targetType + " == " + _g1005._g1033, "!(" + argument + " is " + targetType + ")", false, true);
+                line = _g1654._g1687(line, " ==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, "==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, argument + " as " + targetType + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " is " + targetType + ")", false, true);
                 line = _g1654._g1687(line, argument + " as " + targetType + " == 0", "!(" + argument + " is " + targetType + ")", false, true);
             }
             else if (_g78._g85)
             {
                 string conditional = argument + " instanceof " + targetType + " ? (" + targetType + ")" + argument + " : null";
                 line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
-                line = _g1654._g1687(line, " !=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, "!=" + _g1005._g1033, " != " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, conditional + " != " + _g1005._g1033, argument + " instanceof " + targetType, false, true);
+                line = _g1654._g1687(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, conditional + " != " + CppKeywordNames.TargetNullLiteral, argument + " instanceof " + targetType, false, true);
                 line = _g1654._g1687(line, conditional + " != 0", argument + " instanceof " + targetType, false, true);
-                line = _g1654._g1687(line, " ==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, "==" + _g1005._g1033, " == " + _g1005._g1033, true, true);
-                line = _g1654._g1687(line, conditional + " == " + _g1005._g1033, "!(" + argument + " instanceof " + targetType + ")", false, true);
+                line = _g1654._g1687(line, " ==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, "==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = _g1654._g1687(line, conditional + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " instanceof " + targetType + ")", false, true);
                 line = _g1654._g1687(line, conditional + " == 0", "!(" + argument + " instanceof " + targetType + ")", false, true);
             }
             else if (_g78.Copyright_LorriVik_g86)
             {
-                string conditional = "(" + targetType + ")" + argument + " if isinstance(" + argument + ", " + targetType + ") else " + _g1005._g1033;
+                string conditional = "(" + targetType + ")" + argument + " if isinstance(" + argument + ", " + targetType + ") else " + CppKeywordNames.TargetNullLiteral;
                 if (_g1654._g1709(line, argClose + 1) == '.')
                     conditional = "(" + conditional + ")"; // a member of the cast's result is the member of the whole conditional
                 line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
-                line = _g1654._g1687(line, conditional + " is not " + _g1005._g1033, "isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = _g1654._g1687(line, conditional + " is not " + CppKeywordNames.TargetNullLiteral, "isinstance(" + argument + ", " + targetType + ")", false, true);
                 line = _g1654._g1687(line, conditional + " != 0", "isinstance(" + argument + ", " + targetType + ")", false, true);
-                line = _g1654._g1687(line, conditional + " is " + _g1005._g1033, "not isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = _g1654._g1687(line, conditional + " is " + CppKeywordNames.TargetNullLiteral, "not isinstance(" + argument + ", " + targetType + ")", false, true);
                 line = _g1654._g1687(line, conditional + " == 0", "not isinstance(" + argument + ", " + targetType + ")", false, true);
             }
         }
@@ -770,24 +770,24 @@ internal static class CastConversion
             bool isCast = false;
             if (typeName.IndexOf(' ') > -1)
             {
-                if (_g1622._g1629(typeName, _g1005._g1012 + " "))
+                if (_g1622._g1629(typeName, CppKeywordNames.StructWord + " "))
                 {
-                    typeName = typeName.Substring(_g1005._g1012.Length + 1);
+                    typeName = typeName.Substring(CppKeywordNames.StructWord.Length + 1);
                     isCast = true;
                 }
-                else if (_g1622._g1629(typeName, _g1005._g1047 + " "))
+                else if (_g1622._g1629(typeName, CppKeywordNames.ClassWord + " "))
                 {
-                    typeName = typeName.Substring(_g1005._g1047.Length + 1);
+                    typeName = typeName.Substring(CppKeywordNames.ClassWord.Length + 1);
                     isCast = true;
                 }
-                else if (_g1622._g1629(typeName, _g1005._g890 + " "))
+                else if (_g1622._g1629(typeName, CppKeywordNames.EnumWord + " "))
                 {
-                    typeName = typeName.Substring(_g1005._g890.Length + 1);
+                    typeName = typeName.Substring(CppKeywordNames.EnumWord.Length + 1);
                     isCast = true;
                 }
-                else if (_g1622._g1629(typeName, _g1005._g1013 + " "))
+                else if (_g1622._g1629(typeName, CppKeywordNames.ConstWord + " "))
                 {
-                    typeName = typeName.Substring(_g1005._g1013.Length + 1);
+                    typeName = typeName.Substring(CppKeywordNames.ConstWord.Length + 1);
                     isCast = true;
                 }
             }

@@ -30,7 +30,7 @@ internal static class StaticLocalVariableMover
                 _g2237._g2249(ref nextLine);
 
                 bool isStatic, isVolatile;
-                if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, _g1005._g429 + " ", true, true))
+                if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, CppKeywordNames.StaticWord + " ", true, true))
                 {
                     convertedFile[j] = _g165.Copyright_LorriVik_g176(convertedFile[j]);
                     ConversionProgress.InsertCommentAbove(convertedFile, j, _g447.StaticLocalVariableMoved);
@@ -38,7 +38,7 @@ internal static class StaticLocalVariableMover
                     inAnonymousType = true;
 
                     // Remove "static"
-                    nextLine = _g1654._g1687(nextLine, _g1005._g429 + " ", "", false, true);
+                    nextLine = _g1654._g1687(nextLine, CppKeywordNames.StaticWord + " ", "", false, true);
 
                     string declType = ExpressionHelper.GetRightOperand(nextLine, -1, _g1814.None).Trim();
                     string arrayType = declType.TrimEnd('*', ' ');
@@ -49,7 +49,7 @@ internal static class StaticLocalVariableMover
                     {
                         for (int k = splitVars.Count - 1; k > 0; k--)
                         {
-                            string toInsert = _g1654._g1665(nextLine) + _g1005._g429 + " " + declType + " " + splitVars[k];
+                            string toInsert = _g1654._g1665(nextLine) + CppKeywordNames.StaticWord + " " + declType + " " + splitVars[k];
                             if (!toInsert.EndsWith(';'))
                                 toInsert += ";";
                             convertedFile.Insert(j + 1, toInsert);
@@ -66,7 +66,7 @@ internal static class StaticLocalVariableMover
 
                     newLine += nextLine.Trim();
                     if (usePrivateColon)
-                        newLine = lineWithoutIndent + _g1005._g429 + " " + newLine.TrimStart();
+                        newLine = lineWithoutIndent + CppKeywordNames.StaticWord + " " + newLine.TrimStart();
 
                     newLine = _g1654._g1689(newLine, variableName, className + "_" + variableName, true, true);
                     newLines.Add(newLine);

@@ -185,7 +185,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
         {
             HasConstructor = true;
 
-            if (parameterTypes.Count == 1 && (parameterTypes[0] == DeclaredTypeName || parameterTypes[0] == _g1005._g1013 + " " + DeclaredTypeName))
+            if (parameterTypes.Count == 1 && (parameterTypes[0] == DeclaredTypeName || parameterTypes[0] == CppKeywordNames.ConstWord + " " + DeclaredTypeName))
             {
                 HasCopyConstructor = true;
             }

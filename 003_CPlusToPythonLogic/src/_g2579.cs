@@ -169,8 +169,8 @@ internal static class _g2579
 
 			if (isInsideClassBody)
 			{
-				bool isPrimaryAccess = accessKeyword == _g1005._g1039;
-				bool isSecondaryAccess = accessKeyword == _g1005._g1040;
+				bool isPrimaryAccess = accessKeyword == CppKeywordNames._g1039;
+				bool isSecondaryAccess = accessKeyword == CppKeywordNames.ProtectedWord;
 
 				_g2520.CurrentInstance._g2529(variableName, isPrimaryAccess, isSecondaryAccess, className, typeName, isStatic, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isString ? 0 : arraySize, isConstant);
 
@@ -243,7 +243,7 @@ internal static class _g2579
 		string declarator = _g2237.Copyright_CalnoTia_Solutions_g2251(line, variableName, typeName, isClassMember, lines, lineIndex, typeCategory, typeSuffix, out string declaratorPrefix, isConstant, isStatic, isVolatile, out isPointer, out isHandle, out isReference, out int equalsIndex);
 
 		bool isAuto = false;
-		if (typeName == _g1005._g1007)
+		if (typeName == CppKeywordNames.AutoWord)
 		{
 			isAuto = true;
 
@@ -347,7 +347,7 @@ internal static class _g2579
 							{
 								isConverted = true;
 								string stringArguments = arguments[0].Trim() + ".toCharArray(), " + arguments[1].Trim() + ", " + arguments[2].Trim();
-								line += variableName + " = " + _g1005._g1032 + " " + typeName + dimensions + "(" + stringArguments + ")";
+								line += variableName + " = " + CppKeywordNames.NewWord + " " + typeName + dimensions + "(" + stringArguments + ")";
 							}
 						}
 						else if (isAuto && arguments.Count == 1)
@@ -370,7 +370,7 @@ internal static class _g2579
 							}
 						}
 
-						line += variableName + " = " + _g1005._g1032 + " " + typeName + typeSuffix + dimensions + "(" + argumentText + ")";
+						line += variableName + " = " + CppKeywordNames.NewWord + " " + typeName + typeSuffix + dimensions + "(" + argumentText + ")";
 					}
 				}
 				else if (brackets.Length > 0)
@@ -419,7 +419,7 @@ internal static class _g2579
 					declarator = _g1654._g1687(declarator, typeName + " *[", typeName + "*[", false, true);
 					declarator = _g1654._g1687(declarator, typeName + " * [", typeName + "*[", false, true);
 					declarator = _g1654._g1687(declarator, typeName + "* [", typeName + "*[", false, true);
-					declarator = _g1654._g1687(declarator, _g1005._g1032 + " " + typeName + "*[", _g1005._g1032 + " " + typeName + "[", false, true);
+					declarator = _g1654._g1687(declarator, CppKeywordNames.NewWord + " " + typeName + "*[", CppKeywordNames.NewWord + " " + typeName + "[", false, true);
 				}
 			}
 
@@ -610,9 +610,9 @@ internal static class _g2579
 				else if (dimensions.Length > 0)
 				{
 					if (isString | isCharPointerString | isStringArray)
-						line += " = " + _g1005._g1032 + " String" + dimensions;
+						line += " = " + CppKeywordNames.NewWord + " String" + dimensions;
 					else
-						line += " = " + _g1005._g1032 + " " + typeName + typeSuffix + dimensions;
+						line += " = " + CppKeywordNames.NewWord + " " + typeName + typeSuffix + dimensions;
 				}
 			}
 		}

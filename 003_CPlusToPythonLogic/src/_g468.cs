@@ -41,7 +41,7 @@ public static partial class _g468
 			line = line._g1687("size()> 0", "size() > 0", true, true);
 		}
 		line = line._g1687(".shared_from_this()", "", true, true);
-		line = line._g1687("shared_from_this()", _g1005._g1050, true, true);
+		line = line._g1687("shared_from_this()", CppKeywordNames.ThisWord, true, true);
 
 		foreach (string allocator in SmartPointerTypes)
 		{
@@ -208,10 +208,10 @@ public static partial class _g468
 			}
 		}
 
-		line = line._g1687(_g1005._g1032 + " far ", _g1005._g1032 + " ", true, true);
-		line = line._g1687(_g1005._g1032 + " FAR ", _g1005._g1032 + " ", true, true);
-		line = line._g1687(_g1005._g1032 + " near ", _g1005._g1032 + " ", true, true);
-		line = line._g1687(_g1005._g1032 + " NEAR ", _g1005._g1032 + " ", true, true);
+		line = line._g1687(CppKeywordNames.NewWord + " far ", CppKeywordNames.NewWord + " ", true, true);
+		line = line._g1687(CppKeywordNames.NewWord + " FAR ", CppKeywordNames.NewWord + " ", true, true);
+		line = line._g1687(CppKeywordNames.NewWord + " near ", CppKeywordNames.NewWord + " ", true, true);
+		line = line._g1687(CppKeywordNames.NewWord + " NEAR ", CppKeywordNames.NewWord + " ", true, true);
 
 		if (line._g1629("typename "))
 			line = line._g1687("typename ", "", false, true);
@@ -223,8 +223,8 @@ public static partial class _g468
 
 		if (line.IndexOf('(') > -1)
 		{
-			string parenthesizedKeyword = "(" + _g1005._g1059 + ")";
-			line = line._g1687("( " + _g1005._g1059 + " )", parenthesizedKeyword, true, true);
+			string parenthesizedKeyword = "(" + CppKeywordNames.VoidWord + ")";
+			line = line._g1687("( " + CppKeywordNames.VoidWord + " )", parenthesizedKeyword, true, true);
 			int keywordPos = -1;
 			while ((keywordPos = line._g1693(parenthesizedKeyword, keywordPos + 1, true)) > -1)
 			{
@@ -268,10 +268,10 @@ public static partial class _g468
 		{
 			if (line.Copyright_LorriVik_g1696("nothrow", 0, true) > -1)
 			{
-				line = line._g1689(_g1005._g1032 + " ( nothrow )", _g1005._g1032 + " ", true, true);
-				line = line._g1689(_g1005._g1032 + " (nothrow)", _g1005._g1032 + " ", true, true);
-				line = line._g1689(_g1005._g1032 + "( nothrow )", _g1005._g1032 + " ", true, true);
-				line = line._g1689(_g1005._g1032 + "(nothrow)", _g1005._g1032 + " ", true, true);
+				line = line._g1689(CppKeywordNames.NewWord + " ( nothrow )", CppKeywordNames.NewWord + " ", true, true);
+				line = line._g1689(CppKeywordNames.NewWord + " (nothrow)", CppKeywordNames.NewWord + " ", true, true);
+				line = line._g1689(CppKeywordNames.NewWord + "( nothrow )", CppKeywordNames.NewWord + " ", true, true);
+				line = line._g1689(CppKeywordNames.NewWord + "(nothrow)", CppKeywordNames.NewWord + " ", true, true);
 				_g1654._g1697(ref line);
 			}
 		}
@@ -279,7 +279,7 @@ public static partial class _g468
 		if (line.IndexOf('<') > -1)
 		{
 			int keywordIndex = -1;
-			while ((keywordIndex = line.Copyright_LorriVik_g1696(_g1005._g1059, keywordIndex + 1, true)) > -1)
+			while ((keywordIndex = line.Copyright_LorriVik_g1696(CppKeywordNames.VoidWord, keywordIndex + 1, true)) > -1)
 			{
 				if (AppCore.CancelFlag)
 					return;
@@ -292,7 +292,7 @@ public static partial class _g468
 						int argumentsEnd = _g132._g155(line, argumentsStart);
 						if (argumentsEnd > -1)
 						{
-							if (argumentsEnd == line.Length - 1 && (line.Copyright_LorriVik_g1696(_g1005._g1012, 0, true) > -1 || line.Copyright_LorriVik_g1696(_g1005._g1047, 0, true) > -1))
+							if (argumentsEnd == line.Length - 1 && (line.Copyright_LorriVik_g1696(CppKeywordNames.StructWord, 0, true) > -1 || line.Copyright_LorriVik_g1696(CppKeywordNames.ClassWord, 0, true) > -1))
 								break;
 
 							string arguments = _g132._g134(line, argumentsStart, argumentsEnd);
@@ -306,7 +306,7 @@ public static partial class _g468
 							for (int partIndex = 0; partIndex < parts.Count; partIndex++)
 							{
 								string part = parts[partIndex].Trim();
-								if (part == _g1005._g1059)
+								if (part == CppKeywordNames.VoidWord)
 								{
 									found = true;
 									if (partIndex == 0)
@@ -373,10 +373,10 @@ public static partial class _g468
 						string withoutDeclspec = line.Remove(declspecPos, declspecLength);
 						if (Common.IsMethodSignature(withoutDeclspec, "", false, out _))
 						{
-							if (line.Copyright_LorriVik_g1696(_g1005._g429, 0, true) > -1)
+							if (line.Copyright_LorriVik_g1696(CppKeywordNames.StaticWord, 0, true) > -1)
 								line = line._g1665() + "[DllImport(<dll file name>)]" + withoutDeclspec.TrimStart();
 							else
-								line = line._g1665() + "[DllImport(<dll file name>)]" + _g1005._g429 + " " + withoutDeclspec.TrimStart();
+								line = line._g1665() + "[DllImport(<dll file name>)]" + CppKeywordNames.StaticWord + " " + withoutDeclspec.TrimStart();
 							handled = true;
 						}
 					}
@@ -512,18 +512,18 @@ public static partial class _g468
 		int keywordLength = 0;
 		bool hasCondition = false;
 		string firstWord = _g1159._g1169(trimmed, 0);
-		if (firstWord == _g1005.Copyright_LorriVik_g1016)
-			keywordLength = _g1005.Copyright_LorriVik_g1016.Length;
-		else if (firstWord == _g1005._g1054)
-			keywordLength = _g1005._g1054.Length;
-		else if (firstWord == _g1005._g1017)
+		if (firstWord == CppKeywordNames.DoWord)
+			keywordLength = CppKeywordNames.DoWord.Length;
+		else if (firstWord == CppKeywordNames.TryWord)
+			keywordLength = CppKeywordNames.TryWord.Length;
+		else if (firstWord == CppKeywordNames.ElseWord)
 		{
-			if (trimmed._g1670(_g1005._g1017.Length, _g1005._g1028, true, true))
+			if (trimmed._g1670(CppKeywordNames.ElseWord.Length, CppKeywordNames.IfWord, true, true))
 				hasCondition = true;
 			else
-				keywordLength = _g1005._g1017.Length;
+				keywordLength = CppKeywordNames.ElseWord.Length;
 		}
-		else if (firstWord == _g1005._g1028)
+		else if (firstWord == CppKeywordNames.IfWord)
 		{
 			if (_g1622._g1629(trimmed, "if consteval"))
 			{
@@ -539,7 +539,7 @@ public static partial class _g468
 			else
 				hasCondition = true;
 		}
-		else if (firstWord == _g1005._g1024 || firstWord == _g1005._g1060 || firstWord == _g1005._g1049 || firstWord == _g1005.Copyright_LorriVik_g1011)
+		else if (firstWord == CppKeywordNames.ForWord || firstWord == CppKeywordNames.WhileWord || firstWord == CppKeywordNames.SwitchWord || firstWord == CppKeywordNames.CatchWord)
 			hasCondition = true;
 		else if (Common.IsTemplateHeader(line))
 		{
@@ -595,7 +595,7 @@ public static partial class _g468
 				return;
 			}
 		}
-		else if (trimmed._g1670(0, _g1005._g1010, false, true))
+		else if (trimmed._g1670(0, CppKeywordNames.CaseWord, false, true))
 		{
 			int colonPos = -1;
 			while ((colonPos = line._g1693(':', colonPos + 2)) > -1)
@@ -623,9 +623,9 @@ public static partial class _g468
 						{
 							if (_g1159._g1164(label))
 								keywordLength = colonIndex + 1;
-							else if (label._g1629(_g1005.Copyright_LorriVik_g1041 + " ") || label._g1629(_g1005._g1039 + " ") || label._g1629(_g1005._g1040 + " "))
+							else if (label._g1629(CppKeywordNames.PrivateWord + " ") || label._g1629(CppKeywordNames._g1039 + " ") || label._g1629(CppKeywordNames.ProtectedWord + " "))
 							{
-								if (label.Copyright_LorriVik_g1631(" " + _g1005.Copyright_LorriVik_g1041) || label.Copyright_LorriVik_g1631(" " + _g1005._g1039) || label.Copyright_LorriVik_g1631(" " + _g1005._g1040))
+								if (label.Copyright_LorriVik_g1631(" " + CppKeywordNames.PrivateWord) || label.Copyright_LorriVik_g1631(" " + CppKeywordNames._g1039) || label.Copyright_LorriVik_g1631(" " + CppKeywordNames.ProtectedWord))
 									keywordLength = colonIndex + 1;
 							}
 						}
@@ -698,7 +698,7 @@ public static partial class _g468
 
 				else if (line[scanPos] == '}')
 				{
-					if (scanPos < line.Length - 1 && !line._g1670(scanPos + 1, _g1005._g1060, true, true))
+					if (scanPos < line.Length - 1 && !line._g1670(scanPos + 1, CppKeywordNames.WhileWord, true, true))
 					{
 						splitAfter = scanPos - 1;
 						return;

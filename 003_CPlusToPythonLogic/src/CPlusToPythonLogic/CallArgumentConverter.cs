@@ -26,9 +26,9 @@ internal sealed class CallArgumentConverter
     public bool ConvertThisCallArguments(ref string line, int position, System.Text.StringBuilder output,
         System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag, _g2353 context)
     {
-        return _g1223._g1230(line, _g1005._g1050, position, out string qualifier, out int qualifierStart, out int end,
+        return _g1223._g1230(line, CppKeywordNames.ThisWord, position, out string qualifier, out int qualifierStart, out int end,
             flag, CallSignature, ParameterTypes, _isMarked, false) &&
-            ConvertArguments(ref line, _g1005._g1050, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
+            ConvertArguments(ref line, CppKeywordNames.ThisWord, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref position, ref end, context);
     }
 
@@ -37,9 +37,9 @@ internal sealed class CallArgumentConverter
         ref int lineIndex, bool flag, _g2353 context)
     {
         return _ownerName == ownerName &&
-            _g1223._g1230(line, _g1005._g1008, position, out string qualifier, out int qualifierStart, out int end,
+            _g1223._g1230(line, CppKeywordNames.SuperWord, position, out string qualifier, out int qualifierStart, out int end,
             flag, CallSignature, ParameterTypes, _isMarked, false) &&
-            ConvertArguments(ref line, _g1005._g1008, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
+            ConvertArguments(ref line, CppKeywordNames.SuperWord, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref position, ref end, context);
     }
 

@@ -3540,7 +3540,7 @@ namespace CPlusToPythonLogic
                     return BlockStartKind.DoWhileBlock;
                 }
             }
-            if (_g1654._g1670(trimmed, 0, _g1005._g1049, false, true))
+            if (_g1654._g1670(trimmed, 0, CppKeywordNames.SwitchWord, false, true))
             {
                 return BlockStartKind.SwitchBlock;
             }

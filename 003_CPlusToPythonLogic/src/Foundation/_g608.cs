@@ -55,7 +55,7 @@ internal static class _g608
             rest.Length > 0 && !(_g1159._g1160(rest[0]) || rest[0] == '*' || rest[0] == '&' || rest[0] == '^' || rest.StartsWith("::")))
             return "";
         string typeName = string.Join(" ", words);
-        typeIsResolved = typeName == _g1005._g1007 || _g2059._g2122(typeName) != _g184.None;
+        typeIsResolved = typeName == CppKeywordNames.AutoWord || _g2059._g2122(typeName) != _g184.None;
         return typeName;
     }
 
@@ -85,9 +85,9 @@ internal static class _g608
     {
         typeName = typeSuffix = arrayBrackets = "";
         string text = initializer.Trim();
-        if (_g1654._g1670(text, 0, _g1005._g1032, false, true))
+        if (_g1654._g1670(text, 0, CppKeywordNames.NewWord, false, true))
         {
-            string rest = text.Substring(_g1005._g1032.Length).TrimStart();
+            string rest = text.Substring(CppKeywordNames.NewWord.Length).TrimStart();
             typeName = _g1159._g1169(rest, 0);
             rest = rest.Substring(typeName.Length).TrimStart();
             if (rest.StartsWith('<'))
