@@ -151,7 +151,7 @@ internal abstract class ContextTrackerBase
 
     public bool FindMethodTypeParameter(string text, string name, out int startIndex, out int endIndex)
     {
-        if (_g1132._g1139(this.methodTypeParameters, text, name, out startIndex, out endIndex))
+        if (TemplateArgumentText.FindTypeParameter(this.methodTypeParameters, text, name, out startIndex, out endIndex))
         {
             return true;
         }
@@ -181,7 +181,7 @@ internal abstract class ContextTrackerBase
 
         if (this.TypeStack != null && this.TypeStack.Count > 0 && this.TypeStack.Peek().TypeParameters != null)
         {
-            if (_g1132._g1139(this.TypeStack.Peek().TypeParameters, text, name, out startIndex, out endIndex))
+            if (TemplateArgumentText.FindTypeParameter(this.TypeStack.Peek().TypeParameters, text, name, out startIndex, out endIndex))
             {
                 return true;
             }

@@ -98,8 +98,8 @@ public class DeclarationScanningTests
     [InlineData("", 0, "")]
     public void TemplateArguments(string arguments, int count, string first)
     {
-        Assert.Equal(count, _g1132.Copyright_LorriVik_g1141(arguments));
-        Assert.Equal(first, _g1132._g1147(arguments));
+        Assert.Equal(count, TemplateArgumentText.CountTemplateArguments(arguments));
+        Assert.Equal(first, TemplateArgumentText.FirstTemplateArgument(arguments));
     }
 
     [Theory]
@@ -108,7 +108,7 @@ public class DeclarationScanningTests
     [InlineData("x = a << 2;", "x = a << 2;")]
     public void TemplateArgumentListsAreNotOperators(string line, string expected)
     {
-        _g1132._g1143(ref line);
+        TemplateArgumentText.RemoveTemplateArgumentLists(ref line);
         Assert.Equal(expected, line);
     }
 

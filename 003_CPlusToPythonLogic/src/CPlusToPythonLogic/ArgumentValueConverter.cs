@@ -34,7 +34,7 @@ internal sealed class ArgumentValueConverter
         }
         if (_isOptional)
         {
-            string innerType = _g1132._g1147(_templateArguments);
+            string innerType = TemplateArgumentText.FirstTemplateArgument(_templateArguments);
             ValueCategory = _g2059._g2122(innerType);
             if (ValueCategory != _g184.None)
             {

@@ -1423,7 +1423,7 @@ namespace CPlusToPythonLogic
         // Determines if an expression contains any operators.
         public static bool HasOperatorChars(string expression)
         {
-            _g1132._g1143(ref expression);
+            TemplateArgumentText.RemoveTemplateArgumentLists(ref expression);
             if (expression.Trim().IndexOfAny(OperatorChars) > -1)
             {
                 return true;
@@ -2803,7 +2803,7 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            _g1132._g1143(ref line);
+            TemplateArgumentText.RemoveTemplateArgumentLists(ref line);
             if (_g1654.Copyright_LorriVik_g1696(line, "transient", 0, true) == 0)
             {
                 line = line.Substring("transient".Length + 1);
@@ -2960,7 +2960,7 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            _g1132._g1143(ref line);
+            TemplateArgumentText.RemoveTemplateArgumentLists(ref line);
             if (_g1654._g1670(line, 0, "decltype(", true, true))
             {
                 return true;
@@ -3104,7 +3104,7 @@ namespace CPlusToPythonLogic
             {
                 line = line.Substring("ref ".Length);
             }
-            _g1132._g1143(ref line);
+            TemplateArgumentText.RemoveTemplateArgumentLists(ref line);
             // Remove any 'const' modifier.
             if (_g1654.Copyright_LorriVik_g1696(line, "const", 0, true) == 0)
             {

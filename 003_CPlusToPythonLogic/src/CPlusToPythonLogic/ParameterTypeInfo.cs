@@ -19,7 +19,7 @@ internal sealed class ParameterTypeInfo
         bool firstFlag, bool secondFlag, bool isPointer, bool thirdFlag,
         string extraText, string defaultValue)
     {
-        int templateArgumentCount = templateArguments.Length > 0 ? _g1132.Copyright_LorriVik_g1141(templateArguments) : 0;
+        int templateArgumentCount = templateArguments.Length > 0 ? TemplateArgumentText.CountTemplateArguments(templateArguments) : 0;
         if (_g2520.CurrentInstance._g1744(typeName, templateArgumentCount, out RegisteredTypeInfo typeAlias))
         {
             ResolvedTypeName = typeAlias.AliasTarget;

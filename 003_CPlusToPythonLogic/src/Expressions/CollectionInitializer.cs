@@ -4,7 +4,7 @@ internal static class CollectionInitializer
     public static bool ConvertCollectionInitializer(ref string value, string templateArguments, string typeName)
     {
         string text = value.Trim();
-        bool isDictionary = _g1132.Copyright_LorriVik_g1141(templateArguments) == 2 || typeName == "dict";
+        bool isDictionary = TemplateArgumentText.CountTemplateArguments(templateArguments) == 2 || typeName == "dict";
         if (text == "{}" || text == typeName + templateArguments + "()" || text == typeName + "()")
         {
             value = isDictionary ? "{}" : "[]";

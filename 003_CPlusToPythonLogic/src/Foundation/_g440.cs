@@ -14,7 +14,7 @@ internal sealed class _g440
         _g442 = (open > -1 ? Copyright_LorriVik_g441.Substring(0, open) : Copyright_LorriVik_g441).TrimEnd();
         int separator = _g442.LastIndexOf("::", StringComparison.Ordinal);
         _g443 = separator > -1 ? _g442.Substring(separator + 2) : _g442;
-        _g445 = open > -1 ? _g1132.Copyright_LorriVik_g1141(Copyright_LorriVik_g441.Substring(open)) : 0;
+        _g445 = open > -1 ? TemplateArgumentText.CountTemplateArguments(Copyright_LorriVik_g441.Substring(open)) : 0;
     }
 
     public override string ToString() => Copyright_LorriVik_g441;

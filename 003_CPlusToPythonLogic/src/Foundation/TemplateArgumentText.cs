@@ -1,5 +1,5 @@
 // Template arguments: counting and reading them, removing them from a line, and finding a type parameter in text.
-internal static class _g1132
+internal static class TemplateArgumentText
 {
     // the top-level arguments of '<A, B<C, D>>' or 'A, B<C, D>'
     private static List<string> Arguments(string templateArguments)
@@ -27,14 +27,14 @@ internal static class _g1132
     }
 
     // the number of template arguments
-    public static int Copyright_LorriVik_g1141(string templateArguments) => Arguments(templateArguments).Count;
+    public static int CountTemplateArguments(string templateArguments) => Arguments(templateArguments).Count;
 
     // the first template argument
-    public static string _g1147(string templateArguments) => Arguments(templateArguments).FirstOrDefault() ?? "";
+    public static string FirstTemplateArgument(string templateArguments) => Arguments(templateArguments).FirstOrDefault() ?? "";
 
     // removes the template argument lists ('vector<int> v' becomes 'vector v'), so that their angle brackets
     // are not taken for operators
-    public static void _g1143(ref string line)
+    public static void RemoveTemplateArgumentLists(ref string line)
     {
         int open = -1;
         while ((open = line.IndexOf('<', open + 1)) > 0)
@@ -61,7 +61,7 @@ internal static class _g1132
     }
 
     // finds name, one of the type parameters, as a whole word in text
-    public static bool _g1139(IReadOnlyList<string> typeParameters, string text, string name, out int startIndex, out int endIndex)
+    public static bool FindTypeParameter(IReadOnlyList<string> typeParameters, string text, string name, out int startIndex, out int endIndex)
     {
         startIndex = endIndex = -1;
         if (typeParameters == null || !typeParameters.Contains(name))
