@@ -718,7 +718,7 @@ if (_g1654._g1670(line,0,"#define ",true,true))
 {
 int defineIndex = _g1622._g1633(line,"#define ");
 string definition = line.Substring(defineIndex + "#define ".Length).Trim();
-string name = _g1159._g1169(definition,0);
+string name = IdentifierScanner.ReadQualifiedIdentifier(definition,0);
 if (! (CPlusToPythonLogic.CleanupClass.CheckHash(definition,name,defines,processOnly,ifLevel,true)))
 {
 if (definition == name)

@@ -68,7 +68,7 @@ public static partial class _g468
                 var position = -1;
                 while ((position = _g1654.Copyright_LorriVik_g1696(line, "System::", position + 1, true)) > -1)
                 {
-                    var typeName = _g1159._g1169(line, position);
+                    var typeName = IdentifierScanner.ReadQualifiedIdentifier(line, position);
                     switch (typeName)
                     {
                         case "System::Int32":

@@ -384,7 +384,7 @@ public static class ConditionalCompilation
                     }
                     else
                     {
-                        symbol = _g1159._g1168(statement, index + "defined".Length);
+                        symbol = IdentifierScanner.ReadSimpleIdentifier(statement, index + "defined".Length);
 
                     }
                     if (symbol.Length > 0)

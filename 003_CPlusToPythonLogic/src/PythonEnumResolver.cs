@@ -33,9 +33,9 @@ internal static class PythonEnumResolver
                 string qualifier;
                 int qualifierEnd;
 
-                if (_g1159._g1167(line, index, out qualifierEnd))
+                if (IdentifierScanner.HasQualifierBefore(line, index, out qualifierEnd))
                 {
-                    qualifier = _g1159.Copyright_LorriVik_g1166(line, qualifierEnd - 1);
+                    qualifier = IdentifierScanner.ReadQualifiedIdentifierBefore(line, qualifierEnd - 1);
                     if (_g2520.CurrentInstance.Copyright_LorriVik_g1791(qualifier + "." + memberName))
                     continue;
                 }

@@ -108,12 +108,12 @@ internal static class ArrayConversion
                     {
                         return;
                     }
-                    typeName = _g1159.Copyright_LorriVik_g1166(line, angleOpen - 1);
+                    typeName = IdentifierScanner.ReadQualifiedIdentifierBefore(line, angleOpen - 1);
                     genericArguments = line.Substring(angleOpen, 1 + angleClose - angleOpen);
                 }
                 else
                 {
-                    typeName = _g1159.Copyright_LorriVik_g1166(line, bracketStart - 1);
+                    typeName = IdentifierScanner.ReadQualifiedIdentifierBefore(line, bracketStart - 1);
                     genericArguments = "";
                 }
                 if (typeName.Length == 0)
@@ -245,7 +245,7 @@ internal static class ArrayConversion
                     }
                 }
 
-                string initializerWord = _g1159._g1169(declaration.Substring(equalsPos + 1), 0);
+                string initializerWord = IdentifierScanner.ReadQualifiedIdentifier(declaration.Substring(equalsPos + 1), 0);
                 if (initializerWord.Length > 0)
                 {
                     if (initializerWord == _g1179.Copyright_LorriVik_g1216)
@@ -304,7 +304,7 @@ internal static class ArrayConversion
                     if (_g1654._g1670(indexedLine, assignPos, "= " + _g1179.Copyright_LorriVik_g1216, false, true) || _g1654._g1670(indexedLine, assignPos, "=" + _g1179.Copyright_LorriVik_g1216, false, true))
                     {
                         int afterNew = _g1622._g1633(indexedLine, _g1179.Copyright_LorriVik_g1216, assignPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
-                        string allocatedType = _g1159._g1169(indexedLine.Substring(afterNew), 0);
+                        string allocatedType = IdentifierScanner.ReadQualifiedIdentifier(indexedLine.Substring(afterNew), 0);
                         if (allocatedType.Length > 0)
                         {
                             int allocatedTypePos = _g1622._g1633(indexedLine, allocatedType, afterNew);
@@ -335,7 +335,7 @@ internal static class ArrayConversion
             int assignPos = assignmentLine.IndexOf('=');
 
             int afterNew = _g1622._g1633(assignmentLine, _g1179.Copyright_LorriVik_g1216, assignPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
-            string allocatedType = _g1159._g1169(assignmentLine.Substring(afterNew), 0);
+            string allocatedType = IdentifierScanner.ReadQualifiedIdentifier(assignmentLine.Substring(afterNew), 0);
             if (allocatedType.Length > 0)
             {
                 int allocatedTypePos = _g1622._g1633(assignmentLine, allocatedType, afterNew);
@@ -389,7 +389,7 @@ internal static class ArrayConversion
         if (FollowingLineSearch.FindFollowingLineStartingWith(lines, _g1179._g1217 + " ", lineIndex + 1, false, true, out int foundIndex, "", false))
         {
             string variableName = lines[foundIndex].Trim().Substring(_g1179._g1217.Length + 1).TrimEnd(';');
-            if (_g1159._g1164(variableName) && IsArrayVariable(variableName, lines, lineIndex, "", "", false, out _))
+            if (IdentifierScanner.IsQualifiedIdentifier(variableName) && IsArrayVariable(variableName, lines, lineIndex, "", "", false, out _))
             {
                 return true;
             }
@@ -600,7 +600,7 @@ internal static class CastConversion
                     {
                         continue;
                     }
-                    bool afterNew = _g1159._g1165(line, castPos - 1) == _g1179.Copyright_LorriVik_g1216;
+                    bool afterNew = IdentifierScanner.ReadSimpleIdentifierBefore(line, castPos - 1) == _g1179.Copyright_LorriVik_g1216;
                     if (_g2059._g2122(castType) == _g184.String && _g1654._g1677(argument))
                     {
                         line = _g1622._g1627(line, castPos, 1 + argClose - castPos, argument);
@@ -791,7 +791,7 @@ internal static class CastConversion
                     isCast = true;
                 }
             }
-            if (_g1159._g1169(typeName, 0).Length == 0)
+            if (IdentifierScanner.ReadQualifiedIdentifier(typeName, 0).Length == 0)
             {
                 continue;
             }

@@ -249,7 +249,7 @@ internal static class _g2579
 
 			string trimmedDeclarator = declarator.TrimStart([' ', '*', '&']);
 
-			string firstWord = _g1159._g1169(trimmedDeclarator, 0);
+			string firstWord = IdentifierScanner.ReadQualifiedIdentifier(trimmedDeclarator, 0);
 			int afterWordIndex = _g1622._g1633(trimmedDeclarator, firstWord) + firstWord.Length;
 			char nextChar = _g1654._g1709(trimmedDeclarator, afterWordIndex);
 
@@ -282,7 +282,7 @@ internal static class _g2579
 			line = indentation + typeName + typeSuffix;
 		}
 
-		bool initializedWithSameType = (equalsIndex > -1 && _g1159._g1169(declarator.Substring(equalsIndex + 1), 0).Trim() == typeName);
+		bool initializedWithSameType = (equalsIndex > -1 && IdentifierScanner.ReadQualifiedIdentifier(declarator.Substring(equalsIndex + 1), 0).Trim() == typeName);
 
 		if (initializedWithSameType && declarator.EndsWith('>'))
 		{

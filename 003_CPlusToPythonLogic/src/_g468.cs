@@ -74,7 +74,7 @@ public static partial class _g468
 							}
 							else
 							{
-								string identifier = _g1159._g1169(line, closeAngle + 1);
+								string identifier = IdentifierScanner.ReadQualifiedIdentifier(line, closeAngle + 1);
 								if (identifier.Length > 0)
 								{
 									int identifierStart = line._g1693(identifier, closeAngle + 1, true);
@@ -121,7 +121,7 @@ public static partial class _g468
 													return;
 
 												int commaPos = line.IndexOf(',', identifierEnd);
-												string nextIdentifier = _g1159._g1168(line.Substring(commaPos + 1).TrimStart(), 0);
+												string nextIdentifier = IdentifierScanner.ReadSimpleIdentifier(line.Substring(commaPos + 1).TrimStart(), 0);
 												if (nextIdentifier.Length == 0)
 													break;
 
@@ -356,7 +356,7 @@ public static partial class _g468
 
 				bool handled = false;
 				int declspecLength = 1 + closeParen - declspecPos;
-				string kind = _g1159._g1169(line, openParen + 1);
+				string kind = IdentifierScanner.ReadQualifiedIdentifier(line, openParen + 1);
 				if (line.Substring(0, declspecPos).Trim() == "template class")
 				{
 					line = _g165.Copyright_LorriVik_g176(line);
@@ -394,7 +394,7 @@ public static partial class _g468
 				}
 				else if (kind == "property")
 				{
-					string propertyName = _g1159.Copyright_LorriVik_g1166(line.TrimEnd(';', ' ', ']', '['), -1);
+					string propertyName = IdentifierScanner.ReadQualifiedIdentifierBefore(line.TrimEnd(';', ' ', ']', '['), -1);
 					if (propertyName.Length > 0)
 					{
 						int argumentsParen = line.IndexOf('(', openParen + 1);
@@ -405,12 +405,12 @@ public static partial class _g468
 						{
 							string getter;
 							if (getPos > -1)
-								getter = _g1159._g1169(arguments.Substring(getPos + "get=".Length), 0);
+								getter = IdentifierScanner.ReadQualifiedIdentifier(arguments.Substring(getPos + "get=".Length), 0);
 							else
 								getter = "";
 							string setter;
 							if (putPos > -1)
-								setter = _g1159._g1169(arguments.Substring(putPos + "put=".Length), 0);
+								setter = IdentifierScanner.ReadQualifiedIdentifier(arguments.Substring(putPos + "put=".Length), 0);
 							else
 								setter = "";
 
@@ -511,7 +511,7 @@ public static partial class _g468
 		// statement starters and such
 		int keywordLength = 0;
 		bool hasCondition = false;
-		string firstWord = _g1159._g1169(trimmed, 0);
+		string firstWord = IdentifierScanner.ReadQualifiedIdentifier(trimmed, 0);
 		if (firstWord == CppKeywordNames.DoWord)
 			keywordLength = CppKeywordNames.DoWord.Length;
 		else if (firstWord == CppKeywordNames.TryWord)
@@ -567,7 +567,7 @@ public static partial class _g468
 				}
 				else
 				{
-					string constraint = _g1159._g1169(line, afterRequires);
+					string constraint = IdentifierScanner.ReadQualifiedIdentifier(line, afterRequires);
 					if (constraint.Length > -1)
 					{
 						int constraintEnd = line._g1633(constraint, afterRequires) + constraint.Length;
@@ -621,7 +621,7 @@ public static partial class _g468
 						string label = trimmed.Substring(0, colonIndex).TrimEnd();
 						if (label != "import")
 						{
-							if (_g1159._g1164(label))
+							if (IdentifierScanner.IsQualifiedIdentifier(label))
 								keywordLength = colonIndex + 1;
 							else if (label._g1629(CppKeywordNames.PrivateWord + " ") || label._g1629(CppKeywordNames._g1039 + " ") || label._g1629(CppKeywordNames.ProtectedWord + " "))
 							{
@@ -791,7 +791,7 @@ public static partial class _g468
 									int colon = line.LastIndexOf(':', enclosingStart - 1);
 									if (colon > 0 && line[colon - 1] != ':')
 									{
-										if (_g1159._g1164(line.Substring(colon + 1, enclosingStart - colon - 1).Trim()))
+										if (IdentifierScanner.IsQualifiedIdentifier(line.Substring(colon + 1, enclosingStart - colon - 1).Trim()))
 											continue;
 									}
 								}

@@ -10,8 +10,8 @@ public class DeclarationScanningTests
     [InlineData("(", 0, "", "")]
     public void IdentifierAfterAPosition(string text, int start, string qualified, string simple)
     {
-        Assert.Equal(qualified, _g1159._g1169(text, start));
-        Assert.Equal(simple, _g1159._g1168(text, start));
+        Assert.Equal(qualified, IdentifierScanner.ReadQualifiedIdentifier(text, start));
+        Assert.Equal(simple, IdentifierScanner.ReadSimpleIdentifier(text, start));
     }
 
     [Theory]
@@ -20,8 +20,8 @@ public class DeclarationScanningTests
     [InlineData("x + y ", -1, "y", "y")]
     public void IdentifierEndingAtAPosition(string text, int end, string qualified, string simple)
     {
-        Assert.Equal(qualified, _g1159.Copyright_LorriVik_g1166(text, end));
-        Assert.Equal(simple, _g1159._g1165(text, end));
+        Assert.Equal(qualified, IdentifierScanner.ReadQualifiedIdentifierBefore(text, end));
+        Assert.Equal(simple, IdentifierScanner.ReadSimpleIdentifierBefore(text, end));
     }
 
     [Theory]
@@ -30,8 +30,8 @@ public class DeclarationScanningTests
     [InlineData("x = Red", 4, false, "")]
     public void QualifiedIdentifier(string text, int index, bool qualified, string qualifier)
     {
-        Assert.Equal(qualified, _g1159._g1167(text, index, out int qualifierEnd));
-        Assert.Equal(qualifier, qualified ? _g1159.Copyright_LorriVik_g1166(text, qualifierEnd - 1) : "");
+        Assert.Equal(qualified, IdentifierScanner.HasQualifierBefore(text, index, out int qualifierEnd));
+        Assert.Equal(qualifier, qualified ? IdentifierScanner.ReadQualifiedIdentifierBefore(text, qualifierEnd - 1) : "");
     }
 
     [Theory]
@@ -41,7 +41,7 @@ public class DeclarationScanningTests
     [InlineData("2name", false)]
     [InlineData("a::", false)]
     [InlineData("a b", false)]
-    public void ValidIdentifiers(string name, bool valid) => Assert.Equal(valid, _g1159._g1164(name));
+    public void ValidIdentifiers(string name, bool valid) => Assert.Equal(valid, IdentifierScanner.IsQualifiedIdentifier(name));
 
     [Theory]
     [InlineData("0x1Fu + 1", "0x1Fu")]

@@ -380,7 +380,7 @@ internal static class PreprocessorPass
 
                                     string innerLine = line.Substring(definePosition + "#define ".Length)
                                         .Trim();
-                                    string name = _g1159._g1169(innerLine, 0);
+                                    string name = IdentifierScanner.ReadQualifiedIdentifier(innerLine, 0);
 
                                     if (!CPlusToPythonLogic.CleanupClass.CheckHash(innerLine, name, procLog,
                                             processingDorbevoProcLines, totalIfs, true))

@@ -200,7 +200,7 @@ internal sealed class ArgumentValueConverter
             }
         }
 
-        string compactValue = _g1622.Copyright_LorriVik_g1626(value), shortTypeName = _g1159._g1165(_typeName, -1);
+        string compactValue = _g1622.Copyright_LorriVik_g1626(value), shortTypeName = IdentifierScanner.ReadSimpleIdentifierBefore(_typeName, -1);
         if (value.EndsWith('}'))
         {
             if (value.StartsWith('{') ||

@@ -154,7 +154,7 @@ namespace CPlusToPythonLogic
                 if (quoteIndex > 2 && code[quoteIndex - 1] == '(' && code[closeIndex + 1] == ')')
                 {
                     char c = _g1654.Copyright_LorriVik_g1711(code, quoteIndex - 2);
-                    if (!_g1159.Copyright_LorriVik_g1161(c) && c != ']' && c != '>' && c != ')')
+                    if (!IdentifierScanner.IsIdentifierPartChar(c) && c != ']' && c != '>' && c != ')')
                     {
                         code = code.Remove(closeIndex + 1, 1).Remove(quoteIndex - 1, 1);
                         quoteIndex--;
@@ -544,7 +544,7 @@ namespace CPlusToPythonLogic
                 }
                 char c = _g1654.Copyright_LorriVik_g1711(code,
                     startIndex - 2);
-                if (!_g1159.Copyright_LorriVik_g1161(c))
+                if (!IdentifierScanner.IsIdentifierPartChar(c))
                 {
                     if (c != ')' && c != '>')
                     {
@@ -709,7 +709,7 @@ namespace CPlusToPythonLogic
             {
                 if (code[parenIndex - 1] == ' ')
                 {
-                    if (_g1159._g1162(code[parenIndex - 2]) ||
+                    if (IdentifierScanner.IsLetterChar(code[parenIndex - 2]) ||
                         char.IsDigit(code[parenIndex - 2]) || code[parenIndex - 2] == '_')
                     {
                         // Remove the space between the method name and the open parenthesis, unless it is
@@ -1164,8 +1164,8 @@ namespace CPlusToPythonLogic
             {
                 code = code.Substring(1).TrimStart();
             }
-            string name = _g1159._g1169(code, 0);
-            if (_g1159._g1164(name))
+            string name = IdentifierScanner.ReadQualifiedIdentifier(code, 0);
+            if (IdentifierScanner.IsQualifiedIdentifier(name))
             {
                 int afterName = _g1622._g1633(code, name) + name.Length;
                 if (_g1654._g1670(code, afterName, '=', true))
@@ -1714,7 +1714,7 @@ namespace CPlusToPythonLogic
             // Find the beginning of a subname.
             if (previous == ')' || previous == ']' || previous == '}' ||
                 char.IsDigit(previous) || previous == '"' || previous == '\'' ||
-                _g1159._g1162(previous) || previous == '_' || previous == '>')
+                IdentifierScanner.IsLetterChar(previous) || previous == '_' || previous == '>')
             {
                 bool nameBeforeOperator = false;
                 int position = index;
@@ -1809,9 +1809,9 @@ namespace CPlusToPythonLogic
                             break;
                         }
                     }
-                    else if (_g1159._g1162(previous) || previous == '_' || char.IsDigit(previous))
+                    else if (IdentifierScanner.IsLetterChar(previous) || previous == '_' || char.IsDigit(previous))
                     {
-                        string word = _g1159.Copyright_LorriVik_g1166(code,
+                        string word = IdentifierScanner.ReadQualifiedIdentifierBefore(code,
                             position);
                         if (char.IsDigit(previous) && word.Length > 0 &&
                             char.IsDigit(word[0]))
@@ -1941,7 +1941,7 @@ namespace CPlusToPythonLogic
                     if (nameBeforeOperator)
                     {
                         // A name directly preceded by another name or operand starts the statement.
-                        if (_g1159._g1162(previous) || previous == '_')
+                        if (IdentifierScanner.IsLetterChar(previous) || previous == '_')
                         {
                             if (previous == 'w' && _g1654.Copyright_LorriVik_g1671(code, position - 1, _g1179.Copyright_LorriVik_g1216, true, true))
                             {
@@ -2116,7 +2116,7 @@ namespace CPlusToPythonLogic
             if (next == '(' || next == '[' || next == '{' ||
                 char.IsDigit(next) || next == '.' || next == '-' || next == '!' ||
                 next == '~' || next == '&' || next == '"' ||
-                next == '\'' || _g1159._g1162(next) ||
+                next == '\'' || IdentifierScanner.IsLetterChar(next) ||
                 next == '@' || next == '_')
             {
                 int position = index;
@@ -2206,7 +2206,7 @@ namespace CPlusToPythonLogic
                         {
                             previousToken = next;
                         }
-                        else if (_g1159._g1162(next) || next == '_' ||
+                        else if (IdentifierScanner.IsLetterChar(next) || next == '_' ||
                             next == '@' && (previousToken == 0 || previousToken == '.'))
                         {
                             if (_g1622._g1629(code.AsSpan(position), _g1179.Copyright_LorriVik_g1216 + " "))
@@ -2223,7 +2223,7 @@ namespace CPlusToPythonLogic
                                 }
                                 break;
                             }
-                            string word = _g1159._g1169(code,
+                            string word = IdentifierScanner.ReadQualifiedIdentifier(code,
                                 position);
                             if (previousToken == ')')
                             {
@@ -2280,7 +2280,7 @@ namespace CPlusToPythonLogic
                                         break;
                                     }
                                 }
-                                if (_g1159._g1160(following))
+                                if (IdentifierScanner.IsIdentifierStartChar(following))
                                 {
                                     end = position;
                                     break;
@@ -2319,8 +2319,8 @@ namespace CPlusToPythonLogic
                         else if (next == '&' && position + 1 < code.Length && code[position + 1] != '&')
                         {
                             // An address-of operator.
-                            string operandName = _g1159._g1169(code, position + 1);
-                            string nameBefore = position > 0 ? _g1159.Copyright_LorriVik_g1166(code, position - 1) : "";
+                            string operandName = IdentifierScanner.ReadQualifiedIdentifier(code, position + 1);
+                            string nameBefore = position > 0 ? IdentifierScanner.ReadQualifiedIdentifierBefore(code, position - 1) : "";
                             if (operandName.Length > 0 && nameBefore.Length == 0 &&
                                 (position == index + 1 ||
                                 code.AsSpan().Slice(index + 1, position - index - 1).SequenceEqual(" ".AsSpan()) ||
@@ -2843,7 +2843,7 @@ namespace CPlusToPythonLogic
                 arraySuffix = "";
             }
             // Analyze the type name that exists before the variable name.
-            firstName = _g1159._g1169(line, 0);
+            firstName = IdentifierScanner.ReadQualifiedIdentifier(line, 0);
             if (firstName.Length == 0)
             {
                 return false;
@@ -2880,7 +2880,7 @@ namespace CPlusToPythonLogic
                 return false;
             }
             // Analyze the name of the variable.
-            string variableName = _g1159._g1168(line, spaceIndex + 1);
+            string variableName = IdentifierScanner.ReadSimpleIdentifier(line, spaceIndex + 1);
             if (_g1654._g1693(line, ' ', spaceIndex + 1) == -1)
             {
                 // A statement that contains the type and the name only.
@@ -2978,7 +2978,7 @@ namespace CPlusToPythonLogic
             }
             if (_g1654._g1670(line, 0, "const", false, true))
             {
-                string constName = _g1159._g1169(line,
+                string constName = IdentifierScanner.ReadQualifiedIdentifier(line,
                     "const".Length);
                 if (_g1622._g1629(_g1622.Copyright_LorriVik_g1626(line),
                     "const" + constName + "="))
@@ -3004,7 +3004,7 @@ namespace CPlusToPythonLogic
             // Remove the constexpr modifier.
             line = _g1654._g1689(line, "constexpr ", "", false, true);
             // Separate the type from the variable name.
-            firstName = _g1159._g1169(line, 0);
+            firstName = IdentifierScanner.ReadQualifiedIdentifier(line, 0);
             if (firstName == "decltype" && _g1654._g1709(line, firstName.Length) == '(')
             {
                 return true;
@@ -3016,7 +3016,7 @@ namespace CPlusToPythonLogic
                 int closeBracket = _g132._g153(line, openBracket);
                 if (closeBracket > -1)
                 {
-                    if (!_g1159._g1160(_g1654._g1709(line,
+                    if (!IdentifierScanner.IsIdentifierStartChar(_g1654._g1709(line,
                         closeBracket + 1)))
                     {
                         return false;
@@ -3062,7 +3062,7 @@ namespace CPlusToPythonLogic
                 return true;
             }
             rest = rest.TrimStart('*', '&', ' ');
-            variableName = _g1159._g1168(rest, 0);
+            variableName = IdentifierScanner.ReadSimpleIdentifier(rest, 0);
             if (variableName.Length == 0)
             {
                 return false;
@@ -3137,7 +3137,7 @@ namespace CPlusToPythonLogic
                     {
                         nameStart = closeIndex + 1;
                     }
-                    string name = _g1159._g1169(line, nameStart);
+                    string name = IdentifierScanner.ReadQualifiedIdentifier(line, nameStart);
                     if (name.Length > 0)
                     {
                         int afterName = _g1622._g1633(line, name, nameStart) +
@@ -3154,7 +3154,7 @@ namespace CPlusToPythonLogic
                 }
             }
             // Get the type name.
-            string firstName = _g1159._g1169(line, 0);
+            string firstName = IdentifierScanner.ReadQualifiedIdentifier(line, 0);
             string typeName;
             int spaceIndex;
             // Check for an array in the declaration:
@@ -3190,7 +3190,7 @@ namespace CPlusToPythonLogic
                 line = line.Insert(equalsIndex, " ");
             }
             // Get the name of the variable.
-            string variableName = _g1159._g1168(line, spaceIndex + 1);
+            string variableName = IdentifierScanner.ReadSimpleIdentifier(line, spaceIndex + 1);
             if (_g1654._g1693(line, ' ', spaceIndex + 1) == -1)
             {
                 if (line.TrimEnd(';') == typeName + " " + variableName)
@@ -3242,7 +3242,7 @@ namespace CPlusToPythonLogic
         public static bool IsCompoundExpression(string expression)
         {
             expression = expression.Trim();
-            if (_g1159._g1164(expression) || NumericLiterals.IsNumericLiteral(expression) || _g1654._g1672(expression) || _g1654.Copyright_CalnoTia_Solutions_g1676(expression))
+            if (IdentifierScanner.IsQualifiedIdentifier(expression) || NumericLiterals.IsNumericLiteral(expression) || _g1654._g1672(expression) || _g1654.Copyright_CalnoTia_Solutions_g1676(expression))
             {
                 return false;
             }
@@ -3262,13 +3262,13 @@ namespace CPlusToPythonLogic
                         int genericOpen = _g132.Copyright_LorriVik_g156(name, name.Length - 1);
                         if (genericOpen > -1)
                         {
-                            if (_g1159._g1164(name.Substring(0, genericOpen).TrimEnd()))
+                            if (IdentifierScanner.IsQualifiedIdentifier(name.Substring(0, genericOpen).TrimEnd()))
                             {
                                 return false;
                             }
                         }
                     }
-                    else if (_g1159._g1164(name))
+                    else if (IdentifierScanner.IsQualifiedIdentifier(name))
                     {
                         return false;
                     }
@@ -3277,7 +3277,7 @@ namespace CPlusToPythonLogic
             else if (expression.EndsWith(']'))
             {
                 int openIndex = _g132._g143(expression, expression.Length - 1);
-                if (openIndex > 0 && _g1159._g1164(expression.Substring(0, openIndex).Trim()))
+                if (openIndex > 0 && IdentifierScanner.IsQualifiedIdentifier(expression.Substring(0, openIndex).Trim()))
                 {
                     return false;
                 }
@@ -3317,7 +3317,7 @@ namespace CPlusToPythonLogic
             {
                 // Remove any space before ".".
                 char c = _g1654.Copyright_LorriVik_g1711(code, index - 1);
-                if (_g1159.Copyright_LorriVik_g1161(c) || c == ')' || c == ']')
+                if (IdentifierScanner.IsIdentifierPartChar(c) || c == ')' || c == ']')
                 {
                     int previousIndex = code.LastIndexOf(c, index - 1);
                     code = code.Substring(0, previousIndex + 1) + code.Substring(index + 1);
@@ -3329,7 +3329,7 @@ namespace CPlusToPythonLogic
                 if (dotIndex + 2 < code.Length && _g1654.Copyright_LorriVik_g1711(code, dotIndex - 1) != '.')
                 {
                     char c = _g1654._g1709(code, dotIndex + 2);
-                    if (_g1159._g1160(c))
+                    if (IdentifierScanner.IsIdentifierStartChar(c))
                     {
                         int nextIndex = code.IndexOf(c, dotIndex + 2);
                         // Remove any spaces after ".".
@@ -3877,7 +3877,7 @@ namespace CPlusToPythonLogic
                                         break;
                                     }
                                 }
-                                if (!_g1159._g1162(c))
+                                if (!IdentifierScanner.IsLetterChar(c))
                                 {
                                     break;
                                 }
@@ -3896,7 +3896,7 @@ namespace CPlusToPythonLogic
                                             else
                                             {
                                                 before = code[i - 2];
-                                                if (!_g1159._g1162(before) && before != '_' &&
+                                                if (!IdentifierScanner.IsLetterChar(before) && before != '_' &&
                                                     !char.IsDigit(before))
                                                 {
                                                     isHex = true;
@@ -3926,7 +3926,7 @@ namespace CPlusToPythonLogic
                                             else
                                             {
                                                 before = code[i - 2];
-                                                if (!_g1159._g1162(before) && before != '_' &&
+                                                if (!IdentifierScanner.IsLetterChar(before) && before != '_' &&
                                                     !char.IsDigit(before))
                                                 {
                                                     isBinary = true;
@@ -3959,7 +3959,7 @@ namespace CPlusToPythonLogic
                             char c = code[i];
                             if (c != separator)
                             {
-                                if (_g1159._g1162(c))
+                                if (IdentifierScanner.IsLetterChar(c))
                                 {
                                     // Allow literal suffixes.
                                     if (!isHex && (c == 'f' || c == 'F' || (_g78.Copyright_LorriVik_g91 && (c == 'd' || c == 'D'))) ||
@@ -4015,7 +4015,7 @@ namespace CPlusToPythonLogic
                             index++;
                         }
                         while (index != code.Length &&
-                            (_g1159._g1162(code[index]) || char.IsDigit(code[index]) || code[index] == '.' ||
+                            (IdentifierScanner.IsLetterChar(code[index]) || char.IsDigit(code[index]) || code[index] == '.' ||
                             code[index] == '_'));
                     }
                 }

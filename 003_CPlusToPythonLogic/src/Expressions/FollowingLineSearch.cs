@@ -30,12 +30,12 @@ internal static class FollowingLineSearch
             }
             else if (!char.IsWhiteSpace(c))
                 compact.Append(c);
-            else if (compact.Length > 0 && _g1159.Copyright_LorriVik_g1161(compact[^1]))
+            else if (compact.Length > 0 && IdentifierScanner.IsIdentifierPartChar(compact[^1]))
             {
                 int j = i + 1;
                 while (j < code.Length && char.IsWhiteSpace(code[j]))
                     j++;
-                if (j < code.Length && _g1159.Copyright_LorriVik_g1161(code[j]))
+                if (j < code.Length && IdentifierScanner.IsIdentifierPartChar(code[j]))
                     compact.Append(' ');
             }
         }
@@ -52,8 +52,8 @@ internal static class FollowingLineSearch
             if (!wholeWord)
                 return true;
             int after = index + pattern.Length;
-            bool startOk = index == 0 || !_g1159.Copyright_LorriVik_g1161(pattern[0]) || !_g1159.Copyright_LorriVik_g1161(code[index - 1]);
-            bool endOk = after >= code.Length || !_g1159.Copyright_LorriVik_g1161(pattern[^1]) || !_g1159.Copyright_LorriVik_g1161(code[after]);
+            bool startOk = index == 0 || !IdentifierScanner.IsIdentifierPartChar(pattern[0]) || !IdentifierScanner.IsIdentifierPartChar(code[index - 1]);
+            bool endOk = after >= code.Length || !IdentifierScanner.IsIdentifierPartChar(pattern[^1]) || !IdentifierScanner.IsIdentifierPartChar(code[after]);
             if (startOk && endOk)
                 return true;
         }

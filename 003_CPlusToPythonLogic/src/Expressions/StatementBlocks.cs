@@ -105,7 +105,7 @@ internal static class StatementBlocks
             isWhile = true;
             return true;
         }
-        if (!_g1654._g1670(code, 0, "do", false, true) || code.Length > 2 && _g1159.Copyright_LorriVik_g1161(code[2]))
+        if (!_g1654._g1670(code, 0, "do", false, true) || code.Length > 2 && IdentifierScanner.IsIdentifierPartChar(code[2]))
             return false;
         other = code.Substring(2).Trim().TrimStart('{').Trim().Length > 0;
         return true;
@@ -123,7 +123,7 @@ internal static class StatementBlocks
         string bareType = inner.TrimEnd('*', '&', ' ');
         int open = bareType.IndexOf('<');
         string name = open > -1 ? bareType.Substring(0, open).TrimEnd() : bareType;
-        if (!(_g2059._g2122(name) != _g184.None || _g1159._g1164(name.Replace("const ", "").Trim()) && (inner.EndsWith('*') || inner.EndsWith('&') || open > -1 || char.IsUpper(name[name.LastIndexOf(':') + 1]))))
+        if (!(_g2059._g2122(name) != _g184.None || IdentifierScanner.IsQualifiedIdentifier(name.Replace("const ", "").Trim()) && (inner.EndsWith('*') || inner.EndsWith('&') || open > -1 || char.IsUpper(name[name.LastIndexOf(':') + 1]))))
             return false;
         int next = closeIndex + 1;
         while (next < statement.Length && statement[next] == ' ')
@@ -131,7 +131,7 @@ internal static class StatementBlocks
         if (next >= statement.Length)
             return false;
         char c = statement[next];
-        if (!(_g1159.Copyright_LorriVik_g1161(c) || c == '(' || c == '&' || c == '*' || c == '"' || c == '\'' || c == '-' || c == '~' || c == '!'))
+        if (!(IdentifierScanner.IsIdentifierPartChar(c) || c == '(' || c == '&' || c == '*' || c == '"' || c == '\'' || c == '-' || c == '~' || c == '!'))
             return false;
         typeName = inner;
         operandIndex = next;

@@ -42,7 +42,7 @@ internal static class TemplateArgumentText
             int before = open - 1;
             while (before >= 0 && line[before] == ' ')
                 before--;
-            if (before < 0 || !_g1159.Copyright_LorriVik_g1161(line[before]) || open + 1 < line.Length && (line[open + 1] == '<' || line[open + 1] == '='))
+            if (before < 0 || !IdentifierScanner.IsIdentifierPartChar(line[before]) || open + 1 < line.Length && (line[open + 1] == '<' || line[open + 1] == '='))
                 continue;
             int depth = 0, close = -1;
             for (int i = open; i < line.Length && close == -1; i++)
@@ -50,7 +50,7 @@ internal static class TemplateArgumentText
                 char c = line[i];
                 if (c == '<') depth++;
                 else if (c == '>') close = --depth == 0 ? i : -1;
-                else if (!(_g1159.Copyright_LorriVik_g1161(c) || " :,*&[]".IndexOf(c) > -1) || c == '&' && i + 1 < line.Length && line[i + 1] == '&')
+                else if (!(IdentifierScanner.IsIdentifierPartChar(c) || " :,*&[]".IndexOf(c) > -1) || c == '&' && i + 1 < line.Length && line[i + 1] == '&')
                     break;
             }
             if (close == -1)
@@ -70,7 +70,7 @@ internal static class TemplateArgumentText
         while ((index = text.IndexOf(name, index + 1, StringComparison.Ordinal)) > -1)
         {
             int after = index + name.Length;
-            if ((index == 0 || !_g1159.Copyright_LorriVik_g1161(text[index - 1])) && (after >= text.Length || !_g1159.Copyright_LorriVik_g1161(text[after])))
+            if ((index == 0 || !IdentifierScanner.IsIdentifierPartChar(text[index - 1])) && (after >= text.Length || !IdentifierScanner.IsIdentifierPartChar(text[after])))
             {
                 startIndex = index;
                 endIndex = after - 1;

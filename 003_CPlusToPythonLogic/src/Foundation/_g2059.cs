@@ -89,8 +89,8 @@ internal static class _g2059
         string rest = text.Trim();
         if (rest.StartsWith("new "))
             rest = rest.Substring(4).TrimStart();
-        typeName = _g1159._g1169(rest, 0);
-        if (typeName.Length == 0 || !_g1159._g1164(typeName))
+        typeName = IdentifierScanner.ReadQualifiedIdentifier(rest, 0);
+        if (typeName.Length == 0 || !IdentifierScanner.IsQualifiedIdentifier(typeName))
             return false;
         rest = rest.Substring(typeName.Length).TrimStart();
         if (rest.StartsWith('<'))
@@ -107,7 +107,7 @@ internal static class _g2059
                 return false;
             rest = rest.TrimStart('*', '&', ' ');
         }
-        name = _g1159._g1168(rest, 0);
+        name = IdentifierScanner.ReadSimpleIdentifier(rest, 0);
         rest = rest.Substring(name.Length).TrimStart();
         if (nameRequired && name.Length == 0)
             return false;

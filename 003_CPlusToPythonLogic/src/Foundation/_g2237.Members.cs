@@ -39,7 +39,7 @@ internal static partial class _g2237
         _g2249(ref rest);
         while (true)
         {
-            string word = _g1159._g1168(rest, 0);
+            string word = IdentifierScanner.ReadSimpleIdentifier(rest, 0);
             if (!LeadingModifiers.Contains(word))
                 break;
             isStatic |= word == "static";
@@ -49,7 +49,7 @@ internal static partial class _g2237
             isVolatile |= word == "volatile";
             rest = rest.Substring(word.Length).TrimStart();
         }
-        string firstWord = _g1159._g1168(rest, 0);
+        string firstWord = IdentifierScanner.ReadSimpleIdentifier(rest, 0);
         if (new[] { "typedef", "using", "friend", "template", "enum", "class", "struct", "union", "public", "private", "protected" }.Contains(firstWord) ||
             Common.IsMethodSignature(rest, className, true, out _))
             return;

@@ -74,7 +74,7 @@ internal static partial class _g2237
         string rest = line.TrimStart();
         while (true)
         {
-            string word = _g1159._g1168(rest, 0);
+            string word = IdentifierScanner.ReadSimpleIdentifier(rest, 0);
             if (word == "mutable")
                 isMutable = true;
             else if (word == "const" || word == "constexpr" || word == "constinit")

@@ -17,7 +17,7 @@ internal sealed partial class _g2520
 
     // the type of that name, also found by its last name when qualified
     public RegisteredTypeInfo _g1743(string name, int templateParameterCount = -1) =>
-        _g1742(name, templateParameterCount) ?? Find(types.GetValueOrDefault(_g1159._g1165(name.Replace(".", "::"), -1)), templateParameterCount);
+        _g1742(name, templateParameterCount) ?? Find(types.GetValueOrDefault(IdentifierScanner.ReadSimpleIdentifierBefore(name.Replace(".", "::"), -1)), templateParameterCount);
 
     public bool _g1744(string name, out RegisteredTypeInfo typeInfo) => (typeInfo = _g1743(name)) != null;
 

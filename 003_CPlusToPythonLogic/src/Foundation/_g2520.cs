@@ -34,5 +34,5 @@ internal sealed partial class _g2520
     public bool Copyright_LorriVik_g1791(string name) => locals.ContainsKey(name);
 
     // a registered enum type
-    public bool _g1755(string typeName) => enumNames.Contains(typeName) || enumNames.Contains(_g1159._g1165(typeName, -1));
+    public bool _g1755(string typeName) => enumNames.Contains(typeName) || enumNames.Contains(IdentifierScanner.ReadSimpleIdentifierBefore(typeName, -1));
 }

@@ -28,7 +28,7 @@ internal static class _g608
         var words = new List<string>();
         while (rest.Length > 0)
         {
-            string word = _g1159._g1169(rest, 0);
+            string word = IdentifierScanner.ReadQualifiedIdentifier(rest, 0);
             if (word.Length == 0)
                 break;
             string after = rest.Substring(word.Length).TrimStart();
@@ -48,11 +48,11 @@ internal static class _g608
             words.Add(word);
             rest = after;
             // more words only while they make up a basic type ('unsigned long long')
-            if (_g2059._g2122(string.Join(" ", words)) == _g184.None || !_g2059._g2120(string.Join(" ", words.Append(_g1159._g1169(rest, 0)))))
+            if (_g2059._g2122(string.Join(" ", words)) == _g184.None || !_g2059._g2120(string.Join(" ", words.Append(IdentifierScanner.ReadQualifiedIdentifier(rest, 0)))))
                 break;
         }
         if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && _g2059._g2122(words[0]) == _g184.None ||
-            rest.Length > 0 && !(_g1159._g1160(rest[0]) || rest[0] == '*' || rest[0] == '&' || rest[0] == '^' || rest.StartsWith("::")))
+            rest.Length > 0 && !(IdentifierScanner.IsIdentifierStartChar(rest[0]) || rest[0] == '*' || rest[0] == '&' || rest[0] == '^' || rest.StartsWith("::")))
             return "";
         string typeName = string.Join(" ", words);
         typeIsResolved = typeName == CppKeywordNames.AutoWord || _g2059._g2122(typeName) != _g184.None;
@@ -88,7 +88,7 @@ internal static class _g608
         if (_g1654._g1670(text, 0, CppKeywordNames.NewWord, false, true))
         {
             string rest = text.Substring(CppKeywordNames.NewWord.Length).TrimStart();
-            typeName = _g1159._g1169(rest, 0);
+            typeName = IdentifierScanner.ReadQualifiedIdentifier(rest, 0);
             rest = rest.Substring(typeName.Length).TrimStart();
             if (rest.StartsWith('<'))
             {
@@ -123,9 +123,9 @@ internal static class _g608
         if (before < 0)
             return true;
         char c = line[before];
-        if (_g1159.Copyright_LorriVik_g1161(c))
+        if (IdentifierScanner.IsIdentifierPartChar(c))
         {
-            string word = _g1159._g1165(line, before);
+            string word = IdentifierScanner.ReadSimpleIdentifierBefore(line, before);
             return word == "return" || word == "case" || word == "throw";
         }
         return c != ')' && c != ']' && !(c == '+' && before > 0 && line[before - 1] == '+') && !(c == '-' && before > 0 && line[before - 1] == '-');

@@ -12,7 +12,7 @@ internal static class Variable
             initExpression = rest.Substring(equals + 1).Trim();
             rest = rest.Substring(0, equals).TrimEnd();
         }
-        string first = _g1159._g1169(rest, 0);
+        string first = IdentifierScanner.ReadQualifiedIdentifier(rest, 0);
         if (first.Length == 0)
             return false;
         dataType = first;
@@ -32,7 +32,7 @@ internal static class Variable
             dataType += rest.Substring(0, rest.Length - rest.TrimStart('*', '&').Length);
             rest = rest.TrimStart('*', '&', ' ');
         }
-        name = _g1159._g1168(rest, 0);
+        name = IdentifierScanner.ReadSimpleIdentifier(rest, 0);
         rest = rest.Substring(name.Length).Trim();
         if (rest.StartsWith('(') && rest.EndsWith(')') && initExpression.Length == 0)
         {

@@ -1,46 +1,46 @@
 // Identifier scanning: the kinds of identifier character, and the identifier that starts after or ends at a position.
-internal static class _g1159
+internal static class IdentifierScanner
 {
     // a letter
-    public static bool _g1162(char c) => char.IsLetter(c);
+    public static bool IsLetterChar(char c) => char.IsLetter(c);
 
     // a character that can begin an identifier
-    public static bool _g1160(char c) => char.IsLetter(c) || c == '_';
+    public static bool IsIdentifierStartChar(char c) => char.IsLetter(c) || c == '_';
 
     // a character that can be part of an identifier
-    public static bool Copyright_LorriVik_g1161(char c) => StringHelper.IsWordChar(c);
+    public static bool IsIdentifierPartChar(char c) => StringHelper.IsWordChar(c);
 
     // a (possibly qualified) identifier: 'name', 'std::vector', '::name'
-    public static bool _g1164(string name)
+    public static bool IsQualifiedIdentifier(string name)
     {
         if (string.IsNullOrEmpty(name))
             return false;
         string[] parts = (name.StartsWith("::") ? name.Substring(2) : name).Split("::");
         foreach (string part in parts)
         {
-            if (part.Length == 0 || !_g1160(part[0]))
+            if (part.Length == 0 || !IsIdentifierStartChar(part[0]))
                 return false;
             foreach (char c in part)
-                if (!Copyright_LorriVik_g1161(c))
+                if (!IsIdentifierPartChar(c))
                     return false;
         }
         return true;
     }
 
     // the first identifier at or after start (blanks skipped), with its '::' qualifiers
-    public static string _g1169(string text, int start) => ReadForward(text, start, true);
+    public static string ReadQualifiedIdentifier(string text, int start) => ReadForward(text, start, true);
 
     // the first simple identifier at or after start (blanks skipped)
-    public static string _g1168(string text, int start) => ReadForward(text, start, false);
+    public static string ReadSimpleIdentifier(string text, int start) => ReadForward(text, start, false);
 
     // the identifier, with its '::' qualifiers, that ends at end (blanks before it skipped; -1 = end of text)
-    public static string Copyright_LorriVik_g1166(string text, int end) => ReadBackward(text, end, true);
+    public static string ReadQualifiedIdentifierBefore(string text, int end) => ReadBackward(text, end, true);
 
     // the simple identifier that ends at end (blanks skipped; -1 = end of text)
-    public static string _g1165(string text, int end) => ReadBackward(text, end, false);
+    public static string ReadSimpleIdentifierBefore(string text, int end) => ReadBackward(text, end, false);
 
     // whether the identifier at index is qualified ('A::name', 'a.name'); qualifierEnd is where the separator starts
-    public static bool _g1167(string text, int index, out int qualifierEnd)
+    public static bool HasQualifierBefore(string text, int index, out int qualifierEnd)
     {
         qualifierEnd = -1;
         int position = index - 1;
@@ -55,7 +55,7 @@ internal static class _g1159
         int before = qualifierEnd - 1;
         while (before >= 0 && char.IsWhiteSpace(text[before]))
             before--;
-        return before >= 0 && Copyright_LorriVik_g1161(text[before]);
+        return before >= 0 && IsIdentifierPartChar(text[before]);
     }
 
     private static string ReadForward(string text, int start, bool qualified)
@@ -68,9 +68,9 @@ internal static class _g1159
         int begin = position;
         while (position < text.Length)
         {
-            if (Copyright_LorriVik_g1161(text[position]))
+            if (IsIdentifierPartChar(text[position]))
                 position++;
-            else if (qualified && position + 2 < text.Length && text[position] == ':' && text[position + 1] == ':' && Copyright_LorriVik_g1161(text[position + 2]))
+            else if (qualified && position + 2 < text.Length && text[position] == ':' && text[position + 1] == ':' && IsIdentifierPartChar(text[position + 2]))
                 position += 2;
             else
                 break;
@@ -88,9 +88,9 @@ internal static class _g1159
         int last = position;
         while (position >= 0)
         {
-            if (Copyright_LorriVik_g1161(text[position]))
+            if (IsIdentifierPartChar(text[position]))
                 position--;
-            else if (qualified && position >= 2 && text[position] == ':' && text[position - 1] == ':' && Copyright_LorriVik_g1161(text[position - 2]))
+            else if (qualified && position >= 2 && text[position] == ':' && text[position - 1] == ':' && IsIdentifierPartChar(text[position - 2]))
                 position -= 2;
             else
                 break;
