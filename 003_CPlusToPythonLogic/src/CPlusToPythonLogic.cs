@@ -25,9 +25,9 @@ public static partial class _g468
     private static string _lastText = "";
     static _g468()
     {
-        foreach (var keyword in _g1179.Copyright_LorriVik_g1206)
+        foreach (var keyword in CppReservedWords.AllReservedWords)
         {
-            if (!_g1179._g1207.Contains(keyword))
+            if (!CppReservedWords.AlsoReservedInPython.Contains(keyword))
             {
                 _extraKeywords.Add(keyword);
             }

@@ -122,9 +122,9 @@ internal static class ArrayConversion
                 }
 
                 int typePos = _g1622._g1638(line, typeName, bracketStart);
-                if (_g1654.Copyright_LorriVik_g1671(line, typePos - 1, _g1179.Copyright_LorriVik_g1216 + " ", false, true))
+                if (_g1654.Copyright_LorriVik_g1671(line, typePos - 1, CppReservedWords.NewReservedWord + " ", false, true))
                 {
-                    int newPos = _g1622._g1638(line, _g1179.Copyright_LorriVik_g1216, typePos);
+                    int newPos = _g1622._g1638(line, CppReservedWords.NewReservedWord, typePos);
                     if (_g1654.Copyright_LorriVik_g1671(line, newPos - 1, TempNullArrayMarker + "(", false, true))
                     {
                         int markerEnd = newPos - 1;
@@ -248,9 +248,9 @@ internal static class ArrayConversion
                 string initializerWord = IdentifierScanner.ReadQualifiedIdentifier(declaration.Substring(equalsPos + 1), 0);
                 if (initializerWord.Length > 0)
                 {
-                    if (initializerWord == _g1179.Copyright_LorriVik_g1216)
+                    if (initializerWord == CppReservedWords.NewReservedWord)
                     {
-                        int afterNew = _g1622._g1633(declaration, _g1179.Copyright_LorriVik_g1216, equalsPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
+                        int afterNew = _g1622._g1633(declaration, CppReservedWords.NewReservedWord, equalsPos + 1) + CppReservedWords.NewReservedWord.Length;
                         string allocation = declaration.Substring(afterNew).TrimStart();
                         if (_g1622._g1629(allocation, typeName + "[") || _g1622._g1629(allocation, typeName + " ["))
                         {
@@ -301,9 +301,9 @@ internal static class ArrayConversion
                 if (_g1654._g1709(indexedLine, indexClose + 1) == '=')
                 {
                     int assignPos = indexedLine.IndexOf('=', indexClose + 1);
-                    if (_g1654._g1670(indexedLine, assignPos, "= " + _g1179.Copyright_LorriVik_g1216, false, true) || _g1654._g1670(indexedLine, assignPos, "=" + _g1179.Copyright_LorriVik_g1216, false, true))
+                    if (_g1654._g1670(indexedLine, assignPos, "= " + CppReservedWords.NewReservedWord, false, true) || _g1654._g1670(indexedLine, assignPos, "=" + CppReservedWords.NewReservedWord, false, true))
                     {
-                        int afterNew = _g1622._g1633(indexedLine, _g1179.Copyright_LorriVik_g1216, assignPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
+                        int afterNew = _g1622._g1633(indexedLine, CppReservedWords.NewReservedWord, assignPos + 1) + CppReservedWords.NewReservedWord.Length;
                         string allocatedType = IdentifierScanner.ReadQualifiedIdentifier(indexedLine.Substring(afterNew), 0);
                         if (allocatedType.Length > 0)
                         {
@@ -328,13 +328,13 @@ internal static class ArrayConversion
             }
         }
 
-        string newAssignment = name + "=" + _g1179.Copyright_LorriVik_g1216;
+        string newAssignment = name + "=" + CppReservedWords.NewReservedWord;
         if (FollowingLineSearch.FindInFollowingLines(lines, newAssignment, lineIndex, false, false, out foundIndex, "", extendedCheck))
         {
             string assignmentLine = lines[foundIndex].Trim();
             int assignPos = assignmentLine.IndexOf('=');
 
-            int afterNew = _g1622._g1633(assignmentLine, _g1179.Copyright_LorriVik_g1216, assignPos + 1) + _g1179.Copyright_LorriVik_g1216.Length;
+            int afterNew = _g1622._g1633(assignmentLine, CppReservedWords.NewReservedWord, assignPos + 1) + CppReservedWords.NewReservedWord.Length;
             string allocatedType = IdentifierScanner.ReadQualifiedIdentifier(assignmentLine.Substring(afterNew), 0);
             if (allocatedType.Length > 0)
             {
@@ -386,9 +386,9 @@ internal static class ArrayConversion
 
     public static bool HasLaterArrayDeclaration(List<string> lines, int lineIndex)
     {
-        if (FollowingLineSearch.FindFollowingLineStartingWith(lines, _g1179._g1217 + " ", lineIndex + 1, false, true, out int foundIndex, "", false))
+        if (FollowingLineSearch.FindFollowingLineStartingWith(lines, CppReservedWords.ReturnReservedWord + " ", lineIndex + 1, false, true, out int foundIndex, "", false))
         {
-            string variableName = lines[foundIndex].Trim().Substring(_g1179._g1217.Length + 1).TrimEnd(';');
+            string variableName = lines[foundIndex].Trim().Substring(CppReservedWords.ReturnReservedWord.Length + 1).TrimEnd(';');
             if (IdentifierScanner.IsQualifiedIdentifier(variableName) && IsArrayVariable(variableName, lines, lineIndex, "", "", false, out _))
             {
                 return true;
@@ -600,14 +600,14 @@ internal static class CastConversion
                     {
                         continue;
                     }
-                    bool afterNew = IdentifierScanner.ReadSimpleIdentifierBefore(line, castPos - 1) == _g1179.Copyright_LorriVik_g1216;
+                    bool afterNew = IdentifierScanner.ReadSimpleIdentifierBefore(line, castPos - 1) == CppReservedWords.NewReservedWord;
                     if (_g2059._g2122(castType) == _g184.String && _g1654._g1677(argument))
                     {
                         line = _g1622._g1627(line, castPos, 1 + argClose - castPos, argument);
                         if (afterNew)
                         {
-                            int newPos = _g1622._g1638(line, _g1179.Copyright_LorriVik_g1216, castPos);
-                            line = line.Remove(newPos, _g1179.Copyright_LorriVik_g1216.Length + 1);
+                            int newPos = _g1622._g1638(line, CppReservedWords.NewReservedWord, castPos);
+                            line = line.Remove(newPos, CppReservedWords.NewReservedWord.Length + 1);
                         }
                     }
                     else if (!afterNew)

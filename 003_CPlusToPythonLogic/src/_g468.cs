@@ -217,7 +217,7 @@ public static partial class _g468
 			line = line._g1687("typename ", "", false, true);
 
 		if (line.IndexOf('_') > -1)
-			line = line._g1689("__super", _g1179._g1219, true, true);
+			line = line._g1689("__super", CppReservedWords.SuperReservedWord, true, true);
 
 		line = line._g1689("S\"", "\"", true, true);
 
@@ -242,17 +242,17 @@ public static partial class _g468
 		}
 
 		line = line._g1689("endl", "\"\\n\"", true, true);
-		line = line._g1689("nullptr", _g1179._g1222, true, true);
-		line = line._g1689("__nullptr", _g1179._g1222, true, true);
+		line = line._g1689("nullptr", CppReservedWords.NullReservedWord, true, true);
+		line = line._g1689("__nullptr", CppReservedWords.NullReservedWord, true, true);
 
 		if (line.Contains("=="))
 		{
 			int nullPos = -1;
-			while ((nullPos = line.Copyright_LorriVik_g1696(_g1179._g1222, nullPos + 1, true)) > -1)
+			while ((nullPos = line.Copyright_LorriVik_g1696(CppReservedWords.NullReservedWord, nullPos + 1, true)) > -1)
 			{
 				if (AppCore.CancelFlag)
 					return;
-				int afterNull = nullPos + _g1179._g1222.Length;
+				int afterNull = nullPos + CppReservedWords.NullReservedWord.Length;
 				if (afterNull < line.Length && line._g1670(afterNull, "==", true, true))
 				{
 					int equalsPos = line._g1633("==", afterNull);

@@ -237,7 +237,7 @@ internal sealed class ArgumentValueConverter
 
         if (_pointerSuffix.Length > 0 && !inExpression &&
             value.EndsWith(']') &&
-            _g1622._g1629(value, _g1179.Copyright_LorriVik_g1216 + " " + _typeName + "*"))
+            _g1622._g1629(value, CppReservedWords.NewReservedWord + " " + _typeName + "*"))
         {
             int starIndex = value.IndexOf('*');
             int starCount = _g1654._g1708(value.Substring(starIndex), '*', 0);

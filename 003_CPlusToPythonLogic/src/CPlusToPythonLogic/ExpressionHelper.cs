@@ -215,7 +215,7 @@ namespace CPlusToPythonLogic
             {
                 return true;
             }
-            if (expression == _g1179._g1222)
+            if (expression == CppReservedWords.NullReservedWord)
             {
                 return true;
             }
@@ -455,7 +455,7 @@ namespace CPlusToPythonLogic
             {
                 if (level == _g132._g148(code, braceIndex))
                 {
-                    int keywordIndex = _g1654.Copyright_LorriVik_g1696(code, _g1179.Copyright_LorriVik_g1216,
+                    int keywordIndex = _g1654.Copyright_LorriVik_g1696(code, CppReservedWords.NewReservedWord,
                         index + 1, true);
                     if (keywordIndex <= -1 || keywordIndex >= braceIndex || _g132._g148(code, keywordIndex) != _g132._g148(code, braceIndex))
                     {
@@ -1000,7 +1000,7 @@ namespace CPlusToPythonLogic
                         List<string> values = _g1654._g1690(contents, ',', false);
                         if (values.Count > 1)
                         {
-                            if (_g1654._g1670(values[0], 0, _g1179.Copyright_LorriVik_g1216 + " ", true, true) ||
+                            if (_g1654._g1670(values[0], 0, CppReservedWords.NewReservedWord + " ", true, true) ||
                                 (_g78._g80 && (_g1654.Copyright_LorriVik_g1671(line, openIndex - 1, "With", true, true) ||
                                 _g1654._g1693(values[0], '=', 0) > -1) ||
                                 _g78._g79 && _g1654._g1693(values[0], '=', 0) > -1))
@@ -1823,15 +1823,15 @@ namespace CPlusToPythonLogic
                         {
                             if (previousToken != '<' || word != "static_cast" && word != "dynamic_cast")
                             {
-                                if (_g1179._g1209(word) ||
-                                    _g1179._g1210(word))
+                                if (CppReservedWords.IsReservedWord(word) ||
+                                    CppReservedWords.IsExtensionKeyword(word))
                                 {
-                                    if (word != _g1179._g1220 &&
-                                        word != _g1179.Copyright_LorriVik_g1221 &&
-                                        word != _g1179._g1222 &&
-                                        word != _g1179._g1218 &&
-                                        word != _g1179._g1219 &&
-                                        !_g1179._g1204(word))
+                                    if (word != CppReservedWords.ThisReservedWord &&
+                                        word != CppReservedWords.TrueReservedWord &&
+                                        word != CppReservedWords.NullReservedWord &&
+                                        word != CppReservedWords.FalseReservedWord &&
+                                        word != CppReservedWords.SuperReservedWord &&
+                                        !CppReservedWords.IsTypeKeyword(word))
                                     {
                                         // This is a keyword rather than part of the operand,
                                         // so the operand starts after the word.
@@ -1943,9 +1943,9 @@ namespace CPlusToPythonLogic
                         // A name directly preceded by another name or operand starts the statement.
                         if (IdentifierScanner.IsLetterChar(previous) || previous == '_')
                         {
-                            if (previous == 'w' && _g1654.Copyright_LorriVik_g1671(code, position - 1, _g1179.Copyright_LorriVik_g1216, true, true))
+                            if (previous == 'w' && _g1654.Copyright_LorriVik_g1671(code, position - 1, CppReservedWords.NewReservedWord, true, true))
                             {
-                                start = position - 1 - _g1179.Copyright_LorriVik_g1216.Length;
+                                start = position - 1 - CppReservedWords.NewReservedWord.Length;
                                 break;
                             }
                             start = position;
@@ -2209,9 +2209,9 @@ namespace CPlusToPythonLogic
                         else if (IdentifierScanner.IsLetterChar(next) || next == '_' ||
                             next == '@' && (previousToken == 0 || previousToken == '.'))
                         {
-                            if (_g1622._g1629(code.AsSpan(position), _g1179.Copyright_LorriVik_g1216 + " "))
+                            if (_g1622._g1629(code.AsSpan(position), CppReservedWords.NewReservedWord + " "))
                             {
-                                position += (_g1179.Copyright_LorriVik_g1216 + " ").Length;
+                                position += (CppReservedWords.NewReservedWord + " ").Length;
                             }
                             else if (previousToken == ']' || (afterGeneric && previousToken == '>'))
                             {
@@ -2227,14 +2227,14 @@ namespace CPlusToPythonLogic
                                 position);
                             if (previousToken == ')')
                             {
-                                if (_g1179._g1209(word) ||
-                                    _g1179._g1210(word))
+                                if (CppReservedWords.IsReservedWord(word) ||
+                                    CppReservedWords.IsExtensionKeyword(word))
                                 {
-                                    if (word != _g1179._g1220 &&
-                                        word != _g1179.Copyright_LorriVik_g1221 &&
-                                        word != _g1179._g1222 &&
-                                        word != _g1179._g1218 &&
-                                        word != _g1179._g1219)
+                                    if (word != CppReservedWords.ThisReservedWord &&
+                                        word != CppReservedWords.TrueReservedWord &&
+                                        word != CppReservedWords.NullReservedWord &&
+                                        word != CppReservedWords.FalseReservedWord &&
+                                        word != CppReservedWords.SuperReservedWord)
                                     {
                                         // A keyword after the close paren ends the operand.
                                         end = position - 1;
@@ -3635,7 +3635,7 @@ namespace CPlusToPythonLogic
             {
                 case BlockStartKind.ReturnBlock:
                     {
-                        isReturn = _g1654._g1670(trimmed, 0, _g1179._g1217, false, true);
+                        isReturn = _g1654._g1670(trimmed, 0, CppReservedWords.ReturnReservedWord, false, true);
                         break;
                     }
             }
@@ -3673,7 +3673,7 @@ namespace CPlusToPythonLogic
                 {
                     line = _g1654._g1665(line) + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
-                string returnLine = indent + _g1179._g1217 + " " + variableName + ";";
+                string returnLine = indent + CppReservedWords.ReturnReservedWord + " " + variableName + ";";
                 insertIndex++;
                 lines.Insert(insertIndex, returnLine);
                 returnHandled = true;
