@@ -42,11 +42,11 @@ internal static class ArrayConversion
         {
             return;
         }
-        if (_g132._g144(declaration, lastBracket, _g130.Round))
+        if (_g132._g144(declaration, lastBracket, BracketShape.Round))
         {
             return;
         }
-        if (_g132._g144(declaration, lastBracket, _g130.Angle))
+        if (_g132._g144(declaration, lastBracket, BracketShape.Angle))
         {
             return;
         }

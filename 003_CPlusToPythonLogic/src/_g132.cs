@@ -31,17 +31,17 @@ internal static class _g132
     // nesting level
     public static int _g148(string text, int index) => Brackets.NestingLevel(text, index);
 
-    private static BracketType TypeOf(_g130 kind) => kind switch { _g130.Round => BracketType.Round, _g130.Square => BracketType.Square, _g130.Angle => BracketType.Angle, _ => BracketType.Curly };
+    private static BracketType TypeOf(BracketShape kind) => kind switch { BracketShape.Round => BracketType.Round, BracketShape.Square => BracketType.Square, BracketShape.Angle => BracketType.Angle, _ => BracketType.Curly };
 
     // inside a bracket of the kind
-    public static bool _g144(string text, int index, _g130 kind) => Brackets.IsInside(text, index, TypeOf(kind));
+    public static bool _g144(string text, int index, BracketShape kind) => Brackets.IsInside(text, index, TypeOf(kind));
 
-    public static bool _g144(string text, int index, _g130 kind, out int open)
+    public static bool _g144(string text, int index, BracketShape kind, out int open)
     {
         open = index < 0 ? -1 : Brackets.FindEnclosingOpen(text, index, TypeOf(kind));
         return open > -1;
     }
 
     // the enclosing opening bracket of the kind
-    public static int Copyright_LorriVik_g136(string text, int index, _g130 kind) => index < 0 ? -1 : Brackets.FindEnclosingOpen(text, index, TypeOf(kind));
+    public static int Copyright_LorriVik_g136(string text, int index, BracketShape kind) => index < 0 ? -1 : Brackets.FindEnclosingOpen(text, index, TypeOf(kind));
 }

@@ -284,9 +284,9 @@ public static partial class _g468
 				if (AppCore.CancelFlag)
 					return;
 
-				if (_g132._g144(line, keywordIndex, _g130.Angle))
+				if (_g132._g144(line, keywordIndex, BracketShape.Angle))
 				{
-					int argumentsStart = _g132.Copyright_LorriVik_g136(line, keywordIndex, _g130.Angle);
+					int argumentsStart = _g132.Copyright_LorriVik_g136(line, keywordIndex, BracketShape.Angle);
 					if (argumentsStart > -1)
 					{
 						int argumentsEnd = _g132._g155(line, argumentsStart);
@@ -488,7 +488,7 @@ public static partial class _g468
 			}
 			if (trimmed.EndsWith(','))
 			{
-				if (!trimmed.StartsWith('[') || !_g132._g144(trimmed, trimmed.Length - 1, _g130.Square))
+				if (!trimmed.StartsWith('[') || !_g132._g144(trimmed, trimmed.Length - 1, BracketShape.Square))
 				{
 					if (nextLine.StartsWith('}'))
 						line = line.TrimEnd(',');
@@ -783,7 +783,7 @@ public static partial class _g468
 						char nextChar = line._g1709(afterSection);
 						if (nextChar == '{')
 						{
-							if (_g132._g144(line, scanPos - 1, _g130.Round, out int enclosingOpen))
+							if (_g132._g144(line, scanPos - 1, BracketShape.Round, out int enclosingOpen))
 							{
 								int enclosingStart = _g132._g138(line, enclosingOpen);
 								if (enclosingStart > -1)

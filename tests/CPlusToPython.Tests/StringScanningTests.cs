@@ -149,10 +149,10 @@ public class StringScanningTests
     public void EnclosingTemplateArgumentList()
     {
         const string line = "std::vector<std::function<void()>> handlers;";
-        Assert.True(_g132._g144(line, 27, _g130.Angle, out int open));
+        Assert.True(_g132._g144(line, 27, BracketShape.Angle, out int open));
         Assert.Equal(25, open);
-        Assert.Equal(11, _g132.Copyright_LorriVik_g136(line, 12, _g130.Angle));
-        Assert.False(_g132._g144(line, 40, _g130.Angle));
+        Assert.Equal(11, _g132.Copyright_LorriVik_g136(line, 12, BracketShape.Angle));
+        Assert.False(_g132._g144(line, 40, BracketShape.Angle));
     }
 
     [Fact]

@@ -2821,7 +2821,7 @@ namespace CPlusToPythonLogic
                     return false;
                 }
                 // Keep an '=' that is inside parentheses.
-                if (!(line.IndexOf('(') > -1 && _g132._g144(line, equalsIndex, _g130.Round)))
+                if (!(line.IndexOf('(') > -1 && _g132._g144(line, equalsIndex, BracketShape.Round)))
                 {
                     line = line.Substring(0, equalsIndex).TrimEnd();
                 }
@@ -3810,14 +3810,14 @@ namespace CPlusToPythonLogic
                 }
                 if (code.IndexOf('(') > -1)
                 {
-                    if (_g132._g144(code, dotIndex, _g130.Round))
+                    if (_g132._g144(code, dotIndex, BracketShape.Round))
                     {
                         continue;
                     }
                 }
                 if (code.IndexOf('[') > -1)
                 {
-                    if (_g132._g144(code, dotIndex, _g130.Square))
+                    if (_g132._g144(code, dotIndex, BracketShape.Square))
                     {
                         continue;
                     }

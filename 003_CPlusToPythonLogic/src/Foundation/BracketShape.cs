@@ -1,5 +1,5 @@
 // The kinds of brackets that the bracket scanner (_g132) matches.
-internal enum _g130
+internal enum BracketShape
 {
     Round,
     Square,
