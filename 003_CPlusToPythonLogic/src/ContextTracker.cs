@@ -108,7 +108,7 @@ internal abstract class ContextTracker : ContextTrackerBase
             get
             {
                 ContextTracker.ClassTypeEntry c = (ContextTracker.ClassTypeEntry)base.DeepCopy;
-                c.BaseTypes = _g163.DeepCopy(this.BaseTypes);
+                c.BaseTypes = CollectionCopies.DeepCopy(this.BaseTypes);
                 return c;
             }
         }

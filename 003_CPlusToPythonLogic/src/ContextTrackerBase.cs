@@ -17,11 +17,11 @@ internal abstract class ContextTrackerBase
         get
         {
             ContextTrackerBase c = (ContextTrackerBase)this.MemberwiseClone();
-            c.containerStack = _g163.DeepCopy(this.containerStack);
-            c.TypeStack = _g163.DeepCopy(this.TypeStack, entry => entry.DeepCopy);
-            c.ContainingTypeParameters = _g163.DeepCopy(this.ContainingTypeParameters);
-            c.methodTypeParameters = _g163.DeepCopy(this.methodTypeParameters);
-            c.methodTypeParameterMap = _g163.DeepCopy(this.methodTypeParameterMap);
+            c.containerStack = CollectionCopies.DeepCopy(this.containerStack);
+            c.TypeStack = CollectionCopies.DeepCopy(this.TypeStack, entry => entry.DeepCopy);
+            c.ContainingTypeParameters = CollectionCopies.DeepCopy(this.ContainingTypeParameters);
+            c.methodTypeParameters = CollectionCopies.DeepCopy(this.methodTypeParameters);
+            c.methodTypeParameterMap = CollectionCopies.DeepCopy(this.methodTypeParameterMap);
             return c;
         }
     }
@@ -588,8 +588,8 @@ internal abstract class ContextTrackerBase
             get
             {
                 ContextTrackerBase.TypeEntry c = (ContextTrackerBase.TypeEntry)this.MemberwiseClone();
-                c.TypeParameters = _g163.DeepCopy(this.TypeParameters);
-                c.BaseTypeNames = _g163.DeepCopy(this.BaseTypeNames);
+                c.TypeParameters = CollectionCopies.DeepCopy(this.TypeParameters);
+                c.BaseTypeNames = CollectionCopies.DeepCopy(this.BaseTypeNames);
                 c.TypeParameterConstraints = this.TypeParameterConstraints;
                 return c;
             }

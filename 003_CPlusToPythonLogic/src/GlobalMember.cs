@@ -43,8 +43,8 @@ internal sealed class GlobalMember
         get
         {
             GlobalMember copy = (GlobalMember)MemberwiseClone();
-            copy.Parameters = _g163.DeepCopy<CPlusToPythonLogic.ParameterTypeInfo>(Parameters, p => p.DeepCopy);
-            copy.UsingNamespaces = _g163.DeepCopy<string>(UsingNamespaces, null);
+            copy.Parameters = CollectionCopies.DeepCopy<CPlusToPythonLogic.ParameterTypeInfo>(Parameters, p => p.DeepCopy);
+            copy.UsingNamespaces = CollectionCopies.DeepCopy<string>(UsingNamespaces, null);
             return copy;
         }
     }

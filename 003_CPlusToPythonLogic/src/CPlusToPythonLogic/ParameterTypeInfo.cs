@@ -47,7 +47,7 @@ internal sealed class ParameterTypeInfo
             ParameterTypeInfo copy = (ParameterTypeInfo)MemberwiseClone();
             if (_g2497 != null)
             {
-                copy._g2497 = _g163.DeepCopy<_g184>(_g2497, null);
+                copy._g2497 = CollectionCopies.DeepCopy<_g184>(_g2497, null);
             }
             if (_g2459 != null)
             {

@@ -98,8 +98,8 @@ internal sealed class TypeScopeTracker : ContextTracker
             get
             {
                 ScopeEntry copy = (ScopeEntry)base.DeepCopy;
-                copy.Members = _g163.DeepCopy<IndexerInfo>(Members, null);
-                copy.Names = _g163.DeepCopy<string>(Names, null);
+                copy.Members = CollectionCopies.DeepCopy<IndexerInfo>(Members, null);
+                copy.Names = CollectionCopies.DeepCopy<string>(Names, null);
                 return copy;
             }
         }

@@ -1,5 +1,5 @@
 // Deep copies of the collections that the context trackers keep (null stays null; copy makes copies of the elements).
-internal static class _g163
+internal static class CollectionCopies
 {
     public static List<T> DeepCopy<T>(List<T> items, Func<T, T> copy = null) =>
         items == null ? null : items.Select(item => copy == null ? item : copy(item)).ToList();
