@@ -264,7 +264,7 @@ internal static class ArrayConversion
                     }
                     else
                     {
-                        string initializerText = ExpressionHelper.GetRightOperand(declaration, equalsPos, _g1814.None).Trim();
+                        string initializerText = ExpressionHelper.GetRightOperand(declaration, equalsPos, PrecedenceGroup.None).Trim();
                         if (_g2520.CurrentInstance._g952(initializerText))
                         {
                             rank = 1;

@@ -40,7 +40,7 @@ internal static class StaticLocalVariableMover
                     // Remove "static"
                     nextLine = _g1654._g1687(nextLine, CppKeywordNames.StaticWord + " ", "", false, true);
 
-                    string declType = ExpressionHelper.GetRightOperand(nextLine, -1, _g1814.None).Trim();
+                    string declType = ExpressionHelper.GetRightOperand(nextLine, -1, PrecedenceGroup.None).Trim();
                     string arrayType = declType.TrimEnd('*', ' ');
 
                     System.Collections.Generic.List<string> splitVars = _g1654._g1690(nextLine, ',', false);

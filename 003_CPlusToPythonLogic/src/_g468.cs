@@ -256,7 +256,7 @@ public static partial class _g468
 				if (afterNull < line.Length && line._g1670(afterNull, "==", true, true))
 				{
 					int equalsPos = line._g1633("==", afterNull);
-					string operand = ExpressionHelper.GetRightOperand(line, equalsPos + 1, _g1814.None).Trim();
+					string operand = ExpressionHelper.GetRightOperand(line, equalsPos + 1, PrecedenceGroup.None).Trim();
 					int operandEnd = line._g1633(operand, equalsPos + 1) + operand.Length;
 					line = line.Remove(afterNull, operandEnd - afterNull);
 					line = line.Insert(nullPos, operand + " == ");

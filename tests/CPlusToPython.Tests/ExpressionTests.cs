@@ -112,7 +112,7 @@ public class ExpressionTests
         int operatorIndex = code.IndexOf(operatorText) + 1;
         int operatorEnd = operatorIndex + operatorText.Trim().Length - 1;
         Assert.Equal(left, ExpressionHelper.GetLeftOperand(code, operatorIndex).Trim());
-        Assert.Equal(right, ExpressionHelper.GetRightOperand(code, operatorEnd, _g1814.None).Trim());
+        Assert.Equal(right, ExpressionHelper.GetRightOperand(code, operatorEnd, PrecedenceGroup.None).Trim());
     }
 
     [Theory]

@@ -302,7 +302,7 @@ internal sealed class ArgumentValueConverter
             if (followingToken.Length > 0)
             {
                 int expressionStart = _g1622._g1633(line, followingToken, end) + followingToken.Length;
-                string expression = ExpressionHelper.GetRightOperand(line, expressionStart - 1, _g1814.None).Trim();
+                string expression = ExpressionHelper.GetRightOperand(line, expressionStart - 1, PrecedenceGroup.None).Trim();
                 int originalLength = expression.Length;
                 if (originalLength == 0)
                 {
@@ -330,7 +330,7 @@ internal sealed class ArgumentValueConverter
             if (precedingToken.Length > 0)
             {
                 int tokenIndex = _g1622._g1638(line, precedingToken, start - 1);
-                string expression = ExpressionHelper.GetLeftOperand(line, tokenIndex, _g1814.None).Trim();
+                string expression = ExpressionHelper.GetLeftOperand(line, tokenIndex, PrecedenceGroup.None).Trim();
                 int originalLength = expression.Length;
                 if (originalLength == 0)
                 {

@@ -475,7 +475,7 @@ namespace CPlusToPythonLogic
         public static bool IsConditionalQuestionMark(string code, int questionIndex)
         {
             string trueOperand = GetRightOperand(code,
-                questionIndex, _g1814.LogicalOr);
+                questionIndex, PrecedenceGroup.LogicalOr);
             if (trueOperand.Length > 0)
             {
                 int afterOperand = _g1622._g1633(code,
@@ -500,12 +500,12 @@ namespace CPlusToPythonLogic
         {
             int questionIndex = _g1654._g1693(code, '?', 0);
             string condition = GetLeftOperand(code,
-                questionIndex, _g1814.LogicalOr).Trim();
+                questionIndex, PrecedenceGroup.LogicalOr).Trim();
             if (condition.Length > 0 &&
                 _g1654._g1670(code, 0, condition, true, true))
             {
                 string whenTrue = GetRightOperand(code,
-                    questionIndex, _g1814.LogicalOr).Trim();
+                    questionIndex, PrecedenceGroup.LogicalOr).Trim();
                 if (whenTrue.Length > 0)
                 {
                     int whenTrueIndex = _g1622._g1633(code, whenTrue,
@@ -515,7 +515,7 @@ namespace CPlusToPythonLogic
                     if (afterTrue < code.Length && _g1654._g1709(code, afterTrue) == ':')
                     {
                         int colonIndex = code.IndexOf(':', afterTrue);
-                        string whenFalse = GetRightOperand(code, colonIndex, _g1814.LogicalOr).Trim();
+                        string whenFalse = GetRightOperand(code, colonIndex, PrecedenceGroup.LogicalOr).Trim();
                         if (whenFalse.Length > 0)
                         {
                             trueIndex = whenTrueIndex;
@@ -566,7 +566,7 @@ namespace CPlusToPythonLogic
                 return true;
             }
             ReadOnlySpan<char> operand = GetRightOperand(code, index,
-                _g1814.None).Trim();
+                PrecedenceGroup.None).Trim();
             int operandLength = operand.Length;
             operand = code.AsSpan().Slice(index + 1).TrimStart().TrimEnd(';').TrimEnd(' ');
             if (operandLength == operand.Length)
@@ -1588,7 +1588,7 @@ namespace CPlusToPythonLogic
         /// <param name="index">Index of the token to the right of the subject name or subname</param>
         /// <param name="category">Specifies which operators that follow the subname to find</param>
         /// <returns>A whole name, e.g. Class1::id[i], or a subname, e.g. id[i]</returns>
-        public static string GetLeftOperand(string code, int index, _g1814 category = _g1814.None)
+        public static string GetLeftOperand(string code, int index, PrecedenceGroup category = PrecedenceGroup.None)
         {
             if (index <= 0)
             {
@@ -1597,25 +1597,25 @@ namespace CPlusToPythonLogic
             bool skipLogicalOperators = false;
             bool skipAndAlso = false;
             // Determine the set of operators from the operator at the index.
-            if (category == _g1814.None)
+            if (category == PrecedenceGroup.None)
             {
                 if (index >= code.Length)
                 {
-                    category = _g1814.UnaryOps;
+                    category = PrecedenceGroup.UnaryOps;
                 }
                 else if (code[index] == '*' || code[index] == '/')
                 {
-                    category = _g1814.Multiplicative;
+                    category = PrecedenceGroup.Multiplicative;
                 }
                 else if (code[index] == '%')
                 {
-                    category = _g1814.Multiplicative;
+                    category = PrecedenceGroup.Multiplicative;
                 }
                 else if (code[index] == '+')
                 {
                     if (index + 1 >= code.Length || code[index + 1] != '+')
                     {
-                        category = _g1814.Additive;
+                        category = PrecedenceGroup.Additive;
                     }
                 }
                 else if (code[index] == '-')
@@ -1623,40 +1623,40 @@ namespace CPlusToPythonLogic
                     if (index + 1 < code.Length && code[index + 1] == '>')
                     {
                         // A member access arrow.
-                        category = _g1814.None;
+                        category = PrecedenceGroup.None;
                     }
                     else if (index + 1 >= code.Length || code[index + 1] != '-')
                     {
-                        category = _g1814.Additive;
+                        category = PrecedenceGroup.Additive;
                     }
                 }
                 else if (code[index] == '&')
                 {
                     if (index + 2 < code.Length && code[index + 1] == '&')
                     {
-                        category = _g1814.LogicalAnd;
+                        category = PrecedenceGroup.LogicalAnd;
                     }
                     else if (index + 1 < code.Length)
                     {
-                        category = _g1814.BitwiseAnd;
+                        category = PrecedenceGroup.BitwiseAnd;
                     }
                 }
                 else if (code[index] == '|')
                 {
                     if (index + 2 < code.Length && code[index + 1] == '|')
                     {
-                        category = _g1814.LogicalOr;
+                        category = PrecedenceGroup.LogicalOr;
                     }
                     else if (index + 1 < code.Length)
                     {
-                        category = _g1814.BitwiseOr;
+                        category = PrecedenceGroup.BitwiseOr;
                     }
                 }
                 else if (code[index] == '^')
                 {
                     if (index + 1 >= code.Length || code[index + 1] != '^')
                     {
-                        category = _g1814.BitwiseXor;
+                        category = PrecedenceGroup.BitwiseXor;
                     }
                 }
                 else if (code[index] == '=')
@@ -1665,11 +1665,11 @@ namespace CPlusToPythonLogic
                     {
                         if (code[index + 1] == '=')
                         {
-                            category = _g1814.Equality;
+                            category = PrecedenceGroup.Equality;
                         }
                         else
                         {
-                            category = _g1814.LogicalOr;
+                            category = PrecedenceGroup.LogicalOr;
                         }
                     }
                 }
@@ -1677,7 +1677,7 @@ namespace CPlusToPythonLogic
                 {
                     if (index + 1 < code.Length && code[index + 1] == '=')
                     {
-                        category = _g1814.Equality;
+                        category = PrecedenceGroup.Equality;
                     }
                 }
                 else if (code[index] == '<')
@@ -1686,11 +1686,11 @@ namespace CPlusToPythonLogic
                     {
                         if (code[index + 1] == '<')
                         {
-                            category = _g1814.BitShifts;
+                            category = PrecedenceGroup.BitShifts;
                         }
                         else
                         {
-                            category = _g1814.Relational;
+                            category = PrecedenceGroup.Relational;
                         }
                     }
                 }
@@ -1700,11 +1700,11 @@ namespace CPlusToPythonLogic
                     {
                         if (code[index + 1] == '>')
                         {
-                            category = _g1814.BitShifts;
+                            category = PrecedenceGroup.BitShifts;
                         }
                         else
                         {
-                            category = _g1814.Relational;
+                            category = PrecedenceGroup.Relational;
                         }
                     }
                 }
@@ -1961,7 +1961,7 @@ namespace CPlusToPythonLogic
                 }
                 if (start > -1)
                 {
-                    if (code[start] == '(' && category == _g1814.None)
+                    if (code[start] == '(' && category == PrecedenceGroup.None)
                     {
                         // Skip a leading cast in parentheses.
                         string operand = code.Substring(start,
@@ -1991,7 +1991,7 @@ namespace CPlusToPythonLogic
         /// <param name="category">Specifies which operators that follow the subname to find</param>
         /// <returns>A whole name, e.g. Class1::id[i], or a subname, e.g. id[i]</returns>
         public static string GetRightOperand(string code,
-            int index, _g1814 category = _g1814.None)
+            int index, PrecedenceGroup category = PrecedenceGroup.None)
         {
             if (index == code.Length - 1)
             {
@@ -1999,66 +1999,66 @@ namespace CPlusToPythonLogic
             }
             bool skipLogicalOperators = false;
             bool skipAndAlso = false;
-            if (category == _g1814.None)
+            if (category == PrecedenceGroup.None)
             {
                 // Determine the set of operators from the operator at the index.
                 if (index < 0)
                 {
-                    category = _g1814.UnaryOps;
+                    category = PrecedenceGroup.UnaryOps;
                 }
                 else if (code[index] == '!' || code[index] == '~')
                 {
-                    category = _g1814.UnaryOps;
+                    category = PrecedenceGroup.UnaryOps;
                 }
                 else if (code[index] == '*' || code[index] == '/')
                 {
-                    category = _g1814.Multiplicative;
+                    category = PrecedenceGroup.Multiplicative;
                 }
                 else if (code[index] == '%')
                 {
-                    category = _g1814.Multiplicative;
+                    category = PrecedenceGroup.Multiplicative;
                 }
                 else if (code[index] == '+')
                 {
                     if (index <= 0 || code[index - 1] != '+')
                     {
-                        category = _g1814.Additive;
+                        category = PrecedenceGroup.Additive;
                     }
                 }
                 else if (code[index] == '-')
                 {
                     if (index <= 0 || code[index - 1] != '-')
                     {
-                        category = _g1814.Additive;
+                        category = PrecedenceGroup.Additive;
                     }
                 }
                 else if (code[index] == '&')
                 {
                     if (index > 1 && code[index - 1] == '&')
                     {
-                        category = _g1814.LogicalAnd;
+                        category = PrecedenceGroup.LogicalAnd;
                     }
                     else if (index > 0)
                     {
-                        category = _g1814.BitwiseAnd;
+                        category = PrecedenceGroup.BitwiseAnd;
                     }
                 }
                 else if (code[index] == '|')
                 {
                     if (index > 1 && code[index - 1] == '|')
                     {
-                        category = _g1814.LogicalOr;
+                        category = PrecedenceGroup.LogicalOr;
                     }
                     else if (index > 0)
                     {
-                        category = _g1814.BitwiseOr;
+                        category = PrecedenceGroup.BitwiseOr;
                     }
                 }
                 else if (code[index] == '^')
                 {
                     if (index <= 0 || code[index - 1] != '^')
                     {
-                        category = _g1814.BitwiseXor;
+                        category = PrecedenceGroup.BitwiseXor;
                     }
                 }
                 else if (code[index] == '=')
@@ -2067,15 +2067,15 @@ namespace CPlusToPythonLogic
                     {
                         if (code[index - 1] == '<' || code[index - 1] == '>')
                         {
-                            category = _g1814.Relational;
+                            category = PrecedenceGroup.Relational;
                         }
                         else if (code[index - 1] == '=' || code[index - 1] == '!')
                         {
-                            category = _g1814.Equality;
+                            category = PrecedenceGroup.Equality;
                         }
                         else
                         {
-                            category = _g1814.LogicalOr;
+                            category = PrecedenceGroup.LogicalOr;
                         }
                     }
                 }
@@ -2085,11 +2085,11 @@ namespace CPlusToPythonLogic
                     {
                         if (code[index - 1] == '<')
                         {
-                            category = _g1814.BitShifts;
+                            category = PrecedenceGroup.BitShifts;
                         }
                         else
                         {
-                            category = _g1814.Relational;
+                            category = PrecedenceGroup.Relational;
                         }
                     }
                 }
@@ -2097,16 +2097,16 @@ namespace CPlusToPythonLogic
                 {
                     if (index > 0 && code[index - 1] == '>')
                     {
-                        category = _g1814.BitShifts;
+                        category = PrecedenceGroup.BitShifts;
                     }
                     else if (index > 0 && code[index - 1] == '-')
                     {
                         // A member access arrow.
-                        category = _g1814.None;
+                        category = PrecedenceGroup.None;
                     }
                     else
                     {
-                        category = _g1814.Relational;
+                        category = PrecedenceGroup.Relational;
                     }
                 }
             }
@@ -2272,7 +2272,7 @@ namespace CPlusToPythonLogic
                             else if (position + 1 < code.Length)
                             {
                                 char following = _g1654._g1709(code, position + 1);
-                                if (category == _g1814.None)
+                                if (category == PrecedenceGroup.None)
                                 {
                                     if (following == '&' || following == '*')
                                     {
@@ -2299,7 +2299,7 @@ namespace CPlusToPythonLogic
                                 continue;
                             }
                             bool continuesExpression = position + 1 < code.Length &&
-                                (questionDepth > 0 || category == _g1814.LogicalOr && _g1654._g1709(code, position + 1) == '?');
+                                (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?');
                             if (!continuesExpression)
                             {
                                 if (IsFollowedByOperator(code, category, skipLogicalOperators, skipAndAlso, ref position))
@@ -2351,7 +2351,7 @@ namespace CPlusToPythonLogic
                             (previousToken == 0 || previousToken == '=' || previousToken == '<' || previousToken == '>')))
                         {
                             // A numeric literal.
-                            if (next == '.' && !NumericLiterals.IsNumericLiteral(GetRightOperand(code, position, _g1814.None)))
+                            if (next == '.' && !NumericLiterals.IsNumericLiteral(GetRightOperand(code, position, PrecedenceGroup.None)))
                             {
                                 end = position - 1;
                                 break;
@@ -2364,7 +2364,7 @@ namespace CPlusToPythonLogic
                                 continue;
                             }
                             bool continuesExpression = position + 1 < code.Length &&
-                                (questionDepth > 0 || category == _g1814.LogicalOr && _g1654._g1709(code, position + 1) == '?');
+                                (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?');
                             if (!continuesExpression)
                             {
                                 if (IsFollowedByOperator(code, category, skipLogicalOperators, skipAndAlso, ref position))
@@ -2399,7 +2399,7 @@ namespace CPlusToPythonLogic
                                 {
                                     followed = true;
                                 }
-                                else if (category == _g1814.LogicalOr && _g1654._g1709(code, position + 1) == '?')
+                                else if (category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?')
                                 {
                                     followed = true;
                                 }
@@ -2436,7 +2436,7 @@ namespace CPlusToPythonLogic
                                     continue;
                                 }
                                 bool continuesExpression = position + 1 < code.Length &&
-                                    (questionDepth > 0 || category == _g1814.LogicalOr && _g1654._g1709(code, position + 1) == '?');
+                                    (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?');
                                 if (!continuesExpression)
                                 {
                                     if (IsFollowedByOperator(code, category, skipLogicalOperators, skipAndAlso, ref position))
@@ -2454,7 +2454,7 @@ namespace CPlusToPythonLogic
                                 }
                             }
                         }
-                        else if (next == '?' && category == _g1814.LogicalOr)
+                        else if (next == '?' && category == PrecedenceGroup.LogicalOr)
                         {
                             questionDepth++;
                             position = code.IndexOf('?', position);
@@ -2553,10 +2553,10 @@ namespace CPlusToPythonLogic
         /// @param position             Index before the operator; on return, the index of the
         ///                             last character of the operator
         /// @return                     True if an operator follows
-        private static bool IsFollowedByOperator(string code, _g1814 category, bool skipLogicalOperators,
+        private static bool IsFollowedByOperator(string code, PrecedenceGroup category, bool skipLogicalOperators,
             bool skipAndAlso, ref int position)
         {
-            if (category == _g1814.None)
+            if (category == PrecedenceGroup.None)
             {
                 return false;
             }
@@ -2664,9 +2664,9 @@ namespace CPlusToPythonLogic
         /// @param skipAndAlso          Skips the "AndAlso" operator
         /// @param position             Index after the operator; on return, the index of the operator
         /// @return                     True if an operator precedes
-        private static bool IsPrecededByOperator(string code, _g1814 category, bool skipLogicalOperators, bool skipAndAlso, ref int position)
+        private static bool IsPrecededByOperator(string code, PrecedenceGroup category, bool skipLogicalOperators, bool skipAndAlso, ref int position)
         {
-            if (category == _g1814.None)
+            if (category == PrecedenceGroup.None)
             {
                 return false;
             }
@@ -2733,51 +2733,51 @@ namespace CPlusToPythonLogic
             }
             return false;
         }
-        private static List<string> GetOperators(_g1814 category)
+        private static List<string> GetOperators(PrecedenceGroup category)
         {
             switch (category)
             {
-                case _g1814.UnaryOps:
+                case PrecedenceGroup.UnaryOps:
                     {
                         return UnaryOperators;
                     }
-                case _g1814.Multiplicative:
+                case PrecedenceGroup.Multiplicative:
                     {
                         return MultiplicativeOperators;
                     }
-                case _g1814.Additive:
+                case PrecedenceGroup.Additive:
                     {
                         return AdditiveOperators;
                     }
-                case _g1814.BitShifts:
+                case PrecedenceGroup.BitShifts:
                     {
                         return ShiftOperators;
                     }
-                case _g1814.Relational:
+                case PrecedenceGroup.Relational:
                     {
                         return RelationalOperators;
                     }
-                case _g1814.Equality:
+                case PrecedenceGroup.Equality:
                     {
                         return EqualityOperators;
                     }
-                case _g1814.BitwiseAnd:
+                case PrecedenceGroup.BitwiseAnd:
                     {
                         return BitwiseAndOperators;
                     }
-                case _g1814.BitwiseXor:
+                case PrecedenceGroup.BitwiseXor:
                     {
                         return BitwiseXorOperators;
                     }
-                case _g1814.BitwiseOr:
+                case PrecedenceGroup.BitwiseOr:
                     {
                         return BitwiseOrOperators;
                     }
-                case _g1814.LogicalAnd:
+                case PrecedenceGroup.LogicalAnd:
                     {
                         return LogicalAndOperators;
                     }
-                case _g1814.LogicalOr:
+                case PrecedenceGroup.LogicalOr:
                     {
                         return LogicalOrOperators;
                     }
@@ -2966,7 +2966,7 @@ namespace CPlusToPythonLogic
                 return true;
             }
             // A line that is a single operand is not a definition.
-            if (line.TrimEnd(';') == GetRightOperand(line, -1, _g1814.None))
+            if (line.TrimEnd(';') == GetRightOperand(line, -1, PrecedenceGroup.None))
             {
                 return false;
             }
@@ -3438,7 +3438,7 @@ namespace CPlusToPythonLogic
                 int equalsIndex = code.LastIndexOf('=', index - 1);
                 if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
                 {
-                    string operand = GetLeftOperand(code, equalsIndex, _g1814.None).Trim();
+                    string operand = GetLeftOperand(code, equalsIndex, PrecedenceGroup.None).Trim();
                     if (operand.Length > 0)
                     {
                         leftOperand = operand;
@@ -3449,7 +3449,7 @@ namespace CPlusToPythonLogic
             else if (c == '?')
             {
                 int questionIndex = code.LastIndexOf('?', index - 1);
-                string condition = GetLeftOperand(code, questionIndex, _g1814.None);
+                string condition = GetLeftOperand(code, questionIndex, PrecedenceGroup.None);
                 if (condition.Length > 0)
                 {
                     int conditionIndex = _g1622._g1638(code, condition, questionIndex - 1);
@@ -3458,7 +3458,7 @@ namespace CPlusToPythonLogic
                         int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
                         if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
                         {
-                            string operand = GetLeftOperand(code, equalsIndex, _g1814.None).Trim();
+                            string operand = GetLeftOperand(code, equalsIndex, PrecedenceGroup.None).Trim();
                             if (operand.Length > 0)
                             {
                                 leftOperand = operand;
@@ -3471,14 +3471,14 @@ namespace CPlusToPythonLogic
             else if (c == ':')
             {
                 int colonIndex = code.LastIndexOf(':', index - 1);
-                string whenTrue = GetLeftOperand(code, colonIndex, _g1814.None);
+                string whenTrue = GetLeftOperand(code, colonIndex, PrecedenceGroup.None);
                 if (whenTrue.Length > 0)
                 {
                     int whenTrueIndex = _g1622._g1638(code, whenTrue, colonIndex - 1);
                     if (_g1654.Copyright_LorriVik_g1711(code, whenTrueIndex - 1) == '?')
                     {
                         int questionIndex = code.LastIndexOf('?', whenTrueIndex - 1);
-                        string condition = GetLeftOperand(code, questionIndex, _g1814.None);
+                        string condition = GetLeftOperand(code, questionIndex, PrecedenceGroup.None);
                         if (condition.Length > 0)
                         {
                             int conditionIndex = _g1622._g1638(code, condition, questionIndex - 1);
@@ -3487,7 +3487,7 @@ namespace CPlusToPythonLogic
                                 int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
                                 if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
                                 {
-                                    string operand = GetLeftOperand(code, equalsIndex, _g1814.None).Trim();
+                                    string operand = GetLeftOperand(code, equalsIndex, PrecedenceGroup.None).Trim();
                                     if (operand.Length > 0)
                                     {
                                         leftOperand = operand;

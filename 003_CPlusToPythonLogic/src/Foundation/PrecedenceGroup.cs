@@ -1,5 +1,5 @@
 // Operator precedence groups of an expression, from the tightest binding to the loosest.
-internal enum _g1814
+internal enum PrecedenceGroup
 {
     None,
     UnaryOps,
