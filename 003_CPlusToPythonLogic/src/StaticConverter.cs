@@ -280,7 +280,7 @@ internal static class ArrayConversion
             return true;
         }
 
-        if (_g2059._g2122(typeName) != _g184.String && !(_g78._g85 && ExpressionHelper.IsJavaCollectionType(typeName)) && !(_g78.Copyright_LorriVik_g86 && ExpressionHelper.IsPythonCollectionType(typeName)) && !(_g78._g84 && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
+        if (_g2059._g2122(typeName) != BasicValueType.String && !(_g78._g85 && ExpressionHelper.IsJavaCollectionType(typeName)) && !(_g78.Copyright_LorriVik_g86 && ExpressionHelper.IsPythonCollectionType(typeName)) && !(_g78._g84 && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
         {
             List<string> indexedLines = [];
             FollowingLineSearch.CollectFollowingLinesContaining(lines, name + "[", lineIndex + 1, false, false, indexedLines);
@@ -601,7 +601,7 @@ internal static class CastConversion
                         continue;
                     }
                     bool afterNew = IdentifierScanner.ReadSimpleIdentifierBefore(line, castPos - 1) == CppReservedWords.NewReservedWord;
-                    if (_g2059._g2122(castType) == _g184.String && _g1654._g1677(argument))
+                    if (_g2059._g2122(castType) == BasicValueType.String && _g1654._g1677(argument))
                     {
                         line = _g1622._g1627(line, castPos, 1 + argClose - castPos, argument);
                         if (afterNew)

@@ -38,10 +38,10 @@ internal static class _g2287
         string name = PythonName(typeName);
         string python = _g2059._g2122(typeName) switch
         {
-            _g184.Boolean => "bool",
-            _g184.Char or _g184.String => "str",
-            _g184.Float or _g184.Double => "float",
-            _g184.None => name switch
+            BasicValueType.Boolean => "bool",
+            BasicValueType.Char or BasicValueType.String => "str",
+            BasicValueType.Float or BasicValueType.Double => "float",
+            BasicValueType.None => name switch
             {
                 "string" or "wstring" => "str",
                 "vector" or "list" or "deque" or "array" => "list",

@@ -90,7 +90,7 @@ public class DeclarationScanningTests
     [InlineData("Int", "Int", true)]
     [InlineData("UnsignedLong", "Short", false)]
     [InlineData("Double", "Int", false)]
-    public void IntegralValuesWidenWithoutACast(string from, string to, bool fits) => Assert.Equal(fits, _g2059._g2153(Enum.Parse<_g184>(from), Enum.Parse<_g184>(to)));
+    public void IntegralValuesWidenWithoutACast(string from, string to, bool fits) => Assert.Equal(fits, _g2059._g2153(Enum.Parse<BasicValueType>(from), Enum.Parse<BasicValueType>(to)));
 
     [Theory]
     [InlineData("<int, std::map<K, V>>", 2, "int")]

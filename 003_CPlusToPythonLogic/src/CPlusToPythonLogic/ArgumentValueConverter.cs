@@ -11,7 +11,7 @@ internal sealed class ArgumentValueConverter
     private readonly bool _isNumeric;
     private readonly bool _isOptional;
 
-    public _g184 ValueCategory { get; }
+    public BasicValueType ValueCategory { get; }
 
     public ArgumentValueConverter(string typeName, string templateArguments, string pointerSuffix, bool isPointer)
     {
@@ -21,13 +21,13 @@ internal sealed class ArgumentValueConverter
         if (_pointerSuffix.Length > 0 || _templateArguments.Length > 0 ||
             _typeName.EndsWith('>') || _typeName.EndsWith(']'))
         {
-            ValueCategory = _g184.None;
+            ValueCategory = BasicValueType.None;
         }
         else
         {
             ValueCategory = _g2059._g2122(_typeName);
         }
-        if (_pointerSuffix.Length == 0 && ValueCategory == _g184.None &&
+        if (_pointerSuffix.Length == 0 && ValueCategory == BasicValueType.None &&
             _templateArguments.Length > 0)
         {
             _isOptional = Common.IsOptionalType(_typeName);
@@ -36,7 +36,7 @@ internal sealed class ArgumentValueConverter
         {
             string innerType = TemplateArgumentText.FirstTemplateArgument(_templateArguments);
             ValueCategory = _g2059._g2122(innerType);
-            if (ValueCategory != _g184.None)
+            if (ValueCategory != BasicValueType.None)
             {
                 _typeName = innerType;
                 _templateArguments = "";
@@ -47,7 +47,7 @@ internal sealed class ArgumentValueConverter
 
         if (_pointerSuffix.Length == 0)
         {
-            if (ValueCategory == _g184.None)
+            if (ValueCategory == BasicValueType.None)
             {
                 if (_templateArguments.Length > 0)
                 {
@@ -91,7 +91,7 @@ internal sealed class ArgumentValueConverter
             return true;
         }
 
-        if (_isPointer || ValueCategory == _g184.String)
+        if (_isPointer || ValueCategory == BasicValueType.String)
         {
             if (value == "0")
             {
@@ -124,7 +124,7 @@ internal sealed class ArgumentValueConverter
                 return true;
             }
         }
-        else if (ValueCategory == _g184.Float)
+        else if (ValueCategory == BasicValueType.Float)
         {
             if (NumericLiterals.IsPlainDecimalLiteral(value))
             {
@@ -132,7 +132,7 @@ internal sealed class ArgumentValueConverter
                 return true;
             }
         }
-        else if (ValueCategory == _g184.Boolean)
+        else if (ValueCategory == BasicValueType.Boolean)
         {
             if (InitialValueConverter.ConvertNumberToBool(ref value, inExpression))
             {
@@ -348,7 +348,7 @@ internal sealed class ArgumentValueConverter
         }
     }
 
-    private static bool CastNumeric(ref string value, string typeName, _g184 targetType, bool inExpression)
+    private static bool CastNumeric(ref string value, string typeName, BasicValueType targetType, bool inExpression)
     {
         if (NumericLiterals.IsFunctionStyleCast(value,
             out _, out _))
@@ -356,9 +356,9 @@ internal sealed class ArgumentValueConverter
             return false;
         }
 
-        _g184 valueType = _g2059._g2130(value);
+        BasicValueType valueType = _g2059._g2130(value);
 
-        if (valueType == _g184.Double || valueType == _g184.Float)
+        if (valueType == BasicValueType.Double || valueType == BasicValueType.Float)
         {
             if (!inExpression)
             {
@@ -368,7 +368,7 @@ internal sealed class ArgumentValueConverter
         }
         else if (_g2059._g2113(valueType))
         {
-            if (targetType == _g184.None)
+            if (targetType == BasicValueType.None)
             {
                 return false;
             }
@@ -377,14 +377,14 @@ internal sealed class ArgumentValueConverter
 
             if (inExpression)
             {
-                if (targetType == _g184.UnsignedLong)
+                if (targetType == BasicValueType.UnsignedLong)
                 {
-                    if (valueType == _g184.Char || valueType == _g184.Short || valueType == _g184.Int)
+                    if (valueType == BasicValueType.Char || valueType == BasicValueType.Short || valueType == BasicValueType.Int)
                     {
                         needsCast = true;
                     }
                 }
-                else if (valueType == _g184.UnsignedLong && (targetType == _g184.Char || targetType == _g184.Short || targetType == _g184.Int))
+                else if (valueType == BasicValueType.UnsignedLong && (targetType == BasicValueType.Char || targetType == BasicValueType.Short || targetType == BasicValueType.Int))
                 {
                     needsCast = true;
                 }
@@ -400,7 +400,7 @@ internal sealed class ArgumentValueConverter
                 return true;
             }
         }
-        else if (valueType == _g184.Boolean)
+        else if (valueType == BasicValueType.Boolean)
         {
             if (inExpression)
             {

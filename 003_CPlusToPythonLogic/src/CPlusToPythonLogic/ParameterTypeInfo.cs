@@ -13,7 +13,7 @@ internal sealed class ParameterTypeInfo
     public string TypeTemplateArguments { get; private set; }
     public string TypePointerSuffix { get; private set; }
     public ArgumentValueConverter ValueConverter { get; private set; }
-    public System.Collections.Generic.HashSet<_g184> _g2497 { get; private set; } = new();
+    public System.Collections.Generic.HashSet<BasicValueType> _g2497 { get; private set; } = new();
 
     public ParameterTypeInfo(string typeName, string templateArguments, string pointerSuffix,
         bool firstFlag, bool secondFlag, bool isPointer, bool thirdFlag,
@@ -47,7 +47,7 @@ internal sealed class ParameterTypeInfo
             ParameterTypeInfo copy = (ParameterTypeInfo)MemberwiseClone();
             if (_g2497 != null)
             {
-                copy._g2497 = CollectionCopies.DeepCopy<_g184>(_g2497, null);
+                copy._g2497 = CollectionCopies.DeepCopy<BasicValueType>(_g2497, null);
             }
             if (_g2459 != null)
             {

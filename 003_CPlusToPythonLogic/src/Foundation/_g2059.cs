@@ -1,65 +1,65 @@
 // Basic types: the value type of a type name or of a literal, and the rules between them.
 internal static class _g2059
 {
-    private static readonly Dictionary<string, _g184> typesByName = new()
+    private static readonly Dictionary<string, BasicValueType> typesByName = new()
     {
-        ["bool"] = _g184.Boolean,
-        ["char"] = _g184.Char, ["signed char"] = _g184.Char, ["unsigned char"] = _g184.Char, ["wchar_t"] = _g184.Char,
-        ["char8_t"] = _g184.Char, ["char16_t"] = _g184.Char, ["char32_t"] = _g184.Char, ["int8_t"] = _g184.Char, ["uint8_t"] = _g184.Char,
-        ["short"] = _g184.Short, ["short int"] = _g184.Short, ["unsigned short"] = _g184.Short, ["int16_t"] = _g184.Short, ["uint16_t"] = _g184.Short,
-        ["int"] = _g184.Int, ["signed"] = _g184.Int, ["unsigned"] = _g184.Int, ["unsigned int"] = _g184.Int, ["long"] = _g184.Int,
-        ["long int"] = _g184.Int, ["long long"] = _g184.Int, ["int32_t"] = _g184.Int, ["uint32_t"] = _g184.Int, ["int64_t"] = _g184.Int, ["__int64"] = _g184.Int,
-        ["unsigned long"] = _g184.UnsignedLong, ["unsigned long long"] = _g184.UnsignedLong, ["uint64_t"] = _g184.UnsignedLong, ["size_t"] = _g184.UnsignedLong,
-        ["float"] = _g184.Float,
-        ["double"] = _g184.Double, ["long double"] = _g184.Double,
-        ["std::string"] = _g184.String, ["string"] = _g184.String, ["std::wstring"] = _g184.String, ["wstring"] = _g184.String, ["str"] = _g184.String, ["String"] = _g184.String,
+        ["bool"] = BasicValueType.Boolean,
+        ["char"] = BasicValueType.Char, ["signed char"] = BasicValueType.Char, ["unsigned char"] = BasicValueType.Char, ["wchar_t"] = BasicValueType.Char,
+        ["char8_t"] = BasicValueType.Char, ["char16_t"] = BasicValueType.Char, ["char32_t"] = BasicValueType.Char, ["int8_t"] = BasicValueType.Char, ["uint8_t"] = BasicValueType.Char,
+        ["short"] = BasicValueType.Short, ["short int"] = BasicValueType.Short, ["unsigned short"] = BasicValueType.Short, ["int16_t"] = BasicValueType.Short, ["uint16_t"] = BasicValueType.Short,
+        ["int"] = BasicValueType.Int, ["signed"] = BasicValueType.Int, ["unsigned"] = BasicValueType.Int, ["unsigned int"] = BasicValueType.Int, ["long"] = BasicValueType.Int,
+        ["long int"] = BasicValueType.Int, ["long long"] = BasicValueType.Int, ["int32_t"] = BasicValueType.Int, ["uint32_t"] = BasicValueType.Int, ["int64_t"] = BasicValueType.Int, ["__int64"] = BasicValueType.Int,
+        ["unsigned long"] = BasicValueType.UnsignedLong, ["unsigned long long"] = BasicValueType.UnsignedLong, ["uint64_t"] = BasicValueType.UnsignedLong, ["size_t"] = BasicValueType.UnsignedLong,
+        ["float"] = BasicValueType.Float,
+        ["double"] = BasicValueType.Double, ["long double"] = BasicValueType.Double,
+        ["std::string"] = BasicValueType.String, ["string"] = BasicValueType.String, ["std::wstring"] = BasicValueType.String, ["wstring"] = BasicValueType.String, ["str"] = BasicValueType.String, ["String"] = BasicValueType.String,
     };
 
     // the value type of a type name ('const unsigned long' is UnsignedLong)
-    public static _g184 _g2122(string typeName)
+    public static BasicValueType _g2122(string typeName)
     {
         string name = string.Join(" ", (typeName ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(word => word != "const" && word != "volatile"));
-        return typesByName.TryGetValue(name, out _g184 type) ? type : _g184.None;
+        return typesByName.TryGetValue(name, out BasicValueType type) ? type : BasicValueType.None;
     }
 
     // a fundamental (built-in) type
     public static bool _g2120(string typeName)
     {
-        _g184 type = _g2122(typeName);
-        return type != _g184.None && type != _g184.String;
+        BasicValueType type = _g2122(typeName);
+        return type != BasicValueType.None && type != BasicValueType.String;
     }
 
     // an integral type
-    public static bool _g2113(_g184 type) => type == _g184.Char || type == _g184.Short || type == _g184.Int || type == _g184.UnsignedLong;
+    public static bool _g2113(BasicValueType type) => type == BasicValueType.Char || type == BasicValueType.Short || type == BasicValueType.Int || type == BasicValueType.UnsignedLong;
 
     // a value of type 'from' fits in type 'to' without a cast
-    public static bool _g2153(_g184 from, _g184 to)
+    public static bool _g2153(BasicValueType from, BasicValueType to)
     {
-        _g184[] widening = [_g184.Char, _g184.Short, _g184.Int, _g184.UnsignedLong];
+        BasicValueType[] widening = [BasicValueType.Char, BasicValueType.Short, BasicValueType.Int, BasicValueType.UnsignedLong];
         int fromRank = Array.IndexOf(widening, from), toRank = Array.IndexOf(widening, to);
         return from == to || fromRank > -1 && toRank > -1 && fromRank <= toRank;
     }
 
     // the value type of a literal
-    public static _g184 _g2130(string value)
+    public static BasicValueType _g2130(string value)
     {
         value = (value ?? "").Trim();
         if (value == "true" || value == "false")
-            return _g184.Boolean;
+            return BasicValueType.Boolean;
         if (value.Length > 1 && value[0] == '"' || value.StartsWith("L\"") || value.StartsWith("u8\""))
-            return _g184.String;
+            return BasicValueType.String;
         if (value.Length > 2 && (value[0] == '\'' || value.StartsWith("L'")))
-            return _g184.Char;
+            return BasicValueType.Char;
         string number = value.TrimStart('-', '+');
         if (!NumericLiterals.IsNumericLiteral(number))
-            return _g184.None;
+            return BasicValueType.None;
         bool hex = number.StartsWith("0x", StringComparison.OrdinalIgnoreCase);
         string suffix = new string(number.Reverse().TakeWhile(c => "uUlLfF".IndexOf(c) > -1 && !(hex && "fF".IndexOf(c) > -1)).Reverse().ToArray()).ToLowerInvariant();
         if (!hex && suffix.Contains('f'))
-            return _g184.Float;
+            return BasicValueType.Float;
         if (!hex && (number.Contains('.') || number.IndexOfAny(['e', 'E']) > -1))
-            return _g184.Double;
-        return suffix.Contains('u') && suffix.Contains('l') ? _g184.UnsignedLong : _g184.Int;
+            return BasicValueType.Double;
+        return suffix.Contains('u') && suffix.Contains('l') ? BasicValueType.UnsignedLong : BasicValueType.Int;
     }
 
     // the C++ type name of a literal argument ("" when it is not a literal)
@@ -67,20 +67,20 @@ internal static class _g2059
     {
         switch (_g2130(value))
         {
-            case _g184.Boolean: return "bool";
-            case _g184.Char: return "char";
-            case _g184.Int: return "int";
-            case _g184.UnsignedLong: return "unsigned long";
-            case _g184.Float: return "float";
-            case _g184.Double: return "double";
-            case _g184.String: return qualified ? "std::string" : "String";
+            case BasicValueType.Boolean: return "bool";
+            case BasicValueType.Char: return "char";
+            case BasicValueType.Int: return "int";
+            case BasicValueType.UnsignedLong: return "unsigned long";
+            case BasicValueType.Float: return "float";
+            case BasicValueType.Double: return "double";
+            case BasicValueType.String: return qualified ? "std::string" : "String";
             default: return "";
         }
     }
 
     // the short name can stand for the qualified type name: a user type, not a basic type of the same name
     public static bool _g2162(string shortTypeName, string typeName) =>
-        typeName.EndsWith("." + shortTypeName, StringComparison.Ordinal) && _g2122(shortTypeName) == _g184.None;
+        typeName.EndsWith("." + shortTypeName, StringComparison.Ordinal) && _g2122(shortTypeName) == BasicValueType.None;
 
     // a declaration 'Type name[dims]' or an allocation 'new Type[dims]': the type, the name and the brackets
     public static bool _g1758(string text, out string typeName, out string name, out string brackets, bool nameRequired, bool pointerAllowed)

@@ -48,14 +48,14 @@ internal static class _g608
             words.Add(word);
             rest = after;
             // more words only while they make up a basic type ('unsigned long long')
-            if (_g2059._g2122(string.Join(" ", words)) == _g184.None || !_g2059._g2120(string.Join(" ", words.Append(IdentifierScanner.ReadQualifiedIdentifier(rest, 0)))))
+            if (_g2059._g2122(string.Join(" ", words)) == BasicValueType.None || !_g2059._g2120(string.Join(" ", words.Append(IdentifierScanner.ReadQualifiedIdentifier(rest, 0)))))
                 break;
         }
-        if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && _g2059._g2122(words[0]) == _g184.None ||
+        if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && _g2059._g2122(words[0]) == BasicValueType.None ||
             rest.Length > 0 && !(IdentifierScanner.IsIdentifierStartChar(rest[0]) || rest[0] == '*' || rest[0] == '&' || rest[0] == '^' || rest.StartsWith("::")))
             return "";
         string typeName = string.Join(" ", words);
-        typeIsResolved = typeName == CppKeywordNames.AutoWord || _g2059._g2122(typeName) != _g184.None;
+        typeIsResolved = typeName == CppKeywordNames.AutoWord || _g2059._g2122(typeName) != BasicValueType.None;
         return typeName;
     }
 
@@ -70,11 +70,11 @@ internal static class _g608
             return false;
         switch (_g2059._g2122(typeName))
         {
-            case _g184.Boolean: defaultValue = "False"; break;
-            case _g184.Char: defaultValue = "'\\0'"; break;
-            case _g184.Short: case _g184.Int: case _g184.UnsignedLong: defaultValue = "0"; break;
-            case _g184.Float: case _g184.Double: defaultValue = "0.0"; break;
-            case _g184.String: defaultValue = "\"\""; break;
+            case BasicValueType.Boolean: defaultValue = "False"; break;
+            case BasicValueType.Char: defaultValue = "'\\0'"; break;
+            case BasicValueType.Short: case BasicValueType.Int: case BasicValueType.UnsignedLong: defaultValue = "0"; break;
+            case BasicValueType.Float: case BasicValueType.Double: defaultValue = "0.0"; break;
+            case BasicValueType.String: defaultValue = "\"\""; break;
             default: return false;
         }
         return true;

@@ -1,5 +1,5 @@
 // The basic value types that casts, ternaries and initializers tell apart.
-internal enum _g184
+internal enum BasicValueType
 {
     None,
     Boolean,
