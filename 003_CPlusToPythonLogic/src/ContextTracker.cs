@@ -44,7 +44,7 @@ internal abstract class ContextTracker : ContextTrackerBase
         }
     }
 
-    public void PushType(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, _g185 kind,
+    public void PushType(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, TypeScopeKind kind,
         bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
     {
         if (this.TypeStack.Count > 0 && this.TypeStack.Peek().Name == name)
@@ -94,7 +94,7 @@ internal abstract class ContextTracker : ContextTrackerBase
             private set;
         }
 
-        public ClassTypeEntry(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, _g185 kind,
+        public ClassTypeEntry(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, TypeScopeKind kind,
             bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
             : base(name, typeParameters, kind, null)
         {

@@ -233,7 +233,7 @@ internal abstract class ContextTrackerBase
         }
     }
 
-    public _g185 CurrentTypeKind
+    public TypeScopeKind CurrentTypeKind
     {
         get
         {
@@ -243,7 +243,7 @@ internal abstract class ContextTrackerBase
             }
             else
             {
-                return _g185.None;
+                return TypeScopeKind.None;
             }
         }
     }
@@ -556,7 +556,7 @@ internal abstract class ContextTrackerBase
             private set;
         }
 
-        public _g185 Kind
+        public TypeScopeKind Kind
         {
             get;
             private set;
@@ -574,7 +574,7 @@ internal abstract class ContextTrackerBase
             private set;
         }
 
-        public TypeEntry(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, _g185 kind,
+        public TypeEntry(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, TypeScopeKind kind,
             System.Collections.Generic.IReadOnlyDictionary<string, System.Collections.Generic.List<string>> typeParameterConstraints)
         {
             this.Name = name;

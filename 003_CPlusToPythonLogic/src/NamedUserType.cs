@@ -5,10 +5,10 @@ internal abstract class NamedUserType
 {
     public string DeclaredTypeName { get; }
     public string QualifiedName { get; }
-    public _g185 ScopeKind { get; }
+    public TypeScopeKind ScopeKind { get; }
     public IReadOnlyList<string> TemplateParameters { get; }
 
-    protected NamedUserType(string name, string qualifiedName, _g185 scopeKind, IReadOnlyList<string> templateParameters)
+    protected NamedUserType(string name, string qualifiedName, TypeScopeKind scopeKind, IReadOnlyList<string> templateParameters)
     {
         DeclaredTypeName = name;
         QualifiedName = qualifiedName;

@@ -159,7 +159,7 @@ internal static class SourceScanner
         if (colon > -1 && !text.Substring(colon).StartsWith("::"))
             foreach (string baseClass in TextUtil.SplitTopLevel(text.Substring(colon + 1).TrimEnd('{').Trim(), ',', true))
                 bases.Add(string.Join(" ", baseClass.Trim().Split(' ').Where(w => w is not ("public" or "protected" or "private" or "virtual"))));
-        CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PushTypeScope(name, typeParameters, isStruct ? _g185.Struct : isUnion ? _g185.Union : _g185.Class,
+        CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PushTypeScope(name, typeParameters, isStruct ? TypeScopeKind.Struct : isUnion ? TypeScopeKind.Union : TypeScopeKind.Class,
             bases.ConvertAll(baseClass => new _g440(baseClass)), false, false);
         string fullName = CurrentScope.Instance.ClassFullName;
         UserMemberRegistry.Instance.AddType(name, fullName, 0, TypeKind.ClassicUserDefinedType, bases.ConvertAll(baseClass => new BaseTypeReference(baseClass.Replace("::", "."))));

@@ -504,7 +504,7 @@ internal abstract class CodeModelRegistry
         var templateParameters = new List<string>();
         for (int i = 0; i < templateParameterCount; i++)
             templateParameters.Add("T" + (i + 1));
-        types[fullName] = new RegisteredTypeInfo(name, fullName, kind == TypeKind.EnumType ? _g185.Enum : _g185.Class, templateParameters, kind,
+        types[fullName] = new RegisteredTypeInfo(name, fullName, kind == TypeKind.EnumType ? TypeScopeKind.Enum : TypeScopeKind.Class, templateParameters, kind,
             baseTypes?.ConvertAll(baseType => new _g440(baseType.FullName.Replace(".", "::"))));
     }
 

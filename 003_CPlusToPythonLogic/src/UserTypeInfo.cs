@@ -16,7 +16,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
     private readonly List<IndexerInfo> _indexers = new();
     private bool _isExcludedFromInterfaces;
 
-    protected UserTypeInfo(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters, TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters)
+    protected UserTypeInfo(string name, string qualifiedName, TypeScopeKind scope, IReadOnlyList<string> templateParameters, TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters)
     {
         BaseTypes = baseTypes;
         Kind = kind;

@@ -288,7 +288,7 @@ internal sealed class ConversionContext
         ConversionProgress.FlushComments(target);
         Append(target, indent + "class " + name + (written.Count > 0 ? "(" + string.Join(", ", written) + ")" : "") + ":");
         scopeNames.Push(name);
-        CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PushTypeScope(name, templateParameters, keyword == "struct " ? _g185.Struct : _g185.Class, null, false, false);
+        CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PushTypeScope(name, templateParameters, keyword == "struct " ? TypeScopeKind.Struct : TypeScopeKind.Class, null, false, false);
         var scope = new Scope { ClassName = name, Indent = indent, Bases = bases, OuterAccess = access, Unit = IndentUnit(indent, lines, lineIndex),
             Declaration = UserMemberRegistry.Instance.FindDeclaration(CurrentScope.Instance.ClassFullName) };
         OpenScope(scope, text);

@@ -6,7 +6,7 @@ internal sealed class RegisteredTypeInfo : UserTypeInfo
     private readonly List<string> constructorLines = new();
     private readonly List<(string Name, bool IsInstance, DeclarationSource Origin, bool IsPublic)> staticMembers = new();
 
-    public RegisteredTypeInfo(string name, string qualifiedName, _g185 scope, IReadOnlyList<string> templateParameters,
+    public RegisteredTypeInfo(string name, string qualifiedName, TypeScopeKind scope, IReadOnlyList<string> templateParameters,
         TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
     {
     }

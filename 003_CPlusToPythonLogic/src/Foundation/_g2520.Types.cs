@@ -53,7 +53,7 @@ internal sealed partial class _g2520
         RegisteredTypeInfo owner = _g1742(className);
         if (owner == null)
         {
-            owner = new RegisteredTypeInfo(className, className, _g185.Class, null, TypeKind.ClassicUserDefinedType, null);
+            owner = new RegisteredTypeInfo(className, className, TypeScopeKind.Class, null, TypeKind.ClassicUserDefinedType, null);
             if (!types.TryGetValue(className, out var list))
                 types[className] = list = new();
             list.Add((-1, owner));

@@ -1,5 +1,5 @@
 // The kind of a type scope that the context trackers push.
-internal enum _g185
+internal enum TypeScopeKind
 {
     None,
     Class,
