@@ -125,7 +125,7 @@ internal static class DeclarationConverter
                 break;
             }
         }
-        bool known = PythonTypeNames.DefaultValues.ContainsKey(type) || _g2059._g2122(type) != BasicValueType.None || StlTypeNames.PythonTypeOf(type).Length > 0 || TypeCache.IsType(type);
+        bool known = PythonTypeNames.DefaultValues.ContainsKey(type) || BasicTypeRules.GetBasicType(type) != BasicValueType.None || StlTypeNames.PythonTypeOf(type).Length > 0 || TypeCache.IsType(type);
         if (type.Length == 0 || !known && !IsTypeAndName(text, type))
             return;
         string rest = text.Substring(type.Length), templateArguments = "";

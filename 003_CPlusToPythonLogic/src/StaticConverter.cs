@@ -139,7 +139,7 @@ internal static class ArrayConversion
                         {
                             if (bracketEnd == _g132._g153(line, bracketStart))
                             {
-                                _g2059._g2122(typeName);
+                                BasicTypeRules.GetBasicType(typeName);
                                 if (!_g608.Copyright_LorriVik_g666(typeName))
                                 {
                                     int sizeOpen = line.IndexOf('[', newPos);
@@ -226,7 +226,7 @@ internal static class ArrayConversion
                         if (initializer.Length > 0)
                         {
                             string firstItem = _g1654._g1690(initializer, ',', false)[0];
-                            if (_g2059._g1758(firstItem, out string itemType, out string itemName, out string itemBrackets, false, false))
+                            if (BasicTypeRules.ParseArrayDeclaration(firstItem, out string itemType, out string itemName, out string itemBrackets, false, false))
                             {
                                 if (itemBrackets.Length > 0)
                                 {
@@ -280,7 +280,7 @@ internal static class ArrayConversion
             return true;
         }
 
-        if (_g2059._g2122(typeName) != BasicValueType.String && !(_g78._g85 && ExpressionHelper.IsJavaCollectionType(typeName)) && !(_g78.Copyright_LorriVik_g86 && ExpressionHelper.IsPythonCollectionType(typeName)) && !(_g78._g84 && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
+        if (BasicTypeRules.GetBasicType(typeName) != BasicValueType.String && !(_g78._g85 && ExpressionHelper.IsJavaCollectionType(typeName)) && !(_g78.Copyright_LorriVik_g86 && ExpressionHelper.IsPythonCollectionType(typeName)) && !(_g78._g84 && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
         {
             List<string> indexedLines = [];
             FollowingLineSearch.CollectFollowingLinesContaining(lines, name + "[", lineIndex + 1, false, false, indexedLines);
@@ -601,7 +601,7 @@ internal static class CastConversion
                         continue;
                     }
                     bool afterNew = IdentifierScanner.ReadSimpleIdentifierBefore(line, castPos - 1) == CppReservedWords.NewReservedWord;
-                    if (_g2059._g2122(castType) == BasicValueType.String && _g1654._g1677(argument))
+                    if (BasicTypeRules.GetBasicType(castType) == BasicValueType.String && _g1654._g1677(argument))
                     {
                         line = _g1622._g1627(line, castPos, 1 + argClose - castPos, argument);
                         if (afterNew)

@@ -36,7 +36,7 @@ internal static class _g2287
     public static string _g2289(string typeName, string typeSuffix, string arrayBrackets, _g2353 context, bool inArgumentList)
     {
         string name = PythonName(typeName);
-        string python = _g2059._g2122(typeName) switch
+        string python = BasicTypeRules.GetBasicType(typeName) switch
         {
             BasicValueType.Boolean => "bool",
             BasicValueType.Char or BasicValueType.String => "str",

@@ -326,7 +326,7 @@ internal static class _g2579
 						arguments = null;
 
 					bool isConverted = false;
-					if (dimensions.Length == 0 && (_g2059._g2120(typeName) || _g2520.CurrentInstance._g1755(typeName)))
+					if (dimensions.Length == 0 && (BasicTypeRules.IsFundamentalType(typeName) || _g2520.CurrentInstance._g1755(typeName)))
 					{
 						if (arguments == null || arguments.Count == 1)
 						{
@@ -342,7 +342,7 @@ internal static class _g2579
 					{
 						if (typeName == "String" && arguments.Count == 3)
 						{
-							string firstArgumentType = _g2059.Copyright_CalnoTia_Solutions_g1756(arguments[0].Trim(), false);
+							string firstArgumentType = BasicTypeRules.GetLiteralTypeName(arguments[0].Trim(), false);
 							if (firstArgumentType.Length == 0 || firstArgumentType == "String" || firstArgumentType == _g608._g649)
 							{
 								isConverted = true;

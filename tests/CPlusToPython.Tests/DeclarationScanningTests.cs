@@ -74,8 +74,8 @@ public class DeclarationScanningTests
     [InlineData("name", "None", "")]
     public void ValueTypeOfALiteral(string value, string type, string typeName)
     {
-        Assert.Equal(type, _g2059._g2130(value).ToString());
-        Assert.Equal(typeName, _g2059.Copyright_CalnoTia_Solutions_g1756(value, true));
+        Assert.Equal(type, BasicTypeRules.GetLiteralValueType(value).ToString());
+        Assert.Equal(typeName, BasicTypeRules.GetLiteralTypeName(value, true));
     }
 
     [Theory]
@@ -83,14 +83,14 @@ public class DeclarationScanningTests
     [InlineData("signed char", "Char")]
     [InlineData("std::string", "String")]
     [InlineData("Widget", "None")]
-    public void ValueTypeOfATypeName(string typeName, string type) => Assert.Equal(type, _g2059._g2122(typeName).ToString());
+    public void ValueTypeOfATypeName(string typeName, string type) => Assert.Equal(type, BasicTypeRules.GetBasicType(typeName).ToString());
 
     [Theory]
     [InlineData("Char", "Int", true)]
     [InlineData("Int", "Int", true)]
     [InlineData("UnsignedLong", "Short", false)]
     [InlineData("Double", "Int", false)]
-    public void IntegralValuesWidenWithoutACast(string from, string to, bool fits) => Assert.Equal(fits, _g2059._g2153(Enum.Parse<BasicValueType>(from), Enum.Parse<BasicValueType>(to)));
+    public void IntegralValuesWidenWithoutACast(string from, string to, bool fits) => Assert.Equal(fits, BasicTypeRules.FitsWithoutCast(Enum.Parse<BasicValueType>(from), Enum.Parse<BasicValueType>(to)));
 
     [Theory]
     [InlineData("<int, std::map<K, V>>", 2, "int")]

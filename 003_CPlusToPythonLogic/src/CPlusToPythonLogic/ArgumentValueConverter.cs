@@ -25,7 +25,7 @@ internal sealed class ArgumentValueConverter
         }
         else
         {
-            ValueCategory = _g2059._g2122(_typeName);
+            ValueCategory = BasicTypeRules.GetBasicType(_typeName);
         }
         if (_pointerSuffix.Length == 0 && ValueCategory == BasicValueType.None &&
             _templateArguments.Length > 0)
@@ -35,7 +35,7 @@ internal sealed class ArgumentValueConverter
         if (_isOptional)
         {
             string innerType = TemplateArgumentText.FirstTemplateArgument(_templateArguments);
-            ValueCategory = _g2059._g2122(innerType);
+            ValueCategory = BasicTypeRules.GetBasicType(innerType);
             if (ValueCategory != BasicValueType.None)
             {
                 _typeName = innerType;
@@ -63,7 +63,7 @@ internal sealed class ArgumentValueConverter
                     }
                 }
             }
-            else if (_g2059._g2113(ValueCategory))
+            else if (BasicTypeRules.IsIntegralType(ValueCategory))
             {
                 _isNumeric = true;
             }
@@ -210,7 +210,7 @@ internal sealed class ArgumentValueConverter
                 string assignment = "= " + value;
                 if (_typeName.IndexOf('.') > -1)
                 {
-                    if (_g2059._g2162(shortTypeName, _typeName))
+                    if (BasicTypeRules.IsShortNameOfUserType(shortTypeName, _typeName))
                     {
                         InitialValueConverter.ConvertBraceInitializer(ref assignment, 0, shortTypeName,
                             _templateArguments, _pointerSuffix);
@@ -356,7 +356,7 @@ internal sealed class ArgumentValueConverter
             return false;
         }
 
-        BasicValueType valueType = _g2059._g2130(value);
+        BasicValueType valueType = BasicTypeRules.GetLiteralValueType(value);
 
         if (valueType == BasicValueType.Double || valueType == BasicValueType.Float)
         {
@@ -366,7 +366,7 @@ internal sealed class ArgumentValueConverter
                 return true;
             }
         }
-        else if (_g2059._g2113(valueType))
+        else if (BasicTypeRules.IsIntegralType(valueType))
         {
             if (targetType == BasicValueType.None)
             {
@@ -389,7 +389,7 @@ internal sealed class ArgumentValueConverter
                     needsCast = true;
                 }
             }
-            else if (!_g2059._g2153(valueType, targetType))
+            else if (!BasicTypeRules.FitsWithoutCast(valueType, targetType))
             {
                 needsCast = true;
             }

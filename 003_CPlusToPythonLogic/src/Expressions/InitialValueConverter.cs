@@ -9,7 +9,7 @@ internal static class InitialValueConverter
             value = "false";
         else if (NumericLiterals.IsNumericLiteral(text))
             value = "true";
-        else if (_g2059._g2113(_g2059._g2130(text)) || NumericLiterals.IsSignedNumericLiteral(text))
+        else if (BasicTypeRules.IsIntegralType(BasicTypeRules.GetLiteralValueType(text)) || NumericLiterals.IsSignedNumericLiteral(text))
             value = inExpression ? "(" + text + " != 0)" : text + " != 0";
         else
             return false;

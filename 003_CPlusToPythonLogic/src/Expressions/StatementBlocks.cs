@@ -123,7 +123,7 @@ internal static class StatementBlocks
         string bareType = inner.TrimEnd('*', '&', ' ');
         int open = bareType.IndexOf('<');
         string name = open > -1 ? bareType.Substring(0, open).TrimEnd() : bareType;
-        if (!(_g2059._g2122(name) != BasicValueType.None || IdentifierScanner.IsQualifiedIdentifier(name.Replace("const ", "").Trim()) && (inner.EndsWith('*') || inner.EndsWith('&') || open > -1 || char.IsUpper(name[name.LastIndexOf(':') + 1]))))
+        if (!(BasicTypeRules.GetBasicType(name) != BasicValueType.None || IdentifierScanner.IsQualifiedIdentifier(name.Replace("const ", "").Trim()) && (inner.EndsWith('*') || inner.EndsWith('&') || open > -1 || char.IsUpper(name[name.LastIndexOf(':') + 1]))))
             return false;
         int next = closeIndex + 1;
         while (next < statement.Length && statement[next] == ' ')

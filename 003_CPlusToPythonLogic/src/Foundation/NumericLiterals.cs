@@ -111,7 +111,7 @@ internal static class NumericLiterals
         if (open < 1 || !text.EndsWith(')') || _g132._g137(text, open) != text.Length - 1)
             return false;
         string name = text.Substring(0, open).Trim();
-        if (_g2059._g2122(name) == BasicValueType.None)
+        if (BasicTypeRules.GetBasicType(name) == BasicValueType.None)
             return false;
         typeName = name;
         argument = text.Substring(open + 1, text.Length - open - 2).Trim();

@@ -48,14 +48,14 @@ internal static class _g608
             words.Add(word);
             rest = after;
             // more words only while they make up a basic type ('unsigned long long')
-            if (_g2059._g2122(string.Join(" ", words)) == BasicValueType.None || !_g2059._g2120(string.Join(" ", words.Append(IdentifierScanner.ReadQualifiedIdentifier(rest, 0)))))
+            if (BasicTypeRules.GetBasicType(string.Join(" ", words)) == BasicValueType.None || !BasicTypeRules.IsFundamentalType(string.Join(" ", words.Append(IdentifierScanner.ReadQualifiedIdentifier(rest, 0)))))
                 break;
         }
-        if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && _g2059._g2122(words[0]) == BasicValueType.None ||
+        if (words.Count == 0 || rest.Length == 0 && words.Count == 1 && BasicTypeRules.GetBasicType(words[0]) == BasicValueType.None ||
             rest.Length > 0 && !(IdentifierScanner.IsIdentifierStartChar(rest[0]) || rest[0] == '*' || rest[0] == '&' || rest[0] == '^' || rest.StartsWith("::")))
             return "";
         string typeName = string.Join(" ", words);
-        typeIsResolved = typeName == CppKeywordNames.AutoWord || _g2059._g2122(typeName) != BasicValueType.None;
+        typeIsResolved = typeName == CppKeywordNames.AutoWord || BasicTypeRules.GetBasicType(typeName) != BasicValueType.None;
         return typeName;
     }
 
@@ -68,7 +68,7 @@ internal static class _g608
         defaultValue = "";
         if (isArray || isPointer || isReference || typeSuffix.Trim().Length > 0 && !typeSuffix.Trim().StartsWith('<'))
             return false;
-        switch (_g2059._g2122(typeName))
+        switch (BasicTypeRules.GetBasicType(typeName))
         {
             case BasicValueType.Boolean: defaultValue = "False"; break;
             case BasicValueType.Char: defaultValue = "'\\0'"; break;
@@ -102,7 +102,7 @@ internal static class _g608
                 typeSuffix += "*";
             return;
         }
-        string literalType = _g2059.Copyright_CalnoTia_Solutions_g1756(text, true);
+        string literalType = BasicTypeRules.GetLiteralTypeName(text, true);
         if (literalType.Length > 0)
         {
             typeName = literalType;

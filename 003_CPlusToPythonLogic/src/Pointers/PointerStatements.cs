@@ -101,9 +101,9 @@ internal static class PointerStatements
 
     private static Kind KindOf(string type, string baseType, bool isConst, bool isArray)
     {
-        bool isValue = _g2059._g2122(baseType) != BasicValueType.None, isClass = CodeModel.Current.FindClass(baseType) != null;
+        bool isValue = BasicTypeRules.GetBasicType(baseType) != BasicValueType.None, isClass = CodeModel.Current.FindClass(baseType) != null;
         if (type.EndsWith('*') && !type.EndsWith("**"))
-            return isArray ? Kind.None : isValue ? (_g2059._g2122(baseType) == BasicValueType.Char ? Kind.None : Kind.ValuePointer) : isClass ? Kind.ObjectPointer : Kind.None;
+            return isArray ? Kind.None : isValue ? (BasicTypeRules.GetBasicType(baseType) == BasicValueType.Char ? Kind.None : Kind.ValuePointer) : isClass ? Kind.ObjectPointer : Kind.None;
         if (type.EndsWith('&'))
             return isValue && !isConst ? Kind.Reference : isClass ? Kind.Object : Kind.None;
         return isClass && !isArray ? Kind.Object : Kind.None;

@@ -16,7 +16,7 @@ internal static class CaseCondition
                 return true;
             string value = label.Substring(LogicReservedWords.Case.Length, colon - LogicReservedWords.Case.Length).Trim();
             if (value.Contains("...") || !(NumericLiterals.IsNumericLiteral(value) || NumericLiterals.IsSignedNumericLiteral(value) ||
-                _g2059._g2130(value) != BasicValueType.None || IdentifierScanner.IsQualifiedIdentifier(value.Replace(".", "::"))))
+                BasicTypeRules.GetLiteralValueType(value) != BasicValueType.None || IdentifierScanner.IsQualifiedIdentifier(value.Replace(".", "::"))))
                 return true;
         }
         for (int i = lineIndex - 1; i >= 0; i--)

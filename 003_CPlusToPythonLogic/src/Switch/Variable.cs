@@ -49,7 +49,7 @@ internal static class Variable
     public static TypeString GetTypeString(string dataType)
     {
         string type = dataType.Replace("const ", "").Trim();
-        return _g2059._g2122(type) == BasicValueType.String || type == "char*" || type == "wchar_t*" ? TypeString.String : TypeString.Other;
+        return BasicTypeRules.GetBasicType(type) == BasicValueType.String || type == "char*" || type == "wchar_t*" ? TypeString.String : TypeString.Other;
     }
 
     // a string literal

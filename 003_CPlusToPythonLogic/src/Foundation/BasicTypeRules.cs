@@ -1,5 +1,5 @@
 // Basic types: the value type of a type name or of a literal, and the rules between them.
-internal static class _g2059
+internal static class BasicTypeRules
 {
     private static readonly Dictionary<string, BasicValueType> typesByName = new()
     {
@@ -16,24 +16,24 @@ internal static class _g2059
     };
 
     // the value type of a type name ('const unsigned long' is UnsignedLong)
-    public static BasicValueType _g2122(string typeName)
+    public static BasicValueType GetBasicType(string typeName)
     {
         string name = string.Join(" ", (typeName ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(word => word != "const" && word != "volatile"));
         return typesByName.TryGetValue(name, out BasicValueType type) ? type : BasicValueType.None;
     }
 
     // a fundamental (built-in) type
-    public static bool _g2120(string typeName)
+    public static bool IsFundamentalType(string typeName)
     {
-        BasicValueType type = _g2122(typeName);
+        BasicValueType type = GetBasicType(typeName);
         return type != BasicValueType.None && type != BasicValueType.String;
     }
 
     // an integral type
-    public static bool _g2113(BasicValueType type) => type == BasicValueType.Char || type == BasicValueType.Short || type == BasicValueType.Int || type == BasicValueType.UnsignedLong;
+    public static bool IsIntegralType(BasicValueType type) => type == BasicValueType.Char || type == BasicValueType.Short || type == BasicValueType.Int || type == BasicValueType.UnsignedLong;
 
     // a value of type 'from' fits in type 'to' without a cast
-    public static bool _g2153(BasicValueType from, BasicValueType to)
+    public static bool FitsWithoutCast(BasicValueType from, BasicValueType to)
     {
         BasicValueType[] widening = [BasicValueType.Char, BasicValueType.Short, BasicValueType.Int, BasicValueType.UnsignedLong];
         int fromRank = Array.IndexOf(widening, from), toRank = Array.IndexOf(widening, to);
@@ -41,7 +41,7 @@ internal static class _g2059
     }
 
     // the value type of a literal
-    public static BasicValueType _g2130(string value)
+    public static BasicValueType GetLiteralValueType(string value)
     {
         value = (value ?? "").Trim();
         if (value == "true" || value == "false")
@@ -63,9 +63,9 @@ internal static class _g2059
     }
 
     // the C++ type name of a literal argument ("" when it is not a literal)
-    public static string Copyright_CalnoTia_Solutions_g1756(string value, bool qualified)
+    public static string GetLiteralTypeName(string value, bool qualified)
     {
-        switch (_g2130(value))
+        switch (GetLiteralValueType(value))
         {
             case BasicValueType.Boolean: return "bool";
             case BasicValueType.Char: return "char";
@@ -79,11 +79,11 @@ internal static class _g2059
     }
 
     // the short name can stand for the qualified type name: a user type, not a basic type of the same name
-    public static bool _g2162(string shortTypeName, string typeName) =>
-        typeName.EndsWith("." + shortTypeName, StringComparison.Ordinal) && _g2122(shortTypeName) == BasicValueType.None;
+    public static bool IsShortNameOfUserType(string shortTypeName, string typeName) =>
+        typeName.EndsWith("." + shortTypeName, StringComparison.Ordinal) && GetBasicType(shortTypeName) == BasicValueType.None;
 
     // a declaration 'Type name[dims]' or an allocation 'new Type[dims]': the type, the name and the brackets
-    public static bool _g1758(string text, out string typeName, out string name, out string brackets, bool nameRequired, bool pointerAllowed)
+    public static bool ParseArrayDeclaration(string text, out string typeName, out string name, out string brackets, bool nameRequired, bool pointerAllowed)
     {
         typeName = name = brackets = "";
         string rest = text.Trim();
