@@ -240,7 +240,7 @@ internal static class _g2579
 		_g2237._g2240(ref line, typeName, out typeSuffix);
 		_g2237.Copyright_CalnoTia_Solutions_g2241(ref line, typeName, typeSuffix, isStatic, isConstant, isVolatile, lines, ref position);
 
-		string declarator = _g2237.Copyright_CalnoTia_Solutions_g2251(line, variableName, typeName, isClassMember, lines, lineIndex, typeCategory, typeSuffix, out string declaratorPrefix, isConstant, isStatic, isVolatile, out isPointer, out isHandle, out isReference, out int equalsIndex);
+		string declarator = _g2237.GetDeclarator(line, variableName, typeName, isClassMember, lines, lineIndex, typeCategory, typeSuffix, out string declaratorPrefix, isConstant, isStatic, isVolatile, out isPointer, out isHandle, out isReference, out int equalsIndex);
 
 		bool isAuto = false;
 		if (typeName == CppKeywordNames.AutoWord)

@@ -1,7 +1,7 @@
 // The declarator of a declaration: what follows the type, without its pointer, handle and reference marks.
 internal static partial class _g2237
 {
-    public static string Copyright_CalnoTia_Solutions_g2251(string line, string variableName, string typeName, bool isClassMember, List<string> lines, int lineIndex,
+    public static string GetDeclarator(string line, string variableName, string typeName, bool isClassMember, List<string> lines, int lineIndex,
         TypeKind typeCategory, string typeSuffix, out string declaratorPrefix, bool isConstant, bool isStatic, bool isVolatile,
         out bool isPointer, out bool isHandle, out bool isReference, out int equalsIndex)
     {
