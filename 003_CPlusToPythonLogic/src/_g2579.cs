@@ -112,7 +112,7 @@ internal static class _g2579
 		isStaticMember = false;
 		typeHint = "";
 
-		_g2237._g2242(ref line, className, classQualifier, lines, lineIndex, out variableName, out string typeName, out declarationRemainder, out bool isStatic, out bool isMutable, out bool isConstant, out bool isConstExpr, out skipped, out bool isVolatile);
+		_g2237.ParseMemberDeclaration(ref line, className, classQualifier, lines, lineIndex, out variableName, out string typeName, out declarationRemainder, out bool isStatic, out bool isMutable, out bool isConstant, out bool isConstExpr, out skipped, out bool isVolatile);
 		if (skipped)
 			return;
 
@@ -238,7 +238,7 @@ internal static class _g2579
 		bool endsWithSemicolon = line.EndsWith(';');
 		string indentation = _g1654._g1665(line);
 		_g2237._g2240(ref line, typeName, out typeSuffix);
-		_g2237.Copyright_CalnoTia_Solutions_g2241(ref line, typeName, typeSuffix, isStatic, isConstant, isVolatile, lines, ref position);
+		_g2237.RemoveModifiersBeforeType(ref line, typeName, typeSuffix, isStatic, isConstant, isVolatile, lines, ref position);
 
 		string declarator = _g2237.GetDeclarator(line, variableName, typeName, isClassMember, lines, lineIndex, typeCategory, typeSuffix, out string declaratorPrefix, isConstant, isStatic, isVolatile, out isPointer, out isHandle, out isReference, out int equalsIndex);
 

@@ -169,13 +169,13 @@ public class DeclarationScanningTests
     public void MemberDeclarationIsSplitIntoItsParts()
     {
         string line = "    static const int a = 1, b = 2;";
-        _g2237._g2242(ref line, "Box", "", new List<string>(), 0, out string name, out string type, out string remainder,
+        _g2237.ParseMemberDeclaration(ref line, "Box", "", new List<string>(), 0, out string name, out string type, out string remainder,
             out bool isStatic, out _, out bool isConstant, out _, out bool skipped, out _);
         Assert.False(skipped);
         Assert.Equal(("a", "int", "b = 2", "    int a = 1;"), (name, type, remainder, line));
         Assert.True(isStatic && isConstant);
         string method = "int area() const;";
-        _g2237._g2242(ref method, "Box", "", new List<string>(), 0, out _, out _, out _, out _, out _, out _, out _, out skipped, out _);
+        _g2237.ParseMemberDeclaration(ref method, "Box", "", new List<string>(), 0, out _, out _, out _, out _, out _, out _, out _, out skipped, out _);
         Assert.True(skipped);
     }
 

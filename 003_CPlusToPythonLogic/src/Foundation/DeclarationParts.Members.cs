@@ -4,7 +4,7 @@ internal static partial class _g2237
     private static readonly string[] LeadingModifiers = ["static", "mutable", "const", "constexpr", "constinit", "volatile", "inline", "thread_local", "register", "extern"];
 
     // removes the storage and cv modifiers written before the type; position moves with the text it points into
-    public static void Copyright_CalnoTia_Solutions_g2241(ref string line, string typeName, string typeSuffix, bool isStatic, bool isConstant, bool isVolatile, List<string> lines, ref int position)
+    public static void RemoveModifiersBeforeType(ref string line, string typeName, string typeSuffix, bool isStatic, bool isConstant, bool isVolatile, List<string> lines, ref int position)
     {
         int typeIndex = line.IndexOf(typeName, StringComparison.Ordinal);
         if (typeIndex == -1)
@@ -27,7 +27,7 @@ internal static partial class _g2237
 
     // a member variable declaration: its modifiers, type and name; the first declarator stays in the line and the
     // others go to declarationRemainder; skipped when the line declares no variable of this class
-    public static void _g2242(ref string line, string className, string classQualifier, List<string> lines, int lineIndex, out string variableName,
+    public static void ParseMemberDeclaration(ref string line, string className, string classQualifier, List<string> lines, int lineIndex, out string variableName,
         out string typeName, out string declarationRemainder, out bool isStatic, out bool isMutable, out bool isConstant, out bool isConstExpr,
         out bool skipped, out bool isVolatile)
     {
