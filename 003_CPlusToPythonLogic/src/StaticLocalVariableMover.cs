@@ -27,7 +27,7 @@ internal static class StaticLocalVariableMover
                     break;
                 }
 
-                _g2237._g2249(ref nextLine);
+                DeclarationParts.RemoveAttributeSpecifiers(ref nextLine);
 
                 bool isStatic, isVolatile;
                 if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, CppKeywordNames.StaticWord + " ", true, true))

@@ -10,7 +10,7 @@ internal static class _g2579
 		typeHint = "";
 
 		bool isMutable, isConstant, isVolatile;
-		_g2237._g2238(ref line, out isMutable, out isConstant, out isVolatile);
+		DeclarationParts.StripLeadingModifiers(ref line, out isMutable, out isConstant, out isVolatile);
 
 		string declaredType = _g608.Copyright_CalnoTia_Solutions_g636(line, out bool typeIsResolved);
 		if (declaredType.Length == 0)
@@ -112,7 +112,7 @@ internal static class _g2579
 		isStaticMember = false;
 		typeHint = "";
 
-		_g2237.ParseMemberDeclaration(ref line, className, classQualifier, lines, lineIndex, out variableName, out string typeName, out declarationRemainder, out bool isStatic, out bool isMutable, out bool isConstant, out bool isConstExpr, out skipped, out bool isVolatile);
+		DeclarationParts.ParseMemberDeclaration(ref line, className, classQualifier, lines, lineIndex, out variableName, out string typeName, out declarationRemainder, out bool isStatic, out bool isMutable, out bool isConstant, out bool isConstExpr, out skipped, out bool isVolatile);
 		if (skipped)
 			return;
 
@@ -237,10 +237,10 @@ internal static class _g2579
 		arraySize = 0;
 		bool endsWithSemicolon = line.EndsWith(';');
 		string indentation = _g1654._g1665(line);
-		_g2237._g2240(ref line, typeName, out typeSuffix);
-		_g2237.RemoveModifiersBeforeType(ref line, typeName, typeSuffix, isStatic, isConstant, isVolatile, lines, ref position);
+		DeclarationParts.ExtractTemplateSuffix(ref line, typeName, out typeSuffix);
+		DeclarationParts.RemoveModifiersBeforeType(ref line, typeName, typeSuffix, isStatic, isConstant, isVolatile, lines, ref position);
 
-		string declarator = _g2237.GetDeclarator(line, variableName, typeName, isClassMember, lines, lineIndex, typeCategory, typeSuffix, out string declaratorPrefix, isConstant, isStatic, isVolatile, out isPointer, out isHandle, out isReference, out int equalsIndex);
+		string declarator = DeclarationParts.GetDeclarator(line, variableName, typeName, isClassMember, lines, lineIndex, typeCategory, typeSuffix, out string declaratorPrefix, isConstant, isStatic, isVolatile, out isPointer, out isHandle, out isReference, out int equalsIndex);
 
 		bool isAuto = false;
 		if (typeName == CppKeywordNames.AutoWord)
@@ -558,7 +558,7 @@ internal static class _g2579
 			if (isString || isCharPointerString)
 			{
 				line = _g1654._g1689(line, _g608._g649, "String", false, true);
-				_g2237._g2239(ref declarator);
+				DeclarationParts.SimplifyStringDeclarator(ref declarator);
 				line += " " + declarator.Trim();
 			}
 			else if (isStringArray)
@@ -577,14 +577,14 @@ internal static class _g2579
 					}
 					else
 					{
-						_g2237._g2250(ref declarator, dimensions, typeName, typeSuffix, isPointer);
+						DeclarationParts.ConvertArrayInitializer(ref declarator, dimensions, typeName, typeSuffix, isPointer);
 					}
 				}
 				else if (isPointer && declarator.IndexOf('=') == -1 && _g1654.Copyright_CalnoTia_Solutions_g1706(brackets, "][") == 0)
 				{
 					declarator += " = { None }";
 					hasInitializer = true;
-					_g2237._g2250(ref declarator, dimensions, typeName, typeSuffix, isPointer);
+					DeclarationParts.ConvertArrayInitializer(ref declarator, dimensions, typeName, typeSuffix, isPointer);
 				}
 
 				line += brackets + " " + declarator.Trim();

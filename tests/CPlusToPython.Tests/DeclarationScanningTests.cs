@@ -159,9 +159,9 @@ public class DeclarationScanningTests
     [InlineData("alignas(16) mutable float v;", "float v;")]
     public void AttributesAndModifiersAreRemoved(string line, string expected)
     {
-        _g2237._g2249(ref line);
-        _g2237._g2243(ref line, false);
-        _g2237._g2244(ref line, false, false);
+        DeclarationParts.RemoveAttributeSpecifiers(ref line);
+        DeclarationParts.RemoveConstexpr(ref line, false);
+        DeclarationParts.RemoveStorageModifiers(ref line, false, false);
         Assert.Equal(expected, line.Trim());
     }
 
@@ -169,13 +169,13 @@ public class DeclarationScanningTests
     public void MemberDeclarationIsSplitIntoItsParts()
     {
         string line = "    static const int a = 1, b = 2;";
-        _g2237.ParseMemberDeclaration(ref line, "Box", "", new List<string>(), 0, out string name, out string type, out string remainder,
+        DeclarationParts.ParseMemberDeclaration(ref line, "Box", "", new List<string>(), 0, out string name, out string type, out string remainder,
             out bool isStatic, out _, out bool isConstant, out _, out bool skipped, out _);
         Assert.False(skipped);
         Assert.Equal(("a", "int", "b = 2", "    int a = 1;"), (name, type, remainder, line));
         Assert.True(isStatic && isConstant);
         string method = "int area() const;";
-        _g2237.ParseMemberDeclaration(ref method, "Box", "", new List<string>(), 0, out _, out _, out _, out _, out _, out _, out _, out skipped, out _);
+        DeclarationParts.ParseMemberDeclaration(ref method, "Box", "", new List<string>(), 0, out _, out _, out _, out _, out _, out _, out _, out skipped, out _);
         Assert.True(skipped);
     }
 
@@ -183,10 +183,10 @@ public class DeclarationScanningTests
     public void ArrayInitializerBecomesAList()
     {
         string declarator = "grid[2][2] = {{1, 2}, {3, 4}}";
-        _g2237._g2250(ref declarator, "[2][2]", "int", "", false);
+        DeclarationParts.ConvertArrayInitializer(ref declarator, "[2][2]", "int", "", false);
         Assert.Equal("grid[2][2] = [[1, 2], [3, 4]]", declarator);
         string text = "*name[20] = \"abc\"";
-        _g2237._g2239(ref text);
+        DeclarationParts.SimplifyStringDeclarator(ref text);
         Assert.Equal("name = \"abc\"", text.Trim());
     }
 }

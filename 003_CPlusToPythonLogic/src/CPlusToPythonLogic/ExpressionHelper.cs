@@ -2970,7 +2970,7 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            _g2237._g2249(ref line);
+            DeclarationParts.RemoveAttributeSpecifiers(ref line);
             // Remove the static modifier.
             if (_g1654._g1670(line, 0, "static ", true, true))
             {
@@ -2995,8 +2995,8 @@ namespace CPlusToPythonLogic
                 return false;
             }
             _g562._g579(ref line);
-            _g2237._g2243(ref line, false);
-            _g2237._g2244(ref line, false, false);
+            DeclarationParts.RemoveConstexpr(ref line, false);
+            DeclarationParts.RemoveStorageModifiers(ref line, false, false);
             line = _g1654._g1689(line, "volatile ", "", false, true);
             _g562._g577(ref line);
             // Remove the extern modifier.

@@ -1,5 +1,5 @@
 // The declarator of a declaration: what follows the type, without its pointer, handle and reference marks.
-internal static partial class _g2237
+internal static partial class DeclarationParts
 {
     public static string GetDeclarator(string line, string variableName, string typeName, bool isClassMember, List<string> lines, int lineIndex,
         TypeKind typeCategory, string typeSuffix, out string declaratorPrefix, bool isConstant, bool isStatic, bool isVolatile,

@@ -1,5 +1,5 @@
 // Member declarations of a class body: their modifiers, type, name and the declarators that follow.
-internal static partial class _g2237
+internal static partial class DeclarationParts
 {
     private static readonly string[] LeadingModifiers = ["static", "mutable", "const", "constexpr", "constinit", "volatile", "inline", "thread_local", "register", "extern"];
 
@@ -36,7 +36,7 @@ internal static partial class _g2237
         skipped = true;
         string indent = _g1654._g1665(line);
         string rest = line.Trim();
-        _g2249(ref rest);
+        RemoveAttributeSpecifiers(ref rest);
         while (true)
         {
             string word = IdentifierScanner.ReadSimpleIdentifier(rest, 0);

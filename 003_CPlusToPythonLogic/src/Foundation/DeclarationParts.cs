@@ -1,6 +1,6 @@
 // Declaration modifiers and declarators: attributes, const/constexpr/mutable/volatile, template suffixes,
 // string declarators and brace initializers of arrays.
-internal static partial class _g2237
+internal static partial class DeclarationParts
 {
     private static string RemoveWord(string line, string word, out bool found)
     {
@@ -15,7 +15,7 @@ internal static partial class _g2237
     }
 
     // removes attribute specifiers: [[nodiscard]], alignas(...), __declspec(...), __attribute__((...))
-    public static void _g2249(ref string line)
+    public static void RemoveAttributeSpecifiers(ref string line)
     {
         int open;
         while ((open = line.IndexOf("[[", StringComparison.Ordinal)) > -1)
@@ -46,7 +46,7 @@ internal static partial class _g2237
     }
 
     // removes constexpr, consteval and constinit (written as const when makeConst is set)
-    public static void _g2243(ref string line, bool makeConst)
+    public static void RemoveConstexpr(ref string line, bool makeConst)
     {
         foreach (string word in new[] { "constexpr", "consteval", "constinit" })
         {
@@ -57,7 +57,7 @@ internal static partial class _g2237
     }
 
     // removes mutable, thread_local and register (mutable and thread_local stay when asked to)
-    public static void _g2244(ref string line, bool keepMutable, bool keepThreadLocal)
+    public static void RemoveStorageModifiers(ref string line, bool keepMutable, bool keepThreadLocal)
     {
         if (!keepMutable)
             line = RemoveWord(line, "mutable", out _);
@@ -67,7 +67,7 @@ internal static partial class _g2237
     }
 
     // removes the leading mutable, const/constexpr and volatile modifiers of a declaration
-    public static void _g2238(ref string line, out bool isMutable, out bool isConstant, out bool isVolatile)
+    public static void StripLeadingModifiers(ref string line, out bool isMutable, out bool isConstant, out bool isVolatile)
     {
         isMutable = isConstant = isVolatile = false;
         string indent = _g1654._g1665(line);
@@ -89,7 +89,7 @@ internal static partial class _g2237
     }
 
     // a string declarator: the character array size and the pointer star go ('name[20] = "x"' becomes 'name = "x"')
-    public static void _g2239(ref string declarator)
+    public static void SimplifyStringDeclarator(ref string declarator)
     {
         string text = declarator.TrimStart().TrimStart('*', ' ');
         int open = text.IndexOf('[');
@@ -104,7 +104,7 @@ internal static partial class _g2237
     }
 
     // the template arguments that follow the type name in the line ('std::vector <int>' gives '<int>')
-    public static void _g2240(ref string line, string typeName, out string typeSuffix)
+    public static void ExtractTemplateSuffix(ref string line, string typeName, out string typeSuffix)
     {
         typeSuffix = "";
         int index = line.IndexOf(typeName, StringComparison.Ordinal);
@@ -124,7 +124,7 @@ internal static partial class _g2237
     }
 
     // the brace initializer of an array declarator becomes a list: 'a = {{1, 2}, {3, 4}}' gives 'a = [[1, 2], [3, 4]]'
-    public static void _g2250(ref string declarator, string dimensions, string typeName, string typeSuffix, bool isPointer)
+    public static void ConvertArrayInitializer(ref string declarator, string dimensions, string typeName, string typeSuffix, bool isPointer)
     {
         int equals = declarator.IndexOf('=');
         int open = equals > -1 ? declarator.IndexOf('{', equals) : -1;
