@@ -181,9 +181,9 @@ internal static class DeclarationConverter
         string typeHint = "";
         bool skipped = true;
         if (PostProcessor.IsClassLevel(indent.Length))
-            _g2579.Copyright_CalnoTia_Solutions_g2581(ref declaration, declarationLines, 0, ref position, PostProcessor.CurrentClass, "", out _, "public", false, new _g2353(), out _, out _, out skipped, out typeHint);
+            _g2579.Copyright_CalnoTia_Solutions_g2581(ref declaration, declarationLines, 0, ref position, PostProcessor.CurrentClass, "", out _, "public", false, new FunctionBodyState(), out _, out _, out skipped, out typeHint);
         if (skipped)
-            _g2579._g2580(ref declaration, declarationLines, 0, ref position, true, new _g2353(), out _, out typeHint);
+            _g2579._g2580(ref declaration, declarationLines, 0, ref position, true, new FunctionBodyState(), out _, out typeHint);
         int equals = declaration.IndexOf(" = ", System.StringComparison.Ordinal);
         if (equals == -1 || declaration.Substring(0, equals).Trim() != name)
             return;

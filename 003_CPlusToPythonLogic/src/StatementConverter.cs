@@ -176,7 +176,7 @@ internal static class StatementConverter
         }
         List<string> increments = StringHelper.SplitTopLevel(parts[2], ',', false).FindAll(increment => increment.Trim().Length > 0).ConvertAll(increment => increment.Trim() + ";");
         string test = parts[1].Trim().Length > 0 ? parts[1].Trim() : "true";
-        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, BlockStartKind.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, BlockStartKind.ForBlock, output, "while (" + test + ")" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new FunctionBodyState(),
             string.Join("\r\n" + indent + OutputFormatting.IndentText, increments));
         if (output.Length > 0 && output[0] == '\r')
             output.Remove(0, 2);
@@ -200,7 +200,7 @@ internal static class StatementConverter
             return false;
         lines[conditionIndex] = conditionIndex == close ? StringHelper.LeadingWhitespace(lines[close]) + "}" : "ignore";
         output.Append((output.Length == 0 ? "" : "\r\n") + StringHelper.LeadingWhitespace(line) + "loop_condition = true;");
-        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, BlockStartKind.WhileBlock, output, "while (loop_condition)" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new _g2353(),
+        CPlusToPythonLogic.ExpressionHelper.WriteBlockStart(ref line, BlockStartKind.WhileBlock, output, "while (loop_condition)" + (text.EndsWith('{') ? " {" : ""), lines, lineIndex, out _, new FunctionBodyState(),
             "loop_condition = " + closing.Substring(open + 1, end - open - 1).Trim() + ";");
         return true;
     }

@@ -309,7 +309,7 @@ internal static class MemberReference
         {
             string before = line.Substring(0, index).TrimEnd();
             if (before.EndsWith("this->") || before.EndsWith("this.") || !(before.EndsWith('.') || before.EndsWith("->") || before.EndsWith("::")))
-                call.ConvertCallArguments(ref line, name, index, output, extraLines, ref lineIndex, false, new _g2353());
+                call.ConvertCallArguments(ref line, name, index, output, extraLines, ref lineIndex, false, new FunctionBodyState());
         }
     }
 }
@@ -385,7 +385,7 @@ internal sealed class UserConstructor
     // a delegating "this(...)" call of these parameters becomes "self.__init__(...)"
     public bool ConvertThisCall(ref string line, int thisIndex, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
     {
-        if (!call.ConvertThisCallArguments(ref line, thisIndex, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
+        if (!call.ConvertThisCallArguments(ref line, thisIndex, output, extraLines, ref lineIndex, inStaticMethod, new FunctionBodyState()))
             return false;
         line = StringEdit.Replace(line, thisIndex, "this".Length, "self.__init__");
         return true;
@@ -395,7 +395,7 @@ internal sealed class UserConstructor
     public bool ConvertBaseCall(ref string line, int baseIndex, string baseFullName, StringBuilder output, List<string> extraLines, ref int lineIndex, bool inStaticMethod, ConversionContext context)
     {
         string super = StringEdit.Replace(line, baseIndex, "base".Length, "super");
-        if (!call.ConvertBaseCallArguments(ref super, baseIndex, baseFullName, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
+        if (!call.ConvertBaseCallArguments(ref super, baseIndex, baseFullName, output, extraLines, ref lineIndex, inStaticMethod, new FunctionBodyState()))
             return false;
         line = super.Insert(baseIndex + "super".Length, "().__init__");
         return true;
@@ -407,7 +407,7 @@ internal sealed class UserConstructor
         int start = typeNameStart;
         while (start < line.Length && line[start] == ' ')
             start++;
-        if (!call.ConvertCallArguments(ref line, typeName, start, output, extraLines, ref lineIndex, inStaticMethod, new _g2353()))
+        if (!call.ConvertCallArguments(ref line, typeName, start, output, extraLines, ref lineIndex, inStaticMethod, new FunctionBodyState()))
             return false;
         int newIndex = typeNameStart - Keywords.NewKeyword.Length;
         line = line.Remove(newIndex, start - newIndex);

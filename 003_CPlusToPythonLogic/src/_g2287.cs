@@ -33,7 +33,7 @@ internal static class _g2287
     }
 
     // the Python type hint for a declared type ("std::vector<int>" gives "List[int]", "Widget*" gives "Optional[Widget]")
-    public static string _g2289(string typeName, string typeSuffix, string arrayBrackets, _g2353 context, bool inArgumentList)
+    public static string _g2289(string typeName, string typeSuffix, string arrayBrackets, FunctionBodyState context, bool inArgumentList)
     {
         string name = PythonName(typeName);
         string python = BasicTypeRules.GetBasicType(typeName) switch
@@ -136,7 +136,7 @@ internal static class Copyright_CalnoTia_Solutions_g2416
     // the arguments of a call converted for their parameters: each by its parameter type's converter, and the
     // address-of operator dropped where the parameter is a pointer
     public static string _g2418(ref string line, string arguments, System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> parameters, string qualifier,
-        string genericArguments, _g2353 context, System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
+        string genericArguments, FunctionBodyState context, System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
         out bool lineChanged, string name)
     {
         lineChanged = false;

@@ -5,7 +5,7 @@ using System.Linq;
 
 internal static class _g2579
 {
-	public static void _g2580(ref string line, List<string> lines, int lineIndex, ref int position, bool initializeDefault, _g2353 context, out string variableName, out string typeHint)
+	public static void _g2580(ref string line, List<string> lines, int lineIndex, ref int position, bool initializeDefault, FunctionBodyState context, out string variableName, out string typeHint)
 	{
 		typeHint = "";
 
@@ -78,10 +78,10 @@ internal static class _g2579
 			if (typeWasInferred)
 			{
 				typeCategory = _g2520.CurrentInstance._g944(inferredTypeName);
-				_g2520.CurrentInstance._g2528(variableName, inferredTypeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, inferredTypeSuffix, inferredArrayBrackets, isConstant);
+				_g2520.CurrentInstance._g2528(variableName, inferredTypeName, context.OpenIfBlocks.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, inferredTypeSuffix, inferredArrayBrackets, isConstant);
 			}
 			else
-				_g2520.CurrentInstance._g2528(variableName, typeName, context._g2372.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isConstant);
+				_g2520.CurrentInstance._g2528(variableName, typeName, context.OpenIfBlocks.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isConstant);
 
 			if (arrayBrackets.Length > 0 || inferredArrayBrackets.Length > 0)
 			{
@@ -107,7 +107,7 @@ internal static class _g2579
 			ConversionProgress.AddConverterComment(_g447.NoEquivalentToVolatileVariables);
 	}
 
-	public static void Copyright_CalnoTia_Solutions_g2581(ref string line, List<string> lines, int lineIndex, ref int position, string className, string classQualifier, out string variableName, string accessKeyword, bool isInsideClassBody, _g2353 context, out string declarationRemainder, out bool isStaticMember, out bool skipped, out string typeHint)
+	public static void Copyright_CalnoTia_Solutions_g2581(ref string line, List<string> lines, int lineIndex, ref int position, string className, string classQualifier, out string variableName, string accessKeyword, bool isInsideClassBody, FunctionBodyState context, out string declarationRemainder, out bool isStaticMember, out bool skipped, out string typeHint)
 	{
 		isStaticMember = false;
 		typeHint = "";

@@ -24,7 +24,7 @@ internal sealed class CallArgumentConverter
     }
 
     public bool ConvertThisCallArguments(ref string line, int position, System.Text.StringBuilder output,
-        System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag, _g2353 context)
+        System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag, FunctionBodyState context)
     {
         return _g1223._g1230(line, CppKeywordNames.ThisWord, position, out string qualifier, out int qualifierStart, out int end,
             flag, CallSignature, ParameterTypes, _isMarked, false) &&
@@ -34,7 +34,7 @@ internal sealed class CallArgumentConverter
 
     public bool ConvertBaseCallArguments(ref string line, int position, string ownerName,
         System.Text.StringBuilder output, System.Collections.Generic.List<string> lines,
-        ref int lineIndex, bool flag, _g2353 context)
+        ref int lineIndex, bool flag, FunctionBodyState context)
     {
         return _ownerName == ownerName &&
             _g1223._g1230(line, CppKeywordNames.SuperWord, position, out string qualifier, out int qualifierStart, out int end,
@@ -45,7 +45,7 @@ internal sealed class CallArgumentConverter
 
     public bool ConvertCallArguments(ref string line, string name, int startIndex, System.Text.StringBuilder output,
         System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag,
-        _g2353 context)
+        FunctionBodyState context)
     {
         int nameIndex = _g1622._g1633(line, name, startIndex);
         return _g1223._g1230(line, name, nameIndex, out string qualifier, out int qualifierStart, out int end,
@@ -56,7 +56,7 @@ internal sealed class CallArgumentConverter
 
     private bool ConvertArguments(ref string line, string name, ref string qualifier,
         System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
-        ref int qualifierStart, ref int nameStart, ref int end, _g2353 context)
+        ref int qualifierStart, ref int nameStart, ref int end, FunctionBodyState context)
     {
         int openIndex = ExpressionHelper.IndexOfCallOpenParenthesis(line, nameStart,
             name, out string genericArguments);

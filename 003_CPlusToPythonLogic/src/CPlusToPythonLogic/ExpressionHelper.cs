@@ -3568,7 +3568,7 @@ namespace CPlusToPythonLogic
         /// <param name="extraCode">Code to insert at the end of a loop body.</param>
         /// <param name="prefix">Text to write before the block text.</param>
         public static void WriteBlockStart(ref string line, BlockStartKind blockType, StringBuilder output, string text,
-            List<string> lines, int lineIndex, out bool elseAdded, _g2353 state, string extraCode = "", string prefix = "")
+            List<string> lines, int lineIndex, out bool elseAdded, FunctionBodyState state, string extraCode = "", string prefix = "")
         {
             elseAdded = false;
             // Set the indentation.
@@ -3586,11 +3586,11 @@ namespace CPlusToPythonLogic
                 }
                 elseAdded = true;
                 // The else if is now an if block inside the else.
-                if (state._g2372.Peek()._g2293 == _g2290.ElseIfBlock)
+                if (state.OpenIfBlocks.Peek().ChainPart == IfChainPart.ElseIfBlock)
                 {
-                    state._g2372.Peek()._g2298();
-                    state._g2372.Peek()._g2297();
-                    state._g2372.Push(new Copyright_LorriVik_g2291(_g2290.IfBlock));
+                    state.OpenIfBlocks.Peek().MarkAsElse();
+                    state.OpenIfBlocks.Peek().AddExtraLevel();
+                    state.OpenIfBlocks.Push(new OpenIfBlock(IfChainPart.IfBlock));
                 }
             }
             else if (blockType == BlockStartKind.WhileBlock && extraCode.Length > 0 && lines != null)
