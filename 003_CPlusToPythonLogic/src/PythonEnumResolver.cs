@@ -98,7 +98,7 @@ internal static class PythonEnumResolver
                 return entry;
 
                 RegisteredTypeInfo typeInfo;
-                if (_g2520.CurrentInstance._g1744(qualifier, out typeInfo))
+                if (_g2520.CurrentInstance.TryGetDeclaredType(qualifier, out typeInfo))
                 {
                     System.Collections.Generic.IReadOnlyList<_g440> usings = typeInfo.ScopeUsingDirectives;
                     if (usings != null)

@@ -6,34 +6,34 @@ internal sealed partial class _g2520
     private readonly Dictionary<string, ClassMemberKind> memberKinds = new();
 
     // the class whose member declarations are being converted
-    public RegisteredTypeInfo Copyright_CalnoTia_Solutions_g1741 { get; private set; }
+    public RegisteredTypeInfo CurrentMemberClass { get; private set; }
 
     private static RegisteredTypeInfo Find(List<(int TemplateCount, RegisteredTypeInfo Type)> found, int templateParameterCount) =>
         found?.FirstOrDefault(entry => templateParameterCount == -1 || entry.TemplateCount == -1 || entry.TemplateCount == templateParameterCount).Type;
 
     // the type of that name (and number of template parameters, -1 for any) declared in the code
-    public RegisteredTypeInfo _g1742(string name, int templateParameterCount = -1) =>
+    public RegisteredTypeInfo FindDeclaredType(string name, int templateParameterCount = -1) =>
         Find(types.GetValueOrDefault(name), templateParameterCount);
 
     // the type of that name, also found by its last name when qualified
-    public RegisteredTypeInfo _g1743(string name, int templateParameterCount = -1) =>
-        _g1742(name, templateParameterCount) ?? Find(types.GetValueOrDefault(IdentifierScanner.ReadSimpleIdentifierBefore(name.Replace(".", "::"), -1)), templateParameterCount);
+    public RegisteredTypeInfo FindDeclaredTypeOrShortName(string name, int templateParameterCount = -1) =>
+        FindDeclaredType(name, templateParameterCount) ?? Find(types.GetValueOrDefault(IdentifierScanner.ReadSimpleIdentifierBefore(name.Replace(".", "::"), -1)), templateParameterCount);
 
-    public bool _g1744(string name, out RegisteredTypeInfo typeInfo) => (typeInfo = _g1743(name)) != null;
+    public bool TryGetDeclaredType(string name, out RegisteredTypeInfo typeInfo) => (typeInfo = FindDeclaredTypeOrShortName(name)) != null;
 
-    public bool _g1744(string name, int templateParameterCount, out RegisteredTypeInfo typeInfo) => (typeInfo = _g1743(name, templateParameterCount)) != null;
+    public bool TryGetDeclaredType(string name, int templateParameterCount, out RegisteredTypeInfo typeInfo) => (typeInfo = FindDeclaredTypeOrShortName(name, templateParameterCount)) != null;
 
     // a type name, qualified with '::' or '.', that the code declares
-    public bool _g1807(string name) => (name.Contains("::") || name.Contains('.')) && _g1743(name) != null;
+    public bool IsQualifiedDeclaredType(string name) => (name.Contains("::") || name.Contains('.')) && FindDeclaredTypeOrShortName(name) != null;
 
     // every base type is a type that can become an interface
-    public bool _g940(List<_g440> baseTypes) => baseTypes.All(baseType => _g1743(baseType._g443, baseType._g445)?.CanBeInterface == true);
+    public bool CanAllBeInterfaces(List<_g440> baseTypes) => baseTypes.All(baseType => FindDeclaredTypeOrShortName(baseType._g443, baseType._g445)?.CanBeInterface == true);
 
     // the category of a type: that of a declared type, the default one otherwise
-    public TypeKind _g944(string typeName) => _g1743(typeName)?.Kind ?? default;
+    public TypeKind GetDeclaredTypeKind(string typeName) => FindDeclaredTypeOrShortName(typeName)?.Kind ?? default;
 
     // a local variable declared at the block depth
-    public void _g2528(string name, string typeName, int depth, bool isPointer, bool isReference, TypeKind category, bool isString,
+    public void RegisterLocalVariable(string name, string typeName, int depth, bool isPointer, bool isReference, TypeKind category, bool isString,
         string typeSuffix, string arrayBrackets, bool isConstant)
     {
         locals[name] = new Variable { Name = name, TypeName = typeName, Depth = depth, IsPointer = isPointer, IsReference = isReference, IsString = isString,
@@ -43,14 +43,14 @@ internal sealed partial class _g2520
     }
 
     // a member variable of className; the class becomes a known type and the current class
-    public void _g2529(string name, bool isPublic, bool isProtected, string className, string typeName, bool isStatic, bool isPointer, bool isReference,
+    public void RegisterMemberVariable(string name, bool isPublic, bool isProtected, string className, string typeName, bool isStatic, bool isPointer, bool isReference,
         TypeKind category, bool isString, string typeSuffix, string arrayBrackets, int arraySize, bool isConstant)
     {
         members[name] = new Variable { Name = name, TypeName = typeName, ClassName = className, IsStatic = isStatic, IsPointer = isPointer, IsReference = isReference,
             IsString = isString, TypeSuffix = typeSuffix, ArrayBrackets = arrayBrackets, ArraySize = arraySize, IsConstant = isConstant };
         if (category == TypeKind.EnumType)
             enumNames.Add(typeName);
-        RegisteredTypeInfo owner = _g1742(className);
+        RegisteredTypeInfo owner = FindDeclaredType(className);
         if (owner == null)
         {
             owner = new RegisteredTypeInfo(className, className, TypeScopeKind.Class, null, TypeKind.ClassicUserDefinedType, null);
@@ -58,15 +58,15 @@ internal sealed partial class _g2520
                 types[className] = list = new();
             list.Add((-1, owner));
         }
-        Copyright_CalnoTia_Solutions_g1741 = owner;
+        CurrentMemberClass = owner;
     }
 
     // the kind of a registered member
-    public bool Copyright_CalnoTia_Solutions_g1776(string name, out string className, out ClassMemberKind kind)
+    public bool TryGetMemberKind(string name, out string className, out ClassMemberKind kind)
     {
         className = members.TryGetValue(name, out Variable member) ? member.ClassName : "";
         return memberKinds.TryGetValue(name, out kind) || member != null;
     }
 
-    public void _g2537(string name, ClassMemberKind kind) => memberKinds[name] = kind;
+    public void SetMemberKind(string name, ClassMemberKind kind) => memberKinds[name] = kind;
 }
