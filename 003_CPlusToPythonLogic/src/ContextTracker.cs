@@ -65,7 +65,7 @@ internal abstract class ContextTracker : ContextTrackerBase
             {
                 this.TypeStack.Peek().BaseTypeNames.Add(item._g443);
 
-                var baseTypeInfo = _g2520.CurrentInstance.FindDeclaredTypeOrShortName(item._g443, item._g445);
+                var baseTypeInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(item._g443, item._g445);
                 if (baseTypeInfo != null)
                 {
                     this.AddBaseTypeNames(baseTypeInfo.ScopeUsingDirectives);

@@ -96,7 +96,7 @@ internal sealed class TypeCatalog
             return TypeCategory.String;
         if (CPlusToPythonLogic.ClassNameExtensions.GetArchetype(name, 0) is CPlusToPythonLogic.Archetype archetype)
             return archetype.Kind == CPlusToPythonLogic.Archetype.FunctionPointerType ? TypeCategory.FunctionPointerType : TypeCategory.Object;
-        return _g2520.CurrentInstance.FindDeclaredTypeOrShortName(name) != null ? TypeCategory.Object : TypeCategory.Undetermined;
+        return DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(name) != null ? TypeCategory.Object : TypeCategory.Undetermined;
     }
 }
 

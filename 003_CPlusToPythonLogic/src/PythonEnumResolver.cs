@@ -36,13 +36,13 @@ internal static class PythonEnumResolver
                 if (IdentifierScanner.HasQualifierBefore(line, index, out qualifierEnd))
                 {
                     qualifier = IdentifierScanner.ReadQualifiedIdentifierBefore(line, qualifierEnd - 1);
-                    if (_g2520.CurrentInstance.Copyright_LorriVik_g1791(qualifier + "." + memberName))
+                    if (DeclarationRegistry.CurrentInstance.IsRegisteredLocal(qualifier + "." + memberName))
                     continue;
                 }
                 else
                 {
                     qualifier = "";
-                    if (_g2520.CurrentInstance.Copyright_LorriVik_g1791(memberName))
+                    if (DeclarationRegistry.CurrentInstance.IsRegisteredLocal(memberName))
                     continue;
                 }
 
@@ -98,7 +98,7 @@ internal static class PythonEnumResolver
                 return entry;
 
                 RegisteredTypeInfo typeInfo;
-                if (_g2520.CurrentInstance.TryGetDeclaredType(qualifier, out typeInfo))
+                if (DeclarationRegistry.CurrentInstance.TryGetDeclaredType(qualifier, out typeInfo))
                 {
                     System.Collections.Generic.IReadOnlyList<_g440> usings = typeInfo.ScopeUsingDirectives;
                     if (usings != null)

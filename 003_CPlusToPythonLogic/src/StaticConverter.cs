@@ -265,7 +265,7 @@ internal static class ArrayConversion
                     else
                     {
                         string initializerText = ExpressionHelper.GetRightOperand(declaration, equalsPos, PrecedenceGroup.None).Trim();
-                        if (_g2520.CurrentInstance._g952(initializerText))
+                        if (DeclarationRegistry.CurrentInstance.IsRegisteredArray(initializerText))
                         {
                             rank = 1;
                             return true;
@@ -399,7 +399,7 @@ internal static class ArrayConversion
 
     private static bool HasClassFlag(string typeName)
     {
-        RegisteredTypeInfo classInfo = _g2520.CurrentInstance.FindDeclaredType(typeName);
+        RegisteredTypeInfo classInfo = DeclarationRegistry.CurrentInstance.FindDeclaredType(typeName);
         if (classInfo != null)
         {
             return classInfo.HasIndexer;
@@ -638,7 +638,7 @@ internal static class CastConversion
             if (closeParen > -1)
             {
                 string inner = _g132._g134(line, openParen, closeParen);
-                if (inner.Length > 0 && _g1654._g1690(inner, ',', false).Count == 1 && _g2520.CurrentInstance.IsQualifiedDeclaredType(inner))
+                if (inner.Length > 0 && _g1654._g1690(inner, ',', false).Count == 1 && DeclarationRegistry.CurrentInstance.IsQualifiedDeclaredType(inner))
                 {
                     inner = inner.Replace(".", "::");
                     string separator = "::";

@@ -45,7 +45,7 @@ internal sealed class StaticMemberInfo
 
             if (!isShadowed)
             {
-                if (_g2520.CurrentInstance._g1780(Name) || _g2520.CurrentInstance.Copyright_LorriVik_g1791(Name))
+                if (DeclarationRegistry.CurrentInstance.IsRegisteredMember(Name) || DeclarationRegistry.CurrentInstance.IsRegisteredLocal(Name))
                 {
                     break;
                 }

@@ -66,7 +66,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
 
     public bool HasIndexers => _indexers.Count > 0;
     public IReadOnlyList<IndexerInfo> Indexers => _indexers;
-    public bool CanBeInterface => !_isExcludedFromInterfaces && _abstractMethods.Count > 0 && !HasConstructor && _methods.Count == 0 && (BaseTypes == null || BaseTypes.Count == 0 || _g2520.CurrentInstance.CanAllBeInterfaces(BaseTypes));
+    public bool CanBeInterface => !_isExcludedFromInterfaces && _abstractMethods.Count > 0 && !HasConstructor && _methods.Count == 0 && (BaseTypes == null || BaseTypes.Count == 0 || DeclarationRegistry.CurrentInstance.CanAllBeInterfaces(BaseTypes));
     public bool HasAbstractMethods => _abstractMethods.Count > 0;
     public bool HasOnlyAbstractMethods => _abstractMethods.Count > 0 && !HasConstructor && !(_methods.Count > 0);
 
@@ -85,7 +85,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
                 return;
             }
 
-            RegisteredTypeInfo baseInfo = _g2520.CurrentInstance.FindDeclaredType(baseType._g443, baseType._g445);
+            RegisteredTypeInfo baseInfo = DeclarationRegistry.CurrentInstance.FindDeclaredType(baseType._g443, baseType._g445);
 
             if (baseInfo != null)
             {
@@ -109,7 +109,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
                         return false;
                     }
 
-                    RegisteredTypeInfo baseInfo = _g2520.CurrentInstance.FindDeclaredTypeOrShortName(baseType._g443, baseType._g445);
+                    RegisteredTypeInfo baseInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(baseType._g443, baseType._g445);
 
                     if (baseInfo != null)
                     {
@@ -282,7 +282,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
             if (TypeScopeTracker.CurrentInstance.TypeDepth > 0)
             {
                 string typeName = TypeScopeTracker.CurrentInstance.TypeFullName;
-                RegisteredTypeInfo typeInfo = _g2520.CurrentInstance.FindDeclaredTypeOrShortName(typeName);
+                RegisteredTypeInfo typeInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(typeName);
 
                 if (typeInfo != null)
                 {
@@ -295,7 +295,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
             if (TypeScopeTracker.CurrentInstance.TypeDepth > 1)
             {
                 string typeName = TypeScopeTracker.CurrentInstance.ContainingTypeFullName;
-                RegisteredTypeInfo typeInfo = _g2520.CurrentInstance.FindDeclaredTypeOrShortName(typeName);
+                RegisteredTypeInfo typeInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(typeName);
 
                 if (typeInfo != null)
                 {

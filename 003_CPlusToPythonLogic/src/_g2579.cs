@@ -30,13 +30,13 @@ internal static class _g2579
 		else
 			typeName = _g608._g637(declaredType);
 
-		TypeKind typeCategory = _g2520.CurrentInstance.GetDeclaredTypeKind(typeName);
+		TypeKind typeCategory = DeclarationRegistry.CurrentInstance.GetDeclaredTypeKind(typeName);
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant, false, isVolatile, out string arrayBrackets, out int arraySize, false, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
 
 		if (variableName.Length > 0 && typeName.Length > 0)
 		{
 			if (typeWasInferred)
-				typeCategory = _g2520.CurrentInstance.GetDeclaredTypeKind(inferredTypeName);
+				typeCategory = DeclarationRegistry.CurrentInstance.GetDeclaredTypeKind(inferredTypeName);
 
 			int equalsIndex = line.IndexOf('=');
 			string initializer;
@@ -77,11 +77,11 @@ internal static class _g2579
 
 			if (typeWasInferred)
 			{
-				typeCategory = _g2520.CurrentInstance.GetDeclaredTypeKind(inferredTypeName);
-				_g2520.CurrentInstance.RegisterLocalVariable(variableName, inferredTypeName, context.OpenIfBlocks.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, inferredTypeSuffix, inferredArrayBrackets, isConstant);
+				typeCategory = DeclarationRegistry.CurrentInstance.GetDeclaredTypeKind(inferredTypeName);
+				DeclarationRegistry.CurrentInstance.RegisterLocalVariable(variableName, inferredTypeName, context.OpenIfBlocks.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, inferredTypeSuffix, inferredArrayBrackets, isConstant);
 			}
 			else
-				_g2520.CurrentInstance.RegisterLocalVariable(variableName, typeName, context.OpenIfBlocks.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isConstant);
+				DeclarationRegistry.CurrentInstance.RegisterLocalVariable(variableName, typeName, context.OpenIfBlocks.Count, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isConstant);
 
 			if (arrayBrackets.Length > 0 || inferredArrayBrackets.Length > 0)
 			{
@@ -118,7 +118,7 @@ internal static class _g2579
 
 		isStaticMember = isStatic || isConstant;
 
-		TypeKind typeCategory = _g2520.CurrentInstance.GetDeclaredTypeKind(typeName);
+		TypeKind typeCategory = DeclarationRegistry.CurrentInstance.GetDeclaredTypeKind(typeName);
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant || isConstExpr, isStatic, isVolatile, out string arrayBrackets, out int arraySize, true, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
 
 		if (isVolatile)
@@ -172,9 +172,9 @@ internal static class _g2579
 				bool isPrimaryAccess = accessKeyword == CppKeywordNames._g1039;
 				bool isSecondaryAccess = accessKeyword == CppKeywordNames.ProtectedWord;
 
-				_g2520.CurrentInstance.RegisterMemberVariable(variableName, isPrimaryAccess, isSecondaryAccess, className, typeName, isStatic, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isString ? 0 : arraySize, isConstant);
+				DeclarationRegistry.CurrentInstance.RegisterMemberVariable(variableName, isPrimaryAccess, isSecondaryAccess, className, typeName, isStatic, isPointer, isReference, typeCategory, isString || isCharPointerString, typeSuffix, arrayBrackets, isString ? 0 : arraySize, isConstant);
 
-				RegisteredTypeInfo constructorBody = _g2520.CurrentInstance.CurrentMemberClass;
+				RegisteredTypeInfo constructorBody = DeclarationRegistry.CurrentInstance.CurrentMemberClass;
 				if (constructorBody != null)
 				{
 					if (isStaticMember)
@@ -198,8 +198,8 @@ internal static class _g2579
 			}
 			else
 			{
-				if (_g2520.CurrentInstance.TryGetMemberKind(variableName, out _, out ClassMemberKind memberKind) && memberKind != ClassMemberKind.Backing)
-					_g2520.CurrentInstance.SetMemberKind(variableName, memberKind);
+				if (DeclarationRegistry.CurrentInstance.TryGetMemberKind(variableName, out _, out ClassMemberKind memberKind) && memberKind != ClassMemberKind.Backing)
+					DeclarationRegistry.CurrentInstance.SetMemberKind(variableName, memberKind);
 
 				if (arrayBrackets.Length > 0 && equalsIndex > -1)
 				{
@@ -326,7 +326,7 @@ internal static class _g2579
 						arguments = null;
 
 					bool isConverted = false;
-					if (dimensions.Length == 0 && (BasicTypeRules.IsFundamentalType(typeName) || _g2520.CurrentInstance._g1755(typeName)))
+					if (dimensions.Length == 0 && (BasicTypeRules.IsFundamentalType(typeName) || DeclarationRegistry.CurrentInstance.IsRegisteredEnum(typeName)))
 					{
 						if (arguments == null || arguments.Count == 1)
 						{

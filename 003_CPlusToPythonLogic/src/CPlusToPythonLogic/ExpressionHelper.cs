@@ -273,7 +273,7 @@ namespace CPlusToPythonLogic
         }
         private static bool IsConstantName(string name)
         {
-            if (_g2520.CurrentInstance._g939(name))
+            if (DeclarationRegistry.CurrentInstance.IsRegisteredConstant(name))
             {
                 return true;
             }
@@ -2324,7 +2324,7 @@ namespace CPlusToPythonLogic
                             if (operandName.Length > 0 && nameBefore.Length == 0 &&
                                 (position == index + 1 ||
                                 code.AsSpan().Slice(index + 1, position - index - 1).SequenceEqual(" ".AsSpan()) ||
-                                _g2520.CurrentInstance.Copyright_LorriVik_g1791(operandName)))
+                                DeclarationRegistry.CurrentInstance.IsRegisteredLocal(operandName)))
                             {
                                 if (position < code.Length)
                                 {

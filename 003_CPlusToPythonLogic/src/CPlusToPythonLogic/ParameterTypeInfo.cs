@@ -20,7 +20,7 @@ internal sealed class ParameterTypeInfo
         string extraText, string defaultValue)
     {
         int templateArgumentCount = templateArguments.Length > 0 ? TemplateArgumentText.CountTemplateArguments(templateArguments) : 0;
-        if (_g2520.CurrentInstance.TryGetDeclaredType(typeName, templateArgumentCount, out RegisteredTypeInfo typeAlias))
+        if (DeclarationRegistry.CurrentInstance.TryGetDeclaredType(typeName, templateArgumentCount, out RegisteredTypeInfo typeAlias))
         {
             ResolvedTypeName = typeAlias.AliasTarget;
         }

@@ -85,7 +85,7 @@ internal sealed class TypeScopeTracker : ContextTracker
             TypeScopeKind kind, System.Collections.Generic.IReadOnlyList<_g440> baseTypes, bool firstFlag, bool secondFlag) :
             base(name, templateParameters, kind, firstFlag, secondFlag, baseTypes)
         {
-            RegisteredTypeInfo typeInfo = _g2520.CurrentInstance.FindDeclaredType(name,
+            RegisteredTypeInfo typeInfo = DeclarationRegistry.CurrentInstance.FindDeclaredType(name,
                 templateParameters?.Count ?? 0);
             if (typeInfo != null)
             {

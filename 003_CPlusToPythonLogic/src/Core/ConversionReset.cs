@@ -19,7 +19,7 @@ internal static class ConversionReset
         CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.Initialize(true);
         UserDefinitions.Clear();
         DictionariesAndSets.AllClassNames.Clear();
-        _g2520.Reset();
+        DeclarationRegistry.Reset();
         CPlusToPythonLogic.HelperFunctions.BCLFunctions.CInputOutputFunctions.ResetClassData();
         DeclarationConverter.DeclaredTypes.Clear();
     }

@@ -1,5 +1,5 @@
 // The registry: the variables and members registered by the declaration converter, and the user types they belong to.
-internal sealed partial class _g2520
+internal sealed partial class DeclarationRegistry
 {
     // declared types by name, with their number of template parameters (-1: not known)
     private readonly Dictionary<string, List<(int TemplateCount, RegisteredTypeInfo Type)>> types = new();

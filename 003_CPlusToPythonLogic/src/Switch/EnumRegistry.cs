@@ -1,7 +1,7 @@
-// The enum types of the code being converted (held by the registry _g2520).
+// The enum types of the code being converted (held by the registry DeclarationRegistry).
 internal sealed class EnumRegistry
 {
     public static EnumRegistry Instance { get; } = new();
 
-    public bool IsEnum(string typeName) => _g2520.CurrentInstance._g1755(typeName);
+    public bool IsEnum(string typeName) => DeclarationRegistry.CurrentInstance.IsRegisteredEnum(typeName);
 }

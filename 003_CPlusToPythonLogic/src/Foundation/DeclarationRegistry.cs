@@ -1,7 +1,7 @@
 // The registry of the code being converted: its variables, members, constants and user types.
-internal sealed partial class _g2520
+internal sealed partial class DeclarationRegistry
 {
-    public static _g2520 CurrentInstance { get; private set; } = new();
+    public static DeclarationRegistry CurrentInstance { get; private set; } = new();
 
     // a new conversion registers its own code
     internal static void Reset() => CurrentInstance = new();
@@ -17,22 +17,22 @@ internal sealed partial class _g2520
     private readonly HashSet<string> enumNames = new();
 
     // a registered constant
-    public bool _g939(string name) =>
+    public bool IsRegisteredConstant(string name) =>
         (locals.TryGetValue(name, out Variable variable) || members.TryGetValue(name, out variable)) && variable.IsConstant;
 
     // an expression that names a registered array
-    public bool _g952(string expression)
+    public bool IsRegisteredArray(string expression)
     {
         string name = expression.Trim().TrimStart('&').Trim();
         return (locals.TryGetValue(name, out Variable variable) || members.TryGetValue(name, out variable)) && variable.ArrayBrackets.Length > 0;
     }
 
     // a registered member of a class
-    public bool _g1780(string name) => members.ContainsKey(name);
+    public bool IsRegisteredMember(string name) => members.ContainsKey(name);
 
     // a registered local variable
-    public bool Copyright_LorriVik_g1791(string name) => locals.ContainsKey(name);
+    public bool IsRegisteredLocal(string name) => locals.ContainsKey(name);
 
     // a registered enum type
-    public bool _g1755(string typeName) => enumNames.Contains(typeName) || enumNames.Contains(IdentifierScanner.ReadSimpleIdentifierBefore(typeName, -1));
+    public bool IsRegisteredEnum(string typeName) => enumNames.Contains(typeName) || enumNames.Contains(IdentifierScanner.ReadSimpleIdentifierBefore(typeName, -1));
 }
