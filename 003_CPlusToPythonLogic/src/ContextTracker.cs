@@ -13,7 +13,7 @@ internal abstract class ContextTracker : ContextTrackerBase
         this.Reset(resetFlag);
     }
 
-    public System.Collections.Generic.IReadOnlyList<_g440> CurrentBaseTypes
+    public System.Collections.Generic.IReadOnlyList<TypeNameText> CurrentBaseTypes
     {
         get
         {
@@ -45,7 +45,7 @@ internal abstract class ContextTracker : ContextTrackerBase
     }
 
     public void PushType(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, TypeScopeKind kind,
-        bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
+        bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<TypeNameText> baseTypes)
     {
         if (this.TypeStack.Count > 0 && this.TypeStack.Peek().Name == name)
         {
@@ -57,15 +57,15 @@ internal abstract class ContextTracker : ContextTrackerBase
         UpdateQualifiedNames();
     }
 
-    public void AddBaseTypeNames(System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
+    public void AddBaseTypeNames(System.Collections.Generic.IReadOnlyList<TypeNameText> baseTypes)
     {
         if (this.TypeStack.Count > 0 && baseTypes != null && baseTypes.Count > 0)
         {
-            foreach (_g440 item in baseTypes)
+            foreach (TypeNameText item in baseTypes)
             {
-                this.TypeStack.Peek().BaseTypeNames.Add(item._g443);
+                this.TypeStack.Peek().BaseTypeNames.Add(item.LastName);
 
-                var baseTypeInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(item._g443, item._g445);
+                var baseTypeInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(item.LastName, item.TemplateArgumentCount);
                 if (baseTypeInfo != null)
                 {
                     this.AddBaseTypeNames(baseTypeInfo.ScopeUsingDirectives);
@@ -88,14 +88,14 @@ internal abstract class ContextTracker : ContextTrackerBase
             private set;
         }
         
-        public System.Collections.Generic.IReadOnlyList<_g440> BaseTypes
+        public System.Collections.Generic.IReadOnlyList<TypeNameText> BaseTypes
         {
             get;
             private set;
         }
 
         public ClassTypeEntry(string name, System.Collections.Generic.IReadOnlyList<string> typeParameters, TypeScopeKind kind,
-            bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<_g440> baseTypes)
+            bool firstFlag, bool secondFlag, System.Collections.Generic.IReadOnlyList<TypeNameText> baseTypes)
             : base(name, typeParameters, kind, null)
         {
             this.FirstFlag = firstFlag;

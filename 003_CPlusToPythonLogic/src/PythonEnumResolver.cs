@@ -100,13 +100,13 @@ internal static class PythonEnumResolver
                 RegisteredTypeInfo typeInfo;
                 if (DeclarationRegistry.CurrentInstance.TryGetDeclaredType(qualifier, out typeInfo))
                 {
-                    System.Collections.Generic.IReadOnlyList<_g440> usings = typeInfo.ScopeUsingDirectives;
+                    System.Collections.Generic.IReadOnlyList<TypeNameText> usings = typeInfo.ScopeUsingDirectives;
                     if (usings != null)
                     {
-                        foreach (_g440 usingDirective in usings)
+                        foreach (TypeNameText usingDirective in usings)
                         {
                             //A partial namespace may be included in a using heading
-                            if (entry.NamespaceName == usingDirective.Copyright_LorriVik_g441 || entry.NamespaceName == usingDirective._g442 || entry.NamespaceName == usingDirective._g443)
+                            if (entry.NamespaceName == usingDirective.FullText || entry.NamespaceName == usingDirective.NameWithoutArguments || entry.NamespaceName == usingDirective.LastName)
                             {
                                 foundViaUsing = true;
                                 return entry;

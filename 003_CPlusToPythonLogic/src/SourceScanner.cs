@@ -160,7 +160,7 @@ internal static class SourceScanner
             foreach (string baseClass in TextUtil.SplitTopLevel(text.Substring(colon + 1).TrimEnd('{').Trim(), ',', true))
                 bases.Add(string.Join(" ", baseClass.Trim().Split(' ').Where(w => w is not ("public" or "protected" or "private" or "virtual"))));
         CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.PushTypeScope(name, typeParameters, isStruct ? TypeScopeKind.Struct : isUnion ? TypeScopeKind.Union : TypeScopeKind.Class,
-            bases.ConvertAll(baseClass => new _g440(baseClass)), false, false);
+            bases.ConvertAll(baseClass => new TypeNameText(baseClass)), false, false);
         string fullName = CurrentScope.Instance.ClassFullName;
         UserMemberRegistry.Instance.AddType(name, fullName, 0, TypeKind.ClassicUserDefinedType, bases.ConvertAll(baseClass => new BaseTypeReference(baseClass.Replace("::", "."))));
         var declaration = new ClassDeclaration(name, fullName, isStruct ? DeclarationKind.Struct : isUnion ? DeclarationKind.Union : DeclarationKind.Class, TypeCategory.Object,

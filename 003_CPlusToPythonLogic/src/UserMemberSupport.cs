@@ -505,7 +505,7 @@ internal abstract class CodeModelRegistry
         for (int i = 0; i < templateParameterCount; i++)
             templateParameters.Add("T" + (i + 1));
         types[fullName] = new RegisteredTypeInfo(name, fullName, kind == TypeKind.EnumType ? TypeScopeKind.Enum : TypeScopeKind.Class, templateParameters, kind,
-            baseTypes?.ConvertAll(baseType => new _g440(baseType.FullName.Replace(".", "::"))));
+            baseTypes?.ConvertAll(baseType => new TypeNameText(baseType.FullName.Replace(".", "::"))));
     }
 
     private readonly Dictionary<string, ClassDeclaration> declarations = new();

@@ -9,20 +9,20 @@ internal abstract partial class UserTypeInfo : NamedUserType
     public bool HasVirtualMethods { get; private set; }
     public bool HasPureVirtualMethods { get; private set; }
     public bool HasCopyConstructor { get; private set; }
-    public List<_g440> BaseTypes { get; private set; }
+    public List<TypeNameText> BaseTypes { get; private set; }
 
     private readonly Dictionary<string, List<MethodOverloadInfo>> _methods = new();
     private readonly Dictionary<string, List<MethodOverloadInfo>> _abstractMethods = new();
     private readonly List<IndexerInfo> _indexers = new();
     private bool _isExcludedFromInterfaces;
 
-    protected UserTypeInfo(string name, string qualifiedName, TypeScopeKind scope, IReadOnlyList<string> templateParameters, TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters)
+    protected UserTypeInfo(string name, string qualifiedName, TypeScopeKind scope, IReadOnlyList<string> templateParameters, TypeKind kind, List<TypeNameText> baseTypes) : base(name, qualifiedName, scope, templateParameters)
     {
         BaseTypes = baseTypes;
         Kind = kind;
     }
 
-    public void SetBaseTypes(List<_g440> baseTypes)
+    public void SetBaseTypes(List<TypeNameText> baseTypes)
     {
         BaseTypes = baseTypes;
     }
@@ -85,7 +85,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
                 return;
             }
 
-            RegisteredTypeInfo baseInfo = DeclarationRegistry.CurrentInstance.FindDeclaredType(baseType._g443, baseType._g445);
+            RegisteredTypeInfo baseInfo = DeclarationRegistry.CurrentInstance.FindDeclaredType(baseType.LastName, baseType.TemplateArgumentCount);
 
             if (baseInfo != null)
             {
@@ -109,7 +109,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
                         return false;
                     }
 
-                    RegisteredTypeInfo baseInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(baseType._g443, baseType._g445);
+                    RegisteredTypeInfo baseInfo = DeclarationRegistry.CurrentInstance.FindDeclaredTypeOrShortName(baseType.LastName, baseType.TemplateArgumentCount);
 
                     if (baseInfo != null)
                     {

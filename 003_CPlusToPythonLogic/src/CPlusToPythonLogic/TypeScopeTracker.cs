@@ -37,7 +37,7 @@ internal sealed class TypeScopeTracker : ContextTracker
     }
 
     public void PushTypeScope(string name, System.Collections.Generic.IReadOnlyList<string> templateParameters,
-        TypeScopeKind kind, System.Collections.Generic.IReadOnlyList<_g440> baseTypes, bool firstFlag, bool secondFlag)
+        TypeScopeKind kind, System.Collections.Generic.IReadOnlyList<TypeNameText> baseTypes, bool firstFlag, bool secondFlag)
     {
         if (TypeStack.Count > 0 && TypeStack.Peek().Name == name)
         {
@@ -82,7 +82,7 @@ internal sealed class TypeScopeTracker : ContextTracker
         public System.Collections.Generic.List<ScopeMemberName> Items { get; private set; } = [];
 
         public ScopeEntry(string name, System.Collections.Generic.IReadOnlyList<string> templateParameters,
-            TypeScopeKind kind, System.Collections.Generic.IReadOnlyList<_g440> baseTypes, bool firstFlag, bool secondFlag) :
+            TypeScopeKind kind, System.Collections.Generic.IReadOnlyList<TypeNameText> baseTypes, bool firstFlag, bool secondFlag) :
             base(name, templateParameters, kind, firstFlag, secondFlag, baseTypes)
         {
             RegisteredTypeInfo typeInfo = DeclarationRegistry.CurrentInstance.FindDeclaredType(name,

@@ -403,8 +403,8 @@ internal sealed class ConversionContext
     // the first base class of a class that the file declares (the first commit's UserTypeInfo.BaseTypes)
     private static UserTypeInfo BaseClass(UserTypeInfo type)
     {
-        foreach (_g440 baseType in type.BaseTypes ?? [])
-            if (UserMemberRegistry.Instance.FindType(baseType._g442, 0) is UserTypeInfo found && found != type) return found;
+        foreach (TypeNameText baseType in type.BaseTypes ?? [])
+            if (UserMemberRegistry.Instance.FindType(baseType.NameWithoutArguments, 0) is UserTypeInfo found && found != type) return found;
         return null;
     }
 

@@ -27,7 +27,7 @@ internal sealed partial class DeclarationRegistry
     public bool IsQualifiedDeclaredType(string name) => (name.Contains("::") || name.Contains('.')) && FindDeclaredTypeOrShortName(name) != null;
 
     // every base type is a type that can become an interface
-    public bool CanAllBeInterfaces(List<_g440> baseTypes) => baseTypes.All(baseType => FindDeclaredTypeOrShortName(baseType._g443, baseType._g445)?.CanBeInterface == true);
+    public bool CanAllBeInterfaces(List<TypeNameText> baseTypes) => baseTypes.All(baseType => FindDeclaredTypeOrShortName(baseType.LastName, baseType.TemplateArgumentCount)?.CanBeInterface == true);
 
     // the category of a type: that of a declared type, the default one otherwise
     public TypeKind GetDeclaredTypeKind(string typeName) => FindDeclaredTypeOrShortName(typeName)?.Kind ?? default;

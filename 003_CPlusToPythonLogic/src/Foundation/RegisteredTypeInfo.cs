@@ -2,17 +2,17 @@
 // UserTypeInfo, with the using directives of its scope, its alias target and the lines of its constructor body.
 internal sealed class RegisteredTypeInfo : UserTypeInfo
 {
-    private readonly List<_g440> usings = new();
+    private readonly List<TypeNameText> usings = new();
     private readonly List<string> constructorLines = new();
     private readonly List<(string Name, bool IsInstance, DeclarationSource Origin, bool IsPublic)> staticMembers = new();
 
     public RegisteredTypeInfo(string name, string qualifiedName, TypeScopeKind scope, IReadOnlyList<string> templateParameters,
-        TypeKind kind, List<_g440> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
+        TypeKind kind, List<TypeNameText> baseTypes) : base(name, qualifiedName, scope, templateParameters, kind, baseTypes)
     {
     }
 
     // the using directives in the scope of the type
-    public IReadOnlyList<_g440> ScopeUsingDirectives => usings;
+    public IReadOnlyList<TypeNameText> ScopeUsingDirectives => usings;
 
     // the type has an indexer (operator[]), so 'name[i]' does not make name an array
     public bool HasIndexer => HasIndexers;
