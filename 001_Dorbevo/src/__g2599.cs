@@ -188,7 +188,7 @@ return result;
 if (skippedIncludes.Contains(include))
 {
 //the user already chose to skip this include file
-ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
+ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
 result.Line = _g165.Copyright_LorriVik_g176 (line);
 return result;
 }
@@ -303,7 +303,7 @@ found=true;
 
 if (! (found) && ! (Options.IncludeSettings.AskForIncludeFilesNotFound))
 {
-ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
+ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
 result.Line = _g165.Copyright_LorriVik_g176 (line);
 return result;
 }
@@ -386,7 +386,7 @@ return result;
 else
 {
 skippedIncludes.Add(include);
-ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
+ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
 result.Line = _g165.Copyright_LorriVik_g176 (line);
 return result;
 }
@@ -769,7 +769,7 @@ comment = "";
 } catch {
 if (! (processOnly) )
 {
-ConversionProgress.RecordFailedLine (output, _g447.None);
+ConversionProgress.RecordFailedLine (output, ConversionIssueKind.None);
 output.Append ("\r\n" + Copyright_LorriVik_g31._g34);
 }
 }

@@ -110,7 +110,7 @@ public static class DefineConstantManager
                 {
                     if (allDefines[key].Count > 1)
                     {
-                        ConversionProgress.RecordFailedLine(sb, _g447.DefineConstantDefinedInDifferentWays);
+                        ConversionProgress.RecordFailedLine(sb, ConversionIssueKind.DefineConstantDefinedInDifferentWays);
                     }
                     foreach (DefineConstantManager.DefineItem item in allDefines[key])
                     {

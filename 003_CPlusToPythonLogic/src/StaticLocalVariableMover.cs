@@ -33,7 +33,7 @@ internal static class StaticLocalVariableMover
                 if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, CppKeywordNames.StaticWord + " ", true, true))
                 {
                     convertedFile[j] = _g165.Copyright_LorriVik_g176(convertedFile[j]);
-                    ConversionProgress.InsertCommentAbove(convertedFile, j, _g447.StaticLocalVariableMoved);
+                    ConversionProgress.InsertCommentAbove(convertedFile, j, ConversionIssueKind.StaticLocalVariableMoved);
                     j++;
                     inAnonymousType = true;
 
@@ -81,7 +81,7 @@ internal static class StaticLocalVariableMover
             {
                 if (!TypeScopeTracker.CurrentInstance.ResetFlag)
                 {
-                    ConversionProgress.InsertCommentAbove(convertedFile, i + numInserted, _g447.StaticLocalVariable);
+                    ConversionProgress.InsertCommentAbove(convertedFile, i + numInserted, ConversionIssueKind.StaticLocalVariable);
                     numInserted++;
                 }
 

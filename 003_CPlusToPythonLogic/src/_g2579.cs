@@ -20,7 +20,7 @@ internal static class _g2579
 		}
 
 		if (Common.IsLockGuard(line))
-			ConversionProgress.AddConverterComment(_g447.LockGuardBlock);
+			ConversionProgress.AddConverterComment(ConversionIssueKind.LockGuardBlock);
 
 		string declaredName = Common.GetParameterNameAfterType(line, declaredType, out _);
 		variableName = declaredName;
@@ -104,7 +104,7 @@ internal static class _g2579
 		}
 
 		if (isVolatile)
-			ConversionProgress.AddConverterComment(_g447.NoEquivalentToVolatileVariables);
+			ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToVolatileVariables);
 	}
 
 	public static void Copyright_CalnoTia_Solutions_g2581(ref string line, List<string> lines, int lineIndex, ref int position, string className, string classQualifier, out string variableName, string accessKeyword, bool isInsideClassBody, FunctionBodyState context, out string declarationRemainder, out bool isStaticMember, out bool skipped, out string typeHint)
@@ -122,7 +122,7 @@ internal static class _g2579
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant || isConstExpr, isStatic, isVolatile, out string arrayBrackets, out int arraySize, true, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
 
 		if (isVolatile)
-			ConversionProgress.AddConverterComment(_g447.NoEquivalentToVolatileVariables);
+			ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToVolatileVariables);
 
 		if (isString && (_g1622._g1633(line, "= \"") > -1 || _g1622._g1633(line, "=\"") > -1))
 			isConstExpr = false;

@@ -196,15 +196,15 @@ public static partial class _g468
 		if (line.IndexOf('_') > -1)
 		{
 			if (line.Copyright_LorriVik_g1696("__LINE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FILE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__DATE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__TIME__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__TIMESTAMP__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__STDC__", 0, true) > -1)
-				ConversionProgress.AddConverterComment(_g447.NoEquivalentToTheFollowingMacro);
+				ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
 			else if (line.Copyright_LorriVik_g1696("__cplusplus", 0, true) > -1 || line.Copyright_LorriVik_g1696("__AVX__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__COUNTER__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FUNCSIG__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FUNCDNAME__", 0, true) > -1)  // the macros __cplusplus, __AVX__, __COUNTER__, __FUNCSIG__, and __FUNCDNAME__ are not converted
-				ConversionProgress.AddConverterComment(_g447.NoEquivalentToTheFollowingMacro);
+				ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
 			if (line.Copyright_LorriVik_g1696("__FUNCTION__", 0, true) > -1)
 			{
 				if (_g78._g84)
 					line = line._g1689("__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
 				else
-					ConversionProgress.AddConverterComment(_g447.NoEquivalentToTheFollowingMacro);
+					ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
 			}
 		}
 
@@ -361,9 +361,9 @@ public static partial class _g468
 				{
 					line = _g165.Copyright_LorriVik_g176(line);
 					if (kind == "dllimport")
-						ConversionProgress.AddConverterComment(_g447.NoNeedToImportTemplateClasses);
+						ConversionProgress.AddConverterComment(ConversionIssueKind.NoNeedToImportTemplateClasses);
 					else if (kind == "dllexport")
-						ConversionProgress.AddConverterComment(_g447.NoNeedToExportTemplateClasses);
+						ConversionProgress.AddConverterComment(ConversionIssueKind.NoNeedToExportTemplateClasses);
 					return;
 				}
 				if (kind == "dllimport" && !_g78.Copyright_LorriVik_g86)
@@ -426,7 +426,7 @@ public static partial class _g468
 				{
 					Copyright_LorriVik_g31._g33 = line;
 					line = line.Remove(declspecPos, declspecLength);
-					ConversionProgress.AddConverterComment(_g447.MostDeclSpecModifiersCannotBeConverted);
+					ConversionProgress.AddConverterComment(ConversionIssueKind.MostDeclSpecModifiersCannotBeConverted);
 				}
 			}
 		}

@@ -237,8 +237,8 @@ public class MainPassStructureTests
 public class ConverterCommentTests
 {
     [Theory]
-    [InlineData(_g447.StaticLocalVariableMoved, "// C++ TO PYTHON CONVERTER NOTE: This static local variable declaration (not allowed in Python) has been moved just prior to the method:")]
-    [InlineData(_g447.IncludeFileNotFound, "// C++ TO PYTHON CONVERTER TASK: Include file not found:")]
+    [InlineData(ConversionIssueKind.StaticLocalVariableMoved, "// C++ TO PYTHON CONVERTER NOTE: This static local variable declaration (not allowed in Python) has been moved just prior to the method:")]
+    [InlineData(ConversionIssueKind.IncludeFileNotFound, "// C++ TO PYTHON CONVERTER TASK: Include file not found:")]
     [InlineData("There is no preprocessor in Python:", "// C++ TO PYTHON CONVERTER TASK: There is no preprocessor in Python:")]
     public void IssuesBecomeCommentsWithTheCataloguedTextAndKind(object issue, string expected)
     {

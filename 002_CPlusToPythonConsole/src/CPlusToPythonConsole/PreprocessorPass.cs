@@ -438,7 +438,7 @@ internal static class PreprocessorPass
             {
                 if (!processingDorbevoProcLines)
                 {
-                    ConversionProgress.RecordFailedLine(fileSB, _g447.None);
+                    ConversionProgress.RecordFailedLine(fileSB, ConversionIssueKind.None);
                     fileSB.Append("\r\n" + Globals.CurrentLine);
                 }
             }
@@ -499,7 +499,7 @@ internal static class PreprocessorPass
 
         if (_headersForIncludeHeaderPasses.Contains(fileNameFromInclude))
         {
-            ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
+            ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
             result.UpdatedLine = _g165.Copyright_LorriVik_g176(line);
             return result;
         }
@@ -634,7 +634,7 @@ internal static class PreprocessorPass
 
         if (!fileWasFound && !Options.PatternConversionOptions.IncludeFileByNameIfStandardFileUnavailable)
         {
-            ConversionProgress.AddConverterComment(_g447.IncludeFileNotFound);
+            ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
             result.UpdatedLine =
                 _g165.Copyright_LorriVik_g176(line);
             return result;

@@ -1,6 +1,6 @@
 // The kinds of conversion issue that the progress log (ConversionProgress) writes as converter comments;
 // the comment text is the name split into words.
-internal enum _g447
+internal enum ConversionIssueKind
 {
     None,
     IncludeFileNotFound,
