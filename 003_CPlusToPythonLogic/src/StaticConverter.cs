@@ -140,7 +140,7 @@ internal static class ArrayConversion
                             if (bracketEnd == _g132._g153(line, bracketStart))
                             {
                                 BasicTypeRules.GetBasicType(typeName);
-                                if (!_g608.Copyright_LorriVik_g666(typeName))
+                                if (!DeclarationTypes.IsCharType(typeName))
                                 {
                                     int sizeOpen = line.IndexOf('[', newPos);
                                     int sizeClose = _g132._g137(line, sizeOpen);
@@ -148,7 +148,7 @@ internal static class ArrayConversion
                                     if (sizeText.Length != 0)
                                     {
                                         string defaultValue;
-                                        if (_g608._g670(typeName, genericArguments, false, false, false, false, out string knownDefault))
+                                        if (DeclarationTypes.TryGetBasicDefaultValue(typeName, genericArguments, false, false, false, false, out string knownDefault))
                                         {
                                             defaultValue = knownDefault;
                                         }
@@ -813,7 +813,7 @@ internal static class CastConversion
                 if (previous == '*')
                 {
                     int starPos = line.LastIndexOf('*', openParen - 1);
-                    if (_g608.Copyright_LorriVik_g681(line, starPos))
+                    if (DeclarationTypes.IsDereferenceStar(line, starPos))
                     {
                         castStart = starPos;
                         if (starPos > 0)
@@ -826,7 +826,7 @@ internal static class CastConversion
                                     if (_g1654.Copyright_LorriVik_g1711(line, outerParen - 1) == '*')
                                     {
                                         int outerStar = line.LastIndexOf('*', outerParen - 1);
-                                        if (_g608.Copyright_LorriVik_g681(line, outerStar))
+                                        if (DeclarationTypes.IsDereferenceStar(line, outerStar))
                                         {
                                             int outerClose = _g132._g137(line, outerParen);
                                             if (outerClose > -1)
@@ -849,7 +849,7 @@ internal static class CastConversion
                         if (_g1654.Copyright_LorriVik_g1711(line, outerParen - 1) == '*')
                         {
                             int outerStar = line.LastIndexOf('*', outerParen - 1);
-                            if (_g608.Copyright_LorriVik_g681(line, outerStar))
+                            if (DeclarationTypes.IsDereferenceStar(line, outerStar))
                             {
                                 int outerClose = _g132._g137(line, outerParen);
                                 if (outerClose > -1)
@@ -862,7 +862,7 @@ internal static class CastConversion
                     }
                 }
             }
-            if (castText.EndsWith('*') && _g608._g650(typeName))
+            if (castText.EndsWith('*') && DeclarationTypes.IsStringCharPointerType(typeName))
             {
                 if (_g78._g84 || _g78.Copyright_LorriVik_g86)
                 {

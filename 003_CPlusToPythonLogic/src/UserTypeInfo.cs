@@ -56,7 +56,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
 
                     if (parameterCount > 0)
                     {
-                        string indexerType = _g608.Copyright_LorriVik_g621(code, position);
+                        string indexerType = DeclarationTypes.GetIndexerReturnType(code, position);
                         _indexers.Add(new IndexerInfo(parameterCount, indexerType));
                     }
                 }

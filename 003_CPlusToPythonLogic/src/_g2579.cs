@@ -12,7 +12,7 @@ internal static class _g2579
 		bool isMutable, isConstant, isVolatile;
 		DeclarationParts.StripLeadingModifiers(ref line, out isMutable, out isConstant, out isVolatile);
 
-		string declaredType = _g608.Copyright_CalnoTia_Solutions_g636(line, out bool typeIsResolved);
+		string declaredType = DeclarationTypes.GetDeclaredType(line, out bool typeIsResolved);
 		if (declaredType.Length == 0)
 		{
 			variableName = "";
@@ -28,7 +28,7 @@ internal static class _g2579
 		if (typeIsResolved)
 			typeName = declaredType;
 		else
-			typeName = _g608._g637(declaredType);
+			typeName = DeclarationTypes.RemoveTypeModifiers(declaredType);
 
 		TypeKind typeCategory = DeclarationRegistry.CurrentInstance.GetDeclaredTypeKind(typeName);
 		ConvertDeclaration(ref line, variableName, typeName, lines, lineIndex, ref position, out bool isPointer, out bool isHandle, out bool isReference, out bool isArray, out bool isMultiDimensional, out bool isString, out bool isCharPointerString, out bool isStringArray, typeCategory, out string typeSuffix, isConstant, false, isVolatile, out string arrayBrackets, out int arraySize, false, out bool typeWasInferred, out string inferredTypeName, out string inferredTypeSuffix, out string inferredArrayBrackets);
@@ -59,7 +59,7 @@ internal static class _g2579
 						initializer = "None";
 					else if (typeCategory == TypeKind.FunctionPointerType)
 						initializer = "new " + typeName + "()";
-					else if (_g608._g670(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
+					else if (DeclarationTypes.TryGetBasicDefaultValue(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
 						initializer = defaultValue;
 					else if (typeSuffix.Length == 0)
 						initializer = _g2287._g2288(typeName);
@@ -148,7 +148,7 @@ internal static class _g2579
 					initializer = "None";
 				else if (typeCategory == TypeKind.FunctionPointerType)
 					initializer = "new " + typeName + "()";
-				else if (_g608._g670(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
+				else if (DeclarationTypes.TryGetBasicDefaultValue(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
 					initializer = defaultValue;
 				else
 					initializer = _g2287._g2288(typeName);
@@ -264,7 +264,7 @@ internal static class _g2579
 					initializerText = _g132._g134(declarator, parenIndex);
 				}
 
-				_g608.Copyright_CalnoTia_Solutions_g676(initializerText, out inferredTypeName, out inferredTypeSuffix, out inferredArrayBrackets);
+				DeclarationTypes.GetInitializerType(initializerText, out inferredTypeName, out inferredTypeSuffix, out inferredArrayBrackets);
 				if (inferredTypeName.Length > 0)
 				{
 					typeWasInferred = true;
@@ -343,7 +343,7 @@ internal static class _g2579
 						if (typeName == "String" && arguments.Count == 3)
 						{
 							string firstArgumentType = BasicTypeRules.GetLiteralTypeName(arguments[0].Trim(), false);
-							if (firstArgumentType.Length == 0 || firstArgumentType == "String" || firstArgumentType == _g608._g649)
+							if (firstArgumentType.Length == 0 || firstArgumentType == "String" || firstArgumentType == DeclarationTypes.StringCharTypeName)
 							{
 								isConverted = true;
 								string stringArguments = arguments[0].Trim() + ".toCharArray(), " + arguments[1].Trim() + ", " + arguments[2].Trim();
@@ -429,13 +429,13 @@ internal static class _g2579
 
 			if (brackets.Length == 0)
 			{
-				if (_g608._g650(typeName))
+				if (DeclarationTypes.IsStringCharPointerType(typeName))
 				{
 					if (isPointer)
 						isCharPointerString = true;
 				}
 			}
-			else if (isPointer && _g608._g650(typeName) || !isPointer && _g608.Copyright_CalnoTia_Solutions_g651(typeName))
+			else if (isPointer && DeclarationTypes.IsStringCharPointerType(typeName) || !isPointer && DeclarationTypes.IsStringCharArrayType(typeName))
 			{
 				if ((isPointer || brackets != "[]") && _g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={\"") > -1)
 				{
@@ -557,13 +557,13 @@ internal static class _g2579
 
 			if (isString || isCharPointerString)
 			{
-				line = _g1654._g1689(line, _g608._g649, "String", false, true);
+				line = _g1654._g1689(line, DeclarationTypes.StringCharTypeName, "String", false, true);
 				DeclarationParts.SimplifyStringDeclarator(ref declarator);
 				line += " " + declarator.Trim();
 			}
 			else if (isStringArray)
 			{
-				line = _g1654._g1689(line, _g608._g649, "String" + stringArraySuffix, false, true);
+				line = _g1654._g1689(line, DeclarationTypes.StringCharTypeName, "String" + stringArraySuffix, false, true);
 				line += " " + declarator.Trim();
 			}
 			else if (brackets.Length > 0)

@@ -150,7 +150,7 @@ public class DeclarationScanningTests
     [InlineData("foo();", "", false)]
     public void DeclaredType(string line, string typeName, bool resolved)
     {
-        Assert.Equal(typeName, _g608.Copyright_CalnoTia_Solutions_g636(line, out bool isResolved));
+        Assert.Equal(typeName, DeclarationTypes.GetDeclaredType(line, out bool isResolved));
         Assert.Equal(resolved, isResolved);
     }
 

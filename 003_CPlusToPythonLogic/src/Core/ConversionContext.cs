@@ -155,7 +155,7 @@ internal sealed class ConversionContext
         else if (!AtFileLevel) ConvertObjectMembers(ref line, "", new Scope(), lines, lineIndex, target); // a function outside the classes
         ConvertGlobalReferences(ref line, lines, lineIndex, target);
         // a local of a type parameter's type is converted while the scope tracker knows the type parameters (its default value is None)
-        if (CurrentClass == null && !AtFileLevel && SymbolTable.Current.GetTypeKind(_g608.Copyright_CalnoTia_Solutions_g636(line, out _)) == TypeKind.TemplateTypeParameter)
+        if (CurrentClass == null && !AtFileLevel && SymbolTable.Current.GetTypeKind(DeclarationTypes.GetDeclaredType(line, out _)) == TypeKind.TemplateTypeParameter)
             DeclarationConverter.ConvertLine(ref line);
         ConversionProgress.FlushComments(target);
         if (StatementConverter.TryConvertForLoop(ref line, lines, lineIndex, target) || StatementConverter.TryConvertDoLoop(line, lines, lineIndex, target)) { if (text.EndsWith('{')) scopes.Push(new Scope { Indent = indent }); return; }

@@ -53,7 +53,7 @@ internal static partial class DeclarationParts
         if (new[] { "typedef", "using", "friend", "template", "enum", "class", "struct", "union", "public", "private", "protected" }.Contains(firstWord) ||
             Common.IsMethodSignature(rest, className, true, out _))
             return;
-        typeName = _g608.Copyright_CalnoTia_Solutions_g636(rest, out _);
+        typeName = DeclarationTypes.GetDeclaredType(rest, out _);
         if (typeName.Length == 0)
             return;
         variableName = Common.GetParameterNameAfterType(rest, typeName, out string qualifier);

@@ -1,9 +1,9 @@
 // Declarations and types: the declared type of a statement, character types, default values, the type of an initializer,
 // dereference stars and the type of an indexer.
-internal static class _g608
+internal static class DeclarationTypes
 {
     // the character type that becomes a string
-    public const string _g649 = "char";
+    public const string StringCharTypeName = "char";
 
     private static readonly string[] CharTypes = ["char", "wchar_t", "char8_t", "char16_t", "char32_t", "TCHAR"];
     private static readonly string[] Modifiers = ["const", "volatile", "mutable", "struct", "class", "typename", "enum", "static", "inline", "constexpr", "extern", "register"];
@@ -12,16 +12,16 @@ internal static class _g608
         string.Join(" ", typeName.Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(word => !Modifiers.Contains(word)));
 
     // a character type whose pointers become strings
-    public static bool _g650(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && !Common.KeepsCharPointer(TypeMapper.GetTypeName(WithoutModifiers(typeName)));
+    public static bool IsStringCharPointerType(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && !Common.KeepsCharPointer(TypeMapper.GetTypeName(WithoutModifiers(typeName)));
 
     // a character type whose arrays become strings
-    public static bool Copyright_CalnoTia_Solutions_g651(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && !Common.KeepsCharArray(TypeMapper.GetTypeName(WithoutModifiers(typeName)));
+    public static bool IsStringCharArrayType(string typeName) => CharTypes.Contains(WithoutModifiers(typeName)) && !Common.KeepsCharArray(TypeMapper.GetTypeName(WithoutModifiers(typeName)));
 
     // a character type: 'new char[n]' is a string buffer, not a list of values
-    public static bool Copyright_LorriVik_g666(string typeName) => CharTypes.Contains(WithoutModifiers(typeName));
+    public static bool IsCharType(string typeName) => CharTypes.Contains(WithoutModifiers(typeName));
 
     // the type that a declaration begins with ('unsigned long', 'std::vector<int>'); resolved: a basic type or auto
-    public static string Copyright_CalnoTia_Solutions_g636(string line, out bool typeIsResolved)
+    public static string GetDeclaredType(string line, out bool typeIsResolved)
     {
         typeIsResolved = false;
         string rest = line.Trim();
@@ -60,10 +60,10 @@ internal static class _g608
     }
 
     // a declared type without its modifiers and elaborated type keywords
-    public static string _g637(string declaredType) => WithoutModifiers(declaredType);
+    public static string RemoveTypeModifiers(string declaredType) => WithoutModifiers(declaredType);
 
     // the value a variable of a basic type starts with
-    public static bool _g670(string typeName, string typeSuffix, bool isArray, bool isReference, bool isPointer, bool isParameter, out string defaultValue)
+    public static bool TryGetBasicDefaultValue(string typeName, string typeSuffix, bool isArray, bool isReference, bool isPointer, bool isParameter, out string defaultValue)
     {
         defaultValue = "";
         if (isArray || isPointer || isReference || typeSuffix.Trim().Length > 0 && !typeSuffix.Trim().StartsWith('<'))
@@ -81,7 +81,7 @@ internal static class _g608
     }
 
     // the type of an initializer: 'new T(...)', 'new T[n]', a literal, or a function-style cast 'T(...)'
-    public static void Copyright_CalnoTia_Solutions_g676(string initializer, out string typeName, out string typeSuffix, out string arrayBrackets)
+    public static void GetInitializerType(string initializer, out string typeName, out string typeSuffix, out string arrayBrackets)
     {
         typeName = typeSuffix = arrayBrackets = "";
         string text = initializer.Trim();
@@ -113,7 +113,7 @@ internal static class _g608
     }
 
     // the '*' at position is a dereference, not a multiplication
-    public static bool Copyright_LorriVik_g681(string line, int position)
+    public static bool IsDereferenceStar(string line, int position)
     {
         if (position < 0 || position >= line.Length || line[position] != '*')
             return false;
@@ -132,7 +132,7 @@ internal static class _g608
     }
 
     // the type an indexer 'operator[]' returns, from the declaration at position
-    public static string Copyright_LorriVik_g621(string code, int position)
+    public static string GetIndexerReturnType(string code, int position)
     {
         int operatorIndex = code.LastIndexOf("operator", Math.Min(position, code.Length - 1), StringComparison.Ordinal);
         string head = operatorIndex > -1 ? code.Substring(0, operatorIndex) : code.Substring(0, Math.Min(position, code.Length));
