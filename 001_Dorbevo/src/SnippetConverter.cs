@@ -41,7 +41,7 @@ internal static class SnippetConverter {
 
         if (string.IsNullOrWhiteSpace(sourceCode)) {
             if (!silent) { // Still on the main form.
-                await Dorbevo.UserInterface.ShowInformation($"Enter some {_g78._g105} code to convert.");
+                await Dorbevo.UserInterface.ShowInformation($"Enter some {ConverterLanguages.SourceLanguageName} code to convert.");
                 Dorbevo.UserInterface.MainWindow.FocusOnSnippetSource();
             }
             return null;

@@ -9,7 +9,7 @@ internal static class ConsoleFolderConversion
     {
         if (sourceFolder.Length == 0 || !Directory.Exists(sourceFolder))
         {
-            Console.WriteLine("The " + _g78._g105 + " source folder specified was not found.");
+            Console.WriteLine("The " + ConverterLanguages.SourceLanguageName + " source folder specified was not found.");
             return false;
         }
 
@@ -33,7 +33,7 @@ internal static class ConsoleFolderConversion
 
         if (files.Count == 0)
         {
-            Console.WriteLine("No " + _g78._g105 + " source files were found in the folder specified.");
+            Console.WriteLine("No " + ConverterLanguages.SourceLanguageName + " source files were found in the folder specified.");
             return false;
         }
 

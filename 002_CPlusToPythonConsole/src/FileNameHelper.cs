@@ -8,10 +8,10 @@ internal static class FileNameHelper
         var dotIndex = name.LastIndexOf('.');
         if (dotIndex > -1)
         {
-            var sameName = name.Substring(0, dotIndex) + _g78._g108;
+            var sameName = name.Substring(0, dotIndex) + ConverterLanguages.TargetLanguageExtension;
             if (existingNames.Contains(sameName))
             {
-                name += _g78._g108;
+                name += ConverterLanguages.TargetLanguageExtension;
             }
             else
             {

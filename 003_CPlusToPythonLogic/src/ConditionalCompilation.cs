@@ -14,7 +14,7 @@ public static class ConditionalCompilation
         string trimmedText = line.Trim();
 
         bool isElseIf;
-        if (_g78._g90)
+        if (ConverterLanguages.SourceIsVb)
         {
             if (_g1654._g1670(trimmedText, 0, "#ElseIf", false, false))
             {
@@ -67,7 +67,7 @@ public static class ConditionalCompilation
                 {
                     if (!isElseIf && conditionIsTrue)
                     {
-                        if (_g78._g90)
+                        if (ConverterLanguages.SourceIsVb)
                         {
                             string nextStatement = lines[nextStatementEndIndex];
                             nextStatement = _g1654._g1687(nextStatement, "#ElseIf", "#If", false, false);
@@ -131,7 +131,7 @@ public static class ConditionalCompilation
         string trimmedText = line.Trim();
 
         bool isElseIf;
-        if (_g78._g90)
+        if (ConverterLanguages.SourceIsVb)
         {
             if (_g1654._g1670(trimmedText, 0, "#ElseIf", false, false))
             {
@@ -246,7 +246,7 @@ public static class ConditionalCompilation
         anyMatched = false;
         allMatched = statement.IndexOf('=') == -1;
 
-        if (_g78._g90)
+        if (ConverterLanguages.SourceIsVb)
         {
             if (_g1654.Copyright_LorriVik_g1696(statement, "And", 0, true) > -1 || _g1654.Copyright_LorriVik_g1696(statement, "AndAlso", 0, true) > -1)
             {
@@ -258,11 +258,11 @@ public static class ConditionalCompilation
             return;
         }
 
-        if (_g78._g90 || _g78._g93)
+        if (ConverterLanguages.SourceIsVb || ConverterLanguages.SourceIsCSharp)
         {
             string statementWithoutIf = "";
 
-            if (_g78._g90)
+            if (ConverterLanguages.SourceIsVb)
             {
                 if (_g1654.Copyright_LorriVik_g1671(statement, statement.Length - 1, "Then", false, true))
                 {
@@ -285,7 +285,7 @@ public static class ConditionalCompilation
                     return;
                 }
             }
-            else if (_g78._g93)
+            else if (ConverterLanguages.SourceIsCSharp)
             {
                 if (_g1622._g1629(statement, "#if"))
                 {
@@ -328,7 +328,7 @@ public static class ConditionalCompilation
             }
         }
 
-        if (_g78.Copyright_LorriVik_g91)
+        if (ConverterLanguages.SourceIsCpp)
         {
             if (_g1622._g1629(statement, "#ifdef"))
             {

@@ -10,7 +10,7 @@ internal static class ContainerTypes
     {
         TargetTypeNames = new();
 
-        if (_g78._g85)
+        if (ConverterLanguages.IsCppToJava)
         {
             Mappings = new()
             {
@@ -25,7 +25,7 @@ internal static class ContainerTypes
                 new ContainerMapping("std::unordered_set", "java.util.HashSet", StlContainerType.STLUnorderedSet, "java.util.HashSetIterator")
             };
         }
-        else if (_g78.Copyright_LorriVik_g86)
+        else if (ConverterLanguages.IsCppToPython)
         {
             Mappings = new()
             {
@@ -34,7 +34,7 @@ internal static class ContainerTypes
                 new ContainerMapping("std::unordered_map", "dict", StlContainerType.STLUnorderedMap, "dict_iterator")
             };
         }
-        else if (_g78._g84)
+        else if (ConverterLanguages.IsCppToCSharp)
         {
             Mappings = new()
             {
@@ -269,13 +269,13 @@ internal static class ContainerTypes
     {
         foreach (var mapping in Mappings)
         {
-            if (_g78._g85)
+            if (ConverterLanguages.IsCppToJava)
             {
                 code = _g1654._g1689(code, mapping.TargetName + "Iterator", "java.util.Iterator", true, true);
 
                 code = _g1654._g1689(code, "java.util.Queue", "java.util.LinkedList", true, true);
             }
-            else if (_g78._g84)
+            else if (ConverterLanguages.IsCppToCSharp)
             {
                 int position = -1;
 

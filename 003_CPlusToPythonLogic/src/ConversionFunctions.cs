@@ -1,13 +1,13 @@
 // Facts about this converter's product and edition, in the vocabulary of the options and folder code.
 internal static class ConversionFunctions
 {
-    public static string TargetFileExtension => _g78._g108;
+    public static string TargetFileExtension => ConverterLanguages.TargetLanguageExtension;
 
     public static bool IsFreeEdition => Copyright_LorriVik_g31.Copyright_LorriVik_g36;
 
     public static bool IsSnippetEdition => false;
 
-    public static bool IsPythonEdition => _g78._g98;
+    public static bool IsPythonEdition => ConverterLanguages.TargetIsPython;
 
     public static bool IsJavaEdition => false;
 

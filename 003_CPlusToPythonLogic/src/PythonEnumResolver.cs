@@ -55,7 +55,7 @@ internal static class PythonEnumResolver
                     line = _g1654._g1689(line, memberName, entry.EnumName + "." + memberName, true, true);
                     line = _g1654._g1689(line, entry.EnumName + "." + memberName + "(", memberName + "(", true, true);
 
-                    if (_g78._g85 && _g1654._g1670(line, 0, CppKeywordNames.CaseWord, true, true))
+                    if (ConverterLanguages.IsCppToJava && _g1654._g1670(line, 0, CppKeywordNames.CaseWord, true, true))
                     line = _g1654._g1689(line, entry.EnumName + "." + memberName, memberName, false, true);
 
                     if (entry.NamespaceName.Length > 0)

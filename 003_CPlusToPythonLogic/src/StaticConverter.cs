@@ -280,7 +280,7 @@ internal static class ArrayConversion
             return true;
         }
 
-        if (BasicTypeRules.GetBasicType(typeName) != BasicValueType.String && !(_g78._g85 && ExpressionHelper.IsJavaCollectionType(typeName)) && !(_g78.Copyright_LorriVik_g86 && ExpressionHelper.IsPythonCollectionType(typeName)) && !(_g78._g84 && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
+        if (BasicTypeRules.GetBasicType(typeName) != BasicValueType.String && !(ConverterLanguages.IsCppToJava && ExpressionHelper.IsJavaCollectionType(typeName)) && !(ConverterLanguages.IsCppToPython && ExpressionHelper.IsPythonCollectionType(typeName)) && !(ConverterLanguages.IsCppToCSharp && ExpressionHelper.IsDotNetCollectionType(typeName)) && !HasClassFlag(typeName))
         {
             List<string> indexedLines = [];
             FollowingLineSearch.CollectFollowingLinesContaining(lines, name + "[", lineIndex + 1, false, false, indexedLines);
@@ -472,7 +472,7 @@ internal static class CastConversion
 
     static CastConversion()
     {
-        if (_g78._g85) // Java
+        if (ConverterLanguages.IsCppToJava) // Java
         {
             const int count = 10;
             List<string> types = new(count);
@@ -500,7 +500,7 @@ internal static class CastConversion
             span[index] = "String";
             CastTypes = types;
         }
-        else if (_g78.Copyright_LorriVik_g86) // Python
+        else if (ConverterLanguages.IsCppToPython) // Python
         {
             const int count = 9;
             List<string> types = new(count);
@@ -526,7 +526,7 @@ internal static class CastConversion
             span[index] = "String";
             CastTypes = types;
         }
-        else if (_g78._g84) // C#
+        else if (ConverterLanguages.IsCppToCSharp) // C#
         {
             const int count = 15;
             List<string> types = new(count);
@@ -703,7 +703,7 @@ internal static class CastConversion
             {
                 argument = argument.TrimStart(['&', ' ']);
             }
-            if (_g78._g84)
+            if (ConverterLanguages.IsCppToCSharp)
             {
                 line = _g1622._g1627(line, castPos, argClose - castPos + 1, argument + " as " + targetType);
                 line = _g1654._g1687(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
@@ -715,7 +715,7 @@ internal static class CastConversion
                 line = _g1654._g1687(line, argument + " as " + targetType + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " is " + targetType + ")", false, true);
                 line = _g1654._g1687(line, argument + " as " + targetType + " == 0", "!(" + argument + " is " + targetType + ")", false, true);
             }
-            else if (_g78._g85)
+            else if (ConverterLanguages.IsCppToJava)
             {
                 string conditional = argument + " instanceof " + targetType + " ? (" + targetType + ")" + argument + " : null";
                 line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
@@ -728,7 +728,7 @@ internal static class CastConversion
                 line = _g1654._g1687(line, conditional + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " instanceof " + targetType + ")", false, true);
                 line = _g1654._g1687(line, conditional + " == 0", "!(" + argument + " instanceof " + targetType + ")", false, true);
             }
-            else if (_g78.Copyright_LorriVik_g86)
+            else if (ConverterLanguages.IsCppToPython)
             {
                 string conditional = "(" + targetType + ")" + argument + " if isinstance(" + argument + ", " + targetType + ") else " + CppKeywordNames.TargetNullLiteral;
                 if (_g1654._g1709(line, argClose + 1) == '.')
@@ -864,11 +864,11 @@ internal static class CastConversion
             }
             if (castText.EndsWith('*') && DeclarationTypes.IsStringCharPointerType(typeName))
             {
-                if (_g78._g84 || _g78.Copyright_LorriVik_g86)
+                if (ConverterLanguages.IsCppToCSharp || ConverterLanguages.IsCppToPython)
                 {
                     line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(string)");
                 }
-                else if (_g78._g85)
+                else if (ConverterLanguages.IsCppToJava)
                 {
                     line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(String)");
                 }

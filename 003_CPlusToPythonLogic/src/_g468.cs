@@ -201,7 +201,7 @@ public static partial class _g468
 				ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
 			if (line.Copyright_LorriVik_g1696("__FUNCTION__", 0, true) > -1)
 			{
-				if (_g78._g84)
+				if (ConverterLanguages.IsCppToCSharp)
 					line = line._g1689("__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
 				else
 					ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
@@ -366,7 +366,7 @@ public static partial class _g468
 						ConversionProgress.AddConverterComment(ConversionIssueKind.NoNeedToExportTemplateClasses);
 					return;
 				}
-				if (kind == "dllimport" && !_g78.Copyright_LorriVik_g86)
+				if (kind == "dllimport" && !ConverterLanguages.IsCppToPython)
 				{
 					if (line.EndsWith(';'))
 					{
@@ -381,7 +381,7 @@ public static partial class _g468
 						}
 					}
 				}
-				else if (kind == "deprecated" && !_g78.Copyright_LorriVik_g86)
+				else if (kind == "deprecated" && !ConverterLanguages.IsCppToPython)
 				{
 					handled = true;
 					string message;

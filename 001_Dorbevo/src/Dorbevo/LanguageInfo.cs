@@ -5,6 +5,6 @@ namespace Dorbevo
     {
         public static string TargetLanguageName => "Python";
 
-        public static string TargetExtension => _g78._g108;
+        public static string TargetExtension => ConverterLanguages.TargetLanguageExtension;
     }
 }

@@ -62,8 +62,8 @@ partial class winMain
         FilePickerSaveOptions options = new FilePickerSaveOptions
         {
             Title = "Save Converted Code",
-            SuggestedFileName = suggestedName + _g78._g108,
-            DefaultExtension = _g78._g108,
+            SuggestedFileName = suggestedName + ConverterLanguages.TargetLanguageExtension,
+            DefaultExtension = ConverterLanguages.TargetLanguageExtension,
             SuggestedStartLocation = await FolderOrNull( BrowserPersistence.LastSaveSnippetDir )
         };
         IStorageFile file = await StorageProvider.SaveFilePickerAsync( options );

@@ -91,7 +91,7 @@ partial class winMain
 
     private async void cmdBrowseSource_Click( object sender, RoutedEventArgs e )
     {
-        string folder = await PickFolder( "Select the " + _g78._g105 + " Source Folder", SourceFolder );
+        string folder = await PickFolder( "Select the " + ConverterLanguages.SourceLanguageName + " Source Folder", SourceFolder );
         if (folder != null)
         {
             txtSourceFolder.Text = folder;
@@ -126,7 +126,7 @@ partial class winMain
             return;
         }
 
-        List<string> files = new List<string>( Directory.GetFiles( target, "*" + _g78._g108, SearchOption.AllDirectories ) );
+        List<string> files = new List<string>( Directory.GetFiles( target, "*" + ConverterLanguages.TargetLanguageExtension, SearchOption.AllDirectories ) );
         MessagesViewModel viewModel = new MessagesViewModel( files, out bool noMessages );
         if (noMessages)
         {

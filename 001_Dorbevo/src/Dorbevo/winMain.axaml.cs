@@ -124,7 +124,7 @@ partial class winMain : Window
         {
             Title = "Insert File",
             AllowMultiple = false,
-            FileTypeFilter = new[] { new FilePickerFileType( _g78._g105 + " Files" ) { Patterns = patterns }, FilePickerFileTypes.All },
+            FileTypeFilter = new[] { new FilePickerFileType( ConverterLanguages.SourceLanguageName + " Files" ) { Patterns = patterns }, FilePickerFileTypes.All },
             SuggestedStartLocation = await FolderOrNull( FolderPersistence.LastCppFileDir )
         };
         IReadOnlyList<IStorageFile> files = await StorageProvider.OpenFilePickerAsync( options );
@@ -264,7 +264,7 @@ partial class winMain : Window
 
     private async void mnuLicense_Click( object sender, RoutedEventArgs e )
     {
-        await new winHelp( "License Agreement", EUAText.LicenseText( _g78._g105, "Python" ) ).ShowDialog( this );
+        await new winHelp( "License Agreement", EUAText.LicenseText( ConverterLanguages.SourceLanguageName, "Python" ) ).ShowDialog( this );
     }
 
     private async void mnuAbout_Click( object sender, RoutedEventArgs e )

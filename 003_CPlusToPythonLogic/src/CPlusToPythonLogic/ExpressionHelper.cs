@@ -86,7 +86,7 @@ namespace CPlusToPythonLogic
         {
             UnaryOperators.AddRange(new List<string>() { "!", "~", "++", "--" });
             MultiplicativeOperators.AddRange(UnaryOperators);
-            if (_g78._g90)
+            if (ConverterLanguages.SourceIsVb)
             {
                 MultiplicativeOperators.AddRange(new List<string>() { "*", "/" });
             }
@@ -98,26 +98,26 @@ namespace CPlusToPythonLogic
             AdditiveOperators.AddRange(new List<string>() { "+", "-" });
             ShiftOperators.AddRange(AdditiveOperators);
             ShiftOperators.AddRange(new List<string>() { "<<", ">>" });
-            if (_g78._g92 || _g78._g93)
+            if (ConverterLanguages.SourceIsJava || ConverterLanguages.SourceIsCSharp)
             {
                 ShiftOperators.Add(">>>");
             }
             RelationalOperators.AddRange(ShiftOperators);
             RelationalOperators.AddRange(
             new List<string>() { "<", "<=", ">", ">=" });
-            if (_g78._g98)
+            if (ConverterLanguages.TargetIsPython)
             {
                 RelationalOperators.AddRange(new List<string>() { "in", "not in", "is not" });
             }
-            if (_g78._g102 || _g78._g98)
+            if (ConverterLanguages.TargetHasIsAs || ConverterLanguages.TargetIsPython)
             {
                 RelationalOperators.Add("is");
             }
-            if (_g78._g102)
+            if (ConverterLanguages.TargetHasIsAs)
             {
                 RelationalOperators.Add("as");
             }
-            if (_g78.Copyright_LorriVik_g101)
+            if (ConverterLanguages.TargetHasInstanceof)
             {
                 RelationalOperators.Add("instanceof");
             }
@@ -413,7 +413,7 @@ namespace CPlusToPythonLogic
                     continue;
                 }
                 if (c == '(' || c == '[' ||
-                    c == '"' || (c == '{' && _g78._g93))
+                    c == '"' || (c == '{' && ConverterLanguages.SourceIsCSharp))
                 {
                     if (c == '(' || c == '[' || c == '{')
                     {
@@ -682,7 +682,7 @@ namespace CPlusToPythonLogic
             closeIndex = name.LastIndexOf('>');
             if (closeIndex > 0)
             {
-                if (!_g78._g100 || name[closeIndex - 1] != '-')
+                if (!ConverterLanguages.SourceHasArrowOperator || name[closeIndex - 1] != '-')
                 {
                     int openIndex = _g132.Copyright_LorriVik_g156(name, closeIndex);
                     if (openIndex > -1)
@@ -1001,9 +1001,9 @@ namespace CPlusToPythonLogic
                         if (values.Count > 1)
                         {
                             if (_g1654._g1670(values[0], 0, CppReservedWords.NewReservedWord + " ", true, true) ||
-                                (_g78._g80 && (_g1654.Copyright_LorriVik_g1671(line, openIndex - 1, "With", true, true) ||
+                                (ConverterLanguages._g80 && (_g1654.Copyright_LorriVik_g1671(line, openIndex - 1, "With", true, true) ||
                                 _g1654._g1693(values[0], '=', 0) > -1) ||
-                                _g78._g79 && _g1654._g1693(values[0], '=', 0) > -1))
+                                ConverterLanguages._g79 && _g1654._g1693(values[0], '=', 0) > -1))
                             {
                                 string rest = line.Substring(closeIndex).TrimStart();
                                 string indent = _g1654._g1665(line);
@@ -1087,7 +1087,7 @@ namespace CPlusToPythonLogic
                 else if (matchAtStart)
                 {
                     if (_g1654._g1670(line, 0, token,
-                        false, !_g78._g90))
+                        false, !ConverterLanguages.SourceIsVb))
                     {
                         foundIndex = i;
                         return true;
@@ -1096,7 +1096,7 @@ namespace CPlusToPythonLogic
                 else
                 {
                     if (_g1654._g1693(line, token, 0,
-                        !_g78._g90) > -1)
+                        !ConverterLanguages.SourceIsVb) > -1)
                     {
                         foundIndex = i;
                         return true;
@@ -3070,7 +3070,7 @@ namespace CPlusToPythonLogic
             separator = _g1654._g1709(rest, variableName.Length);
             // Look for the separator that follows a variable name.
             if (separator == '=' ||
-                (_g78._g94 && separator == 0) || (!_g78._g94 && separator == ';') ||
+                (ConverterLanguages.TargetIsVb && separator == 0) || (!ConverterLanguages.TargetIsVb && separator == ';') ||
                 separator == ',' || separator == '(' || separator == '[')
             {
                 return true;
@@ -3085,9 +3085,9 @@ namespace CPlusToPythonLogic
             if (_g1654._g1670(line, 0, "goto", false, true) ||
                 _g1654._g1670(line, 0, "throw", false, true) || _g1654._g1670(line, 0, "await", false, true) ||
                 _g1654._g1670(line, 0, "return", false, true) ||
-                _g78._g94 && _g1654._g1670(line, 0, "Return", false, true) ||
+                ConverterLanguages.TargetIsVb && _g1654._g1670(line, 0, "Return", false, true) ||
                 _g1654._g1670(line, 0, "yield", false, true) ||
-                (_g78._g95 && _g1654._g1670(line, 0, "delete", false, true)))
+                (ConverterLanguages.TargetIsCpp && _g1654._g1670(line, 0, "delete", false, true)))
             {
                 return false;
             }
@@ -3653,23 +3653,23 @@ namespace CPlusToPythonLogic
             {
                 // Store the returned value in a variable and return it after the inserted code.
                 string variableName = OutputFormatting.SwitchValueVariable;
-                if (_g78._g97)
+                if (ConverterLanguages.TargetIsCSharp)
                 {
                     line = _g1654._g1665(line) + "var " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
-                else if (_g78.Copyright_LorriVik_g96)
+                else if (ConverterLanguages.TargetIsJava)
                 {
                     line = _g1654._g1665(line) + "var " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
-                else if (_g78._g95)
+                else if (ConverterLanguages.TargetIsCpp)
                 {
                     line = _g1654._g1665(line) + "auto " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
-                else if (_g78._g94)
+                else if (ConverterLanguages.TargetIsVb)
                 {
                     line = _g1654._g1665(line) + "Dim " + variableName + " = " + trimmed.Substring("Return".Length).TrimStart();
                 }
-                else if (_g78._g98)
+                else if (ConverterLanguages.TargetIsPython)
                 {
                     line = _g1654._g1665(line) + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
@@ -3962,9 +3962,9 @@ namespace CPlusToPythonLogic
                                 if (IdentifierScanner.IsLetterChar(c))
                                 {
                                     // Allow literal suffixes.
-                                    if (!isHex && (c == 'f' || c == 'F' || (_g78.Copyright_LorriVik_g91 && (c == 'd' || c == 'D'))) ||
+                                    if (!isHex && (c == 'f' || c == 'F' || (ConverterLanguages.SourceIsCpp && (c == 'd' || c == 'D'))) ||
                                         (c == 'l' || c == 'L' || c == 'u' || c == 'U') ||
-                                        (_g78._g84 && !isHex && (c == 'm' || c == 'M')))
+                                        (ConverterLanguages.IsCppToCSharp && !isHex && (c == 'm' || c == 'M')))
                                     {
                                         break;
                                     }

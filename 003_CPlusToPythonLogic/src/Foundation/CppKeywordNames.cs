@@ -8,5 +8,5 @@ internal static class CppKeywordNames
         StaticWord = "static", EnumWord = "enum";
 
     // null as the target language writes it
-    public static string TargetNullLiteral => _g78._g98 ? "None" : "null";
+    public static string TargetNullLiteral => ConverterLanguages.TargetIsPython ? "None" : "null";
 }
