@@ -330,8 +330,8 @@ internal static class CastConverter
             // after a name the parentheses are a call's, after a keyword ('return (int)d', 'and (bool)y') a cast's; a keyword after
             // them ('(a) and b') is not their operand
             if (type.Length == 0 || paren > 0 && TextUtil.IsIdentifierChar(TextUtil.PreviousNonSpaceChar(line, paren - 1))
-                && !_g253.Copyright_LorriVik_g301(IdentifierParser.GetIdentifierBefore(line, paren - 1), false, out _) || start >= line.Length
-                || _g253.Copyright_LorriVik_g301(IdentifierParser.ReadIdentifier(line, start), false, out _))
+                && !PythonNameRules.NeedsPythonRename(IdentifierParser.GetIdentifierBefore(line, paren - 1), false, out _) || start >= line.Length
+                || PythonNameRules.NeedsPythonRename(IdentifierParser.ReadIdentifier(line, start), false, out _))
                 continue;
             // a type in parentheses before a name is a cast; before a parenthesis, a type the file or Python knows
             bool isType = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);

@@ -64,7 +64,7 @@ public static class DefineConstantManager
                 if (_g1654._g1693(line, item, 0, true) > -1)
                 {
                     string validName;
-                    if (_g253.Copyright_LorriVik_g301(item, false, out validName))
+                    if (PythonNameRules.NeedsPythonRename(item, false, out validName))
                     {
                         line = _g1654._g1689(line, item, "DefineConstants." + validName, true, true);
                     }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 // Names that cannot stay as they are in Python code.
-internal static class _g253
+internal static class PythonNameRules
 {
     private static readonly HashSet<string> PythonKeywords = new HashSet<string>
     {
@@ -11,7 +11,7 @@ internal static class _g253
     };
 
     // true when name must be renamed for Python; validName is then the name to use
-    public static bool Copyright_LorriVik_g301(string name, bool isTypeName, out string validName)
+    public static bool NeedsPythonRename(string name, bool isTypeName, out string validName)
     {
         validName = PythonKeywords.Contains(name) ? name + "_" : name;
         return validName != name;
