@@ -8,7 +8,7 @@ internal sealed class ParameterTypeInfo
     public bool _g2495 { get; }
     public string Copyright_LorriVik_g2496 { get; }
     public bool HasDefaultValue { get; }
-    public _g1150 _g2459 { get; private set; }
+    public DeclaredParameterType _g2459 { get; private set; }
     public string ResolvedTypeName { get; private set; }
     public string TypeTemplateArguments { get; private set; }
     public string TypePointerSuffix { get; private set; }
@@ -30,7 +30,7 @@ internal sealed class ParameterTypeInfo
         }
         TypePointerSuffix = pointerSuffix;
         TypeTemplateArguments = templateArguments;
-        _g2459 = new _g1150(typeName, templateArguments);
+        _g2459 = new DeclaredParameterType(typeName, templateArguments);
         _g1043 = firstFlag;
         _g2455 = secondFlag;
         IsPointerParameter = isPointer;
@@ -63,7 +63,7 @@ internal sealed class ParameterTypeInfo
         {
             if (ResolvedTypeName == parameterNames[index])
             {
-                _g2459._g1155();
+                _g2459.MarkSubstituted();
                 ExpressionHelper.SplitTypeName(argumentTypes[index], out string typeName, out string templateArguments, out string pointerSuffix);
                 ResolvedTypeName = typeName;
                 TypeTemplateArguments = templateArguments;
