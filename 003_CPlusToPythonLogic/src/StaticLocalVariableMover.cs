@@ -11,7 +11,7 @@ internal static class StaticLocalVariableMover
         string lineWithoutIndent = _g1654._g1665(convertedFile[i]);
         bool inAnonymousType = false;
         System.Collections.Generic.List<string> newLines = new System.Collections.Generic.List<string>();
-        _g124 noneDefState = new _g124();
+        MethodBodyTracker noneDefState = new MethodBodyTracker();
         for (int j = i + 1; j < convertedFile.Count; j++)
         {
             string nextLine = convertedFile[j];
@@ -20,7 +20,7 @@ internal static class StaticLocalVariableMover
                 string inlineComment;
                 _g165._g174(ref nextLine, out inlineComment);
                 bool stop;
-                if (noneDefState._g128(nextLine.Trim(), out stop))
+                if (noneDefState.IsSkippableLine(nextLine.Trim(), out stop))
                 {
                     if (!stop)
                         continue;

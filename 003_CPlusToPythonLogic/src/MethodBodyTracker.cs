@@ -1,11 +1,11 @@
 // Follows the lines of a method body for StaticLocalVariableMover: lines that only open or close braces, and the
 // lines before the body opens, are skipped; the scan stops where the body closes.
-internal sealed class _g124
+internal sealed class MethodBodyTracker
 {
     private int depth;
     private bool opened;
 
-    public bool _g128(string line, out bool stop)
+    public bool IsSkippableLine(string line, out bool stop)
     {
         stop = false;
         string code = line;
