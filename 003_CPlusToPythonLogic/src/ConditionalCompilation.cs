@@ -379,7 +379,7 @@ public static class ConditionalCompilation
                     if (_g1654._g1709(statement, index + "defined".Length) == '(')
                     {
                         int closeParenIndex = statement.IndexOf('(', index + "defined".Length);
-                        symbol = _g132._g134(statement, closeParenIndex);
+                        symbol = BracketMatching.TextInsideBrackets(statement, closeParenIndex);
 
                     }
                     else

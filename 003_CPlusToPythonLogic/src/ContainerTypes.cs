@@ -108,7 +108,7 @@ internal static class ContainerTypes
                 }
 
                 int openAngle = code.IndexOf('<', position);
-                int closeAngle = _g132._g155(code, openAngle);
+                int closeAngle = BracketMatching.ClosingAngleBracketIndex(code, openAngle);
 
                 if (closeAngle > -1)
                 {
@@ -138,7 +138,7 @@ internal static class ContainerTypes
 
                     if (isIterator)
                     {
-                        string typeArguments = _g132._g133(code, openAngle);
+                        string typeArguments = BracketMatching.TrimmedTextInsideBrackets(code, openAngle);
                         string replacement = mapping.IteratorName + "<" + typeArguments + ">";
 
                         code = _g1622._g1627(code, position, 1 + end - position, replacement);
@@ -289,7 +289,7 @@ internal static class ContainerTypes
                     if (_g1654._g1709(code, position + mapping.IteratorName.Length) == '<')
                     {
                         int openAngle = code.IndexOf('<', position);
-                        int closeAngle = _g132._g155(code, openAngle);
+                        int closeAngle = BracketMatching.ClosingAngleBracketIndex(code, openAngle);
                         string typeArguments = code[openAngle..(1 + closeAngle)];
 
                         code = _g1622._g1627(code, position, 1 + closeAngle - position, mapping.TargetName + typeArguments + ".Enumerator");

@@ -207,7 +207,7 @@ internal static class DeclarationConverter
         made = after.StartsWith('=') ? after.Substring(1).Trim() : after;
         if (made.StartsWith(type + "(") || made.StartsWith(type + "{"))
             made = made.Substring(type.Length);
-        if (!made.StartsWith('(') && !made.StartsWith('{') || _g132._g137(made, 0) != made.Length - 1 || TextUtil.SplitTopLevel(made.Substring(1, made.Length - 2), ',', true).Count > 1)
+        if (!made.StartsWith('(') && !made.StartsWith('{') || BracketMatching.ClosingBracketIndex(made, 0) != made.Length - 1 || TextUtil.SplitTopLevel(made.Substring(1, made.Length - 2), ',', true).Count > 1)
             return false;
         made = made.Substring(1, made.Length - 2).Trim();
         made = made.Length > 0 ? " = " + made : "";
@@ -336,13 +336,13 @@ internal static class CastConverter
             // a type in parentheses before a name is a cast; before a parenthesis, a type the file or Python knows
             bool isType = PythonTypeNames.DefaultValues.ContainsKey(type) || TypeCache.IsType(type);
             if (!(TextUtil.IsIdentifierChar(line[start]) && (isType || !char.IsDigit(type[0]) && System.Linq.Enumerable.All(type, c => TextUtil.IsIdentifierChar(c) || c is '.' or ':'))
-                || line[start] == '(' && isType && _g132._g137(line, start) > -1))
+                || line[start] == '(' && isType && BracketMatching.ClosingBracketIndex(line, start) > -1))
                 continue;
-            string operand = line[start] == '(' ? line.Substring(start, _g132._g137(line, start) + 1 - start) : IdentifierParser.ReadIdentifier(line, start);
+            string operand = line[start] == '(' ? line.Substring(start, BracketMatching.ClosingBracketIndex(line, start) + 1 - start) : IdentifierParser.ReadIdentifier(line, start);
             // after a name, the cast takes its calls, indexes and members too ('(int)v.size()', '(float)a[i]', '(int)f(x)')
             for (int end = start + operand.Length; !operand.StartsWith('(') && end < line.Length; end = start + operand.Length)
             {
-                int last = line[end] is '(' or '[' ? _g132._g137(line, end) : line[end] == '.' ? end + IdentifierParser.ReadIdentifier(line, end + 1).Length : -1;
+                int last = line[end] is '(' or '[' ? BracketMatching.ClosingBracketIndex(line, end) : line[end] == '.' ? end + IdentifierParser.ReadIdentifier(line, end + 1).Length : -1;
                 if (last <= end)
                     break;
                 operand = line.Substring(start, last + 1 - start);

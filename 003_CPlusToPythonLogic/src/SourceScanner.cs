@@ -143,7 +143,7 @@ internal static class SourceScanner
     private static bool IsClassTemplateMember(ref string text)
     {
         int close = text.IndexOf(">::");
-        int open = close > 0 ? _g132.Copyright_LorriVik_g156(text, close) : -1;
+        int open = close > 0 ? BracketMatching.OpeningAngleBracketIndex(text, close) : -1;
         if (open < 1 || !TypeCache.IsType(IdentifierParser.GetIdentifierBefore(text, open - 1)))
             return false;
         text = text.Remove(open, close - open + 1);

@@ -42,15 +42,15 @@ internal static class ArrayConversion
         {
             return;
         }
-        if (_g132._g144(declaration, lastBracket, BracketShape.Round))
+        if (BracketMatching.IsInsideBracket(declaration, lastBracket, BracketShape.Round))
         {
             return;
         }
-        if (_g132._g144(declaration, lastBracket, BracketShape.Angle))
+        if (BracketMatching.IsInsideBracket(declaration, lastBracket, BracketShape.Angle))
         {
             return;
         }
-        int firstBracket = _g132._g143(declaration, lastBracket);
+        int firstBracket = BracketMatching.BracketChainStart(declaration, lastBracket);
         if (firstBracket == -1)
         {
             return;
@@ -81,7 +81,7 @@ internal static class ArrayConversion
             {
                 return;
             }
-            int bracketEnd = _g132._g137(line, bracketStart);
+            int bracketEnd = BracketMatching.ClosingBracketIndex(line, bracketStart);
             if (bracketEnd == -1)
             {
                 return;
@@ -103,7 +103,7 @@ internal static class ArrayConversion
                 if (_g1654.Copyright_LorriVik_g1711(line, bracketStart - 1) == '>')
                 {
                     int angleClose = line.LastIndexOf('>', bracketStart - 1);
-                    int angleOpen = _g132.Copyright_LorriVik_g156(line, angleClose);
+                    int angleOpen = BracketMatching.OpeningAngleBracketIndex(line, angleClose);
                     if (angleOpen == -1)
                     {
                         return;
@@ -128,7 +128,7 @@ internal static class ArrayConversion
                     if (_g1654.Copyright_LorriVik_g1671(line, newPos - 1, TempNullArrayMarker + "(", false, true))
                     {
                         int markerEnd = newPos - 1;
-                        int markerClose = _g132._g137(line, markerEnd);
+                        int markerClose = BracketMatching.ClosingBracketIndex(line, markerEnd);
                         line = line.Remove(markerClose, 1);
                         int markerPos = _g1622._g1638(line, TempNullArrayMarker, newPos - 1);
                         line = line.Remove(markerPos, (TempNullArrayMarker + "(").Length);
@@ -137,14 +137,14 @@ internal static class ArrayConversion
                     {
                         if (pointerCount == 0)
                         {
-                            if (bracketEnd == _g132._g153(line, bracketStart))
+                            if (bracketEnd == BracketMatching.ClosingSquareBracketIndex(line, bracketStart))
                             {
                                 BasicTypeRules.GetBasicType(typeName);
                                 if (!DeclarationTypes.IsCharType(typeName))
                                 {
                                     int sizeOpen = line.IndexOf('[', newPos);
-                                    int sizeClose = _g132._g137(line, sizeOpen);
-                                    string sizeText = _g132._g134(line, sizeOpen, sizeClose);
+                                    int sizeClose = BracketMatching.ClosingBracketIndex(line, sizeOpen);
+                                    string sizeText = BracketMatching.TextInsideBrackets(line, sizeOpen, sizeClose);
                                     if (sizeText.Length != 0)
                                     {
                                         string defaultValue;
@@ -169,7 +169,7 @@ internal static class ArrayConversion
                                 bracketStart = bracketStart - 1;
                                 bracketEnd = bracketEnd - 1;
                             }
-                            if (_g132._g133(line, bracketStart, bracketEnd).IndexOf(',') <= -1)
+                            if (BracketMatching.TrimmedTextInsideBrackets(line, bracketStart, bracketEnd).IndexOf(',') <= -1)
                             {
                                 line = line.Insert(bracketEnd + 1, _g1654._g1715(pointerCount - 1, "[]"));
                             }
@@ -219,10 +219,10 @@ internal static class ArrayConversion
                 if (_g1654._g1709(declaration, afterEquals) == '{')
                 {
                     int braceOpen = declaration.IndexOf('{', afterEquals);
-                    int braceClose = _g132._g137(declaration, braceOpen);
+                    int braceClose = BracketMatching.ClosingBracketIndex(declaration, braceOpen);
                     if (braceClose > -1)
                     {
-                        string initializer = _g132._g134(declaration, braceOpen, braceClose);
+                        string initializer = BracketMatching.TextInsideBrackets(declaration, braceOpen, braceClose);
                         if (initializer.Length > 0)
                         {
                             string firstItem = _g1654._g1690(initializer, ',', false)[0];
@@ -255,7 +255,7 @@ internal static class ArrayConversion
                         if (_g1622._g1629(allocation, typeName + "[") || _g1622._g1629(allocation, typeName + " ["))
                         {
                             int allocationBracket = allocation.IndexOf('[');
-                            rank = _g132._g145(allocation, allocationBracket);
+                            rank = BracketMatching.BracketGroupCount(allocation, allocationBracket);
                             if (rank > 0)
                             {
                                 return true;
@@ -293,7 +293,7 @@ internal static class ArrayConversion
                     namePos = _g1654._g1693(indexedLine, name + " [", 0, true);
                 }
                 int indexOpen = indexedLine.IndexOf('[', namePos);
-                int indexClose = _g132._g137(indexedLine, indexOpen);
+                int indexClose = BracketMatching.ClosingBracketIndex(indexedLine, indexOpen);
                 if (indexClose == -1)
                 {
                     return false;
@@ -316,7 +316,7 @@ internal static class ArrayConversion
                         }
                     }
                 }
-                int lineRank = _g132._g145(indexedLine, indexOpen);
+                int lineRank = BracketMatching.BracketGroupCount(indexedLine, indexOpen);
                 if (lineRank > rank)
                 {
                     rank = lineRank;
@@ -346,7 +346,7 @@ internal static class ArrayConversion
                     if (assignmentPos > -1)
                     {
                         int allocationBracket = assignmentLine.IndexOf('[', assignmentPos);
-                        rank = _g132._g145(assignmentLine, allocationBracket);
+                        rank = BracketMatching.BracketGroupCount(assignmentLine, allocationBracket);
                         if (rank > 0)
                         {
                             return true;
@@ -360,7 +360,7 @@ internal static class ArrayConversion
                     if (_g1654._g1709(assignmentLine, starPos + starCount) == '[')
                     {
                         int allocationBracket = assignmentLine.IndexOf('[', starPos + starCount);
-                        int bracketRank = _g132._g145(assignmentLine, allocationBracket);
+                        int bracketRank = BracketMatching.BracketGroupCount(assignmentLine, allocationBracket);
                         if (bracketRank > 0)
                         {
                             rank = starCount + bracketRank;
@@ -413,7 +413,7 @@ internal static class AttributeConversion
     public static void RemoveBrackets(ref string line)
     {
         int bracketOpen = line.IndexOf('[');
-        int bracketClose = _g132._g153(line, bracketOpen);
+        int bracketClose = BracketMatching.ClosingSquareBracketIndex(line, bracketOpen);
         line = line.Substring(0, bracketOpen) + line.Substring(bracketClose + 1).TrimStart();
     }
 
@@ -428,7 +428,7 @@ internal static class AttributeConversion
             {
                 return;
             }
-            int bracketClose = _g132._g137(line, bracketOpen);
+            int bracketClose = BracketMatching.ClosingBracketIndex(line, bracketOpen);
             if (bracketClose == -1)
             {
                 return;
@@ -592,10 +592,10 @@ internal static class CastConversion
                     continue;
                 }
                 int argOpen = castPos + castType.Length;
-                int argClose = _g132._g137(line, argOpen);
+                int argClose = BracketMatching.ClosingBracketIndex(line, argOpen);
                 if (argClose > -1)
                 {
-                    string argument = _g132._g134(line, argOpen, argClose);
+                    string argument = BracketMatching.TextInsideBrackets(line, argOpen, argClose);
                     if (argument.Length == 0 || argument == "*")
                     {
                         continue;
@@ -634,10 +634,10 @@ internal static class CastConversion
             {
                 return;
             }
-            int closeParen = _g132._g137(line, openParen);
+            int closeParen = BracketMatching.ClosingBracketIndex(line, openParen);
             if (closeParen > -1)
             {
-                string inner = _g132._g134(line, openParen, closeParen);
+                string inner = BracketMatching.TextInsideBrackets(line, openParen, closeParen);
                 if (inner.Length > 0 && _g1654._g1690(inner, ',', false).Count == 1 && DeclarationRegistry.CurrentInstance.IsQualifiedDeclaredType(inner))
                 {
                     inner = inner.Replace(".", "::");
@@ -672,12 +672,12 @@ internal static class CastConversion
             {
                 continue;
             }
-            int angleClose = _g132._g155(line, angleOpen);
+            int angleClose = BracketMatching.ClosingAngleBracketIndex(line, angleOpen);
             if (angleClose == -1)
             {
                 continue;
             }
-            string targetType = _g132._g134(line, angleOpen, angleClose);
+            string targetType = BracketMatching.TextInsideBrackets(line, angleOpen, angleClose);
             bool isPointer;
             if (targetType.EndsWith('*'))
             {
@@ -693,12 +693,12 @@ internal static class CastConversion
             {
                 continue;
             }
-            int argClose = _g132._g137(line, argOpen);
+            int argClose = BracketMatching.ClosingBracketIndex(line, argOpen);
             if (argClose == -1)
             {
                 continue;
             }
-            string argument = _g132._g134(line, argOpen, argClose);
+            string argument = BracketMatching.TextInsideBrackets(line, argOpen, argClose);
             if (isPointer)
             {
                 argument = argument.TrimStart(['&', ' ']);
@@ -752,7 +752,7 @@ internal static class CastConversion
             {
                 return;
             }
-            int closeParen = _g132._g137(line, openParen);
+            int closeParen = BracketMatching.ClosingBracketIndex(line, openParen);
             if (closeParen == -1)
             {
                 return;
@@ -761,7 +761,7 @@ internal static class CastConversion
             {
                 continue;
             }
-            string castText = _g132._g134(line, openParen, closeParen);
+            string castText = BracketMatching.TextInsideBrackets(line, openParen, closeParen);
             if (castText.Length == 0)
             {
                 continue;
@@ -828,7 +828,7 @@ internal static class CastConversion
                                         int outerStar = line.LastIndexOf('*', outerParen - 1);
                                         if (DeclarationTypes.IsDereferenceStar(line, outerStar))
                                         {
-                                            int outerClose = _g132._g137(line, outerParen);
+                                            int outerClose = BracketMatching.ClosingBracketIndex(line, outerParen);
                                             if (outerClose > -1)
                                             {
                                                 castStart = outerStar;
@@ -851,7 +851,7 @@ internal static class CastConversion
                             int outerStar = line.LastIndexOf('*', outerParen - 1);
                             if (DeclarationTypes.IsDereferenceStar(line, outerStar))
                             {
-                                int outerClose = _g132._g137(line, outerParen);
+                                int outerClose = BracketMatching.ClosingBracketIndex(line, outerParen);
                                 if (outerClose > -1)
                                 {
                                     castStart = outerStar;
@@ -895,7 +895,7 @@ internal static class CastConversion
             {
                 continue;
             }
-            int angleClose = _g132._g155(line, angleOpen);
+            int angleClose = BracketMatching.ClosingAngleBracketIndex(line, angleOpen);
             if (angleClose == -1)
             {
                 continue;
@@ -912,12 +912,12 @@ internal static class CastConversion
                 line = line.Remove(ampersandPos, 1);
             }
             targetType = targetType.TrimEnd([' ', '*']);
-            int argClose = _g132._g137(line, argOpen);
+            int argClose = BracketMatching.ClosingBracketIndex(line, argOpen);
             if (argClose == -1)
             {
                 continue;
             }
-            string argument = _g132._g133(line, argOpen, argClose);
+            string argument = BracketMatching.TrimmedTextInsideBrackets(line, argOpen, argClose);
             if (!ExpressionHelper.IsCompoundExpression(argument.TrimStart(['*', ' '])))
             {
                 line = _g1622._g1627(line, argOpen, 1 + argClose - argOpen, argument);

@@ -44,11 +44,11 @@ internal abstract partial class UserTypeInfo : NamedUserType
         if (closeBracket + 1 < code.Length && _g1654._g1709(code, closeBracket + 1) == '(')
         {
             int openParen = code.IndexOf('(', closeBracket + 1);
-            int closeParen = _g132._g137(code, openParen);
+            int closeParen = BracketMatching.ClosingBracketIndex(code, openParen);
 
             if (closeParen > -1)
             {
-                string parameterList = _g132._g134(code, openParen, closeParen);
+                string parameterList = BracketMatching.TextInsideBrackets(code, openParen, closeParen);
 
                 if (parameterList.Length > 0)
                 {

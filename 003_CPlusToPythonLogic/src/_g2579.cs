@@ -91,7 +91,7 @@ internal static class _g2579
 					if (_g1654._g1709(line, equalsIndex + 1) == '{')
 					{
 						int openBraceIndex = line.IndexOf('{', equalsIndex + 1);
-						int closeBraceIndex = _g132._g137(line, openBraceIndex);
+						int closeBraceIndex = BracketMatching.ClosingBracketIndex(line, openBraceIndex);
 						if (closeBraceIndex > -1)
 						{
 							int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
@@ -182,7 +182,7 @@ internal static class _g2579
 						constructorBody.RecordStaticMember(variableName, false, DeclarationSource.UserCode, isPrimaryAccess);
 						return;
 					}
-					if (arrayBrackets.Length > 0 && initializer.StartsWith('{') && _g132._g137(initializer, 0) == initializer.Length - 1)
+					if (arrayBrackets.Length > 0 && initializer.StartsWith('{') && BracketMatching.ClosingBracketIndex(initializer, 0) == initializer.Length - 1)
 					{
 						int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
 						int closeBraceIndex = initializer.Length - 1;
@@ -207,7 +207,7 @@ internal static class _g2579
 					if (_g1654._g1709(line, equalsIndex + 1) == '{')
 					{
 						int openBraceIndex = line.IndexOf('{', equalsIndex + 1);
-						int closeBraceIndex = _g132._g137(line, openBraceIndex);
+						int closeBraceIndex = BracketMatching.ClosingBracketIndex(line, openBraceIndex);
 						if (closeBraceIndex > -1)
 						{
 							int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
@@ -261,7 +261,7 @@ internal static class _g2579
 				else
 				{
 					int parenIndex = declarator.IndexOf('(', afterWordIndex);
-					initializerText = _g132._g134(declarator, parenIndex);
+					initializerText = BracketMatching.TextInsideBrackets(declarator, parenIndex);
 				}
 
 				DeclarationTypes.GetInitializerType(initializerText, out inferredTypeName, out inferredTypeSuffix, out inferredArrayBrackets);
@@ -286,7 +286,7 @@ internal static class _g2579
 
 		if (initializedWithSameType && declarator.EndsWith('>'))
 		{
-			int openAngleIndex = _g132._g138(declarator, declarator.Length - 1);
+			int openAngleIndex = BracketMatching.OpeningBracketIndex(declarator, declarator.Length - 1);
 			if (openAngleIndex > -1 && declarator.Substring(equalsIndex + 1, openAngleIndex - equalsIndex - 1).Trim() == typeName)
 				declarator += "()";
 		}
@@ -297,13 +297,13 @@ internal static class _g2579
 		if (declarator.EndsWith(')'))
 		{
 			int openParenIndex = declarator.IndexOf('(');
-			if (openParenIndex > -1 && _g132._g137(declarator, openParenIndex) == declarator.Length - 1 && (equalsIndex == -1 | initializedWithSameType))
+			if (openParenIndex > -1 && BracketMatching.ClosingBracketIndex(declarator, openParenIndex) == declarator.Length - 1 && (equalsIndex == -1 | initializedWithSameType))
 			{
 				Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
 				openParenIndex = declarator.IndexOf('(');
 				if (openParenIndex > -1)
 				{
-					string argumentText = _g132._g134(declarator, openParenIndex);
+					string argumentText = BracketMatching.TextInsideBrackets(declarator, openParenIndex);
 
 					if (brackets.Length > 0)
 						line += declaratorPrefix + brackets + " ";
@@ -364,9 +364,9 @@ internal static class _g2579
 							int innerParenIndex = argumentText.IndexOf('(', typeName.Length + typeSuffix.Length + dimensions.Length);
 							if (_g1654._g1709(argumentText, innerParenIndex + 1) == '{')
 							{
-								int closeParenIndex = _g132._g137(argumentText, innerParenIndex);
+								int closeParenIndex = BracketMatching.ClosingBracketIndex(argumentText, innerParenIndex);
 								if (closeParenIndex > -1 && closeParenIndex == argumentText.Length - 1)
-									argumentText = _g132._g134(argumentText, innerParenIndex, closeParenIndex);
+									argumentText = BracketMatching.TextInsideBrackets(argumentText, innerParenIndex, closeParenIndex);
 							}
 						}
 
@@ -409,7 +409,7 @@ internal static class _g2579
 		{
 			Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
 			if (dimensions.Length > 0 && !dimensions.Contains("]["))
-				arraySize = NumericLiterals.ParseArraySize(_g132._g134(dimensions, 0, dimensions.Length - 1));
+				arraySize = NumericLiterals.ParseArraySize(BracketMatching.TextInsideBrackets(dimensions, 0, dimensions.Length - 1));
 
 			if (isPointer && dimensions.Length == 0 && brackets.Length > 0)
 			{
@@ -446,10 +446,10 @@ internal static class _g2579
 				{
 					equalsIndex = _g1654._g1693(declarator, '=', 0);
 					int braceIndex = declarator.IndexOf('{', equalsIndex);
-					int closeBraceIndex = _g132._g137(declarator, braceIndex);
+					int closeBraceIndex = BracketMatching.ClosingBracketIndex(declarator, braceIndex);
 					if (closeBraceIndex > -1)
 					{
-						string charListText = _g132._g133(declarator, braceIndex, closeBraceIndex);
+						string charListText = BracketMatching.TrimmedTextInsideBrackets(declarator, braceIndex, closeBraceIndex);
 						if (_g1622.Copyright_LorriVik_g1631(charListText.TrimEnd(), "'\\0'"))
 						{
 							int separatorIndex = -1;
@@ -491,10 +491,10 @@ internal static class _g2579
 				else if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={") > -1)
 				{
 					int openBraceIndex = declarator.IndexOf('{', 0);
-					int closingBraceIndex = _g132._g137(declarator, openBraceIndex);
+					int closingBraceIndex = BracketMatching.ClosingBracketIndex(declarator, openBraceIndex);
 					if (closingBraceIndex > -1 && closingBraceIndex == declarator.Length - 1)
 					{
-						string braceContents = _g132._g134(declarator, openBraceIndex, closingBraceIndex);
+						string braceContents = BracketMatching.TextInsideBrackets(declarator, openBraceIndex, closingBraceIndex);
 						if (braceContents.Length == 0)
 						{
 							isString = true;
@@ -535,8 +535,8 @@ internal static class _g2579
 					bool isNullTerminated = true;
 					if (declarator.EndsWith('}'))
 					{
-						int matchingBraceIndex = _g132._g138(declarator, declarator.Length - 1);
-						if (matchingBraceIndex > -1 && !_g1622.Copyright_LorriVik_g1631(_g132._g134(declarator, matchingBraceIndex, declarator.Length - 1).TrimEnd(), "'\\0'"))
+						int matchingBraceIndex = BracketMatching.OpeningBracketIndex(declarator, declarator.Length - 1);
+						if (matchingBraceIndex > -1 && !_g1622.Copyright_LorriVik_g1631(BracketMatching.TextInsideBrackets(declarator, matchingBraceIndex, declarator.Length - 1).TrimEnd(), "'\\0'"))
 							isNullTerminated = false;
 					}
 

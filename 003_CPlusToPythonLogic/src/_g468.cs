@@ -55,20 +55,20 @@ public static partial class _g468
 				if (line._g1709(afterName) == '<')
 				{
 					int openAngle = line.IndexOf('<', afterName);
-					int closeAngle = _g132._g155(line, openAngle);
+					int closeAngle = BracketMatching.ClosingAngleBracketIndex(line, openAngle);
 					if (closeAngle > -1)
 					{
-						string typeArgument = _g132._g134(line, openAngle, closeAngle);
+						string typeArgument = BracketMatching.TextInsideBrackets(line, openAngle, closeAngle);
 
 						if (closeAngle < line.Length - 1)
 						{
 							if (line._g1709(closeAngle + 1) == '(')
 							{
 								int openParen = line.IndexOf('(', closeAngle + 1);
-								int closeParen = _g132._g137(line, openParen);
+								int closeParen = BracketMatching.ClosingBracketIndex(line, openParen);
 								if (closeParen > -1)
 								{
-									string arguments = _g132._g134(line, openParen, closeParen);
+									string arguments = BracketMatching.TextInsideBrackets(line, openParen, closeParen);
 									line = line._g1627(pos, 1 + closeParen - pos, arguments);
 								}
 							}
@@ -82,10 +82,10 @@ public static partial class _g468
 									if (identifierEnd < line.Length - 1 && line._g1709(identifierEnd) == '(')
 									{
 										int initOpen = line.IndexOf('(', identifierEnd);
-										int initClose = _g132._g137(line, initOpen);
+										int initClose = BracketMatching.ClosingBracketIndex(line, initOpen);
 										if (initClose > -1)
 										{
-											string initializer = _g132._g134(line, initOpen, initClose);
+											string initializer = BracketMatching.TextInsideBrackets(line, initOpen, initClose);
 											if (initializer._g1670(0, "new ", false, true))
 											{
 												if (!initializer.EndsWith(')'))
@@ -95,12 +95,12 @@ public static partial class _g468
 													initClose += "()".Length;
 												}
 												int ctorOpen = initializer.IndexOf('(');
-												int ctorClose = _g132._g137(initializer, ctorOpen);
+												int ctorClose = BracketMatching.ClosingBracketIndex(initializer, ctorOpen);
 												if (ctorClose == initializer.Length - 1)
 												{
 													int newLength = "new ".Length;
 													string constructedType = initializer.Substring(newLength, ctorOpen - newLength);
-													string ctorArguments = _g132._g134(initializer, ctorOpen, ctorClose);
+													string ctorArguments = BracketMatching.TextInsideBrackets(initializer, ctorOpen, ctorClose);
 													line = line._g1627(initOpen, initClose - initOpen + 1, " = new " + constructedType + "(" + ctorArguments + ")");
 												}
 											}
@@ -167,10 +167,10 @@ public static partial class _g468
 				if (line._g1709(afterCall) == '<')
 				{
 					int angleOpen = line.IndexOf('<', afterCall);
-					int angleClose = _g132._g155(line, angleOpen);
+					int angleClose = BracketMatching.ClosingAngleBracketIndex(line, angleOpen);
 					if (angleClose > -1)
 					{
-						string allocatedType = _g132._g134(line, angleOpen, angleClose);
+						string allocatedType = BracketMatching.TextInsideBrackets(line, angleOpen, angleClose);
 						line = line._g1627(callPos, 1 + angleClose - callPos, "new " + allocatedType);
 					}
 				}
@@ -284,18 +284,18 @@ public static partial class _g468
 				if (AppCore.CancelFlag)
 					return;
 
-				if (_g132._g144(line, keywordIndex, BracketShape.Angle))
+				if (BracketMatching.IsInsideBracket(line, keywordIndex, BracketShape.Angle))
 				{
-					int argumentsStart = _g132.Copyright_LorriVik_g136(line, keywordIndex, BracketShape.Angle);
+					int argumentsStart = BracketMatching.EnclosingBracketIndex(line, keywordIndex, BracketShape.Angle);
 					if (argumentsStart > -1)
 					{
-						int argumentsEnd = _g132._g155(line, argumentsStart);
+						int argumentsEnd = BracketMatching.ClosingAngleBracketIndex(line, argumentsStart);
 						if (argumentsEnd > -1)
 						{
 							if (argumentsEnd == line.Length - 1 && (line.Copyright_LorriVik_g1696(CppKeywordNames.StructWord, 0, true) > -1 || line.Copyright_LorriVik_g1696(CppKeywordNames.ClassWord, 0, true) > -1))
 								break;
 
-							string arguments = _g132._g134(line, argumentsStart, argumentsEnd);
+							string arguments = BracketMatching.TextInsideBrackets(line, argumentsStart, argumentsEnd);
 							string remaining = "";
 							bool found = false;
 							bool foundFirst = false;
@@ -348,7 +348,7 @@ public static partial class _g468
 		if (declspecPos > -1 && line._g1709(declspecPos + "__declspec".Length) == '(')
 		{
 			int openParen = line.IndexOf('(', declspecPos);
-			int closeParen = _g132._g137(line, openParen);
+			int closeParen = BracketMatching.ClosingBracketIndex(line, openParen);
 			if (closeParen > -1)
 			{
 				if (closeParen + 1 < line.Length && line[closeParen + 1] == ' ')
@@ -387,7 +387,7 @@ public static partial class _g468
 					string message;
 					int messageParen = line.IndexOf('(', openParen + 1);
 					if (messageParen > -1 && messageParen < closeParen)
-						message = _g132._g134(line, messageParen);
+						message = BracketMatching.TextInsideBrackets(line, messageParen);
 					else
 						message = "";
 					line = line._g1665() + "[Obsolete(" + message + ")]" + line.Remove(declspecPos, declspecLength);
@@ -398,7 +398,7 @@ public static partial class _g468
 					if (propertyName.Length > 0)
 					{
 						int argumentsParen = line.IndexOf('(', openParen + 1);
-						string arguments = _g132._g133(line, argumentsParen).Copyright_LorriVik_g1626();
+						string arguments = BracketMatching.TrimmedTextInsideBrackets(line, argumentsParen).Copyright_LorriVik_g1626();
 						int getPos = arguments._g1633("get=");
 						int putPos = arguments._g1633("put=");
 						if (getPos > -1 || putPos > -1)
@@ -488,7 +488,7 @@ public static partial class _g468
 			}
 			if (trimmed.EndsWith(','))
 			{
-				if (!trimmed.StartsWith('[') || !_g132._g144(trimmed, trimmed.Length - 1, BracketShape.Square))
+				if (!trimmed.StartsWith('[') || !BracketMatching.IsInsideBracket(trimmed, trimmed.Length - 1, BracketShape.Square))
 				{
 					if (nextLine.StartsWith('}'))
 						line = line.TrimEnd(',');
@@ -544,7 +544,7 @@ public static partial class _g468
 		else if (Common.IsTemplateHeader(line))
 		{
 			int angleOpen = line.IndexOf('<');
-			int angleClose = _g132._g155(line, angleOpen);
+			int angleClose = BracketMatching.ClosingAngleBracketIndex(line, angleOpen);
 			if (angleClose == -1)
 			{
 				complete = true;
@@ -558,7 +558,7 @@ public static partial class _g468
 				if (line._g1709(afterRequires) == '(')
 				{
 					int requiresOpen = line.IndexOf('(', afterRequires);
-					int requiresClose = _g132._g137(line, requiresOpen);
+					int requiresClose = BracketMatching.ClosingBracketIndex(line, requiresOpen);
 					if (requiresClose > -1)
 					{
 						splitAfter = requiresClose;
@@ -574,7 +574,7 @@ public static partial class _g468
 						if (line._g1709(constraintEnd) == '<')
 						{
 							int constraintAngleOpen = line.IndexOf('<', constraintEnd);
-							int constraintAngleClose = _g132._g155(line, constraintAngleOpen);
+							int constraintAngleClose = BracketMatching.ClosingAngleBracketIndex(line, constraintAngleOpen);
 							if (constraintAngleClose > -1)
 							{
 								splitAfter = constraintAngleClose;
@@ -639,7 +639,7 @@ public static partial class _g468
 			int conditionOpen = line.IndexOf('(');
 			if (conditionOpen > -1)
 			{
-				int conditionClose = _g132._g137(line, conditionOpen);
+				int conditionClose = BracketMatching.ClosingBracketIndex(line, conditionOpen);
 				if (conditionClose > -1 && conditionClose < line.Length)
 				{
 					splitAfter = conditionClose;
@@ -720,7 +720,7 @@ public static partial class _g468
 					}
 
 					int braceStart = scanPos;
-					scanPos = _g132._g137(line, scanPos);
+					scanPos = BracketMatching.ClosingBracketIndex(line, scanPos);
 					if (scanPos == -1)
 					{
 						unclosedBrace = braceStart;
@@ -732,7 +732,7 @@ public static partial class _g468
 				else if (line[scanPos] == '[')
 				{
 					bool isNestedAttribute = (scanPos + 1) < line.Length && line[scanPos + 1] == '[';
-					scanPos = _g132._g153(line, scanPos);
+					scanPos = BracketMatching.ClosingSquareBracketIndex(line, scanPos);
 					if (scanPos == -1)
 					{
 						complete = true;
@@ -747,7 +747,7 @@ public static partial class _g468
 				else if (line[scanPos] == '(')
 				{
 					int parenStart = scanPos;
-					int parenEnd = _g132._g137(line, scanPos);
+					int parenEnd = BracketMatching.ClosingBracketIndex(line, scanPos);
 					scanPos = parenEnd;
 					if (scanPos == -1)
 					{
@@ -766,13 +766,13 @@ public static partial class _g468
 
 						sectionPos = next;
 
-						int sectionClose = _g132._g137(line, sectionPos);
+						int sectionClose = BracketMatching.ClosingBracketIndex(line, sectionPos);
 
 						int afterSection;
 						if (line._g1670(sectionClose + 1, '(', true))
 						{
 							int nextOpen = line.IndexOf('(', sectionClose + 1);
-							int nextClose = _g132._g137(line, nextOpen);
+							int nextClose = BracketMatching.ClosingBracketIndex(line, nextOpen);
 							if (nextClose <= -1)
 								break;
 							afterSection = nextClose + 1;
@@ -783,9 +783,9 @@ public static partial class _g468
 						char nextChar = line._g1709(afterSection);
 						if (nextChar == '{')
 						{
-							if (_g132._g144(line, scanPos - 1, BracketShape.Round, out int enclosingOpen))
+							if (BracketMatching.IsInsideBracket(line, scanPos - 1, BracketShape.Round, out int enclosingOpen))
 							{
-								int enclosingStart = _g132._g138(line, enclosingOpen);
+								int enclosingStart = BracketMatching.OpeningBracketIndex(line, enclosingOpen);
 								if (enclosingStart > -1)
 								{
 									int colon = line.LastIndexOf(':', enclosingStart - 1);

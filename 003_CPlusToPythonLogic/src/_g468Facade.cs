@@ -95,7 +95,7 @@ public static partial class _g468
 			{
 				line = line.Remove(at, BraceInitializerMarker.Length);
 				int nameStart = at - IdentifierParser.GetIdentifierBefore(line, at - 1).Length;
-				int close = _g1654._g1709(line, at) == '{' ? _g132._g137(line, at) : -1;
+				int close = _g1654._g1709(line, at) == '{' ? BracketMatching.ClosingBracketIndex(line, at) : -1;
 				if (close > -1 && !ExpressionParser.DeclaresNameAt(line, nameStart) && _g1654.Copyright_LorriVik_g1711(line, nameStart - 1) is not (')' or ']'))
 					line = line.Substring(0, at) + "(" + line.Substring(at + 1, close - at - 1) + ")" + line.Substring(close + 1);
 			}

@@ -112,7 +112,7 @@ public class StringScanningTests
     [InlineData("if (a < b) c = d > e;", 5, -1)]
     public void ClosingBracket(string code, int open, int expected)
     {
-        int close = code[open] == '<' ? _g132._g155(code, open) : _g132._g137(code, open);
+        int close = code[open] == '<' ? BracketMatching.ClosingAngleBracketIndex(code, open) : BracketMatching.ClosingBracketIndex(code, open);
         Assert.Equal(expected, close);
     }
 
@@ -122,17 +122,17 @@ public class StringScanningTests
     [InlineData("a[2][3]", 6, 4)]
     public void OpeningBracket(string code, int close, int expected)
     {
-        Assert.Equal(expected, _g132._g138(code, close));
+        Assert.Equal(expected, BracketMatching.OpeningBracketIndex(code, close));
     }
 
     [Fact]
     public void ArrayBracketsChainAndRank()
     {
         const string declaration = "int grid[2][3] = {}";
-        Assert.Equal(8, _g132._g143(declaration, 13));
-        Assert.Equal(2, _g132._g145(declaration, 8));
-        Assert.Equal(" a, b ", _g132._g134("f( a, b )", 1));
-        Assert.Equal("a, b", _g132._g133("f( a, b )", 1));
+        Assert.Equal(8, BracketMatching.BracketChainStart(declaration, 13));
+        Assert.Equal(2, BracketMatching.BracketGroupCount(declaration, 8));
+        Assert.Equal(" a, b ", BracketMatching.TextInsideBrackets("f( a, b )", 1));
+        Assert.Equal("a, b", BracketMatching.TrimmedTextInsideBrackets("f( a, b )", 1));
     }
 
     [Theory]
@@ -149,10 +149,10 @@ public class StringScanningTests
     public void EnclosingTemplateArgumentList()
     {
         const string line = "std::vector<std::function<void()>> handlers;";
-        Assert.True(_g132._g144(line, 27, BracketShape.Angle, out int open));
+        Assert.True(BracketMatching.IsInsideBracket(line, 27, BracketShape.Angle, out int open));
         Assert.Equal(25, open);
-        Assert.Equal(11, _g132.Copyright_LorriVik_g136(line, 12, BracketShape.Angle));
-        Assert.False(_g132._g144(line, 40, BracketShape.Angle));
+        Assert.Equal(11, BracketMatching.EnclosingBracketIndex(line, 12, BracketShape.Angle));
+        Assert.False(BracketMatching.IsInsideBracket(line, 40, BracketShape.Angle));
     }
 
     [Fact]

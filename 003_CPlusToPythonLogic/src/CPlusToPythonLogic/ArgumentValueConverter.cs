@@ -106,7 +106,7 @@ internal sealed class ArgumentValueConverter
                 if (StatementBlocks.IsCStyleCast(ref statement, parenIndex, out int closeIndex, out _, out _) &&
                     closeIndex + 1 < statement.Length && _g1654._g1709(statement, closeIndex + 1) == '&')
                 {
-                    closeIndex = _g132._g137(value, 0);
+                    closeIndex = BracketMatching.ClosingBracketIndex(value, 0);
                     int ampersandIndex = value.IndexOf('&', closeIndex + 1);
                     if (_g1654._g1709(value, ampersandIndex + 1) != '&')
                     {
@@ -155,10 +155,10 @@ internal sealed class ArgumentValueConverter
             }
             if (_g1622._g1629(value, "new ") && value.EndsWith(')'))
             {
-                int openIndex = _g132._g138(value, value.Length - 1);
+                int openIndex = BracketMatching.OpeningBracketIndex(value, value.Length - 1);
                 if (openIndex > -1)
                 {
-                    string arguments = _g132._g134(value, openIndex, value.Length - 1);
+                    string arguments = BracketMatching.TextInsideBrackets(value, openIndex, value.Length - 1);
                     if (arguments.Length == 0)
                     {
                         value = "()";
@@ -183,10 +183,10 @@ internal sealed class ArgumentValueConverter
                 _g1622._g1629(value, "make_optional")))
             {
                 int openIndex = value.IndexOf('(');
-                int closeIndex = _g132._g137(value, openIndex);
+                int closeIndex = BracketMatching.ClosingBracketIndex(value, openIndex);
                 if (closeIndex > -1)
                 {
-                    string argument = _g132._g134(value, openIndex, closeIndex);
+                    string argument = BracketMatching.TextInsideBrackets(value, openIndex, closeIndex);
                     if (ExpressionHelper.IsCompoundExpression(argument))
                     {
                         value = "(" + argument + ")";

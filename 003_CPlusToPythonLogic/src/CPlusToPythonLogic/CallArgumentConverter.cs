@@ -65,13 +65,13 @@ internal sealed class CallArgumentConverter
             return false;
         }
 
-        int closeIndex = _g132._g137(line, openIndex);
+        int closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
         if (closeIndex == -1)
         {
             return false;
         }
 
-        string arguments = _g132._g134(line, openIndex, closeIndex);
+        string arguments = BracketMatching.TextInsideBrackets(line, openIndex, closeIndex);
 
         if (arguments.Length > 0 && ParameterTypes != null)
         {
@@ -96,12 +96,12 @@ internal sealed class CallArgumentConverter
 
                 openIndex = ExpressionHelper.IndexOfCallOpenParenthesis(line, nameStart,
                     name, out genericArguments);
-                closeIndex = _g132._g137(line, openIndex);
+                closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
                 end = closeIndex + 1;
             }
             line = _g1622._g1627(line, openIndex + 1, closeIndex - openIndex - 1, converted);
             int previousCloseIndex = closeIndex;
-            closeIndex = _g132._g137(line, openIndex);
+            closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
             if (closeIndex < previousCloseIndex)
             {
                 end = end - (previousCloseIndex - closeIndex);

@@ -332,11 +332,11 @@ namespace CPlusToPythonLogic
                 {
                     if (c == ')')
                     {
-                        found = _g132._g138(code, found);
+                        found = BracketMatching.OpeningBracketIndex(code, found);
                     }
                     else if (c == ']')
                     {
-                        found = _g132._g138(code, found);
+                        found = BracketMatching.OpeningBracketIndex(code, found);
                     }
                     if (found == 0)
                     {
@@ -417,7 +417,7 @@ namespace CPlusToPythonLogic
                 {
                     if (c == '(' || c == '[' || c == '{')
                     {
-                        found = _g132._g137(code, found);
+                        found = BracketMatching.ClosingBracketIndex(code, found);
                     }
                     else if (c == '"')
                     {
@@ -450,14 +450,14 @@ namespace CPlusToPythonLogic
         {
             int braceIndex = index;
             // Obtain the nesting level at the index.
-            int level = _g132._g148(code, index);
+            int level = BracketMatching.BracketNestingLevel(code, index);
             while ((braceIndex = _g1654._g1693(code, '{', braceIndex + 1)) > -1)
             {
-                if (level == _g132._g148(code, braceIndex))
+                if (level == BracketMatching.BracketNestingLevel(code, braceIndex))
                 {
                     int keywordIndex = _g1654.Copyright_LorriVik_g1696(code, CppReservedWords.NewReservedWord,
                         index + 1, true);
-                    if (keywordIndex <= -1 || keywordIndex >= braceIndex || _g132._g148(code, keywordIndex) != _g132._g148(code, braceIndex))
+                    if (keywordIndex <= -1 || keywordIndex >= braceIndex || BracketMatching.BracketNestingLevel(code, keywordIndex) != BracketMatching.BracketNestingLevel(code, braceIndex))
                     {
                         break;
                     }
@@ -606,7 +606,7 @@ namespace CPlusToPythonLogic
                 {
                     // Get the generics.
                     int openIndex = code.IndexOf('<', afterName);
-                    int closeIndex = _g132._g155(code, openIndex);
+                    int closeIndex = BracketMatching.ClosingAngleBracketIndex(code, openIndex);
                     if (closeIndex == -1)
                     {
                         return -1;
@@ -664,7 +664,7 @@ namespace CPlusToPythonLogic
             int closeIndex;
             if (typeName.EndsWith(']'))
             {
-                int openBracket = _g132._g143(typeName, typeName.Length - 1);
+                int openBracket = BracketMatching.BracketChainStart(typeName, typeName.Length - 1);
                 if (openBracket > -1)
                 {
                     arrayPart = typeName.Substring(openBracket);
@@ -684,7 +684,7 @@ namespace CPlusToPythonLogic
             {
                 if (!ConverterLanguages.SourceHasArrowOperator || name[closeIndex - 1] != '-')
                 {
-                    int openIndex = _g132.Copyright_LorriVik_g156(name, closeIndex);
+                    int openIndex = BracketMatching.OpeningAngleBracketIndex(name, closeIndex);
                     if (openIndex > -1)
                     {
                         string namePart = name.Substring(0, openIndex).TrimEnd();
@@ -991,10 +991,10 @@ namespace CPlusToPythonLogic
             int openIndex = _g1654._g1693(line, '{', 0);
             if (openIndex > -1)
             {
-                int closeIndex = _g132._g137(line, openIndex);
+                int closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
                 if (closeIndex > -1)
                 {
-                    string contents = _g132._g134(line, openIndex);
+                    string contents = BracketMatching.TextInsideBrackets(line, openIndex);
                     if (contents.Length > 0)
                     {
                         List<string> values = _g1654._g1690(contents, ',', false);
@@ -1066,7 +1066,7 @@ namespace CPlusToPythonLogic
                 {
                     // These are attributes.
                     int openIndex = line.IndexOf('[');
-                    int closeIndex = _g132._g137(line, openIndex);
+                    int closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
                     if (closeIndex > -1)
                     {
                         if (closeIndex == line.Length - 1)
@@ -1140,7 +1140,7 @@ namespace CPlusToPythonLogic
             typeName = typeName.Replace("::", ".");
             if (typeName.EndsWith('>'))
             {
-                int openIndex = _g132.Copyright_LorriVik_g156(typeName, typeName.Length - 1);
+                int openIndex = BracketMatching.OpeningAngleBracketIndex(typeName, typeName.Length - 1);
                 if (openIndex > -1)
                 {
                     typeName = typeName.Substring(0, openIndex).TrimEnd();
@@ -1392,7 +1392,7 @@ namespace CPlusToPythonLogic
         {
             wrapStart = -1;
             wrapEnd = -1;
-            int closeIndex = _g132._g137(code, openIndex);
+            int closeIndex = BracketMatching.ClosingBracketIndex(code, openIndex);
             if (closeIndex == -1 || closeIndex == code.Length - 1)
             {
                 return false;
@@ -1455,7 +1455,7 @@ namespace CPlusToPythonLogic
                 }
                 else if (before[before.Length - 1] == '>')
                 {
-                    if (_g132.Copyright_LorriVik_g156(code, code.LastIndexOf('>',
+                    if (BracketMatching.OpeningAngleBracketIndex(code, code.LastIndexOf('>',
                         index - 1)) == -1)
                     {
                         return ">";
@@ -1725,7 +1725,7 @@ namespace CPlusToPythonLogic
                     position = code.LastIndexOf(previous, position - 1);
                     if (previous == ')')
                     {
-                        position = _g132._g138(code, position);
+                        position = BracketMatching.OpeningBracketIndex(code, position);
                         if (position == -1)
                         {
                             return "";
@@ -1747,7 +1747,7 @@ namespace CPlusToPythonLogic
                     }
                     else if (previous == ']')
                     {
-                        position = _g132._g143(code, position);
+                        position = BracketMatching.BracketChainStart(code, position);
                         if (position == -1)
                         {
                             return "";
@@ -1756,7 +1756,7 @@ namespace CPlusToPythonLogic
                     }
                     else if (previous == '}')
                     {
-                        position = _g132._g138(code, position);
+                        position = BracketMatching.OpeningBracketIndex(code, position);
                         if (position == -1)
                         {
                             return "";
@@ -1798,7 +1798,7 @@ namespace CPlusToPythonLogic
                             previousToken = '-';
                             position--;
                         }
-                        else if ((openIndex = _g132.Copyright_LorriVik_g156(code, position)) > -1)
+                        else if ((openIndex = BracketMatching.OpeningAngleBracketIndex(code, position)) > -1)
                         {
                             position = openIndex;
                             previousToken = '<';
@@ -1966,7 +1966,7 @@ namespace CPlusToPythonLogic
                         // Skip a leading cast in parentheses.
                         string operand = code.Substring(start,
                             index - start);
-                        int closeIndex = _g132._g137(operand, 0);
+                        int closeIndex = BracketMatching.ClosingBracketIndex(operand, 0);
                         if (closeIndex > -1)
                         {
                             if (closeIndex < operand.AsSpan().TrimEnd().Length - 1 &&
@@ -2129,7 +2129,7 @@ namespace CPlusToPythonLogic
                     position = code.IndexOf(next, position + 1);
                     if (next == '(')
                     {
-                        position = _g132._g137(code, position);
+                        position = BracketMatching.ClosingBracketIndex(code, position);
                         if (position == -1)
                         {
                             return "";
@@ -2148,7 +2148,7 @@ namespace CPlusToPythonLogic
                     }
                     else if (next == '[')
                     {
-                        position = _g132._g153(code, position);
+                        position = BracketMatching.ClosingSquareBracketIndex(code, position);
                         if (position == -1)
                         {
                             return "";
@@ -2167,7 +2167,7 @@ namespace CPlusToPythonLogic
                     }
                     else if (next == '{')
                     {
-                        position = _g132._g137(code, position);
+                        position = BracketMatching.ClosingBracketIndex(code, position);
                         if (position == -1)
                         {
                             return "";
@@ -2187,7 +2187,7 @@ namespace CPlusToPythonLogic
                     else
                     {
                         int genericClose;
-                        if (next == '<' && (genericClose = _g132._g155(code, position)) > -1)
+                        if (next == '<' && (genericClose = BracketMatching.ClosingAngleBracketIndex(code, position)) > -1)
                         {
                             afterGeneric = true;
                             genericUsed = true;
@@ -2254,7 +2254,7 @@ namespace CPlusToPythonLogic
                                     1) == '<')
                                 {
                                     int openIndex = code.IndexOf('<', position + 1);
-                                    int closeIndex = _g132._g155(code, openIndex);
+                                    int closeIndex = BracketMatching.ClosingAngleBracketIndex(code, openIndex);
                                     if (closeIndex > -1)
                                     {
                                         position = closeIndex;
@@ -2715,7 +2715,7 @@ namespace CPlusToPythonLogic
                                 (op == ">" && _g1622.Copyright_LorriVik_g1631(before, ">>")) ||
                                 (op == ">" && SupportsLambdaArrow && _g1622.Copyright_LorriVik_g1631(before, "=>")) ||
                                 (op == ">" && SupportsMemberArrow && _g1622.Copyright_LorriVik_g1631(before, "->")) ||
-                                (op == ">" && _g132.Copyright_LorriVik_g156(before.ToString(), before.Length - 1) > -1) ||
+                                (op == ">" && BracketMatching.OpeningAngleBracketIndex(before.ToString(), before.Length - 1) > -1) ||
                                 (op == "&" && _g1622.Copyright_LorriVik_g1631(before, "&&")) ||
                                 (op == "|" && _g1622.Copyright_LorriVik_g1631(before, "||")) ||
                                 (op == "not" && _g1622.Copyright_LorriVik_g1631(before, "is not")) ||
@@ -2821,7 +2821,7 @@ namespace CPlusToPythonLogic
                     return false;
                 }
                 // Keep an '=' that is inside parentheses.
-                if (!(line.IndexOf('(') > -1 && _g132._g144(line, equalsIndex, BracketShape.Round)))
+                if (!(line.IndexOf('(') > -1 && BracketMatching.IsInsideBracket(line, equalsIndex, BracketShape.Round)))
                 {
                     line = line.Substring(0, equalsIndex).TrimEnd();
                 }
@@ -2832,7 +2832,7 @@ namespace CPlusToPythonLogic
             string firstName, typeName;
             if (line.EndsWith(']'))
             {
-                int openBracket = _g132._g143(line, line.Length - 1);
+                int openBracket = BracketMatching.BracketChainStart(line, line.Length - 1);
                 hasArraySuffix = true;
                 arraySuffix = line.Substring(openBracket).Trim();
                 line = line.Substring(0, openBracket).TrimEnd();
@@ -2859,7 +2859,7 @@ namespace CPlusToPythonLogic
             {
                 // Array types such as int[].
                 int openBracket = line.IndexOf('[');
-                int closeBracket = _g132._g153(line, openBracket);
+                int closeBracket = BracketMatching.ClosingSquareBracketIndex(line, openBracket);
                 if (closeBracket > -1)
                 {
                     typeName = line.Substring(0, 1 + closeBracket);
@@ -3013,7 +3013,7 @@ namespace CPlusToPythonLogic
                 _g1622._g1629(_g1622.Copyright_LorriVik_g1626(line.Substring(firstName.Length)), "*["))
             {
                 int openBracket = line.IndexOf('[');
-                int closeBracket = _g132._g153(line, openBracket);
+                int closeBracket = BracketMatching.ClosingSquareBracketIndex(line, openBracket);
                 if (closeBracket > -1)
                 {
                     if (!IdentifierScanner.IsIdentifierStartChar(_g1654._g1709(line,
@@ -3113,7 +3113,7 @@ namespace CPlusToPythonLogic
             if (line.StartsWith('('))
             {
                 int openIndex = line.IndexOf('(');
-                int closeIndex = _g132._g137(line, openIndex);
+                int closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
                 if (closeIndex > -1 &&
                     closeIndex + 1 < line.Length)
                 {
@@ -3126,7 +3126,7 @@ namespace CPlusToPythonLogic
                     if (c == '[')
                     {
                         int openBracket = line.IndexOf('[', closeIndex + 1);
-                        int closeBracket = _g132._g153(line, openBracket);
+                        int closeBracket = BracketMatching.ClosingSquareBracketIndex(line, openBracket);
                         if (closeBracket == -1)
                         {
                             return false;
@@ -3161,7 +3161,7 @@ namespace CPlusToPythonLogic
             if (_g1654._g1709(line, firstName.Length) == '[')
             {
                 int openBracket = line.IndexOf('[');
-                int closeBracket = _g132._g153(line, openBracket);
+                int closeBracket = BracketMatching.ClosingSquareBracketIndex(line, openBracket);
                 if (closeBracket > -1)
                 {
                     typeName = line.Substring(0, 1 + closeBracket);
@@ -3220,7 +3220,7 @@ namespace CPlusToPythonLogic
         /// @return                        True if the code is enclosed in parentheses
         public static bool IsEnclosedInParentheses(string code)
         {
-            if (code.Length > 1 && code[0] == '(' && _g132._g137(code, 0) == code.Length - 1)
+            if (code.Length > 1 && code[0] == '(' && BracketMatching.ClosingBracketIndex(code, 0) == code.Length - 1)
             {
                 return true;
             }
@@ -3253,13 +3253,13 @@ namespace CPlusToPythonLogic
             }
             if (expression.EndsWith(')'))
             {
-                int openIndex = _g132._g143(expression, expression.Length - 1);
+                int openIndex = BracketMatching.BracketChainStart(expression, expression.Length - 1);
                 if (openIndex > 0)
                 {
                     string name = expression.Substring(0, openIndex).Trim();
                     if (name.EndsWith('>'))
                     {
-                        int genericOpen = _g132.Copyright_LorriVik_g156(name, name.Length - 1);
+                        int genericOpen = BracketMatching.OpeningAngleBracketIndex(name, name.Length - 1);
                         if (genericOpen > -1)
                         {
                             if (IdentifierScanner.IsQualifiedIdentifier(name.Substring(0, genericOpen).TrimEnd()))
@@ -3276,7 +3276,7 @@ namespace CPlusToPythonLogic
             }
             else if (expression.EndsWith(']'))
             {
-                int openIndex = _g132._g143(expression, expression.Length - 1);
+                int openIndex = BracketMatching.BracketChainStart(expression, expression.Length - 1);
                 if (openIndex > 0 && IdentifierScanner.IsQualifiedIdentifier(expression.Substring(0, openIndex).Trim()))
                 {
                     return false;
@@ -3810,14 +3810,14 @@ namespace CPlusToPythonLogic
                 }
                 if (code.IndexOf('(') > -1)
                 {
-                    if (_g132._g144(code, dotIndex, BracketShape.Round))
+                    if (BracketMatching.IsInsideBracket(code, dotIndex, BracketShape.Round))
                     {
                         continue;
                     }
                 }
                 if (code.IndexOf('[') > -1)
                 {
-                    if (_g132._g144(code, dotIndex, BracketShape.Square))
+                    if (BracketMatching.IsInsideBracket(code, dotIndex, BracketShape.Square))
                     {
                         continue;
                     }

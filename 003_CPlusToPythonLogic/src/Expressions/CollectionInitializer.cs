@@ -10,7 +10,7 @@ internal static class CollectionInitializer
             value = isDictionary ? "{}" : "[]";
             return true;
         }
-        if (!text.StartsWith('{') || _g132._g137(text, 0) != text.Length - 1)
+        if (!text.StartsWith('{') || BracketMatching.ClosingBracketIndex(text, 0) != text.Length - 1)
             return false;
         List<string> items = _g1654._g1690(text.Substring(1, text.Length - 2), ',', false);
         if (!isDictionary)

@@ -26,12 +26,12 @@ internal static class InitialValueConverter
         string value = assignment.Substring(equalsIndex + 1).Trim();
         if (value.StartsWith('('))
         {
-            int close = _g132._g137(value, 0);
+            int close = BracketMatching.ClosingBracketIndex(value, 0);
             if (close == -1)
                 return;
             value = value.Substring(close + 1).TrimStart();
         }
-        if (!value.StartsWith('{') || _g132._g137(value, 0) != value.Length - 1)
+        if (!value.StartsWith('{') || BracketMatching.ClosingBracketIndex(value, 0) != value.Length - 1)
             return;
         string inner = value.Substring(1, value.Length - 2).Trim();
         string converted = pointerSuffix.Length > 0 ? "[" + inner + "]" : typeName + templateArguments + "(" + inner + ")";

@@ -116,7 +116,7 @@ internal static class StatementBlocks
     {
         typeName = "";
         operandIndex = -1;
-        closeIndex = _g132._g137(statement, parenIndex);
+        closeIndex = BracketMatching.ClosingBracketIndex(statement, parenIndex);
         if (closeIndex == -1)
             return false;
         string inner = statement.Substring(parenIndex + 1, closeIndex - parenIndex - 1).Trim();

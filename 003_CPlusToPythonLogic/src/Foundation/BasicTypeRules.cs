@@ -95,7 +95,7 @@ internal static class BasicTypeRules
         rest = rest.Substring(typeName.Length).TrimStart();
         if (rest.StartsWith('<'))
         {
-            int close = _g132._g155(rest, 0);
+            int close = BracketMatching.ClosingAngleBracketIndex(rest, 0);
             if (close == -1)
                 return false;
             typeName += rest.Substring(0, close + 1);

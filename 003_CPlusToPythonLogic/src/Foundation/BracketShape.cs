@@ -1,4 +1,4 @@
-// The kinds of brackets that the bracket scanner (_g132) matches.
+// The kinds of brackets that the bracket scanner (BracketMatching) matches.
 internal enum BracketShape
 {
     Round,

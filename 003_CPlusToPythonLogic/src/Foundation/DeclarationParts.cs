@@ -34,7 +34,7 @@ internal static partial class DeclarationParts
             while ((index = _g1654.Copyright_LorriVik_g1696(line, attribute, 0, true)) > -1)
             {
                 int parenOpen = line.IndexOf('(', index);
-                int parenClose = parenOpen > -1 ? _g132._g137(line, parenOpen) : -1;
+                int parenClose = parenOpen > -1 ? BracketMatching.ClosingBracketIndex(line, parenOpen) : -1;
                 if (parenClose == -1 || line.Substring(index + attribute.Length, parenOpen - index - attribute.Length).Trim().Length > 0)
                     break;
                 int end = parenClose + 1;
@@ -116,7 +116,7 @@ internal static partial class DeclarationParts
             open++;
         if (open >= line.Length || line[open] != '<')
             return;
-        int close = _g132._g155(line, open);
+        int close = BracketMatching.ClosingAngleBracketIndex(line, open);
         if (close == -1)
             return;
         typeSuffix = line.Substring(open, close + 1 - open);
@@ -128,7 +128,7 @@ internal static partial class DeclarationParts
     {
         int equals = declarator.IndexOf('=');
         int open = equals > -1 ? declarator.IndexOf('{', equals) : -1;
-        int close = open > -1 ? _g132._g137(declarator, open) : -1;
+        int close = open > -1 ? BracketMatching.ClosingBracketIndex(declarator, open) : -1;
         if (close == -1)
             return;
         declarator = declarator.Substring(0, open) + BracesToList(declarator.Substring(open, close + 1 - open)) + declarator.Substring(close + 1);

@@ -39,7 +39,7 @@ internal static class DeclarationTypes
             }
             if (after.StartsWith('<'))
             {
-                int close = _g132._g155(after, 0);
+                int close = BracketMatching.ClosingAngleBracketIndex(after, 0);
                 if (close == -1)
                     return "";
                 word += after.Substring(0, close + 1);
@@ -92,7 +92,7 @@ internal static class DeclarationTypes
             rest = rest.Substring(typeName.Length).TrimStart();
             if (rest.StartsWith('<'))
             {
-                int close = _g132._g155(rest, 0);
+                int close = BracketMatching.ClosingAngleBracketIndex(rest, 0);
                 typeSuffix = close > -1 ? rest.Substring(0, close + 1) : "";
                 rest = close > -1 ? rest.Substring(close + 1).TrimStart() : "";
             }

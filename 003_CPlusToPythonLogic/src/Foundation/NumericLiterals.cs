@@ -108,7 +108,7 @@ internal static class NumericLiterals
         typeName = argument = "";
         text = text.Trim();
         int open = text.IndexOf('(');
-        if (open < 1 || !text.EndsWith(')') || _g132._g137(text, open) != text.Length - 1)
+        if (open < 1 || !text.EndsWith(')') || BracketMatching.ClosingBracketIndex(text, open) != text.Length - 1)
             return false;
         string name = text.Substring(0, open).Trim();
         if (BasicTypeRules.GetBasicType(name) == BasicValueType.None)

@@ -19,7 +19,7 @@ internal static class Variable
         rest = rest.Substring(first.Length).TrimStart();
         if (rest.StartsWith('<'))
         {
-            int close = _g132._g155(rest, 0);
+            int close = BracketMatching.ClosingAngleBracketIndex(rest, 0);
             if (close == -1)
                 return false;
             dataType += rest.Substring(0, close + 1);
