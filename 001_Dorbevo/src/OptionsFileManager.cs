@@ -56,7 +56,7 @@ internal static class OptionsFileManager
 	public static bool ImportOptions(string filePath)
 	{
 		bool optionsChanged;
-		return System.IO.File.Exists(filePath) && (_g1622.Copyright_LorriVik_g1631(filePath.ToLower(), OptionsFileExtension) && LoadOptions(filePath, out optionsChanged));
+		return System.IO.File.Exists(filePath) && (OrdinalStringExtensions.EndsWithExact(filePath.ToLower(), OptionsFileExtension) && LoadOptions(filePath, out optionsChanged));
 	}
 	#endregion
 

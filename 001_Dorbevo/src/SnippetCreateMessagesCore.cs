@@ -383,7 +383,7 @@ static class HeaderCreationUtilities
 						if (id > -1)
 						{
 							var parsedFileNameWithoutExtensionInLowerCase = parsedFileName.Substring(0, id);
-							if (_g1622._g1625(parsedFileNameWithoutExtensionInLowerCase, base1))
+							if (OrdinalStringExtensions.EqualsIgnoringCase(parsedFileNameWithoutExtensionInLowerCase, base1))
 								result.Add(base1.ToUpper());
 						}
 					}
@@ -426,7 +426,7 @@ static class HeaderCreationUtilities
 		{
 			if (IncludeFileHelper.IsHeaderFile(header))
 			{
-				var i = _g1622.Copyright_LorriVik_g1624(header, -1);
+				var i = OrdinalStringExtensions.LastFolderSeparator(header, -1);
 				if (i > -1)
 					HeaderPreprocessor.AddProcessOnlyHeader(header.Substring(i + 1).Trim());
 			}

@@ -59,7 +59,7 @@ internal sealed class SourceCodeFile
 		this.OutputPath = outputPath;
 		this.InputFileName = System.IO.Path.GetFileName(inputPath);
 		this.OutputFileName = System.IO.Path.GetFileName(outputPath);
-		int itr_i = _g1622.Copyright_LorriVik_g1624(outputPath, -1);
+		int itr_i = OrdinalStringExtensions.LastFolderSeparator(outputPath, -1);
 		string fileName = outputPath.Substring(itr_i + 1);
 		int itr_idx = fileName.LastIndexOf('.');
 		if (itr_idx > -1)

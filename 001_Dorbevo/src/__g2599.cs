@@ -207,7 +207,7 @@ return result;
 }
 }
 
-bool ownHeader = _g1622._g1625(baseFile,includeBaseName);
+bool ownHeader = OrdinalStringExtensions.EqualsIgnoringCase(baseFile,includeBaseName);
 
 string headerFolder;
 string headerName = IncludeFileHelper.SplitLastDirAndFileName (include,out headerFolder);
@@ -241,7 +241,7 @@ found=true;
 }
 }
 string relativePath;
-if (!(found) && baseFolder.Length > 0 && _g1622._g1629(include,@".."))
+if (!(found) && baseFolder.Length > 0 && OrdinalStringExtensions.StartsWithExact(include,@".."))
 {
 // try path relative to parent file
 relativePath = Path.GetFullPath(Path.Combine(baseFolder,include));
@@ -256,7 +256,7 @@ if (! (found))
 foreach (string libraryFolder in OptionsStore.IncludeFolders)
 {
 string folder=libraryFolder.TrimEnd('\\').TrimEnd('/');
-if (_g1622._g1629(folder,@".."))
+if (OrdinalStringExtensions.StartsWithExact(folder,@".."))
 {
 //special case to handle #include's like:  #include "..\niu.h" where the working file folder needs to be used
 folder = Path.GetFullPath(Path.Combine(baseFolder,folder));
@@ -265,7 +265,7 @@ if (Directory.Exists(folder))
 {
 //check for #includes like:  #include "ordinaries/ordinaries.h"
 //#include "core/primitives/primitives.h"
-if (_g1622._g1629(include,@".."))
+if (OrdinalStringExtensions.StartsWithExact(include,@".."))
 {
 string fullPath=Path.GetFullPath(Path.Combine (folder,include));
 if (fullPath.Length > 0 && File.Exists(fullPath))
@@ -351,7 +351,7 @@ path=selectedPath;
 if (path.Length > 0)
 {
 FileInfo selectedFile = new FileInfo(path);
-if (_g1622._g1625(selectedFile.Name,headerName)) {
+if (OrdinalStringExtensions.EqualsIgnoringCase(selectedFile.Name,headerName)) {
 if (IncludeFileHelper.IsWellKnownIncludeFolder(path))
 {
 //an #include in a cpp file has a file name that matches, but the found file is located in a system header file directory
@@ -558,17 +558,17 @@ TraceLog.LogConvertedLine(line, "PreprocessorPass", fileName, false);
 }
 processOnlyEnding = false;
 
-if (! processOnly && _g1622.Copyright_LorriVik_g1631(line, "Dorbevo Process Only Start") )
+if (! processOnly && OrdinalStringExtensions.EndsWithExact(line, "Dorbevo Process Only Start") )
 {
 processOnly = true;
 }
-else if (suspended && _g1622.Copyright_LorriVik_g1631(line, "Dorbevo Process Only Suspend End") )
+else if (suspended && OrdinalStringExtensions.EndsWithExact(line, "Dorbevo Process Only Suspend End") )
 {
 suspended = false;
 processOnly = true;
 }
 else
-if (processOnly && _g1622.Copyright_LorriVik_g1631(line, "Dorbevo Process Only End") )
+if (processOnly && OrdinalStringExtensions.EndsWithExact(line, "Dorbevo Process Only End") )
 {
 processOnlyEnding = true;
 }
@@ -579,7 +579,7 @@ processOnly = false;
 suspended = true;
 }
 else
-if (_g1622.Copyright_LorriVik_g1631(line, "Dorbevo Header File End") )
+if (OrdinalStringExtensions.EndsWithExact(line, "Dorbevo Header File End") )
 {
 if (includeStack.Count > 0)
 includeStack.Pop ();
@@ -716,7 +716,7 @@ ifLevel-=1;
 
 if (_g1654._g1670(line,0,"#define ",true,true))
 {
-int defineIndex = _g1622._g1633(line,"#define ");
+int defineIndex = OrdinalStringExtensions.IndexOfExact(line,"#define ");
 string definition = line.Substring(defineIndex + "#define ".Length).Trim();
 string name = IdentifierScanner.ReadQualifiedIdentifier(definition,0);
 if (! (CPlusToPythonLogic.CleanupClass.CheckHash(definition,name,defines,processOnly,ifLevel,true)))

@@ -40,12 +40,12 @@ internal static class ConsoleCommon
 
         if (args.Length > 1)
         {
-            if (_g1622.Copyright_LorriVik_g1631(args[args.Length - 1].ToLower(), ".dat"))
+            if (OrdinalStringExtensions.EndsWithExact(args[args.Length - 1].ToLower(), ".dat"))
             {
                 Console.WriteLine("Command line conversion now only accepts the options file ('.opt' extension). You can generate this from the UI version of the converter via the File menu.");
                 return false;
             }
-            if (_g1622.Copyright_LorriVik_g1631(args[args.Length - 1].ToLower(), ".opt"))
+            if (OrdinalStringExtensions.EndsWithExact(args[args.Length - 1].ToLower(), ".opt"))
             {
                 // Load the options
                 _importedOptions = true;

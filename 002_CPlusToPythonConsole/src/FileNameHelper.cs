@@ -95,7 +95,7 @@ internal static class FileNameHelper
                             if (index > -1)
                             {
                                 name = fileName.Substring(0, index);
-                                if (_g1622._g1625(name, path))
+                                if (OrdinalStringExtensions.EqualsIgnoringCase(name, path))
                                 {
                                     res.Add(path.ToUpper());
                                 }

@@ -31,11 +31,11 @@ public static class ConditionalCompilation
         }
         else
         {
-            if (_g1622._g1629(trimmedText, "#elif"))
+            if (OrdinalStringExtensions.StartsWithExact(trimmedText, "#elif"))
             {
                 isElseIf = true;
             }
-            else if (_g1622._g1629(trimmedText, "#if"))
+            else if (OrdinalStringExtensions.StartsWithExact(trimmedText, "#if"))
             {
                 isElseIf = false;
             }
@@ -148,11 +148,11 @@ public static class ConditionalCompilation
         }
         else
         {
-            if (_g1622._g1629(trimmedText, "#elif"))
+            if (OrdinalStringExtensions.StartsWithExact(trimmedText, "#elif"))
             {
                 isElseIf = true;
             }
-            else if (_g1622._g1629(trimmedText, "#if"))
+            else if (OrdinalStringExtensions.StartsWithExact(trimmedText, "#if"))
             {
                 isElseIf = false;
             }
@@ -287,11 +287,11 @@ public static class ConditionalCompilation
             }
             else if (ConverterLanguages.SourceIsCSharp)
             {
-                if (_g1622._g1629(statement, "#if"))
+                if (OrdinalStringExtensions.StartsWithExact(statement, "#if"))
                 {
                     statementWithoutIf = statement.Substring("#if".Length).Trim();
                 }
-                else if (_g1622._g1629(statement, "#elif"))
+                else if (OrdinalStringExtensions.StartsWithExact(statement, "#elif"))
                 {
                     statementWithoutIf = statement.Substring("#elif".Length).Trim();
                 }
@@ -330,7 +330,7 @@ public static class ConditionalCompilation
 
         if (ConverterLanguages.SourceIsCpp)
         {
-            if (_g1622._g1629(statement, "#ifdef"))
+            if (OrdinalStringExtensions.StartsWithExact(statement, "#ifdef"))
             {
                 string symbol = statement.Substring("#ifdef ".Length).Trim();
                 for (int i = 0; i < symbols.Length; i++)
@@ -343,7 +343,7 @@ public static class ConditionalCompilation
                 }
                 return;
             }
-            else if (_g1622._g1629(statement, "#elifdef"))
+            else if (OrdinalStringExtensions.StartsWithExact(statement, "#elifdef"))
             {
                 string symbol = statement.Substring("#elifdef ".Length).Trim();
                 for (int i = 0; i < symbols.Length; i++)
@@ -425,7 +425,7 @@ public static class ConditionalCompilation
             return;
         }
 
-        if (_g1622._g1629(line.TrimStart(), _g165._g167 + CopyWithoutConversionMarker))
+        if (OrdinalStringExtensions.StartsWithExact(line.TrimStart(), _g165._g167 + CopyWithoutConversionMarker))
         {
             line = line.Replace(_g165._g167 + CopyWithoutConversionMarker, "");
             _g165._g174(ref line, out comment);

@@ -84,7 +84,7 @@ internal static class ContainerTypes
 
             if (includeUnqualified)
             {
-                if (_g1622._g1629(mapping.SourceName, "std::"))
+                if (OrdinalStringExtensions.StartsWithExact(mapping.SourceName, "std::"))
                 {
                     string shortName = mapping.SourceName["std::".Length..];
 
@@ -141,7 +141,7 @@ internal static class ContainerTypes
                         string typeArguments = BracketMatching.TrimmedTextInsideBrackets(code, openAngle);
                         string replacement = mapping.IteratorName + "<" + typeArguments + ">";
 
-                        code = _g1622._g1627(code, position, 1 + end - position, replacement);
+                        code = OrdinalStringExtensions.ReplaceCharactersAt(code, position, 1 + end - position, replacement);
                     }
                 }
             }
@@ -292,7 +292,7 @@ internal static class ContainerTypes
                         int closeAngle = BracketMatching.ClosingAngleBracketIndex(code, openAngle);
                         string typeArguments = code[openAngle..(1 + closeAngle)];
 
-                        code = _g1622._g1627(code, position, 1 + closeAngle - position, mapping.TargetName + typeArguments + ".Enumerator");
+                        code = OrdinalStringExtensions.ReplaceCharactersAt(code, position, 1 + closeAngle - position, mapping.TargetName + typeArguments + ".Enumerator");
                     }
                 }
             }

@@ -91,7 +91,7 @@ public static class DefineConstantManager
                     int equalIndex = def.IndexOf('=');
                     string value = def.Substring(equalIndex + 1).TrimStart().TrimEnd(new char[]{ ';', ' ' });
 
-                    line = _g1622._g1627(line, index, item.Length, value);
+                    line = OrdinalStringExtensions.ReplaceCharactersAt(line, index, item.Length, value);
                     index += value.Length - 1;
                 }
             }

@@ -23,5 +23,5 @@ internal static class PathStringExtensions
     }
 
     /// <summary> Index of the last '/' or '\' at or before startIndex (-1: from the end). </summary>
-    public static int LastDirSeparatorIndex(this string path, int startIndex) => _g1622.Copyright_LorriVik_g1624(path, startIndex);
+    public static int LastDirSeparatorIndex(this string path, int startIndex) => OrdinalStringExtensions.LastFolderSeparator(path, startIndex);
 }

@@ -60,7 +60,7 @@ internal static class ArrayConversion
 
         brackets = ExtractBracketCharacters(bracketText);
 
-        if (_g1622.Copyright_LorriVik_g1626(bracketText) == _g1622.Copyright_LorriVik_g1626(brackets))
+        if (OrdinalStringExtensions.WithoutWhitespace(bracketText) == OrdinalStringExtensions.WithoutWhitespace(brackets))
         {
             sizedBrackets = "";
         }
@@ -121,16 +121,16 @@ internal static class ArrayConversion
                     return;
                 }
 
-                int typePos = _g1622._g1638(line, typeName, bracketStart);
+                int typePos = OrdinalStringExtensions.LastIndexOfText(line, typeName, bracketStart);
                 if (_g1654.Copyright_LorriVik_g1671(line, typePos - 1, CppReservedWords.NewReservedWord + " ", false, true))
                 {
-                    int newPos = _g1622._g1638(line, CppReservedWords.NewReservedWord, typePos);
+                    int newPos = OrdinalStringExtensions.LastIndexOfText(line, CppReservedWords.NewReservedWord, typePos);
                     if (_g1654.Copyright_LorriVik_g1671(line, newPos - 1, TempNullArrayMarker + "(", false, true))
                     {
                         int markerEnd = newPos - 1;
                         int markerClose = BracketMatching.ClosingBracketIndex(line, markerEnd);
                         line = line.Remove(markerClose, 1);
-                        int markerPos = _g1622._g1638(line, TempNullArrayMarker, newPos - 1);
+                        int markerPos = OrdinalStringExtensions.LastIndexOfText(line, TempNullArrayMarker, newPos - 1);
                         line = line.Remove(markerPos, (TempNullArrayMarker + "(").Length);
                     }
                     else
@@ -156,7 +156,7 @@ internal static class ArrayConversion
                                         {
                                             defaultValue = RandomClassNameExtensions.RandomDefaultValueFromType(typeName);
                                         }
-                                        line = _g1622._g1627(line, newPos, 1 + sizeClose - newPos, "[" + defaultValue + " for _ in range(" + sizeText + ")]");
+                                        line = OrdinalStringExtensions.ReplaceCharactersAt(line, newPos, 1 + sizeClose - newPos, "[" + defaultValue + " for _ in range(" + sizeText + ")]");
                                     }
                                 }
                             }
@@ -250,9 +250,9 @@ internal static class ArrayConversion
                 {
                     if (initializerWord == CppReservedWords.NewReservedWord)
                     {
-                        int afterNew = _g1622._g1633(declaration, CppReservedWords.NewReservedWord, equalsPos + 1) + CppReservedWords.NewReservedWord.Length;
+                        int afterNew = OrdinalStringExtensions.IndexOfExact(declaration, CppReservedWords.NewReservedWord, equalsPos + 1) + CppReservedWords.NewReservedWord.Length;
                         string allocation = declaration.Substring(afterNew).TrimStart();
-                        if (_g1622._g1629(allocation, typeName + "[") || _g1622._g1629(allocation, typeName + " ["))
+                        if (OrdinalStringExtensions.StartsWithExact(allocation, typeName + "[") || OrdinalStringExtensions.StartsWithExact(allocation, typeName + " ["))
                         {
                             int allocationBracket = allocation.IndexOf('[');
                             rank = BracketMatching.BracketGroupCount(allocation, allocationBracket);
@@ -303,11 +303,11 @@ internal static class ArrayConversion
                     int assignPos = indexedLine.IndexOf('=', indexClose + 1);
                     if (_g1654._g1670(indexedLine, assignPos, "= " + CppReservedWords.NewReservedWord, false, true) || _g1654._g1670(indexedLine, assignPos, "=" + CppReservedWords.NewReservedWord, false, true))
                     {
-                        int afterNew = _g1622._g1633(indexedLine, CppReservedWords.NewReservedWord, assignPos + 1) + CppReservedWords.NewReservedWord.Length;
+                        int afterNew = OrdinalStringExtensions.IndexOfExact(indexedLine, CppReservedWords.NewReservedWord, assignPos + 1) + CppReservedWords.NewReservedWord.Length;
                         string allocatedType = IdentifierScanner.ReadQualifiedIdentifier(indexedLine.Substring(afterNew), 0);
                         if (allocatedType.Length > 0)
                         {
-                            int allocatedTypePos = _g1622._g1633(indexedLine, allocatedType, afterNew);
+                            int allocatedTypePos = OrdinalStringExtensions.IndexOfExact(indexedLine, allocatedType, afterNew);
                             char afterType = _g1654._g1709(indexedLine, allocatedTypePos + allocatedType.Length);
                             if (afterType == '[' || afterType == '*')
                             {
@@ -334,15 +334,15 @@ internal static class ArrayConversion
             string assignmentLine = lines[foundIndex].Trim();
             int assignPos = assignmentLine.IndexOf('=');
 
-            int afterNew = _g1622._g1633(assignmentLine, CppReservedWords.NewReservedWord, assignPos + 1) + CppReservedWords.NewReservedWord.Length;
+            int afterNew = OrdinalStringExtensions.IndexOfExact(assignmentLine, CppReservedWords.NewReservedWord, assignPos + 1) + CppReservedWords.NewReservedWord.Length;
             string allocatedType = IdentifierScanner.ReadQualifiedIdentifier(assignmentLine.Substring(afterNew), 0);
             if (allocatedType.Length > 0)
             {
-                int allocatedTypePos = _g1622._g1633(assignmentLine, allocatedType, afterNew);
+                int allocatedTypePos = OrdinalStringExtensions.IndexOfExact(assignmentLine, allocatedType, afterNew);
                 char afterType = _g1654._g1709(assignmentLine, allocatedTypePos + allocatedType.Length);
                 if (afterType == '[')
                 {
-                    int assignmentPos = _g1654._g1695(_g1622.Copyright_LorriVik_g1626(assignmentLine), newAssignment, 0, true);
+                    int assignmentPos = _g1654._g1695(OrdinalStringExtensions.WithoutWhitespace(assignmentLine), newAssignment, 0, true);
                     if (assignmentPos > -1)
                     {
                         int allocationBracket = assignmentLine.IndexOf('[', assignmentPos);
@@ -445,8 +445,8 @@ internal static class AttributeConversion
 
     public static void PlaceAttribute(ref string output, ref string pendingAttribute, List<string> lines, int lineIndex)
     {
-        string trimmedAttribute = _g1622.Copyright_LorriVik_g1626(pendingAttribute);
-        if (_g1622._g1629(trimmedAttribute, "[assembly:") || _g1622._g1629(trimmedAttribute, "[module:"))
+        string trimmedAttribute = OrdinalStringExtensions.WithoutWhitespace(pendingAttribute);
+        if (OrdinalStringExtensions.StartsWithExact(trimmedAttribute, "[assembly:") || OrdinalStringExtensions.StartsWithExact(trimmedAttribute, "[module:"))
         {
             output = pendingAttribute.TrimEnd(';');
         }
@@ -587,7 +587,7 @@ internal static class CastConversion
                     return;
                 }
                 string preceding = line.Substring(0, castPos).TrimEnd();
-                if (_g1622.Copyright_LorriVik_g1631(preceding, "std::function<") || _g1622.Copyright_LorriVik_g1631(preceding, "function<"))
+                if (OrdinalStringExtensions.EndsWithExact(preceding, "std::function<") || OrdinalStringExtensions.EndsWithExact(preceding, "function<"))
                 {
                     continue;
                 }
@@ -603,10 +603,10 @@ internal static class CastConversion
                     bool afterNew = IdentifierScanner.ReadSimpleIdentifierBefore(line, castPos - 1) == CppReservedWords.NewReservedWord;
                     if (BasicTypeRules.GetBasicType(castType) == BasicValueType.String && _g1654._g1677(argument))
                     {
-                        line = _g1622._g1627(line, castPos, 1 + argClose - castPos, argument);
+                        line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, 1 + argClose - castPos, argument);
                         if (afterNew)
                         {
-                            int newPos = _g1622._g1638(line, CppReservedWords.NewReservedWord, castPos);
+                            int newPos = OrdinalStringExtensions.LastIndexOfText(line, CppReservedWords.NewReservedWord, castPos);
                             line = line.Remove(newPos, CppReservedWords.NewReservedWord.Length + 1);
                         }
                     }
@@ -642,14 +642,14 @@ internal static class CastConversion
                 {
                     inner = inner.Replace(".", "::");
                     string separator = "::";
-                    int separatorPos = _g1622._g1638(inner, separator);
+                    int separatorPos = OrdinalStringExtensions.LastIndexOfText(inner, separator);
                     if (separatorPos > -1)
                     {
                         string qualifier = inner.Substring(0, separatorPos);
                         if (_g1654.Copyright_LorriVik_g1671(line, openParen - 1, qualifier, true, true))
                         {
-                            int qualifierPos = _g1622._g1638(line, qualifier, openParen);
-                            line = _g1622._g1627(line, qualifierPos, 1 + closeParen - qualifierPos, inner);
+                            int qualifierPos = OrdinalStringExtensions.LastIndexOfText(line, qualifier, openParen);
+                            line = OrdinalStringExtensions.ReplaceCharactersAt(line, qualifierPos, 1 + closeParen - qualifierPos, inner);
                         }
                     }
                 }
@@ -705,7 +705,7 @@ internal static class CastConversion
             }
             if (ConverterLanguages.IsCppToCSharp)
             {
-                line = _g1622._g1627(line, castPos, argClose - castPos + 1, argument + " as " + targetType);
+                line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, argClose - castPos + 1, argument + " as " + targetType);
                 line = _g1654._g1687(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
                 line = _g1654._g1687(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
                 line = _g1654._g1687(line, argument + " as " + targetType + " != " + CppKeywordNames.TargetNullLiteral, argument + " is " + targetType, false, true);
@@ -718,7 +718,7 @@ internal static class CastConversion
             else if (ConverterLanguages.IsCppToJava)
             {
                 string conditional = argument + " instanceof " + targetType + " ? (" + targetType + ")" + argument + " : null";
-                line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
+                line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, argClose - castPos + 1, conditional);
                 line = _g1654._g1687(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
                 line = _g1654._g1687(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
                 line = _g1654._g1687(line, conditional + " != " + CppKeywordNames.TargetNullLiteral, argument + " instanceof " + targetType, false, true);
@@ -733,7 +733,7 @@ internal static class CastConversion
                 string conditional = "(" + targetType + ")" + argument + " if isinstance(" + argument + ", " + targetType + ") else " + CppKeywordNames.TargetNullLiteral;
                 if (_g1654._g1709(line, argClose + 1) == '.')
                     conditional = "(" + conditional + ")"; // a member of the cast's result is the member of the whole conditional
-                line = _g1622._g1627(line, castPos, argClose - castPos + 1, conditional);
+                line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, argClose - castPos + 1, conditional);
                 line = _g1654._g1687(line, conditional + " is not " + CppKeywordNames.TargetNullLiteral, "isinstance(" + argument + ", " + targetType + ")", false, true);
                 line = _g1654._g1687(line, conditional + " != 0", "isinstance(" + argument + ", " + targetType + ")", false, true);
                 line = _g1654._g1687(line, conditional + " is " + CppKeywordNames.TargetNullLiteral, "not isinstance(" + argument + ", " + targetType + ")", false, true);
@@ -770,22 +770,22 @@ internal static class CastConversion
             bool isCast = false;
             if (typeName.IndexOf(' ') > -1)
             {
-                if (_g1622._g1629(typeName, CppKeywordNames.StructWord + " "))
+                if (OrdinalStringExtensions.StartsWithExact(typeName, CppKeywordNames.StructWord + " "))
                 {
                     typeName = typeName.Substring(CppKeywordNames.StructWord.Length + 1);
                     isCast = true;
                 }
-                else if (_g1622._g1629(typeName, CppKeywordNames.ClassWord + " "))
+                else if (OrdinalStringExtensions.StartsWithExact(typeName, CppKeywordNames.ClassWord + " "))
                 {
                     typeName = typeName.Substring(CppKeywordNames.ClassWord.Length + 1);
                     isCast = true;
                 }
-                else if (_g1622._g1629(typeName, CppKeywordNames.EnumWord + " "))
+                else if (OrdinalStringExtensions.StartsWithExact(typeName, CppKeywordNames.EnumWord + " "))
                 {
                     typeName = typeName.Substring(CppKeywordNames.EnumWord.Length + 1);
                     isCast = true;
                 }
-                else if (_g1622._g1629(typeName, CppKeywordNames.ConstWord + " "))
+                else if (OrdinalStringExtensions.StartsWithExact(typeName, CppKeywordNames.ConstWord + " "))
                 {
                     typeName = typeName.Substring(CppKeywordNames.ConstWord.Length + 1);
                     isCast = true;
@@ -866,16 +866,16 @@ internal static class CastConversion
             {
                 if (ConverterLanguages.IsCppToCSharp || ConverterLanguages.IsCppToPython)
                 {
-                    line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(string)");
+                    line = OrdinalStringExtensions.ReplaceCharactersAt(line, castStart, 1 + closeParen - castStart, "(string)");
                 }
                 else if (ConverterLanguages.IsCppToJava)
                 {
-                    line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(String)");
+                    line = OrdinalStringExtensions.ReplaceCharactersAt(line, castStart, 1 + closeParen - castStart, "(String)");
                 }
             }
             else
             {
-                line = _g1622._g1627(line, castStart, 1 + closeParen - castStart, "(" + typeName + ")");
+                line = OrdinalStringExtensions.ReplaceCharactersAt(line, castStart, 1 + closeParen - castStart, "(" + typeName + ")");
             }
         }
     }
@@ -920,9 +920,9 @@ internal static class CastConversion
             string argument = BracketMatching.TrimmedTextInsideBrackets(line, argOpen, argClose);
             if (!ExpressionHelper.IsCompoundExpression(argument.TrimStart(['*', ' '])))
             {
-                line = _g1622._g1627(line, argOpen, 1 + argClose - argOpen, argument);
+                line = OrdinalStringExtensions.ReplaceCharactersAt(line, argOpen, 1 + argClose - argOpen, argument);
             }
-            line = _g1622._g1627(line, keywordPos, angleClose - keywordPos + 1, "(" + targetType + ")");
+            line = OrdinalStringExtensions.ReplaceCharactersAt(line, keywordPos, angleClose - keywordPos + 1, "(" + targetType + ")");
         }
     }
 }

@@ -50,7 +50,7 @@ internal sealed class StaticMemberInfo
                     break;
                 }
 
-                code = _g1622._g1627(code, position, Name.Length, qualifierPrefix + className + "." + Name);
+                code = OrdinalStringExtensions.ReplaceCharactersAt(code, position, Name.Length, qualifierPrefix + className + "." + Name);
 
                 position += qualifierPrefix.Length + className.Length + 1;
             }
@@ -73,7 +73,7 @@ internal sealed class StaticMemberInfo
                 return;
             }
 
-            code = _g1622._g1627(code, position, qualifierPrefix.Length + className.Length + 1 + Name.Length, Name);
+            code = OrdinalStringExtensions.ReplaceCharactersAt(code, position, qualifierPrefix.Length + className.Length + 1 + Name.Length, Name);
         }
     }
 }

@@ -124,7 +124,7 @@ internal static class _g2579
 		if (isVolatile)
 			ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToVolatileVariables);
 
-		if (isString && (_g1622._g1633(line, "= \"") > -1 || _g1622._g1633(line, "=\"") > -1))
+		if (isString && (OrdinalStringExtensions.IndexOfExact(line, "= \"") > -1 || OrdinalStringExtensions.IndexOfExact(line, "=\"") > -1))
 			isConstExpr = false;
 
 		if (variableName.Length > 0 && typeName.Length > 0)
@@ -250,7 +250,7 @@ internal static class _g2579
 			string trimmedDeclarator = declarator.TrimStart([' ', '*', '&']);
 
 			string firstWord = IdentifierScanner.ReadQualifiedIdentifier(trimmedDeclarator, 0);
-			int afterWordIndex = _g1622._g1633(trimmedDeclarator, firstWord) + firstWord.Length;
+			int afterWordIndex = OrdinalStringExtensions.IndexOfExact(trimmedDeclarator, firstWord) + firstWord.Length;
 			char nextChar = _g1654._g1709(trimmedDeclarator, afterWordIndex);
 
 			if (nextChar == '=' || nextChar == '(')
@@ -359,7 +359,7 @@ internal static class _g2579
 
 					if (!isConverted)
 					{
-						if (_g1622._g1629(_g1622.Copyright_LorriVik_g1626(argumentText), _g1622.Copyright_LorriVik_g1626(typeName + typeSuffix + dimensions) + "("))
+						if (OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(argumentText), OrdinalStringExtensions.WithoutWhitespace(typeName + typeSuffix + dimensions) + "("))
 						{
 							int innerParenIndex = argumentText.IndexOf('(', typeName.Length + typeSuffix.Length + dimensions.Length);
 							if (_g1654._g1709(argumentText, innerParenIndex + 1) == '{')
@@ -437,12 +437,12 @@ internal static class _g2579
 			}
 			else if (isPointer && DeclarationTypes.IsStringCharPointerType(typeName) || !isPointer && DeclarationTypes.IsStringCharArrayType(typeName))
 			{
-				if ((isPointer || brackets != "[]") && _g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={\"") > -1)
+				if ((isPointer || brackets != "[]") && OrdinalStringExtensions.IndexOfExact(OrdinalStringExtensions.WithoutWhitespace(declarator), "={\"") > -1)
 				{
 					isStringArray = true;
 					stringArraySuffix = "[]";
 				}
-				else if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={'") > -1)
+				else if (OrdinalStringExtensions.IndexOfExact(OrdinalStringExtensions.WithoutWhitespace(declarator), "={'") > -1)
 				{
 					equalsIndex = _g1654._g1693(declarator, '=', 0);
 					int braceIndex = declarator.IndexOf('{', equalsIndex);
@@ -450,12 +450,12 @@ internal static class _g2579
 					if (closeBraceIndex > -1)
 					{
 						string charListText = BracketMatching.TrimmedTextInsideBrackets(declarator, braceIndex, closeBraceIndex);
-						if (_g1622.Copyright_LorriVik_g1631(charListText.TrimEnd(), "'\\0'"))
+						if (OrdinalStringExtensions.EndsWithExact(charListText.TrimEnd(), "'\\0'"))
 						{
 							int separatorIndex = -1;
 							int quoteCount = 0;
 							int lastSeparatorIndex = 0;
-							while ((separatorIndex = _g1622._g1633(charListText, "','", separatorIndex + 1)) > -1)
+							while ((separatorIndex = OrdinalStringExtensions.IndexOfExact(charListText, "','", separatorIndex + 1)) > -1)
 							{
 								if (AppCore.CancelFlag)
 									return;
@@ -479,16 +479,16 @@ internal static class _g2579
 							}
 							stringLiteral += "\"";
 
-							declarator = _g1622._g1627(declarator, braceIndex, 1 + closeBraceIndex - braceIndex, stringLiteral);
+							declarator = OrdinalStringExtensions.ReplaceCharactersAt(declarator, braceIndex, 1 + closeBraceIndex - braceIndex, stringLiteral);
 							isString = true;
 						}
 					}
 				}
-				else if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "=\"") > -1)
+				else if (OrdinalStringExtensions.IndexOfExact(OrdinalStringExtensions.WithoutWhitespace(declarator), "=\"") > -1)
 				{
 					isString = true;
 				}
-				else if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={") > -1)
+				else if (OrdinalStringExtensions.IndexOfExact(OrdinalStringExtensions.WithoutWhitespace(declarator), "={") > -1)
 				{
 					int openBraceIndex = declarator.IndexOf('{', 0);
 					int closingBraceIndex = BracketMatching.ClosingBracketIndex(declarator, openBraceIndex);
@@ -507,13 +507,13 @@ internal static class _g2579
 						}
 						else
 						{
-							string compactContents = _g1622.Copyright_LorriVik_g1626(braceContents);
-							if (_g1622._g1629(compactContents, "{\""))
+							string compactContents = OrdinalStringExtensions.WithoutWhitespace(braceContents);
+							if (OrdinalStringExtensions.StartsWithExact(compactContents, "{\""))
 							{
 								isStringArray = true;
 								stringArraySuffix = "[][]";
 							}
-							else if (_g1622._g1629(compactContents, "{{\""))
+							else if (OrdinalStringExtensions.StartsWithExact(compactContents, "{{\""))
 							{
 								isStringArray = true;
 								stringArraySuffix = "[][][]";
@@ -536,7 +536,7 @@ internal static class _g2579
 					if (declarator.EndsWith('}'))
 					{
 						int matchingBraceIndex = BracketMatching.OpeningBracketIndex(declarator, declarator.Length - 1);
-						if (matchingBraceIndex > -1 && !_g1622.Copyright_LorriVik_g1631(BracketMatching.TextInsideBrackets(declarator, matchingBraceIndex, declarator.Length - 1).TrimEnd(), "'\\0'"))
+						if (matchingBraceIndex > -1 && !OrdinalStringExtensions.EndsWithExact(BracketMatching.TextInsideBrackets(declarator, matchingBraceIndex, declarator.Length - 1).TrimEnd(), "'\\0'"))
 							isNullTerminated = false;
 					}
 
@@ -568,9 +568,9 @@ internal static class _g2579
 			}
 			else if (brackets.Length > 0)
 			{
-				if (_g1622._g1633(_g1622.Copyright_LorriVik_g1626(declarator), "={") > -1)
+				if (OrdinalStringExtensions.IndexOfExact(OrdinalStringExtensions.WithoutWhitespace(declarator), "={") > -1)
 				{
-					if (_g1622.Copyright_LorriVik_g1631(_g1622.Copyright_LorriVik_g1626(declarator), "={}"))
+					if (OrdinalStringExtensions.EndsWithExact(OrdinalStringExtensions.WithoutWhitespace(declarator), "={}"))
 					{
 						int equalsPosition = declarator.LastIndexOf('=');
 						declarator = declarator.Substring(0, equalsPosition).TrimEnd() + " = new " + typeName + dimensions;

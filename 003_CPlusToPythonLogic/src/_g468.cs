@@ -69,7 +69,7 @@ public static partial class _g468
 								if (closeParen > -1)
 								{
 									string arguments = BracketMatching.TextInsideBrackets(line, openParen, closeParen);
-									line = line._g1627(pos, 1 + closeParen - pos, arguments);
+									line = line.ReplaceCharactersAt(pos, 1 + closeParen - pos, arguments);
 								}
 							}
 							else
@@ -101,12 +101,12 @@ public static partial class _g468
 													int newLength = "new ".Length;
 													string constructedType = initializer.Substring(newLength, ctorOpen - newLength);
 													string ctorArguments = BracketMatching.TextInsideBrackets(initializer, ctorOpen, ctorClose);
-													line = line._g1627(initOpen, initClose - initOpen + 1, " = new " + constructedType + "(" + ctorArguments + ")");
+													line = line.ReplaceCharactersAt(initOpen, initClose - initOpen + 1, " = new " + constructedType + "(" + ctorArguments + ")");
 												}
 											}
 										}
 
-										line = line._g1627(pos, 1 + closeAngle - pos, typeArgument);
+										line = line.ReplaceCharactersAt(pos, 1 + closeAngle - pos, typeArgument);
 									}
 									else
 									{
@@ -125,7 +125,7 @@ public static partial class _g468
 												if (nextIdentifier.Length == 0)
 													break;
 
-												identifierStart = line._g1633(nextIdentifier, commaPos + 1);
+												identifierStart = line.IndexOfExact(nextIdentifier, commaPos + 1);
 												identifierEnd = identifierStart + nextIdentifier.Length;
 												if (identifierEnd == line.Length)
 													break;
@@ -141,12 +141,12 @@ public static partial class _g468
 											}
 										}
 
-										line = line._g1627(pos, 1 + closeAngle - pos, typeArgument);
+										line = line.ReplaceCharactersAt(pos, 1 + closeAngle - pos, typeArgument);
 									}
 								}
 								else
 								{
-									line = line._g1627(pos, 1 + closeAngle - pos, typeArgument + "*");
+									line = line.ReplaceCharactersAt(pos, 1 + closeAngle - pos, typeArgument + "*");
 								}
 							}
 						}
@@ -171,7 +171,7 @@ public static partial class _g468
 					if (angleClose > -1)
 					{
 						string allocatedType = BracketMatching.TextInsideBrackets(line, angleOpen, angleClose);
-						line = line._g1627(callPos, 1 + angleClose - callPos, "new " + allocatedType);
+						line = line.ReplaceCharactersAt(callPos, 1 + angleClose - callPos, "new " + allocatedType);
 					}
 				}
 			}
@@ -213,7 +213,7 @@ public static partial class _g468
 		line = line._g1687(CppKeywordNames.NewWord + " near ", CppKeywordNames.NewWord + " ", true, true);
 		line = line._g1687(CppKeywordNames.NewWord + " NEAR ", CppKeywordNames.NewWord + " ", true, true);
 
-		if (line._g1629("typename "))
+		if (line.StartsWithExact("typename "))
 			line = line._g1687("typename ", "", false, true);
 
 		if (line.IndexOf('_') > -1)
@@ -255,9 +255,9 @@ public static partial class _g468
 				int afterNull = nullPos + CppReservedWords.NullReservedWord.Length;
 				if (afterNull < line.Length && line._g1670(afterNull, "==", true, true))
 				{
-					int equalsPos = line._g1633("==", afterNull);
+					int equalsPos = line.IndexOfExact("==", afterNull);
 					string operand = ExpressionHelper.GetRightOperand(line, equalsPos + 1, PrecedenceGroup.None).Trim();
-					int operandEnd = line._g1633(operand, equalsPos + 1) + operand.Length;
+					int operandEnd = line.IndexOfExact(operand, equalsPos + 1) + operand.Length;
 					line = line.Remove(afterNull, operandEnd - afterNull);
 					line = line.Insert(nullPos, operand + " == ");
 				}
@@ -333,7 +333,7 @@ public static partial class _g468
 								if (foundFirst)
 									line = line.Remove(argumentsStart, 1 + argumentsEnd - argumentsStart);
 								else
-									line = line._g1627(argumentsStart + 1, argumentsEnd - argumentsStart - 1, remaining);
+									line = line.ReplaceCharactersAt(argumentsStart + 1, argumentsEnd - argumentsStart - 1, remaining);
 							}
 						}
 					}
@@ -398,9 +398,9 @@ public static partial class _g468
 					if (propertyName.Length > 0)
 					{
 						int argumentsParen = line.IndexOf('(', openParen + 1);
-						string arguments = BracketMatching.TrimmedTextInsideBrackets(line, argumentsParen).Copyright_LorriVik_g1626();
-						int getPos = arguments._g1633("get=");
-						int putPos = arguments._g1633("put=");
+						string arguments = BracketMatching.TrimmedTextInsideBrackets(line, argumentsParen).WithoutWhitespace();
+						int getPos = arguments.IndexOfExact("get=");
+						int putPos = arguments.IndexOfExact("put=");
 						if (getPos > -1 || putPos > -1)
 						{
 							string getter;
@@ -525,7 +525,7 @@ public static partial class _g468
 		}
 		else if (firstWord == CppKeywordNames.IfWord)
 		{
-			if (_g1622._g1629(trimmed, "if consteval"))
+			if (OrdinalStringExtensions.StartsWithExact(trimmed, "if consteval"))
 			{
 				int bracePos = line.IndexOf('{');
 				if (bracePos > -1)
@@ -554,7 +554,7 @@ public static partial class _g468
 				return;
 			else if (line._g1670(angleClose + 1, "requires ", true, true) || line._g1670(angleClose + 1, "requires(", true, true))
 			{
-				int afterRequires = line._g1633("requires", angleClose + 1) + "requires".Length;
+				int afterRequires = line.IndexOfExact("requires", angleClose + 1) + "requires".Length;
 				if (line._g1709(afterRequires) == '(')
 				{
 					int requiresOpen = line.IndexOf('(', afterRequires);
@@ -570,7 +570,7 @@ public static partial class _g468
 					string constraint = IdentifierScanner.ReadQualifiedIdentifier(line, afterRequires);
 					if (constraint.Length > -1)
 					{
-						int constraintEnd = line._g1633(constraint, afterRequires) + constraint.Length;
+						int constraintEnd = line.IndexOfExact(constraint, afterRequires) + constraint.Length;
 						if (line._g1709(constraintEnd) == '<')
 						{
 							int constraintAngleOpen = line.IndexOf('<', constraintEnd);
@@ -623,9 +623,9 @@ public static partial class _g468
 						{
 							if (IdentifierScanner.IsQualifiedIdentifier(label))
 								keywordLength = colonIndex + 1;
-							else if (label._g1629(CppKeywordNames.PrivateWord + " ") || label._g1629(CppKeywordNames._g1039 + " ") || label._g1629(CppKeywordNames.ProtectedWord + " "))
+							else if (label.StartsWithExact(CppKeywordNames.PrivateWord + " ") || label.StartsWithExact(CppKeywordNames._g1039 + " ") || label.StartsWithExact(CppKeywordNames.ProtectedWord + " "))
 							{
-								if (label.Copyright_LorriVik_g1631(" " + CppKeywordNames.PrivateWord) || label.Copyright_LorriVik_g1631(" " + CppKeywordNames._g1039) || label.Copyright_LorriVik_g1631(" " + CppKeywordNames.ProtectedWord))
+								if (label.EndsWithExact(" " + CppKeywordNames.PrivateWord) || label.EndsWithExact(" " + CppKeywordNames._g1039) || label.EndsWithExact(" " + CppKeywordNames.ProtectedWord))
 									keywordLength = colonIndex + 1;
 							}
 						}
@@ -713,7 +713,7 @@ public static partial class _g468
 						splitAfter = scanPos - 1;
 						return;
 					}
-					else if (needsInitializer && !line.Substring(0, scanPos).TrimEnd().Copyright_LorriVik_g1631(BraceInitializerMarker))
+					else if (needsInitializer && !line.Substring(0, scanPos).TrimEnd().EndsWithExact(BraceInitializerMarker))
 					{
 						line = line.Insert(scanPos, BraceInitializerMarker);
 						scanPos += BraceInitializerMarker.Length;
@@ -818,7 +818,7 @@ public static partial class _g468
 		{
 			if (!Copyright_LorriVik_g526(line, trimmed, lines, lineIndex, out bool needsInitializer))
 			{
-				if (needsInitializer && !line.Copyright_LorriVik_g1631(BraceInitializerMarker))
+				if (needsInitializer && !line.EndsWithExact(BraceInitializerMarker))
 				{
 					line = line + BraceInitializerMarker;
 				}

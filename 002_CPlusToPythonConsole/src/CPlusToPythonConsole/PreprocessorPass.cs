@@ -519,7 +519,7 @@ internal static class PreprocessorPass
             }
         }
 
-        bool isFullCppInclude = _g1622._g1625(cppFolderNoExt, fileNameOnlyNoExt);
+        bool isFullCppInclude = OrdinalStringExtensions.EqualsIgnoringCase(cppFolderNoExt, fileNameOnlyNoExt);
 
         bool fileWasFound;
 

@@ -153,7 +153,7 @@ internal sealed class ArgumentValueConverter
                 value = "()";
                 return true;
             }
-            if (_g1622._g1629(value, "new ") && value.EndsWith(')'))
+            if (OrdinalStringExtensions.StartsWithExact(value, "new ") && value.EndsWith(')'))
             {
                 int openIndex = BracketMatching.OpeningBracketIndex(value, value.Length - 1);
                 if (openIndex > -1)
@@ -179,8 +179,8 @@ internal sealed class ArgumentValueConverter
                 value = "null";
                 return true;
             }
-            if (_g1622._g1629(value, "std::make_optional(") || (UsingDirectives.IsStdImported("") &&
-                _g1622._g1629(value, "make_optional")))
+            if (OrdinalStringExtensions.StartsWithExact(value, "std::make_optional(") || (UsingDirectives.IsStdImported("") &&
+                OrdinalStringExtensions.StartsWithExact(value, "make_optional")))
             {
                 int openIndex = value.IndexOf('(');
                 int closeIndex = BracketMatching.ClosingBracketIndex(value, openIndex);
@@ -200,12 +200,12 @@ internal sealed class ArgumentValueConverter
             }
         }
 
-        string compactValue = _g1622.Copyright_LorriVik_g1626(value), shortTypeName = IdentifierScanner.ReadSimpleIdentifierBefore(_typeName, -1);
+        string compactValue = OrdinalStringExtensions.WithoutWhitespace(value), shortTypeName = IdentifierScanner.ReadSimpleIdentifierBefore(_typeName, -1);
         if (value.EndsWith('}'))
         {
             if (value.StartsWith('{') ||
-                _g1622._g1629(compactValue, "(" + _typeName + "){") ||
-                _g1622._g1629(compactValue, "(" + shortTypeName + "){"))
+                OrdinalStringExtensions.StartsWithExact(compactValue, "(" + _typeName + "){") ||
+                OrdinalStringExtensions.StartsWithExact(compactValue, "(" + shortTypeName + "){"))
             {
                 string assignment = "= " + value;
                 if (_typeName.IndexOf('.') > -1)
@@ -237,7 +237,7 @@ internal sealed class ArgumentValueConverter
 
         if (_pointerSuffix.Length > 0 && !inExpression &&
             value.EndsWith(']') &&
-            _g1622._g1629(value, CppReservedWords.NewReservedWord + " " + _typeName + "*"))
+            OrdinalStringExtensions.StartsWithExact(value, CppReservedWords.NewReservedWord + " " + _typeName + "*"))
         {
             int starIndex = value.IndexOf('*');
             int starCount = _g1654._g1708(value.Substring(starIndex), '*', 0);
@@ -261,7 +261,7 @@ internal sealed class ArgumentValueConverter
                 if (ConvertValue(ref secondBranch, false))
                 {
                     secondChanged = true;
-                    value = _g1622._g1627(value, secondPosition, secondLength, secondBranch);
+                    value = OrdinalStringExtensions.ReplaceCharactersAt(value, secondPosition, secondLength, secondBranch);
                 }
             }
 
@@ -273,7 +273,7 @@ internal sealed class ArgumentValueConverter
                 if (ConvertValue(ref firstBranch, false))
                 {
                     firstChanged = true;
-                    value = _g1622._g1627(value, firstPosition, firstLength, firstBranch);
+                    value = OrdinalStringExtensions.ReplaceCharactersAt(value, firstPosition, firstLength, firstBranch);
                 }
             }
 
@@ -301,18 +301,18 @@ internal sealed class ArgumentValueConverter
             followingToken = ExpressionHelper.GetOperatorAfter(line, end, out inExpression);
             if (followingToken.Length > 0)
             {
-                int expressionStart = _g1622._g1633(line, followingToken, end) + followingToken.Length;
+                int expressionStart = OrdinalStringExtensions.IndexOfExact(line, followingToken, end) + followingToken.Length;
                 string expression = ExpressionHelper.GetRightOperand(line, expressionStart - 1, PrecedenceGroup.None).Trim();
                 int originalLength = expression.Length;
                 if (originalLength == 0)
                 {
                     return;
                 }
-                int expressionIndex = _g1622._g1633(line, expression, expressionStart);
+                int expressionIndex = OrdinalStringExtensions.IndexOfExact(line, expression, expressionStart);
 
                 if (ConvertValue(ref expression, inExpression))
                 {
-                    line = _g1622._g1627(line, expressionIndex, originalLength, expression);
+                    line = OrdinalStringExtensions.ReplaceCharactersAt(line, expressionIndex, originalLength, expression);
                 }
 
                 return;
@@ -329,18 +329,18 @@ internal sealed class ArgumentValueConverter
             string precedingToken = ExpressionHelper.GetComparisonOperatorBefore(line, start);
             if (precedingToken.Length > 0)
             {
-                int tokenIndex = _g1622._g1638(line, precedingToken, start - 1);
+                int tokenIndex = OrdinalStringExtensions.LastIndexOfText(line, precedingToken, start - 1);
                 string expression = ExpressionHelper.GetLeftOperand(line, tokenIndex, PrecedenceGroup.None).Trim();
                 int originalLength = expression.Length;
                 if (originalLength == 0)
                 {
                     return;
                 }
-                int expressionIndex = _g1622._g1638(line, expression, tokenIndex);
+                int expressionIndex = OrdinalStringExtensions.LastIndexOfText(line, expression, tokenIndex);
 
                 if (ConvertValue(ref expression, true))
                 {
-                    line = _g1622._g1627(line, expressionIndex, originalLength, expression);
+                    line = OrdinalStringExtensions.ReplaceCharactersAt(line, expressionIndex, originalLength, expression);
                     start = start + (expression.Length - originalLength);
                     end = end + (expression.Length - originalLength);
                 }

@@ -47,7 +47,7 @@ internal sealed class CallArgumentConverter
         System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag,
         FunctionBodyState context)
     {
-        int nameIndex = _g1622._g1633(line, name, startIndex);
+        int nameIndex = OrdinalStringExtensions.IndexOfExact(line, name, startIndex);
         return _g1223._g1230(line, name, nameIndex, out string qualifier, out int qualifierStart, out int end,
             flag, CallSignature, ParameterTypes, _isMarked, false) &&
             ConvertArguments(ref line, name, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
@@ -99,7 +99,7 @@ internal sealed class CallArgumentConverter
                 closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
                 end = closeIndex + 1;
             }
-            line = _g1622._g1627(line, openIndex + 1, closeIndex - openIndex - 1, converted);
+            line = OrdinalStringExtensions.ReplaceCharactersAt(line, openIndex + 1, closeIndex - openIndex - 1, converted);
             int previousCloseIndex = closeIndex;
             closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
             if (closeIndex < previousCloseIndex)

@@ -249,7 +249,7 @@ namespace CPlusToPythonLogic
             }
             if (expression.IndexOf('.') > -1)
             {
-                if (_g1622.Copyright_LorriVik_g1631(expression, "Missing.Value") || _g1622.Copyright_LorriVik_g1631(expression, "Type.Missing") || _g1622.Copyright_LorriVik_g1631(expression, "IntPtr.Zero"))
+                if (OrdinalStringExtensions.EndsWithExact(expression, "Missing.Value") || OrdinalStringExtensions.EndsWithExact(expression, "Type.Missing") || OrdinalStringExtensions.EndsWithExact(expression, "IntPtr.Zero"))
                 {
                     return true;
                 }
@@ -438,7 +438,7 @@ namespace CPlusToPythonLogic
         // Simplifies null comparisons that are compared again with true or false.
         public static void SimplifyNullComparisons(ref string code)
         {
-            if (code.IndexOf('=') > -1 && _g1622._g1633(code, "null") > -1)
+            if (code.IndexOf('=') > -1 && OrdinalStringExtensions.IndexOfExact(code, "null") > -1)
             {
                 code = _g1654._g1687(code, "!= null == true", "!= null", true, true);
                 code = _g1654._g1687(code, "== null == true", "== null", true, true);
@@ -478,7 +478,7 @@ namespace CPlusToPythonLogic
                 questionIndex, PrecedenceGroup.LogicalOr);
             if (trueOperand.Length > 0)
             {
-                int afterOperand = _g1622._g1633(code,
+                int afterOperand = OrdinalStringExtensions.IndexOfExact(code,
                     trueOperand, questionIndex + 1) + trueOperand.Length;
                 if (afterOperand < code.Length && _g1654._g1709(code, afterOperand) == ':')
                 {
@@ -508,7 +508,7 @@ namespace CPlusToPythonLogic
                     questionIndex, PrecedenceGroup.LogicalOr).Trim();
                 if (whenTrue.Length > 0)
                 {
-                    int whenTrueIndex = _g1622._g1633(code, whenTrue,
+                    int whenTrueIndex = OrdinalStringExtensions.IndexOfExact(code, whenTrue,
                         questionIndex + 1);
                     int afterTrue = whenTrueIndex +
                         whenTrue.Length;
@@ -520,7 +520,7 @@ namespace CPlusToPythonLogic
                         {
                             trueIndex = whenTrueIndex;
                             trueOperand = whenTrue;
-                            falseIndex = _g1622._g1633(code, whenFalse, colonIndex + 1);
+                            falseIndex = OrdinalStringExtensions.IndexOfExact(code, whenFalse, colonIndex + 1);
                             falseOperand = whenFalse;
                             return true;
                         }
@@ -781,7 +781,7 @@ namespace CPlusToPythonLogic
                                 }
                                 break;
                         }
-                        if (!_g1622.Copyright_LorriVik_g1631(prefix,
+                        if (!OrdinalStringExtensions.EndsWithExact(prefix,
                             "while"))
                         {
                             code = code.Remove(parenIndex - 1, 1);
@@ -796,8 +796,8 @@ namespace CPlusToPythonLogic
             if (_g1654._g1670(code, index, name + "=",
                 true, true))
             {
-                int nameIndex = _g1622._g1633(code, name, index);
-                code = _g1622._g1627(code, nameIndex, name.Length + 1, "= " + operatorText + " " + name + " ");
+                int nameIndex = OrdinalStringExtensions.IndexOfExact(code, name, index);
+                code = OrdinalStringExtensions.ReplaceCharactersAt(code, nameIndex, name.Length + 1, "= " + operatorText + " " + name + " ");
                 // Remove the doubled space after the name.
                 code = _g1654._g1687(code, " " + name + "  ", " " + name + " ", false, true);
                 return true;
@@ -1052,7 +1052,7 @@ namespace CPlusToPythonLogic
                 {
                     break;
                 }
-                if (line.Length == 0 || _g1622._g1629(line,
+                if (line.Length == 0 || OrdinalStringExtensions.StartsWithExact(line,
                     _g165._g168))
                 {
                     continue;
@@ -1108,7 +1108,7 @@ namespace CPlusToPythonLogic
         }
         public static void NormalizeSpacingAfterName(ref string code, string name)
         {
-            if (code.IndexOf('=') > -1 && _g1622._g1633(code, name) > -1)
+            if (code.IndexOf('=') > -1 && OrdinalStringExtensions.IndexOfExact(code, name) > -1)
             {
                 // Normalize the spaces near the equal sign.
                 code = _g1654._g1687(code,
@@ -1167,7 +1167,7 @@ namespace CPlusToPythonLogic
             string name = IdentifierScanner.ReadQualifiedIdentifier(code, 0);
             if (IdentifierScanner.IsQualifiedIdentifier(name))
             {
-                int afterName = _g1622._g1633(code, name) + name.Length;
+                int afterName = OrdinalStringExtensions.IndexOfExact(code, name) + name.Length;
                 if (_g1654._g1670(code, afterName, '=', true))
                 {
                     int equalsIndex = code.IndexOf('=', afterName);
@@ -1203,14 +1203,14 @@ namespace CPlusToPythonLogic
             int level = 0;
             for (int i = startIndex; i < lines.Count; i++)
             {
-                string line = _g1622.Copyright_LorriVik_g1626(lines[i]);
+                string line = OrdinalStringExtensions.WithoutWhitespace(lines[i]);
                 if (line.StartsWith('#'))
                 {
-                    if (_g1622._g1629(line, "#if"))
+                    if (OrdinalStringExtensions.StartsWithExact(line, "#if"))
                     {
                         level++;
                     }
-                    else if (_g1622._g1629(line, "#endif"))
+                    else if (OrdinalStringExtensions.StartsWithExact(line, "#endif"))
                     {
                         if (level == 0)
                         {
@@ -1220,12 +1220,12 @@ namespace CPlusToPythonLogic
                     }
                     else if (level == 0)
                     {
-                        if (_g1622._g1629(line, "#else"))
+                        if (OrdinalStringExtensions.StartsWithExact(line, "#else"))
                         {
                             elseIndex = i;
                             return true;
                         }
-                        if (_g1622._g1629(line, "#elif"))
+                        if (OrdinalStringExtensions.StartsWithExact(line, "#elif"))
                         {
                             elifIndex = i;
                             return true;
@@ -1247,11 +1247,11 @@ namespace CPlusToPythonLogic
             for (int count = lines.Count, i = ifIndex + 1; i < count; i++)
             {
                 string line = lines[i].Trim();
-                if (_g1622._g1629(line, "#if"))
+                if (OrdinalStringExtensions.StartsWithExact(line, "#if"))
                 {
                     level++;
                 }
-                else if (_g1622._g1629(line, "#endif"))
+                else if (OrdinalStringExtensions.StartsWithExact(line, "#endif"))
                 {
                     level--;
                     if (level == 0)
@@ -1300,7 +1300,7 @@ namespace CPlusToPythonLogic
             for (int i = startIndex; i < lines.Count; i++)
             {
                 string line = lines[i].Trim();
-                if (line.Length > 0 && !_g1622._g1629(line, _g165._g168) &&
+                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, _g165._g168) &&
                     lines[i] != "ignore")
                 {
                     if (line[0] != '#')
@@ -1309,19 +1309,19 @@ namespace CPlusToPythonLogic
                     }
                     if (skipElseBlocks)
                     {
-                        if (_g1622._g1629(_g1622.Copyright_LorriVik_g1626(line), "#else") ||
-                            _g1622._g1629(_g1622.Copyright_LorriVik_g1626(line), "#elif"))
+                        if (OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(line), "#else") ||
+                            OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(line), "#elif"))
                         {
                             int level = 0;
                             while (i + 1 < lines.Count)
                             {
                                 // Skip code in the "#else" until the "#endif".
                                 i++;
-                                if (_g1622._g1629(_g1622.Copyright_LorriVik_g1626(lines[i]), "#if"))
+                                if (OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(lines[i]), "#if"))
                                 {
                                     level++;
                                 }
-                                else if (_g1622._g1629(_g1622.Copyright_LorriVik_g1626(lines[i]), "#endif"))
+                                else if (OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(lines[i]), "#endif"))
                                 {
                                     if (level == 0)
                                     {
@@ -1347,10 +1347,10 @@ namespace CPlusToPythonLogic
             for (int i = startIndex; i > -1; i--)
             {
                 string line = lines[i].Trim();
-                if (line.Length > 0 && !_g1622._g1629(line, _g165._g168) &&
+                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, _g165._g168) &&
                     lines[i] != "ignore")
                 {
-                    if (_g1622.Copyright_LorriVik_g1631(line, "*/"))
+                    if (OrdinalStringExtensions.EndsWithExact(line, "*/"))
                     {
                         return -1;
                     }
@@ -1370,10 +1370,10 @@ namespace CPlusToPythonLogic
             for (int i = startIndex; i > -1; i--)
             {
                 string line = lines[i].Trim();
-                if (line.Length > 0 && !_g1622._g1629(line, _g165._g168) &&
+                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, _g165._g168) &&
                     lines[i] != "ignore")
                 {
-                    if (_g1622.Copyright_LorriVik_g1631(line, "*/"))
+                    if (OrdinalStringExtensions.EndsWithExact(line, "*/"))
                     {
                         return -1;
                     }
@@ -1437,11 +1437,11 @@ namespace CPlusToPythonLogic
                     index).TrimEnd();
             if (before.Length > 0)
             {
-                if (_g1622.Copyright_LorriVik_g1631(before, "=="))
+                if (OrdinalStringExtensions.EndsWithExact(before, "=="))
                 {
                     return "==";
                 }
-                else if (_g1622.Copyright_LorriVik_g1631(before, "<="))
+                else if (OrdinalStringExtensions.EndsWithExact(before, "<="))
                 {
                     return "<=";
                 }
@@ -1449,7 +1449,7 @@ namespace CPlusToPythonLogic
                 {
                     return "<";
                 }
-                else if (_g1622.Copyright_LorriVik_g1631(before, ">="))
+                else if (OrdinalStringExtensions.EndsWithExact(before, ">="))
                 {
                     return ">=";
                 }
@@ -1461,7 +1461,7 @@ namespace CPlusToPythonLogic
                         return ">";
                     }
                 }
-                else if (_g1622.Copyright_LorriVik_g1631(before, "!="))
+                else if (OrdinalStringExtensions.EndsWithExact(before, "!="))
                 {
                     return "!=";
                 }
@@ -1487,7 +1487,7 @@ namespace CPlusToPythonLogic
                     }
                     return "=";
                 }
-                else if (c == '!' && _g1622._g1629(rest, "!="))
+                else if (c == '!' && OrdinalStringExtensions.StartsWithExact(rest, "!="))
                 {
                     isComparison = true;
                     return "!=";
@@ -1524,42 +1524,42 @@ namespace CPlusToPythonLogic
                 }
                 else if (c == '+')
                 {
-                    if (_g1622._g1629(rest, "+="))
+                    if (OrdinalStringExtensions.StartsWithExact(rest, "+="))
                     {
                         return "+=";
                     }
                 }
                 else if (c == '-')
                 {
-                    if (_g1622._g1629(rest, "-="))
+                    if (OrdinalStringExtensions.StartsWithExact(rest, "-="))
                     {
                         return "-=";
                     }
                 }
                 else if (c == '*')
                 {
-                    if (_g1622._g1629(rest, "*="))
+                    if (OrdinalStringExtensions.StartsWithExact(rest, "*="))
                     {
                         return "*=";
                     }
                 }
                 else if (c == '/')
                 {
-                    if (_g1622._g1629(rest, "/="))
+                    if (OrdinalStringExtensions.StartsWithExact(rest, "/="))
                     {
                         return "/=";
                     }
                 }
                 else if (c == '|')
                 {
-                    if (_g1622._g1629(rest, "|="))
+                    if (OrdinalStringExtensions.StartsWithExact(rest, "|="))
                     {
                         return "|=";
                     }
                 }
                 else if (c == '&')
                 {
-                    if (_g1622._g1629(rest, "&="))
+                    if (OrdinalStringExtensions.StartsWithExact(rest, "&="))
                     {
                         return "&=";
                     }
@@ -2209,7 +2209,7 @@ namespace CPlusToPythonLogic
                         else if (IdentifierScanner.IsLetterChar(next) || next == '_' ||
                             next == '@' && (previousToken == 0 || previousToken == '.'))
                         {
-                            if (_g1622._g1629(code.AsSpan(position), CppReservedWords.NewReservedWord + " "))
+                            if (OrdinalStringExtensions.StartsWithExact(code.AsSpan(position), CppReservedWords.NewReservedWord + " "))
                             {
                                 position += (CppReservedWords.NewReservedWord + " ").Length;
                             }
@@ -2582,72 +2582,72 @@ namespace CPlusToPythonLogic
                                 continue;
                             }
                             // Skip operators that are only the start of a longer operator.
-                            if (op == "!" && _g1622._g1629(rest, "!="))
+                            if (op == "!" && OrdinalStringExtensions.StartsWithExact(rest, "!="))
                             {
                                 continue;
                             }
-                            if (op == "*" && _g1622._g1629(rest, "*="))
+                            if (op == "*" && OrdinalStringExtensions.StartsWithExact(rest, "*="))
                             {
                                 continue;
                             }
-                            if (op == "/" && _g1622._g1629(rest, "/="))
+                            if (op == "/" && OrdinalStringExtensions.StartsWithExact(rest, "/="))
                             {
                                 continue;
                             }
-                            if (op == "%" && _g1622._g1629(rest, "%="))
+                            if (op == "%" && OrdinalStringExtensions.StartsWithExact(rest, "%="))
                             {
                                 continue;
                             }
-                            if (op == "+" && (_g1622._g1629(rest, "++") || _g1622._g1629(rest, "+=")))
+                            if (op == "+" && (OrdinalStringExtensions.StartsWithExact(rest, "++") || OrdinalStringExtensions.StartsWithExact(rest, "+=")))
                             {
                                 continue;
                             }
-                            if (op == "=" && SupportsLambdaArrow && _g1622._g1629(rest, "=>"))
+                            if (op == "=" && SupportsLambdaArrow && OrdinalStringExtensions.StartsWithExact(rest, "=>"))
                             {
                                 continue;
                             }
-                            if (op == "-" && SupportsMemberArrow && _g1622._g1629(rest, "->"))
+                            if (op == "-" && SupportsMemberArrow && OrdinalStringExtensions.StartsWithExact(rest, "->"))
                             {
                                 continue;
                             }
-                            if (op == "-" && (_g1622._g1629(rest, "--") || _g1622._g1629(rest, "-=")))
+                            if (op == "-" && (OrdinalStringExtensions.StartsWithExact(rest, "--") || OrdinalStringExtensions.StartsWithExact(rest, "-=")))
                             {
                                 continue;
                             }
-                            if (op == "<" && (_g1622._g1629(rest, "<<") || _g1622._g1629(rest, "<=")))
+                            if (op == "<" && (OrdinalStringExtensions.StartsWithExact(rest, "<<") || OrdinalStringExtensions.StartsWithExact(rest, "<=")))
                             {
                                 continue;
                             }
-                            if (op == ">" && (_g1622._g1629(rest, ">>") || _g1622._g1629(rest, ">=")))
+                            if (op == ">" && (OrdinalStringExtensions.StartsWithExact(rest, ">>") || OrdinalStringExtensions.StartsWithExact(rest, ">=")))
                             {
                                 continue;
                             }
-                            if (op == "&" && (_g1622._g1629(rest, "&=") || _g1622._g1629(rest, "&&")))
+                            if (op == "&" && (OrdinalStringExtensions.StartsWithExact(rest, "&=") || OrdinalStringExtensions.StartsWithExact(rest, "&&")))
                             {
                                 continue;
                             }
-                            if (op == "|" && (_g1622._g1629(rest, "|=") || _g1622._g1629(rest, "||")))
+                            if (op == "|" && (OrdinalStringExtensions.StartsWithExact(rest, "|=") || OrdinalStringExtensions.StartsWithExact(rest, "||")))
                             {
                                 continue;
                             }
-                            if (op == "^" && _g1622._g1629(rest, "^="))
+                            if (op == "^" && OrdinalStringExtensions.StartsWithExact(rest, "^="))
                             {
                                 continue;
                             }
-                            if (op == "=" && _g1622._g1629(rest, "=="))
+                            if (op == "=" && OrdinalStringExtensions.StartsWithExact(rest, "=="))
                             {
                                 continue;
                             }
-                            if (op == "not" && _g1622._g1629(rest, "not in"))
+                            if (op == "not" && OrdinalStringExtensions.StartsWithExact(rest, "not in"))
                             {
                                 continue;
                             }
-                            if (op == "is" && _g1622._g1629(rest, "is not"))
+                            if (op == "is" && OrdinalStringExtensions.StartsWithExact(rest, "is not"))
                             {
                                 continue;
                             }
                             // Recompute the extent of the operator after any space.
-                            int operatorIndex = _g1622._g1633(code, op, position + 1);
+                            int operatorIndex = OrdinalStringExtensions.IndexOfExact(code, op, position + 1);
                             position = operatorIndex + op.Length - 1;
                             return true;
                         }
@@ -2694,37 +2694,37 @@ namespace CPlusToPythonLogic
                             }
                             // Skip the end of a compound assignment or comparison.
                             if ((op == "=") &&
-                                (_g1622.Copyright_LorriVik_g1631(before, "!=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "+=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "-=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "*=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "/=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "&=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "|=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "^=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "<=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, ">=") ||
-                                _g1622.Copyright_LorriVik_g1631(before, "%=")))
+                                (OrdinalStringExtensions.EndsWithExact(before, "!=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "+=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "-=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "*=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "/=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "&=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "|=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "^=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "<=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, ">=") ||
+                                OrdinalStringExtensions.EndsWithExact(before, "%=")))
                             {
                                 continue;
                             }
                             // Skip operators that are only the end of a longer operator.
-                            if ((op == "+" && _g1622.Copyright_LorriVik_g1631(before, "++")) ||
-                                (op == "-" && _g1622.Copyright_LorriVik_g1631(before, "--")) ||
-                                (op == "<" && _g1622.Copyright_LorriVik_g1631(before, "<<")) ||
-                                (op == ">" && _g1622.Copyright_LorriVik_g1631(before, ">>")) ||
-                                (op == ">" && SupportsLambdaArrow && _g1622.Copyright_LorriVik_g1631(before, "=>")) ||
-                                (op == ">" && SupportsMemberArrow && _g1622.Copyright_LorriVik_g1631(before, "->")) ||
+                            if ((op == "+" && OrdinalStringExtensions.EndsWithExact(before, "++")) ||
+                                (op == "-" && OrdinalStringExtensions.EndsWithExact(before, "--")) ||
+                                (op == "<" && OrdinalStringExtensions.EndsWithExact(before, "<<")) ||
+                                (op == ">" && OrdinalStringExtensions.EndsWithExact(before, ">>")) ||
+                                (op == ">" && SupportsLambdaArrow && OrdinalStringExtensions.EndsWithExact(before, "=>")) ||
+                                (op == ">" && SupportsMemberArrow && OrdinalStringExtensions.EndsWithExact(before, "->")) ||
                                 (op == ">" && BracketMatching.OpeningAngleBracketIndex(before.ToString(), before.Length - 1) > -1) ||
-                                (op == "&" && _g1622.Copyright_LorriVik_g1631(before, "&&")) ||
-                                (op == "|" && _g1622.Copyright_LorriVik_g1631(before, "||")) ||
-                                (op == "not" && _g1622.Copyright_LorriVik_g1631(before, "is not")) ||
-                                (op == "in" && _g1622.Copyright_LorriVik_g1631(before, "not in")))
+                                (op == "&" && OrdinalStringExtensions.EndsWithExact(before, "&&")) ||
+                                (op == "|" && OrdinalStringExtensions.EndsWithExact(before, "||")) ||
+                                (op == "not" && OrdinalStringExtensions.EndsWithExact(before, "is not")) ||
+                                (op == "in" && OrdinalStringExtensions.EndsWithExact(before, "not in")))
                             {
                                 continue;
                             }
                             // Recompute the extent of the operator after any space.
-                            int operatorIndex = _g1622._g1638(code, op, position);
+                            int operatorIndex = OrdinalStringExtensions.LastIndexOfText(code, op, position);
                             position = operatorIndex;
                             return true;
                         }
@@ -2798,8 +2798,8 @@ namespace CPlusToPythonLogic
                 return false;
             }
             // Check for statements.
-            if (_g1622._g1629(line, "break ") ||
-                _g1622._g1629(line, "continue ") || _g1622._g1629(line, "case "))
+            if (OrdinalStringExtensions.StartsWithExact(line, "break ") ||
+                OrdinalStringExtensions.StartsWithExact(line, "continue ") || OrdinalStringExtensions.StartsWithExact(line, "case "))
             {
                 return false;
             }
@@ -2889,19 +2889,19 @@ namespace CPlusToPythonLogic
                     return true;
                 }
                 // A multiple variable definition:
-                if (_g1622._g1629(line, typeName + " " + variableName + ","))
+                if (OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + ","))
                 {
                     return true;
                 }
                 return false;
             }
-            if (_g1622._g1629(line, typeName + " " + variableName + " ="))
+            if (OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + " ="))
             {
                 return true;
             }
             // Multiple variable definition:
-            if (_g1622._g1629(line, typeName + " " + variableName + ",") ||
-                _g1622._g1629(line, typeName + " " + variableName + " ,"))
+            if (OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + ",") ||
+                OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + " ,"))
             {
                 return true;
             }
@@ -2915,7 +2915,7 @@ namespace CPlusToPythonLogic
             line = line.Trim();
             if (!line.EndsWith(';'))
             {
-                string compact = _g1622.Copyright_LorriVik_g1626(line);
+                string compact = OrdinalStringExtensions.WithoutWhitespace(line);
                 if (_g1654._g1693(compact, "=[", 0, true) > -1)
                 {
                     // The start of a lambda that is assigned to a variable.
@@ -2924,11 +2924,11 @@ namespace CPlusToPythonLogic
                     {
                         return true;
                     }
-                    if (_g1622.Copyright_LorriVik_g1631(compact, ")mutable"))
+                    if (OrdinalStringExtensions.EndsWithExact(compact, ")mutable"))
                     {
                         return true;
                     }
-                    if (_g1622._g1633(compact, ")->") > -1)
+                    if (OrdinalStringExtensions.IndexOfExact(compact, ")->") > -1)
                     {
                         return true;
                     }
@@ -2938,7 +2938,7 @@ namespace CPlusToPythonLogic
             int spaceIndex;
             string typeName, firstName, rest, variableName;
             char separator;
-            if (_g1622._g1629(line, "return "))
+            if (OrdinalStringExtensions.StartsWithExact(line, "return "))
             {
                 return false;
             }
@@ -2947,8 +2947,8 @@ namespace CPlusToPythonLogic
                 return false;
             }
             // Check for statements.
-            if (_g1622._g1629(line, "goto ") ||
-                _g1622._g1629(line, "throw ") || _g1622._g1629(line, "else "))
+            if (OrdinalStringExtensions.StartsWithExact(line, "goto ") ||
+                OrdinalStringExtensions.StartsWithExact(line, "throw ") || OrdinalStringExtensions.StartsWithExact(line, "else "))
             {
                 return false;
             }
@@ -2980,7 +2980,7 @@ namespace CPlusToPythonLogic
             {
                 string constName = IdentifierScanner.ReadQualifiedIdentifier(line,
                     "const".Length);
-                if (_g1622._g1629(_g1622.Copyright_LorriVik_g1626(line),
+                if (OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(line),
                     "const" + constName + "="))
                 {
                     return true;
@@ -3010,7 +3010,7 @@ namespace CPlusToPythonLogic
                 return true;
             }
             if (_g1654._g1709(line, firstName.Length) == '[' ||
-                _g1622._g1629(_g1622.Copyright_LorriVik_g1626(line.Substring(firstName.Length)), "*["))
+                OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(line.Substring(firstName.Length)), "*["))
             {
                 int openBracket = line.IndexOf('[');
                 int closeBracket = BracketMatching.ClosingSquareBracketIndex(line, openBracket);
@@ -3049,13 +3049,13 @@ namespace CPlusToPythonLogic
             }
             // Get the name of the variable.
             rest = line.Substring(spaceIndex + 1).Trim();
-            if (_g1622._g1629(rest, "&&"))
+            if (OrdinalStringExtensions.StartsWithExact(rest, "&&"))
             {
                 // An rvalue reference.
                 isRvalueReference = true;
                 return true;
             }
-            if (_g1622._g1633(rest, "::*") > -1)
+            if (OrdinalStringExtensions.IndexOfExact(rest, "::*") > -1)
             {
                 // A member pointer definition.
                 isMemberPointer = true;
@@ -3092,15 +3092,15 @@ namespace CPlusToPythonLogic
                 return false;
             }
             // Remove 'ref' modifiers.
-            if (_g1622._g1629(line, "ref readonly "))
+            if (OrdinalStringExtensions.StartsWithExact(line, "ref readonly "))
             {
                 line = line.Substring("ref readonly ".Length);
             }
-            else if (_g1622._g1629(line, "readonly ref "))
+            else if (OrdinalStringExtensions.StartsWithExact(line, "readonly ref "))
             {
                 line = line.Substring("readonly ref ".Length);
             }
-            else if (_g1622._g1629(line, "ref "))
+            else if (OrdinalStringExtensions.StartsWithExact(line, "ref "))
             {
                 line = line.Substring("ref ".Length);
             }
@@ -3140,7 +3140,7 @@ namespace CPlusToPythonLogic
                     string name = IdentifierScanner.ReadQualifiedIdentifier(line, nameStart);
                     if (name.Length > 0)
                     {
-                        int afterName = _g1622._g1633(line, name, nameStart) +
+                        int afterName = OrdinalStringExtensions.IndexOfExact(line, name, nameStart) +
                             name.Length;
                         // Check for a constructor call when the type is not given.
                         if (afterName == line.TrimEnd(';').Length
@@ -3197,18 +3197,18 @@ namespace CPlusToPythonLogic
                 {
                     return true;
                 }
-                if (_g1622._g1629(line, typeName + " " + variableName + ","))
+                if (OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + ","))
                 {
                     return true;
                 }
                 return false;
             }
-            if (_g1622._g1629(line, typeName + " " + variableName + " ="))
+            if (OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + " ="))
             {
                 return true;
             }
-            if (_g1622._g1629(line, typeName + " " + variableName + ",") ||
-                _g1622._g1629(line, typeName + " " + variableName + " ,"))
+            if (OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + ",") ||
+                OrdinalStringExtensions.StartsWithExact(line, typeName + " " + variableName + " ,"))
             {
                 return true;
             }
@@ -3348,7 +3348,7 @@ namespace CPlusToPythonLogic
         {
             if (line.Length > 0)
             {
-                if (_g1622._g1629(line.AsSpan().TrimStart(), "..") || !_g1654._g1679(line.Trim(), ". "))
+                if (OrdinalStringExtensions.StartsWithExact(line.AsSpan().TrimStart(), "..") || !_g1654._g1679(line.Trim(), ". "))
                 {
                     line = _g1654._g1665(line) + _g165._g167 + line.TrimStart();
                     return true;
@@ -3452,7 +3452,7 @@ namespace CPlusToPythonLogic
                 string condition = GetLeftOperand(code, questionIndex, PrecedenceGroup.None);
                 if (condition.Length > 0)
                 {
-                    int conditionIndex = _g1622._g1638(code, condition, questionIndex - 1);
+                    int conditionIndex = OrdinalStringExtensions.LastIndexOfText(code, condition, questionIndex - 1);
                     if (_g1654.Copyright_LorriVik_g1711(code, conditionIndex - 1) == '=')
                     {
                         int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
@@ -3474,14 +3474,14 @@ namespace CPlusToPythonLogic
                 string whenTrue = GetLeftOperand(code, colonIndex, PrecedenceGroup.None);
                 if (whenTrue.Length > 0)
                 {
-                    int whenTrueIndex = _g1622._g1638(code, whenTrue, colonIndex - 1);
+                    int whenTrueIndex = OrdinalStringExtensions.LastIndexOfText(code, whenTrue, colonIndex - 1);
                     if (_g1654.Copyright_LorriVik_g1711(code, whenTrueIndex - 1) == '?')
                     {
                         int questionIndex = code.LastIndexOf('?', whenTrueIndex - 1);
                         string condition = GetLeftOperand(code, questionIndex, PrecedenceGroup.None);
                         if (condition.Length > 0)
                         {
-                            int conditionIndex = _g1622._g1638(code, condition, questionIndex - 1);
+                            int conditionIndex = OrdinalStringExtensions.LastIndexOfText(code, condition, questionIndex - 1);
                             if (_g1654.Copyright_LorriVik_g1711(code, conditionIndex - 1) == '=')
                             {
                                 int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
@@ -3576,11 +3576,11 @@ namespace CPlusToPythonLogic
             if (blockType == BlockStartKind.ElseIfBlock && lines != null)
             {
                 NestElseIfInElse(output, lines, lineIndex, indent);
-                if (_g1622._g1629(line.AsSpan().TrimStart(), "else if"))
+                if (OrdinalStringExtensions.StartsWithExact(line.AsSpan().TrimStart(), "else if"))
                 {
                     line = indent + OutputFormatting.IndentText + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
                 }
-                else if (_g1622._g1629(line.AsSpan().TrimStart(), "elif"))
+                else if (OrdinalStringExtensions.StartsWithExact(line.AsSpan().TrimStart(), "elif"))
                 {
                     line = indent + OutputFormatting.IndentText + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
                 }
@@ -4003,7 +4003,7 @@ namespace CPlusToPythonLogic
                             }
                             else
                             {
-                                code = _g1622._g1627(code, index, 1, replacement.ToString());
+                                code = OrdinalStringExtensions.ReplaceCharactersAt(code, index, 1, replacement.ToString());
                             }
                         }
                     }

@@ -16,19 +16,19 @@ namespace AvaloniaMVVM.ViewModels
                     string text2 = ConverterLanguages.TargetIsPython ? "#" : _g165._g167;
                     if (_g1654._g1670(list[j], 0, text2, true, true))
                     {
-                        if (_g1622._g1633(list[j], Options.GeneralSettings.WarningCommentPrefix) > -1 || _g1622._g1633(list[j], Options.GeneralSettings.NoteCommentPrefix) > -1 || _g1622._g1633(list[j], Options.GeneralSettings.TaskCommentPrefix) > -1)
+                        if (OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.WarningCommentPrefix) > -1 || OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.NoteCommentPrefix) > -1 || OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.TaskCommentPrefix) > -1)
                         {
                             int lineNumber = j + 1;
                             string text3 = list[j].Trim().Substring(text2.Length).TrimStart().TrimEnd(':');
-                            if (_g1622._g1629(text3, Options.GeneralSettings.NoteCommentPrefix))
+                            if (OrdinalStringExtensions.StartsWithExact(text3, Options.GeneralSettings.NoteCommentPrefix))
                             {
                                 text3 = "Note: " + text3.Substring(Options.GeneralSettings.NoteCommentPrefix.Length);
                             }
-                            else if (_g1622._g1629(text3, Options.GeneralSettings.WarningCommentPrefix))
+                            else if (OrdinalStringExtensions.StartsWithExact(text3, Options.GeneralSettings.WarningCommentPrefix))
                             {
                                 text3 = "Warning: " + text3.Substring(Options.GeneralSettings.WarningCommentPrefix.Length);
                             }
-                            else if (_g1622._g1629(text3, Options.GeneralSettings.TaskCommentPrefix))
+                            else if (OrdinalStringExtensions.StartsWithExact(text3, Options.GeneralSettings.TaskCommentPrefix))
                             {
                                 text3 = "Task: " + text3.Substring(Options.GeneralSettings.TaskCommentPrefix.Length);
                             }
