@@ -189,7 +189,7 @@ if (skippedIncludes.Contains(include))
 {
 //the user already chose to skip this include file
 ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
-result.Line = _g165.Copyright_LorriVik_g176 (line);
+result.Line = CommentHandling.ToCommentedText (line);
 return result;
 }
 if (includeStack.Count>0)
@@ -304,7 +304,7 @@ found=true;
 if (! (found) && ! (Options.IncludeSettings.AskForIncludeFilesNotFound))
 {
 ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
-result.Line = _g165.Copyright_LorriVik_g176 (line);
+result.Line = CommentHandling.ToCommentedText (line);
 return result;
 }
 
@@ -387,7 +387,7 @@ else
 {
 skippedIncludes.Add(include);
 ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
-result.Line = _g165.Copyright_LorriVik_g176 (line);
+result.Line = CommentHandling.ToCommentedText (line);
 return result;
 }
 }
@@ -463,19 +463,19 @@ offset=0;
 if (processOnly)
 {
 offset++;
-lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only Start");
+lines.Insert(lineIndex+offset,CommentHandling.CommentMarker + "Dorbevo Process Only Start");
 }
 else
 if (suspend)
 {
 offset++;
-lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only Suspend Start");
+lines.Insert(lineIndex+offset,CommentHandling.CommentMarker + "Dorbevo Process Only Suspend Start");
 }
 
 if (Options.IncludeSettings.MarkIncludedFileNames && ! (processOnly))
 {
 offset++;
-lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option Start:" + include);
+lines.Insert(lineIndex+offset,CommentHandling.CommentMarker + "Dorbevo Original File Option Start:" + include);
 }
 
 for (int includeIndex=0;includeIndex < includeLines.Count;includeIndex++)
@@ -487,22 +487,22 @@ lines.Insert(lineIndex+offset,includeLines[includeIndex]);
 if (processOnly)
 {
 offset++;
-lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only End");
+lines.Insert(lineIndex+offset,CommentHandling.CommentMarker + "Dorbevo Process Only End");
 }
 else
 if (suspend)
 {
 offset++;
-lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Process Only Suspend End");
+lines.Insert(lineIndex+offset,CommentHandling.CommentMarker + "Dorbevo Process Only Suspend End");
 }
 
 offset++;
-lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Header File End");
+lines.Insert(lineIndex+offset,CommentHandling.CommentMarker + "Dorbevo Header File End");
 
 if (Options.IncludeSettings.MarkIncludedFileNames && ! (processOnly))
 {
 offset++;
-lines.Insert(lineIndex+offset,_g165.Copyright_LorriVik_g166 + "Dorbevo Original File Option End:" + include);
+lines.Insert(lineIndex+offset,CommentHandling.CommentMarker + "Dorbevo Original File Option End:" + include);
 }
 
 result.Line = "ignore";
@@ -589,14 +589,14 @@ continue; //all done with this file
 if (processOnly)
 processOnlyLines+=1;
 
-if (_g1654._g1670(line,0,_g165.Copyright_LorriVik_g166,true,true) )
+if (_g1654._g1670(line,0,CommentHandling.CommentMarker,true,true) )
 {
 markerLines+=1;
 }
 else
 {
 Copyright_LorriVik_g31._g34 = line; //used only for exception reporting
-_g165._g174 ( ref line, out comment);
+CommentHandling.ExtractEndOfLineComment ( ref line, out comment);
 if (string.IsNullOrWhiteSpace (line) )
 {
 //keep a count of blank lines too
@@ -687,7 +687,7 @@ else
 if (line.Trim () == "#if 0" || line.Trim () == "#elif 0")
 {
 //convert #if 0 to #if false so it's 100% skipped
-_g165._g178 (lines,index);
+CommentHandling.RemoveDisabledBranch (lines,index);
 }
 else
 {
@@ -763,7 +763,7 @@ output.Append ("\r\n" + line);
 //append any comment flags
 if (comment.Length > 0)
 {
-output.Append (" " + _g165.Copyright_LorriVik_g166 + comment);
+output.Append (" " + CommentHandling.CommentMarker + comment);
 comment = "";
 }
 } catch {

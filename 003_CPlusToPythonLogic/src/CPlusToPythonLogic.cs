@@ -54,9 +54,9 @@ public static partial class _g468
         {
             index++;
             string line = lines[index];
-            if (!_g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
+            if (!_g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
             {
-                _g165._g174(ref line, out var _);
+                CommentHandling.ExtractEndOfLineComment(ref line, out var _);
                 foreach (var marker in CliMarkers)
                 {
                     if (_g1654.Copyright_LorriVik_g1696(line, marker, 0, true) > -1)

@@ -199,7 +199,7 @@ public static class ConditionalCompilation
 
                     for (int i = index + 1; i < nextStatementEndIndex; i++)
                     {
-                        lines[i] = _g165.Copyright_LorriVik_g166 + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                        lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
                     }
                     return;
                 }
@@ -221,7 +221,7 @@ public static class ConditionalCompilation
 
                     for (int i = index + 1; i < nextStatementStartIndex; i++)
                     {
-                        lines[i] = _g165.Copyright_LorriVik_g166 + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                        lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
                     }
                     return;
                 }
@@ -235,7 +235,7 @@ public static class ConditionalCompilation
 
                 for (int i = index + 1; i < endIfIndex; i++)
                 {
-                    lines[i] = _g165.Copyright_LorriVik_g166 + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                    lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
                 }
             }
         }
@@ -425,10 +425,10 @@ public static class ConditionalCompilation
             return;
         }
 
-        if (OrdinalStringExtensions.StartsWithExact(line.TrimStart(), _g165._g167 + CopyWithoutConversionMarker))
+        if (OrdinalStringExtensions.StartsWithExact(line.TrimStart(), CommentHandling.CommentedOutPrefix + CopyWithoutConversionMarker))
         {
-            line = line.Replace(_g165._g167 + CopyWithoutConversionMarker, "");
-            _g165._g174(ref line, out comment);
+            line = line.Replace(CommentHandling.CommentedOutPrefix + CopyWithoutConversionMarker, "");
+            CommentHandling.ExtractEndOfLineComment(ref line, out comment);
         }
     }
 }

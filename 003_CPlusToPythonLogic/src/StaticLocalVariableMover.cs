@@ -15,10 +15,10 @@ internal static class StaticLocalVariableMover
         for (int j = i + 1; j < convertedFile.Count; j++)
         {
             string nextLine = convertedFile[j];
-            if (!_g1654._g1670(nextLine, 0, _g165._g168, true, true))
+            if (!_g1654._g1670(nextLine, 0, CommentHandling.LineCommentStart, true, true))
             {
                 string inlineComment;
-                _g165._g174(ref nextLine, out inlineComment);
+                CommentHandling.ExtractEndOfLineComment(ref nextLine, out inlineComment);
                 bool stop;
                 if (noneDefState.IsSkippableLine(nextLine.Trim(), out stop))
                 {
@@ -32,7 +32,7 @@ internal static class StaticLocalVariableMover
                 bool isStatic, isVolatile;
                 if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, CppKeywordNames.StaticWord + " ", true, true))
                 {
-                    convertedFile[j] = _g165.Copyright_LorriVik_g176(convertedFile[j]);
+                    convertedFile[j] = CommentHandling.ToCommentedText(convertedFile[j]);
                     ConversionProgress.InsertCommentAbove(convertedFile, j, ConversionIssueKind.StaticLocalVariableMoved);
                     j++;
                     inAnonymousType = true;

@@ -359,7 +359,7 @@ public static partial class _g468
 				string kind = IdentifierScanner.ReadQualifiedIdentifier(line, openParen + 1);
 				if (line.Substring(0, declspecPos).Trim() == "template class")
 				{
-					line = _g165.Copyright_LorriVik_g176(line);
+					line = CommentHandling.ToCommentedText(line);
 					if (kind == "dllimport")
 						ConversionProgress.AddConverterComment(ConversionIssueKind.NoNeedToImportTemplateClasses);
 					else if (kind == "dllexport")

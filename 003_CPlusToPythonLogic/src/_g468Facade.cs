@@ -18,7 +18,7 @@ public static partial class _g468
 			{
 				int end = line.IndexOf("*/");
 				string text = (end == -1 ? line : line.Substring(0, end)).Trim().TrimStart('*').TrimStart();
-				lines[i] = indent + _g165.Copyright_LorriVik_g166 + (text.Length > 0 ? " " + text : "");
+				lines[i] = indent + CommentHandling.CommentMarker + (text.Length > 0 ? " " + text : "");
 				if (end > -1)
 				{
 					inBlock = false;
@@ -34,7 +34,7 @@ public static partial class _g468
 			string code = line.Substring(0, start).TrimEnd();
 			string comment = line.Substring(start + 2).Trim();
 			indent = StringHelper.LeadingWhitespace(line);
-			lines[i] = (code.Length > 0 ? code + " " : indent) + _g165.Copyright_LorriVik_g166 + (comment.Length > 0 ? " " + comment : "");
+			lines[i] = (code.Length > 0 ? code + " " : indent) + CommentHandling.CommentMarker + (comment.Length > 0 ? " " + comment : "");
 			inBlock = true;
 		}
 
@@ -66,7 +66,7 @@ public static partial class _g468
 			int end = line.IndexOf(directive) + directive.Length;
 			if (_g1654._g1670(line, 0, directive, true, true) && (end == line.Length || !TextUtil.IsIdentifierChar(line[end])))
 			{
-				lines[index] = _g165.Copyright_LorriVik_g176(line);
+				lines[index] = CommentHandling.ToCommentedText(line);
 				replaced = true;
 				return true;
 			}
@@ -112,7 +112,7 @@ public static partial class _g468
 			if (AppCore.CancelFlag)
 				return;
 			string line = lines[i];
-			if (line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
+			if (line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
 				continue;
 			foreach (var token in AlternativeOperatorTokens)
 			{
@@ -148,7 +148,7 @@ public static partial class _g468
 			if (AppCore.CancelFlag)
 				return;
 			string line = lines[i];
-			if (line.Trim().Length == 0 || line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
+			if (line.Trim().Length == 0 || line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
 				continue;
 			int nextIndex = i + 1;
 			while (nextIndex < lines.Count && lines[nextIndex].Trim().Length == 0)
@@ -163,7 +163,7 @@ public static partial class _g468
 			{
 				string first = line.Substring(0, splitAfter + 1).TrimEnd();
 				string rest = line.Substring(splitAfter + 1).Trim();
-				if (first.Trim().Length > 0 && rest.Length > 0 && rest != ";" && !rest.StartsWith(_g165.Copyright_LorriVik_g166))
+				if (first.Trim().Length > 0 && rest.Length > 0 && rest != ";" && !rest.StartsWith(CommentHandling.CommentMarker))
 				{
 					string indent = StringHelper.LeadingWhitespace(line);
 					string firstWord = IdentifierParser.ReadIdentifier(first.TrimStart(), 0);

@@ -171,7 +171,7 @@ public class StringScanningTests
     [InlineData("z = /* inline */ 3;", "z = /* inline */ 3;", "")]
     public void TrailingCommentIsExtracted(string line, string expectedLine, string expectedComment)
     {
-        _g165._g174(ref line, out string comment);
+        CommentHandling.ExtractEndOfLineComment(ref line, out string comment);
         Assert.Equal(expectedLine, line);
         Assert.Equal(expectedComment, comment);
     }
@@ -180,14 +180,14 @@ public class StringScanningTests
     public void DisabledBranchIsRemovedUpToItsElse()
     {
         var lines = new List<string> { "#if 0", "a();", "#ifdef X", "b();", "#endif", "# else", "c();", "#endif" };
-        _g165._g178(lines, 0);
+        CommentHandling.RemoveDisabledBranch(lines, 0);
         Assert.Equal(new[] { "#if 0", "ignore", "ignore", "ignore", "ignore", "# else", "c();", "#endif" }, lines);
     }
 
     [Fact]
     public void CommentedOutLineKeepsIndentation()
     {
-        Assert.Equal("    //return x;", _g165.Copyright_LorriVik_g176("    return x;"));
+        Assert.Equal("    //return x;", CommentHandling.ToCommentedText("    return x;"));
         Assert.Equal("  //", _g1654._g1665("  //#define X 1"));
     }
 

@@ -244,14 +244,14 @@ internal static class PreprocessorPass
                     linesReadIn++;
                 }
 
-                if (_g1654._g1670(line, 0, _g165.Copyright_LorriVik_g166, true, true))
+                if (_g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
                 {
                     removedCommentLines++;
                 }
                 else
                 {
                     Globals.CurrentLine = line;
-                    _g165._g174(ref line, out commentToCarryDown);
+                    CommentHandling.ExtractEndOfLineComment(ref line, out commentToCarryDown);
 
                     if (string.IsNullOrWhiteSpace(line))
                     {
@@ -348,7 +348,7 @@ internal static class PreprocessorPass
                             else if (line.Trim() == "#if 0" ||
                                      line.Trim() == "#elif 0")
                             {
-                                _g165._g178(fileInLines, lineNumber);
+                                CommentHandling.RemoveDisabledBranch(fileInLines, lineNumber);
                             }
                             else if (_g1654._g1670(line, 0, "#error", true, true))
                             {
@@ -430,7 +430,7 @@ internal static class PreprocessorPass
               
                 if (commentToCarryDown.Length > 0)
                 {
-                    fileSB.Append($" {_g165.Copyright_LorriVik_g166}{commentToCarryDown}");
+                    fileSB.Append($" {CommentHandling.CommentMarker}{commentToCarryDown}");
                     commentToCarryDown = "";
                 }
             }
@@ -500,7 +500,7 @@ internal static class PreprocessorPass
         if (_headersForIncludeHeaderPasses.Contains(fileNameFromInclude))
         {
             ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
-            result.UpdatedLine = _g165.Copyright_LorriVik_g176(line);
+            result.UpdatedLine = CommentHandling.ToCommentedText(line);
             return result;
         }
 
@@ -636,7 +636,7 @@ internal static class PreprocessorPass
         {
             ConversionProgress.AddConverterComment(ConversionIssueKind.IncludeFileNotFound);
             result.UpdatedLine =
-                _g165.Copyright_LorriVik_g176(line);
+                CommentHandling.ToCommentedText(line);
             return result;
         }
 
@@ -727,20 +727,20 @@ internal static class PreprocessorPass
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only Start");
+                $"{CommentHandling.CommentMarker}Dorbevo Process Only Start");
         }
         else if (higherLevelIfWasDorbevoProcessOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only Suspend Start");
+                $"{CommentHandling.CommentMarker}Dorbevo Process Only Suspend Start");
         }
 
         if (Options.PatternConversionOptions.FlagIncludedFileName && !keepAsIncludeOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{_g165.Copyright_LorriVik_g166}Dorbevo Original File Option Start:{fileNameFromInclude}");
+                $"{CommentHandling.CommentMarker}Dorbevo Original File Option Start:{fileNameFromInclude}");
         }
 
 
@@ -754,24 +754,24 @@ internal static class PreprocessorPass
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only End");
+                $"{CommentHandling.CommentMarker}Dorbevo Process Only End");
         }
         else if (higherLevelIfWasDorbevoProcessOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{_g165.Copyright_LorriVik_g166}Dorbevo Process Only Suspend End");
+                $"{CommentHandling.CommentMarker}Dorbevo Process Only Suspend End");
         }
 
         newFirstLineNumberToProcess++;
         fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-            $"{_g165.Copyright_LorriVik_g166}Dorbevo Header File End");
+            $"{CommentHandling.CommentMarker}Dorbevo Header File End");
 
         if (Options.PatternConversionOptions.FlagIncludedFileName && !keepAsIncludeOnly)
         {
             newFirstLineNumberToProcess++;
             fileInLines.Insert(lineNumber + newFirstLineNumberToProcess,
-                $"{_g165.Copyright_LorriVik_g166}Dorbevo Original File Option End:{fileNameFromInclude}");
+                $"{CommentHandling.CommentMarker}Dorbevo Original File Option End:{fileNameFromInclude}");
         }
 
         result.UpdatedLine = "ignore";

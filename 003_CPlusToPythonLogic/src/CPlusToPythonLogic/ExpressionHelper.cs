@@ -947,7 +947,7 @@ namespace CPlusToPythonLogic
                             {
                                 if (trailingComment.Length > 0)
                                 {
-                                    lines.Insert(lineIndex, splitLines[i] + " " + _g165._g167 + trailingComment);
+                                    lines.Insert(lineIndex, splitLines[i] + " " + CommentHandling.CommentedOutPrefix + trailingComment);
                                 }
                                 else
                                 {
@@ -1053,14 +1053,14 @@ namespace CPlusToPythonLogic
                     break;
                 }
                 if (line.Length == 0 || OrdinalStringExtensions.StartsWithExact(line,
-                    _g165._g168))
+                    CommentHandling.LineCommentStart))
                 {
                     continue;
                 }
                 if (!matchAtStart)
                 {
                     string comment;
-                    _g165._g174(ref line, out comment);
+                    CommentHandling.ExtractEndOfLineComment(ref line, out comment);
                 }
                 if ((exactMatch || matchAtStart) && line.StartsWith('[') && !token.StartsWith('['))
                 {
@@ -1267,7 +1267,7 @@ namespace CPlusToPythonLogic
         {
             for (int i = startIndex; i < lines.Count; i++)
             {
-                if (!string.IsNullOrWhiteSpace(lines[i]) && !_g1654._g1670(lines[i], 0, _g165._g168, true,
+                if (!string.IsNullOrWhiteSpace(lines[i]) && !_g1654._g1670(lines[i], 0, CommentHandling.LineCommentStart, true,
                     true) && lines[i] != "ignore")
                 {
                     return i;
@@ -1300,7 +1300,7 @@ namespace CPlusToPythonLogic
             for (int i = startIndex; i < lines.Count; i++)
             {
                 string line = lines[i].Trim();
-                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, _g165._g168) &&
+                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, CommentHandling.LineCommentStart) &&
                     lines[i] != "ignore")
                 {
                     if (line[0] != '#')
@@ -1347,7 +1347,7 @@ namespace CPlusToPythonLogic
             for (int i = startIndex; i > -1; i--)
             {
                 string line = lines[i].Trim();
-                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, _g165._g168) &&
+                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, CommentHandling.LineCommentStart) &&
                     lines[i] != "ignore")
                 {
                     if (OrdinalStringExtensions.EndsWithExact(line, "*/"))
@@ -1370,7 +1370,7 @@ namespace CPlusToPythonLogic
             for (int i = startIndex; i > -1; i--)
             {
                 string line = lines[i].Trim();
-                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, _g165._g168) &&
+                if (line.Length > 0 && !OrdinalStringExtensions.StartsWithExact(line, CommentHandling.LineCommentStart) &&
                     lines[i] != "ignore")
                 {
                     if (OrdinalStringExtensions.EndsWithExact(line, "*/"))
@@ -3350,7 +3350,7 @@ namespace CPlusToPythonLogic
             {
                 if (OrdinalStringExtensions.StartsWithExact(line.AsSpan().TrimStart(), "..") || !_g1654._g1679(line.Trim(), ". "))
                 {
-                    line = _g1654._g1665(line) + _g165._g167 + line.TrimStart();
+                    line = _g1654._g1665(line) + CommentHandling.CommentedOutPrefix + line.TrimStart();
                     return true;
                 }
             }
@@ -3714,7 +3714,7 @@ namespace CPlusToPythonLogic
                     for (int i = lineIndex + 1; i < endIndex; i++)
                     {
                         string current = lines[i].Trim();
-                        _g165._g174(ref current, out _);
+                        CommentHandling.ExtractEndOfLineComment(ref current, out _);
                         if (StatementBlocks.IsIfLine(current))
                         {
                             int blockEnd = StatementBlocks.FindIfStatementEnd(lines, i);

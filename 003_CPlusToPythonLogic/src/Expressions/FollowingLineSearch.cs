@@ -9,7 +9,7 @@ internal static class FollowingLineSearch
     {
         string code = line;
         if (!withComments)
-            _g165._g174(ref code, out _);
+            CommentHandling.ExtractEndOfLineComment(ref code, out _);
         var compact = new StringBuilder(code.Length);
         char quote = '\0';
         for (int i = 0; i < code.Length; i++)
@@ -130,7 +130,7 @@ internal static class FollowingLineSearch
             return;
         string header = lines[index];
         string code = header;
-        _g165._g174(ref code, out _);
+        CommentHandling.ExtractEndOfLineComment(ref code, out _);
         if (code.TrimEnd().EndsWith('{') || code.TrimEnd().EndsWith(';'))
             return;
         int next = index + 1;

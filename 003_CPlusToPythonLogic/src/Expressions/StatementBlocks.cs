@@ -6,7 +6,7 @@ internal static class StatementBlocks
     private static string Code(string line)
     {
         string code = line;
-        _g165._g174(ref code, out _);
+        CommentHandling.ExtractEndOfLineComment(ref code, out _);
         return code.Trim();
     }
 

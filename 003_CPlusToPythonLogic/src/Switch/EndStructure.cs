@@ -7,7 +7,7 @@ internal static class EndStructure
         var counter = new BraceCounter(0);
         bool opened = false;
         string header = start > 0 && start <= lines.Count ? lines[start - 1] : "";
-        _g165._g174(ref header, out _);
+        CommentHandling.ExtractEndOfLineComment(ref header, out _);
         if (header.TrimEnd().EndsWith('{'))
         {
             // 'switch (x) {': the header opened the body, so an inner block's closing brace is not the end
@@ -17,7 +17,7 @@ internal static class EndStructure
         for (int i = Math.Max(0, start); i < lines.Count; i++)
         {
             string line = lines[i];
-            _g165._g174(ref line, out _);
+            CommentHandling.ExtractEndOfLineComment(ref line, out _);
             if (!opened && counter.Count == 0 && line.Trim().StartsWith('}'))
                 return i;
             opened |= line.Contains('{');

@@ -13,7 +13,7 @@ namespace AvaloniaMVVM.ViewModels
                 System.Collections.Generic.List<string> list = _g1654._g1669(text);
                 for (int j = 0; j < list.Count; ++j)
                 {
-                    string text2 = ConverterLanguages.TargetIsPython ? "#" : _g165._g167;
+                    string text2 = ConverterLanguages.TargetIsPython ? "#" : CommentHandling.CommentedOutPrefix;
                     if (_g1654._g1670(list[j], 0, text2, true, true))
                     {
                         if (OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.WarningCommentPrefix) > -1 || OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.NoteCommentPrefix) > -1 || OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.TaskCommentPrefix) > -1)

@@ -1,26 +1,26 @@
 /// <summary>Comment handling of the preprocessing and conversion passes.</summary>
-internal static class _g165
+internal static class CommentHandling
 {
     // comment marker put before lines that the passes add or keep as comments
-    public static string Copyright_LorriVik_g166 => "//";
+    public static string CommentMarker => "//";
 
     // prefix of a commented-out line
-    public static string _g167 => "//";
+    public static string CommentedOutPrefix => "//";
 
     // start of a line comment
-    public static string _g168 => "//";
+    public static string LineCommentStart => "//";
 
     /// <summary>Removes a trailing "//" or "/* */" comment (outside literals) from the line; the comment text is returned without its "//".</summary>
-    public static void _g174(ref string line, out string comment) => CommentHelper.RemoveSameLineComment(ref line, out comment);
+    public static void ExtractEndOfLineComment(ref string line, out string comment) => CommentHelper.RemoveSameLineComment(ref line, out comment);
 
     /// <summary>The line commented out, keeping its indentation.</summary>
-    public static string Copyright_LorriVik_g176(string line) => CommentHelper.CommentOut(line);
+    public static string ToCommentedText(string line) => CommentHelper.CommentOut(line);
 
     /// <summary>
     /// Removes the branch of an "#if 0" / "#elif 0" at index: its lines, up to the matching #else, #elif or #endif,
     /// become "ignore" (the line marker that the preprocessing passes skip), so the branch is never converted.
     /// </summary>
-    public static void _g178(List<string> lines, int index)
+    public static void RemoveDisabledBranch(List<string> lines, int index)
     {
         int depth = 0;
         for (int i = index + 1; i < lines.Count; i++)
