@@ -89,7 +89,7 @@ return false;
 }
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
-List<string> lines=_g1654._g1669(code);
+List<string> lines=CodeTextScanning.SplitIntoLines(code);
 _g468.Copyright_LorriVik_g511(lines);
 
 PassResult passResult = await PreprocessLines(lines, fileName, baseFolder, sourceFileNames);
@@ -124,7 +124,7 @@ var result = new PreprocessResult ();
 string code = source;
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
-List<string> lines = _g1654._g1669(code);
+List<string> lines = CodeTextScanning.SplitIntoLines(code);
 _g468.Copyright_LorriVik_g511(lines);
 
 var passResult = await PreprocessLines(lines, fileName, baseFolder , null);
@@ -148,7 +148,7 @@ static async Task<IncludeResult> ProcessInclude(string line, List<string> lines,
 {
 var result = new IncludeResult ();
 
-if (! _g1654._g1670(line,0,"#include",true,true))
+if (! CodeTextScanning.HasTokenAt(line,0,"#include",true,true))
 {
 return result;
 }
@@ -452,7 +452,7 @@ includeStack.Push(includeFile);
 string includeCode;
 FileOperations.ReadTextFile(path,out includeCode);
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref includeCode);
-List<string> includeLines=_g1654._g1669(includeCode);
+List<string> includeLines=CodeTextScanning.SplitIntoLines(includeCode);
 _g468.Copyright_LorriVik_g511(includeLines);
 int offset;
 
@@ -589,7 +589,7 @@ continue; //all done with this file
 if (processOnly)
 processOnlyLines+=1;
 
-if (_g1654._g1670(line,0,CommentHandling.CommentMarker,true,true) )
+if (CodeTextScanning.HasTokenAt(line,0,CommentHandling.CommentMarker,true,true) )
 {
 markerLines+=1;
 }
@@ -615,23 +615,23 @@ bool previousFlag = pendingFlag;
 pendingFlag = false;
 bool isError = false;
 
-if (_g1654._g1670(line,0,'#',true))
+if (CodeTextScanning.HasTokenAt(line,0,'#',true))
 {
 //substitute "# define" to "#define"
-while (_g1654._g1670(line,0,"# ",true,true))
+while (CodeTextScanning.HasTokenAt(line,0,"# ",true,true))
 {
-line = _g1654._g1687(line, "# ", "#", false, true);
+line = CodeTextScanning.ReplaceOutsideLiterals(line, "# ", "#", false, true);
 }
 //substitute "_DEBUG"  to "DEBUG" so they are processed identically
-line = _g1654._g1689(line, "_DEBUG", "DEBUG", true, true);
+line = CodeTextScanning.ReplaceToken(line, "_DEBUG", "DEBUG", true, true);
 if (line.Trim() == "#pragma once")
 continue;
 
 //move the code at the end of a define to the next line
-while (_g1654._g1698(line.TrimStart(),"#define",- 1,true) > 0)
+while (CodeTextScanning.FindInCode(line.TrimStart(),"#define",- 1,true) > 0)
 {
-int defineIndex = _g1654._g1698(line,"#define",- 1,true);
-lines.Insert(index+1,_g1654._g1665(line) + line.Substring(defineIndex).Trim());
+int defineIndex = CodeTextScanning.FindInCode(line,"#define",- 1,true);
+lines.Insert(index+1,CodeTextScanning.IndentationWithCommentSlashes(line) + line.Substring(defineIndex).Trim());
 line = line.Substring(0,defineIndex).TrimEnd();
 }
 
@@ -648,8 +648,8 @@ if (_g468._g553(line,lines,index,ref pendingFlag))
 continue;
 
 //check for include
-_g1654._g1697(ref line);
-if (_g1654._g1670(line,0,"#include",true,true))
+CodeTextScanning.TidyMacroDefinitionSpacing(ref line);
+if (CodeTextScanning.HasTokenAt(line,0,"#include",true,true))
 {
 result.HasIncludes = true;
 bool codeEnabled = false;
@@ -691,30 +691,30 @@ CommentHandling.RemoveDisabledBranch (lines,index);
 }
 else
 {
-isError = _g1654._g1670(line,0,"#error",true,true);
+isError = CodeTextScanning.HasTokenAt(line,0,"#error",true,true);
 }
 
 if (! isError)
 {
-if (_g1654._g1670(line,0,"#if",true,true))
+if (CodeTextScanning.HasTokenAt(line,0,"#if",true,true))
 {
 ifLevel+=1;
 }
 else
-if (_g1654._g1670(line,0,"#elif",true,true) || line.Trim () == "#else")
+if (CodeTextScanning.HasTokenAt(line,0,"#elif",true,true) || line.Trim () == "#else")
 {
 defines.EndConditionalConstants (ifLevel);
 defines.EndConditionalMacros (ifLevel);
 }
 else
-if (_g1654._g1670(line,0,"#endif",true,true))
+if (CodeTextScanning.HasTokenAt(line,0,"#endif",true,true))
 {
 defines.EndConditionalConstants (ifLevel);
 defines.EndConditionalMacros (ifLevel);
 ifLevel-=1;
 }
 
-if (_g1654._g1670(line,0,"#define ",true,true))
+if (CodeTextScanning.HasTokenAt(line,0,"#define ",true,true))
 {
 int defineIndex = OrdinalStringExtensions.IndexOfExact(line,"#define ");
 string definition = line.Substring(defineIndex + "#define ".Length).Trim();

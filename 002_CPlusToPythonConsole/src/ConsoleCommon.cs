@@ -76,7 +76,7 @@ internal static class ConsoleCommon
                 Console.WriteLine("  [args]            Perform a new conversion with the specified arguments - examples below");
                 Console.WriteLine();
 
-                foreach (string s in _g1654._g1690(
+                foreach (string s in CodeTextScanning.SplitAtTopLevel(
                              OutputFormatting.ConsoleExamplesText.Replace("\n\n", "\n"), '\n', false))
                 {
                     Console.WriteLine(s);

@@ -3,7 +3,7 @@ internal static class FileNameHelper
     public static string GetTargetFileName(string filePath, string sourceDirectory,
         string targetDirectory, List<string> existingNames)
     {
-        var name = _g1654._g1688(filePath, sourceDirectory, targetDirectory, false, true);
+        var name = CodeTextScanning.ReplaceInPath(filePath, sourceDirectory, targetDirectory, false, true);
 
         var dotIndex = name.LastIndexOf('.');
         if (dotIndex > -1)
@@ -38,7 +38,7 @@ internal static class FileNameHelper
                     FileOperations.ReadTextFile(file, out string fileCode);
 
                     int includeIndex = -1;
-                    while ((includeIndex = _g1654.Copyright_LorriVik_g1696(
+                    while ((includeIndex = CodeTextScanning.IndexOfWordInCode(
                                fileCode, "#include", includeIndex + 1,
                                true)) > -1)
                     {
@@ -49,7 +49,7 @@ internal static class FileNameHelper
 
                         int openingQuoteIndex = includeIndex + 8;
                         string include;
-                        char quote = _g1654._g1709(fileCode, openingQuoteIndex);
+                        char quote = CodeTextScanning.NextNonSpaceCharacter(fileCode, openingQuoteIndex);
                         if (quote == '<')
                         {
                             if (Options.IncludeSettings.ProcessIncludesByName)

@@ -48,25 +48,25 @@ public static partial class _g468
     internal static bool FeatureFlag => _featureFlag;
     public static bool ContainsManagedCpp(string code, out string offendingLine)
     {
-        System.Collections.Generic.List<string> lines = _g1654._g1669(code);
+        System.Collections.Generic.List<string> lines = CodeTextScanning.SplitIntoLines(code);
         int index = -1;
         while (index < lines.Count - 1)
         {
             index++;
             string line = lines[index];
-            if (!_g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
+            if (!CodeTextScanning.HasTokenAt(line, 0, CommentHandling.CommentMarker, true, true))
             {
                 CommentHandling.ExtractEndOfLineComment(ref line, out var _);
                 foreach (var marker in CliMarkers)
                 {
-                    if (_g1654.Copyright_LorriVik_g1696(line, marker, 0, true) > -1)
+                    if (CodeTextScanning.IndexOfWordInCode(line, marker, 0, true) > -1)
                     {
                         offendingLine = line;
                         return true;
                     }
                 }
                 var position = -1;
-                while ((position = _g1654.Copyright_LorriVik_g1696(line, "System::", position + 1, true)) > -1)
+                while ((position = CodeTextScanning.IndexOfWordInCode(line, "System::", position + 1, true)) > -1)
                 {
                     var typeName = IdentifierScanner.ReadQualifiedIdentifier(line, position);
                     switch (typeName)
@@ -94,7 +94,7 @@ public static partial class _g468
                                 var afterType = position + typeName.Length;
                                 if (afterType < line.Length)
                                 {
-                                    var nextChar = _g1654._g1709(line, afterType);
+                                    var nextChar = CodeTextScanning.NextNonSpaceCharacter(line, afterType);
                                     if (nextChar == '^' || nextChar == '<')
                                     {
                                         offendingLine = line;

@@ -16,11 +16,11 @@ public static class ConditionalCompilation
         bool isElseIf;
         if (ConverterLanguages.SourceIsVb)
         {
-            if (_g1654._g1670(trimmedText, 0, "#ElseIf", false, false))
+            if (CodeTextScanning.HasTokenAt(trimmedText, 0, "#ElseIf", false, false))
             {
                 isElseIf = true;
             }
-            else if (_g1654._g1670(trimmedText, 0, "#If", false, false))
+            else if (CodeTextScanning.HasTokenAt(trimmedText, 0, "#If", false, false))
             {
                 isElseIf = false;
             }
@@ -70,7 +70,7 @@ public static class ConditionalCompilation
                         if (ConverterLanguages.SourceIsVb)
                         {
                             string nextStatement = lines[nextStatementEndIndex];
-                            nextStatement = _g1654._g1687(nextStatement, "#ElseIf", "#If", false, false);
+                            nextStatement = CodeTextScanning.ReplaceOutsideLiterals(nextStatement, "#ElseIf", "#If", false, false);
                             lines[nextStatementEndIndex] = nextStatement;
                         }
                         else 
@@ -133,11 +133,11 @@ public static class ConditionalCompilation
         bool isElseIf;
         if (ConverterLanguages.SourceIsVb)
         {
-            if (_g1654._g1670(trimmedText, 0, "#ElseIf", false, false))
+            if (CodeTextScanning.HasTokenAt(trimmedText, 0, "#ElseIf", false, false))
             {
                 isElseIf = true;
             }
-            else if (_g1654._g1670(trimmedText, 0, "#If", false, false))
+            else if (CodeTextScanning.HasTokenAt(trimmedText, 0, "#If", false, false))
             {
                 isElseIf = false;
             }
@@ -199,7 +199,7 @@ public static class ConditionalCompilation
 
                     for (int i = index + 1; i < nextStatementEndIndex; i++)
                     {
-                        lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                        lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + CodeTextScanning.TrimLineEnd(lines[i]);
                     }
                     return;
                 }
@@ -221,7 +221,7 @@ public static class ConditionalCompilation
 
                     for (int i = index + 1; i < nextStatementStartIndex; i++)
                     {
-                        lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                        lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + CodeTextScanning.TrimLineEnd(lines[i]);
                     }
                     return;
                 }
@@ -235,7 +235,7 @@ public static class ConditionalCompilation
 
                 for (int i = index + 1; i < endIfIndex; i++)
                 {
-                    lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + _g1654._g1718(lines[i]);
+                    lines[i] = CommentHandling.CommentMarker + CopyWithoutConversionMarker + CodeTextScanning.TrimLineEnd(lines[i]);
                 }
             }
         }
@@ -248,7 +248,7 @@ public static class ConditionalCompilation
 
         if (ConverterLanguages.SourceIsVb)
         {
-            if (_g1654.Copyright_LorriVik_g1696(statement, "And", 0, true) > -1 || _g1654.Copyright_LorriVik_g1696(statement, "AndAlso", 0, true) > -1)
+            if (CodeTextScanning.IndexOfWordInCode(statement, "And", 0, true) > -1 || CodeTextScanning.IndexOfWordInCode(statement, "AndAlso", 0, true) > -1)
             {
                 return;
             }
@@ -264,19 +264,19 @@ public static class ConditionalCompilation
 
             if (ConverterLanguages.SourceIsVb)
             {
-                if (_g1654.Copyright_LorriVik_g1671(statement, statement.Length - 1, "Then", false, true))
+                if (CodeTextScanning.HasTokenEndingAt(statement, statement.Length - 1, "Then", false, true))
                 {
                     statement = statement.Substring(0, statement.Length - "Then".Length).TrimEnd();
                 }
 
-                statement = _g1654._g1689(statement, "Or", "||", true, true);
-                statement = _g1654._g1689(statement, "OrElse", "||", true, true);
+                statement = CodeTextScanning.ReplaceToken(statement, "Or", "||", true, true);
+                statement = CodeTextScanning.ReplaceToken(statement, "OrElse", "||", true, true);
 
-                if (_g1654._g1670(statement, 0, "#If", false, false))
+                if (CodeTextScanning.HasTokenAt(statement, 0, "#If", false, false))
                 {
                     statementWithoutIf = statement.Substring("#If".Length).Trim();
                 }
-                else if (_g1654._g1670(statement, 0, "#ElseIf", false, false))
+                else if (CodeTextScanning.HasTokenAt(statement, 0, "#ElseIf", false, false))
                 {
                     statementWithoutIf = statement.Substring("#ElseIf".Length).Trim();
                 }
@@ -300,7 +300,7 @@ public static class ConditionalCompilation
                     return;
                 }
             }
-            System.Collections.Generic.List<string> lstOrSplit = _g1654._g1690(statementWithoutIf, '|', false);
+            System.Collections.Generic.List<string> lstOrSplit = CodeTextScanning.SplitAtTopLevel(statementWithoutIf, '|', false);
             for (int i = 0; i < lstOrSplit.Count; i++)
             {
                 string orSplitStatement = lstOrSplit[i].Trim().Trim('|').Trim();
@@ -358,14 +358,14 @@ public static class ConditionalCompilation
             }
 
             int index = -1;
-            while ((index = _g1654.Copyright_LorriVik_g1696(statement, "defined", index + 1, true)) > -1)
+            while ((index = CodeTextScanning.IndexOfWordInCode(statement, "defined", index + 1, true)) > -1)
             {
                 if (AppCore.CancelFlag)
                 {
                     return;
                 }
 
-                if (_g1654.Copyright_LorriVik_g1711(statement, index - 1) == '!')
+                if (CodeTextScanning.PreviousNonSpaceCharacter(statement, index - 1) == '!')
                 {
                     allMatched = false;
                     if (anyMatched)
@@ -376,7 +376,7 @@ public static class ConditionalCompilation
                 else
                 {
                     string symbol = "";
-                    if (_g1654._g1709(statement, index + "defined".Length) == '(')
+                    if (CodeTextScanning.NextNonSpaceCharacter(statement, index + "defined".Length) == '(')
                     {
                         int closeParenIndex = statement.IndexOf('(', index + "defined".Length);
                         symbol = BracketMatching.TextInsideBrackets(statement, closeParenIndex);

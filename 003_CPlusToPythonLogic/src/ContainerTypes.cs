@@ -78,9 +78,9 @@ internal static class ContainerTypes
     {
         foreach (var mapping in Mappings)
         {
-            code = _g1654._g1689(code, mapping.SourceName + "<", mapping.TargetName + "<", true, true);
+            code = CodeTextScanning.ReplaceToken(code, mapping.SourceName + "<", mapping.TargetName + "<", true, true);
 
-            code = _g1654._g1689(code, mapping.SourceName + " <", mapping.TargetName + "<", true, true);
+            code = CodeTextScanning.ReplaceToken(code, mapping.SourceName + " <", mapping.TargetName + "<", true, true);
 
             if (includeUnqualified)
             {
@@ -88,10 +88,10 @@ internal static class ContainerTypes
                 {
                     string shortName = mapping.SourceName["std::".Length..];
 
-                    code = _g1654._g1689(code, shortName + "<", mapping.TargetName + "<", true, true);
-                    code = _g1654._g1689(code, shortName + " <", mapping.TargetName + "<", true, true);
-                    code = _g1654._g1689(code, "class " + mapping.TargetName + "<", "class " + shortName + "<", true, true);
-                    code = _g1654._g1689(code, "struct " + mapping.TargetName + "<", "struct " + shortName + "<", true, true);
+                    code = CodeTextScanning.ReplaceToken(code, shortName + "<", mapping.TargetName + "<", true, true);
+                    code = CodeTextScanning.ReplaceToken(code, shortName + " <", mapping.TargetName + "<", true, true);
+                    code = CodeTextScanning.ReplaceToken(code, "class " + mapping.TargetName + "<", "class " + shortName + "<", true, true);
+                    code = CodeTextScanning.ReplaceToken(code, "struct " + mapping.TargetName + "<", "struct " + shortName + "<", true, true);
                 }
             }
         }
@@ -100,7 +100,7 @@ internal static class ContainerTypes
         {
             int position = -1;
 
-            while ((position = _g1654._g1693(code, mapping.TargetName + "<", position + 1, true)) > -1)
+            while ((position = CodeTextScanning.IndexOfInCode(code, mapping.TargetName + "<", position + 1, true)) > -1)
             {
                 if (AppCore.CancelFlag)
                 {
@@ -115,17 +115,17 @@ internal static class ContainerTypes
                     int end;
                     bool isIterator;
 
-                    if (_g1654._g1670(code, closeAngle + 1, "::iterator", false, true))
+                    if (CodeTextScanning.HasTokenAt(code, closeAngle + 1, "::iterator", false, true))
                     {
                         end = closeAngle + "::iterator".Length;
                         isIterator = true;
                     }
-                    else if (_g1654._g1670(code, closeAngle + 1, "::const_iterator", false, true))
+                    else if (CodeTextScanning.HasTokenAt(code, closeAngle + 1, "::const_iterator", false, true))
                     {
                         end = closeAngle + "::const_iterator".Length;
                         isIterator = true;
                     }
-                    else if (_g1654._g1670(code, closeAngle + 1, "::reverse_iterator", false, true))
+                    else if (CodeTextScanning.HasTokenAt(code, closeAngle + 1, "::reverse_iterator", false, true))
                     {
                         end = closeAngle + "::reverse_iterator".Length;
                         isIterator = true;
@@ -271,22 +271,22 @@ internal static class ContainerTypes
         {
             if (ConverterLanguages.IsCppToJava)
             {
-                code = _g1654._g1689(code, mapping.TargetName + "Iterator", "java.util.Iterator", true, true);
+                code = CodeTextScanning.ReplaceToken(code, mapping.TargetName + "Iterator", "java.util.Iterator", true, true);
 
-                code = _g1654._g1689(code, "java.util.Queue", "java.util.LinkedList", true, true);
+                code = CodeTextScanning.ReplaceToken(code, "java.util.Queue", "java.util.LinkedList", true, true);
             }
             else if (ConverterLanguages.IsCppToCSharp)
             {
                 int position = -1;
 
-                while ((position = _g1654.Copyright_LorriVik_g1696(code, mapping.IteratorName, position + 1, true)) > -1)
+                while ((position = CodeTextScanning.IndexOfWordInCode(code, mapping.IteratorName, position + 1, true)) > -1)
                 {
                     if (AppCore.CancelFlag)
                     {
                         return;
                     }
 
-                    if (_g1654._g1709(code, position + mapping.IteratorName.Length) == '<')
+                    if (CodeTextScanning.NextNonSpaceCharacter(code, position + mapping.IteratorName.Length) == '<')
                     {
                         int openAngle = code.IndexOf('<', position);
                         int closeAngle = BracketMatching.ClosingAngleBracketIndex(code, openAngle);

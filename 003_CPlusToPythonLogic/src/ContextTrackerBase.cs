@@ -62,7 +62,7 @@ internal abstract class ContextTrackerBase
         {
             foreach (string typeParameter in this.methodTypeParameters)
             {
-                if (_g1654.Copyright_LorriVik_g1696(text, typeParameter, 0, true) > -1)
+                if (CodeTextScanning.IndexOfWordInCode(text, typeParameter, 0, true) > -1)
                 {
                     return true;
                 }
@@ -74,7 +74,7 @@ internal abstract class ContextTrackerBase
         {
             foreach (string typeParameter in lstUsing)
             {
-                if (_g1654.Copyright_LorriVik_g1696(text, typeParameter, 0, true) > -1)
+                if (CodeTextScanning.IndexOfWordInCode(text, typeParameter, 0, true) > -1)
                 {
                     return true;
                 }

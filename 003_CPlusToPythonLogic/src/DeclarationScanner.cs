@@ -17,7 +17,7 @@ internal static class DeclarationScanner
     // C++20 module, import or export-import statements in the code
     internal static bool HasModuleStatement(string code)
     {
-        foreach (string line in _g1654._g1669(code))
+        foreach (string line in CodeTextScanning.SplitIntoLines(code))
         {
             if (Common.IsModuleStatement(line.Trim()))
                 return true;
@@ -27,7 +27,7 @@ internal static class DeclarationScanner
 
     internal static void RegisterDeclarations(string code, DeclarationScanKind kind, bool hasModule, bool useOptionals, string fileName)
     {
-        List<string> lines = _g1654._g1669(code);
+        List<string> lines = CodeTextScanning.SplitIntoLines(code);
         Stack<(string Name, bool IsType)> scopes = new Stack<(string, bool)>();
         string pendingScope = null;
         bool pendingIsType = false;

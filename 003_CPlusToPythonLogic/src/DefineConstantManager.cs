@@ -57,20 +57,20 @@ public static class DefineConstantManager
 
     internal static void QualifyDefineReferences(ref string line)
     {
-        if (!_g1654._g1670(line, 0, "#define ", true, true))
+        if (!CodeTextScanning.HasTokenAt(line, 0, "#define ", true, true))
         {
             foreach (string item in fileDefines.Keys)
             {
-                if (_g1654._g1693(line, item, 0, true) > -1)
+                if (CodeTextScanning.IndexOfInCode(line, item, 0, true) > -1)
                 {
                     string validName;
                     if (PythonNameRules.NeedsPythonRename(item, false, out validName))
                     {
-                        line = _g1654._g1689(line, item, "DefineConstants." + validName, true, true);
+                        line = CodeTextScanning.ReplaceToken(line, item, "DefineConstants." + validName, true, true);
                     }
                     else
                     {
-                        line = _g1654._g1689(line, item, "DefineConstants." + item, true, true);
+                        line = CodeTextScanning.ReplaceToken(line, item, "DefineConstants." + item, true, true);
                     }
                 }
             }
@@ -84,7 +84,7 @@ public static class DefineConstantManager
             if (fileDefines[item].Count == 1)
             {
                 int index = -1;
-                while ((index = _g1654._g1693(line, item, index + 1, true)) > -1)
+                while ((index = CodeTextScanning.IndexOfInCode(line, item, index + 1, true)) > -1)
                 {
                     string def = fileDefines[item][0].Definition;
 

@@ -27,7 +27,7 @@ internal static class PythonEnumResolver
     {
         foreach (string memberName in enumEntriesByMember.Keys)
         {
-            int index = _g1654._g1693(line, memberName, 0, true);
+            int index = CodeTextScanning.IndexOfInCode(line, memberName, 0, true);
             if (index != -1)
             {
                 string qualifier;
@@ -52,26 +52,26 @@ internal static class PythonEnumResolver
                 entry = FindEntry(memberName, TypeScopeTracker.CurrentInstance.TypeFullName, currentNamespace, qualifier, out foundViaUsing);
                 if (entry != null && entry.EnumName != currentTypeName)
                 {
-                    line = _g1654._g1689(line, memberName, entry.EnumName + "." + memberName, true, true);
-                    line = _g1654._g1689(line, entry.EnumName + "." + memberName + "(", memberName + "(", true, true);
+                    line = CodeTextScanning.ReplaceToken(line, memberName, entry.EnumName + "." + memberName, true, true);
+                    line = CodeTextScanning.ReplaceToken(line, entry.EnumName + "." + memberName + "(", memberName + "(", true, true);
 
-                    if (ConverterLanguages.IsCppToJava && _g1654._g1670(line, 0, CppKeywordNames.CaseWord, true, true))
-                    line = _g1654._g1689(line, entry.EnumName + "." + memberName, memberName, false, true);
+                    if (ConverterLanguages.IsCppToJava && CodeTextScanning.HasTokenAt(line, 0, CppKeywordNames.CaseWord, true, true))
+                    line = CodeTextScanning.ReplaceToken(line, entry.EnumName + "." + memberName, memberName, false, true);
 
                     if (entry.NamespaceName.Length > 0)
                     {
                         if (foundViaUsing)
                         {
-                            line = _g1654._g1689(line, qualifier + "::" + memberName, entry.NamespaceName + "." + entry.EnumName + "." + memberName, true, true);
+                            line = CodeTextScanning.ReplaceToken(line, qualifier + "::" + memberName, entry.NamespaceName + "." + entry.EnumName + "." + memberName, true, true);
                         }
                         else
                         {
-                            line = _g1654._g1689(line, entry.NamespaceName + "::" + memberName, entry.NamespaceName + "." + entry.EnumName + "." + memberName, true, true);
+                            line = CodeTextScanning.ReplaceToken(line, entry.NamespaceName + "::" + memberName, entry.NamespaceName + "." + entry.EnumName + "." + memberName, true, true);
                         }
-                        line = _g1654._g1689(line, entry.NamespaceName + "." + entry.EnumName + "." + memberName + "(", entry.NamespaceName + "." + memberName + "(", true, true);
+                        line = CodeTextScanning.ReplaceToken(line, entry.NamespaceName + "." + entry.EnumName + "." + memberName + "(", entry.NamespaceName + "." + memberName + "(", true, true);
                     }
 
-                    line = _g1654._g1687(line, entry.EnumName + "::" + memberName, entry.EnumName + "." + memberName, true, true);
+                    line = CodeTextScanning.ReplaceOutsideLiterals(line, entry.EnumName + "::" + memberName, entry.EnumName + "." + memberName, true, true);
                 }
             }
         }

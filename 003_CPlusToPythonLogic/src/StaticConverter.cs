@@ -7,7 +7,7 @@ internal static class ArrayConversion
 
     public static string GetArrayBrackets(int rank)
     {
-        return _g1654._g1715(rank - 1, "[]");
+        return CodeTextScanning.RepeatText(rank - 1, "[]");
     }
 
     private static string ExtractBracketCharacters(string text)
@@ -28,7 +28,7 @@ internal static class ArrayConversion
     {
         sizedBrackets = "";
         brackets = "";
-        int equalsPos = _g1654._g1693(declaration, '=', 0);
+        int equalsPos = CodeTextScanning.IndexOfInCode(declaration, '=', 0);
         int lastBracket;
         if (equalsPos == -1)
         {
@@ -69,13 +69,13 @@ internal static class ArrayConversion
             sizedBrackets = bracketText;
         }
         declaration = declaration.Remove(firstBracket, length);
-        _g1654._g1697(ref declaration);
+        CodeTextScanning.TidyMacroDefinitionSpacing(ref declaration);
     }
 
     public static void ConvertPointerArrays(ref string line)
     {
         int bracketStart = -1;
-        while ((bracketStart = _g1654._g1693(line, '[', bracketStart + 1)) > 0)
+        while ((bracketStart = CodeTextScanning.IndexOfInCode(line, '[', bracketStart + 1)) > 0)
         {
             if (AppCore.CancelFlag)
             {
@@ -86,10 +86,10 @@ internal static class ArrayConversion
             {
                 return;
             }
-            if (_g1654.Copyright_LorriVik_g1711(line, bracketStart - 1) != ']')
+            if (CodeTextScanning.PreviousNonSpaceCharacter(line, bracketStart - 1) != ']')
             {
                 int pointerCount = 0;
-                while (_g1654.Copyright_LorriVik_g1711(line, bracketStart - 1) == '*')
+                while (CodeTextScanning.PreviousNonSpaceCharacter(line, bracketStart - 1) == '*')
                 {
                     pointerCount++;
                     int starPos = line.LastIndexOf('*', bracketStart - 1);
@@ -100,7 +100,7 @@ internal static class ArrayConversion
 
                 string typeName;
                 string genericArguments;
-                if (_g1654.Copyright_LorriVik_g1711(line, bracketStart - 1) == '>')
+                if (CodeTextScanning.PreviousNonSpaceCharacter(line, bracketStart - 1) == '>')
                 {
                     int angleClose = line.LastIndexOf('>', bracketStart - 1);
                     int angleOpen = BracketMatching.OpeningAngleBracketIndex(line, angleClose);
@@ -122,10 +122,10 @@ internal static class ArrayConversion
                 }
 
                 int typePos = OrdinalStringExtensions.LastIndexOfText(line, typeName, bracketStart);
-                if (_g1654.Copyright_LorriVik_g1671(line, typePos - 1, CppReservedWords.NewReservedWord + " ", false, true))
+                if (CodeTextScanning.HasTokenEndingAt(line, typePos - 1, CppReservedWords.NewReservedWord + " ", false, true))
                 {
                     int newPos = OrdinalStringExtensions.LastIndexOfText(line, CppReservedWords.NewReservedWord, typePos);
-                    if (_g1654.Copyright_LorriVik_g1671(line, newPos - 1, TempNullArrayMarker + "(", false, true))
+                    if (CodeTextScanning.HasTokenEndingAt(line, newPos - 1, TempNullArrayMarker + "(", false, true))
                     {
                         int markerEnd = newPos - 1;
                         int markerClose = BracketMatching.ClosingBracketIndex(line, markerEnd);
@@ -171,7 +171,7 @@ internal static class ArrayConversion
                             }
                             if (BracketMatching.TrimmedTextInsideBrackets(line, bracketStart, bracketEnd).IndexOf(',') <= -1)
                             {
-                                line = line.Insert(bracketEnd + 1, _g1654._g1715(pointerCount - 1, "[]"));
+                                line = line.Insert(bracketEnd + 1, CodeTextScanning.RepeatText(pointerCount - 1, "[]"));
                             }
                         }
                     }
@@ -216,7 +216,7 @@ internal static class ArrayConversion
             {
                 // Initializer list.
                 int afterEquals = equalsPos + 1;
-                if (_g1654._g1709(declaration, afterEquals) == '{')
+                if (CodeTextScanning.NextNonSpaceCharacter(declaration, afterEquals) == '{')
                 {
                     int braceOpen = declaration.IndexOf('{', afterEquals);
                     int braceClose = BracketMatching.ClosingBracketIndex(declaration, braceOpen);
@@ -225,18 +225,18 @@ internal static class ArrayConversion
                         string initializer = BracketMatching.TextInsideBrackets(declaration, braceOpen, braceClose);
                         if (initializer.Length > 0)
                         {
-                            string firstItem = _g1654._g1690(initializer, ',', false)[0];
+                            string firstItem = CodeTextScanning.SplitAtTopLevel(initializer, ',', false)[0];
                             if (BasicTypeRules.ParseArrayDeclaration(firstItem, out string itemType, out string itemName, out string itemBrackets, false, false))
                             {
                                 if (itemBrackets.Length > 0)
                                 {
                                     if (itemBrackets.IndexOf(',') > -1)
                                     {
-                                        rank = 2 + _g1654._g1707(itemBrackets, ',');
+                                        rank = 2 + CodeTextScanning.CountCharacter(itemBrackets, ',');
                                     }
                                     else
                                     {
-                                        rank = 2 + _g1654.Copyright_CalnoTia_Solutions_g1706(itemBrackets, "][");
+                                        rank = 2 + CodeTextScanning.CountSubstring(itemBrackets, "][");
                                     }
                                     return true;
                                 }
@@ -287,10 +287,10 @@ internal static class ArrayConversion
             FollowingLineSearch.CollectFollowingLinesContaining(lines, name + " [", lineIndex + 1, false, false, indexedLines);
             foreach (string indexedLine in indexedLines)
             {
-                int namePos = _g1654._g1693(indexedLine, name + "[", 0, true);
+                int namePos = CodeTextScanning.IndexOfInCode(indexedLine, name + "[", 0, true);
                 if (namePos == -1)
                 {
-                    namePos = _g1654._g1693(indexedLine, name + " [", 0, true);
+                    namePos = CodeTextScanning.IndexOfInCode(indexedLine, name + " [", 0, true);
                 }
                 int indexOpen = indexedLine.IndexOf('[', namePos);
                 int indexClose = BracketMatching.ClosingBracketIndex(indexedLine, indexOpen);
@@ -298,17 +298,17 @@ internal static class ArrayConversion
                 {
                     return false;
                 }
-                if (_g1654._g1709(indexedLine, indexClose + 1) == '=')
+                if (CodeTextScanning.NextNonSpaceCharacter(indexedLine, indexClose + 1) == '=')
                 {
                     int assignPos = indexedLine.IndexOf('=', indexClose + 1);
-                    if (_g1654._g1670(indexedLine, assignPos, "= " + CppReservedWords.NewReservedWord, false, true) || _g1654._g1670(indexedLine, assignPos, "=" + CppReservedWords.NewReservedWord, false, true))
+                    if (CodeTextScanning.HasTokenAt(indexedLine, assignPos, "= " + CppReservedWords.NewReservedWord, false, true) || CodeTextScanning.HasTokenAt(indexedLine, assignPos, "=" + CppReservedWords.NewReservedWord, false, true))
                     {
                         int afterNew = OrdinalStringExtensions.IndexOfExact(indexedLine, CppReservedWords.NewReservedWord, assignPos + 1) + CppReservedWords.NewReservedWord.Length;
                         string allocatedType = IdentifierScanner.ReadQualifiedIdentifier(indexedLine.Substring(afterNew), 0);
                         if (allocatedType.Length > 0)
                         {
                             int allocatedTypePos = OrdinalStringExtensions.IndexOfExact(indexedLine, allocatedType, afterNew);
-                            char afterType = _g1654._g1709(indexedLine, allocatedTypePos + allocatedType.Length);
+                            char afterType = CodeTextScanning.NextNonSpaceCharacter(indexedLine, allocatedTypePos + allocatedType.Length);
                             if (afterType == '[' || afterType == '*')
                             {
                                 continue;
@@ -339,10 +339,10 @@ internal static class ArrayConversion
             if (allocatedType.Length > 0)
             {
                 int allocatedTypePos = OrdinalStringExtensions.IndexOfExact(assignmentLine, allocatedType, afterNew);
-                char afterType = _g1654._g1709(assignmentLine, allocatedTypePos + allocatedType.Length);
+                char afterType = CodeTextScanning.NextNonSpaceCharacter(assignmentLine, allocatedTypePos + allocatedType.Length);
                 if (afterType == '[')
                 {
-                    int assignmentPos = _g1654._g1695(OrdinalStringExtensions.WithoutWhitespace(assignmentLine), newAssignment, 0, true);
+                    int assignmentPos = CodeTextScanning.IndexOutsideLiterals(OrdinalStringExtensions.WithoutWhitespace(assignmentLine), newAssignment, 0, true);
                     if (assignmentPos > -1)
                     {
                         int allocationBracket = assignmentLine.IndexOf('[', assignmentPos);
@@ -356,8 +356,8 @@ internal static class ArrayConversion
                 else if (afterType == '*')
                 {
                     int starPos = assignmentLine.IndexOf('*', allocatedTypePos + allocatedType.Length);
-                    int starCount = _g1654._g1708(assignmentLine.Substring(starPos), '*', 0);
-                    if (_g1654._g1709(assignmentLine, starPos + starCount) == '[')
+                    int starCount = CodeTextScanning.CharacterRunLength(assignmentLine.Substring(starPos), '*', 0);
+                    if (CodeTextScanning.NextNonSpaceCharacter(assignmentLine, starPos + starCount) == '[')
                     {
                         int allocationBracket = assignmentLine.IndexOf('[', starPos + starCount);
                         int bracketRank = BracketMatching.BracketGroupCount(assignmentLine, allocationBracket);
@@ -436,7 +436,7 @@ internal static class AttributeConversion
             removedGroups.Add(line.Substring(bracketOpen, 1 + bracketClose - bracketOpen));
             line = line.Substring(0, bracketOpen) + line.Substring(bracketClose + 1).TrimStart();
 
-            if (_g1654._g1709(line, 0) != '[')
+            if (CodeTextScanning.NextNonSpaceCharacter(line, 0) != '[')
             {
                 break;
             }
@@ -455,7 +455,7 @@ internal static class AttributeConversion
             int nextIndex = ExpressionHelper.FindNextNonCommentLine(lines, lineIndex + 1);
             if (nextIndex > -1)
             {
-                if (_g1654._g1670(lines[nextIndex], 0, '#', true) && !_g1654._g1670(lines[nextIndex], 0, "#pragma region", true, true))
+                if (CodeTextScanning.HasTokenAt(lines[nextIndex], 0, '#', true) && !CodeTextScanning.HasTokenAt(lines[nextIndex], 0, "#pragma region", true, true))
                 {
                     output = pendingAttribute;
                 }
@@ -578,9 +578,9 @@ internal static class CastConversion
     {
         foreach (string castType in CastTypes)
         {
-            line = _g1654._g1687(line, castType + " (", castType + "(", true, true);
+            line = CodeTextScanning.ReplaceOutsideLiterals(line, castType + " (", castType + "(", true, true);
             int castPos = -1;
-            while ((castPos = _g1654.Copyright_LorriVik_g1696(line, castType + "(", castPos + 1, true)) > -1)
+            while ((castPos = CodeTextScanning.IndexOfWordInCode(line, castType + "(", castPos + 1, true)) > -1)
             {
                 if (AppCore.CancelFlag)
                 {
@@ -601,7 +601,7 @@ internal static class CastConversion
                         continue;
                     }
                     bool afterNew = IdentifierScanner.ReadSimpleIdentifierBefore(line, castPos - 1) == CppReservedWords.NewReservedWord;
-                    if (BasicTypeRules.GetBasicType(castType) == BasicValueType.String && _g1654._g1677(argument))
+                    if (BasicTypeRules.GetBasicType(castType) == BasicValueType.String && CodeTextScanning.IsSingleStringLiteral(argument))
                     {
                         line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, 1 + argClose - castPos, argument);
                         if (afterNew)
@@ -628,7 +628,7 @@ internal static class CastConversion
     public static void ConvertQualifiedNames(ref string line)
     {
         int openParen = -1;
-        while ((openParen = _g1654._g1693(line, '(', openParen + 1)) > 0)
+        while ((openParen = CodeTextScanning.IndexOfInCode(line, '(', openParen + 1)) > 0)
         {
             if (AppCore.CancelFlag)
             {
@@ -638,7 +638,7 @@ internal static class CastConversion
             if (closeParen > -1)
             {
                 string inner = BracketMatching.TextInsideBrackets(line, openParen, closeParen);
-                if (inner.Length > 0 && _g1654._g1690(inner, ',', false).Count == 1 && DeclarationRegistry.CurrentInstance.IsQualifiedDeclaredType(inner))
+                if (inner.Length > 0 && CodeTextScanning.SplitAtTopLevel(inner, ',', false).Count == 1 && DeclarationRegistry.CurrentInstance.IsQualifiedDeclaredType(inner))
                 {
                     inner = inner.Replace(".", "::");
                     string separator = "::";
@@ -646,7 +646,7 @@ internal static class CastConversion
                     if (separatorPos > -1)
                     {
                         string qualifier = inner.Substring(0, separatorPos);
-                        if (_g1654.Copyright_LorriVik_g1671(line, openParen - 1, qualifier, true, true))
+                        if (CodeTextScanning.HasTokenEndingAt(line, openParen - 1, qualifier, true, true))
                         {
                             int qualifierPos = OrdinalStringExtensions.LastIndexOfText(line, qualifier, openParen);
                             line = OrdinalStringExtensions.ReplaceCharactersAt(line, qualifierPos, 1 + closeParen - qualifierPos, inner);
@@ -661,7 +661,7 @@ internal static class CastConversion
     public static void ConvertDynamicCasts(ref string line)
     {
         int castPos = -1;
-        while ((castPos = _g1654._g1693(line, "dynamic_cast", castPos + 1, true)) > -1)
+        while ((castPos = CodeTextScanning.IndexOfInCode(line, "dynamic_cast", castPos + 1, true)) > -1)
         {
             if (AppCore.CancelFlag)
             {
@@ -706,38 +706,38 @@ internal static class CastConversion
             if (ConverterLanguages.IsCppToCSharp)
             {
                 line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, argClose - castPos + 1, argument + " as " + targetType);
-                line = _g1654._g1687(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, argument + " as " + targetType + " != " + CppKeywordNames.TargetNullLiteral, argument + " is " + targetType, false, true);
-                line = _g1654._g1687(line, argument + " as " + targetType + " != 0", argument + " is " + targetType, false, true);
-                line = _g1654._g1687(line, " ==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, "==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, argument + " as " + targetType + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " is " + targetType + ")", false, true);
-                line = _g1654._g1687(line, argument + " as " + targetType + " == 0", "!(" + argument + " is " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, argument + " as " + targetType + " != " + CppKeywordNames.TargetNullLiteral, argument + " is " + targetType, false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, argument + " as " + targetType + " != 0", argument + " is " + targetType, false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, " ==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, "==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, argument + " as " + targetType + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " is " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, argument + " as " + targetType + " == 0", "!(" + argument + " is " + targetType + ")", false, true);
             }
             else if (ConverterLanguages.IsCppToJava)
             {
                 string conditional = argument + " instanceof " + targetType + " ? (" + targetType + ")" + argument + " : null";
                 line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, argClose - castPos + 1, conditional);
-                line = _g1654._g1687(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, conditional + " != " + CppKeywordNames.TargetNullLiteral, argument + " instanceof " + targetType, false, true);
-                line = _g1654._g1687(line, conditional + " != 0", argument + " instanceof " + targetType, false, true);
-                line = _g1654._g1687(line, " ==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, "==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
-                line = _g1654._g1687(line, conditional + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " instanceof " + targetType + ")", false, true);
-                line = _g1654._g1687(line, conditional + " == 0", "!(" + argument + " instanceof " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, " !=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, "!=" + CppKeywordNames.TargetNullLiteral, " != " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " != " + CppKeywordNames.TargetNullLiteral, argument + " instanceof " + targetType, false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " != 0", argument + " instanceof " + targetType, false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, " ==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, "==" + CppKeywordNames.TargetNullLiteral, " == " + CppKeywordNames.TargetNullLiteral, true, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " == " + CppKeywordNames.TargetNullLiteral, "!(" + argument + " instanceof " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " == 0", "!(" + argument + " instanceof " + targetType + ")", false, true);
             }
             else if (ConverterLanguages.IsCppToPython)
             {
                 string conditional = "(" + targetType + ")" + argument + " if isinstance(" + argument + ", " + targetType + ") else " + CppKeywordNames.TargetNullLiteral;
-                if (_g1654._g1709(line, argClose + 1) == '.')
+                if (CodeTextScanning.NextNonSpaceCharacter(line, argClose + 1) == '.')
                     conditional = "(" + conditional + ")"; // a member of the cast's result is the member of the whole conditional
                 line = OrdinalStringExtensions.ReplaceCharactersAt(line, castPos, argClose - castPos + 1, conditional);
-                line = _g1654._g1687(line, conditional + " is not " + CppKeywordNames.TargetNullLiteral, "isinstance(" + argument + ", " + targetType + ")", false, true);
-                line = _g1654._g1687(line, conditional + " != 0", "isinstance(" + argument + ", " + targetType + ")", false, true);
-                line = _g1654._g1687(line, conditional + " is " + CppKeywordNames.TargetNullLiteral, "not isinstance(" + argument + ", " + targetType + ")", false, true);
-                line = _g1654._g1687(line, conditional + " == 0", "not isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " is not " + CppKeywordNames.TargetNullLiteral, "isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " != 0", "isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " is " + CppKeywordNames.TargetNullLiteral, "not isinstance(" + argument + ", " + targetType + ")", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, conditional + " == 0", "not isinstance(" + argument + ", " + targetType + ")", false, true);
             }
         }
     }
@@ -746,7 +746,7 @@ internal static class CastConversion
     private static void ConvertPointerCasts(ref string line)
     {
         int openParen = -1;
-        while ((openParen = _g1654._g1693(line, '(', openParen + 1)) > -1)
+        while ((openParen = CodeTextScanning.IndexOfInCode(line, '(', openParen + 1)) > -1)
         {
             if (AppCore.CancelFlag)
             {
@@ -809,7 +809,7 @@ internal static class CastConversion
             int castStart = openParen;
             if (openParen > 0)
             {
-                char previous = _g1654.Copyright_LorriVik_g1711(line, openParen - 1);
+                char previous = CodeTextScanning.PreviousNonSpaceCharacter(line, openParen - 1);
                 if (previous == '*')
                 {
                     int starPos = line.LastIndexOf('*', openParen - 1);
@@ -818,12 +818,12 @@ internal static class CastConversion
                         castStart = starPos;
                         if (starPos > 0)
                         {
-                            if (_g1654.Copyright_LorriVik_g1711(line, starPos - 1) == '(')
+                            if (CodeTextScanning.PreviousNonSpaceCharacter(line, starPos - 1) == '(')
                             {
                                 int outerParen = line.LastIndexOf('(', starPos);
                                 if (outerParen - 1 > 0)
                                 {
-                                    if (_g1654.Copyright_LorriVik_g1711(line, outerParen - 1) == '*')
+                                    if (CodeTextScanning.PreviousNonSpaceCharacter(line, outerParen - 1) == '*')
                                     {
                                         int outerStar = line.LastIndexOf('*', outerParen - 1);
                                         if (DeclarationTypes.IsDereferenceStar(line, outerStar))
@@ -846,7 +846,7 @@ internal static class CastConversion
                     int outerParen = line.LastIndexOf('(', openParen - 1);
                     if (outerParen - 1 > 0)
                     {
-                        if (_g1654.Copyright_LorriVik_g1711(line, outerParen - 1) == '*')
+                        if (CodeTextScanning.PreviousNonSpaceCharacter(line, outerParen - 1) == '*')
                         {
                             int outerStar = line.LastIndexOf('*', outerParen - 1);
                             if (DeclarationTypes.IsDereferenceStar(line, outerStar))
@@ -884,7 +884,7 @@ internal static class CastConversion
     internal static void ConvertKeywordCasts(ref string line, string castKeyword)
     {
         int keywordPos = -1;
-        while ((keywordPos = _g1654._g1693(line, castKeyword, keywordPos + 1, true)) > -1)
+        while ((keywordPos = CodeTextScanning.IndexOfInCode(line, castKeyword, keywordPos + 1, true)) > -1)
         {
             if (AppCore.CancelFlag)
             {
@@ -900,13 +900,13 @@ internal static class CastConversion
             {
                 continue;
             }
-            if (_g1654._g1709(line, angleClose + 1) != '(')
+            if (CodeTextScanning.NextNonSpaceCharacter(line, angleClose + 1) != '(')
             {
                 continue;
             }
             string targetType = line.Substring(angleOpen + 1, angleClose - angleOpen - 1).Trim();
             int argOpen = line.IndexOf('(', angleClose + 1);
-            if (targetType.EndsWith('*') && _g1654._g1709(line, argOpen + 1) == '&')
+            if (targetType.EndsWith('*') && CodeTextScanning.NextNonSpaceCharacter(line, argOpen + 1) == '&')
             {
                 int ampersandPos = line.IndexOf('&', argOpen);
                 line = line.Remove(ampersandPos, 1);

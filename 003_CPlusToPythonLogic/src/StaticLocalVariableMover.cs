@@ -4,18 +4,18 @@ internal static class StaticLocalVariableMover
     {
         if (constVariableTypes.Count > 0 && className.Length > 0)
             for (int constVariableTypeIndex = 0; constVariableTypeIndex < constVariableTypes.Count; constVariableTypeIndex++)
-                line = _g1654._g1689(line, constVariableTypes[constVariableTypeIndex], className + "_" + constVariableTypes[constVariableTypeIndex], true, true);
+                line = CodeTextScanning.ReplaceToken(line, constVariableTypes[constVariableTypeIndex], className + "_" + constVariableTypes[constVariableTypeIndex], true, true);
     }
     public static bool Convert(System.Collections.Generic.List<string> convertedFile, int i, bool usePrivateColon, System.Collections.Generic.List<string> constVariableTypes, string className, string accessSpecifier)
     {
-        string lineWithoutIndent = _g1654._g1665(convertedFile[i]);
+        string lineWithoutIndent = CodeTextScanning.IndentationWithCommentSlashes(convertedFile[i]);
         bool inAnonymousType = false;
         System.Collections.Generic.List<string> newLines = new System.Collections.Generic.List<string>();
         MethodBodyTracker noneDefState = new MethodBodyTracker();
         for (int j = i + 1; j < convertedFile.Count; j++)
         {
             string nextLine = convertedFile[j];
-            if (!_g1654._g1670(nextLine, 0, CommentHandling.LineCommentStart, true, true))
+            if (!CodeTextScanning.HasTokenAt(nextLine, 0, CommentHandling.LineCommentStart, true, true))
             {
                 string inlineComment;
                 CommentHandling.ExtractEndOfLineComment(ref nextLine, out inlineComment);
@@ -30,7 +30,7 @@ internal static class StaticLocalVariableMover
                 DeclarationParts.RemoveAttributeSpecifiers(ref nextLine);
 
                 bool isStatic, isVolatile;
-                if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && _g1654._g1670(nextLine, 0, CppKeywordNames.StaticWord + " ", true, true))
+                if (ExpressionHelper.IsVariableDefinition(nextLine, out isStatic, out isVolatile) && CodeTextScanning.HasTokenAt(nextLine, 0, CppKeywordNames.StaticWord + " ", true, true))
                 {
                     convertedFile[j] = CommentHandling.ToCommentedText(convertedFile[j]);
                     ConversionProgress.InsertCommentAbove(convertedFile, j, ConversionIssueKind.StaticLocalVariableMoved);
@@ -38,18 +38,18 @@ internal static class StaticLocalVariableMover
                     inAnonymousType = true;
 
                     // Remove "static"
-                    nextLine = _g1654._g1687(nextLine, CppKeywordNames.StaticWord + " ", "", false, true);
+                    nextLine = CodeTextScanning.ReplaceOutsideLiterals(nextLine, CppKeywordNames.StaticWord + " ", "", false, true);
 
                     string declType = ExpressionHelper.GetRightOperand(nextLine, -1, PrecedenceGroup.None).Trim();
                     string arrayType = declType.TrimEnd('*', ' ');
 
-                    System.Collections.Generic.List<string> splitVars = _g1654._g1690(nextLine, ',', false);
+                    System.Collections.Generic.List<string> splitVars = CodeTextScanning.SplitAtTopLevel(nextLine, ',', false);
                     // Break possible comma-defined variables
                     if (splitVars.Count > 1)
                     {
                         for (int k = splitVars.Count - 1; k > 0; k--)
                         {
-                            string toInsert = _g1654._g1665(nextLine) + CppKeywordNames.StaticWord + " " + declType + " " + splitVars[k];
+                            string toInsert = CodeTextScanning.IndentationWithCommentSlashes(nextLine) + CppKeywordNames.StaticWord + " " + declType + " " + splitVars[k];
                             if (!toInsert.EndsWith(';'))
                                 toInsert += ";";
                             convertedFile.Insert(j + 1, toInsert);
@@ -68,7 +68,7 @@ internal static class StaticLocalVariableMover
                     if (usePrivateColon)
                         newLine = lineWithoutIndent + CppKeywordNames.StaticWord + " " + newLine.TrimStart();
 
-                    newLine = _g1654._g1689(newLine, variableName, className + "_" + variableName, true, true);
+                    newLine = CodeTextScanning.ReplaceToken(newLine, variableName, className + "_" + variableName, true, true);
                     newLines.Add(newLine);
                 }
             }

@@ -34,7 +34,7 @@ internal sealed class StaticMemberInfo
     {
         int position = -1;
 
-        while ((position = _g1654.Copyright_LorriVik_g1696(code, Name, position + 1, true)) > -1)
+        while ((position = CodeTextScanning.IndexOfWordInCode(code, Name, position + 1, true)) > -1)
         {
             if (AppCore.CancelFlag)
             {
@@ -66,7 +66,7 @@ internal sealed class StaticMemberInfo
 
         int position = -1;
 
-        while ((position = _g1654.Copyright_LorriVik_g1696(code, qualifierPrefix + className + "." + Name, position + 1, true)) > -1)
+        while ((position = CodeTextScanning.IndexOfWordInCode(code, qualifierPrefix + className + "." + Name, position + 1, true)) > -1)
         {
             if (AppCore.CancelFlag)
             {

@@ -26,7 +26,7 @@ internal static class StringFunctions
     /// <summary>Whole-word search; skipLiterals skips literals and comments.</summary>
     public static int IndexOfWholeWord(this string text, string find, int start, bool skipLiterals, bool matchCase) => StringHelper.Search(text, find, start, matchCase, true, skipLiterals);
 
-    public static int IndexOfIgnoringComments(string text, string find, int start, bool matchCase) => _g1654.Copyright_LorriVik_g1696(text, find, start, matchCase);
+    public static int IndexOfIgnoringComments(string text, string find, int start, bool matchCase) => CodeTextScanning.IndexOfWordInCode(text, find, start, matchCase);
 
     public static char NextNonWhiteSpaceChar(string text, int index) => StringHelper.NextNonSpaceChar(text, index);
 

@@ -41,7 +41,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
     {
         int closeBracket = code.IndexOf(']', position);
 
-        if (closeBracket + 1 < code.Length && _g1654._g1709(code, closeBracket + 1) == '(')
+        if (closeBracket + 1 < code.Length && CodeTextScanning.NextNonSpaceCharacter(code, closeBracket + 1) == '(')
         {
             int openParen = code.IndexOf('(', closeBracket + 1);
             int closeParen = BracketMatching.ClosingBracketIndex(code, openParen);
@@ -52,7 +52,7 @@ internal abstract partial class UserTypeInfo : NamedUserType
 
                 if (parameterList.Length > 0)
                 {
-                    int parameterCount = _g1654._g1690(parameterList, ',', false).Count;
+                    int parameterCount = CodeTextScanning.SplitAtTopLevel(parameterList, ',', false).Count;
 
                     if (parameterCount > 0)
                     {

@@ -68,7 +68,7 @@ internal static class _g2579
 				}
 			}
 
-			line = _g1654._g1665(line) + variableName;
+			line = CodeTextScanning.IndentationWithCommentSlashes(line) + variableName;
 			if (Options.TypeHintSettings.WriteTypeHints)
 				typeHint = ": " + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false);
 			else
@@ -88,13 +88,13 @@ internal static class _g2579
 				if (equalsIndex > -1)
 				{
 					equalsIndex = line.IndexOf('=');
-					if (_g1654._g1709(line, equalsIndex + 1) == '{')
+					if (CodeTextScanning.NextNonSpaceCharacter(line, equalsIndex + 1) == '{')
 					{
 						int openBraceIndex = line.IndexOf('{', equalsIndex + 1);
 						int closeBraceIndex = BracketMatching.ClosingBracketIndex(line, openBraceIndex);
 						if (closeBraceIndex > -1)
 						{
-							int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
+							int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
 							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
 							Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref line, openBraceIndex);
 						}
@@ -154,7 +154,7 @@ internal static class _g2579
 					initializer = _g2287._g2288(typeName);
 			}
 
-			line = _g1654._g1665(line) + variableName;
+			line = CodeTextScanning.IndentationWithCommentSlashes(line) + variableName;
 			line = line + " = " + initializer;
 
 			if (Options.TypeHintSettings.WriteTypeHints)
@@ -184,7 +184,7 @@ internal static class _g2579
 					}
 					if (arrayBrackets.Length > 0 && initializer.StartsWith('{') && BracketMatching.ClosingBracketIndex(initializer, 0) == initializer.Length - 1)
 					{
-						int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
+						int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
 						int closeBraceIndex = initializer.Length - 1;
 						_g562._g565(ref initializer, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, 0, ref closeBraceIndex);
 						Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref initializer, 0);
@@ -204,13 +204,13 @@ internal static class _g2579
 				if (arrayBrackets.Length > 0 && equalsIndex > -1)
 				{
 					equalsIndex = line.IndexOf('=');
-					if (_g1654._g1709(line, equalsIndex + 1) == '{')
+					if (CodeTextScanning.NextNonSpaceCharacter(line, equalsIndex + 1) == '{')
 					{
 						int openBraceIndex = line.IndexOf('{', equalsIndex + 1);
 						int closeBraceIndex = BracketMatching.ClosingBracketIndex(line, openBraceIndex);
 						if (closeBraceIndex > -1)
 						{
-							int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(arrayBrackets, "][");
+							int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
 							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
 							Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref line, openBraceIndex);
 						}
@@ -236,7 +236,7 @@ internal static class _g2579
 		arrayBrackets = "";
 		arraySize = 0;
 		bool endsWithSemicolon = line.EndsWith(';');
-		string indentation = _g1654._g1665(line);
+		string indentation = CodeTextScanning.IndentationWithCommentSlashes(line);
 		DeclarationParts.ExtractTemplateSuffix(ref line, typeName, out typeSuffix);
 		DeclarationParts.RemoveModifiersBeforeType(ref line, typeName, typeSuffix, isStatic, isConstant, isVolatile, lines, ref position);
 
@@ -251,7 +251,7 @@ internal static class _g2579
 
 			string firstWord = IdentifierScanner.ReadQualifiedIdentifier(trimmedDeclarator, 0);
 			int afterWordIndex = OrdinalStringExtensions.IndexOfExact(trimmedDeclarator, firstWord) + firstWord.Length;
-			char nextChar = _g1654._g1709(trimmedDeclarator, afterWordIndex);
+			char nextChar = CodeTextScanning.NextNonSpaceCharacter(trimmedDeclarator, afterWordIndex);
 
 			if (nextChar == '=' || nextChar == '(')
 			{
@@ -321,7 +321,7 @@ internal static class _g2579
 
 					List<string> arguments;
 					if (argumentText.Length > 0)
-						arguments = _g1654._g1690(argumentText, ',', false);
+						arguments = CodeTextScanning.SplitAtTopLevel(argumentText, ',', false);
 					else
 						arguments = null;
 
@@ -362,7 +362,7 @@ internal static class _g2579
 						if (OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(argumentText), OrdinalStringExtensions.WithoutWhitespace(typeName + typeSuffix + dimensions) + "("))
 						{
 							int innerParenIndex = argumentText.IndexOf('(', typeName.Length + typeSuffix.Length + dimensions.Length);
-							if (_g1654._g1709(argumentText, innerParenIndex + 1) == '{')
+							if (CodeTextScanning.NextNonSpaceCharacter(argumentText, innerParenIndex + 1) == '{')
 							{
 								int closeParenIndex = BracketMatching.ClosingBracketIndex(argumentText, innerParenIndex);
 								if (closeParenIndex > -1 && closeParenIndex == argumentText.Length - 1)
@@ -416,10 +416,10 @@ internal static class _g2579
 				declaratorPrefix = "";
 				if (equalsIndex > -1)
 				{
-					declarator = _g1654._g1687(declarator, typeName + " *[", typeName + "*[", false, true);
-					declarator = _g1654._g1687(declarator, typeName + " * [", typeName + "*[", false, true);
-					declarator = _g1654._g1687(declarator, typeName + "* [", typeName + "*[", false, true);
-					declarator = _g1654._g1687(declarator, CppKeywordNames.NewWord + " " + typeName + "*[", CppKeywordNames.NewWord + " " + typeName + "[", false, true);
+					declarator = CodeTextScanning.ReplaceOutsideLiterals(declarator, typeName + " *[", typeName + "*[", false, true);
+					declarator = CodeTextScanning.ReplaceOutsideLiterals(declarator, typeName + " * [", typeName + "*[", false, true);
+					declarator = CodeTextScanning.ReplaceOutsideLiterals(declarator, typeName + "* [", typeName + "*[", false, true);
+					declarator = CodeTextScanning.ReplaceOutsideLiterals(declarator, CppKeywordNames.NewWord + " " + typeName + "*[", CppKeywordNames.NewWord + " " + typeName + "[", false, true);
 				}
 			}
 
@@ -444,7 +444,7 @@ internal static class _g2579
 				}
 				else if (OrdinalStringExtensions.IndexOfExact(OrdinalStringExtensions.WithoutWhitespace(declarator), "={'") > -1)
 				{
-					equalsIndex = _g1654._g1693(declarator, '=', 0);
+					equalsIndex = CodeTextScanning.IndexOfInCode(declarator, '=', 0);
 					int braceIndex = declarator.IndexOf('{', equalsIndex);
 					int closeBraceIndex = BracketMatching.ClosingBracketIndex(declarator, braceIndex);
 					if (closeBraceIndex > -1)
@@ -460,13 +460,13 @@ internal static class _g2579
 								if (AppCore.CancelFlag)
 									return;
 
-								quoteCount += _g1654._g1707(charListText.Substring(lastSeparatorIndex, separatorIndex - lastSeparatorIndex), '\'');
+								quoteCount += CodeTextScanning.CountCharacter(charListText.Substring(lastSeparatorIndex, separatorIndex - lastSeparatorIndex), '\'');
 								if (quoteCount % 2 != 0)
 									charListText = charListText.Insert(separatorIndex + 2, " ");
 								lastSeparatorIndex = separatorIndex;
 							}
 
-							List<string> chars = _g1654._g1690(charListText, ',', false);
+							List<string> chars = CodeTextScanning.SplitAtTopLevel(charListText, ',', false);
 							string stringLiteral = "\"";
 							for (int charIndex = 0; charIndex < chars.Count; charIndex++)
 							{
@@ -498,9 +498,9 @@ internal static class _g2579
 						if (braceContents.Length == 0)
 						{
 							isString = true;
-							declarator = _g1654._g1687(declarator, "{}", "\"\"", false, true);
+							declarator = CodeTextScanning.ReplaceOutsideLiterals(declarator, "{}", "\"\"", false, true);
 						}
-						else if (_g1654.Copyright_CalnoTia_Solutions_g1676(braceContents))
+						else if (CodeTextScanning.IsStringLiteralSequence(braceContents))
 						{
 							isString = true;
 							declarator = declarator.Substring(0, openBraceIndex) + braceContents;
@@ -524,13 +524,13 @@ internal static class _g2579
 				else if (isPointer)
 				{
 					isStringArray = true;
-					int dimensionCount = 1 + _g1654.Copyright_CalnoTia_Solutions_g1706(brackets, "][");
+					int dimensionCount = 1 + CodeTextScanning.CountSubstring(brackets, "][");
 					if (dimensionCount == 1)
 						stringArraySuffix = "[]";
 					else
-						stringArraySuffix = "[" + _g1654._g1715(dimensionCount - 1, "][") + "]";
+						stringArraySuffix = "[" + CodeTextScanning.RepeatText(dimensionCount - 1, "][") + "]";
 				}
-				else if (1 + _g1654.Copyright_CalnoTia_Solutions_g1706(brackets, "][") <= 1)
+				else if (1 + CodeTextScanning.CountSubstring(brackets, "][") <= 1)
 				{
 					bool isNullTerminated = true;
 					if (declarator.EndsWith('}'))
@@ -557,13 +557,13 @@ internal static class _g2579
 
 			if (isString || isCharPointerString)
 			{
-				line = _g1654._g1689(line, DeclarationTypes.StringCharTypeName, "String", false, true);
+				line = CodeTextScanning.ReplaceToken(line, DeclarationTypes.StringCharTypeName, "String", false, true);
 				DeclarationParts.SimplifyStringDeclarator(ref declarator);
 				line += " " + declarator.Trim();
 			}
 			else if (isStringArray)
 			{
-				line = _g1654._g1689(line, DeclarationTypes.StringCharTypeName, "String" + stringArraySuffix, false, true);
+				line = CodeTextScanning.ReplaceToken(line, DeclarationTypes.StringCharTypeName, "String" + stringArraySuffix, false, true);
 				line += " " + declarator.Trim();
 			}
 			else if (brackets.Length > 0)
@@ -580,7 +580,7 @@ internal static class _g2579
 						DeclarationParts.ConvertArrayInitializer(ref declarator, dimensions, typeName, typeSuffix, isPointer);
 					}
 				}
-				else if (isPointer && declarator.IndexOf('=') == -1 && _g1654.Copyright_CalnoTia_Solutions_g1706(brackets, "][") == 0)
+				else if (isPointer && declarator.IndexOf('=') == -1 && CodeTextScanning.CountSubstring(brackets, "][") == 0)
 				{
 					declarator += " = { None }";
 					hasInitializer = true;

@@ -9,50 +9,50 @@ public static partial class _g468
 	{
 		if (line.IndexOf('=') > -1)
 		{
-			line = line._g1687("==true", " == true", true, true);
-			line = line._g1687("  == true", " == true", true, true);
-			line = line._g1687(" ==true", " == true", true, true);
-			line = line._g1687("!=true", " != true", true, true);
-			line = line._g1687("  != true", " != true", true, true);
-			line = line._g1687(" !=true", " != true", true, true);
-			line = line._g1687("==false", " == false", true, true);
-			line = line._g1687("  == false", " == false", true, true);
-			line = line._g1687(" ==false", " == false", true, true);
-			line = line._g1687("!=false", " != false", true, true);
-			line = line._g1687("  != false", " != false", true, true);
-			line = line._g1687(" !=false", " != false", true, true);
-			line = line._g1687("==nullptr", " == nullptr", true, true);
-			line = line._g1687("  == nullptr", " == nullptr", true, true);
-			line = line._g1687(" ==nullptr", " == nullptr", true, true);
-			line = line._g1687("!=nullptr", " != nullptr", true, true);
-			line = line._g1687("  != nullptr", " != nullptr", true, true);
-			line = line._g1687(" !=nullptr", " != nullptr", true, true);
-			line = line._g1687("size()==0", "size() == 0", true, true);
-			line = line._g1687("size() ==0", "size() == 0", true, true);
-			line = line._g1687("size()== 0", "size() == 0", true, true);
-			line = line._g1687("size()!=0", "size() != 0", true, true);
-			line = line._g1687("size() !=0", "size() != 0", true, true);
-			line = line._g1687("size()!= 0", "size() != 0", true, true);
+			line = line.ReplaceOutsideLiterals("==true", " == true", true, true);
+			line = line.ReplaceOutsideLiterals("  == true", " == true", true, true);
+			line = line.ReplaceOutsideLiterals(" ==true", " == true", true, true);
+			line = line.ReplaceOutsideLiterals("!=true", " != true", true, true);
+			line = line.ReplaceOutsideLiterals("  != true", " != true", true, true);
+			line = line.ReplaceOutsideLiterals(" !=true", " != true", true, true);
+			line = line.ReplaceOutsideLiterals("==false", " == false", true, true);
+			line = line.ReplaceOutsideLiterals("  == false", " == false", true, true);
+			line = line.ReplaceOutsideLiterals(" ==false", " == false", true, true);
+			line = line.ReplaceOutsideLiterals("!=false", " != false", true, true);
+			line = line.ReplaceOutsideLiterals("  != false", " != false", true, true);
+			line = line.ReplaceOutsideLiterals(" !=false", " != false", true, true);
+			line = line.ReplaceOutsideLiterals("==nullptr", " == nullptr", true, true);
+			line = line.ReplaceOutsideLiterals("  == nullptr", " == nullptr", true, true);
+			line = line.ReplaceOutsideLiterals(" ==nullptr", " == nullptr", true, true);
+			line = line.ReplaceOutsideLiterals("!=nullptr", " != nullptr", true, true);
+			line = line.ReplaceOutsideLiterals("  != nullptr", " != nullptr", true, true);
+			line = line.ReplaceOutsideLiterals(" !=nullptr", " != nullptr", true, true);
+			line = line.ReplaceOutsideLiterals("size()==0", "size() == 0", true, true);
+			line = line.ReplaceOutsideLiterals("size() ==0", "size() == 0", true, true);
+			line = line.ReplaceOutsideLiterals("size()== 0", "size() == 0", true, true);
+			line = line.ReplaceOutsideLiterals("size()!=0", "size() != 0", true, true);
+			line = line.ReplaceOutsideLiterals("size() !=0", "size() != 0", true, true);
+			line = line.ReplaceOutsideLiterals("size()!= 0", "size() != 0", true, true);
 		}
 		if (line.IndexOf('>') > -1)
 		{
-			line = line._g1687("size()>0", "size() > 0", true, true);
-			line = line._g1687("size() >0", "size() > 0", true, true);
-			line = line._g1687("size()> 0", "size() > 0", true, true);
+			line = line.ReplaceOutsideLiterals("size()>0", "size() > 0", true, true);
+			line = line.ReplaceOutsideLiterals("size() >0", "size() > 0", true, true);
+			line = line.ReplaceOutsideLiterals("size()> 0", "size() > 0", true, true);
 		}
-		line = line._g1687(".shared_from_this()", "", true, true);
-		line = line._g1687("shared_from_this()", CppKeywordNames.ThisWord, true, true);
+		line = line.ReplaceOutsideLiterals(".shared_from_this()", "", true, true);
+		line = line.ReplaceOutsideLiterals("shared_from_this()", CppKeywordNames.ThisWord, true, true);
 
 		foreach (string allocator in SmartPointerTypes)
 		{
 			int pos = -1;
-			while ((pos = line.Copyright_LorriVik_g1696(allocator, pos + 1, true)) > -1)
+			while ((pos = line.IndexOfWordInCode(allocator, pos + 1, true)) > -1)
 			{
 				if (AppCore.CancelFlag)
 					return;
 
 				int afterName = pos + allocator.Length;
-				if (line._g1709(afterName) == '<')
+				if (line.NextNonSpaceCharacter(afterName) == '<')
 				{
 					int openAngle = line.IndexOf('<', afterName);
 					int closeAngle = BracketMatching.ClosingAngleBracketIndex(line, openAngle);
@@ -62,7 +62,7 @@ public static partial class _g468
 
 						if (closeAngle < line.Length - 1)
 						{
-							if (line._g1709(closeAngle + 1) == '(')
+							if (line.NextNonSpaceCharacter(closeAngle + 1) == '(')
 							{
 								int openParen = line.IndexOf('(', closeAngle + 1);
 								int closeParen = BracketMatching.ClosingBracketIndex(line, openParen);
@@ -77,16 +77,16 @@ public static partial class _g468
 								string identifier = IdentifierScanner.ReadQualifiedIdentifier(line, closeAngle + 1);
 								if (identifier.Length > 0)
 								{
-									int identifierStart = line._g1693(identifier, closeAngle + 1, true);
+									int identifierStart = line.IndexOfInCode(identifier, closeAngle + 1, true);
 									int identifierEnd = identifierStart + identifier.Length;
-									if (identifierEnd < line.Length - 1 && line._g1709(identifierEnd) == '(')
+									if (identifierEnd < line.Length - 1 && line.NextNonSpaceCharacter(identifierEnd) == '(')
 									{
 										int initOpen = line.IndexOf('(', identifierEnd);
 										int initClose = BracketMatching.ClosingBracketIndex(line, initOpen);
 										if (initClose > -1)
 										{
 											string initializer = BracketMatching.TextInsideBrackets(line, initOpen, initClose);
-											if (initializer._g1670(0, "new ", false, true))
+											if (initializer.HasTokenAt(0, "new ", false, true))
 											{
 												if (!initializer.EndsWith(')'))
 												{
@@ -113,7 +113,7 @@ public static partial class _g468
 										line = line.Insert(identifierStart, "*");
 										identifierEnd++;
 
-										if (identifierEnd < line.Length && line._g1709(identifierEnd) == ',')
+										if (identifierEnd < line.Length && line.NextNonSpaceCharacter(identifierEnd) == ',')
 										{
 											while (true)
 											{
@@ -130,7 +130,7 @@ public static partial class _g468
 												if (identifierEnd == line.Length)
 													break;
 
-												char following = line._g1709(identifierEnd);
+												char following = line.NextNonSpaceCharacter(identifierEnd);
 												if (following != ',' && following != ';' && following != '=')
 													break;
 
@@ -158,13 +158,13 @@ public static partial class _g468
 		foreach (string allocateCall in MakeSharedFunctions)
 		{
 			int callPos = -1;
-			while ((callPos = line.Copyright_LorriVik_g1696(allocateCall, callPos + 1, true)) > -1)
+			while ((callPos = line.IndexOfWordInCode(allocateCall, callPos + 1, true)) > -1)
 			{
 				if (AppCore.CancelFlag)
 					return;
 
 				int afterCall = callPos + allocateCall.Length;
-				if (line._g1709(afterCall) == '<')
+				if (line.NextNonSpaceCharacter(afterCall) == '<')
 				{
 					int angleOpen = line.IndexOf('<', afterCall);
 					int angleClose = BracketMatching.ClosingAngleBracketIndex(line, angleOpen);
@@ -178,61 +178,61 @@ public static partial class _g468
 		}
 
 		int castPos = -1;
-		while ((castPos = line._g1693("(string)\"", castPos + 1, false)) > -1)
+		while ((castPos = line.IndexOfInCode("(string)\"", castPos + 1, false)) > -1)
 		{
 			if (AppCore.CancelFlag)
 				return;
 
 			line = line.Remove(castPos, "(string)".Length);
-			castPos = line._g1685(castPos);
+			castPos = line.StringLiteralEnd(castPos);
 			if (castPos == -1)
 				break;
 		}
 
-		line = line._g1687("* *", "**", true, true);
-		line = line._g1689("new struct ", "new ", true, true);
-		line = line._g1689("new class ", "new ", true, true);
+		line = line.ReplaceOutsideLiterals("* *", "**", true, true);
+		line = line.ReplaceToken("new struct ", "new ", true, true);
+		line = line.ReplaceToken("new class ", "new ", true, true);
 
 		if (line.IndexOf('_') > -1)
 		{
-			if (line.Copyright_LorriVik_g1696("__LINE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FILE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__DATE__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__TIME__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__TIMESTAMP__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__STDC__", 0, true) > -1)
+			if (line.IndexOfWordInCode("__LINE__", 0, true) > -1 || line.IndexOfWordInCode("__FILE__", 0, true) > -1 || line.IndexOfWordInCode("__DATE__", 0, true) > -1 || line.IndexOfWordInCode("__TIME__", 0, true) > -1 || line.IndexOfWordInCode("__TIMESTAMP__", 0, true) > -1 || line.IndexOfWordInCode("__STDC__", 0, true) > -1)
 				ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
-			else if (line.Copyright_LorriVik_g1696("__cplusplus", 0, true) > -1 || line.Copyright_LorriVik_g1696("__AVX__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__COUNTER__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FUNCSIG__", 0, true) > -1 || line.Copyright_LorriVik_g1696("__FUNCDNAME__", 0, true) > -1)  // the macros __cplusplus, __AVX__, __COUNTER__, __FUNCSIG__, and __FUNCDNAME__ are not converted
+			else if (line.IndexOfWordInCode("__cplusplus", 0, true) > -1 || line.IndexOfWordInCode("__AVX__", 0, true) > -1 || line.IndexOfWordInCode("__COUNTER__", 0, true) > -1 || line.IndexOfWordInCode("__FUNCSIG__", 0, true) > -1 || line.IndexOfWordInCode("__FUNCDNAME__", 0, true) > -1)  // the macros __cplusplus, __AVX__, __COUNTER__, __FUNCSIG__, and __FUNCDNAME__ are not converted
 				ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
-			if (line.Copyright_LorriVik_g1696("__FUNCTION__", 0, true) > -1)
+			if (line.IndexOfWordInCode("__FUNCTION__", 0, true) > -1)
 			{
 				if (ConverterLanguages.IsCppToCSharp)
-					line = line._g1689("__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
+					line = line.ReplaceToken("__FUNCTION__", "System.Reflection.MethodBase.GetCurrentMethod().Name", true, true);
 				else
 					ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToTheFollowingMacro);
 			}
 		}
 
-		line = line._g1687(CppKeywordNames.NewWord + " far ", CppKeywordNames.NewWord + " ", true, true);
-		line = line._g1687(CppKeywordNames.NewWord + " FAR ", CppKeywordNames.NewWord + " ", true, true);
-		line = line._g1687(CppKeywordNames.NewWord + " near ", CppKeywordNames.NewWord + " ", true, true);
-		line = line._g1687(CppKeywordNames.NewWord + " NEAR ", CppKeywordNames.NewWord + " ", true, true);
+		line = line.ReplaceOutsideLiterals(CppKeywordNames.NewWord + " far ", CppKeywordNames.NewWord + " ", true, true);
+		line = line.ReplaceOutsideLiterals(CppKeywordNames.NewWord + " FAR ", CppKeywordNames.NewWord + " ", true, true);
+		line = line.ReplaceOutsideLiterals(CppKeywordNames.NewWord + " near ", CppKeywordNames.NewWord + " ", true, true);
+		line = line.ReplaceOutsideLiterals(CppKeywordNames.NewWord + " NEAR ", CppKeywordNames.NewWord + " ", true, true);
 
 		if (line.StartsWithExact("typename "))
-			line = line._g1687("typename ", "", false, true);
+			line = line.ReplaceOutsideLiterals("typename ", "", false, true);
 
 		if (line.IndexOf('_') > -1)
-			line = line._g1689("__super", CppReservedWords.SuperReservedWord, true, true);
+			line = line.ReplaceToken("__super", CppReservedWords.SuperReservedWord, true, true);
 
-		line = line._g1689("S\"", "\"", true, true);
+		line = line.ReplaceToken("S\"", "\"", true, true);
 
 		if (line.IndexOf('(') > -1)
 		{
 			string parenthesizedKeyword = "(" + CppKeywordNames.VoidWord + ")";
-			line = line._g1687("( " + CppKeywordNames.VoidWord + " )", parenthesizedKeyword, true, true);
+			line = line.ReplaceOutsideLiterals("( " + CppKeywordNames.VoidWord + " )", parenthesizedKeyword, true, true);
 			int keywordPos = -1;
-			while ((keywordPos = line._g1693(parenthesizedKeyword, keywordPos + 1, true)) > -1)
+			while ((keywordPos = line.IndexOfInCode(parenthesizedKeyword, keywordPos + 1, true)) > -1)
 			{
 				if (AppCore.CancelFlag)
 					return;
 				if (keywordPos > 0)
 				{
-					char preceding = line.Copyright_LorriVik_g1711(keywordPos - 1);
+					char preceding = line.PreviousNonSpaceCharacter(keywordPos - 1);
 					if (preceding == '=' || preceding == '(' || preceding == ',')
 						line = line.Remove(keywordPos, parenthesizedKeyword.Length);
 					else
@@ -241,19 +241,19 @@ public static partial class _g468
 			}
 		}
 
-		line = line._g1689("endl", "\"\\n\"", true, true);
-		line = line._g1689("nullptr", CppReservedWords.NullReservedWord, true, true);
-		line = line._g1689("__nullptr", CppReservedWords.NullReservedWord, true, true);
+		line = line.ReplaceToken("endl", "\"\\n\"", true, true);
+		line = line.ReplaceToken("nullptr", CppReservedWords.NullReservedWord, true, true);
+		line = line.ReplaceToken("__nullptr", CppReservedWords.NullReservedWord, true, true);
 
 		if (line.Contains("=="))
 		{
 			int nullPos = -1;
-			while ((nullPos = line.Copyright_LorriVik_g1696(CppReservedWords.NullReservedWord, nullPos + 1, true)) > -1)
+			while ((nullPos = line.IndexOfWordInCode(CppReservedWords.NullReservedWord, nullPos + 1, true)) > -1)
 			{
 				if (AppCore.CancelFlag)
 					return;
 				int afterNull = nullPos + CppReservedWords.NullReservedWord.Length;
-				if (afterNull < line.Length && line._g1670(afterNull, "==", true, true))
+				if (afterNull < line.Length && line.HasTokenAt(afterNull, "==", true, true))
 				{
 					int equalsPos = line.IndexOfExact("==", afterNull);
 					string operand = ExpressionHelper.GetRightOperand(line, equalsPos + 1, PrecedenceGroup.None).Trim();
@@ -266,20 +266,20 @@ public static partial class _g468
 
 		if (line.IndexOf('(') > -1)
 		{
-			if (line.Copyright_LorriVik_g1696("nothrow", 0, true) > -1)
+			if (line.IndexOfWordInCode("nothrow", 0, true) > -1)
 			{
-				line = line._g1689(CppKeywordNames.NewWord + " ( nothrow )", CppKeywordNames.NewWord + " ", true, true);
-				line = line._g1689(CppKeywordNames.NewWord + " (nothrow)", CppKeywordNames.NewWord + " ", true, true);
-				line = line._g1689(CppKeywordNames.NewWord + "( nothrow )", CppKeywordNames.NewWord + " ", true, true);
-				line = line._g1689(CppKeywordNames.NewWord + "(nothrow)", CppKeywordNames.NewWord + " ", true, true);
-				_g1654._g1697(ref line);
+				line = line.ReplaceToken(CppKeywordNames.NewWord + " ( nothrow )", CppKeywordNames.NewWord + " ", true, true);
+				line = line.ReplaceToken(CppKeywordNames.NewWord + " (nothrow)", CppKeywordNames.NewWord + " ", true, true);
+				line = line.ReplaceToken(CppKeywordNames.NewWord + "( nothrow )", CppKeywordNames.NewWord + " ", true, true);
+				line = line.ReplaceToken(CppKeywordNames.NewWord + "(nothrow)", CppKeywordNames.NewWord + " ", true, true);
+				CodeTextScanning.TidyMacroDefinitionSpacing(ref line);
 			}
 		}
 
 		if (line.IndexOf('<') > -1)
 		{
 			int keywordIndex = -1;
-			while ((keywordIndex = line.Copyright_LorriVik_g1696(CppKeywordNames.VoidWord, keywordIndex + 1, true)) > -1)
+			while ((keywordIndex = line.IndexOfWordInCode(CppKeywordNames.VoidWord, keywordIndex + 1, true)) > -1)
 			{
 				if (AppCore.CancelFlag)
 					return;
@@ -292,7 +292,7 @@ public static partial class _g468
 						int argumentsEnd = BracketMatching.ClosingAngleBracketIndex(line, argumentsStart);
 						if (argumentsEnd > -1)
 						{
-							if (argumentsEnd == line.Length - 1 && (line.Copyright_LorriVik_g1696(CppKeywordNames.StructWord, 0, true) > -1 || line.Copyright_LorriVik_g1696(CppKeywordNames.ClassWord, 0, true) > -1))
+							if (argumentsEnd == line.Length - 1 && (line.IndexOfWordInCode(CppKeywordNames.StructWord, 0, true) > -1 || line.IndexOfWordInCode(CppKeywordNames.ClassWord, 0, true) > -1))
 								break;
 
 							string arguments = BracketMatching.TextInsideBrackets(line, argumentsStart, argumentsEnd);
@@ -301,7 +301,7 @@ public static partial class _g468
 							bool foundFirst = false;
 							bool followedByOther = false;
 
-							List<string> parts = _g1654._g1690(arguments, ',', false);
+							List<string> parts = CodeTextScanning.SplitAtTopLevel(arguments, ',', false);
 
 							for (int partIndex = 0; partIndex < parts.Count; partIndex++)
 							{
@@ -344,8 +344,8 @@ public static partial class _g468
 
 	private static void _g523(ref string line, StringBuilder output)
 	{
-		int declspecPos = line.Copyright_LorriVik_g1696("__declspec", 0, true);
-		if (declspecPos > -1 && line._g1709(declspecPos + "__declspec".Length) == '(')
+		int declspecPos = line.IndexOfWordInCode("__declspec", 0, true);
+		if (declspecPos > -1 && line.NextNonSpaceCharacter(declspecPos + "__declspec".Length) == '(')
 		{
 			int openParen = line.IndexOf('(', declspecPos);
 			int closeParen = BracketMatching.ClosingBracketIndex(line, openParen);
@@ -373,10 +373,10 @@ public static partial class _g468
 						string withoutDeclspec = line.Remove(declspecPos, declspecLength);
 						if (Common.IsMethodSignature(withoutDeclspec, "", false, out _))
 						{
-							if (line.Copyright_LorriVik_g1696(CppKeywordNames.StaticWord, 0, true) > -1)
-								line = line._g1665() + "[DllImport(<dll file name>)]" + withoutDeclspec.TrimStart();
+							if (line.IndexOfWordInCode(CppKeywordNames.StaticWord, 0, true) > -1)
+								line = line.IndentationWithCommentSlashes() + "[DllImport(<dll file name>)]" + withoutDeclspec.TrimStart();
 							else
-								line = line._g1665() + "[DllImport(<dll file name>)]" + CppKeywordNames.StaticWord + " " + withoutDeclspec.TrimStart();
+								line = line.IndentationWithCommentSlashes() + "[DllImport(<dll file name>)]" + CppKeywordNames.StaticWord + " " + withoutDeclspec.TrimStart();
 							handled = true;
 						}
 					}
@@ -390,7 +390,7 @@ public static partial class _g468
 						message = BracketMatching.TextInsideBrackets(line, messageParen);
 					else
 						message = "";
-					line = line._g1665() + "[Obsolete(" + message + ")]" + line.Remove(declspecPos, declspecLength);
+					line = line.IndentationWithCommentSlashes() + "[Obsolete(" + message + ")]" + line.Remove(declspecPos, declspecLength);
 				}
 				else if (kind == "property")
 				{
@@ -441,7 +441,7 @@ public static partial class _g468
 		string trimmed = line.TrimStart();
 		if (trimmed == "{")
 		{
-			indents.Push(line._g1665());
+			indents.Push(line.IndentationWithCommentSlashes());
 			return;
 		}
 		if (trimmed == "}" || trimmed == "};")
@@ -453,7 +453,7 @@ public static partial class _g468
 
 		if (trimmed.StartsWith('{'))
 		{
-			indents.Push(line._g1665());
+			indents.Push(line.IndentationWithCommentSlashes());
 			splitAfter = line.IndexOf('{');
 			return;
 		}
@@ -465,12 +465,12 @@ public static partial class _g468
 			int closeBrace = line.IndexOf('}');
 			if (closeBrace < line.Length - 1)
 			{
-				if (trimmed._g1709(1) == ';')
+				if (trimmed.NextNonSpaceCharacter(1) == ';')
 				{
 					splitAfter = closeBrace + 1;
 					return;
 				}
-				else if (!line.Substring(closeBrace + 1).TrimStart()._g1670(0, "while", false, true))
+				else if (!line.Substring(closeBrace + 1).TrimStart().HasTokenAt(0, "while", false, true))
 				{
 					splitAfter = closeBrace;
 					return;
@@ -480,7 +480,7 @@ public static partial class _g468
 
 		if (inInitializer)
 		{
-			int closingBrace = line._g1693('}', 0);
+			int closingBrace = line.IndexOfInCode('}', 0);
 			if (closingBrace > -1)
 			{
 				splitAfter = closingBrace - 1;
@@ -502,7 +502,7 @@ public static partial class _g468
 				else if (nextLine.StartsWith(','))
 				{
 					line = line + ",";
-					lines[nextIndex] = lines[nextIndex]._g1665() + lines[nextIndex].TrimStart().TrimStart(',');
+					lines[nextIndex] = lines[nextIndex].IndentationWithCommentSlashes() + lines[nextIndex].TrimStart().TrimStart(',');
 					return;
 				}
 			}
@@ -518,7 +518,7 @@ public static partial class _g468
 			keywordLength = CppKeywordNames.TryWord.Length;
 		else if (firstWord == CppKeywordNames.ElseWord)
 		{
-			if (trimmed._g1670(CppKeywordNames.ElseWord.Length, CppKeywordNames.IfWord, true, true))
+			if (trimmed.HasTokenAt(CppKeywordNames.ElseWord.Length, CppKeywordNames.IfWord, true, true))
 				hasCondition = true;
 			else
 				keywordLength = CppKeywordNames.ElseWord.Length;
@@ -552,10 +552,10 @@ public static partial class _g468
 			}
 			else if (angleClose == line.Length - 1)
 				return;
-			else if (line._g1670(angleClose + 1, "requires ", true, true) || line._g1670(angleClose + 1, "requires(", true, true))
+			else if (line.HasTokenAt(angleClose + 1, "requires ", true, true) || line.HasTokenAt(angleClose + 1, "requires(", true, true))
 			{
 				int afterRequires = line.IndexOfExact("requires", angleClose + 1) + "requires".Length;
-				if (line._g1709(afterRequires) == '(')
+				if (line.NextNonSpaceCharacter(afterRequires) == '(')
 				{
 					int requiresOpen = line.IndexOf('(', afterRequires);
 					int requiresClose = BracketMatching.ClosingBracketIndex(line, requiresOpen);
@@ -571,7 +571,7 @@ public static partial class _g468
 					if (constraint.Length > -1)
 					{
 						int constraintEnd = line.IndexOfExact(constraint, afterRequires) + constraint.Length;
-						if (line._g1709(constraintEnd) == '<')
+						if (line.NextNonSpaceCharacter(constraintEnd) == '<')
 						{
 							int constraintAngleOpen = line.IndexOf('<', constraintEnd);
 							int constraintAngleClose = BracketMatching.ClosingAngleBracketIndex(line, constraintAngleOpen);
@@ -595,10 +595,10 @@ public static partial class _g468
 				return;
 			}
 		}
-		else if (trimmed._g1670(0, CppKeywordNames.CaseWord, false, true))
+		else if (trimmed.HasTokenAt(0, CppKeywordNames.CaseWord, false, true))
 		{
 			int colonPos = -1;
-			while ((colonPos = line._g1693(':', colonPos + 2)) > -1)
+			while ((colonPos = line.IndexOfInCode(':', colonPos + 2)) > -1)
 			{
 				if (colonPos == line.Length - 1)
 					return;
@@ -610,7 +610,7 @@ public static partial class _g468
 		}
 		else if (line.IndexOf(':') > -1)
 		{
-			int colonIndex = trimmed._g1693(':', 0);
+			int colonIndex = trimmed.IndexOfInCode(':', 0);
 			if (colonIndex > -1)
 			{
 				int questionPos = trimmed.IndexOf('?');
@@ -660,7 +660,7 @@ public static partial class _g468
 		else if (keywordLength > 0)
 		{
 			if (trimmed.Length > keywordLength)
-				splitAfter = line._g1665().Length + keywordLength - 1;
+				splitAfter = line.IndentationWithCommentSlashes().Length + keywordLength - 1;
 			return;
 		}
 
@@ -674,7 +674,7 @@ public static partial class _g468
 
 			if (line[scanPos] == '"')
 			{
-				scanPos = line._g1685(scanPos);
+				scanPos = line.StringLiteralEnd(scanPos);
 				if (scanPos == -1)
 				{
 					complete = true;
@@ -683,7 +683,7 @@ public static partial class _g468
 			}
 			else if (line[scanPos] == '\'')
 			{
-				int charEnd = line._g1705(scanPos);
+				int charEnd = line.CharLiteralEnd(scanPos);
 				if (charEnd > -1)
 					scanPos = charEnd;
 			}
@@ -698,7 +698,7 @@ public static partial class _g468
 
 				else if (line[scanPos] == '}')
 				{
-					if (scanPos < line.Length - 1 && !line._g1670(scanPos + 1, CppKeywordNames.WhileWord, true, true))
+					if (scanPos < line.Length - 1 && !line.HasTokenAt(scanPos + 1, CppKeywordNames.WhileWord, true, true))
 					{
 						splitAfter = scanPos - 1;
 						return;
@@ -769,7 +769,7 @@ public static partial class _g468
 						int sectionClose = BracketMatching.ClosingBracketIndex(line, sectionPos);
 
 						int afterSection;
-						if (line._g1670(sectionClose + 1, '(', true))
+						if (line.HasTokenAt(sectionClose + 1, '(', true))
 						{
 							int nextOpen = line.IndexOf('(', sectionClose + 1);
 							int nextClose = BracketMatching.ClosingBracketIndex(line, nextOpen);
@@ -780,7 +780,7 @@ public static partial class _g468
 						else
 							afterSection = sectionClose + 1;
 
-						char nextChar = line._g1709(afterSection);
+						char nextChar = line.NextNonSpaceCharacter(afterSection);
 						if (nextChar == '{')
 						{
 							if (BracketMatching.IsInsideBracket(line, scanPos - 1, BracketShape.Round, out int enclosingOpen))
@@ -801,7 +801,7 @@ public static partial class _g468
 							splitAfter = braceOpen - 1;
 							return;
 						}
-						else if (nextChar == '-' && line._g1670(afterSection, "->", true, true))
+						else if (nextChar == '-' && line.HasTokenAt(afterSection, "->", true, true))
 						{
 							int arrowBrace = line.IndexOf('{', afterSection);
 							splitAfter = arrowBrace - 1;

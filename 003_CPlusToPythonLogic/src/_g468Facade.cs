@@ -28,7 +28,7 @@ public static partial class _g468
 				}
 				continue;
 			}
-			int start = _g1654.Copyright_LorriVik_g1696(line, "/*", 0, false);
+			int start = CodeTextScanning.IndexOfWordInCode(line, "/*", 0, false);
 			if (start == -1 || line.IndexOf("*/", start + 2) > -1)
 				continue;
 			string code = line.Substring(0, start).TrimEnd();
@@ -64,7 +64,7 @@ public static partial class _g468
 		foreach (string directive in DirectivesWithoutPythonMeaning)
 		{
 			int end = line.IndexOf(directive) + directive.Length;
-			if (_g1654._g1670(line, 0, directive, true, true) && (end == line.Length || !TextUtil.IsIdentifierChar(line[end])))
+			if (CodeTextScanning.HasTokenAt(line, 0, directive, true, true) && (end == line.Length || !TextUtil.IsIdentifierChar(line[end])))
 			{
 				lines[index] = CommentHandling.ToCommentedText(line);
 				replaced = true;
@@ -78,7 +78,7 @@ public static partial class _g468
 	internal static string _g514(string code, string fileName)
 	{
 		Copyright_LorriVik_g31._g35 = fileName;
-		List<string> lines = _g1654._g1669(code);
+		List<string> lines = CodeTextScanning.SplitIntoLines(code);
 		ApplyReplacements(lines);
 		ConvertBraceInitializers(lines);
 		return string.Join("\r\n", lines);
@@ -95,8 +95,8 @@ public static partial class _g468
 			{
 				line = line.Remove(at, BraceInitializerMarker.Length);
 				int nameStart = at - IdentifierParser.GetIdentifierBefore(line, at - 1).Length;
-				int close = _g1654._g1709(line, at) == '{' ? BracketMatching.ClosingBracketIndex(line, at) : -1;
-				if (close > -1 && !ExpressionParser.DeclaresNameAt(line, nameStart) && _g1654.Copyright_LorriVik_g1711(line, nameStart - 1) is not (')' or ']'))
+				int close = CodeTextScanning.NextNonSpaceCharacter(line, at) == '{' ? BracketMatching.ClosingBracketIndex(line, at) : -1;
+				if (close > -1 && !ExpressionParser.DeclaresNameAt(line, nameStart) && CodeTextScanning.PreviousNonSpaceCharacter(line, nameStart - 1) is not (')' or ']'))
 					line = line.Substring(0, at) + "(" + line.Substring(at + 1, close - at - 1) + ")" + line.Substring(close + 1);
 			}
 			lines[i] = line;
@@ -112,7 +112,7 @@ public static partial class _g468
 			if (AppCore.CancelFlag)
 				return;
 			string line = lines[i];
-			if (line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
+			if (line == "ignore" || line.TrimStart().StartsWith('#') || CodeTextScanning.HasTokenAt(line, 0, CommentHandling.CommentMarker, true, true))
 				continue;
 			foreach (var token in AlternativeOperatorTokens)
 			{
@@ -148,7 +148,7 @@ public static partial class _g468
 			if (AppCore.CancelFlag)
 				return;
 			string line = lines[i];
-			if (line.Trim().Length == 0 || line == "ignore" || line.TrimStart().StartsWith('#') || _g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
+			if (line.Trim().Length == 0 || line == "ignore" || line.TrimStart().StartsWith('#') || CodeTextScanning.HasTokenAt(line, 0, CommentHandling.CommentMarker, true, true))
 				continue;
 			int nextIndex = i + 1;
 			while (nextIndex < lines.Count && lines[nextIndex].Trim().Length == 0)

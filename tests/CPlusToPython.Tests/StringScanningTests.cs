@@ -11,14 +11,14 @@ public class StringScanningTests
     [InlineData("a < b, c > d", "a < b|c > d")]
     public void SplitAtTopLevelCommas(string text, string expected)
     {
-        List<string> parts = _g1654._g1690(text, ',', false);
+        List<string> parts = CodeTextScanning.SplitAtTopLevel(text, ',', false);
         Assert.Equal(expected, string.Join("|", parts.Select(p => p.Trim())));
     }
 
     [Fact]
     public void SplitIntoLinesKeepsEmptyLines()
     {
-        Assert.Equal(new[] { "a", "", "b", "c" }, _g1654._g1669("a\r\n\nb\rc"));
+        Assert.Equal(new[] { "a", "", "b", "c" }, CodeTextScanning.SplitIntoLines("a\r\n\nb\rc"));
     }
 
     // whole-word replacement leaves literals, comments, longer names and members alone
@@ -30,7 +30,7 @@ public class StringScanningTests
     [InlineData("RED; Color.RED; ns::RED; p->RED;", "RED", "Color.RED", "Color.RED; Color.RED; ns::RED; p->RED;")]
     public void WholeWordReplacementOutsideLiteralsAndComments(string code, string find, string replacement, string expected)
     {
-        Assert.Equal(expected, _g1654._g1689(code, find, replacement, true, true));
+        Assert.Equal(expected, CodeTextScanning.ReplaceToken(code, find, replacement, true, true));
     }
 
     [Theory]
@@ -40,7 +40,7 @@ public class StringScanningTests
     [InlineData("puts(\"{}\"); x = {};", "{}", "\"\"", false, true, "puts(\"{}\"); x = \"\";")]
     public void ReplacementOutsideLiteralsHonoursCase(string code, string find, string replacement, bool wholeWord, bool matchCase, string expected)
     {
-        Assert.Equal(expected, _g1654._g1687(code, find, replacement, wholeWord, matchCase));
+        Assert.Equal(expected, CodeTextScanning.ReplaceOutsideLiterals(code, find, replacement, wholeWord, matchCase));
     }
 
     // searches skip literals and comments; a search for a quote finds the opening quote
@@ -52,7 +52,7 @@ public class StringScanningTests
     [InlineData("int n = 1'000; m = 2;", "=", 6)]
     public void IndexOfUnquoted(string code, string find, int expected)
     {
-        Assert.Equal(expected, _g1654._g1693(code, find, 0, true));
+        Assert.Equal(expected, CodeTextScanning.IndexOfInCode(code, find, 0, true));
     }
 
     [Theory]
@@ -61,7 +61,7 @@ public class StringScanningTests
     [InlineData("constexpr int", "const", -1)]
     public void WholeWordSearch(string code, string word, int expected)
     {
-        Assert.Equal(expected, _g1654.Copyright_LorriVik_g1696(code, word, 0, true));
+        Assert.Equal(expected, CodeTextScanning.IndexOfWordInCode(code, word, 0, true));
     }
 
     // a token at a position: optional leading whitespace, case, and no run-on into a longer word
@@ -73,7 +73,7 @@ public class StringScanningTests
     [InlineData("#IF X", "#If", false, false, true)]
     public void TokenAtPosition(string line, string token, bool skipWhitespace, bool matchCase, bool expected)
     {
-        Assert.Equal(expected, _g1654._g1670(line, 0, token, skipWhitespace, matchCase));
+        Assert.Equal(expected, CodeTextScanning.HasTokenAt(line, 0, token, skipWhitespace, matchCase));
     }
 
     // statement classification of the passes rests on the token tests
@@ -188,14 +188,14 @@ public class StringScanningTests
     public void CommentedOutLineKeepsIndentation()
     {
         Assert.Equal("    //return x;", CommentHandling.ToCommentedText("    return x;"));
-        Assert.Equal("  //", _g1654._g1665("  //#define X 1"));
+        Assert.Equal("  //", CodeTextScanning.IndentationWithCommentSlashes("  //#define X 1"));
     }
 
     [Fact]
     public void MacroDefinitionSpacingIsSimplifiedOutsideLiterals()
     {
         string line = "  #define  NAME \t \"a  b\"   ";
-        _g1654._g1697(ref line);
+        CodeTextScanning.TidyMacroDefinitionSpacing(ref line);
         Assert.Equal("  #define NAME \"a  b\"", line);
     }
 
@@ -206,7 +206,7 @@ public class StringScanningTests
     [InlineData("\"open", 0, -1)]
     public void ClosingQuote(string code, int open, int expected)
     {
-        Assert.Equal(expected, _g1654._g1685(code, open));
+        Assert.Equal(expected, CodeTextScanning.StringLiteralEnd(code, open));
     }
 
     [Theory]
@@ -218,16 +218,16 @@ public class StringScanningTests
     [InlineData("x1", false, false, false)]
     public void LiteralKinds(string expression, bool isChar, bool isString, bool isNumber)
     {
-        Assert.Equal(isChar, _g1654._g1672(expression));
-        Assert.Equal(isString, _g1654._g1677(expression));
-        Assert.Equal(isNumber, _g1654._g1675(expression));
+        Assert.Equal(isChar, CodeTextScanning.IsCharLiteral(expression));
+        Assert.Equal(isString, CodeTextScanning.IsSingleStringLiteral(expression));
+        Assert.Equal(isNumber, CodeTextScanning.IsNumberLiteral(expression));
     }
 
     [Fact]
     public void AdjacentAndPrefixedStringLiteralsAreOneString()
     {
-        Assert.True(_g1654.Copyright_CalnoTia_Solutions_g1676("L\"a\" \"b\""));
-        Assert.False(_g1654.Copyright_CalnoTia_Solutions_g1676("\"a\" + b"));
+        Assert.True(CodeTextScanning.IsStringLiteralSequence("L\"a\" \"b\""));
+        Assert.False(CodeTextScanning.IsStringLiteralSequence("\"a\" + b"));
     }
 
     [Theory]

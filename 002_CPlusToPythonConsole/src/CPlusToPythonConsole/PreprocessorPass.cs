@@ -244,7 +244,7 @@ internal static class PreprocessorPass
                     linesReadIn++;
                 }
 
-                if (_g1654._g1670(line, 0, CommentHandling.CommentMarker, true, true))
+                if (CodeTextScanning.HasTokenAt(line, 0, CommentHandling.CommentMarker, true, true))
                 {
                     removedCommentLines++;
                 }
@@ -273,9 +273,9 @@ internal static class PreprocessorPass
                         bool priorLineWasPH = higherLevelAddedDorbevoProcessLines;
                         higherLevelAddedDorbevoProcessLines = false;
                         bool isErrorDirective = false;
-                        if (_g1654._g1670(line, 0, '#', true))
+                        if (CodeTextScanning.HasTokenAt(line, 0, '#', true))
                         {
-                            while (_g1654._g1670(line, 0, "# ", true, true))
+                            while (CodeTextScanning.HasTokenAt(line, 0, "# ", true, true))
                             {
                                 line = line.ReplaceNPC("# ", "#");
                             }
@@ -286,9 +286,9 @@ internal static class PreprocessorPass
                                 continue;
 
 
-                            while (_g1654._g1698(line.TrimStart(), "#define", -1, true) > 0)
+                            while (CodeTextScanning.FindInCode(line.TrimStart(), "#define", -1, true) > 0)
                             {
-                                int definePosition = _g1654._g1698(line, "#define", -1, true);
+                                int definePosition = CodeTextScanning.FindInCode(line, "#define", -1, true);
                                 fileInLines.Insert(lineNumber + 1,
                                     StringHelper.GetSpacingPlusAnyForwardSlashComments(line) +
                                     line.Substring(definePosition).Trim());
@@ -313,7 +313,7 @@ internal static class PreprocessorPass
 
                             StringHelper.SimplifyMacroDefinitionSpacing(ref line);
 
-                            if (_g1654._g1670(line, 0, "#include", true, true))
+                            if (CodeTextScanning.HasTokenAt(line, 0, "#include", true, true))
                             {
                                 result.FullCoverage = true;
 
@@ -350,31 +350,31 @@ internal static class PreprocessorPass
                             {
                                 CommentHandling.RemoveDisabledBranch(fileInLines, lineNumber);
                             }
-                            else if (_g1654._g1670(line, 0, "#error", true, true))
+                            else if (CodeTextScanning.HasTokenAt(line, 0, "#error", true, true))
                             {
                                 isErrorDirective = true;
                             }
 
                             if (!isErrorDirective)
                             {
-                                if (_g1654._g1670(line, 0, "#if", true, true))
+                                if (CodeTextScanning.HasTokenAt(line, 0, "#if", true, true))
                                 {
                                     totalIfs++;
                                 }
-                                else if (_g1654._g1670(line, 0, "#elif", true, true)
+                                else if (CodeTextScanning.HasTokenAt(line, 0, "#elif", true, true)
                                          || line.Trim() == "#else")
                                 {
                                     procLog.EndConditionalConstants(totalIfs);
                                     procLog.EndConditionalMacros(totalIfs);
                                 }
-                                else if (_g1654._g1670(line, 0, "#endif", true, true))
+                                else if (CodeTextScanning.HasTokenAt(line, 0, "#endif", true, true))
                                 {
                                     procLog.EndConditionalConstants(totalIfs);
                                     procLog.EndConditionalMacros(totalIfs);
                                     totalIfs--;
                                 }
 
-                                if (_g1654._g1670(line, 0, "#define ", true, true))
+                                if (CodeTextScanning.HasTokenAt(line, 0, "#define ", true, true))
                                 {
                                     int definePosition = line.IndexOfPC("#define ");
 
@@ -466,7 +466,7 @@ internal static class PreprocessorPass
     {
         PreprocessorPass.PreprocessIncludeDirectiveResult result = new PreprocessorPass.PreprocessIncludeDirectiveResult();
 
-        if (!_g1654._g1670(line, 0, "#include", true, true))
+        if (!CodeTextScanning.HasTokenAt(line, 0, "#include", true, true))
             return result;
 
         string fileNameFromInclude = line.Trim().Substring("#include".Length).Trim();

@@ -104,11 +104,11 @@ internal sealed class ArgumentValueConverter
                 string statement = "x = " + value + ";";
                 int parenIndex = statement.IndexOf('(');
                 if (StatementBlocks.IsCStyleCast(ref statement, parenIndex, out int closeIndex, out _, out _) &&
-                    closeIndex + 1 < statement.Length && _g1654._g1709(statement, closeIndex + 1) == '&')
+                    closeIndex + 1 < statement.Length && CodeTextScanning.NextNonSpaceCharacter(statement, closeIndex + 1) == '&')
                 {
                     closeIndex = BracketMatching.ClosingBracketIndex(value, 0);
                     int ampersandIndex = value.IndexOf('&', closeIndex + 1);
-                    if (_g1654._g1709(value, ampersandIndex + 1) != '&')
+                    if (CodeTextScanning.NextNonSpaceCharacter(value, ampersandIndex + 1) != '&')
                     {
                         value = value.Remove(ampersandIndex, 1);
                         return true;
@@ -240,8 +240,8 @@ internal sealed class ArgumentValueConverter
             OrdinalStringExtensions.StartsWithExact(value, CppReservedWords.NewReservedWord + " " + _typeName + "*"))
         {
             int starIndex = value.IndexOf('*');
-            int starCount = _g1654._g1708(value.Substring(starIndex), '*', 0);
-            value = value + _g1654._g1715(starCount, "[]");
+            int starCount = CodeTextScanning.CharacterRunLength(value.Substring(starIndex), '*', 0);
+            value = value + CodeTextScanning.RepeatText(starCount, "[]");
             return true;
         }
 
@@ -289,7 +289,7 @@ internal sealed class ArgumentValueConverter
     public void ConvertAdjacentExpression(ref string line, ref int start,
         ref int end)
     {
-        if (start > 0 && _g1654.Copyright_LorriVik_g1711(line, start - 1) == ')')
+        if (start > 0 && CodeTextScanning.PreviousNonSpaceCharacter(line, start - 1) == ')')
         {
             return;
         }
@@ -321,7 +321,7 @@ internal sealed class ArgumentValueConverter
 
         if (start > 0)
         {
-            if (end < line.Length && _g1654._g1709(line, end) == '.')
+            if (end < line.Length && CodeTextScanning.NextNonSpaceCharacter(line, end) == '.')
             {
                 return;
             }

@@ -79,7 +79,7 @@ internal sealed class CallArgumentConverter
                 output, out bool lineChanged, "");
             if (lineChanged)
             {
-                nameStart = _g1654._g1693(line, name, 0, true);
+                nameStart = CodeTextScanning.IndexOfInCode(line, name, 0, true);
                 if (nameStart == -1)
                 {
                     return false;

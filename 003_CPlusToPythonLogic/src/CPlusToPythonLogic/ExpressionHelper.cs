@@ -140,20 +140,20 @@ namespace CPlusToPythonLogic
             // Remove redundant parentheses around a string literal, unless they belong to a call or a cast.
             int quoteIndex = -1;
             int closeIndex;
-            while ((quoteIndex = _g1654._g1693(code, "\"", quoteIndex + 1, true)) > -1)
+            while ((quoteIndex = CodeTextScanning.IndexOfInCode(code, "\"", quoteIndex + 1, true)) > -1)
             {
                 if (AppCore.CancelFlag)
                 {
                     return;
                 }
-                closeIndex = _g1654._g1685(code, quoteIndex);
+                closeIndex = CodeTextScanning.StringLiteralEnd(code, quoteIndex);
                 if (closeIndex == -1)
                 {
                     return;
                 }
                 if (quoteIndex > 2 && code[quoteIndex - 1] == '(' && code[closeIndex + 1] == ')')
                 {
-                    char c = _g1654.Copyright_LorriVik_g1711(code, quoteIndex - 2);
+                    char c = CodeTextScanning.PreviousNonSpaceCharacter(code, quoteIndex - 2);
                     if (!IdentifierScanner.IsIdentifierPartChar(c) && c != ']' && c != '>' && c != ')')
                     {
                         code = code.Remove(closeIndex + 1, 1).Remove(quoteIndex - 1, 1);
@@ -211,7 +211,7 @@ namespace CPlusToPythonLogic
         public static bool IsConstantExpression(string expression)
         {
             expression = expression.Trim();
-            if (_g1654._g1675(expression))
+            if (CodeTextScanning.IsNumberLiteral(expression))
             {
                 return true;
             }
@@ -219,15 +219,15 @@ namespace CPlusToPythonLogic
             {
                 return true;
             }
-            if (_g1654._g1679(expression, ".0123456789 +-*/()|&"))
+            if (CodeTextScanning.ConsistsOnlyOf(expression, ".0123456789 +-*/()|&"))
             {
                 return true;
             }
-            if (_g1654._g1677(expression))
+            if (CodeTextScanning.IsSingleStringLiteral(expression))
             {
                 return true;
             }
-            if (_g1654._g1672(expression))
+            if (CodeTextScanning.IsCharLiteral(expression))
             {
                 return true;
             }
@@ -256,7 +256,7 @@ namespace CPlusToPythonLogic
             }
             if (expression.IndexOf('|') > -1)
             {
-                foreach (string part in _g1654._g1690(expression, '|', false))
+                foreach (string part in CodeTextScanning.SplitAtTopLevel(expression, '|', false))
                 {
                     if (!IsConstantName(part.Trim()))
                     {
@@ -350,27 +350,27 @@ namespace CPlusToPythonLogic
                     return;
                 }
             }
-            if (_g1654._g1670(code, 0, "if", true, true))
+            if (CodeTextScanning.HasTokenAt(code, 0, "if", true, true))
             {
                 startIndex = code.Length - code.TrimStart().Length +
                     "if".Length + 1;
             }
-            else if (_g1654._g1670(code, 0, "else if", true, true))
+            else if (CodeTextScanning.HasTokenAt(code, 0, "else if", true, true))
             {
                 startIndex = code.Length - code.TrimStart().Length +
                     "else if".Length + 1;
             }
-            else if (_g1654._g1670(code, 0, "elif", true, true))
+            else if (CodeTextScanning.HasTokenAt(code, 0, "elif", true, true))
             {
                 startIndex = code.Length - code.TrimStart().Length +
                     "elif".Length + 1;
             }
-            else if (_g1654._g1670(code, 0, "return", true, true))
+            else if (CodeTextScanning.HasTokenAt(code, 0, "return", true, true))
             {
                 startIndex = code.Length - code.TrimStart().Length +
                     "return".Length + 1;
             }
-            else if (_g1654._g1670(code, 0, "throw", true, true))
+            else if (CodeTextScanning.HasTokenAt(code, 0, "throw", true, true))
             {
                 startIndex = code.Length - code.TrimStart().Length +
                     "throw".Length + 1;
@@ -384,7 +384,7 @@ namespace CPlusToPythonLogic
         public static int IndexOfSingleColon(string code, int index)
         {
             int colonIndex = index;
-            while ((colonIndex = _g1654._g1693(code, ':', colonIndex + 1)) > -1)
+            while ((colonIndex = CodeTextScanning.IndexOfInCode(code, ':', colonIndex + 1)) > -1)
             {
                 if (colonIndex + 1 >= code.Length || code[colonIndex + 1] != ':')
                 {
@@ -421,7 +421,7 @@ namespace CPlusToPythonLogic
                     }
                     else if (c == '"')
                     {
-                        found += _g1654._g1683(code.Substring(found)).Length - 1;
+                        found += CodeTextScanning.LeadingStringLiteral(code.Substring(found)).Length - 1;
                     }
                     if (found >= code.Length)
                     {
@@ -440,10 +440,10 @@ namespace CPlusToPythonLogic
         {
             if (code.IndexOf('=') > -1 && OrdinalStringExtensions.IndexOfExact(code, "null") > -1)
             {
-                code = _g1654._g1687(code, "!= null == true", "!= null", true, true);
-                code = _g1654._g1687(code, "== null == true", "== null", true, true);
-                code = _g1654._g1687(code, "!= null == false", "== null", true, true);
-                code = _g1654._g1687(code, "== null == false", "!= null", true, true);
+                code = CodeTextScanning.ReplaceOutsideLiterals(code, "!= null == true", "!= null", true, true);
+                code = CodeTextScanning.ReplaceOutsideLiterals(code, "== null == true", "== null", true, true);
+                code = CodeTextScanning.ReplaceOutsideLiterals(code, "!= null == false", "== null", true, true);
+                code = CodeTextScanning.ReplaceOutsideLiterals(code, "== null == false", "!= null", true, true);
             }
         }
         public static int Copyright_LorriVik_g1851(string code, int index)
@@ -451,11 +451,11 @@ namespace CPlusToPythonLogic
             int braceIndex = index;
             // Obtain the nesting level at the index.
             int level = BracketMatching.BracketNestingLevel(code, index);
-            while ((braceIndex = _g1654._g1693(code, '{', braceIndex + 1)) > -1)
+            while ((braceIndex = CodeTextScanning.IndexOfInCode(code, '{', braceIndex + 1)) > -1)
             {
                 if (level == BracketMatching.BracketNestingLevel(code, braceIndex))
                 {
-                    int keywordIndex = _g1654.Copyright_LorriVik_g1696(code, CppReservedWords.NewReservedWord,
+                    int keywordIndex = CodeTextScanning.IndexOfWordInCode(code, CppReservedWords.NewReservedWord,
                         index + 1, true);
                     if (keywordIndex <= -1 || keywordIndex >= braceIndex || BracketMatching.BracketNestingLevel(code, keywordIndex) != BracketMatching.BracketNestingLevel(code, braceIndex))
                     {
@@ -480,7 +480,7 @@ namespace CPlusToPythonLogic
             {
                 int afterOperand = OrdinalStringExtensions.IndexOfExact(code,
                     trueOperand, questionIndex + 1) + trueOperand.Length;
-                if (afterOperand < code.Length && _g1654._g1709(code, afterOperand) == ':')
+                if (afterOperand < code.Length && CodeTextScanning.NextNonSpaceCharacter(code, afterOperand) == ':')
                 {
                     return true;
                 }
@@ -498,11 +498,11 @@ namespace CPlusToPythonLogic
         public static bool TryGetConditionalOperands(string code, out int trueIndex,
             out string trueOperand, out int falseIndex, out string falseOperand)
         {
-            int questionIndex = _g1654._g1693(code, '?', 0);
+            int questionIndex = CodeTextScanning.IndexOfInCode(code, '?', 0);
             string condition = GetLeftOperand(code,
                 questionIndex, PrecedenceGroup.LogicalOr).Trim();
             if (condition.Length > 0 &&
-                _g1654._g1670(code, 0, condition, true, true))
+                CodeTextScanning.HasTokenAt(code, 0, condition, true, true))
             {
                 string whenTrue = GetRightOperand(code,
                     questionIndex, PrecedenceGroup.LogicalOr).Trim();
@@ -512,7 +512,7 @@ namespace CPlusToPythonLogic
                         questionIndex + 1);
                     int afterTrue = whenTrueIndex +
                         whenTrue.Length;
-                    if (afterTrue < code.Length && _g1654._g1709(code, afterTrue) == ':')
+                    if (afterTrue < code.Length && CodeTextScanning.NextNonSpaceCharacter(code, afterTrue) == ':')
                     {
                         int colonIndex = code.IndexOf(':', afterTrue);
                         string whenFalse = GetRightOperand(code, colonIndex, PrecedenceGroup.LogicalOr).Trim();
@@ -542,7 +542,7 @@ namespace CPlusToPythonLogic
                 {
                     return true;
                 }
-                char c = _g1654.Copyright_LorriVik_g1711(code,
+                char c = CodeTextScanning.PreviousNonSpaceCharacter(code,
                     startIndex - 2);
                 if (!IdentifierScanner.IsIdentifierPartChar(c))
                 {
@@ -601,7 +601,7 @@ namespace CPlusToPythonLogic
             int afterName = index + methodName.Length;
             if (afterName < code.Length)
             {
-                char c = _g1654._g1709(code, afterName);
+                char c = CodeTextScanning.NextNonSpaceCharacter(code, afterName);
                 if (c == '<')
                 {
                     // Get the generics.
@@ -617,7 +617,7 @@ namespace CPlusToPythonLogic
                     }
                     genericArguments = code.Substring(openIndex,
                         1 + closeIndex - openIndex);
-                    c = _g1654._g1709(code, closeIndex + 1);
+                    c = CodeTextScanning.NextNonSpaceCharacter(code, closeIndex + 1);
                 }
                 if (c == '(')
                 {
@@ -705,7 +705,7 @@ namespace CPlusToPythonLogic
         public static void RemoveSpaceBeforeCallParentheses(ref string code)
         {
             int parenIndex = -1;
-            while ((parenIndex = _g1654._g1693(code, '(', parenIndex + 1)) > 1)
+            while ((parenIndex = CodeTextScanning.IndexOfInCode(code, '(', parenIndex + 1)) > 1)
             {
                 if (code[parenIndex - 1] == ' ')
                 {
@@ -793,13 +793,13 @@ namespace CPlusToPythonLogic
         }
         public static bool _g1860(ref string code, string operatorText, string name, int index)
         {
-            if (_g1654._g1670(code, index, name + "=",
+            if (CodeTextScanning.HasTokenAt(code, index, name + "=",
                 true, true))
             {
                 int nameIndex = OrdinalStringExtensions.IndexOfExact(code, name, index);
                 code = OrdinalStringExtensions.ReplaceCharactersAt(code, nameIndex, name.Length + 1, "= " + operatorText + " " + name + " ");
                 // Remove the doubled space after the name.
-                code = _g1654._g1687(code, " " + name + "  ", " " + name + " ", false, true);
+                code = CodeTextScanning.ReplaceOutsideLiterals(code, " " + name + "  ", " " + name + " ", false, true);
                 return true;
             }
             return false;
@@ -807,21 +807,21 @@ namespace CPlusToPythonLogic
         private static bool SplitNestedInitializer(string line,
             List<string> lines, ref int lineIndex, string trailingComment)
         {
-            if (_g1654._g1693(line, "{}", 0, true) > -1 ||
-                _g1654._g1693(line, "{ }",
+            if (CodeTextScanning.IndexOfInCode(line, "{}", 0, true) > -1 ||
+                CodeTextScanning.IndexOfInCode(line, "{ }",
                 0, true) > -1)
             {
                 return false;
             }
-            if (_g1654._g1693(line, '{', 0) > -1 &&
-                (_g1654._g1693(line, "}}", 0, true) > -1 ||
-                _g1654._g1693(line, "} }", 0, true) > -1))
+            if (CodeTextScanning.IndexOfInCode(line, '{', 0) > -1 &&
+                (CodeTextScanning.IndexOfInCode(line, "}}", 0, true) > -1 ||
+                CodeTextScanning.IndexOfInCode(line, "} }", 0, true) > -1))
             {
                 string original = line;
                 List<int> insertedIndexes = new List<int>();
                 try
                 {
-                    string indent = _g1654._g1665(line);
+                    string indent = CodeTextScanning.IndentationWithCommentSlashes(line);
                     int index = -1;
                     int depth = 0;
                     int lastIndex = -1;
@@ -832,7 +832,7 @@ namespace CPlusToPythonLogic
                         before = before.Slice(0, index);
                         before = before.TrimStart();
                         if (before.Length == 0 ||
-                            _g1654._g1702(line, index))
+                            CodeTextScanning.IsInLiteralOrComment(line, index))
                         {
                             continue;
                         }
@@ -842,7 +842,7 @@ namespace CPlusToPythonLogic
                             int next = index;
                             while ((next = line.IndexOfAny(new char[] { '{', '}' }, next + 1)) > -1)
                             {
-                                if (!_g1654._g1702(line,
+                                if (!CodeTextScanning.IsInLiteralOrComment(line,
                                     next))
                                 {
                                     if (line[next] == '}')
@@ -853,13 +853,13 @@ namespace CPlusToPythonLogic
                                     break;
                                 }
                             }
-                            string outerIndent = _g1654._g1717(depth);
+                            string outerIndent = CodeTextScanning.IndentationOfDepth(depth);
                             if (innermost)
                             {
                                 index = next;
                                 lastIndex = next;
                                 if (next + 1 >= line.Length ||
-                                    _g1654._g1709(line,
+                                    CodeTextScanning.NextNonSpaceCharacter(line,
                                     next + 1) != ',')
                                 {
                                     continue;
@@ -876,27 +876,27 @@ namespace CPlusToPythonLogic
                                 continue;
                             }
                             depth++;
-                            string innerIndent = _g1654._g1717(depth);
+                            string innerIndent = CodeTextScanning.IndentationOfDepth(depth);
                             line = line.Substring(0, index).TrimEnd() + "\r\n" + indent + outerIndent + "{\r\n" +
                                 indent + innerIndent + line.Substring(index + 1).TrimStart();
-                            index = _g1654._g1693(line, '{', lastIndex + 1);
+                            index = CodeTextScanning.IndexOfInCode(line, '{', lastIndex + 1);
                         }
                         else
                         {
                             depth--;
                             string closeIndent;
-                            char following = index + 1 < line.Length ? _g1654._g1709(line,
+                            char following = index + 1 < line.Length ? CodeTextScanning.NextNonSpaceCharacter(line,
                                     index + 1) : '\0';
                             if (following == ';' ||
                                     following == ')' ||
                                     following == '\0')
                             {
-                                closeIndent = _g1654._g1717(depth - 1);
+                                closeIndent = CodeTextScanning.IndentationOfDepth(depth - 1);
                                 line = line.Substring(0,
                                     index).TrimEnd() + "\r\n" + indent + closeIndent + line.Substring(index);
                                 break;
                             }
-                            closeIndent = _g1654._g1717(depth);
+                            closeIndent = CodeTextScanning.IndentationOfDepth(depth);
                             if (following == ',')
                             {
                                 int commaIndex = line.IndexOf(',', index + 1);
@@ -933,13 +933,13 @@ namespace CPlusToPythonLogic
                                         index).TrimEnd() + "\r\n" + indent + closeIndent + "}\r\n" + indent + closeIndent + rest;
                                 }
                             }
-                            index = _g1654._g1693(line, '}', lastIndex + 1);
+                            index = CodeTextScanning.IndexOfInCode(line, '}', lastIndex + 1);
                         }
                         lastIndex = index;
                     }
                     if (line.Length != original.Length)
                     {
-                        List<string> splitLines = _g1654._g1669(line);
+                        List<string> splitLines = CodeTextScanning.SplitIntoLines(line);
                         for (int i = 0; i < splitLines.Count; i++)
                         {
                             lineIndex++;
@@ -988,7 +988,7 @@ namespace CPlusToPythonLogic
         /// <param name="trailingComment">The comment to append to the last line</param>
         public static bool SplitInitializerLines(string line, List<string> lines, ref int lineIndex, string trailingComment)
         {
-            int openIndex = _g1654._g1693(line, '{', 0);
+            int openIndex = CodeTextScanning.IndexOfInCode(line, '{', 0);
             if (openIndex > -1)
             {
                 int closeIndex = BracketMatching.ClosingBracketIndex(line, openIndex);
@@ -997,16 +997,16 @@ namespace CPlusToPythonLogic
                     string contents = BracketMatching.TextInsideBrackets(line, openIndex);
                     if (contents.Length > 0)
                     {
-                        List<string> values = _g1654._g1690(contents, ',', false);
+                        List<string> values = CodeTextScanning.SplitAtTopLevel(contents, ',', false);
                         if (values.Count > 1)
                         {
-                            if (_g1654._g1670(values[0], 0, CppReservedWords.NewReservedWord + " ", true, true) ||
-                                (ConverterLanguages._g80 && (_g1654.Copyright_LorriVik_g1671(line, openIndex - 1, "With", true, true) ||
-                                _g1654._g1693(values[0], '=', 0) > -1) ||
-                                ConverterLanguages._g79 && _g1654._g1693(values[0], '=', 0) > -1))
+                            if (CodeTextScanning.HasTokenAt(values[0], 0, CppReservedWords.NewReservedWord + " ", true, true) ||
+                                (ConverterLanguages._g80 && (CodeTextScanning.HasTokenEndingAt(line, openIndex - 1, "With", true, true) ||
+                                CodeTextScanning.IndexOfInCode(values[0], '=', 0) > -1) ||
+                                ConverterLanguages._g79 && CodeTextScanning.IndexOfInCode(values[0], '=', 0) > -1))
                             {
                                 string rest = line.Substring(closeIndex).TrimStart();
-                                string indent = _g1654._g1665(line);
+                                string indent = CodeTextScanning.IndentationWithCommentSlashes(line);
                                 lineIndex++;
                                 lines.Insert(lineIndex, line.Substring(0, openIndex).TrimEnd());
                                 lineIndex++;
@@ -1086,7 +1086,7 @@ namespace CPlusToPythonLogic
                 }
                 else if (matchAtStart)
                 {
-                    if (_g1654._g1670(line, 0, token,
+                    if (CodeTextScanning.HasTokenAt(line, 0, token,
                         false, !ConverterLanguages.SourceIsVb))
                     {
                         foundIndex = i;
@@ -1095,7 +1095,7 @@ namespace CPlusToPythonLogic
                 }
                 else
                 {
-                    if (_g1654._g1693(line, token, 0,
+                    if (CodeTextScanning.IndexOfInCode(line, token, 0,
                         !ConverterLanguages.SourceIsVb) > -1)
                     {
                         foundIndex = i;
@@ -1111,25 +1111,25 @@ namespace CPlusToPythonLogic
             if (code.IndexOf('=') > -1 && OrdinalStringExtensions.IndexOfExact(code, name) > -1)
             {
                 // Normalize the spaces near the equal sign.
-                code = _g1654._g1687(code,
+                code = CodeTextScanning.ReplaceOutsideLiterals(code,
                     name + " =",
                     name + " = ", true, true);
-                code = _g1654._g1687(code,
+                code = CodeTextScanning.ReplaceOutsideLiterals(code,
                     name + "=",
                     name + " = ", true, true);
-                code = _g1654._g1687(code,
+                code = CodeTextScanning.ReplaceOutsideLiterals(code,
                     name + " =  ",
                     name + " = ", true, true);
-                code = _g1654._g1687(code,
+                code = CodeTextScanning.ReplaceOutsideLiterals(code,
                     name + " = =",
                     name + " ==", true, true);
-                code = _g1654._g1687(code,
+                code = CodeTextScanning.ReplaceOutsideLiterals(code,
                     name + " = >",
                     name + " =>", true, true);
-                code = _g1654._g1687(code,
+                code = CodeTextScanning.ReplaceOutsideLiterals(code,
                     name + " ==",
                     name + " == ", true, true);
-                code = _g1654._g1687(code,
+                code = CodeTextScanning.ReplaceOutsideLiterals(code,
                     name + " ==  ",
                     name + " == ", true, true);
             }
@@ -1168,7 +1168,7 @@ namespace CPlusToPythonLogic
             if (IdentifierScanner.IsQualifiedIdentifier(name))
             {
                 int afterName = OrdinalStringExtensions.IndexOfExact(code, name) + name.Length;
-                if (_g1654._g1670(code, afterName, '=', true))
+                if (CodeTextScanning.HasTokenAt(code, afterName, '=', true))
                 {
                     int equalsIndex = code.IndexOf('=', afterName);
                     if (equalsIndex + 1 >= code.Length || code[equalsIndex + 1] != '=')
@@ -1267,7 +1267,7 @@ namespace CPlusToPythonLogic
         {
             for (int i = startIndex; i < lines.Count; i++)
             {
-                if (!string.IsNullOrWhiteSpace(lines[i]) && !_g1654._g1670(lines[i], 0, CommentHandling.LineCommentStart, true,
+                if (!string.IsNullOrWhiteSpace(lines[i]) && !CodeTextScanning.HasTokenAt(lines[i], 0, CommentHandling.LineCommentStart, true,
                     true) && lines[i] != "ignore")
                 {
                     return i;
@@ -1397,8 +1397,8 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            if (startIndex > 0 && _g1654.Copyright_LorriVik_g1711(code,
-                startIndex - 1) == '(' && _g1654._g1709(code, closeIndex + 1) == ')')
+            if (startIndex > 0 && CodeTextScanning.PreviousNonSpaceCharacter(code,
+                startIndex - 1) == '(' && CodeTextScanning.NextNonSpaceCharacter(code, closeIndex + 1) == ')')
             {
                 int outerClose = code.IndexOf(')', closeIndex + 1);
                 if (outerClose < code.Length - 1 && code[outerClose + 1] == '.')
@@ -1474,13 +1474,13 @@ namespace CPlusToPythonLogic
             isComparison = false;
             if (index < code.Length)
             {
-                char c = _g1654._g1709(code, index);
+                char c = CodeTextScanning.NextNonSpaceCharacter(code, index);
                 ReadOnlySpan<char> rest = code.AsSpan(
                     index).TrimStart();
                 if (c == '=')
                 {
                     int nextIndex = code.IndexOf('=', index) + 1;
-                    if (_g1654._g1709(code, nextIndex) == '=')
+                    if (CodeTextScanning.NextNonSpaceCharacter(code, nextIndex) == '=')
                     {
                         isComparison = true;
                         return "==";
@@ -1495,7 +1495,7 @@ namespace CPlusToPythonLogic
                 else if (c == '<')
                 {
                     int nextIndex = code.IndexOf('<', index) + 1;
-                    char next = _g1654._g1709(code, nextIndex);
+                    char next = CodeTextScanning.NextNonSpaceCharacter(code, nextIndex);
                     if (next == '=')
                     {
                         isComparison = true;
@@ -1510,7 +1510,7 @@ namespace CPlusToPythonLogic
                 else if (c == '>')
                 {
                     int nextIndex = code.IndexOf('>', index) + 1;
-                    char next = _g1654._g1709(code, nextIndex);
+                    char next = CodeTextScanning.NextNonSpaceCharacter(code, nextIndex);
                     if (next == '=')
                     {
                         isComparison = true;
@@ -1574,9 +1574,9 @@ namespace CPlusToPythonLogic
         /// <returns>Modified code line</returns>
         public static string RemoveSpaceAfterHash(string line)
         {
-            while (_g1654._g1670(line, 0, "# ", true, true))
+            while (CodeTextScanning.HasTokenAt(line, 0, "# ", true, true))
             {
-                line = _g1654._g1687(line, "# ", "#", false, true);
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, "# ", "#", false, true);
             }
             return line;
         }
@@ -1709,7 +1709,7 @@ namespace CPlusToPythonLogic
                     }
                 }
             }
-            char previous = _g1654.Copyright_LorriVik_g1711(code,
+            char previous = CodeTextScanning.PreviousNonSpaceCharacter(code,
                 index - 1);
             // Find the beginning of a subname.
             if (previous == ')' || previous == ']' || previous == '}' ||
@@ -1873,7 +1873,7 @@ namespace CPlusToPythonLogic
                     }
                     else if (previous == '"')
                     {
-                        string literal = _g1654._g1684(code.Substring(0,
+                        string literal = CodeTextScanning.TrailingStringLiteral(code.Substring(0,
                             position + 1));
                         position -= literal.Length - 1;
                         if (IsPrecededByOperator(code, category, skipLogicalOperators,
@@ -1894,7 +1894,7 @@ namespace CPlusToPythonLogic
                     }
                     else if (previous == '\'')
                     {
-                        int openQuote = _g1654._g1704(code, position);
+                        int openQuote = CodeTextScanning.CharLiteralStart(code, position);
                         if (openQuote > -1)
                         {
                             position = openQuote;
@@ -1930,7 +1930,7 @@ namespace CPlusToPythonLogic
                         start = position;
                         break;
                     }
-                    previous = _g1654.Copyright_LorriVik_g1711(code,
+                    previous = CodeTextScanning.PreviousNonSpaceCharacter(code,
                         position - 1);
                     if (previous == 0)
                     {
@@ -1943,7 +1943,7 @@ namespace CPlusToPythonLogic
                         // A name directly preceded by another name or operand starts the statement.
                         if (IdentifierScanner.IsLetterChar(previous) || previous == '_')
                         {
-                            if (previous == 'w' && _g1654.Copyright_LorriVik_g1671(code, position - 1, CppReservedWords.NewReservedWord, true, true))
+                            if (previous == 'w' && CodeTextScanning.HasTokenEndingAt(code, position - 1, CppReservedWords.NewReservedWord, true, true))
                             {
                                 start = position - 1 - CppReservedWords.NewReservedWord.Length;
                                 break;
@@ -2110,7 +2110,7 @@ namespace CPlusToPythonLogic
                     }
                 }
             }
-            char next = _g1654._g1709(code, index + 1);
+            char next = CodeTextScanning.NextNonSpaceCharacter(code, index + 1);
             int questionDepth = 0;
             // The first character of the operand must be any of the following:
             if (next == '(' || next == '[' || next == '{' ||
@@ -2250,7 +2250,7 @@ namespace CPlusToPythonLogic
                             position += word.Length - 1;
                             if (position + 1 < code.Length)
                             {
-                                if (_g1654._g1709(code, position +
+                                if (CodeTextScanning.NextNonSpaceCharacter(code, position +
                                     1) == '<')
                                 {
                                     int openIndex = code.IndexOf('<', position + 1);
@@ -2271,7 +2271,7 @@ namespace CPlusToPythonLogic
                             }
                             else if (position + 1 < code.Length)
                             {
-                                char following = _g1654._g1709(code, position + 1);
+                                char following = CodeTextScanning.NextNonSpaceCharacter(code, position + 1);
                                 if (category == PrecedenceGroup.None)
                                 {
                                     if (following == '&' || following == '*')
@@ -2299,7 +2299,7 @@ namespace CPlusToPythonLogic
                                 continue;
                             }
                             bool continuesExpression = position + 1 < code.Length &&
-                                (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?');
+                                (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && CodeTextScanning.NextNonSpaceCharacter(code, position + 1) == '?');
                             if (!continuesExpression)
                             {
                                 if (IsFollowedByOperator(code, category, skipLogicalOperators, skipAndAlso, ref position))
@@ -2364,7 +2364,7 @@ namespace CPlusToPythonLogic
                                 continue;
                             }
                             bool continuesExpression = position + 1 < code.Length &&
-                                (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?');
+                                (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && CodeTextScanning.NextNonSpaceCharacter(code, position + 1) == '?');
                             if (!continuesExpression)
                             {
                                 if (IsFollowedByOperator(code, category, skipLogicalOperators, skipAndAlso, ref position))
@@ -2383,7 +2383,7 @@ namespace CPlusToPythonLogic
                         }
                         else if (next == '"')
                         {
-                            position += _g1654._g1683(code.Substring(position)).Length - 1;
+                            position += CodeTextScanning.LeadingStringLiteral(code.Substring(position)).Length - 1;
                             bool followed = false;
                             if (position + 1 < code.Length)
                             {
@@ -2399,7 +2399,7 @@ namespace CPlusToPythonLogic
                                 {
                                     followed = true;
                                 }
-                                else if (category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?')
+                                else if (category == PrecedenceGroup.LogicalOr && CodeTextScanning.NextNonSpaceCharacter(code, position + 1) == '?')
                                 {
                                     followed = true;
                                 }
@@ -2425,7 +2425,7 @@ namespace CPlusToPythonLogic
                         }
                         else if (next == '\'')
                         {
-                            int closeQuote = _g1654._g1705(code, position);
+                            int closeQuote = CodeTextScanning.CharLiteralEnd(code, position);
                             if (closeQuote > -1)
                             {
                                 position = closeQuote;
@@ -2436,7 +2436,7 @@ namespace CPlusToPythonLogic
                                     continue;
                                 }
                                 bool continuesExpression = position + 1 < code.Length &&
-                                    (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && _g1654._g1709(code, position + 1) == '?');
+                                    (questionDepth > 0 || category == PrecedenceGroup.LogicalOr && CodeTextScanning.NextNonSpaceCharacter(code, position + 1) == '?');
                                 if (!continuesExpression)
                                 {
                                     if (IsFollowedByOperator(code, category, skipLogicalOperators, skipAndAlso, ref position))
@@ -2515,7 +2515,7 @@ namespace CPlusToPythonLogic
                     {
                         afterGeneric = false;
                     }
-                    next = _g1654._g1709(code, position + 1);
+                    next = CodeTextScanning.NextNonSpaceCharacter(code, position + 1);
                     if (next == 0)
                     {
                         // The operand is the entire remainder.
@@ -2568,7 +2568,7 @@ namespace CPlusToPythonLogic
                     ReadOnlySpan<char> rest = code.AsSpan(position + 1).TrimStart();
                     foreach (string op in operators)
                     {
-                        if (_g1654._g1670(rest, 0, op, false, true))
+                        if (CodeTextScanning.HasTokenAt(rest, 0, op, false, true))
                         {
                             if (skipLogicalOperators)
                             {
@@ -2678,7 +2678,7 @@ namespace CPlusToPythonLogic
                     ReadOnlySpan<char> before = code.AsSpan(0, position).TrimEnd();
                     foreach (string op in operators)
                     {
-                        if (_g1654.Copyright_LorriVik_g1671(before, before.Length - 1,
+                        if (CodeTextScanning.HasTokenEndingAt(before, before.Length - 1,
                             op, false, true))
                         {
                             if (skipLogicalOperators)
@@ -2792,8 +2792,8 @@ namespace CPlusToPythonLogic
         public static bool DefinesVariable(string line)
         {
             line = line.Trim().TrimEnd(';', ' ');
-            if (_g1654._g1670(line, 0, "return", false, true) ||
-                _g1654._g1670(line, 0, "throw", false, true))
+            if (CodeTextScanning.HasTokenAt(line, 0, "return", false, true) ||
+                CodeTextScanning.HasTokenAt(line, 0, "throw", false, true))
             {
                 return false;
             }
@@ -2804,19 +2804,19 @@ namespace CPlusToPythonLogic
                 return false;
             }
             TemplateArgumentText.RemoveTemplateArgumentLists(ref line);
-            if (_g1654.Copyright_LorriVik_g1696(line, "transient", 0, true) == 0)
+            if (CodeTextScanning.IndexOfWordInCode(line, "transient", 0, true) == 0)
             {
                 line = line.Substring("transient".Length + 1);
             }
-            if (_g1654.Copyright_LorriVik_g1696(line, "final", 0, true) == 0)
+            if (CodeTextScanning.IndexOfWordInCode(line, "final", 0, true) == 0)
             {
                 line = line.Substring("final".Length + 1);
             }
             // Remove the initialization part.
-            int equalsIndex = _g1654._g1693(line, '=', 0);
+            int equalsIndex = CodeTextScanning.IndexOfInCode(line, '=', 0);
             if (equalsIndex > -1)
             {
-                if (_g1654._g1670(line, equalsIndex, "=>", false, true))
+                if (CodeTextScanning.HasTokenAt(line, equalsIndex, "=>", false, true))
                 {
                     return false;
                 }
@@ -2851,11 +2851,11 @@ namespace CPlusToPythonLogic
             if (hasArraySuffix)
             {
                 typeName = firstName + arraySuffix;
-                line = _g1654._g1687(line, firstName,
+                line = CodeTextScanning.ReplaceOutsideLiterals(line, firstName,
                     typeName, false, true);
-                spaceIndex = _g1654._g1693(line, ' ', 0);
+                spaceIndex = CodeTextScanning.IndexOfInCode(line, ' ', 0);
             }
-            else if (_g1654._g1709(line, firstName.Length) == '[')
+            else if (CodeTextScanning.NextNonSpaceCharacter(line, firstName.Length) == '[')
             {
                 // Array types such as int[].
                 int openBracket = line.IndexOf('[');
@@ -2863,7 +2863,7 @@ namespace CPlusToPythonLogic
                 if (closeBracket > -1)
                 {
                     typeName = line.Substring(0, 1 + closeBracket);
-                    spaceIndex = _g1654._g1693(line, ' ', closeBracket);
+                    spaceIndex = CodeTextScanning.IndexOfInCode(line, ' ', closeBracket);
                 }
                 else
                 {
@@ -2873,7 +2873,7 @@ namespace CPlusToPythonLogic
             else
             {
                 typeName = firstName;
-                spaceIndex = _g1654._g1693(line, ' ', 0);
+                spaceIndex = CodeTextScanning.IndexOfInCode(line, ' ', 0);
             }
             if (spaceIndex != typeName.Length)
             {
@@ -2881,7 +2881,7 @@ namespace CPlusToPythonLogic
             }
             // Analyze the name of the variable.
             string variableName = IdentifierScanner.ReadSimpleIdentifier(line, spaceIndex + 1);
-            if (_g1654._g1693(line, ' ', spaceIndex + 1) == -1)
+            if (CodeTextScanning.IndexOfInCode(line, ' ', spaceIndex + 1) == -1)
             {
                 // A statement that contains the type and the name only.
                 if (line == typeName + " " + variableName)
@@ -2916,7 +2916,7 @@ namespace CPlusToPythonLogic
             if (!line.EndsWith(';'))
             {
                 string compact = OrdinalStringExtensions.WithoutWhitespace(line);
-                if (_g1654._g1693(compact, "=[", 0, true) > -1)
+                if (CodeTextScanning.IndexOfInCode(compact, "=[", 0, true) > -1)
                 {
                     // The start of a lambda that is assigned to a variable.
                     if (line.EndsWith(')') ||
@@ -2952,16 +2952,16 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            if (_g1654._g1670(line, 0, "for", false, true))
+            if (CodeTextScanning.HasTokenAt(line, 0, "for", false, true))
             {
                 return false;
             }
-            if (_g1654._g1670(line, 0, "delete", false, true))
+            if (CodeTextScanning.HasTokenAt(line, 0, "delete", false, true))
             {
                 return false;
             }
             TemplateArgumentText.RemoveTemplateArgumentLists(ref line);
-            if (_g1654._g1670(line, 0, "decltype(", true, true))
+            if (CodeTextScanning.HasTokenAt(line, 0, "decltype(", true, true))
             {
                 return true;
             }
@@ -2972,11 +2972,11 @@ namespace CPlusToPythonLogic
             }
             DeclarationParts.RemoveAttributeSpecifiers(ref line);
             // Remove the static modifier.
-            if (_g1654._g1670(line, 0, "static ", true, true))
+            if (CodeTextScanning.HasTokenAt(line, 0, "static ", true, true))
             {
                 line = line.Substring("static".Length).TrimStart();
             }
-            if (_g1654._g1670(line, 0, "const", false, true))
+            if (CodeTextScanning.HasTokenAt(line, 0, "const", false, true))
             {
                 string constName = IdentifierScanner.ReadQualifiedIdentifier(line,
                     "const".Length);
@@ -2990,38 +2990,38 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            if (_g1654._g1670(line, 0, "void", false, true))
+            if (CodeTextScanning.HasTokenAt(line, 0, "void", false, true))
             {
                 return false;
             }
             _g562._g579(ref line);
             DeclarationParts.RemoveConstexpr(ref line, false);
             DeclarationParts.RemoveStorageModifiers(ref line, false, false);
-            line = _g1654._g1689(line, "volatile ", "", false, true);
+            line = CodeTextScanning.ReplaceToken(line, "volatile ", "", false, true);
             _g562._g577(ref line);
             // Remove the extern modifier.
-            line = _g1654._g1689(line, "extern ", "", false, true);
+            line = CodeTextScanning.ReplaceToken(line, "extern ", "", false, true);
             // Remove the constexpr modifier.
-            line = _g1654._g1689(line, "constexpr ", "", false, true);
+            line = CodeTextScanning.ReplaceToken(line, "constexpr ", "", false, true);
             // Separate the type from the variable name.
             firstName = IdentifierScanner.ReadQualifiedIdentifier(line, 0);
-            if (firstName == "decltype" && _g1654._g1709(line, firstName.Length) == '(')
+            if (firstName == "decltype" && CodeTextScanning.NextNonSpaceCharacter(line, firstName.Length) == '(')
             {
                 return true;
             }
-            if (_g1654._g1709(line, firstName.Length) == '[' ||
+            if (CodeTextScanning.NextNonSpaceCharacter(line, firstName.Length) == '[' ||
                 OrdinalStringExtensions.StartsWithExact(OrdinalStringExtensions.WithoutWhitespace(line.Substring(firstName.Length)), "*["))
             {
                 int openBracket = line.IndexOf('[');
                 int closeBracket = BracketMatching.ClosingSquareBracketIndex(line, openBracket);
                 if (closeBracket > -1)
                 {
-                    if (!IdentifierScanner.IsIdentifierStartChar(_g1654._g1709(line,
+                    if (!IdentifierScanner.IsIdentifierStartChar(CodeTextScanning.NextNonSpaceCharacter(line,
                         closeBracket + 1)))
                     {
                         return false;
                     }
-                    spaceIndex = _g1654._g1693(line, ' ', closeBracket);
+                    spaceIndex = CodeTextScanning.IndexOfInCode(line, ' ', closeBracket);
                     typeName = firstName;
                 }
                 else
@@ -3040,7 +3040,7 @@ namespace CPlusToPythonLogic
                         line = line.Insert(firstName.Length, " ");
                     }
                 }
-                spaceIndex = _g1654._g1693(line, ' ', 0);
+                spaceIndex = CodeTextScanning.IndexOfInCode(line, ' ', 0);
                 typeName = firstName;
                 if (spaceIndex != typeName.Length)
                 {
@@ -3067,7 +3067,7 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            separator = _g1654._g1709(rest, variableName.Length);
+            separator = CodeTextScanning.NextNonSpaceCharacter(rest, variableName.Length);
             // Look for the separator that follows a variable name.
             if (separator == '=' ||
                 (ConverterLanguages.TargetIsVb && separator == 0) || (!ConverterLanguages.TargetIsVb && separator == ';') ||
@@ -3082,12 +3082,12 @@ namespace CPlusToPythonLogic
         {
             isConstructorCall = false;
             line = line.Trim();
-            if (_g1654._g1670(line, 0, "goto", false, true) ||
-                _g1654._g1670(line, 0, "throw", false, true) || _g1654._g1670(line, 0, "await", false, true) ||
-                _g1654._g1670(line, 0, "return", false, true) ||
-                ConverterLanguages.TargetIsVb && _g1654._g1670(line, 0, "Return", false, true) ||
-                _g1654._g1670(line, 0, "yield", false, true) ||
-                (ConverterLanguages.TargetIsCpp && _g1654._g1670(line, 0, "delete", false, true)))
+            if (CodeTextScanning.HasTokenAt(line, 0, "goto", false, true) ||
+                CodeTextScanning.HasTokenAt(line, 0, "throw", false, true) || CodeTextScanning.HasTokenAt(line, 0, "await", false, true) ||
+                CodeTextScanning.HasTokenAt(line, 0, "return", false, true) ||
+                ConverterLanguages.TargetIsVb && CodeTextScanning.HasTokenAt(line, 0, "Return", false, true) ||
+                CodeTextScanning.HasTokenAt(line, 0, "yield", false, true) ||
+                (ConverterLanguages.TargetIsCpp && CodeTextScanning.HasTokenAt(line, 0, "delete", false, true)))
             {
                 return false;
             }
@@ -3106,7 +3106,7 @@ namespace CPlusToPythonLogic
             }
             TemplateArgumentText.RemoveTemplateArgumentLists(ref line);
             // Remove any 'const' modifier.
-            if (_g1654.Copyright_LorriVik_g1696(line, "const", 0, true) == 0)
+            if (CodeTextScanning.IndexOfWordInCode(line, "const", 0, true) == 0)
             {
                 line = line.Substring("const".Length + 1);
             }
@@ -3117,7 +3117,7 @@ namespace CPlusToPythonLogic
                 if (closeIndex > -1 &&
                     closeIndex + 1 < line.Length)
                 {
-                    char c = _g1654._g1709(line, closeIndex + 1);
+                    char c = CodeTextScanning.NextNonSpaceCharacter(line, closeIndex + 1);
                     if (c == '=')
                     {
                         return false;
@@ -3144,7 +3144,7 @@ namespace CPlusToPythonLogic
                             name.Length;
                         // Check for a constructor call when the type is not given.
                         if (afterName == line.TrimEnd(';').Length
-                            || _g1654._g1709(line, afterName) == '=')
+                            || CodeTextScanning.NextNonSpaceCharacter(line, afterName) == '=')
                         {
                             isConstructorCall = true;
                             return true;
@@ -3158,14 +3158,14 @@ namespace CPlusToPythonLogic
             string typeName;
             int spaceIndex;
             // Check for an array in the declaration:
-            if (_g1654._g1709(line, firstName.Length) == '[')
+            if (CodeTextScanning.NextNonSpaceCharacter(line, firstName.Length) == '[')
             {
                 int openBracket = line.IndexOf('[');
                 int closeBracket = BracketMatching.ClosingSquareBracketIndex(line, openBracket);
                 if (closeBracket > -1)
                 {
                     typeName = line.Substring(0, 1 + closeBracket);
-                    spaceIndex = _g1654._g1693(line, ' ', closeBracket);
+                    spaceIndex = CodeTextScanning.IndexOfInCode(line, ' ', closeBracket);
                 }
                 else
                 {
@@ -3175,7 +3175,7 @@ namespace CPlusToPythonLogic
             else
             {
                 typeName = firstName;
-                spaceIndex = _g1654._g1693(line, ' ', 0);
+                spaceIndex = CodeTextScanning.IndexOfInCode(line, ' ', 0);
             }
             // Must be at the space before the variable name.
             if (spaceIndex != typeName.Length)
@@ -3183,7 +3183,7 @@ namespace CPlusToPythonLogic
                 return false;
             }
             // Make sure there is a space before the '='.
-            int equalsIndex = _g1654._g1693(line, '=', spaceIndex);
+            int equalsIndex = CodeTextScanning.IndexOfInCode(line, '=', spaceIndex);
             if (equalsIndex > -1 && line[equalsIndex - 1] !=
                 ' ')
             {
@@ -3191,7 +3191,7 @@ namespace CPlusToPythonLogic
             }
             // Get the name of the variable.
             string variableName = IdentifierScanner.ReadSimpleIdentifier(line, spaceIndex + 1);
-            if (_g1654._g1693(line, ' ', spaceIndex + 1) == -1)
+            if (CodeTextScanning.IndexOfInCode(line, ' ', spaceIndex + 1) == -1)
             {
                 if (line.TrimEnd(';') == typeName + " " + variableName)
                 {
@@ -3242,7 +3242,7 @@ namespace CPlusToPythonLogic
         public static bool IsCompoundExpression(string expression)
         {
             expression = expression.Trim();
-            if (IdentifierScanner.IsQualifiedIdentifier(expression) || NumericLiterals.IsNumericLiteral(expression) || _g1654._g1672(expression) || _g1654.Copyright_CalnoTia_Solutions_g1676(expression))
+            if (IdentifierScanner.IsQualifiedIdentifier(expression) || NumericLiterals.IsNumericLiteral(expression) || CodeTextScanning.IsCharLiteral(expression) || CodeTextScanning.IsStringLiteralSequence(expression))
             {
                 return false;
             }
@@ -3313,10 +3313,10 @@ namespace CPlusToPythonLogic
         public static void RemoveSpacesAroundMemberAccess(ref string code)
         {
             int index = -1;
-            while ((index = _g1654._g1693(code, " .", index + 1, true)) > 0)
+            while ((index = CodeTextScanning.IndexOfInCode(code, " .", index + 1, true)) > 0)
             {
                 // Remove any space before ".".
-                char c = _g1654.Copyright_LorriVik_g1711(code, index - 1);
+                char c = CodeTextScanning.PreviousNonSpaceCharacter(code, index - 1);
                 if (IdentifierScanner.IsIdentifierPartChar(c) || c == ')' || c == ']')
                 {
                     int previousIndex = code.LastIndexOf(c, index - 1);
@@ -3324,11 +3324,11 @@ namespace CPlusToPythonLogic
                 }
             }
             int dotIndex = -1;
-            while ((dotIndex = _g1654._g1693(code, ". ", dotIndex + 1, true)) > 0)
+            while ((dotIndex = CodeTextScanning.IndexOfInCode(code, ". ", dotIndex + 1, true)) > 0)
             {
-                if (dotIndex + 2 < code.Length && _g1654.Copyright_LorriVik_g1711(code, dotIndex - 1) != '.')
+                if (dotIndex + 2 < code.Length && CodeTextScanning.PreviousNonSpaceCharacter(code, dotIndex - 1) != '.')
                 {
-                    char c = _g1654._g1709(code, dotIndex + 2);
+                    char c = CodeTextScanning.NextNonSpaceCharacter(code, dotIndex + 2);
                     if (IdentifierScanner.IsIdentifierStartChar(c))
                     {
                         int nextIndex = code.IndexOf(c, dotIndex + 2);
@@ -3348,9 +3348,9 @@ namespace CPlusToPythonLogic
         {
             if (line.Length > 0)
             {
-                if (OrdinalStringExtensions.StartsWithExact(line.AsSpan().TrimStart(), "..") || !_g1654._g1679(line.Trim(), ". "))
+                if (OrdinalStringExtensions.StartsWithExact(line.AsSpan().TrimStart(), "..") || !CodeTextScanning.ConsistsOnlyOf(line.Trim(), ". "))
                 {
-                    line = _g1654._g1665(line) + CommentHandling.CommentedOutPrefix + line.TrimStart();
+                    line = CodeTextScanning.IndentationWithCommentSlashes(line) + CommentHandling.CommentedOutPrefix + line.TrimStart();
                     return true;
                 }
             }
@@ -3432,7 +3432,7 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            char c = _g1654.Copyright_LorriVik_g1711(code, index - 1);
+            char c = CodeTextScanning.PreviousNonSpaceCharacter(code, index - 1);
             if (c == '=')
             {
                 int equalsIndex = code.LastIndexOf('=', index - 1);
@@ -3453,7 +3453,7 @@ namespace CPlusToPythonLogic
                 if (condition.Length > 0)
                 {
                     int conditionIndex = OrdinalStringExtensions.LastIndexOfText(code, condition, questionIndex - 1);
-                    if (_g1654.Copyright_LorriVik_g1711(code, conditionIndex - 1) == '=')
+                    if (CodeTextScanning.PreviousNonSpaceCharacter(code, conditionIndex - 1) == '=')
                     {
                         int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
                         if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
@@ -3475,14 +3475,14 @@ namespace CPlusToPythonLogic
                 if (whenTrue.Length > 0)
                 {
                     int whenTrueIndex = OrdinalStringExtensions.LastIndexOfText(code, whenTrue, colonIndex - 1);
-                    if (_g1654.Copyright_LorriVik_g1711(code, whenTrueIndex - 1) == '?')
+                    if (CodeTextScanning.PreviousNonSpaceCharacter(code, whenTrueIndex - 1) == '?')
                     {
                         int questionIndex = code.LastIndexOf('?', whenTrueIndex - 1);
                         string condition = GetLeftOperand(code, questionIndex, PrecedenceGroup.None);
                         if (condition.Length > 0)
                         {
                             int conditionIndex = OrdinalStringExtensions.LastIndexOfText(code, condition, questionIndex - 1);
-                            if (_g1654.Copyright_LorriVik_g1711(code, conditionIndex - 1) == '=')
+                            if (CodeTextScanning.PreviousNonSpaceCharacter(code, conditionIndex - 1) == '=')
                             {
                                 int equalsIndex = code.LastIndexOf('=', conditionIndex - 1);
                                 if (equalsIndex > 0 && code[equalsIndex - 1] != '=' && code[equalsIndex - 1] != '!' && code[equalsIndex - 1] != '<' && code[equalsIndex - 1] != '>')
@@ -3508,23 +3508,23 @@ namespace CPlusToPythonLogic
         public static BlockStartKind GetBlockType(string line)
         {
             ReadOnlySpan<char> trimmed = line.AsSpan().TrimStart();
-            if (_g1654._g1670(trimmed, 0, "if", false, true))
+            if (CodeTextScanning.HasTokenAt(trimmed, 0, "if", false, true))
             {
                 return BlockStartKind.IfBlock;
             }
-            if (_g1654._g1670(trimmed, 0, "else if", false, true))
+            if (CodeTextScanning.HasTokenAt(trimmed, 0, "else if", false, true))
             {
                 return BlockStartKind.ElseIfBlock;
             }
-            if (_g1654._g1670(trimmed, 0, "elif", false, true))
+            if (CodeTextScanning.HasTokenAt(trimmed, 0, "elif", false, true))
             {
                 return BlockStartKind.ElseIfBlock;
             }
-            if (_g1654._g1670(trimmed, 0, "while", false, true))
+            if (CodeTextScanning.HasTokenAt(trimmed, 0, "while", false, true))
             {
                 return BlockStartKind.WhileBlock;
             }
-            if (_g1654._g1670(trimmed, 0, "for", false, true))
+            if (CodeTextScanning.HasTokenAt(trimmed, 0, "for", false, true))
             {
                 return BlockStartKind.ForBlock;
             }
@@ -3540,7 +3540,7 @@ namespace CPlusToPythonLogic
                     return BlockStartKind.DoWhileBlock;
                 }
             }
-            if (_g1654._g1670(trimmed, 0, CppKeywordNames.SwitchWord, false, true))
+            if (CodeTextScanning.HasTokenAt(trimmed, 0, CppKeywordNames.SwitchWord, false, true))
             {
                 return BlockStartKind.SwitchBlock;
             }
@@ -3572,7 +3572,7 @@ namespace CPlusToPythonLogic
         {
             elseAdded = false;
             // Set the indentation.
-            string indent = _g1654._g1665(line);
+            string indent = CodeTextScanning.IndentationWithCommentSlashes(line);
             if (blockType == BlockStartKind.ElseIfBlock && lines != null)
             {
                 NestElseIfInElse(output, lines, lineIndex, indent);
@@ -3635,16 +3635,16 @@ namespace CPlusToPythonLogic
             {
                 case BlockStartKind.ReturnBlock:
                     {
-                        isReturn = _g1654._g1670(trimmed, 0, CppReservedWords.ReturnReservedWord, false, true);
+                        isReturn = CodeTextScanning.HasTokenAt(trimmed, 0, CppReservedWords.ReturnReservedWord, false, true);
                         break;
                     }
             }
             // Set the indentation.
-            string indent = _g1654._g1665(line);
+            string indent = CodeTextScanning.IndentationWithCommentSlashes(line);
             extraCode = indent + (blockType == BlockStartKind.IfBlock || blockType == BlockStartKind.ElseIfBlock || blockType == BlockStartKind.WhileBlock || blockType == BlockStartKind.ForBlock ? OutputFormatting.IndentText : "") + extraCode;
             int insertIndex = lineIndex + 1;
             int nextIndex = FindNextCodeLine(lines, insertIndex, true);
-            if (nextIndex > -1 && _g1654._g1670(lines[nextIndex], 0, '{', true))
+            if (nextIndex > -1 && CodeTextScanning.HasTokenAt(lines[nextIndex], 0, '{', true))
             {
                 insertIndex = nextIndex + 1;
             }
@@ -3655,23 +3655,23 @@ namespace CPlusToPythonLogic
                 string variableName = OutputFormatting.SwitchValueVariable;
                 if (ConverterLanguages.TargetIsCSharp)
                 {
-                    line = _g1654._g1665(line) + "var " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
+                    line = CodeTextScanning.IndentationWithCommentSlashes(line) + "var " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
                 else if (ConverterLanguages.TargetIsJava)
                 {
-                    line = _g1654._g1665(line) + "var " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
+                    line = CodeTextScanning.IndentationWithCommentSlashes(line) + "var " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
                 else if (ConverterLanguages.TargetIsCpp)
                 {
-                    line = _g1654._g1665(line) + "auto " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
+                    line = CodeTextScanning.IndentationWithCommentSlashes(line) + "auto " + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
                 else if (ConverterLanguages.TargetIsVb)
                 {
-                    line = _g1654._g1665(line) + "Dim " + variableName + " = " + trimmed.Substring("Return".Length).TrimStart();
+                    line = CodeTextScanning.IndentationWithCommentSlashes(line) + "Dim " + variableName + " = " + trimmed.Substring("Return".Length).TrimStart();
                 }
                 else if (ConverterLanguages.TargetIsPython)
                 {
-                    line = _g1654._g1665(line) + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
+                    line = CodeTextScanning.IndentationWithCommentSlashes(line) + variableName + " = " + trimmed.Substring("return".Length).TrimStart();
                 }
                 string returnLine = indent + CppReservedWords.ReturnReservedWord + " " + variableName + ";";
                 insertIndex++;
@@ -3686,7 +3686,7 @@ namespace CPlusToPythonLogic
                 int endIndex = StatementBlocks.FindWhileBlockEnd(lines, lineIndex, out bool found);
                 if (endIndex > -1)
                 {
-                    extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, OutputFormatting.IndentText.Length);
+                    extraCode = CodeTextScanning.IndentLines(extraCode, OutputFormatting.IndentText.Length);
                     lines.Insert(endIndex + 1, extraCode);
                     return;
                 }
@@ -3698,7 +3698,7 @@ namespace CPlusToPythonLogic
                 int endIndex = StatementBlocks.FindForBlockEnd(lines, lineIndex);
                 if (endIndex > -1)
                 {
-                    extraCode = _g1654.Copyright_LorriVik_g1721(extraCode, OutputFormatting.IndentText.Length);
+                    extraCode = CodeTextScanning.IndentLines(extraCode, OutputFormatting.IndentText.Length);
                     lines.Insert(endIndex + 1, extraCode);
                     return;
                 }
@@ -3728,7 +3728,7 @@ namespace CPlusToPythonLogic
                         else if (addElse && StatementBlocks.IsElseIfLine(current))
                         {
                             // Change the else if into an if inside an else, and add the code there.
-                            NestElseIfInElse(lines, i, _g1654._g1665(lines[i]));
+                            NestElseIfInElse(lines, i, CodeTextScanning.IndentationWithCommentSlashes(lines[i]));
                             lines.Insert(i + 2, extraCode);
                             inserted = true;
                             break;
@@ -3740,7 +3740,7 @@ namespace CPlusToPythonLogic
                             if (openIndex > -1)
                             {
                                 // Check that the else block has an open curly brace.
-                                if (_g1654._g1670(lines[openIndex], 0, '{', true))
+                                if (CodeTextScanning.HasTokenAt(lines[openIndex], 0, '{', true))
                                 {
                                     lines.Insert(openIndex + 1, extraCode);
                                 }
@@ -3840,7 +3840,7 @@ namespace CPlusToPythonLogic
         public static void ReplaceDigitSeparators(ref string code, char separator, char replacement)
         {
             int index = -1;
-            while ((index = _g1654._g1693(code, separator, index + 1)) > -1)
+            while ((index = CodeTextScanning.IndexOfInCode(code, separator, index + 1)) > -1)
             {
                 if (index > 1)
                 {

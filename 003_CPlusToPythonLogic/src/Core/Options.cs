@@ -234,7 +234,7 @@ internal static class Options
         {
             int tabs = 0;
             while (tabs < line.Length && line[tabs] == '\t') tabs++;
-            return tabs == 0 ? line : _g1654._g1717(tabs) + line.Substring(tabs);
+            return tabs == 0 ? line : CodeTextScanning.IndentationOfDepth(tabs) + line.Substring(tabs);
         }
     }
 

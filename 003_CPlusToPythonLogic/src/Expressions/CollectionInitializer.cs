@@ -12,7 +12,7 @@ internal static class CollectionInitializer
         }
         if (!text.StartsWith('{') || BracketMatching.ClosingBracketIndex(text, 0) != text.Length - 1)
             return false;
-        List<string> items = _g1654._g1690(text.Substring(1, text.Length - 2), ',', false);
+        List<string> items = CodeTextScanning.SplitAtTopLevel(text.Substring(1, text.Length - 2), ',', false);
         if (!isDictionary)
         {
             value = "[" + string.Join(", ", items.Select(item => item.Trim())) + "]";
@@ -23,7 +23,7 @@ internal static class CollectionInitializer
         {
             if (!item.StartsWith('{') || !item.EndsWith('}'))
                 return false;
-            List<string> parts = _g1654._g1690(item.Substring(1, item.Length - 2), ',', false);
+            List<string> parts = CodeTextScanning.SplitAtTopLevel(item.Substring(1, item.Length - 2), ',', false);
             if (parts.Count != 2)
                 return false;
             pairs.Add(parts[0].Trim() + ": " + parts[1].Trim());

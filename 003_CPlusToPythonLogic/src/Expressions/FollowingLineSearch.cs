@@ -138,10 +138,10 @@ internal static class FollowingLineSearch
             next++;
         if (next >= lines.Count || lines[next].TrimStart().StartsWith('{'))
             return;
-        string indent = _g1654._g1665(header);
+        string indent = CodeTextScanning.IndentationWithCommentSlashes(header);
         int last = next;
         string nested = lines[next].Trim();
-        if (!nested.EndsWith(';') && new[] { "if", "for", "while", "do", "switch" }.Any(word => _g1654._g1670(nested, 0, word, false, true)))
+        if (!nested.EndsWith(';') && new[] { "if", "for", "while", "do", "switch" }.Any(word => CodeTextScanning.HasTokenAt(nested, 0, word, false, true)))
         {
             AddBracesToSingleStatementBlock(lines, next);
             int end = StatementBlocks.FindIfStatementEnd(lines, next);

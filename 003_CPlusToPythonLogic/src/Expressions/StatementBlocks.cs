@@ -47,13 +47,13 @@ internal static class StatementBlocks
     }
 
     // a line that starts an if statement
-    public static bool IsIfLine(string line) => _g1654._g1670(line.Trim(), 0, "if", false, true);
+    public static bool IsIfLine(string line) => CodeTextScanning.HasTokenAt(line.Trim(), 0, "if", false, true);
 
     // a line that starts an else-if part ('else if', '} else if')
     public static bool IsElseIfLine(string line)
     {
         string code = line.Trim().TrimStart('}').TrimStart();
-        return _g1654._g1670(code, 0, "else if", false, true);
+        return CodeTextScanning.HasTokenAt(code, 0, "else if", false, true);
     }
 
     // the closing brace of the statement that starts at startIndex, with the else parts that follow it
@@ -73,7 +73,7 @@ internal static class StatementBlocks
                     break;
                 rest = Code(lines[next]);
             }
-            if (!_g1654._g1670(rest, 0, "else", false, true))
+            if (!CodeTextScanning.HasTokenAt(rest, 0, "else", false, true))
                 break;
             int elseEnd = CloseOfBlock(lines, next);
             if (elseEnd == -1 || elseEnd == endIndex)
@@ -100,12 +100,12 @@ internal static class StatementBlocks
     {
         isWhile = other = false;
         string code = Code(line);
-        if (code.StartsWith('}') && _g1654._g1670(code.Substring(1).TrimStart(), 0, "while", false, true))
+        if (code.StartsWith('}') && CodeTextScanning.HasTokenAt(code.Substring(1).TrimStart(), 0, "while", false, true))
         {
             isWhile = true;
             return true;
         }
-        if (!_g1654._g1670(code, 0, "do", false, true) || code.Length > 2 && IdentifierScanner.IsIdentifierPartChar(code[2]))
+        if (!CodeTextScanning.HasTokenAt(code, 0, "do", false, true) || code.Length > 2 && IdentifierScanner.IsIdentifierPartChar(code[2]))
             return false;
         other = code.Substring(2).Trim().TrimStart('{').Trim().Length > 0;
         return true;

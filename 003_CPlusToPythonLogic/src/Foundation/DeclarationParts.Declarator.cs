@@ -16,7 +16,7 @@ internal static partial class DeclarationParts
             char c = rest[start];
             if (c == '*' || c == '&' || c == '^' || c == ' ')
                 start++;
-            else if (_g1654._g1670(rest, start, "const", false, true))
+            else if (CodeTextScanning.HasTokenAt(rest, start, "const", false, true))
                 start += "const".Length;
             else
                 break;

@@ -12,7 +12,7 @@ internal static partial class DeclarationParts
         foreach (string modifier in LeadingModifiers)
         {
             int index;
-            while ((index = _g1654.Copyright_LorriVik_g1696(line, modifier, 0, true)) > -1 && index < typeIndex)
+            while ((index = CodeTextScanning.IndexOfWordInCode(line, modifier, 0, true)) > -1 && index < typeIndex)
             {
                 int end = index + modifier.Length;
                 while (end < line.Length && line[end] == ' ')
@@ -34,7 +34,7 @@ internal static partial class DeclarationParts
         variableName = typeName = declarationRemainder = "";
         isStatic = isMutable = isConstant = isConstExpr = isVolatile = false;
         skipped = true;
-        string indent = _g1654._g1665(line);
+        string indent = CodeTextScanning.IndentationWithCommentSlashes(line);
         string rest = line.Trim();
         RemoveAttributeSpecifiers(ref rest);
         while (true)
@@ -60,7 +60,7 @@ internal static partial class DeclarationParts
         if (variableName.Length == 0 || qualifier.Length > 0 && qualifier != className && qualifier != classQualifier + "::" + className && qualifier != classQualifier)
             return;
         string statement = rest.TrimEnd(';').TrimEnd();
-        List<string> declarators = _g1654._g1690(statement, ',', false);
+        List<string> declarators = CodeTextScanning.SplitAtTopLevel(statement, ',', false);
         if (declarators.Count > 1)
         {
             declarationRemainder = string.Join(",", declarators.Skip(1)).Trim();

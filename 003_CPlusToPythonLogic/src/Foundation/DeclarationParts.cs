@@ -4,7 +4,7 @@ internal static partial class DeclarationParts
 {
     private static string RemoveWord(string line, string word, out bool found)
     {
-        int index = _g1654.Copyright_LorriVik_g1696(line, word, 0, true);
+        int index = CodeTextScanning.IndexOfWordInCode(line, word, 0, true);
         found = index > -1;
         if (!found)
             return line;
@@ -31,7 +31,7 @@ internal static partial class DeclarationParts
         foreach (string attribute in new[] { "alignas", "__declspec", "__attribute__" })
         {
             int index;
-            while ((index = _g1654.Copyright_LorriVik_g1696(line, attribute, 0, true)) > -1)
+            while ((index = CodeTextScanning.IndexOfWordInCode(line, attribute, 0, true)) > -1)
             {
                 int parenOpen = line.IndexOf('(', index);
                 int parenClose = parenOpen > -1 ? BracketMatching.ClosingBracketIndex(line, parenOpen) : -1;
@@ -50,7 +50,7 @@ internal static partial class DeclarationParts
     {
         foreach (string word in new[] { "constexpr", "consteval", "constinit" })
         {
-            int index = _g1654.Copyright_LorriVik_g1696(line, word, 0, true);
+            int index = CodeTextScanning.IndexOfWordInCode(line, word, 0, true);
             if (index > -1)
                 line = RemoveWord(line, word, out _).Insert(index, makeConst ? "const " : "");
         }
@@ -70,7 +70,7 @@ internal static partial class DeclarationParts
     public static void StripLeadingModifiers(ref string line, out bool isMutable, out bool isConstant, out bool isVolatile)
     {
         isMutable = isConstant = isVolatile = false;
-        string indent = _g1654._g1665(line);
+        string indent = CodeTextScanning.IndentationWithCommentSlashes(line);
         string rest = line.TrimStart();
         while (true)
         {
@@ -137,7 +137,7 @@ internal static partial class DeclarationParts
     private static string BracesToList(string initializer)
     {
         string inner = initializer.Substring(1, initializer.Length - 2).Trim();
-        List<string> items = inner.Length == 0 ? [] : _g1654._g1690(inner, ',', true);
+        List<string> items = inner.Length == 0 ? [] : CodeTextScanning.SplitAtTopLevel(inner, ',', true);
         return "[" + string.Join(", ", items.Where(item => item.Length > 0).Select(item => item.StartsWith('{') && item.EndsWith('}') ? BracesToList(item) : item)) + "]";
     }
 }

@@ -85,7 +85,7 @@ internal static class DeclarationTypes
     {
         typeName = typeSuffix = arrayBrackets = "";
         string text = initializer.Trim();
-        if (_g1654._g1670(text, 0, CppKeywordNames.NewWord, false, true))
+        if (CodeTextScanning.HasTokenAt(text, 0, CppKeywordNames.NewWord, false, true))
         {
             string rest = text.Substring(CppKeywordNames.NewWord.Length).TrimStart();
             typeName = IdentifierScanner.ReadQualifiedIdentifier(rest, 0);

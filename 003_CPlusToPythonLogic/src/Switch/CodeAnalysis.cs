@@ -12,8 +12,8 @@ internal static class CodeAnalysis
         foreach (char c in OperatorChars)
             if (StringParser.IndexOfKeepOutsideStrings(text, c.ToString()) > -1)
                 return true;
-        return _g1654.Copyright_LorriVik_g1696(text, "and", 0, true) > -1 || _g1654.Copyright_LorriVik_g1696(text, "or", 0, true) > -1 ||
-            _g1654.Copyright_LorriVik_g1696(text, "not", 0, true) > -1;
+        return CodeTextScanning.IndexOfWordInCode(text, "and", 0, true) > -1 || CodeTextScanning.IndexOfWordInCode(text, "or", 0, true) > -1 ||
+            CodeTextScanning.IndexOfWordInCode(text, "not", 0, true) > -1;
     }
 
     // the index of the next line at or after start that holds code (not blank, not a comment); -1 if none

@@ -10,11 +10,11 @@ namespace AvaloniaMVVM.ViewModels
             {
                 string text;
                 FileOperations.ReadTextFile(files[i], out text);
-                System.Collections.Generic.List<string> list = _g1654._g1669(text);
+                System.Collections.Generic.List<string> list = CodeTextScanning.SplitIntoLines(text);
                 for (int j = 0; j < list.Count; ++j)
                 {
                     string text2 = ConverterLanguages.TargetIsPython ? "#" : CommentHandling.CommentedOutPrefix;
-                    if (_g1654._g1670(list[j], 0, text2, true, true))
+                    if (CodeTextScanning.HasTokenAt(list[j], 0, text2, true, true))
                     {
                         if (OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.WarningCommentPrefix) > -1 || OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.NoteCommentPrefix) > -1 || OrdinalStringExtensions.IndexOfExact(list[j], Options.GeneralSettings.TaskCommentPrefix) > -1)
                         {
