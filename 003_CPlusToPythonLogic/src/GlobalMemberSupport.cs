@@ -284,5 +284,5 @@ internal static class ArgumentConverter
 {
     public static string Convert(ref string line, string arguments, IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters, string qualifier, string templateArguments,
         ConversionSettings settings, List<string> addedLines, ref int lineIndex, StringBuilder output, out bool lineChanged, string name) =>
-        Copyright_CalnoTia_Solutions_g2416._g2418(ref line, arguments, parameters, qualifier, templateArguments, new FunctionBodyState(), addedLines, ref lineIndex, output, out lineChanged, name);
+        ArgumentListConversion.ConvertArgumentList(ref line, arguments, parameters, qualifier, templateArguments, new FunctionBodyState(), addedLines, ref lineIndex, output, out lineChanged, name);
 }

@@ -313,7 +313,7 @@ internal static class MethodConverter
         string type = Common.GetReturnType(returnType.Trim() + " f", out bool isDecltype).Replace("const ", "").TrimEnd('&', ' ');
         // Python evaluates a method's hints where it is defined: a template's type parameter is no name there
         bool namesTypeParameter = CPlusToPythonLogic.TypeScopeTracker.CurrentInstance.ContainsTypeParameterReference(type);
-        return isDecltype || type.Length == 0 || type == "void" || namesTypeParameter ? "" : " -:> " + _g2287._g2289(type, returnType.TrimEnd().EndsWith('*') ? "*" : "", "", null, false);
+        return isDecltype || type.Length == 0 || type == "void" || namesTypeParameter ? "" : " -:> " + PythonTypeHints.TypeHintForType(type, returnType.TrimEnd().EndsWith('*') ? "*" : "", "", null, false);
     }
 
     internal static bool TryConvert(ref string line, List<string> lines, ref int currentIndex, out bool implementationNotFound)

@@ -46,9 +46,9 @@ internal static class _g2579
 				initializer = "";
 
 			if (isReference)
-				_g834._g845(ref line, variableName, typeName, initializer);
+				PointerReferenceMarks.RemoveReferenceMark(ref line, variableName, typeName, initializer);
 			else if (isPointer)
-				_g834._g842(ref line, variableName, typeName, isString || isCharPointerString, isStringArray, isArray, arrayBrackets, lines, lineIndex, false);
+				PointerReferenceMarks.RemovePointerMark(ref line, variableName, typeName, isString || isCharPointerString, isStringArray, isArray, arrayBrackets, lines, lineIndex, false);
 
 			// If there's no initialization, then initialize with the appropriate keyword.
 			if (initializer.Length == 0)
@@ -62,7 +62,7 @@ internal static class _g2579
 					else if (DeclarationTypes.TryGetBasicDefaultValue(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
 						initializer = defaultValue;
 					else if (typeSuffix.Length == 0)
-						initializer = _g2287._g2288(typeName);
+						initializer = PythonTypeHints.DefaultValueForType(typeName);
 					else
 						initializer = "None";
 				}
@@ -70,7 +70,7 @@ internal static class _g2579
 
 			line = CodeTextScanning.IndentationWithCommentSlashes(line) + variableName;
 			if (Options.TypeHintSettings.WriteTypeHints)
-				typeHint = ": " + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false);
+				typeHint = ": " + PythonTypeHints.TypeHintForType(typeName, typeSuffix, arrayBrackets, context, false);
 			else
 				typeHint = "";
 			line = line + " = " + initializer;
@@ -96,7 +96,7 @@ internal static class _g2579
 						{
 							int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
 							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
-							Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref line, openBraceIndex);
+							ArgumentListConversion.BracedListToTuple(ref line, openBraceIndex);
 						}
 					}
 				}
@@ -137,9 +137,9 @@ internal static class _g2579
 				initializer = "";
 
 			if (isReference)
-				_g834._g845(ref line, variableName, typeName, "");
+				PointerReferenceMarks.RemoveReferenceMark(ref line, variableName, typeName, "");
 			else if (isPointer)
-				_g834._g842(ref line, variableName, typeName, isString || isCharPointerString, isStringArray, isArray, arrayBrackets, lines, lineIndex, true);
+				PointerReferenceMarks.RemovePointerMark(ref line, variableName, typeName, isString || isCharPointerString, isStringArray, isArray, arrayBrackets, lines, lineIndex, true);
 
 			// If there's no initialization, then initialize with the appropriate keyword.
 			if (initializer.Length == 0)
@@ -151,7 +151,7 @@ internal static class _g2579
 				else if (DeclarationTypes.TryGetBasicDefaultValue(typeName, typeSuffix, isArray, isReference, isPointer, false, out string defaultValue))
 					initializer = defaultValue;
 				else
-					initializer = _g2287._g2288(typeName);
+					initializer = PythonTypeHints.DefaultValueForType(typeName);
 			}
 
 			line = CodeTextScanning.IndentationWithCommentSlashes(line) + variableName;
@@ -160,9 +160,9 @@ internal static class _g2579
 			if (Options.TypeHintSettings.WriteTypeHints)
 			{
 				if (isStatic)
-					typeHint = ": ClassVar[" + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false) + "]";
+					typeHint = ": ClassVar[" + PythonTypeHints.TypeHintForType(typeName, typeSuffix, arrayBrackets, context, false) + "]";
 				else
-					typeHint = ": " + _g2287._g2289(typeName, typeSuffix, arrayBrackets, context, false);
+					typeHint = ": " + PythonTypeHints.TypeHintForType(typeName, typeSuffix, arrayBrackets, context, false);
 			}
 			else
 				typeHint = "";
@@ -187,7 +187,7 @@ internal static class _g2579
 						int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
 						int closeBraceIndex = initializer.Length - 1;
 						_g562._g565(ref initializer, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, 0, ref closeBraceIndex);
-						Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref initializer, 0);
+						ArgumentListConversion.BracedListToTuple(ref initializer, 0);
 					}
 
 					if (typeHint.Length > 0)
@@ -212,7 +212,7 @@ internal static class _g2579
 						{
 							int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
 							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
-							Copyright_CalnoTia_Solutions_g2416.Copyright_CalnoTia_Solutions_g2421(ref line, openBraceIndex);
+							ArgumentListConversion.BracedListToTuple(ref line, openBraceIndex);
 						}
 					}
 				}
@@ -299,7 +299,7 @@ internal static class _g2579
 			int openParenIndex = declarator.IndexOf('(');
 			if (openParenIndex > -1 && BracketMatching.ClosingBracketIndex(declarator, openParenIndex) == declarator.Length - 1 && (equalsIndex == -1 | initializedWithSameType))
 			{
-				Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
+				ArrayDeclarators.SplitArrayDimensions(ref declarator, out dimensions, out brackets);
 				openParenIndex = declarator.IndexOf('(');
 				if (openParenIndex > -1)
 				{
@@ -389,7 +389,7 @@ internal static class _g2579
 			}
 			else
 			{
-				Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
+				ArrayDeclarators.SplitArrayDimensions(ref declarator, out dimensions, out brackets);
 				if (brackets.Length > 0)
 					line += declaratorPrefix + brackets + " " + declarator.Trim();
 				else if (isPointer)
@@ -407,7 +407,7 @@ internal static class _g2579
 		}
 		else
 		{
-			Copyright_CalnoTia_Solutions_g11._g15(ref declarator, out dimensions, out brackets);
+			ArrayDeclarators.SplitArrayDimensions(ref declarator, out dimensions, out brackets);
 			if (dimensions.Length > 0 && !dimensions.Contains("]["))
 				arraySize = NumericLiterals.ParseArraySize(BracketMatching.TextInsideBrackets(dimensions, 0, dimensions.Length - 1));
 

@@ -75,7 +75,7 @@ internal sealed class CallArgumentConverter
 
         if (arguments.Length > 0 && ParameterTypes != null)
         {
-            string converted = Copyright_CalnoTia_Solutions_g2416._g2418(ref line, arguments, ParameterTypes, qualifier, genericArguments, context, lines, ref lineIndex,
+            string converted = ArgumentListConversion.ConvertArgumentList(ref line, arguments, ParameterTypes, qualifier, genericArguments, context, lines, ref lineIndex,
                 output, out bool lineChanged, "");
             if (lineChanged)
             {

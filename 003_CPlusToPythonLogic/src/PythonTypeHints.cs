@@ -1,7 +1,7 @@
 using CPlusToPythonLogic;
 
 // Python defaults and type hints for declared C++ types.
-internal static class _g2287
+internal static class PythonTypeHints
 {
     private static string PythonName(string typeName) => ExpressionParser.StripTemplateArguments(typeName).Replace("std::", "").Replace("::", ".").Trim();
 
@@ -23,7 +23,7 @@ internal static class _g2287
 
     // the value a declaration without initializer gets (Common.TryGetDefaultValue, from the Python name of the type): an empty
     // container, an empty string, a new instance of the class
-    public static string _g2288(string typeName)
+    public static string DefaultValueForType(string typeName)
     {
         string pythonType = typeName;
         TypeConverter.ConvertTypeNames(ref pythonType);
@@ -33,7 +33,7 @@ internal static class _g2287
     }
 
     // the Python type hint for a declared type ("std::vector<int>" gives "List[int]", "Widget*" gives "Optional[Widget]")
-    public static string _g2289(string typeName, string typeSuffix, string arrayBrackets, FunctionBodyState context, bool inArgumentList)
+    public static string TypeHintForType(string typeName, string typeSuffix, string arrayBrackets, FunctionBodyState context, bool inArgumentList)
     {
         string name = PythonName(typeName);
         string python = BasicTypeRules.GetBasicType(typeName) switch
@@ -56,7 +56,7 @@ internal static class _g2287
         if (open > -1 && CSharpTypeConversion.CPlusIndexOfMatchingRightAngleBracket(typeName, open) is int close and > -1)
         {
             foreach (string argument in StringExtensions.SplitSimpleTypes(CSharpTypeConversion.CPlusSubstring(typeName, open, close)))
-                arguments += (arguments.Length > 0 ? ", " : "") + _g2289(argument, "", "", context, true);
+                arguments += (arguments.Length > 0 ? ", " : "") + TypeHintForType(argument, "", "", context, true);
             if (python is "list" or "dict" or "optional")
                 arguments = StripOptional(arguments);
             arguments = arguments.Replace('[', '<').Replace(']', '>'); // RandomPythonType reads type arguments written with angle brackets
@@ -68,7 +68,7 @@ internal static class _g2287
 }
 
 // Reference and pointer declarations: the reference and pointer marks have no place in Python.
-internal static class _g834
+internal static class PointerReferenceMarks
 {
     private static void RemoveMark(ref string line, string variableName, char mark)
     {
@@ -78,10 +78,10 @@ internal static class _g834
             line = line.Remove(index, 1);
     }
 
-    public static void _g845(ref string line, string variableName, string typeName, string initializer) => RemoveMark(ref line, variableName, '&');
+    public static void RemoveReferenceMark(ref string line, string variableName, string typeName, string initializer) => RemoveMark(ref line, variableName, '&');
 
     // "Foo* p = new Foo(1);" becomes "Foo p = Foo(1);"; a character pointer to a string keeps the string
-    public static void _g842(ref string line, string variableName, string typeName, bool isString, bool isStringArray, bool isArray, string arrayBrackets, System.Collections.Generic.List<string> lines, int lineIndex, bool isMember)
+    public static void RemovePointerMark(ref string line, string variableName, string typeName, bool isString, bool isStringArray, bool isArray, string arrayBrackets, System.Collections.Generic.List<string> lines, int lineIndex, bool isMember)
     {
         RemoveMark(ref line, variableName, '*');
         line = CPlusTypeConversion.CPlus_ReplaceWord(line, "new " + typeName, typeName, true, true);
@@ -90,9 +90,9 @@ internal static class _g834
 
 // Array declarators: "values[2][3]" gives the name with dimensions "[2][3]" and empty brackets "[][]" (ArrayConversion.SplitArrayBrackets;
 // an array without sizes keeps its brackets for dimensions)
-internal static class Copyright_CalnoTia_Solutions_g11
+internal static class ArrayDeclarators
 {
-    public static void _g15(ref string declarator, out string dimensions, out string brackets)
+    public static void SplitArrayDimensions(ref string declarator, out string dimensions, out string brackets)
     {
         ArrayConversion.SplitArrayBrackets(ref declarator, out dimensions, out brackets);
         if (dimensions.Length == 0)
@@ -101,7 +101,7 @@ internal static class Copyright_CalnoTia_Solutions_g11
 }
 
 // Initializer lists and call arguments: element initializers left in braces become tuples; arguments are converted for their parameters.
-internal static class Copyright_CalnoTia_Solutions_g2416
+internal static class ArgumentListConversion
 {
     private static string BracesToParentheses(string text)
     {
@@ -123,7 +123,7 @@ internal static class Copyright_CalnoTia_Solutions_g2416
         return result.ToString();
     }
 
-    public static void Copyright_CalnoTia_Solutions_g2421(ref string line, int openIndex)
+    public static void BracedListToTuple(ref string line, int openIndex)
     {
         int close = StringSearch.GetIndexClosingBracket(line, openIndex);
         if (close == -1)
@@ -135,7 +135,7 @@ internal static class Copyright_CalnoTia_Solutions_g2416
 
     // the arguments of a call converted for their parameters: each by its parameter type's converter, and the
     // address-of operator dropped where the parameter is a pointer
-    public static string _g2418(ref string line, string arguments, System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> parameters, string qualifier,
+    public static string ConvertArgumentList(ref string line, string arguments, System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> parameters, string qualifier,
         string genericArguments, FunctionBodyState context, System.Collections.Generic.List<string> lines, ref int lineIndex, System.Text.StringBuilder output,
         out bool lineChanged, string name)
     {
