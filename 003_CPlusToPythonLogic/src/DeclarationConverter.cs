@@ -96,7 +96,7 @@ internal static class DeclarationConverter
 
     private static readonly string[] Modifiers = { "const ", "static ", "constexpr ", "volatile ", "register ", "mutable ", "inline " };
 
-    // 'Type name = value' becomes 'name = value', through the first commit's declaration conversion (_g2579): the type's default
+    // 'Type name = value' becomes 'name = value', through the first commit's declaration conversion (VariableDeclarationConversion): the type's default
     // value, char arrays as strings, arrays as lists ('new int[n]' as ArrayConversion writes it), the type hint
     internal static void ConvertLine(ref string line)
     {
@@ -181,9 +181,9 @@ internal static class DeclarationConverter
         string typeHint = "";
         bool skipped = true;
         if (PostProcessor.IsClassLevel(indent.Length))
-            _g2579.Copyright_CalnoTia_Solutions_g2581(ref declaration, declarationLines, 0, ref position, PostProcessor.CurrentClass, "", out _, "public", false, new FunctionBodyState(), out _, out _, out skipped, out typeHint);
+            VariableDeclarationConversion.ConvertMemberDeclaration(ref declaration, declarationLines, 0, ref position, PostProcessor.CurrentClass, "", out _, "public", false, new FunctionBodyState(), out _, out _, out skipped, out typeHint);
         if (skipped)
-            _g2579._g2580(ref declaration, declarationLines, 0, ref position, true, new FunctionBodyState(), out _, out typeHint);
+            VariableDeclarationConversion.ConvertVariableDeclaration(ref declaration, declarationLines, 0, ref position, true, new FunctionBodyState(), out _, out typeHint);
         int equals = declaration.IndexOf(" = ", System.StringComparison.Ordinal);
         if (equals == -1 || declaration.Substring(0, equals).Trim() != name)
             return;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-internal static class _g2579
+internal static class VariableDeclarationConversion
 {
-	public static void _g2580(ref string line, List<string> lines, int lineIndex, ref int position, bool initializeDefault, FunctionBodyState context, out string variableName, out string typeHint)
+	public static void ConvertVariableDeclaration(ref string line, List<string> lines, int lineIndex, ref int position, bool initializeDefault, FunctionBodyState context, out string variableName, out string typeHint)
 	{
 		typeHint = "";
 
@@ -107,7 +107,7 @@ internal static class _g2579
 			ConversionProgress.AddConverterComment(ConversionIssueKind.NoEquivalentToVolatileVariables);
 	}
 
-	public static void Copyright_CalnoTia_Solutions_g2581(ref string line, List<string> lines, int lineIndex, ref int position, string className, string classQualifier, out string variableName, string accessKeyword, bool isInsideClassBody, FunctionBodyState context, out string declarationRemainder, out bool isStaticMember, out bool skipped, out string typeHint)
+	public static void ConvertMemberDeclaration(ref string line, List<string> lines, int lineIndex, ref int position, string className, string classQualifier, out string variableName, string accessKeyword, bool isInsideClassBody, FunctionBodyState context, out string declarationRemainder, out bool isStaticMember, out bool skipped, out string typeHint)
 	{
 		isStaticMember = false;
 		typeHint = "";
