@@ -8,7 +8,7 @@ internal sealed class StaticMemberInfo
     private readonly bool _isConstant;
     private readonly bool _isMethod;
     private readonly DeclarationSource _scope;
-    private readonly _g424 _variable;
+    private readonly MemberShape _variable;
 
     public StaticMemberInfo(string name, bool isMethod, bool isPointer, bool isArray, int declarationStart, int declarationEnd, bool isPublic, bool isConstant, DeclarationSource scope, bool isStatic)
     {
@@ -24,7 +24,7 @@ internal sealed class StaticMemberInfo
         }
         else
         {
-            _variable = new _g424(name, isArray, false, isPointer, declarationStart, declarationEnd, false, true, isStatic);
+            _variable = new MemberShape(name, isArray, false, isPointer, declarationStart, declarationEnd, false, true, isStatic);
         }
     }
 
@@ -41,7 +41,7 @@ internal sealed class StaticMemberInfo
                 return;
             }
 
-            bool isShadowed = _g1223._g1244(code, position, Name, "", _isMethod, checkLocals, _scope, _g183.Global, _variable, null, false, false, false, false);
+            bool isShadowed = MemberReferenceChecks.IsNotMemberReference(code, position, Name, "", _isMethod, checkLocals, _scope, ReferenceCheckScope.Global, _variable, null, false, false, false, false);
 
             if (!isShadowed)
             {

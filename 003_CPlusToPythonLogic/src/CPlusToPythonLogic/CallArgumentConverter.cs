@@ -7,13 +7,13 @@ internal sealed class CallArgumentConverter
 
     public System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> ParameterTypes { get; }
     public bool _g1039 { get; }
-    public _g424 CallSignature { get; }
+    public MemberShape CallSignature { get; }
 
     public CallArgumentConverter(string name, string ownerName,
         bool flag, int minArgumentCount, int maxArgumentCount, System.Collections.Generic.IReadOnlyList<ParameterTypeInfo> parameters)
     {
         ParameterTypes = parameters;
-        CallSignature = new _g424(name, false, true, false, minArgumentCount, maxArgumentCount, false, false, false);
+        CallSignature = new MemberShape(name, false, true, false, minArgumentCount, maxArgumentCount, false, false, false);
         _g1039 = flag;
         _ownerName = ownerName;
     }
@@ -26,7 +26,7 @@ internal sealed class CallArgumentConverter
     public bool ConvertThisCallArguments(ref string line, int position, System.Text.StringBuilder output,
         System.Collections.Generic.List<string> lines, ref int lineIndex, bool flag, FunctionBodyState context)
     {
-        return _g1223._g1230(line, CppKeywordNames.ThisWord, position, out string qualifier, out int qualifierStart, out int end,
+        return MemberReferenceChecks.IsCallOfFunction(line, CppKeywordNames.ThisWord, position, out string qualifier, out int qualifierStart, out int end,
             flag, CallSignature, ParameterTypes, _isMarked, false) &&
             ConvertArguments(ref line, CppKeywordNames.ThisWord, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref position, ref end, context);
@@ -37,7 +37,7 @@ internal sealed class CallArgumentConverter
         ref int lineIndex, bool flag, FunctionBodyState context)
     {
         return _ownerName == ownerName &&
-            _g1223._g1230(line, CppKeywordNames.SuperWord, position, out string qualifier, out int qualifierStart, out int end,
+            MemberReferenceChecks.IsCallOfFunction(line, CppKeywordNames.SuperWord, position, out string qualifier, out int qualifierStart, out int end,
             flag, CallSignature, ParameterTypes, _isMarked, false) &&
             ConvertArguments(ref line, CppKeywordNames.SuperWord, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref position, ref end, context);
@@ -48,7 +48,7 @@ internal sealed class CallArgumentConverter
         FunctionBodyState context)
     {
         int nameIndex = OrdinalStringExtensions.IndexOfExact(line, name, startIndex);
-        return _g1223._g1230(line, name, nameIndex, out string qualifier, out int qualifierStart, out int end,
+        return MemberReferenceChecks.IsCallOfFunction(line, name, nameIndex, out string qualifier, out int qualifierStart, out int end,
             flag, CallSignature, ParameterTypes, _isMarked, false) &&
             ConvertArguments(ref line, name, ref qualifier, lines, ref lineIndex, output, ref qualifierStart,
             ref nameIndex, ref end, context);

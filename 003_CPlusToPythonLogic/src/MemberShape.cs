@@ -1,6 +1,6 @@
 // What the reference checks need to know about a declared member: its name and shape, where its declaration
 // lies (or, for a method, its argument count range) and its storage.
-internal sealed class _g424
+internal sealed class MemberShape
 {
     public string Name { get; }
     public bool IsArray { get; }
@@ -12,7 +12,7 @@ internal sealed class _g424
     public bool IsClassMember { get; }
     public bool IsStatic { get; }
 
-    public _g424(string name, bool isArray, bool isMethod, bool isPointer, int first, int last, bool isTemplate, bool isClassMember, bool isStatic)
+    public MemberShape(string name, bool isArray, bool isMethod, bool isPointer, int first, int last, bool isTemplate, bool isClassMember, bool isStatic)
     {
         Name = name;
         IsArray = isArray;
@@ -27,7 +27,7 @@ internal sealed class _g424
 }
 
 // The scope that a reference check starts from.
-internal enum _g183
+internal enum ReferenceCheckScope
 {
     Global,
     Class,
@@ -35,15 +35,15 @@ internal enum _g183
 }
 
 // Reference checks: is a name at a position a reference to the declared member?
-internal static class _g1223
+internal static class MemberReferenceChecks
 {
     private static bool IsDeclarationAt(string code, int position) => ExpressionParser.DeclaresNameAt(code, position);
 
     // true when the name at 'position' is not a reference to the member: it is reached through an object or a
     // qualifier, it is used as the other kind (call or variable), it is declared there, or (when locals are
     // checked) a local declaration of the same name comes before it
-    public static bool _g1244(string code, int position, string name, string qualifier, bool isMethod, bool checkLocals, DeclarationSource origin,
-        _g183 scope, _g424 variable, object parameters, bool isDeclaration, bool inClassBody, bool isStatic, bool isConstructor)
+    public static bool IsNotMemberReference(string code, int position, string name, string qualifier, bool isMethod, bool checkLocals, DeclarationSource origin,
+        ReferenceCheckScope scope, MemberShape variable, object parameters, bool isDeclaration, bool inClassBody, bool isStatic, bool isConstructor)
     {
         string before = code.Substring(0, position).TrimEnd();
         if (before.EndsWith('.') || before.EndsWith("->") || (before.EndsWith("::") && qualifier.Length == 0))
@@ -65,8 +65,8 @@ internal static class _g1223
 
     // is the name at 'position' a call of the function whose signature is given (argument count from First to Last;
     // Last below zero: no upper bound)? gives its qualifier ("ns::" or "obj." before the name) and the end of the call
-    public static bool _g1230(string line, string name, int position, out string qualifier, out int qualifierStart, out int end,
-        bool skipDeclarations, _g424 signature, System.Collections.Generic.IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters, bool isMarked, bool isMember)
+    public static bool IsCallOfFunction(string line, string name, int position, out string qualifier, out int qualifierStart, out int end,
+        bool skipDeclarations, MemberShape signature, System.Collections.Generic.IReadOnlyList<CPlusToPythonLogic.ParameterTypeInfo> parameters, bool isMarked, bool isMember)
     {
         qualifier = "";
         qualifierStart = position;
