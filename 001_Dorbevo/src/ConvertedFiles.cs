@@ -68,7 +68,7 @@ sealed class ConvertedFiles
 				if (AppCore.CancelRequested)
 					return;
 													
-				snippet = _g468._g514(snippet, currentSnippetOnlyFileName);
+				snippet = SourcePreparation._g514(snippet, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;

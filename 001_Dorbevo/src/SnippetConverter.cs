@@ -62,7 +62,7 @@ internal static class SnippetConverter {
 
             sourceCode = preprocessed.Code;
 
-            if (_g468.ContainsManagedCpp(sourceCode, out checkLine)) {
+            if (SourcePreparation.ContainsManagedCpp(sourceCode, out checkLine)) {
                 result.Message = $"C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t{checkLine}";
                 return result;
             }

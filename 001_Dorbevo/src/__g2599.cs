@@ -81,7 +81,7 @@ FileInfo fileInfo = new FileInfo(file);
 Dorbevo.FolderPersistence.LastCppFileDir = fileInfo.DirectoryName;
 
 string cliLine = null;
-if (_g468.ContainsManagedCpp(code,out cliLine))
+if (SourcePreparation.ContainsManagedCpp(code,out cliLine))
 {
 //C++/CLI
 await Dorbevo.UserInterface.ShowInformation("C++/CLI code is not handled by this converter.\r\n\r\nC++/CLI is indicated by the line: \r\n\t" + cliLine);
@@ -90,7 +90,7 @@ return false;
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
 List<string> lines=CodeTextScanning.SplitIntoLines(code);
-_g468.Copyright_LorriVik_g511(lines);
+SourcePreparation.Copyright_LorriVik_g511(lines);
 
 PassResult passResult = await PreprocessLines(lines, fileName, baseFolder, sourceFileNames);
 string preprocessedCode = passResult.Code;
@@ -125,7 +125,7 @@ string code = source;
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
 List<string> lines = CodeTextScanning.SplitIntoLines(code);
-_g468.Copyright_LorriVik_g511(lines);
+SourcePreparation.Copyright_LorriVik_g511(lines);
 
 var passResult = await PreprocessLines(lines, fileName, baseFolder , null);
 result.HasIncludes = passResult.HasIncludes;
@@ -453,7 +453,7 @@ string includeCode;
 FileOperations.ReadTextFile(path,out includeCode);
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref includeCode);
 List<string> includeLines=CodeTextScanning.SplitIntoLines(includeCode);
-_g468.Copyright_LorriVik_g511(includeLines);
+SourcePreparation.Copyright_LorriVik_g511(includeLines);
 int offset;
 
 offset=0;
@@ -644,7 +644,7 @@ ConditionalCompilation.ProcessCopyWithoutConversionSymbols(line,lines,index,out 
 if (skipLine)
 continue;
 
-if (_g468._g553(line,lines,index,ref pendingFlag))
+if (SourcePreparation._g553(line,lines,index,ref pendingFlag))
 continue;
 
 //check for include

@@ -39,7 +39,7 @@ internal static class ConversionRunner
             sourceCode = convertedCppRes.ProcessedText;
 
             string cliInfo = null;
-            if (_g468.ContainsManagedCpp(sourceCode, out cliInfo))
+            if (SourcePreparation.ContainsManagedCpp(sourceCode, out cliInfo))
             {
                 res.Message = "C++/CLI code is not handled by this converter.";
 

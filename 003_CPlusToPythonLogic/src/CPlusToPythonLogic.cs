@@ -1,4 +1,4 @@
-public static partial class _g468
+public static partial class SourcePreparation
 {
     public const string ProcessOnlyStartMarker = "Dorbevo Process Only Start";
     public const string ProcessOnlyEndMarker = "Dorbevo Process Only End";
@@ -23,7 +23,7 @@ public static partial class _g468
     private static readonly char[] DelimiterChars = new char[] { '"', '\'', ';', '}', '{', '[', '(' };
     private static readonly System.Collections.Generic.Dictionary<string, string> AlternativeOperatorTokens = new System.Collections.Generic.Dictionary<string, string>() { { "and", "&&" }, { "and_eq", "&=" }, { "bitand", "&" }, { "bitor", "|" }, { "compl", "~" }, { "not", "!" }, { "not_eq", "!=" }, { "or", "||" }, { "or_eq", "|=" }, { "xor", "^" }, { "xor_eq", "^=" } };
     private static string _lastText = "";
-    static _g468()
+    static SourcePreparation()
     {
         foreach (var keyword in CppReservedWords.AllReservedWords)
         {

@@ -34,7 +34,7 @@ internal sealed class CppToPythonConverter
             {
                 return;
             }
-            code = _g468._g514(code, _fileName); if (AppCore.CancelFlag)
+            code = SourcePreparation._g514(code, _fileName); if (AppCore.CancelFlag)
             {
                 return;
             }

@@ -377,7 +377,7 @@ internal static class ArrayConversion
             return true;
         }
 
-        if (extendedCheck && _g468.IsRegisteredName(name))
+        if (extendedCheck && SourcePreparation.IsRegisteredName(name))
         {
             return true;
         }

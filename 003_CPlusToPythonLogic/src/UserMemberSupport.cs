@@ -101,7 +101,7 @@ internal static class PythonNaming
 
     private static string Private(string name) => CurrentScope.Instance.Access == "private" ? "_" + name : name;
 
-    public static string ConvertMethodName(string name, bool isStatic) => _g468.DeclspecAccessorName(name) ?? Private(name);
+    public static string ConvertMethodName(string name, bool isStatic) => SourcePreparation.DeclspecAccessorName(name) ?? Private(name);
 
     public static string ConvertFieldName(string name, bool isConstant, bool isStatic) => isStatic ? name : Private(name);
 

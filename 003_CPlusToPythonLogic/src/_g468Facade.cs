@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Text;
 
-// The façade of the logic that both programs call (with CPlusToPythonLogic.cs and _g468.cs).
-public static partial class _g468
+// The façade of the logic that both programs call (with CPlusToPythonLogic.cs and SourcePreparation.cs).
+public static partial class SourcePreparation
 {
 	private static readonly string[] DirectivesWithoutPythonMeaning = { "#pragma", "#line", "#import", "#using", "#ident", "#warning" };
 
@@ -84,7 +84,7 @@ public static partial class _g468
 		return string.Join("\r\n", lines);
 	}
 
-	// the brace initializers that _g525 marks: a declaration's ('Foo f{1, 2}', 'int n{}') is left to the declaration conversion,
+	// the brace initializers that FindStatementSplit marks: a declaration's ('Foo f{1, 2}', 'int n{}') is left to the declaration conversion,
 	// a value's ('return Foo{1, 2}', 'new Foo{1, 2}', the member initializer 'x{a}') is made as 'Foo(1, 2)' makes it
 	private static void ConvertBraceInitializers(List<string> lines)
 	{
@@ -132,13 +132,13 @@ public static partial class _g468
 				}
 			}
 			string nextLine = i + 1 < lines.Count ? lines[i + 1] : "";
-			_g522(ref line, ref nextLine);
-			_g523(ref line, output);
+			ConvertSmartPointers(ref line, ref nextLine);
+			ConvertDeclspec(ref line, output);
 			lines[i] = line;
 		}
 	}
 
-	// one statement to a line: splits lines where _g525 finds the end of a statement or a block start
+	// one statement to a line: splits lines where FindStatementSplit finds the end of a statement or a block start
 	private static void _g554(List<string> lines)
 	{
 		Stack<string> indents = new Stack<string>();
@@ -154,7 +154,7 @@ public static partial class _g468
 			while (nextIndex < lines.Count && lines[nextIndex].Trim().Length == 0)
 				nextIndex++;
 			string nextLine = nextIndex < lines.Count ? lines[nextIndex].TrimStart() : "";
-			_g525(ref line, nextLine, lines, i, ref nextIndex, indents, inInitializer, out _, out int splitAfter, out int unclosedBrace);
+			FindStatementSplit(ref line, nextLine, lines, i, ref nextIndex, indents, inInitializer, out _, out int splitAfter, out int unclosedBrace);
 			if (unclosedBrace > -1 && line.Substring(0, unclosedBrace).TrimEnd().EndsWith(BraceInitializerMarker))
 				inInitializer = true;
 			else if (inInitializer && line.TrimStart().StartsWith('}'))
@@ -206,9 +206,9 @@ public static partial class _g468
 	}
 }
 
-public static partial class _g468
+public static partial class SourcePreparation
 {
-	// the Python name of a method that a __declspec property (found by _g523) names as its getter or setter:
+	// the Python name of a method that a __declspec property (found by ConvertDeclspec) names as its getter or setter:
 	// get_ or set_ and the property's name; null for other methods
 	internal static string DeclspecAccessorName(string method)
 	{

@@ -52,33 +52,33 @@ public class StatementAndCleanupTests
     [InlineData("std::vector<int> values;", false)]
     public void CppCliInputIsRecognised(string line, bool isCli)
     {
-        Assert.Equal(isCli, _g468.ContainsManagedCpp("int x;\r\n" + line, out string offending));
+        Assert.Equal(isCli, SourcePreparation.ContainsManagedCpp("int x;\r\n" + line, out string offending));
         Assert.Equal(isCli ? line : "", offending);
     }
 
     [Fact]
     public void LinePreparationSplitsStatementsAndNormalisesOperators()
     {
-        string code = _g468._g514("if (a and not b) { x = 1; y = 2; }\r\nif (a) b(); else c();\r\nauto p = std::make_shared<Node>(1, 2);\r\nint* buffer = new int[10];", "");
+        string code = SourcePreparation._g514("if (a and not b) { x = 1; y = 2; }\r\nif (a) b(); else c();\r\nauto p = std::make_shared<Node>(1, 2);\r\nint* buffer = new int[10];", "");
         Assert.Equal(new[] { "if (a && ! b)", "{", "    x = 1;", "    y = 2;", "}", "if (a)", "    b();", "else", "    c();", "auto p = new Node(1, 2);", "int* buffer = new int[10];" }, code.Split("\r\n"));
-        Assert.True(_g468.IsRegisteredName("buffer"));
+        Assert.True(SourcePreparation.IsRegisteredName("buffer"));
     }
 
     [Fact]
     public void PreprocessingHelpersOfTheFacade()
     {
         var lines = new List<string> { "int a; /* starts", " * middle", " ends */ int b;", "/* one line */ int c;" };
-        _g468.Copyright_LorriVik_g511(lines);
+        SourcePreparation.Copyright_LorriVik_g511(lines);
         Assert.Equal(new[] { "int a; // starts", "// middle", "// ends", "int b;", "/* one line */ int c;" }, lines);
 
         bool replaced = false;
         var directives = new List<string> { "#pragma warning(disable: 4996)", "#include <map>" };
-        Assert.True(_g468._g553(directives[0], directives, 0, ref replaced));
+        Assert.True(SourcePreparation._g553(directives[0], directives, 0, ref replaced));
         Assert.True(replaced && directives[0].StartsWith("//"));
-        Assert.False(_g468._g553(directives[1], directives, 1, ref replaced));
+        Assert.False(SourcePreparation._g553(directives[1], directives, 1, ref replaced));
 
         Dictionary<string, string> endings = null;
-        _g468.Copyright_LorriVik_g552(new Dictionary<string, string> { { "a.cpp", "x\r\ny" }, { "b.cpp", "x\ny" } }, ref endings);
+        SourcePreparation.Copyright_LorriVik_g552(new Dictionary<string, string> { { "a.cpp", "x\r\ny" }, { "b.cpp", "x\ny" } }, ref endings);
         Assert.Equal(("\r\n", "\n"), (endings["a.cpp"], endings["b.cpp"]));
     }
 

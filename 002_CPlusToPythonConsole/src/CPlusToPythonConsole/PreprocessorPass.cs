@@ -98,7 +98,7 @@ internal static class PreprocessorPass
                 var fileInfo = new FileInfo(cppFilePath);
                 RecentFolders.LastCppFileFolder = fileInfo.DirectoryName;
 
-                if (_g468.ContainsManagedCpp(fileText, out cliCodeFound))
+                if (SourcePreparation.ContainsManagedCpp(fileText, out cliCodeFound))
                 {
                     Console.WriteLine($"C++/CLI code is not handled by this converter.");
                     return false;
@@ -108,7 +108,7 @@ internal static class PreprocessorPass
 
                 List<string> lines = StringHelper.SmartSplit(fileText);
 
-                _g468.Copyright_LorriVik_g511(lines);
+                SourcePreparation.Copyright_LorriVik_g511(lines);
               
                 PreprocessEntityResult log =
                     PreprocessorPass.ProcessCppFile(lines, fileName, sourceFolder, filesRemainingToBeProcessed);
@@ -142,7 +142,7 @@ internal static class PreprocessorPass
 
         List<string> lines = StringHelper.SmartSplit(cppText);
 
-        _g468.Copyright_LorriVik_g511(lines);
+        SourcePreparation.Copyright_LorriVik_g511(lines);
 
         PreprocessEntityResult log = PreprocessorPass.ProcessCppFile(lines, cppFileName, sourceFolder, null);
 
@@ -306,7 +306,7 @@ internal static class PreprocessorPass
                             if (continueTop)
                                 continue;
 
-                            if (_g468._g553(line, fileInLines, lineNumber, ref higherLevelAddedDorbevoProcessLines))
+                            if (SourcePreparation._g553(line, fileInLines, lineNumber, ref higherLevelAddedDorbevoProcessLines))
                             {
                                 continue;
                             }
@@ -719,7 +719,7 @@ internal static class PreprocessorPass
 
         List<string> headerFileLines = StringHelper.SmartSplit(headerFileText);
 
-        _g468.Copyright_LorriVik_g511(headerFileLines);
+        SourcePreparation.Copyright_LorriVik_g511(headerFileLines);
 
         int newFirstLineNumberToProcess = 0;
 

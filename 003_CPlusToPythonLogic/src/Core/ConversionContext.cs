@@ -77,8 +77,8 @@ internal sealed class ConversionContext
         string indent = StringHelper.LeadingWhitespace(line);
         if (isExpression || text.StartsWith("//"))
         {
-            if (text.EndsWith(_g468.ProcessOnlyStartMarker) || text.EndsWith(_g468.ProcessOnlySuspendEndMarker)) readOnly = true;
-            else if (text.EndsWith(_g468.ProcessOnlyEndMarker) || text.EndsWith(_g468.ProcessOnlySuspendStartMarker)) readOnly = false;
+            if (text.EndsWith(SourcePreparation.ProcessOnlyStartMarker) || text.EndsWith(SourcePreparation.ProcessOnlySuspendEndMarker)) readOnly = true;
+            else if (text.EndsWith(SourcePreparation.ProcessOnlyEndMarker) || text.EndsWith(SourcePreparation.ProcessOnlySuspendStartMarker)) readOnly = false;
             Append(target, line);
             return;
         }

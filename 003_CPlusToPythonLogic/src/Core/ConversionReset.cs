@@ -11,7 +11,7 @@ internal static class ConversionReset
         DefineConstantManager.ResetAll();
         CPlusToPythonLogic.OrphanedMethodImplementations.ClearMethodImplementations();
         GlobalScopeVariables.Clear();
-        _g468.ClearDeclspecProperties();
+        SourcePreparation.ClearDeclspecProperties();
         UserMemberRegistry.Instance.Clear();
         HelperClassRegistry.ResetAll();
         SymbolTable.Current = new SymbolTable();

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Text;
 using CPlusToPythonLogic;
 
-public static partial class _g468
+public static partial class SourcePreparation
 {
-	private static void _g522(ref string line, ref string secondLine)
+	private static void ConvertSmartPointers(ref string line, ref string secondLine)
 	{
 		if (line.IndexOf('=') > -1)
 		{
@@ -342,7 +342,7 @@ public static partial class _g468
 		}
 	}
 
-	private static void _g523(ref string line, StringBuilder output)
+	private static void ConvertDeclspec(ref string line, StringBuilder output)
 	{
 		int declspecPos = line.IndexOfWordInCode("__declspec", 0, true);
 		if (declspecPos > -1 && line.NextNonSpaceCharacter(declspecPos + "__declspec".Length) == '(')
@@ -432,7 +432,7 @@ public static partial class _g468
 		}
 	}
 
-	private static void _g525(ref string line, string nextLine, List<string> lines, int lineIndex, ref int nextIndex, Stack<string> indents, bool inInitializer, out bool complete, out int splitAfter, out int unclosedBrace)
+	private static void FindStatementSplit(ref string line, string nextLine, List<string> lines, int lineIndex, ref int nextIndex, Stack<string> indents, bool inInitializer, out bool complete, out int splitAfter, out int unclosedBrace)
 	{
 		complete = false;
 		splitAfter = -1;
