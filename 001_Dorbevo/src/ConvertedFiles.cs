@@ -68,7 +68,7 @@ sealed class ConvertedFiles
 				if (AppCore.CancelRequested)
 					return;
 													
-				snippet = SourcePreparation._g514(snippet, currentSnippetOnlyFileName);
+				snippet = SourcePreparation.PrepareSourceCode(snippet, currentSnippetOnlyFileName);
 				
 				if (AppCore.CancelRequested)
 					return;

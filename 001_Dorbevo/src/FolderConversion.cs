@@ -92,7 +92,7 @@ internal static class FolderConversion
 				return false;
 
 			Dictionary<string, string> itr_directoryMapper = null;
-			SourcePreparation.Copyright_LorriVik_g552(itr_pathRootDict, ref itr_directoryMapper);
+			SourcePreparation.DetectLineEndings(itr_pathRootDict, ref itr_directoryMapper);
 
 			ConvertedFiles convLogic_ = new ConvertedFiles(sourceFolder, targetFolder, itr_pathRootDict, itr_fileEncodingDictionary, itr_directoryMapper);
 

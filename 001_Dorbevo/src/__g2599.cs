@@ -90,7 +90,7 @@ return false;
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
 List<string> lines=CodeTextScanning.SplitIntoLines(code);
-SourcePreparation.Copyright_LorriVik_g511(lines);
+SourcePreparation.ConvertBlockComments(lines);
 
 PassResult passResult = await PreprocessLines(lines, fileName, baseFolder, sourceFileNames);
 string preprocessedCode = passResult.Code;
@@ -125,7 +125,7 @@ string code = source;
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref code);
 
 List<string> lines = CodeTextScanning.SplitIntoLines(code);
-SourcePreparation.Copyright_LorriVik_g511(lines);
+SourcePreparation.ConvertBlockComments(lines);
 
 var passResult = await PreprocessLines(lines, fileName, baseFolder , null);
 result.HasIncludes = passResult.HasIncludes;
@@ -453,7 +453,7 @@ string includeCode;
 FileOperations.ReadTextFile(path,out includeCode);
 StringHelper.PreProcessCodeToIdentifyNextBlockOfIncludesAndNamespaces(ref includeCode);
 List<string> includeLines=CodeTextScanning.SplitIntoLines(includeCode);
-SourcePreparation.Copyright_LorriVik_g511(includeLines);
+SourcePreparation.ConvertBlockComments(includeLines);
 int offset;
 
 offset=0;
@@ -644,7 +644,7 @@ ConditionalCompilation.ProcessCopyWithoutConversionSymbols(line,lines,index,out 
 if (skipLine)
 continue;
 
-if (SourcePreparation._g553(line,lines,index,ref pendingFlag))
+if (SourcePreparation.CommentOutDirectiveWithoutMeaning(line,lines,index,ref pendingFlag))
 continue;
 
 //check for include

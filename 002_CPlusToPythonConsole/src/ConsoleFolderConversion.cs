@@ -67,7 +67,7 @@ internal static class ConsoleFolderConversion
         }
 
         Dictionary<string, string> directoryMapper = null;
-        SourcePreparation.Copyright_LorriVik_g552(preprocessed, ref directoryMapper);
+        SourcePreparation.DetectLineEndings(preprocessed, ref directoryMapper);
 
         ConsoleCommon.SetPass("Converting");
         ConvertedFiles convertedFiles = new(sourceFolder, targetFolder, preprocessed, encodings, directoryMapper);

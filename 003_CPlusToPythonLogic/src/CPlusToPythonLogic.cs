@@ -16,7 +16,7 @@ public static partial class SourcePreparation
     private static readonly System.Collections.Generic.IReadOnlyList<string> MakeSharedFunctions = new[] { "std::make_shared", "make_shared" };
     private static readonly char[] OperatorChars = new char[] { '&', '|', '!', '~', '(', '[', ',', '%', '^', '+', '-', '*', '/', '=', '<', '>' };
     private static readonly System.Collections.Generic.IReadOnlyList<string> StringTypes = new[] { "std::string", "std::basic_string<char>", "std::basic_string<unsigned char>", "std::wstring", "std::basic_string<wchar_t>", "std::u8string", "std::basic_string<char8_t>", "std::u16string", "std::basic_string<char16_t>", "std::basic_string<byte>" };
-    private static System.Collections.Generic.List<_g498> _items = new System.Collections.Generic.List<_g498>();
+    private static System.Collections.Generic.List<DeclspecPropertyInfo> _items = new System.Collections.Generic.List<DeclspecPropertyInfo>();
     private static readonly System.Collections.Generic.HashSet<string> _extraKeywords = new System.Collections.Generic.HashSet<string>();
     private static System.Collections.Generic.HashSet<string> _registeredNames = new System.Collections.Generic.HashSet<string>();
     private static readonly System.Collections.Generic.List<string> CliMarkers = new System.Collections.Generic.List<string>(16) { "ref class", "ref struct", "value class", "value struct", "interface class", "interface struct", "gcnew", "safe_cast<", "cli::safe_cast<", "cli::array", "generic<typename", "generic<class", "property int", "property String", "virtual property", "cli::pin_ptr" };
@@ -110,11 +110,11 @@ public static partial class SourcePreparation
         offendingLine = "";
         return false;
     }
-    private static string CombineNames(_g490<_g487> outer, _g490<_g488> inner)
+    private static string CombineNames(NamedScope<_g487> outer, NamedScope<_g488> inner)
     {
         string combined;
-        var outerName = outer._g497;
-        var innerName = inner._g497;
+        var outerName = outer.ScopeName;
+        var innerName = inner.ScopeName;
         if (outerName.Length > 0)
         {
             combined = outerName;
@@ -145,7 +145,7 @@ public static partial class SourcePreparation
                 }
             }
         }
-        _g520(lines);
-        _g554(lines);
+        CleanUpLines(lines);
+        SplitStatementsOntoLines(lines);
     }
 }

@@ -34,7 +34,7 @@ internal sealed class CppToPythonConverter
             {
                 return;
             }
-            code = SourcePreparation._g514(code, _fileName); if (AppCore.CancelFlag)
+            code = SourcePreparation.PrepareSourceCode(code, _fileName); if (AppCore.CancelFlag)
             {
                 return;
             }

@@ -414,7 +414,7 @@ public static partial class SourcePreparation
 							else
 								setter = "";
 
-							_items.Add(new _g498(getter, setter, propertyName));
+							_items.Add(new DeclspecPropertyInfo(getter, setter, propertyName));
 
 							handled = true;
 							line = "ignore";
@@ -708,7 +708,7 @@ public static partial class SourcePreparation
 				else if (line[scanPos] == '{')
 				{
 					// if this is an initializer or else anonymous function create, insert a DorbevoBraceInitializer since it doesn't convert that way
-					if (Copyright_LorriVik_g526(line, line.Substring(0, scanPos).TrimEnd(), lines, lineIndex, out bool needsInitializer))
+					if (BraceOpensBlock(line, line.Substring(0, scanPos).TrimEnd(), lines, lineIndex, out bool needsInitializer))
 					{
 						splitAfter = scanPos - 1;
 						return;
@@ -760,7 +760,7 @@ public static partial class SourcePreparation
 						if (AppCore.CancelFlag)
 							return;
 
-						int next = _g694._g695(line, sectionPos + 1, lines, lineIndex, out _);
+						int next = ParenthesisSearch.NextOpeningParenthesis(line, sectionPos + 1, lines, lineIndex, out _);
 						if (next == -1 || next >= parenEnd)
 							break;
 
@@ -816,7 +816,7 @@ public static partial class SourcePreparation
 
 		if (nextLine.StartsWith('{'))
 		{
-			if (!Copyright_LorriVik_g526(line, trimmed, lines, lineIndex, out bool needsInitializer))
+			if (!BraceOpensBlock(line, trimmed, lines, lineIndex, out bool needsInitializer))
 			{
 				if (needsInitializer && !line.EndsWithExact(BraceInitializerMarker))
 				{

@@ -59,7 +59,7 @@ public class StatementAndCleanupTests
     [Fact]
     public void LinePreparationSplitsStatementsAndNormalisesOperators()
     {
-        string code = SourcePreparation._g514("if (a and not b) { x = 1; y = 2; }\r\nif (a) b(); else c();\r\nauto p = std::make_shared<Node>(1, 2);\r\nint* buffer = new int[10];", "");
+        string code = SourcePreparation.PrepareSourceCode("if (a and not b) { x = 1; y = 2; }\r\nif (a) b(); else c();\r\nauto p = std::make_shared<Node>(1, 2);\r\nint* buffer = new int[10];", "");
         Assert.Equal(new[] { "if (a && ! b)", "{", "    x = 1;", "    y = 2;", "}", "if (a)", "    b();", "else", "    c();", "auto p = new Node(1, 2);", "int* buffer = new int[10];" }, code.Split("\r\n"));
         Assert.True(SourcePreparation.IsRegisteredName("buffer"));
     }
@@ -68,17 +68,17 @@ public class StatementAndCleanupTests
     public void PreprocessingHelpersOfTheFacade()
     {
         var lines = new List<string> { "int a; /* starts", " * middle", " ends */ int b;", "/* one line */ int c;" };
-        SourcePreparation.Copyright_LorriVik_g511(lines);
+        SourcePreparation.ConvertBlockComments(lines);
         Assert.Equal(new[] { "int a; // starts", "// middle", "// ends", "int b;", "/* one line */ int c;" }, lines);
 
         bool replaced = false;
         var directives = new List<string> { "#pragma warning(disable: 4996)", "#include <map>" };
-        Assert.True(SourcePreparation._g553(directives[0], directives, 0, ref replaced));
+        Assert.True(SourcePreparation.CommentOutDirectiveWithoutMeaning(directives[0], directives, 0, ref replaced));
         Assert.True(replaced && directives[0].StartsWith("//"));
-        Assert.False(SourcePreparation._g553(directives[1], directives, 1, ref replaced));
+        Assert.False(SourcePreparation.CommentOutDirectiveWithoutMeaning(directives[1], directives, 1, ref replaced));
 
         Dictionary<string, string> endings = null;
-        SourcePreparation.Copyright_LorriVik_g552(new Dictionary<string, string> { { "a.cpp", "x\r\ny" }, { "b.cpp", "x\ny" } }, ref endings);
+        SourcePreparation.DetectLineEndings(new Dictionary<string, string> { { "a.cpp", "x\r\ny" }, { "b.cpp", "x\ny" } }, ref endings);
         Assert.Equal(("\r\n", "\n"), (endings["a.cpp"], endings["b.cpp"]));
     }
 

@@ -108,7 +108,7 @@ internal static class PreprocessorPass
 
                 List<string> lines = StringHelper.SmartSplit(fileText);
 
-                SourcePreparation.Copyright_LorriVik_g511(lines);
+                SourcePreparation.ConvertBlockComments(lines);
               
                 PreprocessEntityResult log =
                     PreprocessorPass.ProcessCppFile(lines, fileName, sourceFolder, filesRemainingToBeProcessed);
@@ -142,7 +142,7 @@ internal static class PreprocessorPass
 
         List<string> lines = StringHelper.SmartSplit(cppText);
 
-        SourcePreparation.Copyright_LorriVik_g511(lines);
+        SourcePreparation.ConvertBlockComments(lines);
 
         PreprocessEntityResult log = PreprocessorPass.ProcessCppFile(lines, cppFileName, sourceFolder, null);
 
@@ -306,7 +306,7 @@ internal static class PreprocessorPass
                             if (continueTop)
                                 continue;
 
-                            if (SourcePreparation._g553(line, fileInLines, lineNumber, ref higherLevelAddedDorbevoProcessLines))
+                            if (SourcePreparation.CommentOutDirectiveWithoutMeaning(line, fileInLines, lineNumber, ref higherLevelAddedDorbevoProcessLines))
                             {
                                 continue;
                             }
@@ -719,7 +719,7 @@ internal static class PreprocessorPass
 
         List<string> headerFileLines = StringHelper.SmartSplit(headerFileText);
 
-        SourcePreparation.Copyright_LorriVik_g511(headerFileLines);
+        SourcePreparation.ConvertBlockComments(headerFileLines);
 
         int newFirstLineNumberToProcess = 0;
 

@@ -7,7 +7,7 @@ public static partial class SourcePreparation
 	private static readonly string[] DirectivesWithoutPythonMeaning = { "#pragma", "#line", "#import", "#using", "#ident", "#warning" };
 
 	// multi-line /* */ comments become line comments, so that each line of the source is either code or a comment
-	internal static void Copyright_LorriVik_g511(List<string> lines)
+	internal static void ConvertBlockComments(List<string> lines)
 	{
 		bool inBlock = false;
 		string indent = "";
@@ -48,7 +48,7 @@ public static partial class SourcePreparation
 	}
 
 	// the line ending that each file uses, for writing the converted file the same way
-	internal static void Copyright_LorriVik_g552(Dictionary<string, string> files, ref Dictionary<string, string> lineEndings)
+	internal static void DetectLineEndings(Dictionary<string, string> files, ref Dictionary<string, string> lineEndings)
 	{
 		lineEndings ??= new Dictionary<string, string>();
 		foreach (var file in files)
@@ -59,7 +59,7 @@ public static partial class SourcePreparation
 	}
 
 	// directives without a Python meaning become comments; the flag tells the caller that the line was replaced
-	internal static bool _g553(string line, List<string> lines, int index, ref bool replaced)
+	internal static bool CommentOutDirectiveWithoutMeaning(string line, List<string> lines, int index, ref bool replaced)
 	{
 		foreach (string directive in DirectivesWithoutPythonMeaning)
 		{
@@ -75,7 +75,7 @@ public static partial class SourcePreparation
 	}
 
 	// the custom string replacements and the per-line clean-ups, before the declarations are scanned
-	internal static string _g514(string code, string fileName)
+	internal static string PrepareSourceCode(string code, string fileName)
 	{
 		Copyright_LorriVik_g31._g35 = fileName;
 		List<string> lines = CodeTextScanning.SplitIntoLines(code);
@@ -104,7 +104,7 @@ public static partial class SourcePreparation
 	}
 
 	// alternative operator tokens, arrays allocated with new[], smart pointers, __declspec
-	private static void _g520(List<string> lines)
+	private static void CleanUpLines(List<string> lines)
 	{
 		StringBuilder output = new StringBuilder();
 		for (int i = 0; i < lines.Count; i++)
@@ -139,7 +139,7 @@ public static partial class SourcePreparation
 	}
 
 	// one statement to a line: splits lines where FindStatementSplit finds the end of a statement or a block start
-	private static void _g554(List<string> lines)
+	private static void SplitStatementsOntoLines(List<string> lines)
 	{
 		Stack<string> indents = new Stack<string>();
 		bool inInitializer = false;
@@ -181,7 +181,7 @@ public static partial class SourcePreparation
 	}
 
 	// whether the brace after 'before' opens a block (a body) rather than a braced initializer
-	private static bool Copyright_LorriVik_g526(string line, string before, List<string> lines, int lineIndex, out bool needsInitializer)
+	private static bool BraceOpensBlock(string line, string before, List<string> lines, int lineIndex, out bool needsInitializer)
 	{
 		needsInitializer = false;
 		if (before.Length == 0)
@@ -212,7 +212,7 @@ public static partial class SourcePreparation
 	// get_ or set_ and the property's name; null for other methods
 	internal static string DeclspecAccessorName(string method)
 	{
-		_g498 property = _items.Find(item => item.Getter == method || item.Setter == method);
+		DeclspecPropertyInfo property = _items.Find(item => item.Getter == method || item.Setter == method);
 		return property == null ? null : property.Getter == method ? Common.GetGetterName(property.PropertyName) : Common.GetSetterName(property.PropertyName);
 	}
 
@@ -220,13 +220,13 @@ public static partial class SourcePreparation
 }
 
 // a property declared with __declspec(property(get=..., put=...))
-internal sealed class _g498
+internal sealed class DeclspecPropertyInfo
 {
 	internal string Getter { get; }
 	internal string Setter { get; }
 	internal string PropertyName { get; }
 
-	internal _g498(string getter, string setter, string propertyName)
+	internal DeclspecPropertyInfo(string getter, string setter, string propertyName)
 	{
 		Getter = getter;
 		Setter = setter;
@@ -235,19 +235,19 @@ internal sealed class _g498
 }
 
 // a named scope (namespace or class) whose name is joined into qualified names
-internal sealed class _g490<T>
+internal sealed class NamedScope<T>
 {
-	internal string _g497 { get; set; } = "";
+	internal string ScopeName { get; set; } = "";
 }
 
 internal sealed class _g487 { }
 
 internal sealed class _g488 { }
 
-internal static class _g694
+internal static class ParenthesisSearch
 {
 	// the next opening parenthesis at or after start that is not inside a string or character literal
-	internal static int _g695(string line, int start, List<string> lines, int lineIndex, out bool found)
+	internal static int NextOpeningParenthesis(string line, int start, List<string> lines, int lineIndex, out bool found)
 	{
 		int pos = TextUtil.IndexOfCode(line, "(", start, true);
 		found = pos > -1;
