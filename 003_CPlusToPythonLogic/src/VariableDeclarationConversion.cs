@@ -95,7 +95,7 @@ internal static class VariableDeclarationConversion
 						if (closeBraceIndex > -1)
 						{
 							int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
-							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
+							DeclarationCleanup.BraceInitializerToList(ref line, typeName, InitializerKind.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
 							ArgumentListConversion.BracedListToTuple(ref line, openBraceIndex);
 						}
 					}
@@ -186,7 +186,7 @@ internal static class VariableDeclarationConversion
 					{
 						int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
 						int closeBraceIndex = initializer.Length - 1;
-						_g562._g565(ref initializer, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, 0, ref closeBraceIndex);
+						DeclarationCleanup.BraceInitializerToList(ref initializer, typeName, InitializerKind.ArrayType, dimensionCount, isPointer || isHandle, 0, ref closeBraceIndex);
 						ArgumentListConversion.BracedListToTuple(ref initializer, 0);
 					}
 
@@ -211,7 +211,7 @@ internal static class VariableDeclarationConversion
 						if (closeBraceIndex > -1)
 						{
 							int dimensionCount = 1 + CodeTextScanning.CountSubstring(arrayBrackets, "][");
-							_g562._g565(ref line, typeName, _g180.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
+							DeclarationCleanup.BraceInitializerToList(ref line, typeName, InitializerKind.ArrayType, dimensionCount, isPointer || isHandle, openBraceIndex, ref closeBraceIndex);
 							ArgumentListConversion.BracedListToTuple(ref line, openBraceIndex);
 						}
 					}

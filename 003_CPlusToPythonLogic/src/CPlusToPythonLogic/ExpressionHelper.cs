@@ -2994,11 +2994,11 @@ namespace CPlusToPythonLogic
             {
                 return false;
             }
-            _g562._g579(ref line);
+            DeclarationCleanup.StripAttributeSpecifiers(ref line);
             DeclarationParts.RemoveConstexpr(ref line, false);
             DeclarationParts.RemoveStorageModifiers(ref line, false, false);
             line = CodeTextScanning.ReplaceToken(line, "volatile ", "", false, true);
-            _g562._g577(ref line);
+            DeclarationCleanup.RemoveStorageSpecifiers(ref line);
             // Remove the extern modifier.
             line = CodeTextScanning.ReplaceToken(line, "extern ", "", false, true);
             // Remove the constexpr modifier.

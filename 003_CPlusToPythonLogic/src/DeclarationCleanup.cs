@@ -1,12 +1,12 @@
 using System.Text;
 
 // Declaration clean-up: attributes and specifiers that Python has no use for, and array initializer lists.
-internal static class _g562
+internal static class DeclarationCleanup
 {
     private static readonly string[] specifiers = { "mutable", "thread_local", "register", "inline", "constinit", "consteval" };
 
     // removes C++11 attributes "[[...]]" and "alignas(...)"
-    public static void _g579(ref string line)
+    public static void StripAttributeSpecifiers(ref string line)
     {
         int index;
         while ((index = CPlusTypeConversion.CSharpIndexOf(line, "[[", 0, true)) > -1)
@@ -27,16 +27,16 @@ internal static class _g562
     }
 
     // removes storage and linkage specifiers that do not change a declared variable's type
-    public static void _g577(ref string line)
+    public static void RemoveStorageSpecifiers(ref string line)
     {
         foreach (string specifier in specifiers)
             line = CPlusTypeConversion.CPlus_ReplaceWord(line, specifier + " ", "", true, true);
     }
 
     // turns the brace initializer between the two indexes into a (nested) Python list, up to 'dimensionCount' levels
-    public static void _g565(ref string line, string typeName, _g180 kind, int dimensionCount, bool isPointer, int openBraceIndex, ref int closeBraceIndex)
+    public static void BraceInitializerToList(ref string line, string typeName, InitializerKind kind, int dimensionCount, bool isPointer, int openBraceIndex, ref int closeBraceIndex)
     {
-        if (kind != _g180.ArrayType || openBraceIndex < 0 || closeBraceIndex <= openBraceIndex)
+        if (kind != InitializerKind.ArrayType || openBraceIndex < 0 || closeBraceIndex <= openBraceIndex)
             return;
         var text = new StringBuilder(line);
         int depth = 0;
@@ -57,7 +57,7 @@ internal static class _g562
     }
 }
 
-internal enum _g180
+internal enum InitializerKind
 {
     None,
     ArrayType
