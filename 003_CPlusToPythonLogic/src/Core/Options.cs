@@ -96,7 +96,7 @@ internal static class Options
         public string[] SourceFileExtensions => ExtensionList;
     }
 
-    public sealed class Group318
+    public sealed class GeneralOptions
     {
         public bool KeepConsoleOpen { get => keepConsoleOpen; set => keepConsoleOpen = value; }
         public bool CopyNonCodeFilesToTarget { get => copyNonCodeFiles; set => copyNonCodeFiles = value; }
@@ -107,7 +107,7 @@ internal static class Options
         public string CopyWithoutConversionSymbols => copyWithoutConversionSymbols;
     }
 
-    public sealed class Group791
+    public sealed class IncludeOptions
     {
         public bool MarkIncludedFileNames => flagIncludedFileName;
         public bool AskForIncludeFilesNotFound => askForIncludeFilesNotFound;
@@ -116,7 +116,7 @@ internal static class Options
         public string[] CodeFileExtensions => ExtensionList;
     }
 
-    public sealed class Group912
+    public sealed class TypeHintOptions
     {
         public bool WriteTypeHints => includeTypeHints;
     }
@@ -144,9 +144,9 @@ internal static class Options
     public static readonly GeneralGroup General = new();
     public static readonly CPlusPlusGroup CPlusPlus = new();
     public static readonly CurrentGroup Current = new();
-    public static readonly Group318 GeneralSettings = new();
-    public static readonly Group791 IncludeSettings = new();
-    public static readonly Group912 TypeHintSettings = new();
+    public static readonly GeneralOptions GeneralSettings = new();
+    public static readonly IncludeOptions IncludeSettings = new();
+    public static readonly TypeHintOptions TypeHintSettings = new();
     public static readonly PatternGroup PatternConversionOptions = new();
     public static readonly HeaderGroup HeaderFileSettings = new();
     public static readonly CPlusToCSharpGroup CPlusToCSharp = new();
