@@ -1,4 +1,4 @@
-// The pieces of a macro definition (MacroDefinitionBase in _g1538.cs).
+// The pieces of a macro definition (MacroDefinitionBase in TypedefReplacer.cs).
 internal abstract class CodeElement
 {
 }

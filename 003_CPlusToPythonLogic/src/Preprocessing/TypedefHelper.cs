@@ -1,4 +1,4 @@
-// Reading typedef declarations for TypedefReplacer (_g1538.cs).
+// Reading typedef declarations for TypedefReplacer (TypedefReplacer.cs).
 internal static class TypedefHelper
 {
     // the name a typedef declares: 'UINT' in 'typedef unsigned int UINT;', 'Row[4]' in 'typedef int Row[4];'
