@@ -10,12 +10,9 @@ internal static class PythonTypeHints
         int start;
         while ((start = text.IndexOf("Optional[")) > -1)
         {
-            int depth = 0;
-            for (int i = start + 9; i < text.Length; i++)
-            {
-                if (text[i] == '[') depth++;
-                else if (text[i] == ']' && depth-- == 0) { text = text.Remove(i, 1); break; }
-            }
+            int close = Brackets.FindClosingBracket(text, start + 8);
+            if (close > -1)
+                text = text.Remove(close, 1);
             text = text.Remove(start, 9);
         }
         return text;
@@ -103,33 +100,13 @@ internal static class ArrayDeclarators
 // Initializer lists and call arguments: element initializers left in braces become tuples; arguments are converted for their parameters.
 internal static class ArgumentListConversion
 {
-    private static string BracesToParentheses(string text)
-    {
-        var result = new System.Text.StringBuilder(text.Length);
-        char quote = '\0';
-        for (int i = 0; i < text.Length; i++)
-        {
-            char c = text[i];
-            if (quote != '\0')
-            {
-                if (c == '\\' && i + 1 < text.Length) { result.Append(c).Append(text[++i]); continue; }
-                if (c == quote) quote = '\0';
-            }
-            else if (c == '"' || c == '\'') quote = c;
-            else if (c == '{') c = '(';
-            else if (c == '}') c = ')';
-            result.Append(c);
-        }
-        return result.ToString();
-    }
-
     public static void BracedListToTuple(ref string line, int openIndex)
     {
         int close = StringSearch.GetIndexClosingBracket(line, openIndex);
         if (close == -1)
             return;
         string list = line.Substring(openIndex, close - openIndex + 1);
-        string converted = BracesToParentheses(list);
+        string converted = StringHelper.ReplaceText(StringHelper.ReplaceText(list, "{", "(", false, true), "}", ")", false, true);
         line = line.Substring(0, openIndex) + converted + line.Substring(close + 1);
     }
 

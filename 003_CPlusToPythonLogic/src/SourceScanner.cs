@@ -333,15 +333,8 @@ internal static class SourceScanner
     // 'template <typename T> class Derived : public Base<T>' gives 'class Derived : public Base<T>'
     private static string WithoutTemplateHeader(string text)
     {
-        int depth = 0;
-        for (int i = text.StartsWith("template") ? text.IndexOf('<') : -1; i > -1 && i < text.Length; i++)
-        {
-            if (text[i] == '<')
-                depth++;
-            else if (text[i] == '>' && --depth == 0)
-                return text.Substring(i + 1).Trim();
-        }
-        return text;
+        int close = text.StartsWith("template") ? Brackets.FindClosingAngleBracket(text, text.IndexOf('<')) : -1;
+        return close > -1 ? text.Substring(close + 1).Trim() : text;
     }
 }
 

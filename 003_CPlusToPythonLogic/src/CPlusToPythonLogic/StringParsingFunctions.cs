@@ -59,11 +59,7 @@ namespace CPlusToPythonLogic
 				char c = body[i];
 				if (c == '"' || c == '\'')
 				{
-					int j = i + 1;
-					for (; j < body.Length && body[j] != c; j++)
-						if (body[j] == '\\')
-							j++;
-					int end = System.Math.Min(j, body.Length - 1);
+					int end = TextUtil.LiteralEnd(body, i);
 					sb.Append(body, i, end - i + 1);
 					i = end;
 					continue;
