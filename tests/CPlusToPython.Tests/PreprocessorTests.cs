@@ -122,6 +122,15 @@ public class PreprocessorTests
         }
         Assert.Equal(new[] { "int a;", "run(a);", "int b;" }, lines);
     }
+
+    // a class header cut by a directive becomes a note; the lines around it are still converted
+    [Fact]
+    public void ClassHeaderInterruptedByADirectiveKeepsTheRestOfTheFile()
+    {
+        string python = Converted.Python("int before = 1;\r\nclass Foo :\r\n\r\n#ifdef X\r\n    public Base\r\n#endif\r\n{\r\n};\r\nint after = 2;", "foo.cpp");
+        Assert.Contains("before = 1\r\n# C++ TO PYTHON CONVERTER WARNING: Statement interrupted by a preprocessor statement:\r\n#class Foo :", python);
+        Assert.EndsWith("after = 2", python);
+    }
 }
 
 [Collection("Passes")]
@@ -265,8 +274,8 @@ public class PreprocessorStatementTests
     [Fact]
     public void UnsupportedFeaturesAreCommentedOutWithANoteAndAnonymousEnumsBecomeConstants()
     {
-        string result = CPlusPreprocessorConverter.ConvertPreprocessorStatements("static_assert(sizeof (int) == 4);\r\nenum\r\n{\r\nMAX = 3\r\n};\r\nenum Color\r\n{\r\nRed\r\n};", "test");
-        Assert.Equal(new[] { "//static_assert(sizeof(int) == 4);", "MAX = 3", "enum Color", "Red", "};" }, result.Split("\r\n").Where(l => !l.Contains("CONVERTER")));
+        string result = CPlusPreprocessorConverter.ConvertPreprocessorStatements("static_assert(sizeof (int) == 4);\r\nenum\r\n{\r\nMAX = 3\r\n};\r\nenum Color\r\n{ // brace\r\nRed\r\n};", "test");
+        Assert.Equal(new[] { "//static_assert(sizeof(int) == 4);", "MAX = 3", "enum Color", "{ // brace", "Red", "};" }, result.Split("\r\n").Where(l => !l.Contains("CONVERTER")));
         Assert.Contains("to 'static_assert'", result.Split("\r\n")[0]);
     }
 }

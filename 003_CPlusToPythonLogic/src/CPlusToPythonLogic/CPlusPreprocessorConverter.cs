@@ -72,10 +72,9 @@ public static partial class CPlusPreprocessorConverter
 
                     if (statement.Trim() == "{")
                     {
-                        continue;
+                        // An opening brace is kept as it is.
                     }
-
-                    if (statement.Trim() == "}" || statement.Trim() == "};")
+                    else if (statement.Trim() == "}" || statement.Trim() == "};")
                     {
                         if (HasConstant)
                         {

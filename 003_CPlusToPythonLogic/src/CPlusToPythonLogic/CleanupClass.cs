@@ -332,7 +332,8 @@ namespace CPlusToPythonLogic
                                                         else
                                                         {
                                                             AppCore.QueueConversion(line, fileName);
-                                                            return InitialCleanup.ConvertString(line, fileName);
+                                                            line = InitialCleanup.ConvertString(line, fileName);
+                                                            goto UniversalEnd;
                                                         }
                                                     }
                                                 }

@@ -60,7 +60,7 @@ internal static class InitialCleanup
             line = line.Replace("\u200B", "").Replace("\uFEFF", "").Replace("\f", "").Replace("\v", "").Replace("\0", "");
     }
 
-    // a class header interrupted by a preprocessor directive: the conversion of the file stops with a note
+    // a class header interrupted by a preprocessor directive: a note and the commented header stand in its place
     internal static string ConvertString(string line, string fileName)
     {
         AppCore.RecordInterruptedStatement(line, fileName);
